@@ -1,0 +1,68 @@
+using ArchitectureLayer;
+using ArchitectureLayer.Architecture;
+using RENLAVO.SysDev;
+using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
+using FBEditorFunctions;
+using FBEditorFunctions.Properties;
+using System;
+
+namespace FBEditorFunctions
+{
+    /// <summary>
+    /// Zoom command that sets the editor panel to 400% through the Zoom400 property.
+    /// </summary>
+    internal class FourHundredPerc: FunctionService
+    {
+        /// <summary>
+        /// The id "400%" is passed to the base class both as service id and as model id. The
+        /// constants here are not referenced.
+        /// </summary>
+        private const string _ServiceId = "400%";
+        private const string _functionalModelId = "400%";
+
+        const string SYSTEMDEVICE_PATH = "TeSysT#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
+        const string FUNCTIONBLOCK_EDITOR_PANEL = "FBEditorPanel";
+        const string PROPERTY_NAME_ZOOM_400 = "Zoom400";
+
+        readonly IDeviceBrick deviceBrick;
+
+        bool m_bResult = true;
+
+        public FourHundredPerc(IArchitectureElement serviceOwner)
+        : base("400%", "400%", serviceOwner)
+        {
+            deviceBrick = (IDeviceBrick)serviceOwner;
+
+            this.functionModelId = "400%";
+        }
+
+        public override bool BeforeRun(params object[] arguments)
+        {
+            m_bResult = true;
+
+            return m_bResult;
+        }
+
+        protected override bool ExecuteFunction()
+        {
+            m_bResult = true;
+
+            try
+            {
+                // The device is resolved on every run.
+                SystemDeviceBrick systemDevice = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
+                // The value 1 is only a trigger. The zoom level is carried by the property name.
+                systemDevice.guiManager.SetFunctionalProperty(FUNCTIONBLOCK_EDITOR_PANEL, PROPERTY_NAME_ZOOM_400, 1);
+            }
+            catch (Exception)
+            {
+                // Any exception is swallowed and reported as false.
+                m_bResult = false;
+            }
+
+            return m_bResult;
+        }
+
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using ArchitectureLayer.Architecture;
+using RENLAVO.FM;
+using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
+using TeSysTResources.Properties;
+using TeSysTUtilities;
+using System.ComponentModel;
+using System.Threading;
+
+namespace CommandFunctions
+{
+    /// <summary>
+    /// Function to Exit Configuration Mode
+    /// </summary>
+    class ExitConfig : FunctionService, IDisposable
+    {
+        /// <summary>
+        /// Function that takes the device out of configuration mode on a worker thread, after
+        /// checking that the project is synchronized.
+        /// </summary>
+        private const string _ServiceId = "Exit Config Mode";
+        private const string _functionalModelId = "Exit Config Mode";
+        /// <summary>
+        /// Attribute path whose text must equal SYNCHRONIZED_VALUE before any command is sent.
+        /// </summary>
+        protected const string _SynchronizedAttributeParametersManagerPath = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value";
+        CommandSender sendCommand;
+        SystemDeviceBrick m_systemDevice;
+        private const string SYNCHRONIZED_VALUE = "YES";
+        private const string SYSTEMDEVICE_PATH = "TeSysT#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
+        private BackgroundWorker exitConfigThread;
+        private AutoResetEvent autoResetEvent;
+        private bool waitForDeviceToGoLiveReturnValue;
+        private readonly RENLAVO.SysDev.Architecture.IDeviceBrick m_deviceBrick;
+        bool m_bResult;
+
+        /// <summary>
+        /// Initializes a new instance of the class <see cref="ExitConfig"/>.
+        /// </summary>
+        /// <param name="serviceOwner">Service owner.</param>
+        public ExitConfig(IArchitectureElement serviceOwner) : base(_ServiceId, _functionalModelId, serviceOwner)
+        {
+            // The owner must be an IDeviceBrick; any other element makes this cast throw.
+            m_deviceBrick = (IDeviceBrick)serviceOwner;
+            // Explicitly it must be set to its own ID for identifying its corresponding
+            // service element.
+            functionModelId = _functionalModelId;
+
+            this.m_systemDevice = m_deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
+            this.sendCommand = new CommandSender(m_systemDevice);
+            this.InitializeExitConfigThread();
+            // Created unsignalled so WaitOne in ExecuteFunction blocks until the worker has
+            // finished.
+            this.autoResetEvent = new AutoResetEvent(false);
+        }
+
+        /// <summary>
+        /// To Initialize the background worker thread for exit config
+        /// </summary>
+        private void InitializeExitConfigThread()
+        {
+            exitConfigThread = new BackgroundWorker();
+            exitConfigThread.WorkerSupportsCancellation = true;
+            exitConfigThread.DoWork += new DoWorkEventHandler(exitConfigThread_DoWork);
+            exitConfigThread.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.exitConfigThread_RunWorkerCompleted);
+        }
+
+        /// <summary>
+        /// To perform operation when ExitConfig run worker thread is completed
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        void exitConfigThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            // Raised on success, exception and cancel alike, so the waiting ExecuteFunction is
+            // always released.
+            this.autoResetEvent.Set();
+        }
+
+        /// <summary>
+        /// To perform operation on ExitConfig run worker thread
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        void exitConfigThread_DoWork(object sender, DoWorkEventArgs e)
+        {
+            m_bResult = true;
+            bool synchCheck = false;
+            try
+            {
+                string synchronized = ((ParametersManager.Valorizations.Attributes.Enum.EnumAttribute<uint>)this.m_systemDevice.ExtraDataParametersManager.GetAttribute(_SynchronizedAttributeParametersManagerPath)).AsString();
+
+                if (synchronized == SYNCHRONIZED_VALUE)
+                {
+                    synchCheck = true;
+                }
+
+                if (synchCheck)
+                {
+                    if (this.sendCommand != null)
+                    {
+                        // The result of SendCommand is ignored; a cancelled dialog or failed write
+                        // still counts as success here.
+                        this.sendCommand.SendCommand(ConfigState.Exit);
+                    }
+                }
+                else
+                {
+                    m_bResult = false;
+                }
+            }
+            catch (Exception msg)
+            {
+                m_bResult = false;
+            }
+
+            // Handed over through a field because ExecuteFunction reads it only after the
+            // completion event.
+            this.waitForDeviceToGoLiveReturnValue = m_bResult;
+
+        }
+
+        /// <summary>
+        /// Determines if the function can run or not.
+        /// </summary>
+        /// <param name="arguments">Arguments value. Use 'null' for unneeded arguments.</param>
+        /// <returns>
+        /// True if the service can run. Otherwise, False.
+        /// </returns>
+        public override bool BeforeRun(params object[] arguments)
+        {
+            m_bResult = true;
+            return this.m_bResult;
+        }
+        /// <summary>
+        /// Executes the function.
+        /// </summary>
+        /// <returns>
+        /// True in case of success. False in other case.
+        /// </returns>
+        protected override bool ExecuteFunction()
+        {
+            this.m_bResult = true;
+            // RunWorkerAsync throws if the worker is still busy, so two overlapping calls on one
+            // instance are not supported.
+            this.exitConfigThread.RunWorkerAsync();
+            // Blocks the calling thread, which also covers the wait for the device to come back
+            // after the warm reset.
+            this.autoResetEvent.WaitOne();
+            this.m_bResult = this.waitForDeviceToGoLiveReturnValue;
+
+            return this.m_bResult;
+        }
+
+        /// <summary>
+        /// To Dispose off the ExitConfig AutoResetEvent
+        /// </summary>
+        public void Dispose()
+        {
+            this.autoResetEvent.Dispose();
+        }
+    }
+}

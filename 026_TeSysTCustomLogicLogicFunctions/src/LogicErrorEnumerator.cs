@@ -1,0 +1,26 @@
+using System.Collections;
+
+namespace TeSysTCustomLogic.LogicFunctions 
+{
+	/// <summary>
+	/// Summary description for BaseEnumerator.
+	/// </summary>
+	public class LogicErrorEnumerator : IEnumerator 
+	{
+		/// <summary>
+		/// Typed enumerator over a LogicErrorList; a non-LogicError element throws
+		/// InvalidCastException in Current.
+		/// </summary>
+		private IEnumerator baseEnumerator;
+		private IEnumerable temp;
+		public LogicErrorEnumerator(LogicErrorList mappings) 
+		{
+			this.temp       = (IEnumerable)(mappings);
+			this.baseEnumerator = temp.GetEnumerator();
+		}
+		public LogicError Current {get{return (LogicError)(baseEnumerator.Current);}}
+		object IEnumerator.Current {get{return baseEnumerator.Current;}}
+		public bool MoveNext() {return baseEnumerator.MoveNext();}
+		public void Reset() {baseEnumerator.Reset();}
+	}
+}

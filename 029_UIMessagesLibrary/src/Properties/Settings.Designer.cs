@@ -1,0 +1,18 @@
+namespace UIMessagesLibrary.Properties {
+    
+    
+    /// <summary>
+    ///     Cette classe fournit l'accès aux événements, aux fichiers de configuration applicatifs et à quelques méthodes aides pour l'objet paramètres.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "14.0.0.0")]
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ArchitectureLayer.Architecture.Attributes
+{
+    /// <summary>
+    /// Used by ConsumedPort in place of a bool so the choice reads clearly at the attribute site.
+    /// </summary>
+    public enum InitializationRequired
+    {
+        YES,
+        NO
+    }
+}

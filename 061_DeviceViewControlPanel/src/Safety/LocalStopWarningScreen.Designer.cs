@@ -1,0 +1,63 @@
+namespace DeviceView.ControlPanel.Safety {
+    using DeviceView.ControlPanel.Properties;
+
+    public class LocalStopWarningScreen : WarningScreenBase {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public LocalStopWarningScreen() {
+            this.InitializeComponent();
+            this.Title = Resources.COMMAND_PANEL_TITLE_DIALOGBOX;
+        }
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing) {
+            if (disposing && this.components != null) {
+                this.components.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent() {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LocalStopWarningScreen));
+            this.SuspendLayout();
+            // 
+            // warningTextRichTextBox
+            // 
+            resources.ApplyResources(this.warningTextRichTextBox, "warningTextRichTextBox");
+
+            // 
+            // LocalStopWarningScreen
+            // 
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
+            this.Name = "LocalStopWarningScreen";
+            //
+            this.PSBackColor.AttributeName = Resources.String1;
+            this.PSBackColor.AttributeType = Resources.String1;
+            this.PSBackColor.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equals;
+            this.PSVisible.AttributeName = Resources.String1;
+            this.PSVisible.AttributeType = Resources.String1;
+            this.PSVisible.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equals;
+            this.PSWidgetIdentifer.AttributeName = Resources.String1;
+            this.PSWidgetIdentifer.AttributeType = Resources.String1;
+            this.PSWidgetIdentifer.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equals;
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+        #endregion
+    }
+}

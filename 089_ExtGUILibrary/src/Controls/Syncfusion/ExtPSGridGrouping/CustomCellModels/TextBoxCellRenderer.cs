@@ -1,0 +1,61 @@
+using System.Windows.Forms;
+using Syncfusion.Windows.Forms.Grid;
+
+namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
+{
+    /// <summary>
+    /// Class in charge of attune the cell GUI (The GUI elements)
+    /// </summary>
+    internal sealed class TextBoxCellRenderer : GridTextBoxCellRenderer
+    {
+        /// <summary>
+        /// ICellConversion object
+        /// This object represents the cell object stored in the model[rowIndex, colIndex].Tag 
+        /// </summary>
+        ICellConversion m_cell;
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="grid"></param>
+        /// <param name="cellModel"></param>
+        public TextBoxCellRenderer(GridControlBase grid, GridCellModelBase cellModel)
+            : base(grid, cellModel) { }
+        /// <summary>
+        /// Raises the GridControlCreated event after the control is initialized by this renderer.
+        /// </summary>
+        /// <remarks>
+        /// Subclasses can override this method to attune the GridControl.
+        /// </remarks>
+        protected override void OnInitialize(
+            int rowIndex, 
+            int colIndex)
+        {
+            base.OnInitialize(rowIndex, colIndex);
+
+            // The cell is cached only when the Tag holds an ICellConversion; otherwise the field
+            // keeps whatever an earlier cell left in it, or null.
+            if (Grid.Model[rowIndex, colIndex].Tag is ICellConversion)
+            {
+                m_cell = (ICellConversion)Grid.Model[rowIndex, colIndex].Tag;
+            }
+        }
+
+
+        public override bool ProcessMouseWheel(MouseEventArgs e)
+        {
+            // Returning true marks the wheel event as handled, whatever the base class decided.
+            base.ProcessMouseWheel(e);
+            return true;
+        }
+        protected override void OnBeginEdit()
+        {
+            base.OnBeginEdit();
+            // Depends on OnInitialize having stored a cell; if none was stored this line throws.
+            // Appending a space and cutting it off again leaves the value unchanged, so "12"
+            // becomes "12 " and then "12" again.
+            ControlText = m_cell.GetEditModeValueOfEditionAttribute() + " ";
+            ControlText = ControlText.Substring(0, ControlText.Length - 1);
+        }
+    }
+}

@@ -1,0 +1,210 @@
+using System;
+using ArchitectureLayer.Architecture;
+using RENLAVO.ProtMgr.Communication;
+using RENLAVO.ProtMgr.Verification;
+
+namespace RENLAVO.SystemProtocol.Requests.Connection
+{
+   /// <summary>
+    /// Implémente la requete de connexion pour l'protocole IOC.
+    /// </summary>
+    internal class IOCConnectionWrapper:Request
+    {
+        #region ATTRIBUTS STATIQUES
+        /// <summary>
+        /// Demande de connexion
+        /// </summary>
+        private const String CONNECT_REQ = "ConnectRequest";
+		/// <summary>
+		/// 20000 is also the literal passed to OnConnected on success.
+		/// </summary>
+		public const int CONNECTION_TIMEOUT = 20000;
+        #endregion
+
+        #region ATTRIBUTS
+		/// <summary>
+		/// Typed reference to the owner, kept for calls Request does not expose.
+		/// </summary>
+		private SystemProtocol systemProtol;
+        #endregion
+
+        #region CONSTRUCTEURS
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="owner">La classe du protocole</param>
+		/// <param name="kernel">the kernel</param>
+        public IOCConnectionWrapper(SystemProtocol owner,IKernel kernel)
+            : base(CONNECT_REQ, owner,kernel)
+        {
+			systemProtol = owner;
+        }
+        #endregion
+
+        #region METHODES DE LA CLASSE DE BASE REDEFINIES
+
+        /// <summary>
+        /// Execute la requete de connexion.
+        /// </summary>
+        /// <param name="arguments"> Une liste d'arguments pouvant inclure
+        ///                          1 :Owner
+        ///                              Le nouveau propriétaire du port série liée à l'application cible.
+        ///                              Un objet de classe SerailPort  
+        ///                          2 : Comportement du protocole en cas de time out (facultatif)
+        ///                              
+        /// </param>
+        /// <returns> Un tableau comportant :
+        ///                      1- Un boléen validant la requete.
+        ///                      2- L'addresse récupérée
+        /// </returns>
+        public override System.Object[] Execute(params System.Object[] arguments)
+        {
+			//if we can connect trym ..
+			Boolean canConnect = systemProtol.CanConnect();
+			// Holds the last attempt's result; failures carry an error text or 0 in element 1.
+			Object[] connectionResult = null;
+			
+			if(canConnect)
+            {
+               //The owner of the SerialPort, then Execute the request
+				    int commandTimeout = 0;
+				    // Up to four attempts, because the count is checked with <= 3 after
+				    // incrementing.
+				    Boolean sucess =false;
+				    int attempts=0;
+				    // Flushing first drops stale frames that GetAddressResponse could take as the
+				    // reply.
+				    bool requestSent = false;
+					
+					//ask the kernel tell it to release all pending packets
+					FlushPendingResponse();
+					
+                    //build th request
+                    SendGetAddress req = new SendGetAddress(systemProtol,kernel);
+					GetAddressResponse responseProtocol = new GetAddressResponse(kernel,systemProtol);
+                    /*	send it */
+					do
+					{
+						// commandTimeout is not reset between attempts, so a timed-out attempt
+						// makes every later attempt skip waiting.
+						attempts++;
+						connectionResult =req.Execute(arguments);
+						// Must be called right after Execute, since it clears the flag.
+						requestSent=req.RequestSent();
+						if (requestSent)
+						{
+							//wait for the connection response
+                            while ((connectionResult == null || connectionResult.Length == 0) && commandTimeout <  50)
+                            {
+                                System.Threading.Thread.Sleep(10);
+                                // Up to 50 polls of 10 ms, about 500 ms per attempt.
+                                connectionResult = responseProtocol.Execute((Object[])null);
+                                commandTimeout++;
+							}
+						
+                        // Equals 50 only when polling ran out; a reply received on the last poll
+                        // leaves it at 50 as well.
+                        if (commandTimeout == 50)
+                        {
+                            //echec en temps d'attente
+                            connectionResult = new Object[]
+                            {
+                                false,
+                                "Error: Connection time out."
+                            };
+							// Failure is reported on every failed attempt, not once per Execute.
+							systemProtol.OnConnectionFailed();
+                            
+                        }
+                        else
+                        {
+                            // A valid reply is exactly {true, address}; null or a wrong sub code
+                            // falls through to retry.
+                            if (connectionResult != null && connectionResult.Length == 2 && (Boolean)connectionResult[0])
+                            {
+                                //succes
+                                //la reponse est bonne
+                                //notifier le protocol par sa connexion
+                                byte ownerAdd = (byte)connectionResult[1];
+                                // The 0 and 20000 passed here are literals, not values from the
+                                // reply.
+                                systemProtol.OnConnected(0, ownerAdd, 20000);
+                                sucess=true;
+                            }
+                            else
+                            {
+                                // Pause before the next attempt so the controller can settle.
+                                System.Threading.Thread.Sleep(500);
+                                //echec
+                                connectionResult = new Object[]
+                                {
+                                    false,
+                                    "Error: Connection time out."
+                                };
+                                // Reports a timeout message even though the failure was a bad
+                                // reply.
+                                systemProtol.OnConnectionFailed();
+                            }
+                        }
+						}
+						else
+						{
+							//no request connection might have changed while we were communicating. Connection is lost, return fail now
+							connectionResult = new Object[]
+                            {
+                                false,
+                                0
+                            };
+							// If the send never happened, the loop ends at once with no retry.
+							systemProtol.OnConnectionFailed();
+						}
+					}
+					while(!sucess && attempts<=3 && requestSent);
+            }
+            else
+            {
+				// Already connected or not allowed to connect: reports success with the existing
+				// address.
+				byte currentAddress = systemProtol.GetCurrentSystemAddress();
+                // we cannor connect, return true but current connection address is necessary
+                connectionResult = new Object[]
+                {
+                    true,
+					currentAddress
+                };
+            }
+            //retourner le resultat
+            return connectionResult;
+        }
+
+        /// <summary>
+        /// This wrapper only runs Execute; it has no frame of its own.
+        /// </summary>
+        public override Byte[] EncodeInNativeFormat(params Object[] arguments)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public override Object[] DecodeFromNativeFormat(Byte[] response)
+        {
+            throw new System.NotSupportedException();
+        }
+		/// <summary>
+		/// Polls at least twice, then keeps going while frames still arrive, and stops at the first
+		/// empty poll.
+		/// </summary>
+		private void FlushPendingResponse()
+        {
+            Polling polling = new Polling(kernel, systemProtol);
+            Object[] res = null;
+            int i = 0;
+            // No upper bound: a peer that keeps sending keeps this loop running.
+            while (i < 2 || (res!=null && res.Length!=0) )
+            {
+                res = polling.Execute();
+                i++;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace ParametersManager.Descriptors.Attributes
+{
+    /// <summary>
+    /// List of AttributeDescriptor instances.
+    /// </summary>
+    sealed class AttributeDescriptors : DescriptorsList<IExtendedAttributeDescriptor>
+    {
+    }
+}
