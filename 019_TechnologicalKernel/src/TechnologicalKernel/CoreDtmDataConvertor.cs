@@ -69,7 +69,7 @@ namespace TechnologicalKernel
                 Path.Combine(filesManager.DataFolderAbsolutePath, 
                                                                        "./Schemas/Interface_FDT_DTM/FdtDtmSpecification/" +
                                                                        "DtmInitSchema.xsd") });
-            XmlWriter writer = CommonTools.CreateXmlWriter(true,
+            XmlWriter writer = Writing.CreateXmlWriter(true,
                                                            outputStringBuilder);
             string[,] mandatoryAttribute = { { "name", "name" } };
             string[,] optionalAttribute = { { "vendor", "vendor" },
@@ -81,13 +81,13 @@ namespace TechnologicalKernel
             if (reader.ReadToDescendant("fdt:VersionInformation"))
             {
 
-                CommonTools.StartBuffer(writer, "SetDeviceInfoArgs");
+                Writing.StartBuffer(writer, "SetDeviceInfoArgs");
 
                 // The name attribute is copied as mandatory. The other attributes are copied only
                 // when present, keeping the same names.
                 FdtDtmDataConvertor._CopyAttributes(reader, writer, mandatoryAttribute);
                 FdtDtmDataConvertor._CopyAttributesIfExist(reader, writer, optionalAttribute);
-                CommonTools.CloseBuffer(writer);
+                Writing.CloseBuffer(writer);
 
                 // The writer must be flushed and closed before the builder is read, because text
                 // the writer still holds in its buffer would otherwise be missing from the
@@ -114,7 +114,7 @@ namespace TechnologicalKernel
                 Path.Combine(filesManager.DataFolderAbsolutePath, 
                     "./Schemas/Interface_FDT_DTM/FdtDtmSpecification/" +
                     "FDTUserInformationSchema.xsd") });
-            XmlWriter writer = CommonTools.CreateXmlWriter(true,
+            XmlWriter writer = Writing.CreateXmlWriter(true,
                                                            outputStringBuilder);
             string[,] mandatoryAttribute = { { "projectName", "projectName" },
                                                                { "userName", "userName" },
@@ -126,12 +126,12 @@ namespace TechnologicalKernel
             // User info without FDTUserInformation throws instead of returning an empty buffer.
             if (reader.ReadToDescendant("FDTUserInformation"))
             {
-                CommonTools.StartBuffer(writer, "SetUserInfoArgs");
+                Writing.StartBuffer(writer, "SetUserInfoArgs");
                 // Project name, user name and user level are copied as mandatory. The remaining
                 // attributes are copied only if present.
                 FdtDtmDataConvertor._CopyAttributes(reader, writer, mandatoryAttribute);
                 FdtDtmDataConvertor._CopyAttributesIfExist(reader, writer, optionalAttribute);
-                CommonTools.CloseBuffer(writer);
+                Writing.CloseBuffer(writer);
                 string uselessString = _GetClosedXmlBuffer(writer, outputStringBuilder);
                 return uselessString;
             }
@@ -151,7 +151,7 @@ namespace TechnologicalKernel
                                                                            "./data/Schemas/CommonFmk/" +
                                                                            "Interface_CF_TL/ErrorOccuredArgs.xsd")
                                                                        });
-            XmlWriter writer = CommonTools.CreateXmlWriter(true, outputData);
+            XmlWriter writer = Writing.CreateXmlWriter(true, outputData);
 
             // The error buffer must contain ErrorOccuredArgs. Otherwise an XmlException is thrown,
             // naming the schema.
@@ -169,7 +169,7 @@ namespace TechnologicalKernel
                                                                   };
                 // The FDT root declares the data types prefix used by the TextLine attribute
                 // below.
-                CommonTools.StartBuffer(writer, "FDT",
+                Writing.StartBuffer(writer, "FDT",
                                        "x-schema:" + "UserMessageSchema.xml",
                                        didAPosteriori);
                 writer.WriteStartElement("FDTUserMessage");
@@ -195,7 +195,7 @@ namespace TechnologicalKernel
                 // TextLine.
                 writer.WriteAttributeString(_NS_FDT_PREFIX, "string", errorText);
                 writer.WriteEndElement();
-                CommonTools.CloseBuffer(writer);
+                Writing.CloseBuffer(writer);
                 return outputData.ToString();
             }
             throw new XmlException("Buffer is not consistent with the " +
@@ -236,8 +236,8 @@ namespace TechnologicalKernel
 
             string outputData = "";
             StringBuilder outputStringBuilder = new StringBuilder(outputData);
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter(true, outputStringBuilder);
-            CommonTools.StartBuffer(outputWriter, "FDT",
+            XmlWriter outputWriter = Writing.CreateXmlWriter(true, outputStringBuilder);
+            Writing.StartBuffer(outputWriter, "FDT",
                                    "x-schema:" + "DTMInformationSchema.xml", didAPosteriori);
             outputWriter.WriteStartElement("DtmInfo");
             _WriteFdtVersion(outputWriter, fdtVersion);
@@ -250,7 +250,7 @@ namespace TechnologicalKernel
             WriteDtmDeviceType(outputWriter, deviceInfo, helpInfo, supportedDataVersion,
                                supportedLanguages, supportedProtocols, edsFilePath);
             outputWriter.WriteEndElement();
-            CommonTools.CloseBuffer(outputWriter);
+            Writing.CloseBuffer(outputWriter);
             // The flush is required before reading the builder. Without it the tail of the
             // document may still sit in the writer's buffer and be absent from the result.
             outputWriter.Flush();
@@ -734,14 +734,14 @@ namespace TechnologicalKernel
             string ps3SoftwareInfo = inputData[1];
             string dtmDataToPrint = inputData[2];
             StringBuilder outputStringBuilder = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter(true, outputStringBuilder);
+            XmlWriter outputWriter = Writing.CreateXmlWriter(true, outputStringBuilder);
             // Two prefixes are declared on the root: the FDT data types and the DTM information
             // schema.
-            CommonTools.StartBuffer(outputWriter, "FDT",
+            Writing.StartBuffer(outputWriter, "FDT",
                                     "x-schema:" + "DTMDocumentationSchema.xml", didAPosteriori, dtmInformationAPosteriori);
 
             // The displayName is copied in the created buffer.
-            CommonTools.WriteMandatoryAttribute(ps3SoftwareVersionInformation, "title", outputWriter);
+            Writing.WriteMandatoryAttribute(ps3SoftwareVersionInformation, "title", outputWriter);
             // PS3SoftwareInfo is copied in the created buffer and the displayName is kept in memory.
             string ps3SoftwareVersionInformationName = _WriteVersionInformation(outputWriter, ps3SoftwareInfo);
             outputWriter.WriteStartElement("DocumentVariables");
@@ -757,7 +757,7 @@ namespace TechnologicalKernel
             outputWriter.WriteStartElement("DTMSpecificXMLData");
             _WriteDtmSpecificData(outputWriter, dtmDataToPrint);
             outputWriter.WriteEndElement();
-            CommonTools.CloseBuffer(outputWriter);
+            Writing.CloseBuffer(outputWriter);
             return outputStringBuilder.ToString();
         }
 
@@ -821,11 +821,11 @@ namespace TechnologicalKernel
                     // The name is captured before it is copied so the caller can reuse it. The
                     // result stays empty only if the attribute is absent.
                     result = reader.GetAttribute("name");
-                    CommonTools.CopyAnAttribute(reader, outputWriter, "name","name");
-                    CommonTools.CopyAnAttributeIfExists(reader, outputWriter, "vendor","vendor");
-                    CommonTools.CopyAnAttributeIfExists(reader, outputWriter, "version", "version");
-                    CommonTools.CopyAnAttributeIfExists(reader, outputWriter, "date","date");
-                    CommonTools.CopyAnAttributeIfExists(reader, outputWriter, "descriptor", "descriptor");
+                    Writing.CopyAnAttribute(reader, outputWriter, "name","name");
+                    Writing.CopyAnAttributeIfExists(reader, outputWriter, "vendor","vendor");
+                    Writing.CopyAnAttributeIfExists(reader, outputWriter, "version", "version");
+                    Writing.CopyAnAttributeIfExists(reader, outputWriter, "date","date");
+                    Writing.CopyAnAttributeIfExists(reader, outputWriter, "descriptor", "descriptor");
                     outputWriter.WriteEndElement();
                 }
                 else
@@ -1177,11 +1177,11 @@ namespace TechnologicalKernel
         private static void _WriteDtmDeviceTypeVersion(DtmDeviceType deviceType, XmlWriter writer)
         {
             writer.WriteStartElement(_NS_FDT_PREFIX, "VersionInformation",_NS_FDT_DATATYPES_SCHEMA);
-            CommonTools.WriteMandatoryAttribute(deviceType.versionInformation.name, "name", writer);
-            CommonTools.WriteAttributeIfSourceNotNull(deviceType.versionInformation.vendor, "vendor", writer);
-            CommonTools.WriteAttributeIfSourceNotNull(deviceType.versionInformation.version, "version", writer);
-            CommonTools.WriteAttributeIfSourceNotNull(deviceType.versionInformation.date, "date", writer);
-            CommonTools.WriteAttributeIfSourceNotNull(deviceType.versionInformation.descriptor, "descriptor", writer);
+            Writing.WriteMandatoryAttribute(deviceType.versionInformation.name, "name", writer);
+            Writing.WriteAttributeIfSourceNotNull(deviceType.versionInformation.vendor, "vendor", writer);
+            Writing.WriteAttributeIfSourceNotNull(deviceType.versionInformation.version, "version", writer);
+            Writing.WriteAttributeIfSourceNotNull(deviceType.versionInformation.date, "date", writer);
+            Writing.WriteAttributeIfSourceNotNull(deviceType.versionInformation.descriptor, "descriptor", writer);
             writer.WriteEndElement();
         }
 
@@ -1238,8 +1238,8 @@ namespace TechnologicalKernel
                 foreach (DtmDeviceType.AppIcon icon in icons)
                 {
                     writer.WriteStartElement(_NS_FDT_PREFIX, "DeviceIcon", _NS_FDT_DATATYPES_SCHEMA);
-                    CommonTools.WriteAttributeIfSourceNotNull(icon.state, "deviceGraphicState", writer);
-                    CommonTools.WriteMandatoryAttribute(icon.path, "path", writer);
+                    Writing.WriteAttributeIfSourceNotNull(icon.state, "deviceGraphicState", writer);
+                    Writing.WriteMandatoryAttribute(icon.path, "path", writer);
                     writer.WriteEndElement();
                 }
             }
@@ -1289,8 +1289,8 @@ namespace TechnologicalKernel
                 {
                     writer.WriteStartElement(_NS_FDT_PREFIX, "DeviceBitmap",_NS_FDT_DATATYPES_SCHEMA);
                     // Bitmaps require a state, unlike icons, where the state is optional.
-                    CommonTools.WriteMandatoryAttribute(icon.state, "deviceGraphicState", writer);
-                    CommonTools.WriteMandatoryAttribute(icon.path, "path", writer);
+                    Writing.WriteMandatoryAttribute(icon.state, "deviceGraphicState", writer);
+                    Writing.WriteMandatoryAttribute(icon.path, "path", writer);
                     writer.WriteEndElement();
                 }
             }

@@ -5,6 +5,7 @@ using System.Xml;
 using System.Xml.XPath;
 using TechnologicalKernel.Shared;
 using Tools;
+using Tools.Xml;
 
 namespace TechnologicalKernel
 {
@@ -117,7 +118,7 @@ namespace TechnologicalKernel
         /// </summary>
         protected static bool _CopyAnAttribute(XmlReader inputReader, XmlWriter outputWriter, string inputAttName, string outputAttName)
         {
-            TechnologicalKernel.Shared.CommonTools.CopyAnAttribute(inputReader, outputWriter, inputAttName, outputAttName);
+            Writing.CopyAnAttribute(inputReader, outputWriter, inputAttName, outputAttName);
             return true;
         }
 
@@ -129,7 +130,7 @@ namespace TechnologicalKernel
         {
             for (int i = 0; i < inputOutputNames.GetLength(0); i++)
             {
-                TechnologicalKernel.Shared.CommonTools.CopyAnAttribute(inputReader, outputWriter, inputOutputNames[i, 0], inputOutputNames[i, 1]);
+                Writing.CopyAnAttribute(inputReader, outputWriter, inputOutputNames[i, 0], inputOutputNames[i, 1]);
             }
         }
 
@@ -137,7 +138,7 @@ namespace TechnologicalKernel
         {
             for (int i = 0; i < inputOutputNames.GetLength(0); i++)
             {
-                TechnologicalKernel.Shared.CommonTools.CopyAnAttributeIfExists(inputReader, outputWriter, inputOutputNames[i, 0], inputOutputNames[i, 1]); 
+                Writing.CopyAnAttributeIfExists(inputReader, outputWriter, inputOutputNames[i, 0], inputOutputNames[i, 1]); 
             }
         }
 

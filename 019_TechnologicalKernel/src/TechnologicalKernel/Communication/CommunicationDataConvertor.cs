@@ -7,6 +7,7 @@ using System.Diagnostics;
 
 using TechnologicalKernel.Shared;
 using TK_Tools = Tools;
+using Tools.Xml;
 
 namespace TechnologicalKernel.Communication
 {
@@ -108,7 +109,7 @@ namespace TechnologicalKernel.Communication
             }
 
             StringBuilder outputData = new StringBuilder();
-            XmlWriter w = Shared.CommonTools.CreateXmlWriter(true, outputData);
+            XmlWriter w = Writing.CreateXmlWriter(true, outputData);
 
             w.WriteStartElement("GetSupportedDevicesArgs");
             // The protocol id is written as an attribute, so the writer escapes any special
@@ -453,7 +454,7 @@ namespace TechnologicalKernel.Communication
         private string ToPS3ActiveProtocol(IList<string> arguments)
         {
             StringBuilder outputData = new StringBuilder();
-            XmlWriter w = Shared.CommonTools.CreateXmlWriter(true, outputData);
+            XmlWriter w = Writing.CreateXmlWriter(true, outputData);
 
             Debug.Assert(arguments.Count == 1);
             string activeProtocolId = arguments[0];

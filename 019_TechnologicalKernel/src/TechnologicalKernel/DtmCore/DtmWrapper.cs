@@ -1904,9 +1904,9 @@ namespace TechnologicalKernel.DtmCore
                     KeyValuePair<string, string> fdtXmlns = new KeyValuePair<string, string>("fdt", "x-schema:FDTDataTypesSchema.xml");
                     string result = "";
                     StringBuilder buffer = new StringBuilder(result);
-                    XmlWriter writer = Shared.CommonTools.CreateXmlWriter(true, buffer);
+                    XmlWriter writer = Writing.CreateXmlWriter(true, buffer);
 
-                    Shared.CommonTools.StartBuffer(writer, "FDT", "x-schema:DTMParameterSchema.xml", fdtXmlns);
+                    Writing.StartBuffer(writer, "FDT", "x-schema:DTMParameterSchema.xml", fdtXmlns);
 
                     //Add DataSetState and StorageState as attributes
 
@@ -1921,7 +1921,7 @@ namespace TechnologicalKernel.DtmCore
                     parameterPath2 = coreManager.AppendParametersBuffer(writer);
                     communicationManager.AppendNeededConnectionInfo(writer, parameterPath2);
 
-                    Shared.CommonTools.CloseBuffer(writer);
+                    Writing.CloseBuffer(writer);
                     Debug.WriteLine("GetParameters finished");
                     freezeOnParameterChangedEvent = false;
                     // The last successful buffer is cached. If a later build throws, the catch

@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using System.Text;
 using CommonTools.IO;
+using Tools.Xml;
 
 using TechnologicalKernel.Shared;
 
@@ -159,7 +160,7 @@ namespace TechnologicalKernel.Functions
 
             // FDT Function call
             StringBuilder fdtOpenScreenBuffer = new StringBuilder();            
-            XmlWriter FdtOpenScreenWr = CommonTools.CreateXmlWriter(true, fdtOpenScreenBuffer);
+            XmlWriter FdtOpenScreenWr = Writing.CreateXmlWriter(true, fdtOpenScreenBuffer);
 
             // Prepare namespaces in the header
             Dictionary<string, string> namespaces = new Dictionary<string,string>();
@@ -171,7 +172,7 @@ namespace TechnologicalKernel.Functions
             namespaces.Add(NS_OPERATION_PHASE_PREFIX, NS_OPERATION_PHASE_NAMESPACE);
             
             
-            CommonTools.StartBuffer(FdtOpenScreenWr, "FDT",
+            Writing.StartBuffer(FdtOpenScreenWr, "FDT",
                 "x-schema:DTMFunctionCallSchema.xml",
                 namespaces);
             // < FDTFunctionCall >
@@ -209,7 +210,7 @@ namespace TechnologicalKernel.Functions
             // any more by this point.
             openScreenReader.Close();
 
-            CommonTools.CloseBuffer(FdtOpenScreenWr);
+            Writing.CloseBuffer(FdtOpenScreenWr);
             FdtOpenScreenWr.Close();
 
             result = fdtOpenScreenBuffer.ToString();
@@ -235,11 +236,11 @@ namespace TechnologicalKernel.Functions
 
             // FDT Function call
             StringBuilder fdtOpenScreenMessageBuffer = new StringBuilder();            
-            XmlWriter FdtOpenScreenMessageWr = CommonTools.CreateXmlWriter(true, fdtOpenScreenMessageBuffer);
+            XmlWriter FdtOpenScreenMessageWr = Writing.CreateXmlWriter(true, fdtOpenScreenMessageBuffer);
 
             KeyValuePair<string, string> namespaceFragment = new KeyValuePair<string, string>(NS_FDT_PREFIX, _NS_FDT_DATATYPES_SCHEMA);
             
-            CommonTools.StartBuffer(FdtOpenScreenMessageWr, "FDT",
+            Writing.StartBuffer(FdtOpenScreenMessageWr, "FDT",
                 "x-schema:FDTUserMessageSchema.xml",
                 new KeyValuePair<string,string>[] { namespaceFragment});
 
@@ -277,7 +278,7 @@ namespace TechnologicalKernel.Functions
 
             openScreenMessageReader.Close();
 
-            CommonTools.CloseBuffer(FdtOpenScreenMessageWr);
+            Writing.CloseBuffer(FdtOpenScreenMessageWr);
             FdtOpenScreenMessageWr.Close();
 
             result = fdtOpenScreenMessageBuffer.ToString();
@@ -299,7 +300,7 @@ namespace TechnologicalKernel.Functions
             else
             {
                 StringBuilder setSystemGuiLabelArgsBuffer = new StringBuilder();
-                XmlWriter inputwriter = CommonTools.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
                 inputwriter.WriteStartElement("SetSystemGuiLabelArgs");
                 
                 XmlReader rd = CommonTools.CreateXmlReader(inputData[0], true, true, true);
@@ -345,12 +346,12 @@ namespace TechnologicalKernel.Functions
 
 
                 StringBuilder outputBuffer = new StringBuilder();
-                XmlWriter outputwriter = CommonTools.CreateXmlWriter(true, outputBuffer);
+                XmlWriter outputwriter = Writing.CreateXmlWriter(true, outputBuffer);
 
-                CommonTools.StartBuffer(outputwriter, "FDT", NS_FUNCTION_NAMESPACE, napaceFdt, namespaceFragment);
+                Writing.StartBuffer(outputwriter, "FDT", NS_FUNCTION_NAMESPACE, napaceFdt, namespaceFragment);
                 // defaultFunctionId has to be copied while the reader is still positioned on
                 // ProvidedFunctions, before the loop moves the reader away.
-                CommonTools.CopyAnAttributeIfExists(reader, outputwriter, "defaultFunctionId", "defaultFunctionId");
+                Writing.CopyAnAttributeIfExists(reader, outputwriter, "defaultFunctionId", "defaultFunctionId");
 
                 // Each Functions subtree is handed to WriteFunctions. ReadSubtree bounds that call
                 // and, once the subtree is done, leaves the outer reader on the element's end, so
@@ -440,7 +441,7 @@ namespace TechnologicalKernel.Functions
             writer.WriteStartElement("Status");
             _CopyAttributes(reader, writer, attributesConverter);
             String enabled = reader.GetAttribute("enabled");
-            CommonTools.WriteAsBooleanAttribute(writer, enabled, "toggle");
+            Writing.WriteAsBooleanAttribute(writer, enabled, "toggle");
             writer.WriteEndElement();
         }
 
@@ -616,7 +617,7 @@ namespace TechnologicalKernel.Functions
 
                 bool retop = bool.Parse(inputData[0]);
 
-                XmlWriter inputwriter = CommonTools.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
                 inputwriter.WriteStartElement("OpenScreenInEmbbeddedWindowRet");
                 inputwriter.WriteAttributeString("success", retop.ToString());
                 inputwriter.WriteEndElement();
@@ -642,7 +643,7 @@ namespace TechnologicalKernel.Functions
                 StringBuilder setSystemGuiLabelArgsBuffer = new StringBuilder();
                 bool retop = bool.Parse(inputData[0]);
 
-                XmlWriter inputwriter = CommonTools.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
                 inputwriter.WriteStartElement("OpenScreenInModalWindowRet");
                 inputwriter.WriteAttributeString("success", retop.ToString());
                 inputwriter.WriteEndElement();
@@ -666,7 +667,7 @@ namespace TechnologicalKernel.Functions
 
             StringBuilder openScreenMessageRetBuffer = new StringBuilder();
 
-            XmlWriter openScreenMessageRetWr = CommonTools.CreateXmlWriter(true, openScreenMessageRetBuffer);
+            XmlWriter openScreenMessageRetWr = Writing.CreateXmlWriter(true, openScreenMessageRetBuffer);
 
             openScreenMessageRetWr.WriteStartElement("OpenScreenMessageInModalWindowRet");
 
@@ -701,7 +702,7 @@ namespace TechnologicalKernel.Functions
             string result;
             StringBuilder inputBuffer = new StringBuilder();
 
-            XmlWriter inputWriter = CommonTools.CreateXmlWriter(true, inputBuffer);
+            XmlWriter inputWriter = Writing.CreateXmlWriter(true, inputBuffer);
 
             inputWriter.WriteStartElement("InvokeFunctionArgs");
 
@@ -713,7 +714,7 @@ namespace TechnologicalKernel.Functions
 
             // operationPhase is copied only when ops:operationPhase is present. The ops prefix
             // must match as well.
-            CommonTools.CopyAnAttributeIfExists(inputReader, inputWriter, NS_OPERATION_PHASE_PREFIX + ":operationPhase", "operationPhase");
+            Writing.CopyAnAttributeIfExists(inputReader, inputWriter, NS_OPERATION_PHASE_PREFIX + ":operationPhase", "operationPhase");
             inputWriter.WriteEndElement();
 
             inputWriter.Close();
@@ -735,7 +736,7 @@ namespace TechnologicalKernel.Functions
             {
                 StringBuilder setSystemGuiLabelArgsBuffer = new StringBuilder();
 
-                XmlWriter inputwriter = CommonTools.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
                 inputwriter.WriteStartElement("GetFunctionsArgs");
 
                 XmlReader rd = CommonTools.CreateXmlReader(inputData[0], true, true, true);
@@ -775,7 +776,7 @@ namespace TechnologicalKernel.Functions
             {
                 StringBuilder setSystemGuiLabelArgsBuffer = new StringBuilder();
 
-                XmlWriter inputwriter = CommonTools.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
                 inputwriter.WriteStartElement("EnablePrivateDialogArgs");
                 inputwriter.WriteAttributeString("enabled", inputData[0]);
 

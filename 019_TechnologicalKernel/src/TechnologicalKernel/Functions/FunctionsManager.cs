@@ -12,6 +12,7 @@ using Jigfdt.Fdt100;
 using TechnologicalKernel.DtmCore;
 using TechnologicalKernel.Shared;
 using CommonTools.IO;
+using Tools.Xml;
 using System.IO;
 
 
@@ -261,7 +262,7 @@ namespace TechnologicalKernel.Functions
             bool displayScreen = false;
             //1-Gets the serviceId associated to the useOfScreen
             StringBuilder serviceArgs = new StringBuilder();
-            XmlWriter writer = CommonTools.CreateXmlWriter(true, serviceArgs);
+            XmlWriter writer = Writing.CreateXmlWriter(true, serviceArgs);
             writer.WriteStartDocument();
             writer.WriteStartElement("GetServiceIdArgs");
             writer.WriteAttributeString("functionId", functionId);
@@ -290,7 +291,7 @@ namespace TechnologicalKernel.Functions
             controSize = new Size(700, 500);
             //1-Gets the serviceId associated to the useOfScreen
             StringBuilder serviceArgs = new StringBuilder();
-            XmlWriter writer = CommonTools.CreateXmlWriter(true, serviceArgs);
+            XmlWriter writer = Writing.CreateXmlWriter(true, serviceArgs);
             writer.WriteStartDocument();
             writer.WriteStartElement("GetServiceIdArgs");
             writer.WriteAttributeString("functionId", functionId);

@@ -8,6 +8,7 @@ namespace TechnologicalKernel.Information
 
     using CommonTools.IO;
     using TechnologicalKernel.Shared;
+    using Tools.Xml;
 
     /// <summary>
     /// Proposes methods for convert formats and data into another one.
@@ -55,7 +56,7 @@ namespace TechnologicalKernel.Information
                                                                 true,
                                                                 true,
                                                                 Path.Combine(this.filesManager.DataFolderAbsolutePath, @"./data/Schemas/CommonFmk/Interface_CF_TL/InformationList.xsd"));
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter(true, outputDataBuffer);
+            XmlWriter outputWriter = Writing.CreateXmlWriter(true, outputDataBuffer);
 
             bool orderValid = inputReader.ReadToFollowing("InformationList");
 
@@ -64,12 +65,12 @@ namespace TechnologicalKernel.Information
                 throw new XmlException("Unable to find the 'InformationList' node");
             }
 
-            CommonTools.StartBuffer(outputWriter, "PropertyList", null);
+            Writing.StartBuffer(outputWriter, "PropertyList", null);
 
             // This marker entry names the list itself; ToInformationList recognises it by its name
             // and drops it, so the two conversions mirror each other.
             outputWriter.WriteStartElement("Property");
-            CommonTools.WriteMandatoryAttribute("PropertyList", "name", outputWriter);
+            Writing.WriteMandatoryAttribute("PropertyList", "name", outputWriter);
             outputWriter.WriteEndElement();
 
             ////The first one is the property list itself ...
@@ -78,12 +79,12 @@ namespace TechnologicalKernel.Information
                 outputWriter.WriteStartElement("Property");
 
                 // An Information element without an id aborts the conversion with XmlException.
-                CommonTools.CopyAnAttribute(inputReader, outputWriter, "id", "name");
+                Writing.CopyAnAttribute(inputReader, outputWriter, "id", "name");
 
                 outputWriter.WriteEndElement();
             }
             
-            CommonTools.CloseBuffer(outputWriter);
+            Writing.CloseBuffer(outputWriter);
 
             inputReader.Close();
             
@@ -140,7 +141,7 @@ namespace TechnologicalKernel.Information
                                                                 true,
                                                                 true,
                                                                 Path.Combine(this.filesManager.DataFolderAbsolutePath, @"./Schemas/Interface_FDT_DTM/ZallanexInterfaces/PropertyListSchema.xsd"));
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter(true, outputDataBuffer);
+            XmlWriter outputWriter = Writing.CreateXmlWriter(true, outputDataBuffer);
 
             bool orderValid = inputReader.ReadToFollowing("PropertyList");
 
@@ -149,7 +150,7 @@ namespace TechnologicalKernel.Information
                 throw new XmlException("Unable to find the 'PropertyList' node");
             }
 
-            CommonTools.StartBuffer(outputWriter, "InformationList", null);
+            Writing.StartBuffer(outputWriter, "InformationList", null);
 
             while (inputReader.ReadToFollowing("Property"))
             {
@@ -160,13 +161,13 @@ namespace TechnologicalKernel.Information
                     outputWriter.WriteStartElement("Information");
 
                     // A Property element without a name aborts the conversion with XmlException.
-                    CommonTools.CopyAnAttribute(inputReader, outputWriter, "name", "id");
+                    Writing.CopyAnAttribute(inputReader, outputWriter, "name", "id");
 
                     outputWriter.WriteEndElement();
                 }
             }
 
-            CommonTools.CloseBuffer(outputWriter);
+            Writing.CloseBuffer(outputWriter);
 
             inputReader.Close();
             

@@ -132,8 +132,8 @@ namespace TechnologicalKernel.Communication.Protocols
 			lReader.ReadToFollowing("RegExpr");
 			string revisionNumber = lReader.GetAttribute("match");
 
-            XmlWriter lWriter = CommonTools.CreateXmlWriter(true, sb);
-            CommonTools.StartBuffer(lWriter, FDT_ROOT_ELT, null, 
+            XmlWriter lWriter = Writing.CreateXmlWriter(true, sb);
+            Writing.StartBuffer(lWriter, FDT_ROOT_ELT, null, 
                                     dataTypeSchemaNS, identificationSchemaNS, identificationSchemaNS2);
 
             lWriter.WriteStartElement("DeviceIdentifications", "x-schema:FDTCANopenDeviceTypeIdentSchema.xml");
@@ -180,7 +180,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 			lWriter.WriteEndElement();
 
-            CommonTools.CloseBuffer(lWriter);
+            Writing.CloseBuffer(lWriter);
 
 			return sb.ToString();
 		}
@@ -242,7 +242,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			string connectionReference = fdtComResponse.GetAttribute("communicationReference");
 
 			StringBuilder sb = new StringBuilder();
-			XmlWriter outputWriter = CommonTools.CreateXmlWriter(true, sb);
+			XmlWriter outputWriter = Writing.CreateXmlWriter(true, sb);
 
 			outputWriter.WriteStartElement("CANConnectResponse");
 			outputWriter.WriteAttributeString("communicationReference", connectionReference);
@@ -350,7 +350,7 @@ namespace TechnologicalKernel.Communication.Protocols
             Writing.StartBuffer(outputWriter, "Abort", O_COCOM_SCHEMA);
 
 
-            CommonTools.CopyAnAttribute(ps3Request, outputWriter, "communicationReference", "communicationReference");
+            Writing.CopyAnAttribute(ps3Request, outputWriter, "communicationReference", "communicationReference");
             
 			outputWriter.Flush();
 			outputWriter.Close();
@@ -386,7 +386,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 			outputWriter.WriteEndElement();
             outputWriter.WriteEndElement();
-            CommonTools.CloseBuffer(outputWriter);
+            Writing.CloseBuffer(outputWriter);
 
 			return sb.ToString();
 		}
@@ -431,7 +431,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 			outputWriter.WriteEndElement();
 			
-			CommonTools.CloseBuffer(outputWriter);
+			Writing.CloseBuffer(outputWriter);
 
 			return sb.ToString();
 		}
@@ -913,9 +913,9 @@ namespace TechnologicalKernel.Communication.Protocols
 			Debug.Assert(foundNode);
 			
 			StringBuilder sb = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter(true, sb);
+            XmlWriter outputWriter = Writing.CreateXmlWriter(true, sb);
 
-            CommonTools.StartBuffer(outputWriter, "CANConnectionInfo", null);
+            Writing.StartBuffer(outputWriter, "CANConnectionInfo", null);
 			outputWriter.WriteAttributeString("protocolId", protocolId);
 
 			// canNodeID is renamed to nodeId, which reverses AppendNetworkManagement.
@@ -937,7 +937,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			}
 			outputWriter.WriteEndElement();
 
-            CommonTools.CloseBuffer(outputWriter);
+            Writing.CloseBuffer(outputWriter);
 
 			return sb.ToString();
 		}

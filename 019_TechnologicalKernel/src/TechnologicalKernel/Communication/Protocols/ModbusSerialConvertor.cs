@@ -5,6 +5,7 @@ using System.Xml;
 using System.Xml.Schema;
 using TechnologicalKernel.Communication.ExternalComponents;
 using CommonTools;
+using Tools.Xml;
 
 namespace TechnologicalKernel.Communication.Protocols
 {
@@ -99,7 +100,7 @@ namespace TechnologicalKernel.Communication.Protocols
             var buf = new StringBuilder();
             var inputReader = CommonTools.CreateXmlReader( filesManager, fromPS3DeviceIdentificationToFdt, true, true, true,
                 Path.Combine( filesManager.DataFolderAbsolutePath, "./data/Schemas/DtmFmk/Interface_DD_TL/DDTechnoInt/Services/Internal/App/GetSupportedDevicesByModbusRet.xsd" ) );
-            var outputWriter = CommonTools.CreateXmlWriter( true, buf );
+            var outputWriter = Writing.CreateXmlWriter( true, buf );
 
             // This throws below if the element is missing. The later ReadToFollowing calls are not
             // checked, so a missing VendorName, ProductCode or MajorMinorRevision lands in the
@@ -110,7 +111,7 @@ namespace TechnologicalKernel.Communication.Protocols
                 // These namespaces are declared on the root so that child elements and attributes
                 // in mbdevice and mbident serialise with their prefixes instead of redeclaring
                 // them.
-                CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_DEVICE_TYPE_IDENT_NS, dataTypeSchemaNS, mbDdeviceNS, mbIdentNS );
+                Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_DEVICE_TYPE_IDENT_NS, dataTypeSchemaNS, mbDdeviceNS, mbIdentNS );
                 outputWriter.WriteStartElement( "DeviceIdentifications", O_MBDEVICE_SCHEMA );
                 outputWriter.WriteStartElement( "DeviceIdentification", O_MBDEVICE_SCHEMA );
                 outputWriter.WriteAttributeString( "idDTMSupportLevel", O_MBIDENT_SCHEMA, "specificSupport" );
@@ -130,7 +131,7 @@ namespace TechnologicalKernel.Communication.Protocols
             else
                 throw new XmlException( "Cannot find the 'GetSupportedDevicesByModbusRet' element." );
 
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
             return buf.ToString();
         }
 
@@ -234,8 +235,8 @@ namespace TechnologicalKernel.Communication.Protocols
                 throw new XmlException( "Source must be positionned on the 'RegExpr' element." );
 
             destination.WriteStartElement( "RegExpr", O_MBIDENT_SCHEMA );
-            CommonTools.CopyAnAttributeIfExists( source, destination, "match", "match" );
-            CommonTools.CopyAnAttributeIfExists( source, destination, "nomatch", "nomatch" );
+            Writing.CopyAnAttributeIfExists( source, destination, "match", "match" );
+            Writing.CopyAnAttributeIfExists( source, destination, "nomatch", "nomatch" );
             destination.WriteEndElement();
 
         }
@@ -270,9 +271,9 @@ namespace TechnologicalKernel.Communication.Protocols
             string address = ps3ComRequest.GetAttribute( "address" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
 
-            CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
+            Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
             outputWriter.WriteStartElement( "ConnectRequest" );
             // systemTag goes into the FDT data types namespace, which the root declares with the
             // fdt prefix.
@@ -281,7 +282,7 @@ namespace TechnologicalKernel.Communication.Protocols
             outputWriter.WriteAttributeString( "slaveAddress", address );
             outputWriter.WriteEndElement();
             outputWriter.WriteEndElement();
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
 
             return buffer.ToString();
         }
@@ -296,7 +297,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
             outputWriter.WriteStartElement( "MBConnectResponse" );
             outputWriter.WriteAttributeString( "connectionId", id );
             outputWriter.WriteEndElement();
@@ -429,16 +430,16 @@ namespace TechnologicalKernel.Communication.Protocols
             System.Diagnostics.Debug.Assert( found );
 
             StringBuilder outputBuffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, outputBuffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, outputBuffer );
 
-            CommonTools.StartBuffer( outputWriter, "MBAddress", null );
+            Writing.StartBuffer( outputWriter, "MBAddress", null );
 
             outputWriter.WriteAttributeString( "protocolId", protocolId );
             // In the output, the FDT slaveAddress is renamed address, the attribute
             // AppendConnectionInfo reads back from MBAddress.
             Tools.Xml.Writing.CopyAnAttribute( fdtConnectionInfo, outputWriter, "slaveAddress", "address" );
 
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
             return outputBuffer.ToString();
         }
 
@@ -456,13 +457,13 @@ namespace TechnologicalKernel.Communication.Protocols
             string id = ps3DisconnectRequest.GetAttribute("connectionId");
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
 
-            CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
+            Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
             outputWriter.WriteStartElement( "DisconnectRequest" );
             outputWriter.WriteAttributeString( "communicationReference", id );
             outputWriter.WriteEndElement();
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
 
             return buffer.ToString();
         }
@@ -474,7 +475,7 @@ namespace TechnologicalKernel.Communication.Protocols
             string id = fdtComResponse.GetAttribute( "communicationReference" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
             outputWriter.WriteStartElement( "MBDisconnectResponse" );
             outputWriter.WriteAttributeString( "connectionId", id );
             outputWriter.WriteEndElement();
@@ -489,11 +490,11 @@ namespace TechnologicalKernel.Communication.Protocols
                 ps3Request.ReadToFollowing( "MBAbortRequest" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
-            CommonTools.StartBuffer( outputWriter, "Abort", O_MBCOM_SCHEMA );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
+            Writing.StartBuffer( outputWriter, "Abort", O_MBCOM_SCHEMA );
             // The Abort root is started without the FDT wrapper, unlike the other FDT requests.
             // connectionId becomes communicationReference.
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "connectionId", "communicationReference" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "connectionId", "communicationReference" );
             outputWriter.Flush();
             outputWriter.Close();
             return buffer.ToString();
@@ -507,21 +508,21 @@ namespace TechnologicalKernel.Communication.Protocols
                 ps3Request.ReadToFollowing( "MBReadHoldingRegistersRequest" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
 
             // Values are passed through as strings with no range or type check.
             string startAddress = ps3Request.GetAttribute( "startAddress" ); //fdt:unsignedShort
             string quantity = ps3Request.GetAttribute( "quantity" );
             string id = ps3Request.GetAttribute( "connectionId" );
 
-            CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
+            Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
             outputWriter.WriteStartElement( "ReadHoldingRegistersReq" );
             outputWriter.WriteAttributeString( "communicationReference", id );
             outputWriter.WriteAttributeString( "startAddress", startAddress );
             outputWriter.WriteAttributeString( "quantity", quantity );
             outputWriter.WriteEndElement();
 
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
 
             return buffer.ToString();
         }
@@ -535,13 +536,13 @@ namespace TechnologicalKernel.Communication.Protocols
                 fdtResponse.ReadToFollowing( "ReadHoldingRegistersRsp" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
 
             outputWriter.WriteStartElement( "MBReadHoldingRegistersResponse" );
             // The FDT communicationReference comes back as connectionId, matching the attribute
             // the internal request sent.
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "communicationReference", "connectionId" );
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "registerValues", "value" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "communicationReference", "connectionId" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "registerValues", "value" );
             outputWriter.WriteEndElement();
 
             outputWriter.Flush();
@@ -556,23 +557,23 @@ namespace TechnologicalKernel.Communication.Protocols
                 ps3request.ReadToFollowing( "MBWriteSingleRegisterRequest" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
 
-            CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
+            Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
 
             outputWriter.WriteStartElement( "WriteSingleRegisterReq" );
 
             // The write requests read communicationId, while the read and identification requests
             // read connectionId, so each internal message must use the name its converter expects.
-            CommonTools.CopyAnAttribute( ps3request, outputWriter, "communicationId", "communicationReference" );
+            Writing.CopyAnAttribute( ps3request, outputWriter, "communicationId", "communicationReference" );
 
-            CommonTools.CopyAnAttribute( ps3request, outputWriter, "address", "outputAddress" );
+            Writing.CopyAnAttribute( ps3request, outputWriter, "address", "outputAddress" );
 
-            CommonTools.CopyAnAttribute( ps3request, outputWriter, "value", "singleRegister" );
+            Writing.CopyAnAttribute( ps3request, outputWriter, "value", "singleRegister" );
 
             outputWriter.WriteEndElement();
 
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
 
             return buffer.ToString();
         }
@@ -583,11 +584,11 @@ namespace TechnologicalKernel.Communication.Protocols
                 fdtResult.ReadToFollowing( "WriteSingleRegisterRsp" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
 
             outputWriter.WriteStartElement( "MBWriteSingleRegisterResponse" );
 
-            CommonTools.CopyAnAttribute( fdtResult, outputWriter, "communicationReference", "communicationId" );
+            Writing.CopyAnAttribute( fdtResult, outputWriter, "communicationReference", "communicationId" );
 
             outputWriter.WriteEndElement();
             outputWriter.Flush();
@@ -602,19 +603,19 @@ namespace TechnologicalKernel.Communication.Protocols
                 ps3request.ReadToFollowing( "MBWriteMultipleRegistersRequest" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
 
-            CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
+            Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
             outputWriter.WriteStartElement( "WriteMultipleRegistersReq" );
 
-            CommonTools.CopyAnAttribute( ps3request, outputWriter, "communicationId", "communicationReference" );
+            Writing.CopyAnAttribute( ps3request, outputWriter, "communicationId", "communicationReference" );
 
-            CommonTools.CopyAnAttribute( ps3request, outputWriter, "startAddress", "outputAddress" );
+            Writing.CopyAnAttribute( ps3request, outputWriter, "startAddress", "outputAddress" );
 
-            CommonTools.CopyAnAttribute( ps3request, outputWriter, "value", "registerValues" );
+            Writing.CopyAnAttribute( ps3request, outputWriter, "value", "registerValues" );
 
             outputWriter.WriteEndElement();
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
 
             return buffer.ToString();
         }
@@ -625,11 +626,11 @@ namespace TechnologicalKernel.Communication.Protocols
                 fdtResult.ReadToFollowing( "WriteMultipleRegistersRsp" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
 
             outputWriter.WriteStartElement( "MBWriteMultipleRegistersResponse" );
 
-            CommonTools.CopyAnAttribute( fdtResult, outputWriter, "communicationReference", "communicationId" );
+            Writing.CopyAnAttribute( fdtResult, outputWriter, "communicationReference", "communicationId" );
 
             outputWriter.WriteEndElement();
             outputWriter.Flush();
@@ -644,16 +645,16 @@ namespace TechnologicalKernel.Communication.Protocols
                 ps3Request.ReadToFollowing( "MBReadDeviceIdentificationRequest" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
-            CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
+            Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
             outputWriter.WriteStartElement( "ReadDeviceIdentificationReq" );
 
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "connectionId", "communicationReference" );
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "readDeviceCode", "readDeviceIdCode" );
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "objectId", "objectId" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "connectionId", "communicationReference" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "readDeviceCode", "readDeviceIdCode" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "objectId", "objectId" );
 
             outputWriter.WriteEndElement();
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
             return buffer.ToString();
         }
 
@@ -663,15 +664,15 @@ namespace TechnologicalKernel.Communication.Protocols
                 fdtResponse.ReadToFollowing( "ReadDeviceIdentificationRsp" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
             outputWriter.WriteStartElement( "MBReadDeviceIdentificationResponse" );
 
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "communicationReference", "connectionId" );
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "readDeviceIdCode", "readDeviceIdCode" );
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "conformityLevel", "conformityLevel" );
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "moreFollows", "moreFollows" );
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "nextObjectId", "nextObjectId" );
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "numberOfObjects", "numberOfObjects" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "communicationReference", "connectionId" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "readDeviceIdCode", "readDeviceIdCode" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "conformityLevel", "conformityLevel" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "moreFollows", "moreFollows" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "nextObjectId", "nextObjectId" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "numberOfObjects", "numberOfObjects" );
 
             // This reads to the end of the stream, so every IdentificationObject after the
             // response element is copied, including any outside it.
@@ -681,8 +682,8 @@ namespace TechnologicalKernel.Communication.Protocols
                 if( fdtResponse.Name == "IdentificationObject" && fdtResponse.IsStartElement() )
                 {
                     outputWriter.WriteStartElement( "IdentificationObject" );
-                    CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "objectId", "objectId" );
-                    CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "objectValue", "objectValue" );
+                    Writing.CopyAnAttribute( fdtResponse, outputWriter, "objectId", "objectId" );
+                    Writing.CopyAnAttribute( fdtResponse, outputWriter, "objectValue", "objectValue" );
                     outputWriter.WriteEndElement();
                 }
             }
@@ -700,15 +701,15 @@ namespace TechnologicalKernel.Communication.Protocols
                 ps3Request.ReadToFollowing( "MBPrivateRequest" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
-            CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
+            Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
             outputWriter.WriteStartElement( "PrivateModbusReq" );
 
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "connectionId", "communicationReference" );
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "privateRequest", "privateRequest" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "connectionId", "communicationReference" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "privateRequest", "privateRequest" );
             outputWriter.WriteEndElement();
 
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
             return buffer.ToString();
         }
 
@@ -718,11 +719,11 @@ namespace TechnologicalKernel.Communication.Protocols
                 fdtResponse.ReadToFollowing( "PrivateModbusRsp" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
             outputWriter.WriteStartElement( "MBPrivateResponse" );
 
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "communicationReference", "connectionId" );
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "privateResponse", "privateResponse" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "communicationReference", "connectionId" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "privateResponse", "privateResponse" );
 
             outputWriter.WriteEndElement();
             outputWriter.Flush();
@@ -737,16 +738,16 @@ namespace TechnologicalKernel.Communication.Protocols
                 ps3Request.ReadToFollowing( "MBDiagnosticsRequest" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
-            CommonTools.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
+            Writing.StartBuffer( outputWriter, FDT_ROOT_ELT, O_MBCOM_SCHEMA, dataTypeSchemaNS, addressSchemaNS );
             outputWriter.WriteStartElement( "DiagnosticsReq" );
 
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "communicationId", "communicationReference" );
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "subFunction", "diagnosticsSubFct" );
-            CommonTools.CopyAnAttribute( ps3Request, outputWriter, "data", "diagnosticsData" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "communicationId", "communicationReference" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "subFunction", "diagnosticsSubFct" );
+            Writing.CopyAnAttribute( ps3Request, outputWriter, "data", "diagnosticsData" );
 
             outputWriter.WriteEndElement();
-            CommonTools.CloseBuffer( outputWriter );
+            Writing.CloseBuffer( outputWriter );
             return buffer.ToString();
         }
 
@@ -756,14 +757,14 @@ namespace TechnologicalKernel.Communication.Protocols
                 fdtResponse.ReadToFollowing( "DiagnosticsRsp" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
             outputWriter.WriteStartElement( "MBDiagnosticsResponse" );
 
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "communicationReference", "communicationId" );
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "diagnosticsSubFct", "subFunction" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "communicationReference", "communicationId" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "diagnosticsSubFct", "subFunction" );
             // The data attribute is optional in a diagnostics response, so it is copied only if
             // present. The other two attributes are copied unconditionally.
-            CommonTools.CopyAnAttributeIfExists( fdtResponse, outputWriter, "diagnosticsData", "data" );
+            Writing.CopyAnAttributeIfExists( fdtResponse, outputWriter, "diagnosticsData", "data" );
 
             outputWriter.WriteEndElement();
             outputWriter.Flush();
@@ -778,11 +779,11 @@ namespace TechnologicalKernel.Communication.Protocols
                 fdtResponse.ReadToFollowing( "ModbusExceptionRsp" );
 
             StringBuilder buffer = new StringBuilder();
-            XmlWriter outputWriter = CommonTools.CreateXmlWriter( true, buffer );
+            XmlWriter outputWriter = Writing.CreateXmlWriter( true, buffer );
             outputWriter.WriteStartElement( "MBErrorResponse" );
 
             // The reply carries no connection identifier, only the exception code.
-            CommonTools.CopyAnAttribute( fdtResponse, outputWriter, "modbusExceptionCode", "modbusExceptionCode" );
+            Writing.CopyAnAttribute( fdtResponse, outputWriter, "modbusExceptionCode", "modbusExceptionCode" );
 
             outputWriter.WriteEndElement();
             outputWriter.Flush();

@@ -96,7 +96,7 @@ namespace TechnologicalKernel.Communication.Protocols
 						Path.Combine(filesManager.DataFolderAbsolutePath,
 							"./data/Schemas/DtmFmk/Interface_DD_TL/DDTechnoInt/Services/Internal/App/GetSupportedDevicesByModbusRet.xsd")
 					});
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 
 			// Everything after this relies on the order VendorName, ProductCode,
 			// MajorMinorRevision. ReadToFollowing only moves forward, so a field that appears out
@@ -105,7 +105,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 			if (ok)
 			{
-				CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_DEVICE_TYPE_IDENT_NS,
+				Writing.StartBuffer(writer, FDT_ROOT_ELT, O_DEVICE_TYPE_IDENT_NS,
 					new KeyValuePair<string, string>[]
 						{ dataTypeSchemaNS, 
                             xmlSchemaOfDeviceIdentificationOfModbus, 
@@ -143,7 +143,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			{
 				throw new XmlException("Cannot find the 'GetSupportedDevicesByModbusRet' element.");
 			}
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 
 			return builder.ToString();
 		}
@@ -285,8 +285,8 @@ namespace TechnologicalKernel.Communication.Protocols
 				O_MBIDENT_SCHEMA
 				);
 			// Only match and nomatch are carried over. Any content inside RegExpr is dropped.
-			CommonTools.CopyAnAttributeIfExists(source, destination, "match", "match");
-			CommonTools.CopyAnAttributeIfExists(source, destination, "nomatch", "nomatch");
+			Writing.CopyAnAttributeIfExists(source, destination, "match", "match");
+			Writing.CopyAnAttributeIfExists(source, destination, "nomatch", "nomatch");
 			destination.WriteEndElement();
 		}
 		#endregion
@@ -346,8 +346,8 @@ namespace TechnologicalKernel.Communication.Protocols
 			Debug.Assert(tcpAddress != "");
 
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
-			CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
+			Writing.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
 				new KeyValuePair<string, string>[]
 					{
 						dataTypeSchemaNS,
@@ -367,7 +367,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			writer.WriteEndElement();
 			writer.WriteEndElement();
 
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 			return builder.ToString();
 		}
 
@@ -388,7 +388,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 			string connId = fdtComResponse.GetAttribute("communicationReference");
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 
 			writer.WriteStartElement("MBConnectResponse");
 			// The FDT communicationReference becomes the PS3 connectionId. The PS3 side sends it
@@ -421,9 +421,9 @@ namespace TechnologicalKernel.Communication.Protocols
 
 
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 
-			CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
+			Writing.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
 				new KeyValuePair<string, string>[]
 					{
 						dataTypeSchemaNS,
@@ -434,7 +434,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			writer.WriteAttributeString("communicationReference", connRef);
 			writer.WriteEndElement();
 
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 
 			return builder.ToString();
 
@@ -458,7 +458,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			string connRef = fdtComResponse.GetAttribute("communicationReference");
 
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 
 			writer.WriteStartElement("MBDisconnectResponse");
 			writer.WriteAttributeString("connectionId", connRef);
@@ -477,11 +477,11 @@ namespace TechnologicalKernel.Communication.Protocols
 				ps3Request.ReadToFollowing("MBAbortRequest");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 			// The Abort element is started as the buffer root, and the attribute is written onto
 			// it. Flush and Close end the document without CloseBuffer.
-			CommonTools.StartBuffer(writer, "Abort", O_MBCOM_SCHEMA);
-			CommonTools.CopyAnAttribute(ps3Request, writer, "connectionId", "communicationReference");
+			Writing.StartBuffer(writer, "Abort", O_MBCOM_SCHEMA);
+			Writing.CopyAnAttribute(ps3Request, writer, "connectionId", "communicationReference");
 			writer.Flush();
 			writer.Close();
 
@@ -550,13 +550,13 @@ namespace TechnologicalKernel.Communication.Protocols
 				ps3Request.ReadToFollowing("MBReadHoldingRegistersRequest");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 
 			string startAddress = ps3Request.GetAttribute("startAddress");
 			string quantity = ps3Request.GetAttribute("quantity");
 			string commRef = ps3Request.GetAttribute("connectionId");
 
-			CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
+			Writing.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
 				new KeyValuePair<string, string>[]
 					{dataTypeSchemaNS, addressSchemaNS}
 				);
@@ -567,7 +567,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			writer.WriteAttributeString("quantity", quantity);
 			writer.WriteEndElement();
 
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 			return builder.ToString();
 		}
 
@@ -583,12 +583,12 @@ namespace TechnologicalKernel.Communication.Protocols
 				fdtResponse.ReadToFollowing("ReadHoldingRegistersRsp");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 
 			writer.WriteStartElement("MBReadHoldingRegistersResponse");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "communicationReference", "connectionId");
+			Writing.CopyAnAttribute(fdtResponse, writer, "communicationReference", "connectionId");
 			// The register values pass through as one attribute string, unchanged.
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "registerValues", "value");
+			Writing.CopyAnAttribute(fdtResponse, writer, "registerValues", "value");
 			writer.WriteEndElement();
 			writer.Flush();
 			writer.Close();
@@ -607,9 +607,9 @@ namespace TechnologicalKernel.Communication.Protocols
 				ps3request.ReadToFollowing("MBWriteSingleRegisterRequest");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 
-			CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
+			Writing.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
 				new KeyValuePair<string, string>[]
 					{dataTypeSchemaNS, addressSchemaNS}
 				);
@@ -618,12 +618,12 @@ namespace TechnologicalKernel.Communication.Protocols
 			// The write requests and the diagnostics request read communicationId, while reads,
 			// identification and private requests read connectionId. The PS3 schemas fix which
 			// name each message carries.
-			CommonTools.CopyAnAttribute(ps3request, writer, "communicationId", "communicationReference");
-			CommonTools.CopyAnAttribute(ps3request, writer, "address", "outputAddress");
-			CommonTools.CopyAnAttribute(ps3request, writer, "value", "singleRegister");
+			Writing.CopyAnAttribute(ps3request, writer, "communicationId", "communicationReference");
+			Writing.CopyAnAttribute(ps3request, writer, "address", "outputAddress");
+			Writing.CopyAnAttribute(ps3request, writer, "value", "singleRegister");
 
 			writer.WriteEndElement();
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 			return builder.ToString();
 
 		}
@@ -640,9 +640,9 @@ namespace TechnologicalKernel.Communication.Protocols
 				fdtResult.ReadToFollowing("WriteSingleRegisterRsp");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 			writer.WriteStartElement("MBWriteSingleRegisterResponse");
-			CommonTools.CopyAnAttribute(fdtResult, writer, "communicationReference", "communicationId");
+			Writing.CopyAnAttribute(fdtResult, writer, "communicationReference", "communicationId");
 			writer.WriteEndElement();
 
 			writer.Flush();
@@ -663,17 +663,17 @@ namespace TechnologicalKernel.Communication.Protocols
 				ps3request.ReadToFollowing("MBWriteMultipleRegistersRequest");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
-			CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
+			Writing.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
 				new KeyValuePair<string, string>[]
 					{dataTypeSchemaNS, addressSchemaNS});
 			writer.WriteStartElement("WriteMultipleRegistersReq");
-			CommonTools.CopyAnAttribute(ps3request, writer, "communicationId", "communicationReference");
-			CommonTools.CopyAnAttribute(ps3request, writer, "startAddress", "outputAddress");
-			CommonTools.CopyAnAttribute(ps3request, writer, "value", "registerValues");
+			Writing.CopyAnAttribute(ps3request, writer, "communicationId", "communicationReference");
+			Writing.CopyAnAttribute(ps3request, writer, "startAddress", "outputAddress");
+			Writing.CopyAnAttribute(ps3request, writer, "value", "registerValues");
 			writer.WriteEndElement();
 
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 			return builder.ToString();
 
 		}
@@ -690,10 +690,10 @@ namespace TechnologicalKernel.Communication.Protocols
 				fdtResult.ReadToFollowing("WriteMultipleRegistersRsp");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 
 			writer.WriteStartElement("MBWriteMultipleRegistersResponse");
-			CommonTools.CopyAnAttribute(fdtResult, writer, "communicationReference", "communicationId");
+			Writing.CopyAnAttribute(fdtResult, writer, "communicationReference", "communicationId");
 			writer.WriteEndElement();
 
 			writer.Flush();
@@ -714,17 +714,17 @@ namespace TechnologicalKernel.Communication.Protocols
 			}
 
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
-			CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
+			Writing.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
 				new KeyValuePair<string, string>[]
 					{dataTypeSchemaNS, addressSchemaNS}
 				);
 			writer.WriteStartElement("ReadDeviceIdentificationReq");
-			CommonTools.CopyAnAttribute(ps3Request, writer, "connectionId", "communicationReference");
-			CommonTools.CopyAnAttribute(ps3Request, writer, "readDeviceCode", "readDeviceIdCode");
-			CommonTools.CopyAnAttribute(ps3Request, writer, "objectId", "objectId");
+			Writing.CopyAnAttribute(ps3Request, writer, "connectionId", "communicationReference");
+			Writing.CopyAnAttribute(ps3Request, writer, "readDeviceCode", "readDeviceIdCode");
+			Writing.CopyAnAttribute(ps3Request, writer, "objectId", "objectId");
 			writer.WriteEndElement();
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 			return builder.ToString();
 
 
@@ -743,14 +743,14 @@ namespace TechnologicalKernel.Communication.Protocols
 			}
 
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 			writer.WriteStartElement("MBReadDeviceIdentificationResponse");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "communicationReference", "connectionId");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "readDeviceIdCode", "readDeviceIdCode");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "conformityLevel", "conformityLevel");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "moreFollows", "moreFollows");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "nextObjectId", "nextObjectId");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "numberOfObjects", "numberOfObjects");
+			Writing.CopyAnAttribute(fdtResponse, writer, "communicationReference", "connectionId");
+			Writing.CopyAnAttribute(fdtResponse, writer, "readDeviceIdCode", "readDeviceIdCode");
+			Writing.CopyAnAttribute(fdtResponse, writer, "conformityLevel", "conformityLevel");
+			Writing.CopyAnAttribute(fdtResponse, writer, "moreFollows", "moreFollows");
+			Writing.CopyAnAttribute(fdtResponse, writer, "nextObjectId", "nextObjectId");
+			Writing.CopyAnAttribute(fdtResponse, writer, "numberOfObjects", "numberOfObjects");
 			// This reads through to the end of input and copies every IdentificationObject it
 			// meets. Objects after the response element are copied too.
 			while (fdtResponse.Read())
@@ -758,8 +758,8 @@ namespace TechnologicalKernel.Communication.Protocols
 				if (fdtResponse.Name == "IdentificationObject" && fdtResponse.IsStartElement())
 				{
 					writer.WriteStartElement("IdentificationObject");
-					CommonTools.CopyAnAttribute(fdtResponse, writer, "objectId", "objectId");
-					CommonTools.CopyAnAttribute(fdtResponse, writer, "objectValue", "objectValue");
+					Writing.CopyAnAttribute(fdtResponse, writer, "objectId", "objectId");
+					Writing.CopyAnAttribute(fdtResponse, writer, "objectValue", "objectValue");
 					writer.WriteEndElement();
 				}
 			}
@@ -783,17 +783,17 @@ namespace TechnologicalKernel.Communication.Protocols
 			}
 
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
-			CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
+			Writing.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
 				new KeyValuePair<string, string>[]
 					{dataTypeSchemaNS, addressSchemaNS
 					});
 			writer.WriteStartElement("PrivateModbusReq");
-			CommonTools.CopyAnAttribute(ps3Request, writer, "connectionId", "communicationReference");
-			CommonTools.CopyAnAttribute(ps3Request, writer, "privateRequest", "privateRequest");
+			Writing.CopyAnAttribute(ps3Request, writer, "connectionId", "communicationReference");
+			Writing.CopyAnAttribute(ps3Request, writer, "privateRequest", "privateRequest");
 			writer.WriteEndElement();
 
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 			return builder.ToString();
 
 
@@ -812,10 +812,10 @@ namespace TechnologicalKernel.Communication.Protocols
 			}
 
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 			writer.WriteStartElement("MBPrivateResponse");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "communicationReference", "connectionId");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "privateResponse", "privateResponse");
+			Writing.CopyAnAttribute(fdtResponse, writer, "communicationReference", "connectionId");
+			Writing.CopyAnAttribute(fdtResponse, writer, "privateResponse", "privateResponse");
 			writer.WriteEndElement();
 
 			writer.Flush();
@@ -835,17 +835,17 @@ namespace TechnologicalKernel.Communication.Protocols
 				ps3Request.ReadToFollowing("MBDiagnosticsRequest");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
-			CommonTools.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
+			Writing.StartBuffer(writer, FDT_ROOT_ELT, O_MBCOM_SCHEMA,
 				new KeyValuePair<string, string>[]
 					{dataTypeSchemaNS, addressSchemaNS}
 				);
 			writer.WriteStartElement("DiagnosticsReq");
-			CommonTools.CopyAnAttribute(ps3Request, writer, "communicationId", "communicationReference");
-			CommonTools.CopyAnAttribute(ps3Request, writer, "subFunction", "diagnosticsSubFct");
-			CommonTools.CopyAnAttribute(ps3Request, writer, "data", "diagnosticsData");
+			Writing.CopyAnAttribute(ps3Request, writer, "communicationId", "communicationReference");
+			Writing.CopyAnAttribute(ps3Request, writer, "subFunction", "diagnosticsSubFct");
+			Writing.CopyAnAttribute(ps3Request, writer, "data", "diagnosticsData");
 			writer.WriteEndElement();
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 			return builder.ToString();
 		}
 
@@ -861,13 +861,13 @@ namespace TechnologicalKernel.Communication.Protocols
 				fdtResponse.ReadToFollowing("DiagnosticsRsp");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 			writer.WriteStartElement("MBDiagnosticsResponse");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "communicationReference", "communicationId");
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "diagnosticsSubFct", "subFunction");
+			Writing.CopyAnAttribute(fdtResponse, writer, "communicationReference", "communicationId");
+			Writing.CopyAnAttribute(fdtResponse, writer, "diagnosticsSubFct", "subFunction");
 			// diagnosticsData is optional in the response. Every other attribute copied through
 			// CopyAnAttribute is required by that helper.
-			CommonTools.CopyAnAttributeIfExists(fdtResponse, writer, "diagnosticsData", "data");
+			Writing.CopyAnAttributeIfExists(fdtResponse, writer, "diagnosticsData", "data");
 			writer.WriteEndElement();
 
 			writer.Flush();
@@ -883,11 +883,11 @@ namespace TechnologicalKernel.Communication.Protocols
 				fdtResponse.ReadToFollowing("ModbusExceptionRsp");
 			}
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 			writer.WriteStartElement("MBErrorResponse");
 			// No connection id is carried over. The PS3 error response holds only the exception
 			// code.
-			CommonTools.CopyAnAttribute(fdtResponse, writer, "modbusExceptionCode", "modbusExceptionCode");
+			Writing.CopyAnAttribute(fdtResponse, writer, "modbusExceptionCode", "modbusExceptionCode");
 			writer.WriteEndElement();
 
 			writer.Flush();
@@ -951,15 +951,15 @@ namespace TechnologicalKernel.Communication.Protocols
 			Debug.Assert(ok);
 
 			StringBuilder builder = new StringBuilder();
-			XmlWriter writer = CommonTools.CreateXmlWriter(true, builder);
+			XmlWriter writer = Writing.CreateXmlWriter(true, builder);
 			// MBAddress has no namespace, and the attributes that follow map the FDT names back to
 			// ipaddress, tcpport and unitid.
-			CommonTools.StartBuffer(writer, "MBAddress", null, new KeyValuePair<string, string>[0]);
+			Writing.StartBuffer(writer, "MBAddress", null, new KeyValuePair<string, string>[0]);
 			writer.WriteAttributeString("protocolId", busCategory);
 			Writing.CopyAnAttribute(fdtConnectionInfo, writer, "tcpAddress", "ipaddress");
 			Writing.CopyAnAttribute(fdtConnectionInfo, writer, "tcpPort", "tcpport");
 			Writing.CopyAnAttribute(fdtConnectionInfo, writer, "slaveAddress", "unitid");
-			CommonTools.CloseBuffer(writer);
+			Writing.CloseBuffer(writer);
 
 			return builder.ToString();
 		}
@@ -1114,8 +1114,8 @@ namespace TechnologicalKernel.Communication.Protocols
 
 					string channelInfoTemp = "";
 					StringBuilder strBldr = new StringBuilder(channelInfoTemp);
-					XmlWriter xw = CommonTools.CreateXmlWriter(true, strBldr);
-					CommonTools.StartBuffer(xw, FDT_ROOT_ELT, "x-schema:FDTModbusChannelParameterSchema.xml",
+					XmlWriter xw = Writing.CreateXmlWriter(true, strBldr);
+					Writing.StartBuffer(xw, FDT_ROOT_ELT, "x-schema:FDTModbusChannelParameterSchema.xml",
 							new KeyValuePair<string, string>[]
 					{dataTypeSchemaNS}
 				);
@@ -1157,7 +1157,7 @@ namespace TechnologicalKernel.Communication.Protocols
 						
 						xw.WriteEndElement();
 
-					CommonTools.CloseBuffer(xw);
+					Writing.CloseBuffer(xw);
 
 					// Each entry maps the channel id to a complete FDT document describing that
 					// channel.
@@ -1166,8 +1166,8 @@ namespace TechnologicalKernel.Communication.Protocols
 
 					string basicChannelInfoTemp = "";
 					StringBuilder basicStrBldr = new StringBuilder(basicChannelInfoTemp);
-					XmlWriter basicXmlWriter = CommonTools.CreateXmlWriter(true, basicStrBldr);
-					CommonTools.StartBuffer(basicXmlWriter, FDT_ROOT_ELT, "x-schema:FDTBasicChannelParameterSchema.xml",
+					XmlWriter basicXmlWriter = Writing.CreateXmlWriter(true, basicStrBldr);
+					Writing.StartBuffer(basicXmlWriter, FDT_ROOT_ELT, "x-schema:FDTBasicChannelParameterSchema.xml",
 									new KeyValuePair<string, string>[]
 					{dataTypeSchemaNS}
 				);
@@ -1184,7 +1184,7 @@ namespace TechnologicalKernel.Communication.Protocols
 							basicXmlWriter.WriteAttributeString("id", _NS_FDT_DATATYPES_SCHEMA, id);
 						basicXmlWriter.WriteEndElement();
 
-					CommonTools.CloseBuffer(basicXmlWriter);
+					Writing.CloseBuffer(basicXmlWriter);
 					// The same id keys a reduced FDTBasicChannel document, which
 					// GetBasicChannelParameter returns.
 					basicProcessChannels.Add(id, basicStrBldr.ToString());
