@@ -1,0 +1,10 @@
+namespace KernelInterfaces.Architecture
+{
+    /// <summary>
+    /// Gives the screen provider behind an HMI.
+    /// </summary>
+    public interface IHMIEntryPoint
+    {
+        IScreenProvider GetScreenProvider();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace KernelInterfaces.Techno
+{
+    /// <summary>
+    /// Waits for the responses to requests sent by ISendUIRequestHandler.
+    /// </summary>
+    public delegate UiResponseMessage[] IWaitUIResponseHandler(object sender, IAsyncResult asyncResult);
+}

@@ -1,0 +1,9 @@
+namespace KernelInterfaces.Techno
+{
+    /// <summary>
+    /// Marks a presenter whose properties are bound to widgets.
+    /// </summary>
+    public interface IWidgetPresenter
+    {
+    }
+}

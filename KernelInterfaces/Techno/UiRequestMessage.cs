@@ -1,0 +1,30 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace KernelInterfaces.Techno
+{
+    /// <summary>
+    /// Base of every request message between the screens and the business side. It crosses that
+    /// boundary serialised, with the id of its panel.
+    /// </summary>
+    [Serializable]
+    public abstract class UiRequestMessage : ISerializable
+    {
+        public string PanelId { get; set; }
+
+        protected UiRequestMessage(string panelId)
+        {
+            PanelId = panelId;
+        }
+
+        protected UiRequestMessage(SerializationInfo info, StreamingContext context)
+        {
+            PanelId = info.GetString("PanelId");
+        }
+
+        public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            info.AddValue("PanelId", PanelId);
+        }
+    }
+}
