@@ -206,6 +206,8 @@ namespace Puzzle.Windows.Forms
                 Select(SelectionStart, 0);
             }
             base.OnKeyDown(e);
+            // A key that a handler took, such as Ctrl+Space for the list, types nothing.
+            e.SuppressKeyPress = e.Handled;
         }
 
         protected override void OnKeyUp(KeyEventArgs e)
