@@ -5,13 +5,8 @@ using System.Xml.Schema;
 using System.Collections;
 using System.Collections.Generic;
 
-using CommonTools.Plugins;
 
 using KernelInterfaces;
-using KernelInterfaces.Displayer;
-using KernelInterfaces.Communication;
-using KernelInterfaces.Plugins;
-using KernelInterfaces.Collections;
 
 using ArchitectureLayer.Architecture.Serialization;
 using ArchitectureLayer.Architecture.Shared;

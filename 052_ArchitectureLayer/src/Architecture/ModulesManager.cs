@@ -9,7 +9,6 @@ using ArchitectureLayer.Architecture.States;
 using ArchitectureLayer.Services;
 using CommonTools;
 using CommonTools.IO;
-using KernelFormation;
 
 
 namespace ArchitectureLayer.Architecture

@@ -6,7 +6,6 @@ using ArchitectureLayer.Services;
 using ArchitectureLayer.Properties;
 using KernelInterfaces.Architecture;
 using KernelInterfaces.Techno;
-using DataBaseAccess;
 using Tools;
 
 namespace ArchitectureLayer.HMI

@@ -6,6 +6,9 @@ namespace ArchitectureLayer.Informations
     public enum InformationVisibility
     {
         Private,
-        Public
+        Public,
+        // Spellings of the same two members used by callers.
+        Hidden = Private,
+        information_public = Public
     }
 }

@@ -8,6 +8,20 @@ namespace ArchitectureLayer.Services
         None,
         Warning,
         SaveAndUnload,
-        FatalError
+        FatalError,
+        // Spellings of these levels used by callers.
+        Info = None,
+        info = None,
+        logged = None,
+        DEVELOPER = None,
+        WARNING = Warning,
+        Error = Warning,
+        error = Warning,
+        CONNECTION = Warning,
+        MAJOR = SaveAndUnload,
+        CRITICAL = FatalError,
+        Critical = FatalError,
+        Fatal = FatalError,
+        fatalerror = FatalError
     }
 }

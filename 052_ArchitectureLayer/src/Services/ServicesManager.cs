@@ -12,7 +12,6 @@ using ArchitectureLayer.Architecture.States;
 using KernelInterfaces.Architecture;
 using KernelInterfaces.Techno;
 using Tools.Collection;
-using Tools.Thread;
 
 namespace ArchitectureLayer.Services
 {

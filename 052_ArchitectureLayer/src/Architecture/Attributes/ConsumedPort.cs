@@ -30,6 +30,11 @@ namespace ArchitectureLayer.Architecture.Attributes
             initializationRequired = initializationIsRequired.Equals(InitializationRequired.YES);
         }
 
+        public ConsumedPort(string publishedPortId)
+            : this(publishedPortId, InitializationRequired.NO)
+        {
+        }
+
         /// <summary>
         /// When false, the owner has to test whether the reference was bound, because no exception
         /// will be raised.

@@ -6,6 +6,11 @@ namespace ArchitectureLayer.Architecture.Attributes
     public enum InitializationRequired
     {
         YES,
-        NO
+        NO,
+        // Spellings of the same two members used by callers.
+        Yes = YES,
+        True = YES,
+        No = NO,
+        NO_INITIALIZATION = NO
     }
 }

@@ -1,0 +1,9 @@
+namespace ArchitectureLayer.Architecture.ElementsProvider
+{
+    /// <summary>
+    /// Marks what an ElementsProvider can register and hand out.
+    /// </summary>
+    public interface IAccessible
+    {
+    }
+}
