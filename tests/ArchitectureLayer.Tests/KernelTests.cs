@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using ArchitectureLayer.Services;
+using CommonTools.IO;
+using Xunit;
+
+namespace ArchitectureLayer.Tests
+{
+    public class KernelTests
+    {
+        private const string NOT_SUPPORTED = "<Error type=\"notSupported\" />";
+
+        private readonly RecordingTechnoLayer technoLayer = new RecordingTechnoLayer();
+        private readonly FilesManager filesManager = new FilesManager("ArchitectureLayer.Tests");
+
+        private Kernel Start(string kernelConfig, bool expectedStarted)
+        {
+            Kernel kernel = new Kernel();
+            string kernelConfigPath = Path.Combine(filesManager.BinFolderAbsolutePath, kernelConfig);
+            Assert.True(expectedStarted == kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", kernelConfigPath), string.Join("\n", technoLayer.Events));
+            return kernel;
+        }
+
+        private static string Count(Kernel kernel)
+        {
+            return kernel.GetServiceProvider().ExecuteInternalService("Count", "");
+        }
+
+        [Fact]
+        public void ShippedArchitectureStartsAndStops()
+        {
+            Kernel kernel = Start("kernel.config", true);
+
+            Assert.Equal("Demo", kernel.DomainId);
+            Assert.Equal(new[] { "Demo\\Languages\\1033" }, kernel.GetPS3DBSubPropertiesKeys("Languages"));
+            kernel.PrepareToRelease();
+            Assert.Null(kernel.GetServiceProvider());
+        }
+
+        [Fact]
+        public void BrickServiceRunsThroughThePortOfAnotherModule()
+        {
+            Kernel kernel = Start("data\\Test\\kernel.config", true);
+
+            Assert.Equal("1", Count(kernel));
+            Assert.Equal("2", Count(kernel));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void ServiceCallIsRefusedBeforeExchangesAreAllowed()
+        {
+            Kernel kernel = Start("data\\Test\\kernel.config", true);
+
+            Assert.Equal(new object[] { NOT_SUPPORTED }, UserBrick.ResultDuringStart);
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void TopologyLinkingPortsOfOtherTypesIsRefused()
+        {
+            Start("data\\Test\\Mismatch.kernel.config", false);
+
+            Assert.Contains(technoLayer.Events, e => e.StartsWith("KI_ErrorOccured") && e.Contains("Module (Test) invalid link : Provider/Counter ==&gt; Consumer/Other"));
+        }
+
+        [Fact]
+        public void SavedDataWrittenByTheKernelLoadsBack()
+        {
+            Kernel kernel = Start("data\\Test\\kernel.config", true);
+            Count(kernel);
+            Count(kernel);
+            string savedData = kernel.GetDataToSave();
+            kernel.PrepareToRelease();
+
+            kernel = Start("data\\Test\\kernel.config", true);
+            Assert.True(kernel.SetDataToLoad(savedData));
+            Assert.Equal("3", Count(kernel));
+            kernel.PrepareToRelease();
+        }
+    }
+}
