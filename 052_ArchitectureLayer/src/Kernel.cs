@@ -103,7 +103,10 @@ namespace ArchitectureLayer
                 {
                     statesManager.ChangeCondition(Conditions.INITIALIZATION_REQUESTED, true);
 
-                    XmlElement kernelConfig = filesManager.BuildXmlDocument(kernelConfigPath, new XmlDocument()).DocumentElement;
+                    // The kernel config stands beside the program, never in a zipped data folder.
+                    XmlDocument kernelConfigDocument = new XmlDocument();
+                    kernelConfigDocument.Load(kernelConfigPath);
+                    XmlElement kernelConfig = kernelConfigDocument.DocumentElement;
                     LoadProductDataBase(kernelConfig);
                     modulesManager.LoadModulesTopology(LoadDataDocument(kernelConfig, _STATICTOPOLOGY_ATTRIBUTE_NAME));
                     modulesManager.LoadModulesContext(LoadDataDocument(kernelConfig, _CONTEXT_ATTRIBUTE_NAME));

@@ -78,5 +78,15 @@ namespace ArchitectureLayer.Tests
             Assert.Equal("3", Count(kernel));
             kernel.PrepareToRelease();
         }
+
+        [Fact]
+        public void SavedDataOfANewerVersionIsRefused()
+        {
+            Kernel kernel = Start("data\\Test\\kernel.config", true);
+
+            Assert.False(kernel.SetDataToLoad("<SavedData name=\"Test\" version=\"9.0.0.0\" compatibiltyVersion=\"9.0.0.0\" />"));
+            Assert.Contains(technoLayer.Events, e => e.Contains("Saved data version(9.0.0.0) is bigger than generated version(1.0.0.0)"));
+            kernel.PrepareToRelease();
+        }
     }
 }
