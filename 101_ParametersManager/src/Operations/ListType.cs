@@ -11,5 +11,16 @@ namespace ParametersManager.Operations {
         }
 
         internal static readonly ListType _ListType = new ListType();
+
+        /// <summary>
+        /// This type only matches signatures; no value is ever parsed or held as it.
+        /// </summary>
+        public override bool CanParse(string value) {
+            return false;
+        }
+
+        public override Attribute InstantiateAttribute(string attributeId, bool asConstant, string initialValue) {
+            return null;
+        }
     }
 }

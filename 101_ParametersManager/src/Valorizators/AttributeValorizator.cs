@@ -3,7 +3,6 @@ using System.Diagnostics;
 namespace ParametersManager.Valorizators
 {
     using System.Collections.Generic;
-    using Exceptions;
     using Descriptors.Attributes;
     using Descriptors.DataTypes;
     using Descriptors.Properties;

@@ -7,7 +7,6 @@ using ParametersManager.Descriptors.Model;
 
 namespace ParametersManager.Valorizators
 {
-    using Exceptions;
     using System.Collections.Generic;
     using Valorizations.Configurations;
     using Valorizations.Parameters;

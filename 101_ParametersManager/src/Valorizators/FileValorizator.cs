@@ -6,8 +6,6 @@ using ParametersManager.Valorizations.Files;
 
 namespace ParametersManager.Valorizators
 {
-    using Exceptions;
-    using Descriptors.Loaders.Common;
 
     /// <summary>
     /// Builds a file from its descriptor; unlike the other set valorizators, it always creates a

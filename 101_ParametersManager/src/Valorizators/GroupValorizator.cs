@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace ParametersManager.Valorizators
 {
-    using Exceptions;
     using Descriptors.Groups;
     using Descriptors.DataTypes;
     using Descriptors.Parameters;

@@ -14,7 +14,6 @@ namespace ParametersManager.Valorizators
     using Valorizations.Model;
     using Configuration = Valorizations.Configurations.Configuration;
     using Group = Valorizations.Groups.Group;
-	using Exceptions;
 	
     /**
      * Valorizes the PM Model

@@ -9,7 +9,6 @@ using ParametersManager.Valorizations.Parameters;
 
 namespace ParametersManager.Valorizators
 {
-    using Exceptions;
 
     internal sealed partial class ParameterAttributeDatasGetter : IParameterSetDatasGetter, IAttributeDatasGetter
     {

@@ -2,21 +2,13 @@
 
 using System.Collections.Generic;
 
-using Public.Base.Exceptions;
-using Public.Base.Extensions;
-using Public.Base.XmlAttribute;
-using Public.Base.XmlFileHandle;
 
-using ParametersManager.Base.Enumerations;
-using ParametersManager.Base.ErrorDescriptions;
-using ParametersManager.Base.Extensions;
 using ParametersManager.Descriptors.Loaders;
 using ParametersManager.Descriptors.Properties;
 using ParametersManager.Valorizations;
 
 #region SecurityControl
 
-using Public.Base.Security;
 
 #endregion
 

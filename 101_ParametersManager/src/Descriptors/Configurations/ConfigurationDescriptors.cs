@@ -25,7 +25,7 @@ namespace ParametersManager.Descriptors.Configurations
         /// <summary>
         /// Class used to check only root configuration descriptors.
         /// </summary>
-        private class RootConfigurationValidator : IDescriptorValidator
+        private class RootConfigurationValidator : IDescriptorValidator<IConfigurationDescriptor>
         {
             /// <summary>
             /// Indicate whether the configuration descriptor specified is valid or not.

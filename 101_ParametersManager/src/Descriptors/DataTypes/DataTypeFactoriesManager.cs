@@ -6,7 +6,6 @@ namespace ParametersManager.Descriptors.DataTypes
 	using System.Collections.Generic;
 	using System.IO;
 	using System.Reflection;
-	using Tools.ExtensionMethods;
 
 	#endregion
 

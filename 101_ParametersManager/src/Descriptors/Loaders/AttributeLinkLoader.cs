@@ -2,17 +2,11 @@
 
 using System.Xml;
 
-using Public.Base.Exceptions;
-using Public.Base.XmlAttribute;
-using Public.Base.XmlFileHandle;
 
-using ParametersManager.Base.Extensions;
 using ParametersManager.Descriptors.Attributes;
-using ParametersManager.Exceptions;
            
 #region SecurityControl
 
-using Public.Base.Security;
 
 #endregion
 

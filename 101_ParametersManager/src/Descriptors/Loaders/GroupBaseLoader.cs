@@ -281,7 +281,7 @@ namespace ParametersManager.Descriptors.Loaders
 												// Example: owner "A" and model "M" give "MDL#M" and
 												// "A|MDL#M"; a path "A|MDL#M.p1" becomes "p1" after
 												// removal and the leading separator is dropped.
-												var architectureModelId = parameterManagerOwnerArchitectureOwnerId + Tools.DotNetHelper.Constants.CharacterConstants._CHARACTER_VERTICAL_LINE + internalModelId;
+												var architectureModelId = parameterManagerOwnerArchitectureOwnerId + global::Tools.DotNetHelper.Constants.CharacterConstants._CHARACTER_VERTICAL_LINE + internalModelId;
 
 												if (path.StartsWith(architectureModelId)
 													|| path.StartsWith(internalModelId))

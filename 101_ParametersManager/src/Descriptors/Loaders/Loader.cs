@@ -10,7 +10,6 @@ using ParametersManager.Descriptors.Groups;
 using ParametersManager.Descriptors.Model;
 using ParametersManager.Descriptors.Parameters;
 
-using Tools.DotNetHelper.Constants;
 
 namespace ParametersManager.Descriptors.Loaders
 {

@@ -120,14 +120,14 @@ namespace ParametersManager.Descriptors.Loaders
 
 									// List and circular queue types come from a shared factory
 									// that builds the type from the given name.
-									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListInt16TypeConstants._Name);
-									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListInt32TypeConstants._Name);
-									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListUInt16TypeConstants._Name);
-									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListUInt32TypeConstants._Name);
-									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListStringTypeConstants._Name);
+									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListOfInt16TypeConstants._ListTypeId);
+									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListOfInt32TypeConstants._ListTypeId);
+									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListOfUInt16TypeConstants._ListTypeId);
+									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListOfUInt32TypeConstants._ListTypeId);
+									AddListDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, ListOfStringsTypeConstants._ListTypeId);
 
-									AddCircularQueueDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, CircularQueueDoubleTypeConstants._Name);
-									AddCircularQueueDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, CircularQueuePairDoubleTypeConstants._Name);
+									AddCircularQueueDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, CircularQueueOfDoubleTypeConstants._CircularQueueTypeId);
+									AddCircularQueueDataTypeToModelDescriptor(modelDescriptor, dataTypeFactories, CircularQueueOfPairDoubleTypeConstants._CircularQueueTypeId);
 								}
 							}
 						}
@@ -170,12 +170,12 @@ namespace ParametersManager.Descriptors.Loaders
 
 		private void AddListDataTypeToModelDescriptor(ModelDescriptor modelDescriptor, DataTypeFactoriesManager dataTypeFactories, string dataType)
 		{
-			modelDescriptor.AddDataType(dataTypeFactories[ListDataTypeFactory._DATATYPE_FACTORY_NAME].InstantiateDataType(dataType));
+			modelDescriptor.AddDataType(dataTypeFactories[ListTypeFactoryConstants._ListType].InstantiateDataType(dataType));
 		}
 
 		private void AddCircularQueueDataTypeToModelDescriptor(ModelDescriptor modelDescriptor, DataTypeFactoriesManager dataTypeFactories, string dataType)
 		{
-			modelDescriptor.AddDataType(dataTypeFactories[DataTypeFactoriesManager._CIRCULARQUEUE_TYPE_NAME].InstantiateDataType(dataType));
+			modelDescriptor.AddDataType(dataTypeFactories[CircularQueueTypeFactoryConstants._CircularQueueType].InstantiateDataType(dataType));
 		}
 
 		/// <summary>

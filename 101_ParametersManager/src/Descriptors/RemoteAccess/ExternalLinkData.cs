@@ -4,22 +4,12 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 
-using Public.Base.Exceptions;
-using Public.Base.Database;
-using Public.Base.Errors;
 
-using ParametersManager.Base.Extensions;
-using ParametersManager.Base.ErrorDescriptions;
 using ParametersManager.Valorizations;
 
-using ParametersManager.Database.Adapters;
-using ParametersManager.Database.Schema;
-using ParametersManager.Database.Tables;
-using ParametersManager.ErrorDescriptions;
 
 #region SecurityControl
 
-using Public.Base.Security;
 
 #endregion
 

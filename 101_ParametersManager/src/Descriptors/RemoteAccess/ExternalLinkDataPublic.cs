@@ -1,21 +1,12 @@
 #region Using Directives
 
 
-using Public.Base.Exceptions;
-using Public.Base.Errors;
 
-using ParametersManager.Base.Extensions;
-using ParametersManager.Base.ErrorDescriptions;
 using ParametersManager.Valorizations;
 
-using ParametersManager.Database.Adapters;
-using ParametersManager.Database.Schema;
-using ParametersManager.Database.Tables;
-using ParametersManager.ErrorDescriptions;
 
 #region SecurityControl
 
-using Public.Base.Security;
 
 #endregion
 

@@ -5,7 +5,6 @@ namespace ParametersManager.Valorizations.Attributes
     using ParametersManager.Descriptors.DataTypes;
     using ParametersManager.Descriptors.Properties;
     using ParametersManager.Valorizations.Attributes.Ranges;
-    using ParametersManager.Valorizations.CustomExceptions;
     using ParametersManager.Valorizations.RemoteAccess;
 
     #region Attribute Class

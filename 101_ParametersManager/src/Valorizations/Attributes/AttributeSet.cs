@@ -4,7 +4,6 @@ namespace ParametersManager.Valorizations.Attributes
     using System.Collections.Generic;
     using System.IO;
     using ParametersManager.Descriptors.Attributes;
-    using ParametersManager.Valorizations.CustomExceptions;
 
 
     #region Attribut Set Class

@@ -7,8 +7,6 @@ using ParametersManager.Valorizations.Configurations;
 using Tools;
 using ParametersManager.Descriptors.RemoteAccess;
 using ParametersManager.Valorizations.Groups;
-using ParametersManager.Descriptors.CodedInFiles;
-using ParametersManager.Valorizations.ProgVersions;
 using ParametersManager.Valorizations.Parameters;
 
 namespace ParametersManager.Valorizations.Attributes

@@ -4,7 +4,6 @@ namespace ParametersManager.Valorizations.Attributes
 {
     using System;
     using ParametersManager.Descriptors.DataTypes;
-    using ParametersManager.Valorizations.CustomExceptions;
 
 
 

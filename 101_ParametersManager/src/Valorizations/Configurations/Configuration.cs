@@ -252,7 +252,7 @@ namespace ParametersManager.Valorizations.Configurations
         public override string UpdatePathes()
         {
             // Requires Parent to be set, otherwise this throws.
-            return ElementPath._CreatePath(Parent.Path, new string[] { "CFG", Id });
+            return ElementPath._CreatePath(Parent.Path, "CFG", Id);
         }
         #endregion
 

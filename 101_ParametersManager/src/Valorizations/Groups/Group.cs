@@ -359,7 +359,7 @@ namespace ParametersManager.Valorizations.Groups
         {
             // Parent must already be set, otherwise this throws; a root group therefore relies on
             // its path being set some other way.
-            return ElementPath._CreatePath(Parent.Path, new string[] { "GRP", Id });
+            return ElementPath._CreatePath(Parent.Path, "GRP", Id);
         }
         #endregion
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using ParametersManager.Common;
 using ParametersManager.Descriptors.DataTypes;
 using ParametersManager.Descriptors.Model;
 
@@ -18,7 +17,7 @@ namespace ParametersManager.Valorizations.Model
     /// <summary>
     /// Effecter la classe Model
     /// </summary>
-    internal sealed class Model : Element.Element, IModel, Descriptors.IPersistent
+    internal sealed class Model : Element, IModel, Descriptors.IPersistent
     {
         #region Variables
 

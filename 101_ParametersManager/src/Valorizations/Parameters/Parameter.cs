@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ParametersManager.Common;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 

@@ -5,7 +5,6 @@ using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Parameters;
 using ParametersManager.Valorizations.Configurations;
-using ParametersManager.Valorizations.Contexts;
 
 namespace ParametersManager.Valorizations.Serializers
 {

@@ -3,7 +3,6 @@ using System.Xml;
 
 using ParametersManager.Architecture;
 using ParametersManager.Descriptors.Model;
-using ParametersManager.Factories;
 
 namespace ParametersManager.Valorizations.Serializers
 {

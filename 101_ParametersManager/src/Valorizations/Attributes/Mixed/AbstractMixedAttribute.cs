@@ -4,7 +4,6 @@ using ParametersManager.Descriptors.DataTypes.Mixed;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Descriptors.DataTypes;
 using ParametersManager.Valorizations.Attributes.Enum;
-using ParametersManager.ProgrammingInterface;
 
 namespace ParametersManager.Valorizations.Attributes.Mixed
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ParametersManager.Descriptors.DataTypes;
-using ParametersManager.Descriptors.DataTypes.Enum;
-using FilesManager;
 using System.Diagnostics;
 using ParametersManager.Valorizations.Attributes.Enum;
 

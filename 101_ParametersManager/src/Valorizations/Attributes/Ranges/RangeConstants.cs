@@ -1,7 +1,5 @@
 using System;
 using ParametersManager.Descriptors.DataTypes;
-using ParametersManager.Descriptors.DataTypes.Enum;
-using FilesManager;
 using ParametersManager.Valorizations.Attributes.Enum;
 
 namespace ParametersManager.Valorizations.Attributes.Ranges

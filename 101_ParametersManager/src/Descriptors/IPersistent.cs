@@ -1,0 +1,10 @@
+namespace ParametersManager.Descriptors
+{
+	/// <summary>
+	/// An element whose data is saved.
+	/// </summary>
+	public interface IPersistent
+	{
+		bool IsPersistent { get; }
+	}
+}

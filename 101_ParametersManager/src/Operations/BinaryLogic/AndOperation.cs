@@ -1,0 +1,25 @@
+using ParametersManager.Descriptors.DataTypes;
+using ParametersManager.Valorizations.Attributes;
+
+namespace ParametersManager.Operations.BinaryLogic
+{
+	/// <summary>
+	/// "And" of two boolean attributes, giving a constant boolean attribute.
+	/// </summary>
+	sealed class AndOperation : Operation
+	{
+		internal const string _Name = "And";
+
+		public AndOperation()
+			: base(new OperationSignatureBase[] { new OperationSignatureBase<AndOperation>(BooleanTypeFactory._BooleanType, _Name, BooleanTypeFactory._BooleanType, BooleanTypeFactory._BooleanType) })
+		{
+		}
+
+		public override IAttribute Execute(params IAttribute[] operands)
+		{
+			if ((operands.Length != TwoArguments) || (operands[FirstArrayElement] == null) || (operands[SecundArrayElement] == null)) throw new OperandsNotValidException();
+			bool result = operands[0].AsBoolean() && operands[1].AsBoolean();
+			return BooleanTypeFactory._BooleanType.InstantiateAttribute(_Name + OperationResultSeparator + result, true, result.ToString());
+		}
+	}
+}

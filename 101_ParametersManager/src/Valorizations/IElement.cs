@@ -1,0 +1,21 @@
+namespace ParametersManager.Valorizations
+{
+	/// <summary>
+	/// A node of a valorized model: the model, its configurations, groups, parameters and
+	/// attributes, each found by a path of "TYPE#id" nodes.
+	/// </summary>
+	public interface IElement
+	{
+		string Id { get; }
+
+		string Path { get; }
+
+		string PMId { get; }
+
+		IElement Parent { get; set; }
+
+		bool IsRootUpdated { get; set; }
+
+		IElement GetChild(string childPath);
+	}
+}

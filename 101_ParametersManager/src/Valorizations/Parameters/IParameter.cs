@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using ParametersManager.Valorizations.Attributes;
+
+namespace ParametersManager.Valorizations.Parameters
+{
+	/// <summary>
+	/// A parameter of a configuration: a set of attributes.
+	/// </summary>
+	public interface IParameter : IElement
+	{
+		string TemplateId { get; }
+
+		bool Persisted { get; }
+
+		bool IsModifiedFromDefault { get; set; }
+
+		Dictionary<string, IExtendedAttribute> GetAttributes();
+
+		IExtendedAttribute GetAttribute(string attributeId);
+	}
+}
