@@ -104,7 +104,7 @@ namespace DependenciesEngine
 			string isolatedStorageFile = null;
 			try
 			{
-				const String DEPENDENCIES_SCHEMA_PATH = @".\data\schemas\CommonFmk\CommonDomain\DependenciesEngine\Dependencies.xsd";
+				const String DEPENDENCIES_SCHEMA_PATH = @".\data\Schemas\CommonFmk\CommonDomain\DependenciesEngine\Dependencies.xsd";
 
 				string schemaPath = dependencyBrick.Kernel.GetFullAbsoluteDataPath(null, DEPENDENCIES_SCHEMA_PATH);
 				string errorMessage = string.Format("Model file {0} is not valid against the schema {1}", dependenciesFilePath, schemaPath);

@@ -19,7 +19,7 @@ namespace DependenciesEngine.Loading
     {
         #region Constants
 
-        private const string DEPENDENCIES_SCHEMA_PATH = @".\data\schemas\CommonFmk\CommonDomain\DependenciesEngine\Dependencies.xsd";
+        private const string DEPENDENCIES_SCHEMA_PATH = @".\data\Schemas\CommonFmk\CommonDomain\DependenciesEngine\Dependencies.xsd";
 
         private const string XML_PATTERN_REF_ATTRIBUTE = "ref";
         private const string XML_CONSTANT_ELT = "Constant";

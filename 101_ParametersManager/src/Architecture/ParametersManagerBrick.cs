@@ -14,6 +14,7 @@ using ParametersManager.Descriptors.File;
 using ParametersManager.Descriptors.Loaders;
 using ParametersManager.Descriptors.Model;
 using ParametersManager.Operations;
+using ParametersManager.Services;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
@@ -87,6 +88,8 @@ namespace ParametersManager.Architecture
         protected string encoderConfigFile = null;
         [ProvidedPort(_PARAMETERS_MANAGER_PORT_NAME)]
         public IParametersManagerPort parameterManagerPort;
+        [ProvidedService]
+        private ParametersManagerServices parametersManagerServices = null;
         protected bool remoteMode;
         protected List<string> savedDataSchemas = new List<string>();
         protected IList<string> supportedDataTypes = new List<string>();
@@ -159,6 +162,7 @@ namespace ParametersManager.Architecture
             }
 
             parameterManagerPort = new ParametersManagerPort(this, this);
+            parametersManagerServices = new ParametersManagerServices(this);
         }
 
         protected virtual bool DocumentIsValid(XmlDocument xmlDocument, List<String> schemas)
@@ -250,6 +254,9 @@ namespace ParametersManager.Architecture
             {
                 ValorizeModelDescriptor(md);
             }
+            // The port's supported types are those of the models loaded here, before PostInitializing
+            // may release their descriptors.
+            UpdateDataTypesList();
 
             // Saved data buffered by LoadingData is applied only now, after the models exist, so
             // data can be matched to valorized models.

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.IO;
+using ArchitectureLayer;
+using CommonTools.IO;
+using DependenciesEngine;
+using KernelInterfaces.Techno;
+using ParametersManager.Architecture;
+using ParametersManager.Services;
+using ParametersManager.Valorizations.Attributes;
+using Xunit;
+
+namespace ParametersManager.Tests
+{
+    /// <summary>
+    /// Starts the architecture of data\PMTest: one module holding the parameters manager brick,
+    /// with the example model of its context, and the dependencies engine brick.
+    /// </summary>
+    public class ParametersManagerTests
+    {
+        private const string SPEED = "MDL#Example|CFG#Main|PRM#Speed|ATB#Value";
+        private const string CONTROL = "MDL#Example|CFG#Main|PRM#Control|ATB#Value";
+
+        private readonly TechnoLayer technoLayer = new TechnoLayer();
+        private readonly Kernel kernel = new Kernel();
+        private readonly IParametersManagerPort port;
+
+        public ParametersManagerTests()
+        {
+            FilesManager filesManager = new FilesManager("ParametersManager.Tests");
+            string kernelConfig = Path.Combine(filesManager.BinFolderAbsolutePath, "data\\PMTest\\kernel.config");
+            Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", kernelConfig), string.Join("\n", technoLayer.Events));
+            port = kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort;
+        }
+
+        private string Value(string path)
+        {
+            return port.GetAttribute(path).AsString();
+        }
+
+        [Fact]
+        public void ModelLoadsAndItsValuesAreReadAndWrittenThroughThePort()
+        {
+            Assert.Equal("Example", Assert.Single(port.GetModels()).Id);
+            Assert.Equal("1500", Value(SPEED));
+            Assert.Equal("rpm", ((IExtendedAttribute)port.GetAttribute(SPEED)).GetProperty("Unit").AsString());
+
+            Assert.True(port.GetAttribute(SPEED).ChangeFromString(null, "2000"));
+            Assert.Equal("2000", Value(SPEED));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void ServiceWritesAndShowsTheDisplayedValue()
+        {
+            IAttribute control = port.GetAttribute(CONTROL);
+            object[] written = kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.WriteEditModeValueToAttribute, control, "Automatic");
+            object[] shown = kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.GetDisplayModeValueOfAttribute, control);
+
+            Assert.Equal(new object[] { true }, written);
+            Assert.Equal("Auto", control.AsString());
+            Assert.Equal(new object[] { "Automatic" }, shown);
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void ValueOutOfItsRangeIsRefused()
+        {
+            Assert.False(port.GetAttribute(SPEED).ChangeFromString(null, "3001"));
+            Assert.False(port.GetAttribute(CONTROL).ChangeFromString(null, "Off"));
+            Assert.Equal("1500", Value(SPEED));
+            Assert.Equal("Manual", Value(CONTROL));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void SavedDataLoadsBackZippedAndPlain()
+        {
+            port.GetAttribute(SPEED).ChangeFromString(null, "2500");
+            string zipped = "<ParametersManagerData>" + port.SaveModelData("Example") + "</ParametersManagerData>";
+            string savedArchitecture = kernel.GetDataToSave();
+            port.GetAttribute(SPEED).ChangeFromString(null, "100");
+
+            port.LoadModelFromResource(null, zipped);
+            Assert.Equal("2500", Value(SPEED));
+
+            port.LoadModelFromResource(null, "<ParametersManagerData><ModelData modelId=\"Example\"><Config setId=\"Main\"><Par setId=\"Speed\"><Att valueId=\"Value\" value=\"2200\" /></Par></Config></ModelData></ParametersManagerData>");
+            Assert.Equal("2200", Value(SPEED));
+
+            Assert.True(kernel.SetDataToLoad(savedArchitecture));
+            Assert.Equal("2500", Value(SPEED));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void DependencyRuleFiresWhenTheWatchedAttributeChanges()
+        {
+            IDependenciesEngine engine = kernel.ElementsProvider.GetElements<DependencyEngineBrick>()[0].dependenciesEngine;
+            engine.RegisterAttributeProvider(port);
+            engine.LoadDependencies(port.PMId, kernel.GetFullAbsoluteDataPath(null, "data\\DependenciesEngine\\Example.Dependencies.xml"), true, null);
+            Assert.True(technoLayer.Events.Count == 0, string.Join("\n", technoLayer.Events));
+            Assert.Equal("0", Value("MDL#Example|CFG#Main|PRM#Limit|ATB#Value"));
+
+            port.GetAttribute("MDL#Example|CFG#Main|PRM#Running|ATB#Enabled").ChangeFromString(null, "True");
+
+            Assert.Equal("1500", Value("MDL#Example|CFG#Main|PRM#Limit|ATB#Value"));
+            Assert.Equal("Auto", Value(CONTROL));
+            kernel.PrepareToRelease();
+        }
+    }
+
+    /// <summary>
+    /// Techno layer that keeps the events the kernel sends it.
+    /// </summary>
+    public class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
+    {
+        public readonly List<string> Events = new List<string>();
+
+        public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
+        public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
+        public string GetDtmID() { return "Dtm"; }
+        public string GetRemoteInformation(string domainId, string infoId) { return null; }
+        public string GetRemoteInformationList(string domainId) { return null; }
+        public void NotifyInformationChanged(string infoId, string newValue) { }
+        public void NotifyInformationListChanged(string newValue) { }
+        public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+        public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+    }
+}
