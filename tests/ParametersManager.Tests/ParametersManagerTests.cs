@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using ArchitectureLayer;
 using CommonTools.IO;
 using DependenciesEngine;
 using KernelInterfaces.Techno;
+using ModelViewerControl.Dialog;
 using ParametersManager.Architecture;
 using ParametersManager.Services;
 using ParametersManager.Valorizations.Attributes;
@@ -88,6 +91,26 @@ namespace ParametersManager.Tests
 
             Assert.True(kernel.SetDataToLoad(savedArchitecture));
             Assert.Equal("2500", Value(SPEED));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void ModelViewerShowsTheConfigurationsAndTheirAttributes()
+        {
+            ModelViewerControl.ModelViewerControl viewer = new ModelViewerControl.ModelViewerControl();
+            SplitContainer split = (SplitContainer)viewer.Controls[0];
+            TreeView tree = (TreeView)split.Panel1.Controls[0];
+            viewer.CreateControl();
+            viewer.Initialize(null);
+
+            viewer.LoadAllPM(new List<IParametersManagerPort> { port });
+            Assert.Equal(port.PMId + " : Example", Assert.Single(tree.Nodes.Cast<TreeNode>()).Text);
+            tree.SelectedNode = tree.Nodes[0].Nodes[0];
+
+            Assert.Equal("Config : Main", tree.SelectedNode.Text);
+            Assert.Equal(5, ((AttributesList)split.Panel2.Controls[0]).Grid.RowCount);
+            viewer.ReleaseAllPM();
+            Assert.Equal(0, tree.Nodes.Count);
             kernel.PrepareToRelease();
         }
 
