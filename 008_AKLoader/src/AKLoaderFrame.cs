@@ -493,6 +493,10 @@ namespace AKLoader
                 // releases succeed, and true when no screen page is open.
                 result &= tabPage.Release();
             }
+
+            // The released screen pages go, and the log pages come back.
+            tabControl1.TabPages.Clear();
+            tabControl1.TabPages.AddRange(new TabPage[] { informationsPage, errorLogPage, servicesPage, eventLogPage });
            
             return result;
         }

@@ -1,0 +1,60 @@
+using System;
+using System.Security;
+using System.Windows.Forms;
+using AKLoader.Src;
+using KernelInterfaces.Architecture;
+
+namespace AKLoader
+{
+	public partial class AKLoaderFrame
+	{
+		private const string HMI_MANAGER_TYPE = "HMIManager.Manager.HMIManager, HMIManager";
+
+		private object hmiMessenger;
+
+		/// <summary>
+		/// Launch the HMI: show the screen of a function in a new tab
+		/// </summary>
+		/// <param name="sender">The object that triggered the event</param>
+		/// <param name="e">Event parameters</param>
+		protected virtual void startHMI_Click(object sender, System.EventArgs e)
+		{
+			try
+			{
+				// The screens reach the business side through the UI messenger of the running
+				// architecture, answered as [true, messenger]; a new architecture gets a new HMI manager.
+				object[] uiMessenger = akLoaderTL.ExecuteInternalService("GetUIMessenger");
+				if (uiMessenger.Length < 2)
+				{
+					this.LogMessage("Error", "No UI messenger : GetUIMessenger returned " + string.Join(" ", uiMessenger));
+					return;
+				}
+				if (uiMessenger[1] != hmiMessenger)
+				{
+					iHmiManager = (IPanelLoader)Activator.CreateInstance(Type.GetType(HMI_MANAGER_TYPE, true), uiMessenger[1]);
+					hmiMessenger = uiMessenger[1];
+				}
+
+				InputBoxResult functionId = InputBox.Show("Put here the id of the function to display :", "Launch HMI");
+				if (functionId.ReturnCode != DialogResult.OK)
+					return;
+
+				IScreen screen = iHmiManager.RetreiveUseOfScreen(@"<FDTFunctionCall xmlns:fc=""x-schema:DTMFunctionsSchema.xml"" fc:functionId="""
+					+ SecurityElement.Escape(functionId.Text) + @"""/>");
+				if (screen == null)
+				{
+					this.LogMessage("Error", "No screen for the function " + functionId.Text);
+					return;
+				}
+
+				ScreenTabPage tabPage = new ScreenTabPage(this, screen, functionId.Text);
+				tabControl1.TabPages.Add(tabPage);
+				tabControl1.SelectTab(tabPage);
+			}
+			catch (Exception ex)
+			{
+				this.LogMessage("Error", ex.Message);
+			}
+		}
+	}
+}

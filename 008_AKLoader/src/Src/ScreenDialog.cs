@@ -1,0 +1,48 @@
+using System.Windows.Forms;
+using KernelInterfaces.Architecture;
+using KernelInterfaces.Techno;
+
+namespace AKLoader.Src
+{
+	/// <summary>
+	/// Modal window that shows a screen of the architecture
+	/// </summary>
+	public class ScreenDialog : Form, IScreenContainer
+	{
+		private readonly IScreen screen;
+		private bool released;
+
+		public ScreenDialog(IScreen screen)
+		{
+			this.screen = screen;
+			Control control = (Control)screen;
+			this.ClientSize = control.Size;
+			control.Dock = DockStyle.Fill;
+			this.Controls.Add(control);
+			screen.Display(this, null);
+		}
+
+		/// <summary>
+		/// A screen that is still busy keeps the window open; it says OnReadyToRelease once done
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			if (!released)
+				released = screen.Releasing();
+			e.Cancel = !released;
+			base.OnFormClosing(e);
+		}
+
+		public void OnReadyToRelease()
+		{
+			released = true;
+			this.Close();
+		}
+
+		public bool RequestToReleaseScreen()
+		{
+			this.Close();
+			return released;
+		}
+	}
+}
