@@ -14,7 +14,7 @@ namespace AKLoader.Src
 			textBox.AcceptsReturn = true;
 			textBox.ScrollBars = ScrollBars.Both;
 			textBox.Height = 150;
-			return InputForm.ShowDialog(title, prompt, textBox);
+			return InputForm.Ask(title, prompt, textBox);
 		}
 	}
 }

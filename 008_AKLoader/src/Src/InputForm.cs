@@ -18,10 +18,10 @@ namespace AKLoader.Src
 			comboBox.Items.AddRange(list.ToArray());
 			if (comboBox.Items.Count > 0)
 				comboBox.SelectedIndex = 0;
-			return ShowDialog(title, null, comboBox);
+			return Ask(title, null, comboBox);
 		}
 
-		internal static InputBoxResult ShowDialog(string title, string prompt, Control input)
+		internal static InputBoxResult Ask(string title, string prompt, Control input)
 		{
 			using (InputForm form = new InputForm())
 			{
