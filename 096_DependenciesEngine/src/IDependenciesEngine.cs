@@ -18,24 +18,10 @@ namespace DependenciesEngine
 
 		void LoadDependenciesFile(string dependenciesPath, bool enable);
 
-		void LoadDependenciesFile(string dependenciesPath, bool enable, string groupId);
-
-		void EnableDependencies(string groupName);
-
-		void DisableDependencies(string groupName);
-
-		void Pause();
-
-		void Resume();
-
 		void RegisterAttributeProvider(IParametersManagerPort attributesProvider);
 
 		void UnregisterAttributeProvider(IParametersManagerPort attributesProvider);
 
-		bool GroupExists(string groupName);
-
 		void UnloadDependenciesFromGroup(string groupName);
-
-		void UnloadAllDependencies();
 	}
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ArchitectureLayer.Architecture;
-using ParametersManager.Descriptors.Model;
 using ParametersManager.Operations;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
@@ -26,17 +25,11 @@ namespace ParametersManager.Architecture
 
 		event ModelLoadedHandler ModelLoaded;
 
-		event ParametersManagerReleasingHandler ParametersManagerReleasing;
-
 		IAttribute GetAttribute(string fullPath);
 
 		IAttribute BuildConstantAttribute(string value, string typeId);
 
 		IOperation GetOperation(OperationSignature operationSignature);
-
-		IList<IModelDescriptor> GetModelDescriptors();
-
-		IModelDescriptor GetModelDescriptor(string modelId);
 
 		IList<IModel> GetModels();
 

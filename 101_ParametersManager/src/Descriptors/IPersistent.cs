@@ -5,6 +5,5 @@ namespace ParametersManager.Descriptors
 	/// </summary>
 	public interface IPersistent
 	{
-		bool IsPersistent { get; }
 	}
 }

@@ -12,9 +12,9 @@ namespace ParametersManager.Valorizations
 
 		string PMId { get; }
 
-		IElement Parent { get; set; }
+		IElement Parent { get; }
 
-		bool IsRootUpdated { get; set; }
+		bool IsRootUpdated { get; }
 
 		IElement GetChild(string childPath);
 	}

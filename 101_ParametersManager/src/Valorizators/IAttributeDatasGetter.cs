@@ -1,4 +1,3 @@
-using ParametersManager.Descriptors.DataTypes;
 using ParametersManager.Descriptors.RemoteAccess;
 
 namespace ParametersManager.Valorizators
@@ -11,8 +10,6 @@ namespace ParametersManager.Valorizators
 		string GetAttributeDefaultValue(string attributeId);
 
 		string GetAttributeRange(string attributeId);
-
-		IDataType GetDataType(string attributeId);
 
 		ExternalLinkData GetExternalLinkData(string attributeId);
 

@@ -4,7 +4,6 @@ using ParametersManager.Descriptors.Configurations;
 using ParametersManager.Descriptors.DataTypes;
 using ParametersManager.Descriptors.File;
 using ParametersManager.Descriptors.Groups;
-using ParametersManager.Descriptors.Parameters;
 
 namespace ParametersManager.Descriptors.Model
 {
@@ -22,8 +21,6 @@ namespace ParametersManager.Descriptors.Model
 		IList<IDataType> GetDataTypes();
 
 		IExtendedAttributeDescriptor GetAttributeDescriptor(string attributeId);
-
-		IParameterDescriptor GetParameterDescriptor(string parameterId);
 
 		IConfigurationDescriptor GetConfigurationDescriptor(string configurationId);
 

@@ -10,7 +10,7 @@ namespace ParametersManager.Valorizations.Parameters
 	{
 		string TemplateId { get; }
 
-		bool Persisted { get; }
+		bool Persisted { get; set; }
 
 		bool IsModifiedFromDefault { get; set; }
 
