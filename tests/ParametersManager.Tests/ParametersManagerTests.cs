@@ -95,6 +95,16 @@ namespace ParametersManager.Tests
         }
 
         [Fact]
+        public void SavedDataAgainstItsSchemaIsRefused()
+        {
+            port.LoadModelFromResource(null, "<ParametersManagerData><ModelData modelId=\"Example\"><Par setId=\"Speed\"><Att valueId=\"Value\" value=\"2200\" /></Par></ModelData></ParametersManagerData>");
+
+            Assert.Equal("1500", Value(SPEED));
+            Assert.Contains(technoLayer.Events, e => e.Contains("Document not valid"));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void ModelViewerShowsTheConfigurationsAndTheirAttributes()
         {
             ModelViewerControl.ModelViewerControl viewer = new ModelViewerControl.ModelViewerControl();
