@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Xml;
 using AKLoaderTechnoLayer;
+using ArchitectureLayer;
 using Xunit;
 
 namespace AKLoader.Tests
@@ -34,6 +35,16 @@ namespace AKLoader.Tests
         private void Start(string savedData)
         {
             Assert.True(akLoaderTL.StartArchi(this, configFolder, savedData), string.Join("\n", messages));
+        }
+
+        [Fact]
+        public void ShippedArchitectureStartsWithItsBricks()
+        {
+            Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, null), string.Join("\n", messages));
+            Assert.Equal("Demo", Kernel.Instance.DomainId);
+            Assert.Equal(new[] { "Demo\\Languages\\1033" }, Kernel.Instance.GetPS3DBSubPropertiesKeys("Languages"));
+            Assert.Contains("ParametersManagerServices", akLoaderTL.GetSynchronousServices());
+            Assert.True(akLoaderTL.StopArchi());
         }
 
         [Fact]

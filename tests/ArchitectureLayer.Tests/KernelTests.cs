@@ -27,17 +27,6 @@ namespace ArchitectureLayer.Tests
         }
 
         [Fact]
-        public void ShippedArchitectureStartsAndStops()
-        {
-            Kernel kernel = Start("kernel.config", true);
-
-            Assert.Equal("Demo", kernel.DomainId);
-            Assert.Equal(new[] { "Demo\\Languages\\1033" }, kernel.GetPS3DBSubPropertiesKeys("Languages"));
-            kernel.PrepareToRelease();
-            Assert.Null(kernel.GetServiceProvider());
-        }
-
-        [Fact]
         public void BrickServiceRunsThroughThePortOfAnotherModule()
         {
             Kernel kernel = Start("data\\Test\\kernel.config", true);

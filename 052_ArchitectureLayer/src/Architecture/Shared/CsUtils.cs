@@ -13,6 +13,19 @@ namespace ArchitectureLayer.Architecture.Shared
         private const string _EXCEPTION_ASSEMBLYGETTYPES = "Exception while trying to get types from assembly '%1' from file '%2' (%3)";
 
         /// <summary>
+        /// Creates an instance of the first concrete type of the assembly that derives from
+        /// abstractType; null when none does.
+        /// </summary>
+        public static object InstanciateByReflectionFromAbstract(string assemblyPath, Type abstractType) {
+            foreach (Type t in Assembly.LoadFrom(assemblyPath).GetTypes()) {
+                if (t.IsSubclassOf(abstractType) && !t.IsAbstract) {
+                    return Activator.CreateInstance(t);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// crée une instance en reflexion a partir de son type.
         /// <remarks>ce type reflexif ne doit pas deja exister dans l'espace d'adressage du point d'appel. </remarks>
         /// </summary>

@@ -5,7 +5,7 @@ using System.Xml;
 using ArchitectureLayer.Architecture;
 using ParametersManager.Valorizations.Files;
 using Tools.Collection;
-using Tools.Reflection;
+using ArchitectureLayer.Architecture.Shared;
 using Tools.Xml;
 
 namespace ParametersManager.Descriptors.File
@@ -80,7 +80,7 @@ namespace ParametersManager.Descriptors.File
 						Debug.Assert(System.IO.File.Exists(relativePath));
 						
 						// then adding this encoder
-						fileEncoder = (FileEncoder)Load.InstanciateByReflectionFromAbstract(relativePath, typeof(FileEncoder));
+						fileEncoder = (FileEncoder)CsUtils.InstanciateByReflectionFromAbstract(relativePath, typeof(FileEncoder));
 						Debug.Assert(fileEncoder != null);
 						// The kernel is set on the encoder before it is registered, so it is
 						// available the first time the encoder is used.
