@@ -273,6 +273,10 @@ namespace Syncfusion.Grouping
                 }
                 sourceList = value;
                 recordsBySource.Clear();
+                foreach (Table child in childTables.Values)
+                {
+                    child.SourceList = null;
+                }
                 childTables.Clear();
                 DataTable newTable = GetDataTable(sourceList);
                 if (newTable != null)

@@ -13,7 +13,16 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
     /// <summary>The source lists that relations of the table name.</summary>
     public class GridEngine
     {
-        public Hashtable SourceListSet { get; } = new Hashtable();
+        public SourceListSet SourceListSet { get; } = new SourceListSet();
+    }
+
+    /// <summary>Source lists by name; adding a name again replaces its list.</summary>
+    public class SourceListSet : Hashtable
+    {
+        public override void Add(object key, object value)
+        {
+            this[key] = value;
+        }
     }
 
     public class GridGroupingControl : Control, ISupportInitialize
@@ -30,7 +39,14 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             TableControl = new GridTableControl(this);
             TableControl.Dock = DockStyle.Fill;
             Table.TableControl = TableControl;
-            Table.Changed += (sender, e) => TableControl.Invalidate();
+            Table.Changed += (sender, e) =>
+            {
+                if (TableControl.CurrentCell.RowIndex > TableModel.RowCount)
+                {
+                    TableControl.CurrentCell.Deactivate();
+                }
+                TableControl.Invalidate();
+            };
             Controls.Add(TableControl);
         }
 
