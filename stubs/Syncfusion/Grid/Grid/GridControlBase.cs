@@ -21,7 +21,6 @@ namespace Syncfusion.Windows.Forms.Grid
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint |
                      ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
-            BackColor = SystemColors.Window;
             CurrentCell = new GridCurrentCell(this);
             vScrollBar.Dock = DockStyle.Right;
             vScrollBar.Minimum = 1;

@@ -213,7 +213,8 @@ namespace Syncfusion.Windows.Forms.Grid
         }
     }
 
-    /// <summary>The cell models of a grid by cell type name; adding a name again replaces its model.</summary>
+    /// <summary>The cell models of a grid by cell type name; adding a name again replaces its model, and a name
+    /// that no model has is shown as static text.</summary>
     public class GridCellModelCollection
     {
         private readonly Dictionary<string, GridCellModelBase> models = new Dictionary<string, GridCellModelBase>();
@@ -227,7 +228,7 @@ namespace Syncfusion.Windows.Forms.Grid
                 {
                     return model;
                 }
-                return models[GridCellTypeName.TextBox];
+                return models[GridCellTypeName.Static];
             }
         }
 

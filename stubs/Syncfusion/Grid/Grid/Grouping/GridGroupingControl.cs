@@ -97,6 +97,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
 
         public GridVisualStyles GridVisualStyles { get; set; }
 
+        public string VersionInfo { get; set; }
+
         public bool ShowGroupDropArea { get; set; }
 
         public bool InvalidateAllWhenListChanged { get; set; }
