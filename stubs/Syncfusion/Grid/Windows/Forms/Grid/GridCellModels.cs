@@ -69,7 +69,7 @@ namespace Syncfusion.Windows.Forms.Grid
             };
             textBox.TextChanged += (sender, e) =>
             {
-                if (IsEditing)
+                if (IsEditing && textBox.Focused)
                 {
                     CurrentCell.NotifyChanged();
                 }
