@@ -1,11 +1,11 @@
-// Stand-in for the Syncfusion Windows Forms tools library: ToolTipAdv, a popup that shows a text on
+// Stand-in for the Syncfusion Windows Forms shared library: ToolTipAdv, a popup that shows a text on
 // its BrushInfo background at a screen point until it is hidden.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Syncfusion.Drawing;
 
-namespace Syncfusion.Windows.Forms.Tools
+namespace Syncfusion.Windows.Forms
 {
     public enum PopupCloseType
     {
@@ -43,6 +43,8 @@ namespace Syncfusion.Windows.Forms.Tools
             if (!popup.Visible)
                 popup.Show(owner.FindForm());
         }
+
+        public void HidePopup() => HidePopup(PopupCloseType.Done);
 
         public void HidePopup(PopupCloseType closeType)
         {
