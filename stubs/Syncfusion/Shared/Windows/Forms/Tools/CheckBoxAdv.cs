@@ -55,6 +55,8 @@ namespace Syncfusion.Windows.Forms.Tools
 
         public Size ImageCheckBoxSize { get; set; } = new Size(13, 13);
 
+        public BorderStyle BorderStyle { get; set; }
+
         public Color BorderColor { get; set; } = SystemColors.ControlDark;
 
         public Color HotBorderColor { get; set; } = SystemColors.ControlDark;
@@ -81,13 +83,18 @@ namespace Syncfusion.Windows.Forms.Tools
             if (!imageCheckBox)
             {
                 base.OnPaint(e);
+                DrawBorder(e.Graphics);
                 return;
             }
             using (var back = new SolidBrush(BackColor))
                 e.Graphics.FillRectangle(back, ClientRectangle);
             Image image = Checked ? checkedImage : uncheckedImage;
             Size box = ImageCheckBoxSize;
-            var boxBounds = new Rectangle(0, (Height - box.Height) / 2, box.Width, box.Height);
+            int left = (CheckAlign & (ContentAlignment.TopCenter | ContentAlignment.MiddleCenter | ContentAlignment.BottomCenter)) != 0
+                ? (Width - box.Width) / 2
+                : (CheckAlign & (ContentAlignment.TopRight | ContentAlignment.MiddleRight | ContentAlignment.BottomRight)) != 0
+                    ? Width - box.Width : 0;
+            var boxBounds = new Rectangle(left, (Height - box.Height) / 2, box.Width, box.Height);
             if (image != null)
                 e.Graphics.DrawImage(image, boxBounds);
             else
@@ -95,6 +102,15 @@ namespace Syncfusion.Windows.Forms.Tools
             var textBounds = new Rectangle(box.Width + 3, 0, Math.Max(0, Width - box.Width - 3), Height);
             TextRenderer.DrawText(e.Graphics, Text, Font, textBounds, Enabled ? ForeColor : SystemColors.GrayText,
                 TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+            DrawBorder(e.Graphics);
+        }
+
+        private void DrawBorder(Graphics g)
+        {
+            if (BorderStyle == BorderStyle.FixedSingle)
+                ControlPaint.DrawBorder(g, ClientRectangle, BorderColor, ButtonBorderStyle.Solid);
+            else if (BorderStyle == BorderStyle.Fixed3D)
+                ControlPaint.DrawBorder3D(g, ClientRectangle, Border3DStyle.Sunken);
         }
     }
 }

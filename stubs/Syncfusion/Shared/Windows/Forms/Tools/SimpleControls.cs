@@ -1,11 +1,13 @@
 // Stand-in for the Syncfusion Windows Forms tools library: the controls that add nothing to their
 // Windows Forms base but stored settings (TextBoxExt, SplitContainerAdv, ToolStripEx).
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Syncfusion.Windows.Forms.Tools
 {
     public class TextBoxExt : TextBox
     {
+        public string OverflowIndicatorToolTipText { get; set; }
     }
 
     public class SplitContainerAdv : SplitContainer
@@ -29,6 +31,9 @@ namespace Syncfusion.Windows.Forms.Tools
             Black,
             Office2007White
         }
+
+        /// <summary>The image of the caption.</summary>
+        public Image Image { get; set; }
 
         public LauncherStyle LauncherStyle { get; set; }
 
