@@ -17,7 +17,12 @@ namespace Syncfusion.XlsIO
 
         public IWorksheet this[int index] => new Worksheet(book.Worksheet(index + 1));
 
-        public void SaveAs(string fileName) => book.SaveAs(fileName);
+        /// <summary>Writes the workbook in the Office Open XML format, also under an .xls name, which ClosedXML would refuse.</summary>
+        public void SaveAs(string fileName)
+        {
+            using (var stream = System.IO.File.Create(fileName))
+                book.SaveAs(stream);
+        }
 
         public void Close() => book.Dispose();
 
