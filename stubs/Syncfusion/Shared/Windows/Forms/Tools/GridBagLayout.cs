@@ -11,6 +11,7 @@ namespace Syncfusion.Windows.Forms.Tools
 {
     /// <summary>Where a control sits in the grid, how many cells it spans and how it shares extra room.</summary>
     [Serializable]
+    [TypeConverter(typeof(GridBagConstraintsConverter))]
     public class GridBagConstraints
     {
         public int GridPosX { get; set; }
@@ -68,7 +69,10 @@ namespace Syncfusion.Windows.Forms.Tools
 
         public void SetConstraints(Control control, GridBagConstraints constraint)
         {
-            constraints[control] = constraint;
+            if (constraint == null)
+                constraints.Remove(control);
+            else
+                constraints[control] = constraint;
             containerControl?.PerformLayout();
         }
 
@@ -140,6 +144,26 @@ namespace Syncfusion.Windows.Forms.Tools
                     sizes[i] += (int)(extra * weights[i] / totalWeight);
             }
             return sizes;
+        }
+    }
+
+    /// <summary>Reads constraints written in a resource as "x, y, spanX, spanY, weightX, weightY".</summary>
+    public class GridBagConstraintsConverter : TypeConverter
+    {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) =>
+            sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+
+        public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+        {
+            if (!(value is string text))
+                return base.ConvertFrom(context, culture, value);
+            double[] v = text.Split(',').Select(p => double.Parse(p.Trim(), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            return new GridBagConstraints
+            {
+                GridPosX = (int)v[0], GridPosY = (int)v[1],
+                CellSpanX = v.Length > 2 ? (int)v[2] : 1, CellSpanY = v.Length > 3 ? (int)v[3] : 1,
+                WeightX = v.Length > 4 ? v[4] : 0, WeightY = v.Length > 5 ? v[5] : 0
+            };
         }
     }
 }
