@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using GUILibraryInterfaces.BaseClassContainer;
-using GUILibraryInterfaces.KernelToGuiProperties;
 
 
 namespace GUILibraryInterfaces.FunctionalPanel

@@ -1,11 +1,9 @@
 using GUILibraryInterfaces.Common;
-using GUILibraryInterfaces.KernelToGuiProperties;
 
 using GUILibraryInterfaces.Architecture;
 using GUILibraryInterfaces.UIPresenter;
 using ArchitectureLayer.Architecture;
 using KernelInterfaces;
-using UIMessagesLibrary.MessageRequestsResponses;
 using KernelInterfaces.Techno;
 using UIMessagesLibrary.UISpecificMessages;
 

@@ -1,5 +1,7 @@
 using System;
 using System.Xml.Serialization;
+using AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode;
+using Resizable = System.Windows.Forms.DataGridViewTriState;
 
 namespace GUILibraryInterfaces.DataObjects.FlatGridModel
 {

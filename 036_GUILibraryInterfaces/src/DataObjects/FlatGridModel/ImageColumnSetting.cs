@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using ImageLayout = System.Windows.Forms.DataGridViewImageCellLayout;
 
 namespace GUILibraryInterfaces.DataObjects.FlatGridModel
 {

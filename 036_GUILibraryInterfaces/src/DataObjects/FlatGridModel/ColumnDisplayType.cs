@@ -1,0 +1,13 @@
+namespace GUILibraryInterfaces.DataObjects.FlatGridModel
+{
+    /// <summary>
+    /// Kind of DataGridView column that a ColumnSetting becomes.
+    /// </summary>
+    public enum ColumnDisplayType
+    {
+        Text,
+        Image,
+        Checkbox,
+        Button
+    }
+}
