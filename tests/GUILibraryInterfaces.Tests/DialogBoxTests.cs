@@ -1,0 +1,44 @@
+using System.Windows.Forms;
+using GUILibraryInterfaces.BaseClassContainer;
+using GUILibraryInterfaces.DialogBox;
+using Xunit;
+
+namespace GUILibraryInterfaces.Tests
+{
+    public class DialogBoxTests
+    {
+        private class Owner : IPanelContainerOwner
+        {
+            public int UnloadRequests;
+
+            public void RequestUnload()
+            {
+                UnloadRequests++;
+            }
+        }
+
+        [Fact]
+        public void CommandBarButtonsSetTheResultAndOnlyOkOrCancelClose()
+        {
+            UiThread.Run(() =>
+            {
+                var dialog = new PSDialogBoxStandard();
+                var owner = new Owner();
+                dialog.PanelContainerOwner = owner;
+                dialog.BuildLayout(string.Empty);
+                Assert.Equal(PSDialogBoxGeneric.NO_DIALOG_RESULT, dialog.Result[0]);
+                Assert.Equal("OK", dialog.CommandBar.buttonOK.Text);
+                Assert.Equal(DockStyle.Bottom, dialog.CommandBar.Dock);
+
+                dialog.CommandBar.OnKeyDown(dialog.CommandBar, new KeyEventArgs(Keys.F1));
+                Assert.Equal((int)DialogBoxResult.Help, dialog.Result[0]);
+                Assert.Equal(0, owner.UnloadRequests);
+
+                dialog.CommandBar.buttonOK.PerformClick();
+                Assert.Equal((int)DialogBoxResult.YesOrOK, dialog.Result[0]);
+                Assert.NotEqual(PSDialogBoxGeneric.NO_DIALOG_RESULT, dialog.Result[0]);
+                Assert.Equal(1, owner.UnloadRequests);
+            });
+        }
+    }
+}
