@@ -30,7 +30,7 @@ using System.Threading;
 using System.IO;
 using Tools;
 using Tools.Xml;
-using Tools.Reflection;
+using ArchitectureLayer.Architecture.Shared;
 
 namespace GUIManager.Architecture
 {
@@ -1040,7 +1040,7 @@ namespace GUIManager.Architecture
             if (!String.IsNullOrEmpty(panelData.PresenterAssembly) && !String.IsNullOrEmpty(panelData.PresenterFullTypeName))
             {
                 // Load the presenter in a new domain
-                presenter = (IBusinessPresenter)Load.InstanciateByReflection(GetAssemblyPath(panelData.PresenterAssembly), panelData.PresenterFullTypeName);
+                presenter = (IBusinessPresenter)CsUtils.InstanciateByReflection(GetAssemblyPath(panelData.PresenterAssembly), panelData.PresenterFullTypeName);
                 
                 Debug.Assert(presenter != null, "GUIManagerBrick : not able to load presenter " + panelData.PresenterFullTypeName + " at path " + GetAssemblyPath(panelData.PresenterAssembly));               
             }
@@ -1219,9 +1219,10 @@ namespace GUIManager.Architecture
         /// 
         private void ParseXMLDataOfPanel(XmlReader inputReader, ref string panelId, ref bool multiProcIsSupored, ref string assemblyName, ref string fullNameType, ref string presenterAssemblyName, ref string presenterFullNameType, ref bool isDialogBox, ref string configuration, ref Size controlSize, ref string helpContext)
         {
-            // The size is reset for every panel, so a panel without a valid size never inherits
-            // the previous one.
+            // The size and configuration are reset for every panel, so a panel without them never
+            // inherits the previous one's.
             controlSize = new Size(500, 700);
+            configuration = "";
 
             // quick read and fill the variables of the function
             panelId = inputReader.GetAttribute("id");

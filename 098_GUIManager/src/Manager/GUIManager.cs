@@ -11,7 +11,6 @@ using GUIManager.Interfaces;
 
 using GUILibraryInterfaces.UIPresenter;
 using GUILibraryInterfaces.Common;
-using GUILibraryInterfaces.Helpers;
 
 using KernelInterfaces.Techno;
 
@@ -23,7 +22,6 @@ using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using DependenciesEngine;
 using ParametersManager;
-using Linker.Architecture;
 
 
 namespace GUIManager.Manager
@@ -587,6 +585,14 @@ namespace GUIManager.Manager
             };
             return rsp;
 
+        }
+
+        public UiResponseMessage GetHelpContextByPanelId(GetHelpContextByPanelIdRqst request)
+        {
+            return new GetHelpContextByPanelIdRsp(request.PanelId)
+            {
+                HelpContext = this.guiManagerBrick.GetHelpContextByPanelId(request.PanelId)
+            };
         }
 
         public UiResponseMessage SetDialogResult(SetDialogResultRqst request)

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Diagnostics;
 
-using GUIManager.Interfaces;
+using GUIManager.Interfaces.GUIProvider;
 
 using GUILibraryInterfaces.BaseClassContainer;
 

@@ -12,14 +12,8 @@ using ArchitectureLayer.Architecture;
 using GUILibraryInterfaces.Common;
 using UIMessagesLibrary;
 using UIMessagesLibrary.UISpecificMessages;
-using Tools.Extensions.UI;
 using ArchitectureLayer.Architecture.Attributes;
 using GUILibraryInterfaces.UIPresenter;
-using Tools.WinApi;
-using Tools.ErrorManagement;
-using ArchitectureLayer.Configurations;
-using Tools.Extensions.StringX;
-using Tools.Native.Diagnostic;
 
 namespace GUIManager.UIMessenger
 {
@@ -109,7 +103,7 @@ namespace GUIManager.UIMessenger
 
         public event KernelInterfaces.Techno.DtmEventOccuredEventHandler DtmSpecificEventOccured;
 
-        public void NotifyDtmEventOccured(UiEventMessage[] eventMessages)
+        public void NotifyDtmEventOccured(params UiEventMessage[] eventMessages)
         {
             // With no subscriber the event messages are dropped.
             if (this.DtmSpecificEventOccured != null)
