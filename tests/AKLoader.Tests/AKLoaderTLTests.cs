@@ -44,6 +44,8 @@ namespace AKLoader.Tests
             Assert.Equal("Demo", Kernel.Instance.DomainId);
             Assert.Equal(new[] { "Demo\\Languages\\1033" }, Kernel.Instance.GetPS3DBSubPropertiesKeys("Languages"));
             Assert.Contains("ParametersManagerServices", akLoaderTL.GetSynchronousServices());
+            Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<GUIManager.Architecture.GUIManagerBrick>("Demo#GUIModule#GUIModule.CD.GUIManager").guiManagerPort);
+            Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<CommonDomain.HelpManager.Architecture.HelpManagerBrick>("Demo#GUIModule#GUIModule.CD.HelpManager").iHelpManagerPort);
             Assert.True(akLoaderTL.StopArchi());
         }
 
