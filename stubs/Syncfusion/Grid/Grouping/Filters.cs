@@ -164,6 +164,9 @@ namespace Syncfusion.Grouping
 
         public string Name { get; set; }
 
+        /// <summary>Compares the field values in place of CompareValues, when set.</summary>
+        public IComparer Comparer { get; set; }
+
         private ListSortDirection sortDirection;
 
         internal SortColumnDescriptorCollection Owner { get; set; }
@@ -250,7 +253,7 @@ namespace Syncfusion.Grouping
         {
             foreach (SortColumnDescriptor sort in items)
             {
-                int result = SortColumnDescriptor.CompareValues(x.GetValue(sort.Name), y.GetValue(sort.Name));
+                int result = sort.Comparer != null ? sort.Comparer.Compare(x.GetValue(sort.Name), y.GetValue(sort.Name)) : SortColumnDescriptor.CompareValues(x.GetValue(sort.Name), y.GetValue(sort.Name));
                 if (result != 0)
                 {
                     return sort.SortDirection == ListSortDirection.Ascending ? result : -result;

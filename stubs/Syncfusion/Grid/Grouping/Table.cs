@@ -181,6 +181,9 @@ namespace Syncfusion.Grouping
 
         /// <summary>The field of the child records that holds the parent's key.</summary>
         public string ChildKeyField { get; set; }
+
+        /// <summary>The description of the child tables, with their own relations; a new one when not set.</summary>
+        public TableDescriptor ChildTableDescriptor { get; set; }
     }
 
     /// <summary>The description of a table: its name, sorting, filters and relations.</summary>
@@ -322,7 +325,12 @@ namespace Syncfusion.Grouping
 
         protected virtual Table CreateChildTable(string name)
         {
-            return new Table(new TableDescriptor { Name = name });
+            return CreateChildTable(new TableDescriptor { Name = name });
+        }
+
+        protected virtual Table CreateChildTable(TableDescriptor descriptor)
+        {
+            return new Table(descriptor);
         }
 
         /// <summary>Marks the records as out of date and raises Changed.</summary>
@@ -377,7 +385,7 @@ namespace Syncfusion.Grouping
                 {
                     return null;
                 }
-                child = CreateChildTable(relation.ChildTableName);
+                child = relation.ChildTableDescriptor != null ? CreateChildTable(relation.ChildTableDescriptor) : CreateChildTable(relation.ChildTableName);
                 child.ParentRelation = relation;
                 child.SourceListSet = SourceListSet;
                 child.SourceList = SourceListSet[relation.ChildTableName];

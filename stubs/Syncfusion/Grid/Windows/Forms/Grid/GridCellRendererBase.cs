@@ -148,6 +148,10 @@ namespace Syncfusion.Windows.Forms.Grid
                     g.FillRectangle(brush, rect);
                 }
             }
+            if (style.BackgroundImage != null)
+            {
+                g.DrawImage(style.BackgroundImage, rect.Left + (rect.Width - style.BackgroundImage.Width) / 2, rect.Top + (rect.Height - style.BackgroundImage.Height) / 2);
+            }
         }
 
         /// <summary>Places the buttons (at the right, one square each) and returns the text area.</summary>

@@ -25,6 +25,7 @@ namespace Syncfusion.Windows.Forms.Grid
         public bool Enabled { get { return Get("Enabled", true); } set { Set("Enabled", value); } }
         public Color TextColor { get { return Get("TextColor", SystemColors.WindowText); } set { Set("TextColor", value); } }
         public BrushInfo Interior { get { return Get<BrushInfo>("Interior", null); } set { Set("Interior", value); } }
+        public Image BackgroundImage { get { return Get<Image>("BackgroundImage", null); } set { Set("BackgroundImage", value); } }
         public Color BackColor
         {
             get { BrushInfo interior = Interior; return interior == null ? SystemColors.Window : interior.BackColor; }

@@ -312,7 +312,12 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
 
         protected override Table CreateChildTable(string name)
         {
-            return new GridTable(new GridTableDescriptor { Name = name });
+            return CreateChildTable(new GridTableDescriptor { Name = name });
+        }
+
+        protected override Table CreateChildTable(TableDescriptor descriptor)
+        {
+            return new GridTable(descriptor as GridTableDescriptor ?? new GridTableDescriptor { Name = descriptor.Name });
         }
 
         private static void AddRecords(List<Element> elements, IList<Record> records)
