@@ -8,8 +8,6 @@ using System.Globalization;
 using System.Collections.Generic;
 
 using GUILibraryInterfaces.Architecture;
-using GUILibraryInterfaces.Messages;
-using GUILibraryInterfaces.Utils;
 
 using GUILibraryInterfaces.Common;
 using GUILibraryInterfaces.LinkerWidgetToPM;

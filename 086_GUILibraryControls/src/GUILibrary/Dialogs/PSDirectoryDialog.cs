@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using GUILibrary.Dialogs;
 using GongSolutions.Shell;
 using GUILibraryInterfaces;
-using GUILibraryInterfaces.Common.PropertyModel;
 using GUILibraryInterfaces.DialogBox;
-using GUILibraryInterfaces.View;
 
 
 namespace GUILibrary.Dialogs
@@ -200,6 +198,7 @@ namespace GUILibrary.Dialogs
             this.okButton.TabIndex = 1;
             this.okButton.Text = "OK";
             this.okButton.UseVisualStyleBackColor = true;
+            this.okButton.Click += new System.EventHandler(this.okButton_Click);
             // 
             // cancelButton
             // 
@@ -209,6 +208,7 @@ namespace GUILibrary.Dialogs
             this.cancelButton.TabIndex = 2;
             this.cancelButton.Text = "Cancel";
             this.cancelButton.UseVisualStyleBackColor = true;
+            this.cancelButton.Click += new System.EventHandler(this.cancelButton_Click);
             // 
             // label
             // 
@@ -225,6 +225,7 @@ namespace GUILibrary.Dialogs
             this.shellTreeView1.Name = "shellTreeView1";
             this.shellTreeView1.Size = new System.Drawing.Size(367, 302);
             this.shellTreeView1.TabIndex = 0;
+            this.shellTreeView1.SelectionChanged += new System.EventHandler(this.shellTreeView1_SelectionChanged);
             // 
             // PSDirectoryDialog
             // 

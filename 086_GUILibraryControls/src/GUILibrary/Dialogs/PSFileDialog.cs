@@ -5,9 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using GongSolutions.Shell;
 using GUILibraryInterfaces;
-using GUILibraryInterfaces.Common.PropertyModel;
 using GUILibraryInterfaces.DialogBox;
-using GUILibraryInterfaces.View;
 
 
 namespace GUILibrary.Dialogs

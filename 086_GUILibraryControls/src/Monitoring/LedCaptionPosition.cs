@@ -1,0 +1,11 @@
+namespace GUILibrary.Controls.Monitoring
+{
+    /// <summary>
+    /// Side of the led where PSLed draws its caption.
+    /// </summary>
+    public enum LedCaptionPosition
+    {
+        OnLeft,
+        OnRight
+    }
+}
