@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using ExtGUILibrary.Controls;
-using ExtGUILibrary.Panels.FlatGridPanel.BusinessController;
 using GUILibraryInterfaces.DataObjects.FlatGridModel;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ExtGUILibrary.Common;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
-using ParametersManager.Valorizations.Messages;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
 

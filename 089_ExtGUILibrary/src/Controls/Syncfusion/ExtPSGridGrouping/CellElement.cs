@@ -160,7 +160,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 
             // Sorting by the style value is enabled only for bitmap columns whose bitmap style
             // comes from a property of the edit attribute.
-            if (m_styleElement != null && colSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.Bitmap &&
+            if (m_styleElement != null && colSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.Bitmap_XOR_Text &&
                 colSetting.StyleType == StyleDefinitionSetting.eStyleType.BmpStyle && colSetting.StyleElementType == eElementType.Property)
             {
                 m_bSortByStylePropertyValue = true;
@@ -755,7 +755,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 object[] edValue = null;
                 try
                 {
-                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.COMPUTE_VALUE_IN_EDIT_MODE, m_editAttrib });
+                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.GetEditModeValueOfAttribute, m_editAttrib });
                 }
                 catch
                 {
@@ -776,7 +776,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 object[] edValue = null;
                 try
                 {
-                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.COMPUTE_VALUE_IN_DISPLAY_MODE, m_editAttrib });
+                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.GetDisplayModeValueOfAttribute, m_editAttrib });
                 }
                 catch
                 {
@@ -797,7 +797,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 object[] edValue = null;
                 try
                 {
-                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.COMPUTE_VALUE_IN_DISPLAY_MODE, m_displayAttrib });
+                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.GetDisplayModeValueOfAttribute, m_displayAttrib });
                 }
                 catch
                 {
@@ -823,7 +823,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 object[] edValue = null;
                 try
                 {
-                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.INCREMENT_VALUE_IN_EDIT_MODE, m_editAttrib, oldValue });
+                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.GetEditModeIncrementedValue, m_editAttrib, oldValue });
                 }
                 catch
                 {
@@ -854,7 +854,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 object[] edValue = null;
                 try
                 {
-                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.DECREMENT_VALUE_IN_EDIT_MODE, m_editAttrib, oldValue });
+                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.GetEditModeDecrementedValue, m_editAttrib, oldValue });
                 }
                 catch
                 {
@@ -886,7 +886,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 object[] edValue = null;
                 try
                 {
-                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.IS_VALUE_IN_RANGE, m_editAttrib, value });
+                    edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.IsValueInRangeOfAttribute, m_editAttrib, value });
                 }
                 catch
                 {
@@ -913,7 +913,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                     object[] edValue = null;
                     try
                     {
-                        edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.WRITE_VALUE_IN_EDIT_MODE, m_editAttrib, newValue, this });
+                        edValue = ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[] { PMServicesType.WriteEditModeValueToAttribute, m_editAttrib, newValue, this });
                     }
                     catch
                     {

@@ -11,7 +11,6 @@ using System.Globalization;
 using ArchitectureLayer.Architecture;
 
 using GUILibraryInterfaces.Architecture;
-using GUILibraryInterfaces.Common.PropertyModel;
 using GUILibraryInterfaces.FunctionalPanel;
 
 using ExtGUILibrary.Common;
@@ -28,7 +27,6 @@ using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Parameters;
-using ParametersManager.Valorizations.Parameters.Properties;
 using ParametersManager.Valorizations.Attributes;
 
 using Syncfusion.Grouping;
@@ -37,6 +35,7 @@ using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Syncfusion.Drawing;
+using Element = Syncfusion.Grouping.Element;
 
 namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 {

@@ -763,7 +763,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView
                 // The default font and colours are used unless the style is a complete background
                 // style with a font name and a positive size, because a Font cannot be built
                 // without them.
-                if (style == null || style.Type != StyleDefinitionSetting.eStyleType.BgStyle ||
+                if (style == null || style.Type != StyleDefinitionSetting.eStyleType.TextStyle ||
                     String.IsNullOrEmpty(style.FontName) || style.FontSize <= 0)
                 {
                     Color backColor = BackColor;

@@ -323,7 +323,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridDescriptor
                     descriptor.Appearance.ColumnHeaderCell.CellType = "FilterColumnHeader";
                 }
 
-                if ((columnSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.StandardEditionWidget) &&
+                if ((columnSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.Bitmap_XOR_Text) &&
                     (columnSetting.StyleType == Common.StyleDefinitionSetting.eStyleType.BmpStyle))
                 {
                     descriptor.Appearance.AnyRecordFieldCell.CellType = GridCellTypeName.Static;

@@ -70,7 +70,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 			// earlier entry, and m_styleType ends up as the type of the last match.
 			foreach (StyleApplicationSetting styleApplicationSetting in styleAppSettingDict.Values)
 			{
-				if (styleApplicationSetting.Type == StyleApplicationSetting.eApplicationType.Cell && styleApplicationSetting.ColumnId == this.m_strId)
+				if (styleApplicationSetting.Type == StyleApplicationSetting.eStyleApplicationType.CellStyleApplication && styleApplicationSetting.ColumnId == this.m_strId)
 				{
 					if (this.m_ElementValueStyleDict.ContainsKey(styleApplicationSetting.StyleElementValue))
 					{
@@ -646,10 +646,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 				}
 				else
 				{
-					throw new ExtGUILibraryException("ColumnSetting::CompateTo()", "The object type '%1' is not supported!", new object[]
-					{
-						obj.GetType().ToString()
-					});
+					throw new ExtGUILibraryException("ColumnSetting::CompateTo()", "The object type '%1' is not supported!", obj.GetType().ToString());
 				}
 			}
 			return result;

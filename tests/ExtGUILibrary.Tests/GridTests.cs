@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ArchitectureLayer;
+using CommonTools.IO;
+using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
+using ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView;
+using KernelInterfaces.Techno;
+using ParametersManager.Architecture;
+using Syncfusion.Grouping;
+using Syncfusion.Windows.Forms.Grid.Grouping;
+using Xunit;
+
+namespace ExtGUILibrary.Tests
+{
+    /// <summary>
+    /// A grid and a tree bound to the parameters manager of a started kernel, which holds the models
+    /// of data\GridTest: the grid configuration "GridPM" and the data "Motor".
+    /// </summary>
+    public class GridTests
+    {
+        private const string SPEED = "MDL#Motor|CFG#Main|PRM#Speed";
+
+        private readonly Kernel kernel = new Kernel();
+        private readonly IParametersManagerPort port;
+
+        public GridTests()
+        {
+            FilesManager filesManager = new FilesManager("ExtGUILibrary.Tests");
+            TechnoLayer technoLayer = new TechnoLayer();
+            Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\GridTest\\kernel.config")));
+            port = kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort;
+            foreach (string model in new[] { "Grid.PM.xml", "Motor.PM.xml" })
+            {
+                port.LoadModelFromResource(File.ReadAllText(Path.Combine(filesManager.BinFolderAbsolutePath, "data", "GridTest", model)), null);
+            }
+        }
+
+        private ExtPSGridGrouping CreateGrid()
+        {
+            var grid = new ExtPSGridGrouping { Size = new System.Drawing.Size(600, 300) };
+            grid.CreateControl();
+            grid.SetKernel(kernel);
+            Assert.True(grid.SetConfigurationPM(port, "GridPM"));
+            Assert.True(grid.SetDataSourcePM(port, "Motor"));
+            Assert.True(grid.SelectDisplayedData("Main"));
+            return grid;
+        }
+
+        private static List<string> Shown(ExtPSGridGrouping grid, string columnId)
+        {
+            return grid.Table.FilteredRecords.Select(record => record.GetValue(columnId) as string).ToList();
+        }
+
+        /// <summary>
+        /// The table position of a parameter's cell, found through the grid's own cell lookup.
+        /// </summary>
+        private static int[] FindCell(ExtPSGridGrouping grid, string rowId, string columnId)
+        {
+            GridTableControl table = grid.TableControl;
+            for (int row = 1; row < table.Model.RowCount; row++)
+            {
+                for (int col = 1; col <= table.Model.ColCount; col++)
+                {
+                    CellDescriptor cell = grid.GetCell(table.Model[row, col].TableCellIdentity);
+                    if (cell != null && cell.RowId == rowId && cell.ColumnId == columnId)
+                    {
+                        return new[] { row, col };
+                    }
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void GridShowsTheParametersOfTheSelectedConfiguration()
+        {
+            UiThread.Run(() =>
+            {
+                ExtPSGridGrouping grid = CreateGrid();
+
+                Assert.Equal(new[] { "Speed", "Current", "Delay" }, Shown(grid, "ExtPSGridGrouping_Name"));
+                Assert.Equal(new[] { "1500", "12", "12" }, Shown(grid, "Value"));
+                Assert.Equal(new[] { "Name", "Value" }, grid.GetColumnOrder().Select(column => column.Label));
+                Assert.NotNull(FindCell(grid, SPEED, "Name"));
+                grid.Dispose();
+            });
+        }
+
+        [Fact]
+        public void CellEditWritesTheAttributeAndAModelChangeShowsInTheGrid()
+        {
+            UiThread.Run(() =>
+            {
+                ExtPSGridGrouping grid = CreateGrid();
+                int[] cell = FindCell(grid, SPEED, "Value");
+                GridTableControl table = grid.TableControl;
+
+                Assert.True(table.CurrentCell.MoveTo(cell[0], cell[1]));
+                table.CurrentCell.BeginEdit();
+                table.CurrentCell.Renderer.ControlText = "2000";
+                table.CurrentCell.EndEdit();
+                Assert.Equal("2000", port.GetAttribute(SPEED + "|ATB#Value").AsString());
+
+                // A value out of the attribute's range is refused, and the attribute keeps its value.
+                table.CurrentCell.BeginEdit();
+                table.CurrentCell.Renderer.ControlText = "5000";
+                table.CurrentCell.EndEdit();
+                Assert.Equal("2000", port.GetAttribute(SPEED + "|ATB#Value").AsString());
+
+                port.GetAttribute("MDL#Motor|CFG#Main|PRM#Delay|ATB#Value").ChangeFromString(null, "30");
+                Assert.Equal(new[] { "2000", "12", "30" }, Shown(grid, "Value"));
+                grid.Dispose();
+            });
+        }
+
+        [Fact]
+        public void SearchSelectsTheMatchingCellsInTurn()
+        {
+            UiThread.Run(() =>
+            {
+                ExtPSGridGrouping grid = CreateGrid();
+
+                Assert.True(grid.Search("MOTOR", null, eSearchWay.Next));
+                Assert.Equal(SPEED, Assert.Single(grid.GetSelectedCells()).RowId);
+                Assert.True(grid.Search("MOTOR", null, eSearchWay.Next));
+                Assert.Equal("MDL#Motor|CFG#Main|PRM#Current", Assert.Single(grid.GetSelectedCells()).RowId);
+
+                Assert.False(grid.Search("torque", null, eSearchWay.Next));
+                Assert.Empty(grid.GetSelectedCells());
+                grid.Dispose();
+            });
+        }
+
+        [Fact]
+        public void ColumnFilterHidesTheOtherRowsAndHiddenRowsStayHidden()
+        {
+            UiThread.Run(() =>
+            {
+                ExtPSGridGrouping grid = CreateGrid();
+
+                grid.SetColumnFilters(new Dictionary<string, string> { { "Value", "12" } });
+                Assert.Equal(new[] { "Current", "Delay" }, Shown(grid, "ExtPSGridGrouping_Name"));
+
+                grid.HideRow("Delay");
+                Assert.Equal(new[] { "Current" }, Shown(grid, "ExtPSGridGrouping_Name"));
+                Assert.False(grid.Search("start", null, eSearchWay.Next));
+                grid.Dispose();
+            });
+        }
+
+        [Fact]
+        public void TreeShowsTheGroupsOfTheModelByTheirLabel()
+        {
+            UiThread.Run(() =>
+            {
+                var tree = new ExtPSTreeView(null, string.Empty);
+                tree.UpdateByOwner("Owner", port.GetModel("Motor").GetGroup("Tree"));
+
+                Assert.Equal(new[] { "Drive settings", "Protection" }, tree.Nodes.Cast<Syncfusion.Windows.Forms.Tools.TreeNodeAdv>().Select(node => node.Text));
+                Assert.Equal("Thermal", tree.Nodes[1].Nodes[0].Text);
+
+                port.GetModel("Motor").GetGroup("Drive").GetAttribute("label").ChangeFromString(null, "Drive");
+                Assert.Equal("Drive", tree.Nodes[0].Text);
+
+                tree.ReleaseByOwner("Owner");
+                Assert.Equal(0, tree.Nodes.Count);
+                tree.Dispose();
+            });
+        }
+    }
+
+    /// <summary>
+    /// Techno layer of the test kernel; the kernel's events are not needed here.
+    /// </summary>
+    public class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
+    {
+        public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
+        public void OnEvent(string eventId, string eventArguments) { }
+        public string GetDtmID() { return "Dtm"; }
+        public string GetRemoteInformation(string domainId, string infoId) { return null; }
+        public string GetRemoteInformationList(string domainId) { return null; }
+        public void NotifyInformationChanged(string infoId, string newValue) { }
+        public void NotifyInformationListChanged(string newValue) { }
+        public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+        public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+    }
+}
