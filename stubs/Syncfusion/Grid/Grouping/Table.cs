@@ -399,13 +399,23 @@ namespace Syncfusion.Grouping
         {
             foreach (Record record in Records)
             {
-                record.SetExpanded(expanded, true, false);
-                foreach (NestedTable nested in record.NestedTables)
-                {
-                    nested.ParentTable.SetAllExpanded(expanded);
-                }
+                SetExpandedWithChildren(record, expanded);
             }
             OnChanged();
+        }
+
+        /// <summary>Expands or collapses a record and the records under it, through their own nested tables
+        /// only: a child table can hold the records of every parent, and a table can nest in itself.</summary>
+        private static void SetExpandedWithChildren(Record record, bool expanded)
+        {
+            record.SetExpanded(expanded, true, false);
+            foreach (NestedTable nested in record.NestedTables)
+            {
+                foreach (Record child in nested.Records)
+                {
+                    SetExpandedWithChildren(child, expanded);
+                }
+            }
         }
 
         private void EnsureRecords()
