@@ -6,6 +6,7 @@ using ArchitectureLayer;
 using CommonTools.IO;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView;
+using ExtGUILibrary.Panels;
 using KernelInterfaces.Techno;
 using ParametersManager.Architecture;
 using Syncfusion.Grouping;
@@ -85,6 +86,26 @@ namespace ExtGUILibrary.Tests
                 Assert.Equal(new[] { "Name", "Value" }, grid.GetColumnOrder().Select(column => column.Label));
                 Assert.NotNull(FindCell(grid, SPEED, "Name"));
                 grid.Dispose();
+            });
+        }
+
+        [Fact]
+        public void GridPanelLoadsTheModelOfItsConfigurationAndShowsTheDataSetOfItsProperties()
+        {
+            UiThread.Run(() =>
+            {
+                string gridModel = File.ReadAllText(Path.Combine(new FilesManager("ExtGUILibrary.Tests").BinFolderAbsolutePath, "data", "GridTest", "Grid.PM.xml"));
+                var panel = new GridPanel();
+                panel.CreateControl();
+                panel.SetKernel(kernel);
+                panel.SetConfiguration("<Configuration><ParameterManagerPortId value=\"" + port.PMId + "\" />"
+                    + gridModel.Substring(gridModel.IndexOf("<Model")).Replace("GridPM", "PanelGrid") + "</Configuration>");
+                panel.SetPropertyValue("DATA_SOURCE_PMPORT_MODELID", new KeyValuePair<IParametersManagerPort, string>(port, "Motor"));
+                panel.SetPropertyValue("DATA_SOURCE_DATASET", "Main");
+
+                Assert.NotNull(port.GetModel("PanelGrid"));
+                Assert.Equal(new[] { "Speed", "Current", "Delay" }, Shown(panel.Grid, "ExtPSGridGrouping_Name"));
+                panel.Unload();
             });
         }
 
