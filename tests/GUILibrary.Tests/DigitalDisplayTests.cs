@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using GUILibrary.Controls.Monitoring;
 using GUILibrary.Controls.Monitoring.DigitalDisplay.Context;
 using GUILibrary.Controls.Monitoring.DigitalDisplay.Strategy;
+using ExtGUILibrary.Tests;
 using Xunit;
 
 namespace GUILibrary.Tests
