@@ -78,14 +78,14 @@ namespace GUILibrary.Dialogs
 
         protected virtual void okButton_Click(object sender, System.EventArgs e)
         {
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_OK;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
             fileDialogSettings.SelectedFolder = CurrentFolder.FileSystemPath;
             CloseDialogBox();
         }
 
         protected virtual void cancelButton_Click(object sender, System.EventArgs e)
         {
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_CANCEL;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             CloseDialogBox();
         }
 
@@ -129,7 +129,7 @@ namespace GUILibrary.Dialogs
             // anything else so that closing without OK reports cancel.
             shellTreeView1.Enabled = true;
             //Set default dialog result to BUTTON_DIALOG_CANCEL
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_CANCEL;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             //Get the file dialog settings objet. 
             fileDialogSettings = (FileDialogSettings)((object[])Result)[FILE_DIALOG_SETTINGS_INDEX];
 
@@ -238,13 +238,13 @@ namespace GUILibrary.Dialogs
             this.Name = "PSDirectoryDialog";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Size = new System.Drawing.Size(398, 388);
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -187,7 +187,7 @@ namespace GUILibrary.Dialogs
             // Clearing the text fires TextChanged, which disables OK until a name is set.
             fileNameCombo.Text = string.Empty;
             //Set default dialog result to BUTTON_DIALOG_CANCEL
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_CANCEL;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             //Get the file dialog settings objet. 
             fileDialogSettings = (FileDialogSettings)((object[])Result)[FILE_DIALOG_SETTINGS_INDEX];
 
@@ -319,7 +319,7 @@ namespace GUILibrary.Dialogs
             
             if (pathCheck)
             {
-                ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_OK;
+                ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
                 fileDialogSettings.SelectedFile = filename;
                 fileDialogSettings.FilterIndex = filterCombo.SelectedIndex;
                 fileDialogSettings.SelectedFolder = CurrentFolder.FileSystemPath;
@@ -385,7 +385,7 @@ namespace GUILibrary.Dialogs
         /// <param name="files"></param>
         protected virtual void OnFilesSelected(string[] files)
         {            
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_OK;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
             // Multiple files skip the existence and overwrite checks. They are stored in
             // SelectedFiles, not SelectedFile.
             fileDialogSettings.SelectedFiles = files;
@@ -513,7 +513,7 @@ namespace GUILibrary.Dialogs
 
         protected virtual void CancelButton_Click(object sender, System.EventArgs e)
         {
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_CANCEL;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             CloseDialogBox();            
         }
 
@@ -655,13 +655,13 @@ namespace GUILibrary.Dialogs
 			this.Name = "PSFileDialog";
 			this.PSBackColor.AttributeName = "";
 			this.PSBackColor.AttributeType = "";
-			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSVisible.AttributeName = "";
 			this.PSVisible.AttributeType = "";
-			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSWidgetIdentifer.AttributeName = "";
 			this.PSWidgetIdentifer.AttributeType = "";
-			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.mainLayout.ResumeLayout(false);
 			this.mainLayout.PerformLayout();
 			this.ResumeLayout(false);

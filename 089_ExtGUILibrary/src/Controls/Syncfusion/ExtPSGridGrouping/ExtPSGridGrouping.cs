@@ -3755,7 +3755,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             this.ContextMenuStrip = this.m_contextMenuStrip;
             this.PSText.AttributeName = "";
             this.PSText.AttributeType = "";
-            this.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.ForeColorChanged += new System.EventHandler(this.ExtPSGridGrouping_ForeColorChanged);
             this.FontChanged += new System.EventHandler(this.ExtPSGridGrouping_FontChanged);
             this.m_contextMenuStrip.ResumeLayout(false);
