@@ -1,0 +1,40 @@
+using System.ComponentModel;
+using GUILibrary.Common;
+using GUILibrary.Controls.WindowsForms;
+using ExtGUILibrary.Tests;
+using Xunit;
+
+namespace GUILibrary.Tests
+{
+    public class NumericTextBoxTests
+    {
+        private class Box : PSNumericTextBox
+        {
+            public void Validate(string text)
+            {
+                Text = text;
+                OnValidating(new CancelEventArgs());
+            }
+        }
+
+        [Fact]
+        public void ValidatedTextIsClampedToTheRangeOfItsNumericType()
+        {
+            UiThread.Run(() =>
+            {
+                var box = new Box { NumericType = NumericDataTypes.UInt16 };
+
+                box.Validate("70000");
+                Assert.Equal("65535", box.Text);
+                box.Validate("-5");
+                Assert.Equal("0", box.Text);
+                Assert.IsType<ushort>(box.GetPropertyValue("PSText"));
+
+                box.NumericType = NumericDataTypes.Int16;
+                box.Validate("-40000");
+                Assert.Equal((short)-32768, box.GetPropertyValue("PSText"));
+                box.Dispose();
+            });
+        }
+    }
+}
