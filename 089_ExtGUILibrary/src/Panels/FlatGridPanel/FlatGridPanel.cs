@@ -554,13 +554,13 @@ namespace ExtGUILibrary.Panels.FlatGridPanel
             }
 
             // Yes is the default button, as passed to MsgConf.
-            MsgConf msgConf = new MsgConf(MsgIco.MB_ICONINFORMATION, MsgStyle.BUTTONS_YESNO, MsgBt.MB_YES, titleMsg);
+            MsgConf msgConf = new MsgConf(MsgIco.Information, MsgStyle.YesNo, MsgBt.Yes, titleMsg);
 
             if (_functionManager != null)
             {
                 MsgBt result = _functionManager.DisplayMessageDialogBox(msgConf, new List<string>() { deleteConfirmationMsg });
 
-                if (result == MsgBt.MB_YES)
+                if (result == MsgBt.Yes)
                 {
                     diagResult = DialogResult.Yes;
                 }
