@@ -11,7 +11,6 @@ using Syncfusion.Windows.Forms.Tools;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 
 using GUILibraryInterfaces.BaseClassContainer;
-using GUILibraryInterfaces.Common.PropertyModel;
 using GUIManager.Architecture;
 using ExtGUILibrary.Common;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView;
@@ -27,7 +26,6 @@ using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;
 
 using GUILibraryInterfaces.FunctionalPanel;
-using GUILibraryInterfaces.UserServices.ErrorsManager;
 
 using Linker;
 
