@@ -42,7 +42,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             {
                 style.CellType = m_editionWidgets[cellElt.Type.Id].WidgetCtrlId;
             }
-            style.ReadOnly = cellElt.IsReadOnly || !cellElt.IsValid;
+            // A cell without an edit attribute only displays its value.
+            style.ReadOnly = cellElt.IsReadOnly || !cellElt.IsValid || cellElt.Type == null;
 
             Color backColor = style.BackColor;
             if (cellStyle != null && cellStyle.Type == StyleDefinitionSetting.eStyleType.TextStyle)
