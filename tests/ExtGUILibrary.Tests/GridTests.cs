@@ -130,6 +130,12 @@ namespace ExtGUILibrary.Tests
                 table.CurrentCell.EndEdit();
                 Assert.Equal("2000", port.GetAttribute(SPEED + "|ATB#Value").AsString());
 
+                // The label column only displays its attribute: it does not open for editing.
+                int[] label = FindCell(grid, SPEED, "Name");
+                Assert.True(table.CurrentCell.MoveTo(label[0], label[1]));
+                table.CurrentCell.BeginEdit();
+                Assert.False(table.CurrentCell.IsEditing);
+
                 port.GetAttribute("MDL#Motor|CFG#Main|PRM#Delay|ATB#Value").ChangeFromString(null, "30");
                 Assert.Equal(new[] { "2000", "12", "30" }, Shown(grid, "Value"));
                 grid.Dispose();
