@@ -16,6 +16,7 @@ using ParametersManager.Valorizations.Attributes ;
 using ParametersManager.Valorizations.Model ;
 using DependenciesEngine ;
 using RENLAVO.FM.Architecture ;
+using RENLAVO.FM.Architecture.SafetyParams ;
 using GUIManager.Architecture ;
 using GUIManager.Services ;
 
@@ -148,7 +149,7 @@ namespace RENLAVO.FM.FunctionsManager
 			converter = new FunctionPathToPmPathConverter();
 		}
 
-		public Information.PrivateDialogBorderStyleInfo DialogBorderStyleInfo
+		public GUIManager.Informations.PrivateDialogBorderStyleInfo DialogBorderStyleInfo
 		{
 			get;
 			set;

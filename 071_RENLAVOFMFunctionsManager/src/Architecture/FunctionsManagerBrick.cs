@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+using ArchitectureLayer.Architecture;
+using ArchitectureLayer.Architecture.Attributes;
+using ArchitectureLayer.Services;
+using DependenciesEngine;
+using GUIManager.Architecture;
+using GUIManager.Informations;
+using ParametersManager.Architecture;
+
+namespace RENLAVO.FM.Architecture
+{
+	/// <summary>
+	/// Brick of the functions manager: provides the port "FunctionsManager", initialises it with
+	/// the parameters manager that holds the functions models, and answers the host's
+	/// "GetFunctions", "InvokeFunctionRequest" and "GetServiceId" services.
+	/// </summary>
+	public class FunctionsManagerBrick : Brick
+	{
+		private const string _FunctionsManagerPortName = "FunctionsManager";
+		private const string _ParametersManagerPortName = "ParametersManager";
+		private const string _DependenciesEnginePortName = "DependenciesEngine";
+		private const string _GUIManagerPortName = "GUIManagerPort";
+
+		/// <summary>
+		/// The functions manager's own datas model, and its user profile and operation phase
+		/// </summary>
+		private const string _DatasModelId = "RENLAVO.FM.DatasModel";
+		private const string _UserProfileAttributePath = "MDL#" + _DatasModelId + "|CFG#Datas|PRM#UserProfile|ATB#value";
+		private const string _OperationPhaseAttributePath = "MDL#" + _DatasModelId + "|CFG#Datas|PRM#OperationPhase|ATB#value";
+
+		[ProvidedPort(_FunctionsManagerPortName)]
+		public IFunctionsProvider functionsProvider;
+
+		[ConsumedPort(_ParametersManagerPortName, InitializationRequired.YES)]
+		public IParametersManagerPort parametersManager;
+
+		[ConsumedPort(_DependenciesEnginePortName, InitializationRequired.No)]
+		public IDependenciesEngine dependenciesEngine;
+
+		[ConsumedPort(_GUIManagerPortName, InitializationRequired.No)]
+		public IGUIManagerPort guiManager;
+
+		[ProvidedInformation]
+		private PrivateDialogBorderStyleInfo privateDialogBorderStyleInfo;
+
+		[ProvidedService]
+		private FunctionsService getFunctionsService;
+
+		[ProvidedService]
+		private FunctionsService invokeFunctionRequestService;
+
+		[ProvidedService]
+		private FunctionsService getServiceIdService;
+
+		private FunctionsManager.FunctionsManager functionsManager;
+
+		public MsgBt DisplayMessageDialogBox(MsgConf settings, List<string> textLinesList)
+		{
+			return functionsManager.DisplayMessageDialogBox(settings, textLinesList);
+		}
+
+		public object[] DisplayComplexDialogBox(string panelId, params object[] userData)
+		{
+			return functionsManager.DisplayComplexDialogBox(panelId, userData);
+		}
+
+		public object[] DisplayComplexDialogBoxNoBorder(string panelId, params object[] userData)
+		{
+			return functionsManager.DisplayComplexDialogBoxNoBorder(panelId, userData);
+		}
+
+		protected override void Loading(XmlDocument architectureElementConfiguration)
+		{
+			functionsManager = new FunctionsManager.FunctionsManager(this);
+			functionsProvider = functionsManager;
+			privateDialogBorderStyleInfo = new PrivateDialogBorderStyleInfo(this);
+			functionsManager.DialogBorderStyleInfo = privateDialogBorderStyleInfo;
+
+			getFunctionsService = new FunctionsService("GetFunctions", this, delegate(XmlElement args)
+				{ return functionsManager.GetFunctionsList(args.GetAttribute("operationPhase")); });
+			invokeFunctionRequestService = new FunctionsService("InvokeFunctionRequest", this, delegate(XmlElement args)
+				{ return functionsManager.RequestFunctionExecution(int.Parse(args.GetAttribute("functionId"), CultureInfo.InvariantCulture), args.GetAttribute("operationPhase")); });
+			getServiceIdService = new FunctionsService("GetServiceId", this, delegate(XmlElement args)
+				{ return functionsManager.GetFunctionService(int.Parse(args.GetAttribute("functionId"), CultureInfo.InvariantCulture)); });
+		}
+
+		/// <summary>
+		/// The parameters manager is initialized first, so the functions models it loaded are
+		/// indexed here.
+		/// </summary>
+		protected override void Initializing()
+		{
+			FunctionsManager.FunctionsManager.InitializationDatas datas = new FunctionsManager.FunctionsManager.InitializationDatas();
+			datas.kernel = kernel;
+			datas.brickFullId = FullId;
+			datas.parametersManager = parametersManager;
+			datas.dependenciesEngine = dependenciesEngine;
+			datas.guiManager = guiManager;
+			datas.functionsManagerDatasModelId = _DatasModelId;
+			datas.userProfilAttributePath = _UserProfileAttributePath;
+			datas.operationPhaseAttributePath = _OperationPhaseAttributePath;
+			datas.servicesManager = kernel.ServicesManager;
+			functionsManager.Initialize(datas);
+		}
+
+		protected override void LoadingData(XmlElement dataElement) { }
+		protected override void Releasing() { }
+		protected override void Saving(XmlElement savedDataElement) { }
+		protected override void PortReleasing(string consumedPortId, IFunctionalPort releasingFunctionalPort) { }
+		protected override void PortInitialized(string consumedPortId, IFunctionalPort initializedFunctionalPort) { }
+		protected override void DomainInformationsListChanged(string domainId, List<string> addedInformations, List<string> removedInformations) { }
+		protected override void RemoteDomainAdded(string addedRemoteDomainId, List<string> addedRemoteDomainInformationsList) { }
+		protected override void RemoteDomainRemoved(string removedRemoteDomainId) { }
+		protected override void OnLoadContext(XmlElement elementContext) { }
+		public override void BeforeRelease() { }
+		public override void Start() { }
+		public override void Stop() { }
+
+		/// <summary>
+		/// A service whose single argument is an XML document; its root element is handed to the
+		/// port call, whose XML answer is returned.
+		/// </summary>
+		private class FunctionsService : SynchronousService
+		{
+			private readonly Converter<XmlElement, string> execute;
+
+			public FunctionsService(string serviceId, IServiceOwner owner, Converter<XmlElement, string> myExecute)
+				: base(serviceId, owner)
+			{
+				execute = myExecute;
+			}
+
+			protected override object[] DoExecute(params object[] arguments)
+			{
+				XmlDocument argumentsDocument = new XmlDocument();
+				argumentsDocument.LoadXml((string)arguments[0]);
+				return new object[] { execute(argumentsDocument.DocumentElement) };
+			}
+		}
+	}
+}
