@@ -46,6 +46,7 @@ namespace AKLoader.Tests
             Assert.Contains("ParametersManagerServices", akLoaderTL.GetSynchronousServices());
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<GUIManager.Architecture.GUIManagerBrick>("Demo#GUIModule#GUIModule.CD.GUIManager").guiManagerPort);
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<CommonDomain.HelpManager.Architecture.HelpManagerBrick>("Demo#GUIModule#GUIModule.CD.HelpManager").iHelpManagerPort);
+            Assert.Equal("<GetServiceIdRet serviceId=\"SafetyPopup.GenericSafetyDialogBox\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"0\"/>"));
             Assert.True(akLoaderTL.StopArchi());
         }
 
