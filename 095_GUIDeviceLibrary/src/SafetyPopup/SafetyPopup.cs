@@ -1,9 +1,5 @@
 using System;
 using System.Windows.Forms;
-using RENLAVO.FM.Architecture;
-using RENLAVO.FM.Architecture.SafetyParams;
-using SafetyParams = RENLAVO.FM.Architecture.SafetyParams;
-using DevComponents.DotNetBar;
 
 #if UseNLog
     using NLog;

@@ -1,4 +1,4 @@
-namespace HMIDeviceLibrary.TopologyPanel
+namespace GUIDeviceLibrary.TopologyPanel
 {
     using GUILibraryInterfaces.BaseClassContainer;
     using GUILibraryInterfaces.UIPresenter;

@@ -3,21 +3,19 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using GUILibraryInterfaces.HMICommon;
-using GUILibraryInterfaces.ConfigurationMessages;
 using GUILibrary.Controls.Syncfusion;
 using GUILibraryInterfaces.DialogBox;
-using KernelInterfaces.Messages;
+using ParametersManager.Architecture;
 
-using HMIDeviceLibrary.TopologyPanel.TopologyControl;
+using GUIDeviceLibrary.TopologyPanel.TopologyControl;
 
-namespace HMIDeviceLibrary.TopologyPanel
+namespace GUIDeviceLibrary.TopologyPanel
 {
     /// <summary>
     /// Provides the desing surface for the topology
     /// </summary>
     [ToolboxItem(false)]
-    public class TopologyHMIPanel : PSDialogBoxGeneric, ITopologyPanel
+    public class TopologyPanel : PSDialogBoxGeneric, ITopologyPanel
     {
         #region private fields
 
@@ -38,7 +36,7 @@ namespace HMIDeviceLibrary.TopologyPanel
         #endregion
 
         #region constructors
-        public TopologyHMIPanel()
+        public TopologyPanel()
             : base()
         {
             this.InitializeComponent();           
@@ -86,7 +84,7 @@ namespace HMIDeviceLibrary.TopologyPanel
 
             // A null value leaves useWizards at its previous value; a non-null value must be
             // "True" or "False" (any case), or Boolean.Parse throws.
-            string sUseWizards = this.GetPresenterPropertyValue(TopologyHMIPanel.WIZARD_BUTTON_PRESSED_EVENT);
+            string sUseWizards = this.GetPresenterPropertyValue(TopologyPanel.WIZARD_BUTTON_PRESSED_EVENT);
 
             if (sUseWizards != null)
             {
@@ -315,6 +313,15 @@ namespace HMIDeviceLibrary.TopologyPanel
 
         public const string TOPOLOGY_SETTINGS_CATEGORY_NAME = "ToplogySettings";
 
+        /// <summary>
+        /// The topology parameters manager, handed in by the system device as the functional
+        /// property "TOPOLOGY_PM".
+        /// </summary>
+        public IParametersManagerPort TopologyPM
+        {
+            get { return this.GetPropertyValue("TOPOLOGY_PM") as IParametersManagerPort; }
+        }
+
 
         #endregion
 
@@ -346,7 +353,7 @@ namespace HMIDeviceLibrary.TopologyPanel
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TopologyHMIPanel));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TopologyPanel));
             this.panelTopologyActions = new System.Windows.Forms.Panel();
             this.psButtonHelp = new GUILibrary.Controls.Syncfusion.PSButton();
             this.psButtonCancel = new GUILibrary.Controls.Syncfusion.PSButton();
@@ -446,7 +453,7 @@ namespace HMIDeviceLibrary.TopologyPanel
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.panelTopologyActions);
-            this.Name = "TopologyHMIPanel";
+            this.Name = "TopologyPanel";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
             this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;

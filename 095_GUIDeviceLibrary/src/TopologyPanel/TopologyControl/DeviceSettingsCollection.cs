@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-using GUILibrary.Controls.Syncfusion.Grid;
 using System.ComponentModel;
 using System.Collections;
-using Syncfusion.Windows.Forms.Grid;
 
-using GUILibraryInterfaces.ConfigurationMessages;
-using GUILibraryInterfaces.HMICommon;
 using System.Windows.Forms;
 
-namespace HMIDeviceLibrary.TopologyPanel.TopologyControl
+namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
 { 
     //Class created to establish a better way to browse an IList
     [TypeConverter(typeof(ExpandableObjectConverter))]

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel.Design;
 using ParametersManager.Valorizations;
-using FunctionsManager;
 using GUIDeviceLibrary.TopologyPanel.TopologyControl;
 #if UseNLog
     using NLog;
@@ -37,7 +36,15 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
         /// <summary>
         /// Topology is for modification of device in topology panel.
         /// </summary>
-        Modification
+        Modification,
+        /// <summary>
+        /// Topology of a device that is configured.
+        /// </summary>
+        Configuration,
+        /// <summary>
+        /// Topology of a device that is preconfigured, before it is configured.
+        /// </summary>
+        PreConfiguration
     }
 }
 
@@ -131,6 +138,11 @@ namespace GUIDeviceLibrary.TopologyPanel
         /// </summary>
         /// <param name="sender">Topology editor.</param>
         void ApplyTopology(object sender);
+
+        /// <summary>
+        /// Enables or disables the OK button of the panel.
+        /// </summary>
+        void SetOKButtonState(bool state);
 
 
         

@@ -6,18 +6,15 @@ using System.Drawing;
 using System.Windows.Forms;
 using GUILibrary.Controls.WindowsForms;
 using GUILibraryInterfaces;
-using GUILibraryInterfaces.AbstractWidgets;
 using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.Common;
 using UIMessagesLibrary.UISpecificMessages;
 using GUILibraryInterfaces.LinkerWidgetToPM;
-using HMIDeviceLibrary.TopologyPanel;
+using GUIDeviceLibrary.TopologyPanel;
 using ParametersManager.Architecture;
 using Linker;
-using KernelInterfaces.Techno.Topology;
-using GUILibraryInterfaces.Handler;
 
-namespace HMIDeviceLibrary.TopologyPanel.TopologyControl
+namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
 {
     public class TopologyControl : PanelContainer, ITopologyControl
     {
@@ -395,11 +392,12 @@ namespace HMIDeviceLibrary.TopologyPanel.TopologyControl
         #region Link Topology Control with PM.
 
         /// <summary>
-        /// topologyPanel is not used; link chooses between registering and unregistering the same
-        /// widget properties.
+        /// The settings are linked to the topology parameters manager of topologyPanel; link
+        /// chooses between registering and unregistering the same widget properties.
         /// </summary>
-        public void LinkTopologyInterface(bool link, TopologyHMIPanel topologyPanel)
+        public void LinkTopologyInterface(bool link, TopologyPanel topologyPanel)
         {
+            if (topologyPanel != null) this.topologyPM = topologyPanel.TopologyPM;
             if (link) this.LinkTopologyControl();
             else this.UnLinkTopologyControl(); 
         }
