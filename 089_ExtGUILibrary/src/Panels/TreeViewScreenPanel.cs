@@ -11,7 +11,6 @@ using Syncfusion.Windows.Forms.Tools;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 
 using GUILibraryInterfaces.BaseClassContainer;
-using GUILibraryInterfaces.Common.PropertyModel;
 using GUIManager.Architecture;
 using ExtGUILibrary.Common;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView;
@@ -27,7 +26,6 @@ using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;
 
 using GUILibraryInterfaces.FunctionalPanel;
-using GUILibraryInterfaces.UserServices.ErrorsManager;
 
 using Linker;
 
@@ -353,13 +351,13 @@ namespace ExtGUILibrary.Panels
             this.Name = "TreeViewScreenPanel";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equal;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equal;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equal;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Size = new System.Drawing.Size(433, 390);
             ((System.ComponentModel.ISupportInitialize)(this.treeViewTabsControl)).EndInit();
             this.ResumeLayout(false);

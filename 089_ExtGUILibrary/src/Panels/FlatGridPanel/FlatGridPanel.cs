@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using ExtGUILibrary.Controls;
-using ExtGUILibrary.Panels.FlatGridPanel.BusinessController;
 using GUILibraryInterfaces.DataObjects.FlatGridModel;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
@@ -555,13 +554,13 @@ namespace ExtGUILibrary.Panels.FlatGridPanel
             }
 
             // Yes is the default button, as passed to MsgConf.
-            MsgConf msgConf = new MsgConf(MsgIco.MB_ICONINFORMATION, MsgStyle.BUTTONS_YESNO, MsgBt.MB_YES, titleMsg);
+            MsgConf msgConf = new MsgConf(MsgIco.Information, MsgStyle.YesNo, MsgBt.Yes, titleMsg);
 
             if (_functionManager != null)
             {
                 MsgBt result = _functionManager.DisplayMessageDialogBox(msgConf, new List<string>() { deleteConfirmationMsg });
 
-                if (result == MsgBt.MB_YES)
+                if (result == MsgBt.Yes)
                 {
                     diagResult = DialogResult.Yes;
                 }
@@ -853,13 +852,13 @@ namespace ExtGUILibrary.Panels.FlatGridPanel
             this.Name = "FlatGridPanel";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Size = new System.Drawing.Size(693, 404);
             this.gridContextMenuStrip.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
