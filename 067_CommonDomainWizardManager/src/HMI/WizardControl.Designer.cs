@@ -110,7 +110,7 @@ namespace CommonDomain.WizardManager.HMI
             this.psLabelDescription.PropertyObjectType = null;
             this.psLabelDescription.PSText.AttributeName = "";
             this.psLabelDescription.PSText.AttributeType = "";
-            this.psLabelDescription.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psLabelDescription.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psLabelDescription.Size = new System.Drawing.Size(210, 15);
             this.psLabelDescription.TabIndex = 5;
             this.psLabelDescription.Text = "This is the description of the Wizard Page.";
@@ -125,7 +125,7 @@ namespace CommonDomain.WizardManager.HMI
             this.psLabelTitle.PropertyObjectType = null;
             this.psLabelTitle.PSText.AttributeName = "";
             this.psLabelTitle.PSText.AttributeType = "";
-            this.psLabelTitle.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psLabelTitle.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psLabelTitle.Size = new System.Drawing.Size(208, 13);
             this.psLabelTitle.TabIndex = 4;
             this.psLabelTitle.Text = "This is the title of the Wizard Page.";
@@ -161,13 +161,13 @@ namespace CommonDomain.WizardManager.HMI
             this.Name = "WizardControl";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Size = new System.Drawing.Size(797, 600);
             ((System.ComponentModel.ISupportInitialize)(this.syncFusionWizardControl.GridBagLayout)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.syncFusionWizardControl)).EndInit();

@@ -290,7 +290,7 @@ namespace GUIDeviceLibrary.AlarmGroup
             // 
             this.psGrid1.PSText.AttributeName = "";
             this.psGrid1.PSText.AttributeType = "";
-            this.psGrid1.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psGrid1.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psGrid1.Size = new System.Drawing.Size(1329, 593);
             // 
             // AlarmGroupPanel
@@ -300,13 +300,13 @@ namespace GUIDeviceLibrary.AlarmGroup
             this.Name = "AlarmGroupPanel";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Size = new System.Drawing.Size(1329, 593);
             ((System.ComponentModel.ISupportInitialize)(this.psGrid1)).EndInit();
             this.ResumeLayout(false);

@@ -31,7 +31,7 @@ namespace GUIDeviceLibrary.TopologyPanel
 
         private int spaceInterButtons = 6;
 
-        private DialogBoxStyle dialogBoxStyle = DialogBoxStyle.OKCancelHelp;
+        private DialogBoxStyle dialogBoxStyle = DialogBoxStyle.OkCancelHelp;
 
         #endregion
 
@@ -41,7 +41,7 @@ namespace GUIDeviceLibrary.TopologyPanel
         {
             this.InitializeComponent();           
 
-            this.dialogBoxStyle = DialogBoxStyle.OKCancelHelp;
+            this.dialogBoxStyle = DialogBoxStyle.OkCancelHelp;
             
             this.psButtonOK.VisibleChanged += new EventHandler(ButtonVisibleChanged);
             this.psButtonCancel.VisibleChanged += new EventHandler(ButtonVisibleChanged);
@@ -246,7 +246,7 @@ namespace GUIDeviceLibrary.TopologyPanel
             // index throws.
             this.RequestToUnload();
 
-            ((object[])this.Result)[0] = new object[] { DialogBoxResult.DBR_OK };
+            ((object[])this.Result)[0] = new object[] { DialogBoxResult.YesOrOK };
         }
 
         protected virtual void ClickingButtonOK()
@@ -258,7 +258,7 @@ namespace GUIDeviceLibrary.TopologyPanel
         {
             this.RequestToUnload();
 
-            ((object[])this.Result)[0] = new object[] { DialogBoxResult.DBR_CANCEL };
+            ((object[])this.Result)[0] = new object[] { DialogBoxResult.CancelOrNo };
         }
 
         protected virtual void ClickingButtonCancel()
@@ -378,19 +378,19 @@ namespace GUIDeviceLibrary.TopologyPanel
             this.psButtonHelp.Name = "psButtonHelp";
             this.psButtonHelp.PSBitmap.AttributeName = "";
             this.psButtonHelp.PSBitmap.AttributeType = "";
-            this.psButtonHelp.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSEnabled.AttributeName = "";
             this.psButtonHelp.PSEnabled.AttributeType = "";
-            this.psButtonHelp.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSLabel.AttributeName = "";
             this.psButtonHelp.PSLabel.AttributeType = "";
-            this.psButtonHelp.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSToolTip.AttributeName = "";
             this.psButtonHelp.PSToolTip.AttributeType = "";
-            this.psButtonHelp.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSVisible.AttributeName = "";
             this.psButtonHelp.PSVisible.AttributeType = "";
-            this.psButtonHelp.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.Tag = "Help";
             this.psButtonHelp.UseVisualStyle = false;
             this.psButtonHelp.Click += new System.EventHandler(this.OnButtonClick);
@@ -404,19 +404,19 @@ namespace GUIDeviceLibrary.TopologyPanel
             this.psButtonCancel.Name = "psButtonCancel";
             this.psButtonCancel.PSBitmap.AttributeName = "";
             this.psButtonCancel.PSBitmap.AttributeType = "";
-            this.psButtonCancel.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSEnabled.AttributeName = "";
             this.psButtonCancel.PSEnabled.AttributeType = "";
-            this.psButtonCancel.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSLabel.AttributeName = "";
             this.psButtonCancel.PSLabel.AttributeType = "";
-            this.psButtonCancel.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSToolTip.AttributeName = "";
             this.psButtonCancel.PSToolTip.AttributeType = "";
-            this.psButtonCancel.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSVisible.AttributeName = "";
             this.psButtonCancel.PSVisible.AttributeType = "";
-            this.psButtonCancel.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.Tag = "Cancel";
             this.psButtonCancel.UseVisualStyle = false;
             this.psButtonCancel.Click += new System.EventHandler(this.OnButtonClick);
@@ -431,19 +431,19 @@ namespace GUIDeviceLibrary.TopologyPanel
             this.psButtonOK.Name = "psButtonOK";
             this.psButtonOK.PSBitmap.AttributeName = "";
             this.psButtonOK.PSBitmap.AttributeType = "";
-            this.psButtonOK.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSEnabled.AttributeName = "";
             this.psButtonOK.PSEnabled.AttributeType = "";
-            this.psButtonOK.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSLabel.AttributeName = "";
             this.psButtonOK.PSLabel.AttributeType = "";
-            this.psButtonOK.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSToolTip.AttributeName = "";
             this.psButtonOK.PSToolTip.AttributeType = "";
-            this.psButtonOK.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSVisible.AttributeName = "";
             this.psButtonOK.PSVisible.AttributeType = "";
-            this.psButtonOK.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.Tag = "OK";
             this.psButtonOK.UseVisualStyle = false;
             this.psButtonOK.Click += new System.EventHandler(this.OnButtonClick);
@@ -456,13 +456,13 @@ namespace GUIDeviceLibrary.TopologyPanel
             this.Name = "TopologyPanel";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.panelTopologyActions.ResumeLayout(false);
             this.ResumeLayout(false);
 
@@ -484,14 +484,14 @@ namespace GUIDeviceLibrary.TopologyPanel
 
             switch (this.dialogBoxStyle)
             {
-                case DialogBoxStyle.OKHelp:
+                case DialogBoxStyle.OkHelp:
                     this.psButtonOK.Left = (((Control)this).Width - (this.psButtonOK.Width + this.psButtonHelp.Width)) / 2;
                     this.psButtonHelp.Left = this.psButtonOK.Right + this.spaceInterButtons;
                     break;
-                case DialogBoxStyle.OK:
+                case DialogBoxStyle.Ok:
                     this.psButtonOK.Left = (((Control)this).Width - this.psButtonOK.Width) / 2;
                     break;
-                case DialogBoxStyle.OKCancelHelp:
+                case DialogBoxStyle.OkCancelHelp:
                     // Example: width 300, three 75-wide buttons, spacing 6 gives (300 - 225 + 6) /
                     // 2 = 40, with Cancel at 121 and Help at 202. Only one gap is added, so the
                     // row of 237 does not sit exactly centred.
@@ -501,7 +501,7 @@ namespace GUIDeviceLibrary.TopologyPanel
                     this.psButtonHelp.Left = this.psButtonCancel.Right + this.spaceInterButtons;
                     this.psButtonHelp.Top = this.psButtonCancel.Top = this.psButtonOK.Top;
                     break;
-                case DialogBoxStyle.OKCancel:
+                case DialogBoxStyle.OkCancel:
                     // No spacing is counted here, so the pair sits 3 pixels right of centre.
                     this.psButtonOK.Left = (((Control)this).Width - (this.psButtonOK.Width + this.psButtonCancel.Width)) / 2;                
                     this.psButtonCancel.Left = this.psButtonOK.Right + this.spaceInterButtons;                    
@@ -517,16 +517,16 @@ namespace GUIDeviceLibrary.TopologyPanel
             // Later checks overwrite earlier ones, so the richest visible set wins. If OK is
             // hidden the style keeps its old value.
             if(this.psButtonOK.Visible)
-                this.dialogBoxStyle = DialogBoxStyle.OK;
+                this.dialogBoxStyle = DialogBoxStyle.Ok;
 
             if (this.psButtonOK.Visible && this.psButtonHelp.Visible)
-                this.dialogBoxStyle = DialogBoxStyle.OKHelp;
+                this.dialogBoxStyle = DialogBoxStyle.OkHelp;
 
             if (this.psButtonOK.Visible && this.psButtonCancel.Visible)
-                this.dialogBoxStyle = DialogBoxStyle.OKCancel;
+                this.dialogBoxStyle = DialogBoxStyle.OkCancel;
 
             if (this.psButtonOK.Visible && this.psButtonCancel.Visible && this.psButtonHelp.Visible)
-                this.dialogBoxStyle = DialogBoxStyle.OKCancelHelp;
+                this.dialogBoxStyle = DialogBoxStyle.OkCancelHelp;
 
             // Re-places the buttons at once for the new style instead of waiting for a paint.
             this.OnPaint(null);
