@@ -123,7 +123,7 @@ namespace GUIDeviceLibrary.AlarmGroup
             alarmGridPath = alarmGroup.Path;
 
             //Get all parameters
-            Dictionary<string, IParameter> allParameters = alarmGroup.GetParametersByLocalId();
+            IDictionary<string, IParameter> allParameters = alarmGroup.GetParametersByLocalId();
 
             //Get all ConditionTrigger parameters and add an attribute change callback to all of them
             foreach (KeyValuePair<string, IParameter> parameterKVP in allParameters)

@@ -112,6 +112,13 @@ namespace Syncfusion.Windows.Forms.Grid
         public bool Italic { get { return owner.GetValue("Font.Italic", false); } set { owner.SetValue("Font.Italic", value); } }
         public bool Underline { get { return owner.GetValue("Font.Underline", false); } set { owner.SetValue("Font.Underline", value); } }
         public int Orientation { get { return owner.GetValue("Font.Orientation", 0); } set { owner.SetValue("Font.Orientation", value); } }
+
+        /// <summary>Bold, Italic and Underline together.</summary>
+        public System.Drawing.FontStyle FontStyle
+        {
+            get { return (Bold ? System.Drawing.FontStyle.Bold : 0) | (Italic ? System.Drawing.FontStyle.Italic : 0) | (Underline ? System.Drawing.FontStyle.Underline : 0); }
+            set { Bold = (value & System.Drawing.FontStyle.Bold) != 0; Italic = (value & System.Drawing.FontStyle.Italic) != 0; Underline = (value & System.Drawing.FontStyle.Underline) != 0; }
+        }
     }
 
     /// <summary>The row and column of the cell a style was made for.</summary>
