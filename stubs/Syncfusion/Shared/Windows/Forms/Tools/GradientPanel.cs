@@ -6,7 +6,7 @@ using Syncfusion.Drawing;
 
 namespace Syncfusion.Windows.Forms.Tools
 {
-    public class GradientPanel : Panel
+    public class GradientPanel : Panel, System.ComponentModel.ISupportInitialize
     {
         private BrushInfo backgroundColor = new BrushInfo(SystemColors.Control);
         private Border3DStyle border3DStyle = Border3DStyle.Sunken;
@@ -17,6 +17,10 @@ namespace Syncfusion.Windows.Forms.Tools
         {
             SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
         }
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
 
         public BrushInfo BackgroundColor
         {

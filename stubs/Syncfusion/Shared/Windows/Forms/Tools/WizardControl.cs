@@ -37,7 +37,7 @@ namespace Syncfusion.Windows.Forms.Tools
         public bool CancelOverFinish { get; set; } = true;
     }
 
-    public class WizardControl : Control
+    public class WizardControl : Control, ISupportInitialize
     {
         private readonly List<WizardControlPage> pages = new List<WizardControlPage>();
         private readonly Stack<WizardControlPage> history = new Stack<WizardControlPage>();
@@ -57,6 +57,10 @@ namespace Syncfusion.Windows.Forms.Tools
             FinishButton.Click += (sender, e) => OnBeforeFinish(new CancelEventArgs());
             GridBagLayout = new GridBagLayout();
         }
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
 
         public event CancelEventHandler BeforeBack;
 
