@@ -46,6 +46,8 @@ namespace AKLoader.Tests
             Assert.Contains("ParametersManagerServices", akLoaderTL.GetSynchronousServices());
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<GUIManager.Architecture.GUIManagerBrick>("Demo#GUIModule#GUIModule.CD.GUIManager").guiManagerPort);
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<CommonDomain.HelpManager.Architecture.HelpManagerBrick>("Demo#GUIModule#GUIModule.CD.HelpManager").iHelpManagerPort);
+            Assert.Equal("1033", Kernel.Instance.ElementsProvider.GetElement<CommonDomain.LanguagesManager.LanguagesManagerBrick>("Demo#GUIModule#GUIModule.CD.LanguagesManager").GetCurrentLanguageId());
+            Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<CommonDomain.WizardManager.Architecture.WizardManagerBrick>("Demo#GUIModule#GUIModule.CD.WizardManager").wizardPort);
             Assert.Equal("<GetServiceIdRet serviceId=\"SafetyPopup.GenericSafetyDialogBox\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"0\"/>"));
             Assert.True(akLoaderTL.StopArchi());
         }
