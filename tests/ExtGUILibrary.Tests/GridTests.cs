@@ -32,6 +32,8 @@ namespace ExtGUILibrary.Tests
             TechnoLayer technoLayer = new TechnoLayer();
             Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\GridTest\\kernel.config")));
             port = kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort;
+            // The system device brick registers the one parameters manager service that widgets call by id.
+            kernel.ServicesManager.RegisterSynchronousService(new ParametersManager.Services.ParametersManagerServices(kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0]));
             foreach (string model in new[] { "Grid.PM.xml", "Motor.PM.xml" })
             {
                 port.LoadModelFromResource(File.ReadAllText(Path.Combine(filesManager.BinFolderAbsolutePath, "data", "GridTest", model)), null);

@@ -33,6 +33,8 @@ namespace ParametersManager.Tests
             string kernelConfig = Path.Combine(filesManager.BinFolderAbsolutePath, "data\\PMTest\\kernel.config");
             Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", kernelConfig), string.Join("\n", technoLayer.Events));
             port = kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort;
+            // The system device brick registers the one parameters manager service that widgets call by id.
+            kernel.ServicesManager.RegisterSynchronousService(new ParametersManager.Services.ParametersManagerServices(kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0]));
         }
 
         private string Value(string path)

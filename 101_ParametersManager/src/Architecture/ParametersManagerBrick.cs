@@ -14,7 +14,6 @@ using ParametersManager.Descriptors.File;
 using ParametersManager.Descriptors.Loaders;
 using ParametersManager.Descriptors.Model;
 using ParametersManager.Operations;
-using ParametersManager.Services;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
@@ -88,8 +87,6 @@ namespace ParametersManager.Architecture
         protected string encoderConfigFile = null;
         [ProvidedPort(_PARAMETERS_MANAGER_PORT_NAME)]
         public IParametersManagerPort parameterManagerPort;
-        [ProvidedService]
-        private ParametersManagerServices parametersManagerServices = null;
         protected bool remoteMode;
         protected List<string> savedDataSchemas = new List<string>();
         protected IList<string> supportedDataTypes = new List<string>();
@@ -162,7 +159,6 @@ namespace ParametersManager.Architecture
             }
 
             parameterManagerPort = new ParametersManagerPort(this, this);
-            parametersManagerServices = new ParametersManagerServices(this);
         }
 
         protected virtual bool DocumentIsValid(XmlDocument xmlDocument, List<String> schemas)
