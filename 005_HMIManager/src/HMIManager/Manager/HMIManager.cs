@@ -20,7 +20,6 @@ using GUILibraryInterfaces.FunctionalPanel;
 using GUILibraryInterfaces.DialogBox;
 using KernelInterfaces.Architecture;
 using Tools.Xml;
-using HMIApplicationInformation;
 using HMIManager.HelpManager;
 
 namespace HMIManager.Manager
@@ -114,9 +113,13 @@ namespace HMIManager.Manager
             IScreen screen = null;
             string functionId = ExtractFunctionId(functionCallBufferXml);
             ScreenData screenData = SetViewByFunctionId(functionId);
-            // In a multi-process DTM, a panel that does not support it is not created and null is
-            // returned.
-            if (!screenData.MultiProcSupported && isMultiProcSupportedDtm)
+            // An unknown function, and in a multi-process DTM a panel that does not support it,
+            // get no screen: null is returned.
+            if (screenData == null)
+            {
+                System.Diagnostics.Debug.WriteLine("No panel is registered for the function " + functionId);
+            }
+            else if (!screenData.MultiProcSupported && isMultiProcSupportedDtm)
             {
                 System.Diagnostics.Debug.WriteLine("The panel " + screenData.Id + " cannot be launched in multi proc mode");
             }
@@ -266,7 +269,7 @@ namespace HMIManager.Manager
         private PanelContainer InitializeNewMultiProcPanel(ScreenData screenData)
         {
             Debug.Assert(screenData.Panel == null, "InitializeNewMultiProcPanel");
-            PanelContainer newPanel = (PanelContainer)Tools.Reflection.Load.InstanciateByReflection(screenData.Assembly, screenData.FullTypeName);
+            PanelContainer newPanel = (PanelContainer)ArchitectureLayer.Architecture.Shared.CsUtils.InstanciateByReflection(screenData.Assembly, screenData.FullTypeName);
             Debug.Assert(newPanel != null);
 
             screenData.Panel = newPanel;
@@ -365,8 +368,12 @@ namespace HMIManager.Manager
             RegisterViewRsp result = GetRegisteredView(functionId, string.Empty);
 
             // The first registration for a panel also sets the bin directory and domain id that
-            // later assembly paths and attribute paths rely on.
-            if (screensCollection.GetScreenData(result.PanelId) == null)
+            // later assembly paths and attribute paths rely on. No reply means no panel.
+            if (result == null)
+            {
+                screenData = null;
+            }
+            else if (screensCollection.GetScreenData(result.PanelId) == null)
             {
                 this.binDirectoryPath = result.BinaryPath;
                 PanelContainer panelCtn = null;
