@@ -1,5 +1,4 @@
 using System;
-using System.Security;
 using System.Windows.Forms;
 using AKLoader.Src;
 using KernelInterfaces.Architecture;
@@ -22,32 +21,27 @@ namespace AKLoader
 			try
 			{
 				// The screens reach the business side through the UI messenger of the running
-				// architecture, answered as [true, messenger]; a new architecture gets a new HMI manager.
+				// architecture, answered as [true, messenger].
 				object[] uiMessenger = akLoaderTL.ExecuteInternalService("GetUIMessenger");
 				if (uiMessenger.Length < 2)
 				{
 					this.LogMessage("Error", "No UI messenger : GetUIMessenger returned " + string.Join(" ", uiMessenger));
 					return;
 				}
-				if (uiMessenger[1] != hmiMessenger)
-				{
-					iHmiManager = (IPanelLoader)Activator.CreateInstance(Type.GetType(HMI_MANAGER_TYPE, true), uiMessenger[1]);
-					hmiMessenger = uiMessenger[1];
-				}
+				hmiMessenger = uiMessenger[1];
 
 				InputBoxResult functionId = InputBox.Show("Put here the id of the function to display :", "Launch HMI");
 				if (functionId.ReturnCode != DialogResult.OK)
 					return;
 
-				IScreen screen = iHmiManager.RetreiveUseOfScreen(@"<FDTFunctionCall xmlns:fc=""x-schema:DTMFunctionsSchema.xml"" fc:functionId="""
-					+ SecurityElement.Escape(functionId.Text) + @"""/>");
+				IScreen screen = RetrieveUseOfScreen(functionId.Text);
 				if (screen == null)
 				{
 					this.LogMessage("Error", "No screen for the function " + functionId.Text);
 					return;
 				}
 
-				ScreenTabPage tabPage = new ScreenTabPage(this, screen, functionId.Text);
+				ScreenTabPage tabPage = new ScreenTabPage(this, screen, functionId.Text, iHmiManager);
 				tabControl1.TabPages.Add(tabPage);
 				tabControl1.SelectTab(tabPage);
 			}

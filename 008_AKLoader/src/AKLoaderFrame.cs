@@ -113,11 +113,18 @@ namespace AKLoader
 
 				KernelInterfaces.Architecture.IScreen screen = RetrieveUseOfScreen(functionIdAtt.Value);
 
-				// Both service ids open a modal dialog; only the name of the reply element
-				// differs. success stays false when no screen is found.
-				if (screen != null)
+				// The modal window is a dialog, the embedded one a page of the frame. success stays
+				// false when no screen is found.
+				if (screen != null && serviceId == "OpenScreenInEmbbeddedWindow")
 				{
-					ScreenDialog screenDialog = new ScreenDialog(screen);
+					ScreenTabPage tabPage = new ScreenTabPage(this, screen, functionIdAtt.Value, iHmiManager);
+					tabControl1.TabPages.Add(tabPage);
+					tabControl1.SelectTab(tabPage);
+					success = true;
+				}
+				else if (screen != null)
+				{
+					ScreenDialog screenDialog = new ScreenDialog(screen, iHmiManager);
 					screenDialog.ShowDialog(this);
 					success = true;
 				}
@@ -143,20 +150,17 @@ namespace AKLoader
 		/// <returns>The structure defining the screen and a way to create it at runtime if any. Null otherwise</returns>
 		public KernelInterfaces.Architecture.IScreen RetrieveUseOfScreen(string functionId)
 		{
-			// The function id is escaped because it is placed inside an XML attribute; a quote or
-			// ampersand in it would otherwise break the argument document.
-			string serviceArg = @"<GetServiceIdArgs functionId=""" + System.Security.SecurityElement.Escape(functionId) + @"""/>";
-
-			string getUseOfScreenXmlString = akLoaderTL.ExecuteInternalService("GetServiceId", serviceArg);
-
-			XmlDocument xmlDoc = new XmlDocument();
-			xmlDoc.InnerXml = getUseOfScreenXmlString;
-
-			// Throws if the service reply has no serviceId attribute; the returned screen may be
-			// null when no screen is set up for the function.
-			string serviceId = xmlDoc.DocumentElement.Attributes["serviceId"].Value;
-
-			return akLoaderTL.GetGraphicalServiceScreen(serviceId);
+			// Each screen gets an HMI manager of its own, as each screen of the FDT host does; the
+			// screen's window or page releases it with the screen. None before Launch HMI.
+			KernelInterfaces.Architecture.IScreen screen = null;
+			if (hmiMessenger != null)
+			{
+				iHmiManager = (IPanelLoader)Activator.CreateInstance(Type.GetType(HMI_MANAGER_TYPE, true), hmiMessenger);
+				// The function id is escaped because it is placed inside an XML attribute.
+				screen = iHmiManager.RetreiveUseOfScreen(@"<FDTFunctionCall xmlns:fc=""x-schema:DTMFunctionsSchema.xml"" fc:functionId="""
+					+ System.Security.SecurityElement.Escape(functionId) + @"""/>");
+			}
+			return screen;
 		}
 
 		/// <summary>
@@ -448,6 +452,8 @@ namespace AKLoader
 			// state only moves to Stop when StopArchi succeeds, so a failed stop keeps the Stop
 			// button enabled.
 			ReleaseScreens();
+			// The UI messenger goes with the architecture: Launch HMI fetches the new one.
+			hmiMessenger = null;
 
 			if (akLoaderTL.StopArchi())
 				ChangeState(StateHMI.Stop);

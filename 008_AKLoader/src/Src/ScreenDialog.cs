@@ -10,11 +10,13 @@ namespace AKLoader.Src
 	public class ScreenDialog : Form, IScreenContainer
 	{
 		private readonly IScreen screen;
+		private readonly IPanelLoader hmiManager;
 		private bool released;
 
-		public ScreenDialog(IScreen screen)
+		public ScreenDialog(IScreen screen, IPanelLoader hmiManager)
 		{
 			this.screen = screen;
+			this.hmiManager = hmiManager;
 			Control control = (Control)screen;
 			this.ClientSize = control.Size;
 			control.Dock = DockStyle.Fill;
@@ -31,6 +33,15 @@ namespace AKLoader.Src
 				released = screen.Releasing();
 			e.Cancel = !released;
 			base.OnFormClosing(e);
+		}
+
+		/// <summary>
+		/// The window closes only once its screen is released; the HMI manager of the screen goes with it
+		/// </summary>
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			hmiManager.Release();
+			base.OnFormClosed(e);
 		}
 
 		public void OnReadyToRelease()

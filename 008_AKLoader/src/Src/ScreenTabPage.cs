@@ -11,11 +11,13 @@ namespace AKLoader.Src
 	{
 		private readonly AKLoaderFrame frame;
 		private readonly IScreen screen;
+		private readonly IPanelLoader hmiManager;
 
-		public ScreenTabPage(AKLoaderFrame frame, IScreen screen, string title) : base(title)
+		public ScreenTabPage(AKLoaderFrame frame, IScreen screen, string title, IPanelLoader hmiManager) : base(title)
 		{
 			this.frame = frame;
 			this.screen = screen;
+			this.hmiManager = hmiManager;
 			Control control = (Control)screen;
 			control.Dock = DockStyle.Fill;
 			this.Controls.Add(control);
@@ -23,16 +25,20 @@ namespace AKLoader.Src
 		}
 
 		/// <summary>
-		/// Release the screen
+		/// Release the screen, and its HMI manager with it
 		/// </summary>
 		/// <returns>False when the screen is still busy; it says OnReadyToRelease once done</returns>
 		public bool Release()
 		{
-			return screen.Releasing();
+			bool released = screen.Releasing();
+			if (released)
+				hmiManager.Release();
+			return released;
 		}
 
 		public void OnReadyToRelease()
 		{
+			hmiManager.Release();
 			frame.TabCloseRequestedEvent(this);
 		}
 
