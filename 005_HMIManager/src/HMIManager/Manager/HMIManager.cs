@@ -763,7 +763,7 @@ namespace HMIManager.Manager
                 if (res != null)
                 {
                     PanelContainer panel = FindParentPanelContainer((Control)widgetActions);
-                    panel.NotifySynchronousActionFinished(widgetActions, eventName, res.SynchronousServiceId, res.SyncResult);
+                    panel.NotifySynchronousActionFinished(widgetActions, eventName, res.SynchronousServiceId, res.SyncResult as object[]);
                 }
             }
             else if (action.ActionType == ActionType.AsyncProcessing)
@@ -786,9 +786,9 @@ namespace HMIManager.Manager
             panel.NotifyAsynchronousActionFinished(widgetAction,
                                                     eventMessage.EventTrigger,
                                                     eventMessage.AsynchronousServiceId,
-                                                    eventMessage.AsyncResult,
+                                                    eventMessage.AsyncResult as object[],
                                                     eventMessage.SynchronousServiceId,
-                                                    eventMessage.SyncResult);
+                                                    eventMessage.SyncResult as object[]);
         }
 
         /// <summary>
