@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using GUILibrary.Dialogs;
 using GongSolutions.Shell;
 using GUILibraryInterfaces;
-using GUILibraryInterfaces.Common.PropertyModel;
 using GUILibraryInterfaces.DialogBox;
-using GUILibraryInterfaces.View;
 
 
 namespace GUILibrary.Dialogs
@@ -80,14 +78,14 @@ namespace GUILibrary.Dialogs
 
         protected virtual void okButton_Click(object sender, System.EventArgs e)
         {
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_OK;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
             fileDialogSettings.SelectedFolder = CurrentFolder.FileSystemPath;
             CloseDialogBox();
         }
 
         protected virtual void cancelButton_Click(object sender, System.EventArgs e)
         {
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_CANCEL;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             CloseDialogBox();
         }
 
@@ -131,7 +129,7 @@ namespace GUILibrary.Dialogs
             // anything else so that closing without OK reports cancel.
             shellTreeView1.Enabled = true;
             //Set default dialog result to BUTTON_DIALOG_CANCEL
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.BUTTON_DIALOG_CANCEL;
+            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             //Get the file dialog settings objet. 
             fileDialogSettings = (FileDialogSettings)((object[])Result)[FILE_DIALOG_SETTINGS_INDEX];
 
@@ -200,6 +198,7 @@ namespace GUILibrary.Dialogs
             this.okButton.TabIndex = 1;
             this.okButton.Text = "OK";
             this.okButton.UseVisualStyleBackColor = true;
+            this.okButton.Click += new System.EventHandler(this.okButton_Click);
             // 
             // cancelButton
             // 
@@ -209,6 +208,7 @@ namespace GUILibrary.Dialogs
             this.cancelButton.TabIndex = 2;
             this.cancelButton.Text = "Cancel";
             this.cancelButton.UseVisualStyleBackColor = true;
+            this.cancelButton.Click += new System.EventHandler(this.cancelButton_Click);
             // 
             // label
             // 
@@ -225,6 +225,7 @@ namespace GUILibrary.Dialogs
             this.shellTreeView1.Name = "shellTreeView1";
             this.shellTreeView1.Size = new System.Drawing.Size(367, 302);
             this.shellTreeView1.TabIndex = 0;
+            this.shellTreeView1.SelectionChanged += new System.EventHandler(this.shellTreeView1_SelectionChanged);
             // 
             // PSDirectoryDialog
             // 
@@ -237,13 +238,13 @@ namespace GUILibrary.Dialogs
             this.Name = "PSDirectoryDialog";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.BasicValue;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Size = new System.Drawing.Size(398, 388);
             this.ResumeLayout(false);
             this.PerformLayout();

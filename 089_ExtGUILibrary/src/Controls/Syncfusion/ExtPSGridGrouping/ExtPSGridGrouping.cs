@@ -11,7 +11,6 @@ using System.Globalization;
 using ArchitectureLayer.Architecture;
 
 using GUILibraryInterfaces.Architecture;
-using GUILibraryInterfaces.Common.PropertyModel;
 using GUILibraryInterfaces.FunctionalPanel;
 
 using ExtGUILibrary.Common;
@@ -28,7 +27,6 @@ using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Parameters;
-using ParametersManager.Valorizations.Parameters.Properties;
 using ParametersManager.Valorizations.Attributes;
 
 using Syncfusion.Grouping;
@@ -37,6 +35,7 @@ using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Syncfusion.Drawing;
+using Element = Syncfusion.Grouping.Element;
 
 namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 {
@@ -3756,7 +3755,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             this.ContextMenuStrip = this.m_contextMenuStrip;
             this.PSText.AttributeName = "";
             this.PSText.AttributeType = "";
-            this.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.ForeColorChanged += new System.EventHandler(this.ExtPSGridGrouping_ForeColorChanged);
             this.FontChanged += new System.EventHandler(this.ExtPSGridGrouping_FontChanged);
             this.m_contextMenuStrip.ResumeLayout(false);
