@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using ArchitectureLayer;
+using CommonTools.IO;
+using GUIManager.Architecture;
+using KernelInterfaces.Architecture;
+using KernelInterfaces.Techno;
+using RENLAVO.FM.Architecture;
+using Xunit;
+
+namespace HMIManager.Tests
+{
+    /// <summary>
+    /// Starts the architecture of data\HMITest: the GUI manager and the shipped function module.
+    /// The test stands for the owner of the views (a device brick): it loads them and gives the
+    /// function of the functions file its panel. The screens come from the HMIManager over the
+    /// GUI manager's UI messaging, as the frame's "Launch HMI" gets them.
+    /// </summary>
+    public class HMIManagerTests
+    {
+        private readonly TechnoLayer technoLayer = new TechnoLayer();
+        private readonly Kernel kernel = new Kernel();
+        private readonly Manager.HMIManager hmiManager;
+
+        public HMIManagerTests()
+        {
+            FilesManager filesManager = new FilesManager("HMIManager.Tests");
+            string kernelConfig = Path.Combine(filesManager.BinFolderAbsolutePath, "data\\HMITest\\kernel.config");
+            Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", kernelConfig), string.Join("\n", technoLayer.Events));
+
+            GUIManagerBrick guiManager = kernel.ElementsProvider.GetElements<GUIManagerBrick>()[0];
+            // The panel assembly is appended to the bin folder, which ends with a separator in the
+            // program but not in the test host.
+            guiManager.guiManagerPort.LoadGraphicalViews(new OwnerUI(guiManager, "Settings"), "<GUIModule><Panels>"
+                + "<Panel id=\"MainSettingsPanel\" assembly=\"" + Path.DirectorySeparatorChar + "MainSettingsPanel.dll\" className=\"MainSettingsPanel.MainSettingsPanel\" isDialogBox=\"false\" />"
+                + "</Panels><Views><View id=\"MainSettings\" panelId=\"MainSettingsPanel\" /></Views></GUIModule>");
+            kernel.ElementsProvider.GetElements<FunctionsManagerBrick>()[0].functionsProvider.RegisterFunctionService("SystemFunctions", "MainSettings", "MainSettingsPanel");
+
+            hmiManager = new Manager.HMIManager(guiManager.guiManagerPort.GetBusinessUiMessaging());
+        }
+
+        private static string FunctionCall(string functionId)
+        {
+            return "<FDTFunctionCall xmlns:fc=\"x-schema:DTMFunctionsSchema.xml\" fc:functionId=\"" + functionId + "\"/>";
+        }
+
+        [Fact]
+        public void FunctionOfTheFunctionsFileOpensItsScreenUntilReleased()
+        {
+            IScreen screen = hmiManager.RetreiveUseOfScreen(FunctionCall("1"));
+
+            MainSettingsPanel.MainSettingsPanel panel = Assert.IsType<MainSettingsPanel.MainSettingsPanel>(Assert.Single(((Control)screen).Controls));
+            Assert.True(screen.Releasing());
+            hmiManager.Release();
+            Assert.True(panel.IsDisposed);
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void UnknownFunctionHasNoScreen()
+        {
+            Assert.Null(hmiManager.RetreiveUseOfScreen(FunctionCall("7")));
+            hmiManager.Release();
+            kernel.PrepareToRelease();
+        }
+
+        private class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
+        {
+            public readonly List<string> Events = new List<string>();
+
+            public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
+            public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
+            public string GetDtmID() { return "Dtm"; }
+            public string GetRemoteInformation(string domainId, string infoId) { return null; }
+            public string GetRemoteInformationList(string domainId) { return null; }
+            public void NotifyInformationChanged(string infoId, string newValue) { }
+            public void NotifyInformationListChanged(string newValue) { }
+            public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+            public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+        }
+    }
+}
