@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using ArchitectureLayer;
 using CommonTools.IO;
+using GUILibraryInterfaces.BaseClassContainer;
 using GUIManager.Architecture;
 using KernelInterfaces.Architecture;
 using KernelInterfaces.Techno;
@@ -34,6 +37,7 @@ namespace HMIManager.Tests
             // program but not in the test host.
             guiManager.guiManagerPort.LoadGraphicalViews(new OwnerUI(guiManager, "Settings"), "<GUIModule><Panels>"
                 + "<Panel id=\"MainSettingsPanel\" assembly=\"" + Path.DirectorySeparatorChar + "MainSettingsPanel.dll\" className=\"MainSettingsPanel.MainSettingsPanel\" isDialogBox=\"false\" />"
+                + "<Panel id=\"BoundPanel\" assembly=\"" + Path.DirectorySeparatorChar + "HMIManager.Tests.dll\" className=\"HMIManager.Tests.BoundPanel\" isDialogBox=\"false\" />"
                 + "</Panels><Views><View id=\"MainSettings\" panelId=\"MainSettingsPanel\" /></Views></GUIModule>");
             kernel.ElementsProvider.GetElements<FunctionsManagerBrick>()[0].functionsProvider.RegisterFunctionService("SystemFunctions", "MainSettings", "MainSettingsPanel");
 
@@ -65,6 +69,26 @@ namespace HMIManager.Tests
             kernel.PrepareToRelease();
         }
 
+        [Fact]
+        public void PanelByIdFollowsTheAttributeItsWidgetIsBoundTo()
+        {
+            hmiManager.RetreiveUseOfScreen(FunctionCall("1"));
+            PanelContainer panel = (PanelContainer)hmiManager.GetPanel("BoundPanel");
+            panel.CreateControl();
+
+            kernel.ElementsProvider.GetElements<ParametersManager.Architecture.ParametersManagerBrick>()[0].parameterManagerPort
+                .GetAttribute("MDL#Example|CFG#Main|ATB#Name").ChangeFromString(null, "10,20,30");
+            for (int i = 0; i < 100 && panel.BackColor != Color.FromArgb(10, 20, 30); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+
+            Assert.Equal(Color.FromArgb(10, 20, 30), panel.BackColor);
+            hmiManager.Release();
+            kernel.PrepareToRelease();
+        }
+
         private class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
         {
             public readonly List<string> Events = new List<string>();
@@ -78,6 +102,17 @@ namespace HMIManager.Tests
             public void NotifyInformationListChanged(string newValue) { }
             public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
             public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+        }
+    }
+
+    /// <summary>
+    /// A panel whose back colour is bound to the name of the example model.
+    /// </summary>
+    public class BoundPanel : PanelContainer
+    {
+        public BoundPanel()
+        {
+            PSBackColor.AttributeName = "#MainModule#PM|MDL#Example|CFG#Main|ATB#Name";
         }
     }
 }
