@@ -4,8 +4,6 @@ using System.Diagnostics;
 
 using ArchitectureLayer.Architecture;
 
-using Tools.Parameter;
-
 using SYSATIX.PrintManager.Services;
 
 namespace SYSATIX.PrintManager.Architecture

@@ -8,16 +8,9 @@ using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
 
-using Tools.Context;
-using Tools.PubSub;
 using Tools.Xml;
-using Tools.Parameter;
 
 using GUIManager.Architecture;
-using GUIManager.Functions.Controller;
-using GUIManager.View;
-
-using FilesManager.Services.Files;
 
 using SYSATIX.PrintManager.Services;
 using SYSATIX.PrintManager.Architecture;

@@ -6,13 +6,6 @@ using System.Globalization;
 
 namespace SYSATIX.PrintManager.Services
 {
-    public interface IDataToPrintProvider
-    {
-        string GetDataToPrint(IDictionary<string, PrintableData> dataIds);
-
-        string GetDataToPrintTitle(string titleId);
-    }
-
     /// <summary>
     /// The DatasToPrintManager is a class that manage datas to print.
     /// </summary>
