@@ -1,11 +1,18 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using ArchitectureLayer;
 using CommonTools.IO;
-using KernelInterfaces.Architecture;
+using ExtGUILibrary.Tests;
+using GUILibraryInterfaces.DialogBox;
+using GUIManager.Architecture;
 using KernelInterfaces.Techno;
 using SYSATIX.PrintManager.Architecture;
+using SYSATIX.PrintManager.Services;
 using SYSATIX.PrintManager.Tools;
+using UIMessagesLibrary.UISpecificMessages;
 using Xunit;
 
 namespace PrintManager.Tests
@@ -14,9 +21,9 @@ namespace PrintManager.Tests
     /// Starts the architecture of data\PrintTest: the GUI manager, the functions manager's module and
     /// the print manager's module. A device model is registered through the port "PrintManager" as
     /// the device bricks do, and the data to print is asked of the service "GetDocumentation" as the
-    /// technological kernel does.
+    /// technological kernel does. Like a device brick, the test provides the data and titles.
     /// </summary>
-    public class PrintManagerTests
+    public class PrintManagerTests : IDataToPrintProvider
     {
         private readonly TechnoLayer technoLayer = new TechnoLayer();
         private readonly Kernel kernel = new Kernel();
@@ -39,6 +46,21 @@ namespace PrintManager.Tests
             return kernel.GetFullAbsoluteDataPath(null, relativePath);
         }
 
+        public string GetDataToPrint(IDictionary<string, PrintableData> dataIds)
+        {
+            return provider.GetDataToPrint(dataIds);
+        }
+
+        public string GetDataToPrintTitle(string titleId)
+        {
+            return titleId;
+        }
+
+        private void RegisterDeviceModel()
+        {
+            port.RegisterPrintableDataModelFromBuffer("PrintManagerModule", "Device", this, DataPath("data\\PrintTest\\Device.Print.xml"), "Device");
+        }
+
         private string GetDocumentation()
         {
             return kernel.GetServiceProvider().ExecuteInternalService("GetDocumentation", string.Empty);
@@ -47,7 +69,7 @@ namespace PrintManager.Tests
         [Fact]
         public void DataToPrintOfTheActiveContextHoldsItsSelectedDataThenTheStyle()
         {
-            port.RegisterPrintableDataModelFromBuffer("PrintManagerModule", "Device", provider, DataPath("data\\PrintTest\\Device.Print.xml"), "Device");
+            RegisterDeviceModel();
             port.ActivateContext("Device");
 
             string documentation = GetDocumentation();
@@ -58,6 +80,58 @@ namespace PrintManager.Tests
             port.RestorePreviousContext();
             Assert.StartsWith("<GetDatasToPrintRet><DataToPrint><xsl:stylesheet", GetDocumentation());
             kernel.PrepareToRelease();
+        }
+
+        /// <summary>
+        /// The frame's way to a dialog: it registers the view, takes its functional properties from
+        /// the GUI manager and creates the panel that the views file names.
+        /// </summary>
+        [Fact]
+        public void DialogShowsTheActiveContextAndItsChecksFollowTheSelectionBothWays()
+        {
+            RegisterDeviceModel();
+            port.ActivateContext("Device");
+            IAKUIMessaging messaging = brick.guiManagerPort.GetBusinessUiMessaging();
+            RegisterViewRsp view = (RegisterViewRsp)messaging.EndSendMessages(messaging.BeginSendMessages(new[] { new RegisterViewRqst("PrintManagerScreen", -1) }, null, null))[0];
+            GetListFunctionnalPropertiesRsp properties = (GetListFunctionnalPropertiesRsp)((INoComUIMessaging)messaging).EndSendNoComMessages(((INoComUIMessaging)messaging).BeginSendNoComMessages(new[] { new GetListFunctionnalPropertiesRqst("PrintManagerScreen") }))[0];
+            Assert.True(view.IsDialogBox);
+
+            UiThread.Run(() =>
+            {
+                Type screenType = Assembly.LoadFrom(kernel.GetFullAbsoluteBinPath(view.AssemblyPath)).GetType(view.PanelFullNameType);
+                PSDialogBoxStandard screen = (PSDialogBoxStandard)Activator.CreateInstance(screenType);
+                foreach (KeyValuePair<string, object> property in properties.FunctionalPropertiesDico)
+                {
+                    screen.SetPropertyValue(property.Key, property.Value);
+                }
+                screen.BuildLayout(string.Empty);
+                TreeView tree = (TreeView)screen.Controls.Find("PrintableDatasTreeView", true)[0];
+                TreeNode device = tree.Nodes[0];
+                TreeNode settings = device.Nodes[0];
+                TreeNode faults = device.Nodes[1].Nodes[0];
+                Assert.Equal(new[] { "Device", "Settings", "Faults" }, new[] { device.Text, settings.Text, faults.Text });
+                Assert.True(device.Checked && settings.Checked && !faults.Checked);
+
+                CheckByUser(tree, faults, true);
+                Assert.Contains("<Parameters source=\"Faults\"", GetDocumentation());
+
+                CheckByUser(tree, device, false);
+                Assert.False(settings.Checked || faults.Checked);
+                Assert.DoesNotContain("<Parameters", GetDocumentation());
+                screen.DestroyLayout();
+                Assert.Empty(tree.Nodes);
+                screen.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        /// <summary>
+        /// A click on a check box: the node changes, then the tree tells of it as done by the mouse.
+        /// </summary>
+        private static void CheckByUser(TreeView tree, TreeNode node, bool isChecked)
+        {
+            node.Checked = isChecked;
+            typeof(TreeView).GetMethod("OnAfterCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { new TreeViewEventArgs(node, TreeViewAction.ByMouse) });
         }
 
         /// <summary>

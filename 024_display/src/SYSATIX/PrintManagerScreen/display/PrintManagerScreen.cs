@@ -21,7 +21,7 @@ namespace SYSATIX.PrintManagerScreen.display
 			// both without null checks, so this must run in the constructor.
 			Initialize();
 			// Force the dialog box type to be a dialog box.
-			DialogBoxStyle = DialogBoxStyle.DIALOG_BOX;
+			DialogBoxStyle = DialogBoxStyle.Ok;
 		}
 
 		/// <summary>Build the control layout.</summary>
