@@ -2,13 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using ArchitectureLayer;
+using ArchitectureLayer.Services;
 using CommonTools.IO;
 using ExtGUILibrary.Tests;
 using GUILibraryInterfaces.DialogBox;
 using GUIManager.Architecture;
 using KernelInterfaces.Techno;
+using RENLAVO.FM.Architecture;
 using SYSATIX.PrintManager.Architecture;
 using SYSATIX.PrintManager.Services;
 using SYSATIX.PrintManager.Tools;
@@ -23,13 +26,15 @@ namespace PrintManager.Tests
     /// the device bricks do, and the data to print is asked of the service "GetDocumentation" as the
     /// technological kernel does. Like a device brick, the test provides the data and titles.
     /// </summary>
-    public class PrintManagerTests : IDataToPrintProvider
+    public class PrintManagerTests : IDataToPrintProvider, IAsynchronousServiceLauncher
     {
         private readonly TechnoLayer technoLayer = new TechnoLayer();
         private readonly Kernel kernel = new Kernel();
         private readonly PrintManagerBrick brick;
         private readonly IPrintManagerPort port;
         private readonly DataToPrintProvider provider = new DataToPrintProvider();
+        private readonly ManualResetEventSlim serviceFinished = new ManualResetEventSlim();
+        private object[] serviceResult;
 
         public PrintManagerTests()
         {
@@ -66,6 +71,32 @@ namespace PrintManager.Tests
             return kernel.GetServiceProvider().ExecuteInternalService("GetDocumentation", string.Empty);
         }
 
+        private object[] RunAsynchronousService(string serviceId)
+        {
+            serviceFinished.Reset();
+            Assert.True(kernel.ServicesManager.Start(serviceId, this));
+            Assert.True(serviceFinished.Wait(10000));
+            return serviceResult;
+        }
+
+        void IAsynchronousServiceLauncher.NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
+        {
+            serviceResult = result;
+            serviceFinished.Set();
+        }
+
+        /// <summary>
+        /// As the frame does before it shows the dialog: registers its view and asks for its
+        /// functional properties.
+        /// </summary>
+        private Dictionary<string, object> DialogProperties(out RegisterViewRsp view)
+        {
+            IAKUIMessaging messaging = brick.guiManagerPort.GetBusinessUiMessaging();
+            view = (RegisterViewRsp)messaging.EndSendMessages(messaging.BeginSendMessages(new[] { new RegisterViewRqst("PrintManagerScreen", -1) }, null, null))[0];
+            INoComUIMessaging noComMessaging = (INoComUIMessaging)messaging;
+            return ((GetListFunctionnalPropertiesRsp)noComMessaging.EndSendNoComMessages(noComMessaging.BeginSendNoComMessages(new[] { new GetListFunctionnalPropertiesRqst("PrintManagerScreen") }))[0]).FunctionalPropertiesDico;
+        }
+
         [Fact]
         public void DataToPrintOfTheActiveContextHoldsItsSelectedDataThenTheStyle()
         {
@@ -82,6 +113,77 @@ namespace PrintManager.Tests
             kernel.PrepareToRelease();
         }
 
+        [Fact]
+        public void ContextMadeAfterTheHierarchyTakesItAndTellsWhetherItHasPrintableData()
+        {
+            port.SetPrintableDataHierarchy(DataPath("data\\PrintTest\\Hierarchy.Print.xml"));
+            RegisterDeviceModel();
+            Assert.Equal("<HasPrintableDatasRet hasPrintableDatas=\"False\"/>", RunAsynchronousService("HasPrintableDataAsynchronousService")[0]);
+
+            port.ActivateContext("Device");
+
+            Assert.Equal("<HasPrintableDatasRet hasPrintableDatas=\"True\"/>", RunAsynchronousService("HasPrintableDataAsynchronousService")[0]);
+            RegisterViewRsp view;
+            PrintableDataSetContextManager contexts = (PrintableDataSetContextManager)DialogProperties(out view)["PrintableDataSetContextManager"];
+            PrintableDataSet system = Assert.Single(contexts.ActivatedContext.RootPrintableDataSetList);
+            Assert.Equal("System", system.Id);
+            Assert.Equal("Device", Assert.Single(system.RootPrintableDataElement.Childs).Id);
+            Assert.Contains("<DataToPrint><Parameters source=\"Settings\"", GetDocumentation());
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void DisabledModelLeavesTheDocumentationAlsoWhenRegisteredAgain()
+        {
+            RegisterDeviceModel();
+            port.ActivateContext("Device");
+            port.AddPrintableDataPropertiesFromFile(DataPath("data\\PrintTest\\Restriction.Print.xml"));
+            Assert.DoesNotContain("<Parameters", GetDocumentation());
+
+            port.UnregisterPrintableDataModel("Device");
+            RegisterDeviceModel();
+
+            Assert.DoesNotContain("<Parameters", GetDocumentation());
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void SelectPrintableDataAsksTheFrameToShowTheDialogOfItsFunction()
+        {
+            IFunctionsProvider functions = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(kernel.DomainId + "#FunctionModule#FunctionModule.DD.UserFunctions").functionsProvider;
+            functions.LoadFunctionsModelBuffer("PrintFunctions", "PrintManagerModule", DataPath("data\\PrintTest\\Print.Functions.PM.xml"), null);
+
+            RunAsynchronousService("SelectPrintableData");
+
+            Assert.Contains(technoLayer.Events, e => e.StartsWith("OpenScreenInModalWindow <OpenScreenInModalWindowArgs"));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void ModelFileNotValidAgainstItsSchemaIsNotRegistered()
+        {
+            port.RegisterPrintableDataModelFromFile("Device", this, DataPath("data\\PrintTest\\Invalid.Print.xml"), "Device");
+            port.ActivateContext("Device");
+
+            Assert.DoesNotContain("<Parameters", GetDocumentation());
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void UnknownContextLeavesTheActiveOneAndTheDefaultOneIsNeverRestoredAway()
+        {
+            RegisterDeviceModel();
+            port.ActivateContext("Device");
+            port.ActivateContext("Unknown");
+            Assert.Contains("<Parameters source=\"Settings\"", GetDocumentation());
+
+            port.RestorePreviousContext();
+            port.RestorePreviousContext();
+
+            Assert.StartsWith("<GetDatasToPrintRet><DataToPrint><xsl:stylesheet", GetDocumentation());
+            kernel.PrepareToRelease();
+        }
+
         /// <summary>
         /// The frame's way to a dialog: it registers the view, takes its functional properties from
         /// the GUI manager and creates the panel that the views file names.
@@ -91,16 +193,15 @@ namespace PrintManager.Tests
         {
             RegisterDeviceModel();
             port.ActivateContext("Device");
-            IAKUIMessaging messaging = brick.guiManagerPort.GetBusinessUiMessaging();
-            RegisterViewRsp view = (RegisterViewRsp)messaging.EndSendMessages(messaging.BeginSendMessages(new[] { new RegisterViewRqst("PrintManagerScreen", -1) }, null, null))[0];
-            GetListFunctionnalPropertiesRsp properties = (GetListFunctionnalPropertiesRsp)((INoComUIMessaging)messaging).EndSendNoComMessages(((INoComUIMessaging)messaging).BeginSendNoComMessages(new[] { new GetListFunctionnalPropertiesRqst("PrintManagerScreen") }))[0];
+            RegisterViewRsp view;
+            Dictionary<string, object> properties = DialogProperties(out view);
             Assert.True(view.IsDialogBox);
 
             UiThread.Run(() =>
             {
                 Type screenType = Assembly.LoadFrom(kernel.GetFullAbsoluteBinPath(view.AssemblyPath)).GetType(view.PanelFullNameType);
                 PSDialogBoxStandard screen = (PSDialogBoxStandard)Activator.CreateInstance(screenType);
-                foreach (KeyValuePair<string, object> property in properties.FunctionalPropertiesDico)
+                foreach (KeyValuePair<string, object> property in properties)
                 {
                     screen.SetPropertyValue(property.Key, property.Value);
                 }
@@ -135,13 +236,20 @@ namespace PrintManager.Tests
         }
 
         /// <summary>
-        /// Techno layer that keeps the events the kernel sends it.
+        /// Techno layer that keeps the events and external services the kernel sends it.
         /// </summary>
         private class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
         {
             public readonly List<string> Events = new List<string>();
 
-            public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
+            /// <summary>
+            /// Stands for the frame: a dialog shown in a modal window is closed with OK.
+            /// </summary>
+            public string ExecuteExternalService(string serviceId, string serviceArguments)
+            {
+                Events.Add(serviceId + " " + serviceArguments);
+                return serviceId == "OpenScreenInModalWindow" ? "<OpenScreenInModalWindowRet success=\"true\" />" : null;
+            }
             public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
             public string GetDtmID() { return "Dtm"; }
             public string GetRemoteInformation(string domainId, string infoId) { return null; }
