@@ -6,6 +6,7 @@ using System.Diagnostics;
 
 using KernelInterfaces.Architecture;
 
+using ArchitectureLayer;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 
@@ -13,7 +14,6 @@ using ParametersManager.Architecture;
 
 using GUIManager.Architecture;
 using GUILibraryInterfaces.BaseClassContainer;
-using GUILibraryInterfaces.Common.PropertyModel;
 
 using System.Xml.Schema;
 
@@ -98,7 +98,7 @@ namespace Simulator
                 Debug.WriteLine( "SIMULATOR: guiManagerFunctionalPort has not been loaded" );
             }
 
-            functionManagerFunctionalPort = GetFunctionMangerFunctionalPort();
+            functionManagerFunctionalPort = ( GetFunctionManagerBrick() as RENLAVO.FM.Architecture.FunctionsManagerBrick )?.functionsProvider;
             if( functionManagerFunctionalPort == null )
             {
                 Debug.WriteLine( "SIMULATOR: functionManagerFunctionalPort has not been loaded" );
@@ -107,7 +107,7 @@ namespace Simulator
             // Needs functionManagerFunctionalPort, so it has to run after that port is fetched.
             LoadSimPanelData();
 
-            ( ( Kernel )kernel ).ArchitectureUpdated +=new ArchitectureUpdatedHandler( OnArchitectureUpdated );
+            ( ( Kernel )kernel ).ArchitectureUpdated +=new Action( OnArchitectureUpdated );
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Simulator
             UnLoadSimPanelData();
 
             // Désabonnement à l'évènement
-            ( ( Kernel )kernel ).ArchitectureUpdated -= new ArchitectureUpdatedHandler( OnArchitectureUpdated );
+            ( ( Kernel )kernel ).ArchitectureUpdated -= new Action( OnArchitectureUpdated );
 
             // Dereferences guiManagerFunctionalPort without a null check, so the GUI manager port
             // must have been found during Initializing.
