@@ -44,6 +44,7 @@ namespace AKLoader.Tests
             Assert.Equal("Demo", Kernel.Instance.DomainId);
             Assert.Equal(new[] { "Demo\\Languages\\1033" }, Kernel.Instance.GetPS3DBSubPropertiesKeys("Languages"));
             Assert.Contains("GetServiceId", akLoaderTL.GetSynchronousServices());
+            Assert.Contains("GetDocumentation", akLoaderTL.GetSynchronousServices());
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<GUIManager.Architecture.GUIManagerBrick>("Demo#GUIModule#GUIModule.CD.GUIManager").guiManagerPort);
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<CommonDomain.HelpManager.Architecture.HelpManagerBrick>("Demo#GUIModule#GUIModule.CD.HelpManager").iHelpManagerPort);
             Assert.Equal("1033", Kernel.Instance.ElementsProvider.GetElement<CommonDomain.LanguagesManager.LanguagesManagerBrick>("Demo#GUIModule#GUIModule.CD.LanguagesManager").GetCurrentLanguageId());
