@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.DialogBox;
+using ExtGUILibrary.Tests;
 using Xunit;
 
 namespace GUILibraryInterfaces.Tests

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using GUILibraryInterfaces.UIPresenter;
 using KernelInterfaces.Techno;
 using UIMessagesLibrary.UISpecificMessages;
+using ExtGUILibrary.Tests;
 using Xunit;
 
 namespace GUILibraryInterfaces.Tests
