@@ -50,6 +50,10 @@ namespace AKLoader.Tests
             Assert.Equal("1033", Kernel.Instance.ElementsProvider.GetElement<CommonDomain.LanguagesManager.LanguagesManagerBrick>("Demo#GUIModule#GUIModule.CD.LanguagesManager").GetCurrentLanguageId());
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<CommonDomain.WizardManager.Architecture.WizardManagerBrick>("Demo#GUIModule#GUIModule.CD.WizardManager").wizardPort);
             Assert.Equal("<GetServiceIdRet serviceId=\"SafetyPopup.GenericSafetyDialogBox\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"0\"/>"));
+            string savedData = akLoaderTL.Save();
+            Assert.True(akLoaderTL.StopArchi());
+
+            Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, savedData), string.Join("\n", messages));
             Assert.True(akLoaderTL.StopArchi());
         }
 
