@@ -11,6 +11,7 @@ using KernelInterfaces.Techno;
 using ParametersManager.Architecture;
 using Syncfusion.Grouping;
 using Syncfusion.Windows.Forms.Grid.Grouping;
+using CommonDomain.Tests;
 using Xunit;
 
 namespace ExtGUILibrary.Tests
@@ -198,21 +199,5 @@ namespace ExtGUILibrary.Tests
                 tree.Dispose();
             });
         }
-    }
-
-    /// <summary>
-    /// Techno layer of the test kernel; the kernel's events are not needed here.
-    /// </summary>
-    public class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
-    {
-        public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
-        public void OnEvent(string eventId, string eventArguments) { }
-        public string GetDtmID() { return "Dtm"; }
-        public string GetRemoteInformation(string domainId, string infoId) { return null; }
-        public string GetRemoteInformationList(string domainId) { return null; }
-        public void NotifyInformationChanged(string infoId, string newValue) { }
-        public void NotifyInformationListChanged(string newValue) { }
-        public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
-        public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
     }
 }

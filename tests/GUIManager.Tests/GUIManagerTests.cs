@@ -10,6 +10,7 @@ using GUIManager.Architecture;
 using KernelInterfaces.Techno;
 using ParametersManager.Architecture;
 using UIMessagesLibrary.UISpecificMessages;
+using CommonDomain.Tests;
 using Xunit;
 
 namespace GUIManager.Tests
@@ -155,20 +156,5 @@ namespace GUIManager.Tests
     public class GridPresenter : FlatGridBusinessPresenter
     {
         public override UiResponseMessage TreatCurrentRequest(UiRequestMessage request) { return null; }
-    }
-
-    public class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
-    {
-        public readonly List<string> Events = new List<string>();
-
-        public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
-        public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
-        public string GetDtmID() { return "Dtm"; }
-        public string GetRemoteInformation(string domainId, string infoId) { return null; }
-        public string GetRemoteInformationList(string domainId) { return null; }
-        public void NotifyInformationChanged(string infoId, string newValue) { }
-        public void NotifyInformationListChanged(string newValue) { }
-        public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
-        public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
     }
 }

@@ -10,6 +10,7 @@ using GUIManager.Architecture;
 using KernelInterfaces.Architecture;
 using KernelInterfaces.Techno;
 using RENLAVO.FM.Architecture;
+using CommonDomain.Tests;
 using Xunit;
 
 namespace HMIManager.Tests
@@ -87,21 +88,6 @@ namespace HMIManager.Tests
             Assert.Equal(Color.FromArgb(10, 20, 30), panel.BackColor);
             hmiManager.Release();
             kernel.PrepareToRelease();
-        }
-
-        private class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
-        {
-            public readonly List<string> Events = new List<string>();
-
-            public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
-            public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
-            public string GetDtmID() { return "Dtm"; }
-            public string GetRemoteInformation(string domainId, string infoId) { return null; }
-            public string GetRemoteInformationList(string domainId) { return null; }
-            public void NotifyInformationChanged(string infoId, string newValue) { }
-            public void NotifyInformationListChanged(string newValue) { }
-            public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
-            public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
         }
     }
 

@@ -4,6 +4,7 @@ using ArchitectureLayer;
 using CommonDomain.HelpManager.Architecture;
 using CommonTools.IO;
 using KernelInterfaces.Techno;
+using CommonDomain.Tests;
 using Xunit;
 
 namespace HelpManager.Tests
@@ -61,20 +62,5 @@ namespace HelpManager.Tests
         {
             public Device() { id = "SystemDeviceModule.DD.SystemDevice"; }
         }
-    }
-
-    public class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
-    {
-        public readonly List<string> Events = new List<string>();
-
-        public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
-        public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
-        public string GetDtmID() { return "Dtm"; }
-        public string GetRemoteInformation(string domainId, string infoId) { return null; }
-        public string GetRemoteInformationList(string domainId) { return null; }
-        public void NotifyInformationChanged(string infoId, string newValue) { }
-        public void NotifyInformationListChanged(string newValue) { }
-        public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
-        public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
     }
 }

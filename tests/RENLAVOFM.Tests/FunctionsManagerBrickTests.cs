@@ -4,6 +4,7 @@ using ArchitectureLayer;
 using CommonTools.IO;
 using KernelInterfaces.Architecture;
 using KernelInterfaces.Techno;
+using CommonDomain.Tests;
 using Xunit;
 
 namespace RENLAVOFM.Tests
@@ -42,24 +43,6 @@ namespace RENLAVOFM.Tests
             Assert.Equal("", GetServiceId("7"));
             Assert.Contains(technoLayer.Events, e => e.StartsWith("KI_ErrorOccured") && e.Contains("ExecuteInternalService failed"));
             kernel.PrepareToRelease();
-        }
-
-        /// <summary>
-        /// Techno layer that keeps the events the kernel sends it.
-        /// </summary>
-        private class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
-        {
-            public readonly List<string> Events = new List<string>();
-
-            public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
-            public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
-            public string GetDtmID() { return "Dtm"; }
-            public string GetRemoteInformation(string domainId, string infoId) { return null; }
-            public string GetRemoteInformationList(string domainId) { return null; }
-            public void NotifyInformationChanged(string infoId, string newValue) { }
-            public void NotifyInformationListChanged(string newValue) { }
-            public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
-            public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
         }
     }
 }

@@ -12,6 +12,7 @@ using GUIManager.Architecture;
 using KernelInterfaces.Techno;
 using ParametersManager.Architecture;
 using UIMessagesLibrary.UISpecificMessages;
+using CommonDomain.Tests;
 using Xunit;
 
 // The tests start kernels, and one kernel runs at a time.
@@ -125,23 +126,5 @@ namespace Simulator.Tests
             Assert.DoesNotContain(other.technoLayer.Events, e => e.StartsWith("KI_ErrorOccured"));
             other.kernel.PrepareToRelease();
         }
-    }
-
-    /// <summary>
-    /// Techno layer that keeps the events the kernel sends it.
-    /// </summary>
-    internal class TechnoLayer : ITechnoLayer, IRemoteInformationProvider
-    {
-        public readonly List<string> Events = new List<string>();
-
-        public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
-        public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
-        public string GetDtmID() { return "Dtm"; }
-        public string GetRemoteInformation(string domainId, string infoId) { return null; }
-        public string GetRemoteInformationList(string domainId) { return null; }
-        public void NotifyInformationChanged(string infoId, string newValue) { }
-        public void NotifyInformationListChanged(string newValue) { }
-        public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
-        public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
     }
 }

@@ -8,6 +8,7 @@ using ExtGUILibrary.Tests;
 using GUILibrary.Controls.Syncfusion;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
+using CommonDomain.Tests;
 using Xunit;
 
 namespace Simulator.Tests
