@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Diagnostics;
 using System.Threading;
-using Tools.Debug;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
 using System.Xml.Schema;
