@@ -6,7 +6,6 @@ using RENLAVO.ProtMgr.Communication;
 
 using ArchitectureLayer.Architecture;
 
-using FilesManager;
 
 namespace RENLAVO.ModbusProtocol.Requests
 {

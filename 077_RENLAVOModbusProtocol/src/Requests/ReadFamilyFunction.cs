@@ -6,7 +6,6 @@ using ArchitectureLayer.Architecture;
 using Tools.Xml;
 using Tools;
 
-using FilesManager;
 
 namespace RENLAVO.ModbusProtocol.Requests {
 	/// <summary>

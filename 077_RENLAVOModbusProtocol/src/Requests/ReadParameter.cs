@@ -8,7 +8,6 @@ using ArchitectureLayer.Architecture;
 
 using Tools.Xml;
 
-using FilesManager;
 
 namespace RENLAVO.ModbusProtocol.Requests
 {
@@ -60,7 +59,7 @@ namespace RENLAVO.ModbusProtocol.Requests
 			string schemaReadParam = this.kernel.GetFullAbsoluteDataPath(null, @".\data\Schemas\DtmFmk\Interface_DD_TL\DDTechnoInt\Services\External\Comm\59629a40-285f-11db-a98b-0800200c9a66\MBReadHoldingRegistersResponse.xsd");
 
 			// Treatment of the provided response by the modbus layer
-            System.Xml.XmlReaderSettings settingsReadParam = this.kernel.FilesManager.BuildXmlReaderSettings(schemaReadParam);
+            System.Xml.XmlReaderSettings settingsReadParam = this.kernel.FilesManager.BuildXmlReaderSettings(schemaReadParam, null);
 
 			System.IO.StringReader strReadParam = new System.IO.StringReader(response);
 			XmlReader xmlReaderReadParam = XmlReader.Create(strReadParam, settingsReadParam);

@@ -130,6 +130,16 @@ namespace RENLAVO.ModbusProtocol.Requests
 			}
 			return toReturn;
 		}
+
+		public override byte[] EncodeInNativeFormat(params object[] arguments)
+		{
+			throw new NotSupportedException();
+		}
+
+		public override object[] DecodeNativeFormat(byte[] response)
+		{
+			throw new NotSupportedException();
+		}
 	}
 	#endregion
 }

@@ -13,7 +13,6 @@ using ArchitectureLayer;
 using Tools.Xml;
 using Tools;
 
-using FilesManager;
 
 namespace RENLAVO.ModbusProtocol.Requests
 {
@@ -70,7 +69,7 @@ namespace RENLAVO.ModbusProtocol.Requests
             schemaReadId = this.kernel.GetFullAbsoluteDataPath(null, @".\data\Schemas\DtmFmk\Interface_DD_TL\DDTechnoInt\Services\External\Comm\59629a40-285f-11db-a98b-0800200c9a66\MBReadDeviceIdentificationResponse.xsd");
 
             // Treatement of the provided response by the modbus layer
-            System.Xml.XmlReaderSettings settingsReadId = this.kernel.FilesManager.BuildXmlReaderSettings(schemaReadId);
+            System.Xml.XmlReaderSettings settingsReadId = this.kernel.FilesManager.BuildXmlReaderSettings(schemaReadId, null);
 
 			System.IO.StringReader strReadId = new System.IO.StringReader(response);
 			XmlReader xmlReaderReadId = XmlReader.Create(strReadId, settingsReadId);

@@ -172,5 +172,18 @@ namespace RENLAVO.ModbusProtocol.Requests.UMAS
 			return toReturn;
 		}
 		#endregion GetSubBuffer
+
+		/// <summary>
+		/// Execute runs the begin, packet and end requests, each encoding its own frame.
+		/// </summary>
+		public override byte[] EncodeInNativeFormat(params object[] arguments)
+		{
+			throw new NotSupportedException();
+		}
+
+		public override object[] DecodeFromNativeFormat(byte[] response)
+		{
+			throw new NotSupportedException();
+		}
 	}
 }

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.Xml;
+using KernelInterfaces.Techno;
+
+namespace ProtocolsManager.Tests
+{
+    /// <summary>
+    /// The host's communication channel and, behind it, one Modbus slave at address 5 with 16
+    /// holding registers. It answers the "ComRequest" service the way the host does: a response
+    /// element, an MBErrorResponse for a Modbus exception, or a ComError when the slave is silent.
+    /// </summary>
+    public class FakeDevice : ITechnoLayer, IRemoteInformationProvider
+    {
+        public const byte ADDRESS = 5;
+        public readonly ushort[] Registers = new ushort[16];
+        public readonly List<string> Requests = new List<string>();
+        public readonly List<string> Events = new List<string>();
+        public bool Silent;
+
+        public string ExecuteExternalService(string serviceId, string serviceArguments)
+        {
+            if (serviceId != "ComRequest") return null;
+            Requests.Add(serviceArguments);
+            XmlDocument request = new XmlDocument();
+            request.LoadXml(serviceArguments);
+            XmlElement root = request.DocumentElement;
+            if (Silent) return "<ComError errorType=\"timeout\" description=\"No answer from the device\" />";
+            switch (root.Name)
+            {
+                case "MBConnectRequest":
+                    return root.GetAttribute("address") == ADDRESS.ToString() ? "<MBConnectResponse connectionId=\"c5\" />" : "<ComError errorType=\"timeout\" />";
+                case "MBDisconnectRequest":
+                    return "<MBDisconnectResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" />";
+                case "MBReadHoldingRegistersRequest":
+                    int start = int.Parse(root.GetAttribute("startAddress"));
+                    int quantity = int.Parse(root.GetAttribute("quantity"));
+                    if (start + quantity > Registers.Length) return "<MBErrorResponse modbusExceptionCode=\"2\" />";
+                    string value = "";
+                    for (int i = start; i < start + quantity; i++) value += Registers[i].ToString("X4");
+                    return "<MBReadHoldingRegistersResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" value=\"" + value + "\" />";
+                case "MBPrivateRequest":
+                    byte[] answer = Private(Hex(root.GetAttribute("privateRequest")));
+                    return answer == null ? "<MBErrorResponse modbusExceptionCode=\"1\" />" : "<MBPrivateResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" privateResponse=\"" + System.BitConverter.ToString(answer).Replace("-", "") + "\" />";
+            }
+            return "<MBErrorResponse modbusExceptionCode=\"1\" />";
+        }
+
+        /// <summary>
+        /// Answers a private request (the bytes after the slave address); null for a function the
+        /// device does not serve.
+        /// </summary>
+        protected virtual byte[] Private(byte[] request)
+        {
+            return null;
+        }
+
+        private static byte[] Hex(string hex)
+        {
+            byte[] bytes = new byte[hex.Length / 2];
+            for (int i = 0; i < bytes.Length; i++) bytes[i] = System.Convert.ToByte(hex.Substring(2 * i, 2), 16);
+            return bytes;
+        }
+
+        public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
+        public string GetDtmID() { return "Dtm"; }
+        public string GetRemoteInformation(string domainId, string infoId) { return null; }
+        public string GetRemoteInformationList(string domainId) { return null; }
+        public void NotifyInformationChanged(string infoId, string newValue) { }
+        public void NotifyInformationListChanged(string newValue) { }
+        public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+        public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
+    }
+}
