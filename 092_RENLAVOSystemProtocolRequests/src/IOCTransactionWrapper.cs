@@ -124,6 +124,19 @@ namespace RENLAVO.SystemProtocol.Requests
             }
             return toRet;
         }
+
+        /// <summary>
+        /// This wrapper only runs Execute; the embedded transaction encodes and decodes the frames.
+        /// </summary>
+        public override byte[] EncodeInNativeFormat(params object[] arguments)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public override object[] DecodeFromNativeFormat(byte[] response)
+        {
+            throw new System.NotSupportedException();
+        }
         #endregion methods
     }
 }

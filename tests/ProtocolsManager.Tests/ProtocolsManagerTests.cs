@@ -10,7 +10,7 @@ namespace ProtocolsManager.Tests
     /// Starts the architecture of data\ProtTest: one module holding the protocols manager brick,
     /// which loads the plug-ins of the protocols folder and the chains of the product database.
     /// </summary>
-    public class ProtocolsManagerTests
+    public abstract class ArchitectureTest
     {
         public const string MODBUS_SL = "59629a40-285f-11db-a98b-0800200c9a66";
 
@@ -18,9 +18,7 @@ namespace ProtocolsManager.Tests
         protected readonly Kernel kernel = new Kernel();
         protected readonly IProtocolsManagerPort port;
 
-        public ProtocolsManagerTests() : this(new FakeDevice()) { }
-
-        protected ProtocolsManagerTests(FakeDevice device)
+        protected ArchitectureTest(FakeDevice device)
         {
             this.device = device;
             FilesManager filesManager = new FilesManager("ProtocolsManager.Tests");
@@ -28,6 +26,11 @@ namespace ProtocolsManager.Tests
             Assert.True(kernel.Initialize(device, device, filesManager, "Tag", kernelConfig), string.Join("\n", device.Events));
             port = kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>()[0].protocolsManagerPort;
         }
+    }
+
+    public class ProtocolsManagerTests : ArchitectureTest
+    {
+        public ProtocolsManagerTests() : base(new FakeDevice()) { }
 
         [Fact]
         public void PluginAndChainLoadAndTheProtocolStateIsSavedAndRestored()

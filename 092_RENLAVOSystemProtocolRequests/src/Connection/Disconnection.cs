@@ -2,10 +2,6 @@ using System;
 
 using ArchitectureLayer.Architecture;
 
-using RENLAVO.ProtMgr.Configuration;
-using RENLAVO.ProtMgr.Interfaces.Communication;
-using RENLAVO.ProtMgr.Validation;
-using RENLAVO.SemiAutoLib.Utils;
 
 namespace RENLAVO.SystemProtocol.Requests.Connection
 {

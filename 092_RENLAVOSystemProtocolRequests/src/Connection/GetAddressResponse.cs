@@ -1,9 +1,5 @@
 using System;
 using System.Diagnostics;
-using RENLAVO.ProtMgr.Configuration;
-using RENLAVO.ProtMgr.Interfaces.Communication;
-using RENLAVO.ProtMgr.Validation;
-using RENLAVO.SemiAutoLib.Utils;
 
 using ArchitectureLayer.Architecture;
 namespace RENLAVO.SystemProtocol.Requests.Connection

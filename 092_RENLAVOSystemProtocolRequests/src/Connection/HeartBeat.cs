@@ -1,8 +1,5 @@
 using System;
 using ArchitectureLayer.Architecture;
-using RENLAVO.ProtMgr.Interfaces.Communication;
-using RENLAVO.ProtMgr.Verification;
-using RENLAVO.SemiAutoLib.Utils;
 
 using System.Diagnostics;
 namespace RENLAVO.SystemProtocol.Requests.Connection

@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
 using ArchitectureLayer.Architecture;
-using RENLAVO.ProtMgr.Interfaces.Communication;
-using RENLAVO.ProtMgr.Verification;
-using RENLAVO.SemiAutoLib.Utils;
 using RENLAVO.ProtMgr.Communication;
 
 namespace RENLAVO.SystemProtocol.Requests.Connection

@@ -101,5 +101,19 @@ namespace RENLAVO.SystemProtocol.Requests.FileTransfert
         /// <returns></returns>
         protected abstract IOCTransaction InstantiateEndTranfertTransaction();
         #endregion
+
+        /// <summary>
+        /// A file transfer only runs Execute, through its begin, packet and end transactions; it has
+        /// no frame of its own.
+        /// </summary>
+        public override byte[] EncodeInNativeFormat(params object[] arguments)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public override object[] DecodeFromNativeFormat(byte[] response)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

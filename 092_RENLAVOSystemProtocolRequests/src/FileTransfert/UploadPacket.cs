@@ -1,11 +1,6 @@
 using System;
-using RENLAVO.ProtMgr.Configuration;
-using RENLAVO.ProtMgr.Interfaces.Communication;
-using RENLAVO.ProtMgr.Verification;
-using RENLAVO.SemiAutoLib.Utils;
 using RENLAVO.SystemProtocol.Requests;
 using ArchitectureLayer.Architecture;
-using RENLAVO.SystemProtocol.FileManagement;
 
 namespace RENLAVO.SystemProtocol.Requests.FileTransfert
 {

@@ -367,6 +367,19 @@ namespace RENLAVO.SystemProtocol
             // does nothing
         }
 
+        /// <summary>
+        /// The system protocol is the top of its chain: no protocol above it wraps its frames.
+        /// </summary>
+        protected override byte[] DecapsulateFrame(byte[] frameToDecapsulate)
+        {
+            return frameToDecapsulate;
+        }
+
+        protected override byte[] EncapsulateFrame(object[] connectionInfo, byte[] frameToEncapsulate)
+        {
+            return frameToEncapsulate;
+        }
+
         #endregion methods
     }
 }
