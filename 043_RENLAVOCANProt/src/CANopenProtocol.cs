@@ -7,7 +7,6 @@ using System.Text;
 using ArchitectureLayer.Architecture;
 
 using Tools.Xml;
-using Tools.Logging;
 
 using RENLAVO.CANProt.Requests;
 using RENLAVO.ProtMgr.Architecture;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using KernelInterfaces.Techno;
 
@@ -6,7 +7,8 @@ namespace ProtocolsManager.Tests
 {
     /// <summary>
     /// The host's communication channel and, behind it, one Modbus slave at address 5 with 16
-    /// holding registers. It answers the "ComRequest" service the way the host does: a response
+    /// holding registers, reached over Modbus SL or CANopen (tunnelled through SDO 0x5FFD). It
+    /// answers the "ComRequest" service the way the host does: a response
     /// element, an MBErrorResponse for a Modbus exception, or a ComError when the slave is silent.
     /// </summary>
     public class FakeDevice : ITechnoLayer, IRemoteInformationProvider
@@ -16,11 +18,16 @@ namespace ProtocolsManager.Tests
         public readonly List<string> Requests = new List<string>();
         public readonly List<string> Events = new List<string>();
         public bool Silent;
+        /// <summary>
+        /// The CANopen side never gets the tunnelled Modbus answer ready.
+        /// </summary>
+        public bool TunnelNeverReady;
+        private byte[] tunnelAnswer = new byte[0];
 
         public string ExecuteExternalService(string serviceId, string serviceArguments)
         {
             if (serviceId != "ComRequest") return null;
-            Requests.Add(serviceArguments);
+            lock (Requests) Requests.Add(serviceArguments);
             XmlDocument request = new XmlDocument();
             request.LoadXml(serviceArguments);
             XmlElement root = request.DocumentElement;
@@ -38,11 +45,36 @@ namespace ProtocolsManager.Tests
                     string value = "";
                     for (int i = start; i < start + quantity; i++) value += Registers[i].ToString("X4");
                     return "<MBReadHoldingRegistersResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" value=\"" + value + "\" />";
+                case "CANConnectRequest":
+                case "CANDisconnectRequest":
+                    string reference = root.Name == "CANConnectRequest" ? "r" + root.GetAttribute("nodeID") : root.GetAttribute("communicationReference");
+                    return "<" + root.Name.Replace("Request", "Response") + " communicationReference=\"" + reference + "\" />";
+                case "CANSDODownloadRequest":
+                    byte[] frame = Hex(((XmlElement)root.FirstChild).GetAttribute("byteArray"));
+                    tunnelAnswer = new byte[] { 0 }.Concat(Modbus(frame.Skip(1).ToArray())).ToArray();
+                    return "<CANSDODownloadResponse communicationReference=\"" + root.GetAttribute("communicationReference") + "\" />";
+                case "CANSDOUploadRequest":
+                    string data = root.GetAttribute("index") != "24573" ? Registers[int.Parse(root.GetAttribute("subIndex"))].ToString("X4") : TunnelNeverReady ? "" : Hex(tunnelAnswer);
+                    return "<CANSDOUploadResponse communicationReference=\"" + root.GetAttribute("communicationReference") + "\"><fdtCommunicationData nodeId=\"1\" byteArray=\"" + data + "\" /></CANSDOUploadResponse>";
                 case "MBPrivateRequest":
                     byte[] answer = Private(Hex(root.GetAttribute("privateRequest")));
-                    return answer == null ? "<MBErrorResponse modbusExceptionCode=\"1\" />" : "<MBPrivateResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" privateResponse=\"" + System.BitConverter.ToString(answer).Replace("-", "") + "\" />";
+                    return answer == null ? "<MBErrorResponse modbusExceptionCode=\"1\" />" : "<MBPrivateResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" privateResponse=\"" + Hex(answer) + "\" />";
             }
             return "<MBErrorResponse modbusExceptionCode=\"1\" />";
+        }
+
+        /// <summary>
+        /// Answers a Modbus frame tunnelled through CANopen (slave address, function, data):
+        /// function 3 reads registers, any other gets exception 1, a range past the registers 2.
+        /// </summary>
+        private byte[] Modbus(byte[] frame)
+        {
+            int start = (frame[2] << 8) | frame[3], quantity = (frame[4] << 8) | frame[5];
+            if (frame[1] != 0x03 || start + quantity > Registers.Length)
+            {
+                return new byte[] { frame[0], (byte)(frame[1] | 0x80), (byte)(frame[1] != 0x03 ? 1 : 2) };
+            }
+            return new byte[] { frame[0], 0x03, (byte)(2 * quantity) }.Concat(Registers.Skip(start).Take(quantity).SelectMany(r => new byte[] { (byte)(r >> 8), (byte)r })).ToArray();
         }
 
         /// <summary>
@@ -52,6 +84,11 @@ namespace ProtocolsManager.Tests
         protected virtual byte[] Private(byte[] request)
         {
             return null;
+        }
+
+        private static string Hex(byte[] bytes)
+        {
+            return System.BitConverter.ToString(bytes).Replace("-", "");
         }
 
         private static byte[] Hex(string hex)

@@ -30,18 +30,18 @@ namespace ProtocolsManager.Tests
         {
             Assert.Equal(new object[] { true, IocDevice.ADDRESS }, port.Connect());
             Assert.Equal("IOC", port.GetActiveProtocol());
-            Assert.Equal(new byte[] { 0x42, 0x01, 0x80, 0x80, 0 }, Ioc.Frames[0]);
-            Assert.Equal(new byte[] { 20, 0x00, 0xFF, 0x3F, 0xC0 }, Ioc.Frames.First(f => f.Length > 5).Skip(4).Take(5));
+            Assert.Equal(new byte[] { 0x42, 0x01, 0x80, 0x80, 0 }, Ioc.Sent()[0]);
+            Assert.Equal(new byte[] { 20, 0x00, 0xFF, 0x3F, 0xC0 }, Ioc.Sent().First(f => f.Length > 5).Skip(4).Take(5));
 
             object[] read = ReadObject();
             Assert.True((bool)read[0]);
             Assert.Equal(new byte[] { 0x12, 0x34 }, (byte[])read[1]);
-            byte[] request = Ioc.Frames.Last(f => f.Length > 5 && f[7] == 0x06);
+            byte[] request = Ioc.Sent().Last(f => f.Length > 5 && f[7] == 0x06);
             Assert.Equal(new byte[] { 0x00, IocDevice.ADDRESS, 0x06 }, request.Skip(5).Take(3));
             Assert.Equal(new byte[] { 0, 1, 2, 1, 2, 3, 4 }, request.Skip(13));
 
             Assert.Equal(new object[] { true, null }, port.Disconnect());
-            Assert.Contains(device.Requests, r => r.StartsWith("<MBDisconnectRequest"));
+            lock (device.Requests) Assert.Contains(device.Requests, r => r.StartsWith("<MBDisconnectRequest"));
             kernel.PrepareToRelease();
         }
 
@@ -65,15 +65,23 @@ namespace ProtocolsManager.Tests
         private class IocDevice : FakeDevice
         {
             public new const byte ADDRESS = 0x10;
-            public readonly List<byte[]> Frames = new List<byte[]>();
+            private readonly List<byte[]> frames = new List<byte[]>();
             private readonly Queue<byte[]> answers = new Queue<byte[]>();
             private byte sequence;
+
+            /// <summary>
+            /// The private frames received so far; the polling thread keeps adding to them.
+            /// </summary>
+            public byte[][] Sent()
+            {
+                lock (answers) return frames.ToArray();
+            }
 
             protected override byte[] Private(byte[] request)
             {
                 lock (answers)
                 {
-                    Frames.Add(request);
+                    frames.Add(request);
                     byte[] answer = answers.Count > 0 ? answers.Dequeue() : new byte[0];
                     if (request[4] > 0) Answer(request.Skip(5).ToArray());
                     byte[] frame = new byte[] { 0x42, 0x01, sequence++, (byte)(request[2] & 0x7F), (byte)answer.Length };

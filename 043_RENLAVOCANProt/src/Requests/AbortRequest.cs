@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using ArchitectureLayer.Architecture;
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.ProtMgr.Communication;
-using RENLAVO.ProtMgr.Interface;
-using Tools.Logging;
 using Tools.Xml;
 using System.Xml;
 using System.Text;
@@ -67,6 +65,19 @@ namespace RENLAVO.CANProt.Requests
         {
             // Aborts carry no response data.
             return null;
+        }
+
+        /// <summary>
+        /// CANopen is the bottom of its chain: its requests go out only in the host's XML format.
+        /// </summary>
+        public override byte[] EncodeInNativeFormat(params object[] arguments)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public override object[] DecodeFromNativeFormat(byte[] response)
+        {
+            throw new System.NotSupportedException();
         }
     }
 }

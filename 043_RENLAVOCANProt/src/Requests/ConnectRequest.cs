@@ -116,5 +116,18 @@ namespace RENLAVO.CANProt.Requests
 
             return methodeResult;
         }
+
+        /// <summary>
+        /// CANopen is the bottom of its chain: its requests go out only in the host's XML format.
+        /// </summary>
+        public override byte[] EncodeInNativeFormat(params object[] arguments)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public override object[] DecodeFromNativeFormat(byte[] response)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

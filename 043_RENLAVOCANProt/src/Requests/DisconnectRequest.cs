@@ -91,5 +91,18 @@ namespace RENLAVO.CANProt.Requests
 
             return decoded;
         }
+
+        /// <summary>
+        /// CANopen is the bottom of its chain: its requests go out only in the host's XML format.
+        /// </summary>
+        public override byte[] EncodeInNativeFormat(params object[] arguments)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public override object[] DecodeFromNativeFormat(byte[] response)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using ArchitectureLayer.Architecture;
 
 using Tools.Xml;
-using Tools.Logging;
 
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.ProtMgr.Communication;
-using RENLAVO.ProtMgr.Interface;
 
 namespace RENLAVO.CANProt.Requests
 {
@@ -127,6 +125,19 @@ namespace RENLAVO.CANProt.Requests
                 rootResponseReader.Close();
             }
             return uploadResponse;
+        }
+
+        /// <summary>
+        /// CANopen is the bottom of its chain: its requests go out only in the host's XML format.
+        /// </summary>
+        public override byte[] EncodeInNativeFormat(params object[] arguments)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public override object[] DecodeFromNativeFormat(byte[] response)
+        {
+            throw new System.NotSupportedException();
         }
     }
 }
