@@ -45,6 +45,7 @@ namespace AKLoader.Tests
             Assert.Equal(new[] { "Demo\\Languages\\1033" }, Kernel.Instance.GetPS3DBSubPropertiesKeys("Languages"));
             Assert.Contains("GetServiceId", akLoaderTL.GetSynchronousServices());
             Assert.Contains("GetDocumentation", akLoaderTL.GetSynchronousServices());
+            Assert.Contains("59629a40-285f-11db-a98b-0800200c9a66", Kernel.Instance.ElementsProvider.GetElements<RENLAVO.ProtMgr.Architecture.ProtocolsManagerBrick>()[0].protocolsManagerPort.GetPhysicalProtocolsList());
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<GUIManager.Architecture.GUIManagerBrick>("Demo#GUIModule#GUIModule.CD.GUIManager").guiManagerPort);
             Assert.NotNull(Kernel.Instance.ElementsProvider.GetElement<CommonDomain.HelpManager.Architecture.HelpManagerBrick>("Demo#GUIModule#GUIModule.CD.HelpManager").iHelpManagerPort);
             Assert.Equal("1033", Kernel.Instance.ElementsProvider.GetElement<CommonDomain.LanguagesManager.LanguagesManagerBrick>("Demo#GUIModule#GUIModule.CD.LanguagesManager").GetCurrentLanguageId());
