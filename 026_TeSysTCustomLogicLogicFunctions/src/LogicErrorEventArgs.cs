@@ -1,5 +1,18 @@
 namespace TeSysTCustomLogic.LogicFunctions
 {
+    /// <summary>
+    /// Carries the logic error that a row of the error list stands for.
+    /// </summary>
+    public class LogicErrorEventArgs : System.EventArgs
+    {
+        public LogicErrorEventArgs(LogicError logicError)
+        {
+            LogicError = logicError;
+        }
+
+        public LogicError LogicError { get; }
+    }
+
     public delegate void DataGridDisableCellHandler(object sender, DataGridDisableCellEventArgs e);
 
     /// <summary>

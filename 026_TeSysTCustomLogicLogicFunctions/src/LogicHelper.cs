@@ -45,7 +45,7 @@ namespace TeSysTCustomLogic.LogicFunctions
             xmlTemp.XmlResolver = null;
 
             filesManager = new CommonTools.IO.FilesManager("TeSysT");
-            string logicPrimitivesPath = filesManager.BinFolderAbsolutePath.ToString() + "LogicPrimitives.xml";
+            string logicPrimitivesPath = Path.Combine(filesManager.BinFolderAbsolutePath.ToString(), "LogicPrimitives.xml");
 
             // When the definitions file is missing the tool cannot validate or decode anything, so
             // it throws rather than continuing with empty schema lists.
