@@ -12,17 +12,21 @@ using TeSysTCustomLogic.LogicFunctions;
 namespace Zallanex.FunctionBlock.Core
 {
     /// <summary>
-    /// The values are ordinal. Init and Paint treat everything that is not Input as an output.
+    /// The values are ordinal. Init and Paint treat everything that is not Input as an output. The blocks
+    /// name the two sides in several spellings, each an alias of Input or OutPut.
     /// </summary>
     public enum ConnectorType
     {
         Input = 0,
-        OutPut
+        OutPut,
+        In = Input, INPUT = Input, Reader = Input, ControlLeft = Input,
+        Output = OutPut, OUTPUT = OutPut, Out = OutPut, Writer = OutPut, ControlRight = OutPut
     }
     public enum DataType
     {
         Boolean = 0,
-        Analog
+        Analog,
+        Bool = Boolean, BOOL = Boolean, BOOLEAN = Boolean, Bit = Boolean, LogicBit = Boolean
     }
 
     /// <summary>

@@ -1,0 +1,56 @@
+using System.IO;
+using System.Linq;
+using Netron.GraphLib;
+using TeSysTCustomLogic.LogicFunctions;
+using Xunit;
+using Zallanex.FunctionBlock.Core;
+using Zallanex.FunctionBlock.Libraries;
+
+namespace CustomLogic.Tests
+{
+    public class FunctionBlockDiagramTests
+    {
+        [Fact]
+        public void DiagramOfTwoConnectedBlocksIsSavedOpenedAgainAndGivesCodeThatCompiles()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".Gef");
+            UiThread.Run(() =>
+            {
+                // Blocks come from the diagram's libraries, as the editor's toolbox takes them.
+                var diagram = new FunctionBlockDiagram();
+                var constant = (ConstantBitFB)diagram.GetShapeInstance("80376F9D-1D46-4adc-8BC8-317777F16507");
+                var not = (LogicNotFB)diagram.GetShapeInstance("D134B9D5-AADF-4817-8778-1F15182B10AB");
+                diagram.Shapes.Add(constant);
+                diagram.Shapes.Add(not);
+                Connector output = constant.Connectors[0], input = not.Connectors[0];
+                var wire = new FunctionBlockConnection(diagram) { From = output, To = input, RegisterAddress = 70, BitPosition = 2, Text = "B0" };
+                diagram.Connections.Add(wire);
+                output.Connections.Add(wire);
+                input.Connections.Add(wire);
+                Assert.True(diagram.SaveAs(path));
+
+                var opened = new FunctionBlockDiagram();
+                opened.Open(path);
+                var link = (FunctionBlockConnection)opened.Connections.Single();
+                var block = (LogicNotFB)link.To.BelongsTo;
+                Assert.IsType<ConstantBitFB>(link.From.BelongsTo);
+                Assert.Same(link, block.Connectors[0].Connections.Single());
+                Assert.Equal(ConnectorType.Input, ((FunctionBlockConnector)link.To).ConnectorType);
+                Assert.Equal("B0", link.Text);
+
+                var statements = new LogicStatementList();
+                statements.Add(new LogicStatement("LOGIC_ID 300"));
+                foreach (FunctionBlockUIBase shape in opened.Shapes)
+                    foreach (LogicPrimitive primitive in shape.GetCode())
+                        statements.Add(new LogicStatement(primitive.ToString()));
+                Assert.Equal(new[] { "LOGIC_ID 300", "LOAD_K_BIT  0", "SET_TMP_BIT  70 2", "LOAD_NOT_TMP_BIT  70 2" },
+                    statements.Cast<LogicStatement>().Select(s => s.CodeSection));
+                var compiler = new LogicCompiler();
+                compiler.Compile(statements);
+                Assert.Empty(compiler.Errors);
+                diagram.Dispose();
+                opened.Dispose();
+            });
+        }
+    }
+}
