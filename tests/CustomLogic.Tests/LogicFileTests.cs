@@ -1,7 +1,11 @@
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using TeSysTCustomLogic;
 using TeSysTCustomLogic.LogicFunctions;
 using Xunit;
+using Zallanex.Windows.Forms.Docker;
 
 namespace CustomLogic.Tests
 {
@@ -59,6 +63,24 @@ namespace CustomLogic.Tests
                 Assert.Equal(new[] { "|Pump start", "LOGIC_ID 300|", "LOAD_BIT 457 3|start input", "SET_BIT 704 1|" },
                     saved.Select(s => s.CodeSection + "|" + s.CommentSection.Trim()));
                 page.Dispose();
+            });
+        }
+
+        [Fact]
+        public void PCodeOfACompileIsReadBackAsTheSameProgram()
+        {
+            LogicCompiler compiler = Compile("LOGIC_ID 300", "LOAD_BIT 457 3", "NOP", "SET_BIT 704 1");
+            UiThread.Run(() =>
+            {
+                // The words the p-code window hands to the download are those an upload decodes.
+                var window = new PCodeWindow(new DockManager());
+                ushort[] words = null;
+                window.Download += (sender, e) => words = ((ArrayList)sender).Cast<ushort>().ToArray();
+                window.Primitives = compiler.LogicPrimitives;
+                window.InvokeDownload();
+                Assert.Equal(new[] { "LOGIC_ID 300", "LOAD_BIT 457 3", "NOP", "SET_BIT 704 1" },
+                    LogicHelper.LoadLogicFileFromDevice(words).Cast<LogicStatement>().Select(s => Regex.Replace(s.CodeSection, "[ .]+", " ")));
+                window.Dispose();
             });
         }
 
