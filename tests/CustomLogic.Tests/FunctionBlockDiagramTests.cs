@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Netron.GraphLib;
 using TeSysTCustomLogic.LogicFunctions;
+using ExtGUILibrary.Tests;
 using Xunit;
 using Zallanex.FunctionBlock.Core;
 using Zallanex.FunctionBlock.Libraries;

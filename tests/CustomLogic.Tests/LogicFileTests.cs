@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using TeSysTCustomLogic;
 using TeSysTCustomLogic.LogicFunctions;
+using ExtGUILibrary.Tests;
 using Xunit;
 using Zallanex.Windows.Forms.Docker;
 
