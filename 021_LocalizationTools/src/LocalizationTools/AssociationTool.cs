@@ -1,4 +1,3 @@
-using Common.Logger.Trace;
 using Microsoft.Win32;
 using System.Windows.Forms;
 

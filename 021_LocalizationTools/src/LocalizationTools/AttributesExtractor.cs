@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Common.Logger.Trace;
-using ParametersManager.Targets.Helpers.SCA;
 using Localization.Tools;
 using Localization.Tools.Filter;
 using ParametersManager.Valorizations.Model;

@@ -1,5 +1,4 @@
 using System;
-using Common.Logger.Trace;
 
 namespace LocalizationTools
 {

@@ -1,5 +1,4 @@
 using System;
-using Common.Logger.Trace;
 using Localization.Tools;
 using Localization.Tools.Filter;
 using ParametersManager.Valorizations.Attributes;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Common.Logger.Trace;
 using Localization.Tools;
 
 namespace LocalizationTools

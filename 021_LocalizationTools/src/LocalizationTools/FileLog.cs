@@ -1,5 +1,4 @@
 using System.IO;
-using Common.Logger.Trace;
 
 namespace LocalizationTools
 {

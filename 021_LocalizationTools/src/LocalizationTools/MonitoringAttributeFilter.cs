@@ -1,9 +1,6 @@
 using System;
 using System.IO;
-using Common.Logger.Trace;
-using Common.DesignerHost.Port.DataModel;
 using ParametersManager.Valorizations;
-using ParametersManager.Valorizations.Targets;
 
 
 namespace LocalizationTools

@@ -4,8 +4,6 @@ using ParametersManager;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Model;
-using ParametersManager.Valorizations.Registration;
-using Common.Logger.Trace;
 
 namespace LocalizationTools
 {

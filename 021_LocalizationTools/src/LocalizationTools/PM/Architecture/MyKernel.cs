@@ -13,15 +13,15 @@ using KernelInterfaces.Architecture;
 namespace LocalizationTools.PM.Architecture
 {
     /// <summary>
-    /// Minimal kernel host. The modules, states and message properties return null, FilesManager
-    /// stays null because nothing assigns it, and most members throw NotSupportedException.
+    /// Minimal kernel host. The modules, states and message properties return null, files are read
+    /// from disk, and most members throw NotSupportedException.
     /// </summary>
     internal class MyKernel : IKernel
     {
         private readonly ILog log;
         private const string domainId = "MyDomain";
         private IServicesManager servicesManager;
-        private IFilesManager filesManager;
+        private IFilesManager filesManager = new FilesManager(domainId);
         private readonly IInformationsManager informationsManager = new MyInformationsManager();
 
         public MyKernel(ILog log)

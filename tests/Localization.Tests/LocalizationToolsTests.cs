@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Xml;
+using Localization.Tools;
+using Localization.Tools.dependency;
+using Localization.Tools.PM;
+using LocalizationTools;
+using Xunit;
+
+namespace Localization.Tests
+{
+    public class LocalizationToolsTests : IDisposable
+    {
+        private const string MotorModel =
+            "<Model id=\"Motor\" isPersistent=\"true\" releaseDescriptors=\"false\">" +
+            "<Properties><Property id=\"IsLocalizable\" dataTypeId=\"Boolean\" defaultValue=\"false\" /></Properties>" +
+            "<Attributes><Attribute id=\"Label\" dataTypeId=\"String\" defaultValue=\"\">" +
+            "<Property propertyId=\"IsLocalizable\" defaultValue=\"true\" /></Attribute>" +
+            "<Attribute id=\"Value\" dataTypeId=\"UInt16\" defaultValue=\"0\" /></Attributes>" +
+            "<Parameters><Parameter id=\"Speed\"><Attribute attributeId=\"Label\" defaultValue=\"Speed\" />" +
+            "<Attribute attributeId=\"Value\" /></Parameter></Parameters>" +
+            "<Configurations><Configuration id=\"Main\" isPersistent=\"true\"><Parameter parameterId=\"Speed\" />" +
+            "</Configuration></Configurations></Model>";
+
+        private readonly string dtmDir = Path.Combine(Path.GetTempPath(), "Localization.Tests", Guid.NewGuid().ToString());
+        private readonly string modelFile;
+
+        public LocalizationToolsTests()
+        {
+            Directory.CreateDirectory(Path.Combine(dtmDir, "data", "Motor"));
+            modelFile = Path.Combine(dtmDir, "data", "Motor", "Motor.PM.xml");
+            File.WriteAllText(modelFile, MotorModel);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dtmDir, true);
+        }
+
+        [Fact]
+        public void ModelTextsGoIntoATranslationProject()
+        {
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            Assert.Equal("", RunJob("extract", dtmDir, project));
+
+            Assert.Equal(new[] { "MDL#Motor|CFG#Main|PRM#Speed|ATB#Label\tSpeed\t" }, File.ReadAllLines(modelFile + ".4slp"));
+            XmlDocument slp = new XmlDocument();
+            slp.Load(project);
+            Assert.Equal(2, slp.SelectNodes("/document/lang").Count);
+            XmlElement source = (XmlElement)slp.SelectSingleNode("/document/source[@class='TTextSource']");
+            Assert.Equal(modelFile.Replace(dtmDir, ".") + ".4slp", source.GetAttribute("name"));
+        }
+
+        [Fact]
+        public void AFileWhoseModelDoesNotLoadStopsTheExtraction()
+        {
+            File.WriteAllText(Path.Combine(dtmDir, "data", "Motor", "Broken.PM.xml"), "<Model id=\"Broken\"><Attributes><Attribute id=\"Label\" dataTypeId=\"NoSuchType\" /></Attributes></Model>");
+
+            Assert.Contains("Broken.PM.xml contains 0 model(s).", RunJob("extract", dtmDir, Path.Combine(dtmDir, "Motor.slp")));
+        }
+
+        [Fact]
+        public void ATranslationIsWrittenBackIntoTheModel()
+        {
+            // A translated project as the translation tool saves it, and the provider list that
+            // names the model file.
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            File.WriteAllText(project,
+                "<document><lang id=\"en\" /><lang id=\"fr\" /><source class=\"TTextSource\" name=\".\\data\\Motor\\Motor.PM.xml.4slp\">" +
+                "<row id=\"MDL##Motor|CFG##Main|PRM##Speed|ATB##Label\"><native>Speed</native><lang id=\"fr\">Vitesse</lang></row>" +
+                "</source></document>");
+            File.WriteAllText(Path.Combine(dtmDir, "FMK.cfg"), ".\\data\\Motor\\Motor.PM.xml\tMotorProvider\n");
+
+            Assert.Equal("", RunJob("translate", dtmDir, project));
+
+            XmlDocument french = new XmlDocument();
+            french.Load(Path.Combine(dtmDir, "data", "Motor", "Motor.PM_1036.xml"));
+            Assert.Equal("Vitesse", french.SelectSingleNode("/Model/Parameters/Parameter[@id='Speed']/Attribute[@attributeId='Label']/@defaultValue").Value);
+            XmlDocument german = new XmlDocument();
+            german.Load(Path.Combine(dtmDir, "data", "Motor", "Motor.PM_1031.xml"));
+            Assert.Equal("Speed", german.SelectSingleNode("/Model/Parameters/Parameter[@id='Speed']/Attribute[@attributeId='Label']/@defaultValue").Value);
+            Assert.Equal(MotorModel, File.ReadAllText(modelFile));
+        }
+
+        /// <summary>
+        /// Runs one job in a process of its own, in the DTM folder, and returns what it wrote to
+        /// its error output.
+        /// </summary>
+        private static string RunJob(params string[] args)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Localization.Tests.exe") + "\" \"" + string.Join("\" \"", args) + "\"");
+            start.WorkingDirectory = args[1];
+            start.UseShellExecute = false;
+            start.RedirectStandardError = true;
+            using (Process process = Process.Start(start))
+            {
+                string error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                return error;
+            }
+        }
+
+        /// <summary>
+        /// The jobs as the tool's controller runs them: "extract" puts the texts of the DTM
+        /// folder's models into a new translation project, "translate" writes the project's
+        /// translations into per-language model files.
+        /// </summary>
+        private static void Main(string[] args)
+        {
+            ILog log = ConsoleLog.INSTANCE;
+            try
+            {
+                if (args[0] == "extract")
+                {
+                    PMHandler handler = new PMHandler(args[1], log);
+                    handler.setAttributeFilter(new MonitoringAttributeFilter(log));
+                    SlpGenerator generator = new SlpGenerator(log);
+                    generator.addLang("en");
+                    generator.addLang("fr");
+                    foreach (string textFile in handler.loadModels())
+                    {
+                        generator.addTextSource(args[1], textFile);
+                    }
+                    generator.generate(args[2]);
+                }
+                else
+                {
+                    CfgFile.initCfgFileList();
+                    new PMUpdator(args[2], new List<string>(), args[1], log).UpdatePMFiles(new List<string>());
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e.Message);
+            }
+        }
+    }
+}
