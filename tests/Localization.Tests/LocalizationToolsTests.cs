@@ -6,7 +6,9 @@ using System.Xml;
 using Localization.Tools;
 using Localization.Tools.dependency;
 using Localization.Tools.PM;
+using Localization.Tools.PS3DB;
 using LocalizationTools;
+using ProductDatabaseAccess;
 using Xunit;
 
 namespace Localization.Tests
@@ -82,6 +84,31 @@ namespace Localization.Tests
             german.Load(Path.Combine(dtmDir, "data", "Motor", "Motor.PM_1031.xml"));
             Assert.Equal("Speed", german.SelectSingleNode("/Model/Parameters/Parameter[@id='Speed']/Attribute[@attributeId='Label']/@defaultValue").Value);
             Assert.Equal(MotorModel, File.ReadAllText(modelFile));
+        }
+
+        [Fact]
+        public void ATranslationIsWrittenBackIntoTheHelpDatabase()
+        {
+            string helpFile = Path.Combine(dtmDir, "help.ps3db");
+            File.WriteAllText(helpFile, ProductDataBaseAccess.WritePropertiesToXML(new Dictionary<string, string>
+            {
+                { @"Demo\Languages\1033\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>" },
+                { @"Demo\Languages\1036\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>" },
+            }));
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            File.WriteAllText(project,
+                "<document><source class=\"TTextSource\" name=\".\\help.ps3db.4slp\">" +
+                "<row id=\"HelpProviders/HelpItem/FileItem/@displayedName_Manual\"><native>Manual</native><lang id=\"fr\">Manuel</lang></row>" +
+                "</source></document>");
+
+            new PS3DBReaderWriter(null, dtmDir).GeneratPS3DBFileFromSlp(project);
+
+            using (XmlReader reader = XmlReader.Create(helpFile))
+            {
+                Dictionary<string, string> help = ProductDataBaseAccess.RetrievePropertiesAndValuesFromXmlReader(reader);
+                Assert.Contains("displayedName=\"Manuel\"", help[@"Demo\Languages\1036\Help"]);
+                Assert.Contains("displayedName=\"Manual\"", help[@"Demo\Languages\1033\Help"]);
+            }
         }
 
         /// <summary>
