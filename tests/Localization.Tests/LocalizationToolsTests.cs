@@ -66,16 +66,7 @@ namespace Localization.Tests
         [Fact]
         public void ATranslationIsWrittenBackIntoTheModel()
         {
-            // A translated project as the translation tool saves it, and the provider list that
-            // names the model file.
-            string project = Path.Combine(dtmDir, "Motor.slp");
-            File.WriteAllText(project,
-                "<document><lang id=\"en\" /><lang id=\"fr\" /><source class=\"TTextSource\" name=\".\\data\\Motor\\Motor.PM.xml.4slp\">" +
-                "<row id=\"MDL##Motor|CFG##Main|PRM##Speed|ATB##Label\"><native>Speed</native><lang id=\"fr\">Vitesse</lang></row>" +
-                "</source></document>");
-            File.WriteAllText(Path.Combine(dtmDir, "FMK.cfg"), ".\\data\\Motor\\Motor.PM.xml\tMotorProvider\n");
-
-            Assert.Equal("", RunJob("translate", dtmDir, project));
+            Assert.Equal("", RunJob("translate", dtmDir, WriteTranslatedProject()));
 
             XmlDocument french = new XmlDocument();
             french.Load(Path.Combine(dtmDir, "data", "Motor", "Motor.PM_1036.xml"));
@@ -84,6 +75,19 @@ namespace Localization.Tests
             german.Load(Path.Combine(dtmDir, "data", "Motor", "Motor.PM_1031.xml"));
             Assert.Equal("Speed", german.SelectSingleNode("/Model/Parameters/Parameter[@id='Speed']/Attribute[@attributeId='Label']/@defaultValue").Value);
             Assert.Equal(MotorModel, File.ReadAllText(modelFile));
+        }
+
+        [Fact]
+        public void ATranslationBecomesARuleOfTheLanguage()
+        {
+            Assert.Equal("", RunJob("rules", dtmDir, WriteTranslatedProject()));
+
+            XmlDocument rules = new XmlDocument();
+            rules.Load(Directory.GetFiles(dtmDir, "1036_MotorProvider#MDL#Motor.xml", SearchOption.AllDirectories)[0]);
+            Assert.Equal("1036", rules.SelectSingleNode("/Dependencies/Applications/App/Condition/Operation[@name='Equal']/Constant/@value").Value);
+            XmlNode set = rules.SelectSingleNode("/Dependencies/Applications/App/Action/Operation[@name='Set']");
+            Assert.Equal("MDL#Motor|CFG#Main|PRM#Speed|ATB#Label", set.SelectSingleNode("Attribute/@path").Value);
+            Assert.Equal("Vitesse", set.SelectSingleNode("Constant/@value").Value);
         }
 
         [Fact]
@@ -112,6 +116,21 @@ namespace Localization.Tests
         }
 
         /// <summary>
+        /// A translated project as the translation tool saves it, and the provider list that names
+        /// the model file.
+        /// </summary>
+        private string WriteTranslatedProject()
+        {
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            File.WriteAllText(project,
+                "<document><lang id=\"en\" /><lang id=\"fr\" /><source class=\"TTextSource\" name=\".\\data\\Motor\\Motor.PM.xml.4slp\">" +
+                "<row id=\"MDL##Motor|CFG##Main|PRM##Speed|ATB##Label\"><native>Speed</native><lang id=\"fr\">Vitesse</lang></row>" +
+                "</source></document>");
+            File.WriteAllText(Path.Combine(dtmDir, "FMK.cfg"), ".\\data\\Motor\\Motor.PM.xml\tMotorProvider\n");
+            return project;
+        }
+
+        /// <summary>
         /// Runs one job in a process of its own, in the DTM folder, and returns what it wrote to
         /// its error output.
         /// </summary>
@@ -132,7 +151,7 @@ namespace Localization.Tests
         /// <summary>
         /// The jobs as the tool's controller runs them: "extract" puts the texts of the DTM
         /// folder's models into a new translation project, "translate" writes the project's
-        /// translations into per-language model files.
+        /// translations into per-language model files, "rules" into per-language rule files.
         /// </summary>
         private static void Main(string[] args)
         {
@@ -152,10 +171,15 @@ namespace Localization.Tests
                     }
                     generator.generate(args[2]);
                 }
-                else
+                else if (args[0] == "translate")
                 {
                     CfgFile.initCfgFileList();
                     new PMUpdator(args[2], new List<string>(), args[1], log).UpdatePMFiles(new List<string>());
+                }
+                else
+                {
+                    CfgFile.initCfgFileList();
+                    new DEFileGenerator(args[2], new List<string>(), args[1], false, log).generateDeFiles(new List<string>());
                 }
             }
             catch (Exception e)
