@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Xml;
+using Localization.Tools;
+using Localization.Tools.dependency;
+using Localization.Tools.PM;
+using Localization.Tools.PS3DB;
+using LocalizationTools;
+using ProductDatabaseAccess;
+using Xunit;
+
+namespace Localization.Tests
+{
+    public class LocalizationToolsTests : IDisposable
+    {
+        private const string MotorModel =
+            "<Model id=\"Motor\" isPersistent=\"true\" releaseDescriptors=\"false\">" +
+            "<Properties><Property id=\"IsLocalizable\" dataTypeId=\"Boolean\" defaultValue=\"false\" /></Properties>" +
+            "<Attributes><Attribute id=\"Label\" dataTypeId=\"String\" defaultValue=\"\">" +
+            "<Property propertyId=\"IsLocalizable\" defaultValue=\"true\" /></Attribute>" +
+            "<Attribute id=\"Value\" dataTypeId=\"UInt16\" defaultValue=\"0\" /></Attributes>" +
+            "<Parameters><Parameter id=\"Speed\"><Attribute attributeId=\"Label\" defaultValue=\"Speed\" />" +
+            "<Attribute attributeId=\"Value\" /></Parameter></Parameters>" +
+            "<Configurations><Configuration id=\"Main\" isPersistent=\"true\"><Parameter parameterId=\"Speed\" />" +
+            "</Configuration></Configurations></Model>";
+
+        private readonly string dtmDir = Path.Combine(Path.GetTempPath(), "Localization.Tests", Guid.NewGuid().ToString());
+        private readonly string modelFile;
+
+        public LocalizationToolsTests()
+        {
+            Directory.CreateDirectory(Path.Combine(dtmDir, "data", "Motor"));
+            modelFile = Path.Combine(dtmDir, "data", "Motor", "Motor.PM.xml");
+            File.WriteAllText(modelFile, MotorModel);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dtmDir, true);
+        }
+
+        [Fact]
+        public void ModelTextsGoIntoATranslationProject()
+        {
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            Assert.Equal("", RunJob("extract", dtmDir, project));
+
+            Assert.Equal(new[] { "MDL#Motor|CFG#Main|PRM#Speed|ATB#Label\tSpeed\t" }, File.ReadAllLines(modelFile + ".4slp"));
+            XmlDocument slp = new XmlDocument();
+            slp.Load(project);
+            Assert.Equal(2, slp.SelectNodes("/document/lang").Count);
+            XmlElement source = (XmlElement)slp.SelectSingleNode("/document/source[@class='TTextSource']");
+            Assert.Equal(modelFile.Replace(dtmDir, ".") + ".4slp", source.GetAttribute("name"));
+        }
+
+        [Fact]
+        public void AFileWhoseModelDoesNotLoadStopsTheExtraction()
+        {
+            File.WriteAllText(Path.Combine(dtmDir, "data", "Motor", "Broken.PM.xml"), "<Model id=\"Broken\"><Attributes><Attribute id=\"Label\" dataTypeId=\"NoSuchType\" /></Attributes></Model>");
+
+            Assert.Contains("Broken.PM.xml contains 0 model(s).", RunJob("extract", dtmDir, Path.Combine(dtmDir, "Motor.slp")));
+        }
+
+        [Fact]
+        public void ATranslationIsWrittenBackIntoTheModel()
+        {
+            Assert.Equal("", RunJob("translate", dtmDir, WriteTranslatedProject()));
+
+            XmlDocument french = new XmlDocument();
+            french.Load(Path.Combine(dtmDir, "data", "Motor", "Motor.PM_1036.xml"));
+            Assert.Equal("Vitesse", french.SelectSingleNode("/Model/Parameters/Parameter[@id='Speed']/Attribute[@attributeId='Label']/@defaultValue").Value);
+            XmlDocument german = new XmlDocument();
+            german.Load(Path.Combine(dtmDir, "data", "Motor", "Motor.PM_1031.xml"));
+            Assert.Equal("Speed", german.SelectSingleNode("/Model/Parameters/Parameter[@id='Speed']/Attribute[@attributeId='Label']/@defaultValue").Value);
+            Assert.Equal(MotorModel, File.ReadAllText(modelFile));
+        }
+
+        [Fact]
+        public void ATranslationBecomesARuleOfTheLanguage()
+        {
+            Assert.Equal("", RunJob("rules", dtmDir, WriteTranslatedProject()));
+
+            XmlDocument rules = new XmlDocument();
+            rules.Load(Directory.GetFiles(dtmDir, "1036_MotorProvider#MDL#Motor.xml", SearchOption.AllDirectories)[0]);
+            Assert.Equal("1036", rules.SelectSingleNode("/Dependencies/Applications/App/Condition/Operation[@name='Equal']/Constant/@value").Value);
+            XmlNode set = rules.SelectSingleNode("/Dependencies/Applications/App/Action/Operation[@name='Set']");
+            Assert.Equal("MDL#Motor|CFG#Main|PRM#Speed|ATB#Label", set.SelectSingleNode("Attribute/@path").Value);
+            Assert.Equal("Vitesse", set.SelectSingleNode("Constant/@value").Value);
+        }
+
+        [Fact]
+        public void ATranslationIsWrittenBackIntoTheHelpDatabase()
+        {
+            string helpFile = Path.Combine(dtmDir, "help.ps3db");
+            File.WriteAllText(helpFile, ProductDataBaseAccess.WritePropertiesToXML(new Dictionary<string, string>
+            {
+                { @"Demo\Languages\1033\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>" },
+                { @"Demo\Languages\1036\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>" },
+            }));
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            File.WriteAllText(project,
+                "<document><source class=\"TTextSource\" name=\".\\help.ps3db.4slp\">" +
+                "<row id=\"HelpProviders/HelpItem/FileItem/@displayedName_Manual\"><native>Manual</native><lang id=\"fr\">Manuel</lang></row>" +
+                "</source></document>");
+
+            new PS3DBReaderWriter(null, dtmDir).GeneratPS3DBFileFromSlp(project);
+
+            using (XmlReader reader = XmlReader.Create(helpFile))
+            {
+                Dictionary<string, string> help = ProductDataBaseAccess.RetrievePropertiesAndValuesFromXmlReader(reader);
+                Assert.Contains("displayedName=\"Manuel\"", help[@"Demo\Languages\1036\Help"]);
+                Assert.Contains("displayedName=\"Manual\"", help[@"Demo\Languages\1033\Help"]);
+            }
+        }
+
+        /// <summary>
+        /// A translated project as the translation tool saves it, and the provider list that names
+        /// the model file.
+        /// </summary>
+        private string WriteTranslatedProject()
+        {
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            File.WriteAllText(project,
+                "<document><lang id=\"en\" /><lang id=\"fr\" /><source class=\"TTextSource\" name=\".\\data\\Motor\\Motor.PM.xml.4slp\">" +
+                "<row id=\"MDL##Motor|CFG##Main|PRM##Speed|ATB##Label\"><native>Speed</native><lang id=\"fr\">Vitesse</lang></row>" +
+                "</source></document>");
+            File.WriteAllText(Path.Combine(dtmDir, "FMK.cfg"), ".\\data\\Motor\\Motor.PM.xml\tMotorProvider\n");
+            return project;
+        }
+
+        /// <summary>
+        /// Runs one job in a process of its own, in the DTM folder, and returns what it wrote to
+        /// its error output.
+        /// </summary>
+        private static string RunJob(params string[] args)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Localization.Tests.exe") + "\" \"" + string.Join("\" \"", args) + "\"");
+            start.WorkingDirectory = args[1];
+            start.UseShellExecute = false;
+            start.RedirectStandardError = true;
+            using (Process process = Process.Start(start))
+            {
+                string error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                return error;
+            }
+        }
+
+        /// <summary>
+        /// The jobs as the tool's controller runs them: "extract" puts the texts of the DTM
+        /// folder's models into a new translation project, "translate" writes the project's
+        /// translations into per-language model files, "rules" into per-language rule files.
+        /// </summary>
+        private static void Main(string[] args)
+        {
+            ILog log = ConsoleLog.INSTANCE;
+            try
+            {
+                if (args[0] == "extract")
+                {
+                    PMHandler handler = new PMHandler(args[1], log);
+                    handler.setAttributeFilter(new MonitoringAttributeFilter(log));
+                    SlpGenerator generator = new SlpGenerator(log);
+                    generator.addLang("en");
+                    generator.addLang("fr");
+                    foreach (string textFile in handler.loadModels())
+                    {
+                        generator.addTextSource(args[1], textFile);
+                    }
+                    generator.generate(args[2]);
+                }
+                else if (args[0] == "translate")
+                {
+                    CfgFile.initCfgFileList();
+                    new PMUpdator(args[2], new List<string>(), args[1], log).UpdatePMFiles(new List<string>());
+                }
+                else
+                {
+                    CfgFile.initCfgFileList();
+                    new DEFileGenerator(args[2], new List<string>(), args[1], false, log).generateDeFiles(new List<string>());
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e.Message);
+            }
+        }
+    }
+}
