@@ -23,6 +23,10 @@ namespace ScopeGUI
         /// <summary>
         /// Un affichage de type FFT
         /// </summary>
-        FFT
+        FFT,
+
+        FrequencyAxisTime,
+
+        TDT_Frequency
     }
 }

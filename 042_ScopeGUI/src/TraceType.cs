@@ -18,6 +18,10 @@ namespace ScopeGUI
         /// <summary>
         /// Une trace aquise
         /// </summary>
-        Acquired
+        Acquired,
+
+        None,
+
+        Measured
     }
 }

@@ -290,7 +290,7 @@ namespace ScopeGUI.Architecture
 						string functionFailed = config.Acquisition.LastErrorService;
 						Debug.WriteLine("Scope::ScopeServices::Servicefailed =" + enumAttribute.Id + " Message=" + message + " Service=" +functionFailed);
 						
-						MsgConf MsgConf = new MsgConf(MsgIco.Msg_Information, MsgStyle.OkOnly, MsgBt.Button1,
+						MsgConf MsgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok,
 				                                      Properties.Resources.Message_Title_Info);
 						// The order matters here: the service name comes first and the message
 						// second, which matches the placeholders the dialog fills in.

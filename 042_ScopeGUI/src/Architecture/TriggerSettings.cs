@@ -3,7 +3,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using FunctionsManager.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Parameters;

@@ -14,7 +14,7 @@ namespace ScopeGUI.Controller
 	/// </summary>
 	public class CaptureDataController : Controller<ICaptureView>
 	{
-		private readonly CaptureData captureData;
+		private readonly ScopeData.CaptureData captureData;
 		private readonly IDeviceParameterService iDeviceParameterService;
 		private readonly IScopeConfiguration iScopeConfiguration;
 
@@ -27,7 +27,7 @@ namespace ScopeGUI.Controller
 		/// <summary>
 		/// Default constructor
 		/// </summary>
-		public CaptureDataController( CaptureData captureData, ServiceManager servicesManager )
+		public CaptureDataController( ScopeData.CaptureData captureData, ServiceManager servicesManager )
 		    : base( servicesManager )
 		{
 			this.captureData = captureData;

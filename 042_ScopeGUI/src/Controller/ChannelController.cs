@@ -7,7 +7,6 @@ using ScopeGUI.Architecture;
 using ScopeGUI.Architecture.ScopeModel;
 using ScopeGUI.ScopeData;
 using ScopeGUI.Services;
-using ScopeGUI.Utilities;
 using ChannelData = ScopeGUI.Architecture.ScopeModel.ChannelData;
 
 namespace ScopeGUI.Controller

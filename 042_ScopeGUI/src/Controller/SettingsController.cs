@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ScopeGUI.ScopeData;
 using ScopeGUI.Architecture;
-using ScopeGUI.ScopeDevice.Service;
 using System.Windows.Forms;
 using ScopeGUI.Services;
-using FilesManager;
-using ScopeFunctions;
-using ScopeFunctions.ScopeParameters;
 using ScopeGUI.IView;
 using ScopeGUI.Architecture.ScopeModel;
 

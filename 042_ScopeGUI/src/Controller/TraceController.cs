@@ -2,7 +2,6 @@ using System;
 using ScopeGUI;
 using ScopeGUI.Services;
 using ScopeGUI.IView;
-using ScopeFunctions;
 
 using ScopeGUI.Architecture;
 using System.Diagnostics;

@@ -3,16 +3,10 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using ArchitectureLayer.Architecture;
-using GUIManager.Application;
-using ParametersManager.Info;
 using ParametersManager.Services;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Attributes.Bool;
 using ParametersManager.Valorizations.Attributes.Enum;
-using ParametersManager.Valorizations.Attributes.Generic;
-using ParametersManager.Valorizations.Attributes.Numerical;
 using ParametersManager.Valorizations.Attributes.Ranges;
-using ParametersManager.Valorizations.Attributes.Vectors;
 
 namespace ScopeGUI.Services
 {
@@ -81,7 +75,7 @@ namespace ScopeGUI.Services
 				try
 				{
 					parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-					                                     new object[] { PMServicesType.GetDisplayModeFromRawValue, editAttrib, rawValue } );
+					                                     new object[] { PMServicesType.GetDisplayModeValueFromRawValue, editAttrib, rawValue } );
 				}
 				catch
 				{
@@ -117,7 +111,7 @@ namespace ScopeGUI.Services
 				try
 				{
 					parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-					                                     new object[] { PMServicesType.GetDisplayModeValue, displayAttribute } );
+					                                     new object[] { PMServicesType.GetDisplayModeValueOfAttribute, displayAttribute } );
 				}
 				catch
 				{
@@ -157,12 +151,12 @@ namespace ScopeGUI.Services
 					if( increment )
 					{
 						parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-						                                     new object[] { PMServicesType.GetEditModeIncValue, editAttrib, oldEditModeValue } );
+						                                     new object[] { PMServicesType.GetEditModeIncrementedValue, editAttrib, oldEditModeValue } );
 					}
 					else
 					{
 						parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-						                                     new object[] { PMServicesType.GetEditModeDecValue, editAttrib, oldEditModeValue } );
+						                                     new object[] { PMServicesType.GetEditModeDecrementedValue, editAttrib, oldEditModeValue } );
 					}
 				}
 				catch
@@ -196,7 +190,7 @@ namespace ScopeGUI.Services
 				try
 				{
 					parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-					                                     new object[] { PMServicesType.GetEditModeFromRawValue, editAttrib, rawValue } );
+					                                     new object[] { PMServicesType.GetEditModeValueFromRawValue, editAttrib, rawValue } );
 				}
 				catch
 				{
@@ -225,7 +219,7 @@ namespace ScopeGUI.Services
 				try
 				{
 					parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-					                                     new object[] { PMServicesType.GetEditModeValue, editAttrib } );
+					                                     new object[] { PMServicesType.GetEditModeValueOfAttribute, editAttrib } );
 				}
 				catch
 				{
@@ -325,7 +319,7 @@ namespace ScopeGUI.Services
 				try
 				{
 					parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-					                                     new object[] { PMServicesType.GetRawValueFromDisplayMode, displayAttrib, displayValue } );
+					                                     new object[] { PMServicesType.GetRawValueFromDisplayModeValue, displayAttrib, displayValue } );
 				}
 				catch
 				{
@@ -355,7 +349,7 @@ namespace ScopeGUI.Services
 				try
 				{
 					parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-					                                     new object[] { PMServicesType.GetRawValueFromEditMode, editAttrib, editValue } );
+					                                     new object[] { PMServicesType.GetRawValueFromEditModeValue, editAttrib, editValue } );
 				}
 				catch
 				{
@@ -387,7 +381,7 @@ namespace ScopeGUI.Services
 				try
 				{
 					parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-					                                     new object[] { PMServicesType.CheckIfValueIsInAllowedRange, editAttrib, value } );
+					                                     new object[] { PMServicesType.IsValueInRangeOfAttribute, editAttrib, value } );
 				}
 				catch
 				{
@@ -426,7 +420,7 @@ namespace ScopeGUI.Services
 					try
 					{
 						parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-						                                     new object[] { PMServicesType.WriteEditModeValue, editAttrib, newValue, this } );
+						                                     new object[] { PMServicesType.WriteEditModeValueToAttribute, editAttrib, newValue, this } );
 					}
 					catch
 					{

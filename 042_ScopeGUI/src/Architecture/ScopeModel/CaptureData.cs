@@ -3,7 +3,6 @@ namespace ScopeGUI.Architecture.ScopeModel
 	using System;
 	using System.Collections.Generic;
 	using System.Diagnostics;
-	using DTM;
 	using PM = ParametersManager.Valorizations;
 	using ParametersManager.Valorizations;
 	using ParametersManager.Valorizations.Model;

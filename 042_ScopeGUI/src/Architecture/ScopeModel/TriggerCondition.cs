@@ -4,7 +4,6 @@ namespace ScopeGUI.Architecture.ScopeModel
 
     using System;
 
-    using Parameters;
 
     using global::ParametersManager.Valorizations.Attributes;
     using global::ParametersManager.Valorizations.Parameters;

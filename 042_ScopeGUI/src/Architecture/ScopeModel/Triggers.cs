@@ -4,7 +4,6 @@ namespace ScopeGUI.Architecture.ScopeModel
 
     using System.Collections.Generic;
 
-    using Parameters;
 
     using global::ParametersManager.Architecture;
     using global::ParametersManager.Valorizations.Attributes;

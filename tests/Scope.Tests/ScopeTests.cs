@@ -1,0 +1,35 @@
+using System.IO;
+using System.Linq;
+using ArchitectureLayer;
+using CommonDomain.Tests;
+using CommonTools.IO;
+using ScopeGUI;
+using ScopeGUI.Architecture;
+using Xunit;
+
+namespace Scope.Tests
+{
+    /// <summary>
+    /// Starts the architecture of data\ScopeTest: the scope brick, the parameters managers of the
+    /// device and of the scope, the GUI manager, and a device brick that hands the scope its devices.
+    /// </summary>
+    public class ScopeTests
+    {
+        private readonly TechnoLayer technoLayer = new TechnoLayer();
+        private readonly Kernel kernel = new Kernel();
+        private readonly FilesManager filesManager = new FilesManager("Scope.Tests");
+
+        private bool Initialize(string kernelConfig)
+        {
+            return kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag",
+                                     Path.Combine(filesManager.BinFolderAbsolutePath, "data\\ScopeTest\\" + kernelConfig));
+        }
+
+        [Fact]
+        public void ScopeWithoutDevicesFailsToStart()
+        {
+            Assert.False(Initialize("NoDevice.kernel.config"));
+            Assert.True(technoLayer.Events.Any(e => e.Contains("Unable to find a Device of type Scope in the model")), string.Join("\n", technoLayer.Events));
+        }
+    }
+}
