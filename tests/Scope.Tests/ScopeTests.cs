@@ -26,6 +26,24 @@ namespace Scope.Tests
         }
 
         [Fact]
+        public void StartedScopeReadsTheDeviceCapabilitiesFromItsModel()
+        {
+            Assert.True(Initialize("kernel.config"), string.Join("\n", technoLayer.Events));
+            ScopeGUIBrick scope = kernel.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+            IDeviceParameterService devices = scope.ServicesManager.GetService<IDeviceParameterService>();
+
+            Assert.True(scope.BrickIsAlreadyStarted);
+            Assert.True(scope.Controller.FastScopeSupported);
+            Assert.False(scope.Controller.SlowScopeSupported);
+            Assert.Equal("System", scope.ScopeConfiguration.UsedDevices);
+            Assert.Equal(4, devices.FastScopeCapabilities.MaxSupportedChannels);
+            Assert.Equal(new[] { "Duration10:10", "Duration20:20" },
+                         devices.FastScopeCapabilities.SupportedDurations.Select(d => d.Label + ":" + d.Value));
+            Assert.Equal(500, Assert.Single(devices.FastScopeCapabilities.SupportedRates).Value);
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void ScopeWithoutDevicesFailsToStart()
         {
             Assert.False(Initialize("NoDevice.kernel.config"));
