@@ -31,7 +31,9 @@ namespace ScopeGUI
         /// <summary>
         /// Résultat pret à l'affichage        
         /// </summary>
-        READY
+        READY,
+
+        Stopped = STOPPED
     }
 
     #endregion

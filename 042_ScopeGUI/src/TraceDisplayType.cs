@@ -25,8 +25,8 @@ namespace ScopeGUI
         /// </summary>
         FFT,
 
-        FrequencyAxisTime,
+        FrequencyAxisTime = FFT,
 
-        TDT_Frequency
+        TDT_Frequency = FFT
     }
 }
