@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Xml;
 using ArchitectureLayer;
 using CommonDomain.Tests;
 using CommonTools.IO;
@@ -40,6 +41,24 @@ namespace Scope.Tests
             Assert.Equal(new[] { "Duration10:10", "Duration20:20" },
                          devices.FastScopeCapabilities.SupportedDurations.Select(d => d.Label + ":" + d.Value));
             Assert.Equal(500, Assert.Single(devices.FastScopeCapabilities.SupportedRates).Value);
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void SavedConfigurationOpensOnlyForTheDevicesItWasMadeFor()
+        {
+            Assert.True(Initialize("kernel.config"), string.Join("\n", technoLayer.Events));
+            ScopeGUIBrick scope = kernel.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+            string file = Path.Combine(filesManager.BinFolderAbsolutePath, "Saved.hmxs");
+            scope.ScopeConfiguration.FastScope.Sampling.Duration = 20;
+
+            Assert.True(scope.Controller.SaveConfiguration(file));
+            XmlDocument saved = new XmlDocument();
+            saved.Load(file);
+            Assert.Equal(20, double.Parse(saved.SelectSingleNode("ScopeConfig/FastScope/Sampling/SelectedDuration/@value").Value));
+
+            scope.ScopeConfiguration.DtmId = "OtherDevice";
+            Assert.Throws<DeviceMismatchException>(() => scope.Controller.OpenConfiguration(file));
             kernel.PrepareToRelease();
         }
 

@@ -37,7 +37,7 @@ namespace ScopeGUI.Controller
         /// <summary>
         /// Schema Path to Validate Configuration File.
         /// </summary>
-        private const string _ScopeConfigSchemaPath = @".\Schemas\DtmFmk\DeviceDomain\ScopeGUI\ScopeConfig.xsd";
+        private const string _ScopeConfigSchemaPath = @".\data\Schemas\DtmFmk\DeviceDomain\ScopeGUI\ScopeConfig.xsd";
 
         private ChannelController channelController;
         
