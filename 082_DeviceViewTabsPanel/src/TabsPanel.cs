@@ -8,7 +8,6 @@ using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.FunctionalPanel;
-using GUILibraryInterfaces.Utils;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
@@ -1625,7 +1624,7 @@ namespace DeviceView.TabsPanel
 
 		public object GetServiceProvider(Type type)
 		{
-			return GetPanelContainerOwnerServiceProvider(type);
+			return (PanelContainerOwner as IServiceProvider)?.GetService(type);
 		}
 
 		public object[] OnServiceExecute(string serviceId, params object[] arguments)

@@ -8,8 +8,6 @@ using System.Drawing;
 using System.Collections;
 using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.LinkerWidgetToPM;
-using GUILibraryInterfaces.Containers;
-using GUILibraryInterfaces.Containers.PSWidgetIdentifer;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Architecture;
 
