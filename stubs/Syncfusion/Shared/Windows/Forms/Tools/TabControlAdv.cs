@@ -1,5 +1,6 @@
 // Stand-in for the Syncfusion Windows Forms tools library: TabControlAdv and TabPageAdv, a tab
-// control that switches pages, with its size modes and colour settings.
+// control that switches pages, with its size modes and colour settings; its designer code brackets
+// its settings with BeginInit and EndInit, which need nothing here.
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -18,7 +19,7 @@ namespace Syncfusion.Windows.Forms.Tools
         public bool ThemesEnabled { get; set; }
     }
 
-    public class TabControlAdv : TabControl
+    public class TabControlAdv : TabControl, ISupportInitialize
     {
         private TabSizeMode sizeMode = TabSizeMode.Normal;
 
@@ -56,5 +57,9 @@ namespace Syncfusion.Windows.Forms.Tools
         public bool BorderVisible { get; set; }
 
         public int BorderWidth { get; set; }
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
     }
 }

@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using ArchitectureLayer;
+using DeviceView.TabsPanel.MonitoringPanel;
+using GUILibraryInterfaces.BaseClassContainer;
+using GUILibraryInterfaces.FunctionalPanel;
+using GUILibraryInterfaces.Tests;
+using ParametersManager.Architecture;
+using Syncfusion.Windows.Forms.Tools;
+using Xunit;
+
+namespace DeviceView.Tests
+{
+    /// <summary>
+    /// The "Monitoring" tab shows the tree of a registered device's extra data model, and a
+    /// selected node's panel in its display area, coloured after the synchronization state.
+    /// </summary>
+    public class MonitoringPanelTests
+    {
+        private readonly Kernel kernel = DeviceViewKernel.Start();
+
+        /// <summary>A grid-like panel: it takes the colours and keeps what it is told.</summary>
+        private class ShownPanel : FunctionalPanel
+        {
+            public ShownPanel() { SetPropertyValue("COLORS", null); }
+        }
+
+        /// <summary>Hands each panel id one panel, as the screen host does.</summary>
+        private class Panels : FunctionalPanel.IGUITool
+        {
+            public readonly Dictionary<string, ShownPanel> Made = new Dictionary<string, ShownPanel>();
+            public IPanelContainer GetPanel(string id) { if (!Made.ContainsKey(id)) Made[id] = new ShownPanel(); return Made[id]; }
+            public void GetReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
+            public void ReleaseReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
+            public void ChangePanelVisibility(string panelId, bool visible) { }
+            public void Unload() { }
+        }
+
+        [Fact]
+        public void SelectedNodeShowsItsPanelInTheSynchronizationColours()
+        {
+            IParametersManagerPort pm = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#MainModule#PM").parameterManagerPort;
+            UiThread.Run(() =>
+            {
+                var panels = new Panels();
+                var monitoring = new MonitoringPanel();
+                monitoring.SetGUITool(panels);
+                monitoring.SetPropertyValue("KERNEL", kernel);
+                // Registered before it is shown: the tree is built when it is laid out.
+                monitoring.SetPropertyValue("REGISTER_CLIENT", new object[] { "Dev", pm, pm });
+                Assert.Empty(monitoring.TreeViewList);
+                monitoring.BuildLayout("");
+
+                var tree = monitoring.TreeViewList.Single();
+                Assert.Equal(new[] { "Motor", "Drive" }, tree.Nodes.Cast<TreeNodeAdv>().Select(n => n.Text));
+                tree.SelectedNode = tree.Nodes[0];
+                ShownPanel motor = panels.Made["MotorPanel"];
+                Assert.Same(motor, monitoring.CurrentSelectedPanel);
+                Assert.Equal(true, motor.GetPropertyValue("SHOW_DYNAMIC_PANEL"));
+                Assert.Equal(Color.FromArgb(0, 153, 203), ((Color[])motor.GetPropertyValue("COLORS"))[1]);
+
+                Assert.True(pm.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFromString(this, "Synchronized"));
+                Assert.Equal(Color.FromArgb(254, 159, 65), ((Color[])motor.GetPropertyValue("COLORS"))[1]);
+
+                // Another node hides the panel before and shows its own.
+                tree.SelectedNode = tree.Nodes[1];
+                Assert.Equal(false, motor.GetPropertyValue("SHOW_DYNAMIC_PANEL"));
+                Assert.False(motor.Visible);
+                Assert.Equal(true, panels.Made["DrivePanel"].GetPropertyValue("SHOW_DYNAMIC_PANEL"));
+
+                monitoring.SetPropertyValue("UNREGISTER_CLIENT", new object[] { "Dev" });
+                Assert.Empty(tree.Nodes);
+                monitoring.SetPropertyValue("KERNEL", null);
+                monitoring.DestroyLayout();
+                monitoring.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+    }
+}
