@@ -9,13 +9,11 @@ using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Configurations;
-using ParametersManager.Valorizations.Exceptions;
 using ParametersManager.Architecture;
 using Syncfusion.Windows.Forms.Tools;
 using Syncfusion.Windows.Forms;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
-using ExtGUILibrary.Reporting;
 using ExtGUILibrary.Controls.Syncfusion;
 using DeviceView.TabsPanel.MonitoringPanel;
 

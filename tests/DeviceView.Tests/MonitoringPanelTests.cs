@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ArchitectureLayer;
 using DeviceView.TabsPanel.MonitoringPanel;
+using ExtGUILibrary.Panels;
 using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.FunctionalPanel;
 using GUILibraryInterfaces.Tests;
@@ -30,8 +31,10 @@ namespace DeviceView.Tests
         /// <summary>Hands each panel id one panel, as the screen host does.</summary>
         private class Panels : FunctionalPanel.IGUITool
         {
-            public readonly Dictionary<string, ShownPanel> Made = new Dictionary<string, ShownPanel>();
-            public IPanelContainer GetPanel(string id) { if (!Made.ContainsKey(id)) Made[id] = new ShownPanel(); return Made[id]; }
+            public readonly Dictionary<string, FunctionalPanel> Made = new Dictionary<string, FunctionalPanel>();
+            private readonly System.Func<FunctionalPanel> make;
+            public Panels(System.Func<FunctionalPanel> make) { this.make = make; }
+            public IPanelContainer GetPanel(string id) { if (!Made.ContainsKey(id)) Made[id] = make(); return Made[id]; }
             public void GetReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
             public void ReleaseReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
             public void ChangePanelVisibility(string panelId, bool visible) { }
@@ -44,7 +47,7 @@ namespace DeviceView.Tests
             IParametersManagerPort pm = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#MainModule#PM").parameterManagerPort;
             UiThread.Run(() =>
             {
-                var panels = new Panels();
+                var panels = new Panels(() => new ShownPanel());
                 var monitoring = new MonitoringPanel();
                 monitoring.SetGUITool(panels);
                 monitoring.SetPropertyValue("KERNEL", kernel);
@@ -56,7 +59,7 @@ namespace DeviceView.Tests
                 var tree = monitoring.TreeViewList.Single();
                 Assert.Equal(new[] { "Motor", "Drive" }, tree.Nodes.Cast<TreeNodeAdv>().Select(n => n.Text));
                 tree.SelectedNode = tree.Nodes[0];
-                ShownPanel motor = panels.Made["MotorPanel"];
+                FunctionalPanel motor = panels.Made["MotorPanel"];
                 Assert.Same(motor, monitoring.CurrentSelectedPanel);
                 Assert.Equal(true, motor.GetPropertyValue("SHOW_DYNAMIC_PANEL"));
                 Assert.Equal(Color.FromArgb(0, 153, 203), ((Color[])motor.GetPropertyValue("COLORS"))[1]);
@@ -73,6 +76,27 @@ namespace DeviceView.Tests
                 monitoring.SetPropertyValue("UNREGISTER_CLIENT", new object[] { "Dev" });
                 Assert.Empty(tree.Nodes);
                 monitoring.SetPropertyValue("KERNEL", null);
+                monitoring.DestroyLayout();
+                monitoring.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void DeviceFamilyMonitoringTabExpandsTheGridOfASelectedNode()
+        {
+            IParametersManagerPort pm = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#MainModule#PM").parameterManagerPort;
+            UiThread.Run(() =>
+            {
+                var panels = new Panels(() => new GridPanel());
+                var monitoring = new TeSysTCustomPanel.TeSysTCustomMonitoringPanel();
+                monitoring.SetGUITool(panels);
+                monitoring.SetPropertyValue("KERNEL", kernel);
+                monitoring.BuildLayout("");
+                monitoring.SetPropertyValue("REGISTER_CLIENT", new object[] { "Dev", pm, pm });
+                var tree = monitoring.TreeViewList.Single();
+                tree.SelectedNode = tree.Nodes[1];
+                Assert.Equal(true, panels.Made["DrivePanel"].GetPropertyValue("EXPAND_ALL"));
                 monitoring.DestroyLayout();
                 monitoring.Dispose();
             });
