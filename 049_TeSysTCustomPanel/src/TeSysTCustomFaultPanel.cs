@@ -8,7 +8,6 @@ using GUILibraryInterfaces.BaseClassContainer;
 using Syncfusion.Windows.Forms.Tools;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
-using ExtGUILibrary.Reporting;
 using RENLAVO.ParametersList.Panel;
 using ExtGUILibrary;
 using GUILibraryInterfaces.FunctionalPanel;

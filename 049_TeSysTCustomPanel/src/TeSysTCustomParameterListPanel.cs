@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ExtGUILibrary;
-using ExtGUILibrary.Reporting;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView;
 using ExtGUILibrary.Controls.Syncfusion;
@@ -9,7 +8,6 @@ using GUILibraryInterfaces;
 using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.FunctionalPanel;
 using ParametersManager.Valorizations;
-using ParametersManager.Valorizations.Exceptions;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Parameters;

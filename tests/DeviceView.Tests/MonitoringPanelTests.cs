@@ -22,25 +22,6 @@ namespace DeviceView.Tests
     {
         private readonly Kernel kernel = DeviceViewKernel.Start();
 
-        /// <summary>A grid-like panel: it takes the colours and keeps what it is told.</summary>
-        private class ShownPanel : FunctionalPanel
-        {
-            public ShownPanel() { SetPropertyValue("COLORS", null); }
-        }
-
-        /// <summary>Hands each panel id one panel, as the screen host does.</summary>
-        private class Panels : FunctionalPanel.IGUITool
-        {
-            public readonly Dictionary<string, FunctionalPanel> Made = new Dictionary<string, FunctionalPanel>();
-            private readonly System.Func<FunctionalPanel> make;
-            public Panels(System.Func<FunctionalPanel> make) { this.make = make; }
-            public IPanelContainer GetPanel(string id) { if (!Made.ContainsKey(id)) Made[id] = make(); return Made[id]; }
-            public void GetReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
-            public void ReleaseReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
-            public void ChangePanelVisibility(string panelId, bool visible) { }
-            public void Unload() { }
-        }
-
         [Fact]
         public void SelectedNodeShowsItsPanelInTheSynchronizationColours()
         {
@@ -102,5 +83,24 @@ namespace DeviceView.Tests
             });
             kernel.PrepareToRelease();
         }
+    }
+
+    /// <summary>A grid-like panel: it takes the colours and keeps what it is told.</summary>
+    internal class ShownPanel : FunctionalPanel
+    {
+        public ShownPanel() { SetPropertyValue("COLORS", null); }
+    }
+
+    /// <summary>Hands each panel id one panel, as the screen host does.</summary>
+    internal class Panels : FunctionalPanel.IGUITool
+    {
+        public readonly Dictionary<string, FunctionalPanel> Made = new Dictionary<string, FunctionalPanel>();
+        private readonly System.Func<FunctionalPanel> make;
+        public Panels(System.Func<FunctionalPanel> make) { this.make = make; }
+        public IPanelContainer GetPanel(string id) { if (!Made.ContainsKey(id)) Made[id] = make(); return Made[id]; }
+        public void GetReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
+        public void ReleaseReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
+        public void ChangePanelVisibility(string panelId, bool visible) { }
+        public void Unload() { }
     }
 }
