@@ -7,7 +7,7 @@ using DeviceView.TabsPanel.MonitoringPanel;
 using ExtGUILibrary.Panels;
 using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.FunctionalPanel;
-using GUILibraryInterfaces.Tests;
+using ExtGUILibrary.Tests;
 using ParametersManager.Architecture;
 using Syncfusion.Windows.Forms.Tools;
 using Xunit;

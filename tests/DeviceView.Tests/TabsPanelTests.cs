@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ArchitectureLayer;
 using CommonTools.IO;
-using GUILibraryInterfaces.Tests;
+using ExtGUILibrary.Tests;
 using ParametersManager.Architecture;
 using Xunit;
 
