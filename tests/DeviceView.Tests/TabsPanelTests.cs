@@ -5,6 +5,7 @@ using ArchitectureLayer;
 using CommonTools.IO;
 using ExtGUILibrary.Tests;
 using ParametersManager.Architecture;
+using CommonDomain.Tests;
 using Xunit;
 
 namespace DeviceView.Tests
@@ -83,23 +84,5 @@ namespace DeviceView.Tests
             Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\DVTest\\kernel.config")), string.Join("\n", technoLayer.Events));
             return kernel;
         }
-    }
-
-    /// <summary>
-    /// Techno layer that keeps the events the kernel sends it.
-    /// </summary>
-    internal class TechnoLayer : KernelInterfaces.Techno.ITechnoLayer, KernelInterfaces.Techno.IRemoteInformationProvider
-    {
-        public readonly System.Collections.Generic.List<string> Events = new System.Collections.Generic.List<string>();
-
-        public string ExecuteExternalService(string serviceId, string serviceArguments) { return null; }
-        public void OnEvent(string eventId, string eventArguments) { Events.Add(eventId + " " + eventArguments); }
-        public string GetDtmID() { return "Dtm"; }
-        public string GetRemoteInformation(string domainId, string infoId) { return null; }
-        public string GetRemoteInformationList(string domainId) { return null; }
-        public void NotifyInformationChanged(string infoId, string newValue) { }
-        public void NotifyInformationListChanged(string newValue) { }
-        public bool SubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
-        public bool UnsubscribeToRemoteInformationChange(string domainId, string infoId) { return false; }
     }
 }
