@@ -8,7 +8,6 @@ using System.Xml;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using RENLAVO.FM.Architecture;
-using DeviceView.CommandPanel.Panels.Generic.Attributes;
 using GUILibraryInterfaces.FunctionalPanel;
 using KernelInterfaces.Techno;
 using ParametersManager.Valorizations;

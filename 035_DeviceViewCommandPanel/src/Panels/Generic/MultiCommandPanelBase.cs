@@ -9,10 +9,8 @@ using ArchitectureLayer.Architecture;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 
-using GUILibraryInterfaces.Widget;
 using GUILibraryInterfaces.BaseClassContainer;
 using GUILibraryInterfaces.FunctionalPanel;
-using GUILibraryInterfaces.GuiSpecificIndependent;
 
 using KernelInterfaces.Techno;
 

@@ -61,13 +61,13 @@ namespace DeviceView.CommandPanel.Panels.Safety
            this.Name = "CommandAlreadyActiveWarningScreen";
            this.PSBackColor.AttributeName = global::DeviceView.CommandPanel.Properties.Resources.String1;
            this.PSBackColor.AttributeType = global::DeviceView.CommandPanel.Properties.Resources.String1;
-           this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Replace;
+           this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
            this.PSVisible.AttributeName = global::DeviceView.CommandPanel.Properties.Resources.String1;
            this.PSVisible.AttributeType = global::DeviceView.CommandPanel.Properties.Resources.String1;
-           this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Replace;
+           this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
            this.PSWidgetIdentifer.AttributeName = global::DeviceView.CommandPanel.Properties.Resources.String1;
            this.PSWidgetIdentifer.AttributeType = global::DeviceView.CommandPanel.Properties.Resources.String1;
-           this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Replace;
+           this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
            this.ResumeLayout(false);
            this.PerformLayout();
 

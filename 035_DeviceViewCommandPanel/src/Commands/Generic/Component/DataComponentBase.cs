@@ -4,6 +4,7 @@ using ArchitectureLayer.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using System.Xml;
 using Tools.Xml;
+using DeviceView.CommandPanel.Panels.Generic;
 using System.Diagnostics;
 using Tools;
 using System.Globalization;

@@ -3,15 +3,11 @@ using System.Diagnostics;
 using System.Globalization;
 
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Commands;
 using ArchitectureLayer.Services;
 using ParametersManager.Valorizations.Attributes;
-using GUILibraryInterfaces.Data;
 using DeviceView.CommandPanel.Panels.Generic;
-using DeviceView.CommandPanel.Panels.Generic.Configuration;
-using Tools.Xml.CustomNodeReader;
+using static Tools.Xml.CustomNodeReader;
 
-using FunctionsManager = ArchitectureLayer.Services.Internal.Managers.FunctionsManager;
 
 namespace DeviceView.CommandPanel.Commands.Generic.Component
 {

@@ -2,12 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 
-using ArchitectureLayer.Commands;
 using ParametersManager.Valorizations.Attributes;
-using GUILibraryInterfaces.Data;
 using DeviceView.CommandPanel.Panels.Generic;
-using DeviceView.CommandPanel.Panels.Generic.Configuration;
-using Tools.Xml.CustomNodeReader;
+using static Tools.Xml.CustomNodeReader;
 using ArchitectureLayer.Architecture;
 
 namespace DeviceView.CommandPanel.Commands.Generic.Component

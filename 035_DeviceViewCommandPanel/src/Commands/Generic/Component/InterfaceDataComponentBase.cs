@@ -10,11 +10,9 @@ using DeviceView.CommandPanel.Panels.Generic;
 using MsgBoxButtons = System.Windows.Forms.MessageBoxButtons;
 using MsgBoxIcon = System.Windows.Forms.MessageBoxIcon;
 using MsgBoxResult = System.Windows.Forms.DialogResult;
-using Tools.Xml.CustomNodeReader;
-using GUILibraryInterfaces.Data;
+using Tools.Xml;
+using static Tools.Xml.CustomNodeReader;
 using ArchitectureLayer.Architecture;
-using DeviceView.CommandPanel.Panels.Generic.Configuration;
-using GUILibraryInterfaces.Graphic;
 
 namespace DeviceView.CommandPanel.Commands.Generic.Component
 {

@@ -1,16 +1,11 @@
 using System;
 
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Commands;
 using ArchitectureLayer.Services;
 using ParametersManager.Valorizations.Attributes;
-using GUILibraryInterfaces.Data;
 using DeviceView.CommandPanel.Panels.Generic;
-using DeviceView.CommandPanel.Panels.Generic.Configuration;
-using GUILibraryInterfaces.Data.Base;
-using Tools.Xml.CustomNodeReader;
+using static Tools.Xml.CustomNodeReader;
 
-using FunctionsManager = ArchitectureLayer.Services.Internal.Managers.FunctionsManager;
 
 namespace DeviceView.CommandPanel.Commands.Generic.Component
 {

@@ -1,13 +1,10 @@
 using System;
 
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Commands;
 using ArchitectureLayer.Services;
 using ParametersManager.Valorizations.Attributes;
-using GUILibraryInterfaces.Data;
 using DeviceView.CommandPanel.Panels.Generic;
-using DeviceView.CommandPanel.Panels.Generic.Configuration;
-using Tools.Xml.CustomNodeReader;
+using static Tools.Xml.CustomNodeReader;
 
 namespace DeviceView.CommandPanel.Commands.Generic.Component
 {
@@ -196,7 +193,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Component
                 // build the parameters of the UpdateValueByString service
                 object[] parameters = new object[]
                 {
-                    ParametersManager.Services.PMServicesType.UpdateValueByString,
+                    ParametersManager.Services.PMServicesType.WriteEditModeValueToAttribute,
                     attribute,
                     value.ToString()
                 };

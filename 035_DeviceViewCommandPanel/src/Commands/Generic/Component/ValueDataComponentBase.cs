@@ -1,7 +1,5 @@
 using System;
-using GUILibraryInterfaces.Data;
 using ArchitectureLayer.Architecture;
-using DeviceView.CommandPanel.Panels.Generic.Configuration;
 
 namespace DeviceView.CommandPanel.Commands.Generic.Component
 {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Xml;
 
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Interfaces;
 using ArchitectureLayer.Services;
 
 namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent

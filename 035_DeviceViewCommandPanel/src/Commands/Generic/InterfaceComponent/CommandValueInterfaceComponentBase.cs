@@ -1032,7 +1032,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                         if (servicesManager != null)
                         {
                             object[] values = new object[] { 
-                                        PMServicesType.SetValueOfAttribute, 
+                                        PMServicesType.WriteEditModeValueToAttribute, 
                                         attribute, 
                                         displayedValue
                                     };

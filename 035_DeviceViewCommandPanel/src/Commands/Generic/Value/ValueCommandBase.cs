@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using ArchitectureLayer.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using Tools.Xml.CustomNodeReader;
+using static Tools.Xml.CustomNodeReader;
 using System.Globalization;
 
 using DeviceView.CommandPanel.Commands.Generic.InterfaceComponent;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Diagnostics;
-using KernelInterfaces.EmbeddedSoftware.FunctionTestPanel;
 using DeviceView.CommandPanel.Commands.Generic;
 using DeviceView.CommandPanel.Commands.Generic.Trigger;
 using DeviceView.CommandPanel.Commands.Generic.Trigger.GraphicalInterface;

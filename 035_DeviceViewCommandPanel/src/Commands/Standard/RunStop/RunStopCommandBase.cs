@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Diagnostics;
-using ArchitectureLayer.Commands;
-using KernelInterfaces.EmbeddedSoftware.FunctionTestPanel;
 using DeviceView.CommandPanel.Commands.Generic.Switch;
 using DeviceView.CommandPanel.Commands.Generic.Switch.GraphicalInterface;
 using DeviceView.CommandPanel.Commands.Standard.ActivateCommandPanel;
@@ -155,7 +153,7 @@ namespace DeviceView.CommandPanel.Commands.Standard.RunStop {
 
 
         protected override DeviceView.CommandPanel.Commands.Generic.ICommandBaseGraphicalInterface CreateGraphicalInterface() {
-            return new PushButtonsSwitchCommandGraphicalInterface();
+            return new PushButtonsGenericSwitchCommandGraphicalInterface();
         }
 
 

@@ -2,8 +2,6 @@ using System;
 using System.Globalization;
 using System.Diagnostics;
 using ArchitectureLayer.Architecture;
-using KernelInterfaces.EmbeddedSoftware.FunctionTestPanel;
-using KernelInterfaces.EmbeddedSoftware.CommandPanel;
 using DeviceView.CommandPanel.Commands.Generic;
 using DeviceView.CommandPanel.Commands.Generic.TextDisplay;
 using DeviceView.CommandPanel.Commands.Generic.TextDisplay.GraphicalInterface;

@@ -1,5 +1,4 @@
 using ArchitectureLayer.Architecture;
-using DeviceView.CommandPanel.Commands.Standard.Generic;
 using System;
 using System.Diagnostics;
 using System.Globalization;
