@@ -14,5 +14,9 @@ namespace KernelInterfaces.Architecture
         bool SetDataToLoad(string dataToLoad);
 
         string GetDataToSave();
+
+        IInternalServicesProvider GetServiceProvider();
+
+        IInformationsProvider GetInformationProvider();
     }
 }

@@ -5,6 +5,8 @@ namespace KernelInterfaces.Techno
     /// </summary>
     public interface INoComUICallBackMessaging
     {
+        string Id { get; }
+
         void DtmNoComEventOccured(UiEventMessage[] eventMessages);
     }
 }

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Xml;
-using Tools.Extension;
 using Tools.Xml;
 using TechnologicalKernel.Shared;
 using CommonTools.IO;
@@ -29,7 +28,7 @@ namespace TechnologicalKernel
             // Each converter is registered under its format id, and the base class dispatches
             // conversions through these tables.
             ps3FormatsToDelegates.Add(CoreFormatId.StdError, ToFdtStdError);
-            ps3FormatsToDelegates.Add(CoreFormatId.ZallanexError, _ToFdtZallanexError);
+            ps3FormatsToDelegates.Add(CoreFormatId.ZallanexError, ToFdtStdError);
             ps3FormatsToDelegates.Add(CoreFormatId.DtmInfo, ToFdtDtmInfo);
             ps3FormatsToDelegates.Add(CoreFormatId.DtmDocumentation, ToFdtDtmDocumentation);
 
@@ -1294,6 +1293,27 @@ namespace TechnologicalKernel
                     writer.WriteEndElement();
                 }
             }
+        }
+
+        /// <summary>
+        /// The device's classification: its domain and each of its classification ids; nothing
+        /// when the device type names none.
+        /// </summary>
+        private static void _WriteDtmDeviceTypeDeviceClassificationId(DtmDeviceType deviceType, XmlWriter writer)
+        {
+            if (deviceType.classifications == null || deviceType.classifications.Count == 0)
+            {
+                return;
+            }
+            writer.WriteStartElement(_NS_FDT_PREFIX, "DeviceClassification", _NS_FDT_DATATYPES_SCHEMA);
+            Writing.WriteAttributeIfSourceNotNull(deviceType.domainId, "classificationDomain", writer);
+            foreach (string classificationId in deviceType.classifications)
+            {
+                writer.WriteStartElement(_NS_FDT_PREFIX, "ClassificationId", _NS_FDT_DATATYPES_SCHEMA);
+                writer.WriteAttributeString("id", classificationId);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
         }
 
         private static void _WriteDtmDeviceTypeDataSetFormat(DtmDeviceType deviceType, XmlWriter writer)

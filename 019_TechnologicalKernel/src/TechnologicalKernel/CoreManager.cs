@@ -10,8 +10,8 @@ using CommonTools.IO;
 using Jigfdt.Fdt100;
 using TechnologicalKernel.DtmCore;
 
-using U = TechnologicalKernel.UIServices.UIMenuReader;
 using TechnologicalKernel.Shared;
+using ArchitectureLayer.Services;
 
 namespace TechnologicalKernel
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using TechnologicalKernel.Shared;
+using TechnologicalKernel.Communication.Protocols;
 using TK_Tools = Tools;
 using Tools.Xml;
 

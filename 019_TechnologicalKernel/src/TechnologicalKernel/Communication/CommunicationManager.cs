@@ -8,6 +8,7 @@ using Jigfdt.Fdt100;
 using TechnologicalKernel.Communication.Protocols;
 using TechnologicalKernel.DtmCore;
 using TechnologicalKernel.Shared;
+using ArchitectureLayer.Services;
 using Tools.Xml;
 
 namespace TechnologicalKernel.Communication
@@ -126,7 +127,7 @@ namespace TechnologicalKernel.Communication
 
         private void OnUploadFinished(string eventArgs)
         {
-            XmlReader reader = Tools.Xml.Reading.CreateXmlReader(eventArgs);
+            XmlReader reader = Tools.Xml.Reading.CreateXmlReader(eventArgs, true, true, true);
             reader.ReadToFollowing("UploadFinished");
             string invokeId = reader.GetAttribute("invokeId");
             string success = reader.GetAttribute("success");
@@ -172,7 +173,7 @@ namespace TechnologicalKernel.Communication
             IDtmEvents fdtContainerEvents;
             fdtContainerEvents = (IDtmEvents)fdt;
 
-            XmlReader reader = Tools.Xml.Reading.CreateXmlReader(eventArgs);
+            XmlReader reader = Tools.Xml.Reading.CreateXmlReader(eventArgs, true, true, true);
             reader.ReadToFollowing("DownloadFinished");
             string invokeId = reader.GetAttribute("invokeId");
             string success = reader.GetAttribute("success");
@@ -405,7 +406,7 @@ namespace TechnologicalKernel.Communication
         {
             bool started = false;
 
-            XmlReader reader = Tools.Xml.Reading.CreateXmlReader(response);
+            XmlReader reader = Tools.Xml.Reading.CreateXmlReader(response, true, true, true);
             bool readResult = reader.ReadToFollowing("Error");
             if (readResult)
             {
@@ -419,7 +420,7 @@ namespace TechnologicalKernel.Communication
             {
                 // A second reader is used because the first one has already been read to the end
                 // while looking for Error.
-                XmlReader readerStart = Tools.Xml.Reading.CreateXmlReader(response);
+                XmlReader readerStart = Tools.Xml.Reading.CreateXmlReader(response, true, true, true);
                 if (readerStart.ReadToFollowing(rootElement))
                 {
                     string success = readerStart.GetAttribute("started");

@@ -33,7 +33,7 @@ namespace TechnologicalKernel.Communication
             try {
                 succeed = fdtCommunication.ConnectRequest(launcher, invokeId, protocolId, connectRequest);
             }catch(System.Exception e){
-                System.Diagnostics.Debug.WriteLine("TK:ConnectParameter:SendRequest " + CommonTools.GetExceptionMessage(e));
+                System.Diagnostics.Debug.WriteLine("TK:ConnectParameter:SendRequest " + Shared.CommonTools.GetExceptionMessage(e));
             }//end try
             return succeed;
         }

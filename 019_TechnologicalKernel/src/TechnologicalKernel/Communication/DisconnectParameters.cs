@@ -31,7 +31,7 @@ namespace TechnologicalKernel.Communication
                 succeed = fdtCommunication.DisconnectRequest(invokeId, disconnectRequest);
             }
             catch(System.Exception e){
-                System.Diagnostics.Debug.WriteLine("TK:DtmWrapper:SendRequest "+CommonTools.GetExceptionMessage(e)) ;    
+                System.Diagnostics.Debug.WriteLine("TK:DtmWrapper:SendRequest "+Shared.CommonTools.GetExceptionMessage(e)) ;    
             }
             System.Diagnostics.Debug.WriteLineIf(!succeed, "Disconnection refused !");
             return succeed;

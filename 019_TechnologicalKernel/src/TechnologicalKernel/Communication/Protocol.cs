@@ -10,6 +10,7 @@ using System.IO;
 
 using Tools.Xml;
 using TechnologicalKernel.Shared;
+using TechnologicalKernel.Communication.Protocols;
 
 namespace TechnologicalKernel.Communication
 {
@@ -533,7 +534,7 @@ namespace TechnologicalKernel.Communication
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debug.WriteLine("TK:Protocol:DoAbort Failed" + CommonTools.GetExceptionMessage(e));
+                System.Diagnostics.Debug.WriteLine("TK:Protocol:DoAbort Failed" + Shared.CommonTools.GetExceptionMessage(e));
             }                
             return null;
         }
@@ -631,6 +632,27 @@ namespace TechnologicalKernel.Communication
         }
 
         #endregion
+
+        /// <summary>
+        /// Sends a kernel com request by its root element: a connect, a disconnect or an abort
+        /// request of the protocol, any other request being a transaction.
+        /// </summary>
+        protected string DispatchComRequest(string argument, string connectRequest, string disconnectRequest, string abortRequest)
+        {
+            XmlReader reader = Reading.CreateXmlReader(argument, true, true, true);
+            reader.MoveToContent();
+            string requestName = reader.LocalName;
+            reader.Close();
+            if (requestName == connectRequest)
+            {
+                return DoConnect(argument);
+            }
+            if (requestName == disconnectRequest)
+            {
+                return DoDisconnect(argument);
+            }
+            return requestName == abortRequest ? DoAbort(argument) : DoTransaction(argument);
+        }
 
         #region Topology
         public abstract void OnTopologyChanged(string eventsArgs, string absolutDataPath);

@@ -4,7 +4,7 @@ using Jigfdt.Fdt100;
 using Jigfdt.COMInterop;
 using System.Xml;
 using Tools.Xml;
-using Tools.TraceManager;
+using ArchitectureLayer.Services;
 using TechnologicalKernel.Shared;
 using System.Runtime.InteropServices;
 using TechnologicalKernel.Communication;

@@ -10,6 +10,7 @@ using Jigfdt.Fdt100;
 
 
 using TechnologicalKernel.DtmCore;
+using KernelInterfaces.Architecture;
 using TechnologicalKernel.Shared;
 using CommonTools.IO;
 using Tools.Xml;

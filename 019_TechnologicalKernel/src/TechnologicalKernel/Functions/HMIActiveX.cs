@@ -136,7 +136,7 @@ namespace TechnologicalKernel.Functions
                 {
                     // Any failure while casting or loading leaves result false. dtmDevice may
                     // already be set by then.
-                    Debug.Assert(false, "ERROR: HMIActiveX:Init() Failed : " + CommonTools.GetExceptionMessage(ex));
+                    Debug.Assert(false, "ERROR: HMIActiveX:Init() Failed : " + Shared.CommonTools.GetExceptionMessage(ex));
                 }
 
                 Debug.WriteLine("HMIActiveX:Init 1 End.");
@@ -265,7 +265,7 @@ namespace TechnologicalKernel.Functions
 
             // Only the first FDTFunctionCall element is read. If it is missing, both the function
             // id and the operation phase stay null.
-            XmlReader xmlReader = CommonTools.CreateXmlReader(fdtFunctionCall, true, true, true, new string[0]);
+            XmlReader xmlReader = Shared.CommonTools.CreateXmlReader(fdtFunctionCall, true, true, true, new string[0]);
             // Look for name
             string functionId = null;
             string operationPhase = null;
@@ -352,7 +352,7 @@ namespace TechnologicalKernel.Functions
                 }
                 catch (Exception ex)
                 {
-                    Debug.Assert(false, "ERROR:HMIActiveX:PrepareToRelease() Failed : " + CommonTools.GetExceptionMessage(ex));
+                    Debug.Assert(false, "ERROR:HMIActiveX:PrepareToRelease() Failed : " + Shared.CommonTools.GetExceptionMessage(ex));
                 }
 
                 // A failed release resets the flag to false. Dispose can then retry

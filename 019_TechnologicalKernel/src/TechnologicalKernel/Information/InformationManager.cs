@@ -1,6 +1,5 @@
 using KernelInterfaces.Architecture;
 using KernelInterfaces.Techno;
-using CommonTools.Technological;
 using Jigfdt.Fdt100;
 using ZallanexElectric.Cet.FrameDtm;
 using CommonTools.IO;

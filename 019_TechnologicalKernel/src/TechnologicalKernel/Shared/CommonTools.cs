@@ -103,6 +103,15 @@ namespace TechnologicalKernel.Shared
         }
 
         /// <summary>
+        /// A reader over an XML string that skips comments, white space and processing
+        /// instructions, without schema.
+        /// </summary>
+        public static XmlReader CreateXmlReader(FilesManager filesManager, string xmlBuffer)
+        {
+            return CreateXmlReader(filesManager, xmlBuffer, true, true, true);
+        }
+
+        /// <summary>
         /// Schemas are applied only when filesManager is non-null and its data folder is not
         /// zipped. Otherwise the reader does not validate.
         /// </summary>

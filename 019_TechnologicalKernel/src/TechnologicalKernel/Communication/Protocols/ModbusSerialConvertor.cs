@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using System.Xml.Schema;
-using TechnologicalKernel.Communication.ExternalComponents;
 using CommonTools;
 using Tools.Xml;
 

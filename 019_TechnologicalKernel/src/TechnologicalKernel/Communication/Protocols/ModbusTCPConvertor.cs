@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 
 using CommonTools.IO;
-using Tools.Res;
 using Tools.Xml;
 
 namespace TechnologicalKernel.Communication.Protocols

@@ -1,0 +1,11 @@
+namespace EDSParser.Output
+{
+    /// <summary>
+    /// The direction of a process-channel signal.
+    /// </summary>
+    public enum SignalType
+    {
+        Input,
+        Output
+    }
+}

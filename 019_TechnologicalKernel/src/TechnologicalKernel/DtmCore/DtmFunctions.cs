@@ -1,0 +1,55 @@
+namespace TechnologicalKernel.DtmCore
+{
+    /// <summary>
+    /// The calls that move the DTM's state. The values index the transition tables, so they stay contiguous from 0.
+    /// </summary>
+    public enum DtmFunctions
+    {
+        NoDtmFunction,
+        ComInitNew,
+        ComLoad,
+        ComSave,
+        Environment,
+        Environment2,
+        InitNew,
+        Config,
+        PrepareToDelete,
+        PrepareToRelease,
+        SetLanguage,
+        SetSystemGuiLabel,
+        GetActiveXGuid,
+        GetActiveXProgId,
+        GetDocumentation,
+        GetInformation,
+        GetChannels,
+        IsInLocalMode,
+        InvokeFunctionRequest,
+        PrivateDialogEnabled,
+        GetFunctions,
+        SetCommunication,
+        GetParameters,
+        SetParameters,
+        Export,
+        Import,
+        GetDeviceStatus,
+        GetDeviceIdentificationInformation,
+        UploadRequest,
+        DownloadRequest,
+        CancelAction,
+        Verify,
+        Compare,
+        GoOnline,
+        Connecting,
+        ConnectSucceeded,
+        ConnectFailed,
+        GoOffline,
+        Disconnecting,
+        DisconnectSucceeded,
+        DisconnectFailed,
+        AbortCommunication,
+        CommunicationError,
+        OnAbort,
+        PrepareToReleaseCommunication,
+        ReleaseCommunication
+    }
+}

@@ -1,0 +1,12 @@
+namespace TechnologicalKernel.DtmCore
+{
+    /// <summary>
+    /// The kernel's external services that the functions manager executes.
+    /// </summary>
+    public enum ExternalServices
+    {
+        OpenScreenInEmbbeddedWindow,
+        OpenScreenInModalWindow,
+        OpenScreenMessageInModalWindow
+    }
+}
