@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Xml;
+using DtmLocalization;
 using Localization.Tools;
 using Localization.Tools.dependency;
 using Localization.Tools.PM;
@@ -115,6 +117,27 @@ namespace Localization.Tests
             }
         }
 
+        [Fact]
+        public void ScanOfAGeneratedProjectRunsTheBuilder()
+        {
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            string[] trace = RunJob("scan", dtmDir, project, "generate").Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.True(File.Exists(project));
+            Assert.Contains("True", trace);
+            Assert.Contains(trace, line => line.EndsWith("] - Scanning " + modelFile.Replace(dtmDir, ".") + ".4slp"));
+        }
+
+        [Fact]
+        public void ScanOfAMissingProjectFails()
+        {
+            string project = Path.Combine(dtmDir, "Deleted.slp");
+            string[] trace = RunJob("scan", dtmDir, project).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.Contains("False", trace);
+            Assert.Contains(trace, line => line.EndsWith("] - Error: project file " + project + " not found"));
+        }
+
         /// <summary>
         /// A translated project as the translation tool saves it, and the provider list that names
         /// the model file.
@@ -176,6 +199,10 @@ namespace Localization.Tests
                     CfgFile.initCfgFileList();
                     new PMUpdator(args[2], new List<string>(), args[1], log).UpdatePMFiles(new List<string>());
                 }
+                else if (args[0] == "scan")
+                {
+                    Scan(args[1], args[2], args.Length > 3);
+                }
                 else
                 {
                     CfgFile.initCfgFileList();
@@ -185,6 +212,29 @@ namespace Localization.Tests
             catch (Exception e)
             {
                 Console.Error.WriteLine(e.Message);
+            }
+        }
+
+        /// <summary>
+        /// The tool's Scan step on its project: the tool's form, with the DTM folder and project set as the user sets
+        /// them, optionally generates the project first, then runs the builder; writes the result and the trace.
+        /// </summary>
+        private static void Scan(string dataDir, string project, bool generate)
+        {
+            using (Form1 tool = new Form1())
+            {
+                BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                ((System.Windows.Forms.Control)typeof(Form1).GetField("lblDataDir", flags).GetValue(tool)).Text = dataDir;
+                ((System.Windows.Forms.Control)typeof(Form1).GetField("lblSlpFile", flags).GetValue(tool)).Text = project;
+                if (generate)
+                {
+                    typeof(Form1).GetMethod("GenerateSisuProject", flags).Invoke(tool, null);
+                }
+                Console.Error.WriteLine(typeof(Form1).GetMethod("StartSisu", flags).Invoke(tool, new object[] { "scan" }));
+                foreach (string line in (List<string>)typeof(Form1).GetField("resultMess", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+                {
+                    Console.Error.WriteLine(line);
+                }
             }
         }
     }

@@ -44,7 +44,9 @@ namespace DtmLocalization
 
         AutoState modeAuto = AutoState.TERMINER;
 
-        readonly string pathSisu = "C:\\Program Files\\Sisulizer 2008\\SlMake.exe ";
+        // The config file's "pathSisu" setting points at the builder on this machine, from the program's folder.
+        readonly string pathSisu = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+            System.Configuration.ConfigurationManager.AppSettings["pathSisu"] ?? "C:\\Program Files\\Sisulizer 2008\\SlMake.exe ");
 
         public Form1()
         {
