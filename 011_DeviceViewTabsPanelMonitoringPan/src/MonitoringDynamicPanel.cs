@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
 using DeviceView.TabsPanel.MonitoringPanel.SubPanels.Properties;
 using GUILibrary.Panels;
-using GUILibraryInterfaces.Common.PropertyModel;
+using static GUILibraryInterfaces.Common.PropertyModel;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Groups;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using ArchitectureLayer.Architecture;
 using GUILibrary;
-using GUILibrary.CodeGeneration;
 using GUILibrary.Panels;
 using GUILibraryInterfaces.LinkerWidgetToPM;
 using KernelInterfaces.Architecture;
