@@ -22,6 +22,12 @@ namespace ScopeGUI
         /// <summary>
         /// Scope Fast
         /// </summary>
-        FastScope
+        FastScope,
+
+        // The scope panel's names: the slow scope's rolling trace, the fast scope's captured block.
+        SLOW = SlowScope,
+        FAST = FastScope,
+        SpectrumView = SlowScope,
+        ConceptualDataView = FastScope
     }
 }

@@ -27,6 +27,10 @@ namespace ScopeGUI
 
         FrequencyAxisTime = FFT,
 
-        TDT_Frequency = FFT
+        TDT_Frequency = FFT,
+
+        RectangularTrace = Time,
+
+        Fast_Fourier_Trace = FFT
     }
 }

@@ -22,6 +22,10 @@ namespace ScopeGUI
 
         None,
 
-        Measured
+        Measured,
+
+        // The scope panel's names: a trace the user made free of its channel, a trace received from the device.
+        DERIVED = Free,
+        RECEIVED = Acquired
     }
 }

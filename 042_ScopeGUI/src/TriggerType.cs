@@ -13,6 +13,10 @@ namespace ScopeGUI
         /// <summary>
         /// Expert : affiche pour les déclenchements le temps en entier (surtout pour les analyses du temps reel)
         /// </summary>
-        Expert
+        Expert,
+
+        // The scope panel's trigger controls: a single trigger, or the start and stop triggers of the expert view.
+        Single = Standard,
+        Appalistic = Expert
     }
 }

@@ -9,10 +9,8 @@ using System.IO;
 using System.Windows.Forms;
 using RENLAVO.FM;
 using RENLAVO.FM.Architecture;
-using RENLAVO.FM.DialogBox;
 using GUILibraryInterfaces.Architecture;
 using GUILibraryInterfaces.FunctionalPanel;
-using RENLAVO.FM.ExtGUILibrary;
 using ScopeGUI.Services;
 using ScopeGUI;
 using ScopeGUI.IView;
@@ -27,13 +25,8 @@ using ArchitectureLayer.Architecture;
 using GUILibraryInterfaces.DialogBox;
 using ParametersManager;
 using ScopeGUI.Architecture;
-using ScopeGUI.Widgets.Calculator;
-using ScopeGUI.Widgets.Trigger;
-using ScopeGUI.Widgets.DataLogger;
-using ScopeGUI.Widgets.Capture;
 using ScopeGUI.Controller;
 using ScopeGUI.Architecture.ScopeModel;
-using ScopeGUI.Architecture.ScopeData;
 
 
 namespace ScopePanel
@@ -183,10 +176,10 @@ namespace ScopePanel
             traceWidget.ColorManager = traceColorManager;
             // Only the four collapsible widgets are registered. The trace widget is not in this
             // map, so ToggleWidget and GetWidget cannot reach it.
-            widgets.Add(WidgetType.CHANNEL, channelWidget);
-            widgets.Add(WidgetType.SETTINGS, settingsWidget);
-            widgets.Add(WidgetType.TRIGGER, triggerWidget);
-            widgets.Add(WidgetType.CAPTURE_DATA, captureDataWidget);
+            widgets.Add(WidgetType.Channel, channelWidget);
+            widgets.Add(WidgetType.Settings, settingsWidget);
+            widgets.Add(WidgetType.Trigger, triggerWidget);
+            widgets.Add(WidgetType.CaptureData, captureDataWidget);
             //
             //Control events registration
             //
@@ -305,8 +298,8 @@ namespace ScopePanel
         public void DeleteAllTraces()
         {
             //Display warning
-            MsgBt result = DialogService.DisplayMessageDialogBox(new MsgConf(MsgIco.QUESTION, MsgStyle.OK_AND_CANCEL, MsgBt.CANCEL, Properties.Resources.Message_Title_DeleteAllTrace), kernel, new List<string>() { Properties.Resources.Message_DeleteAllTraces });
-            if (result == MsgBt.OK)
+            MsgBt result = DialogService.DisplayMessageDialogBox(new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Cancel, Properties.Resources.Message_Title_DeleteAllTrace), kernel, new List<string>() { Properties.Resources.Message_DeleteAllTraces });
+            if (result == MsgBt.Ok)
             {
                 //Delete all traces
                 traceWidget.DeleteAllTrace();
@@ -718,10 +711,10 @@ namespace ScopePanel
             functionManager.ChangeFunctionState("SystemFunctions", "ScopeCaptureDataService", "Status.enabled", scopeController.CaptureSupported.ToString());
             // Widget visibility starts from the persisted checked states of the matching
             // functions.
-            ToggleWidget(WidgetType.CHANNEL, showChannelWidget);
-            ToggleWidget(WidgetType.TRIGGER, showTriggerWidget);
-            ToggleWidget(WidgetType.SETTINGS, showSettingsWidget);
-            ToggleWidget(WidgetType.CAPTURE_DATA, showCaptureDataWidget);
+            ToggleWidget(WidgetType.Channel, showChannelWidget);
+            ToggleWidget(WidgetType.Trigger, showTriggerWidget);
+            ToggleWidget(WidgetType.Settings, showSettingsWidget);
+            ToggleWidget(WidgetType.CaptureData, showCaptureDataWidget);
             if (scopeConfiguration != null)
             {
                 scopeConfiguration.Acquisition.ScopeStateCurrentChanged += Acquisition_ScopeStateCurrentChanged;
@@ -1163,7 +1156,7 @@ namespace ScopePanel
                         {
                             List<string> messages = new List<string>();
                             messages.Add(Properties.Resources.Exception_ImportTrace_Failed);
-                            MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                            MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                             DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
                         }
                     }
@@ -1171,7 +1164,7 @@ namespace ScopePanel
                     {
                         List<string> messages = new List<string>();
                         messages.Add(Properties.Resources.Exception_ImportTrace_InvalidFile);
-                        MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                        MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                         DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
                     }
                 }
@@ -1204,14 +1197,14 @@ namespace ScopePanel
                 Debug.WriteLine("Scope::ExportTrace::Exception=" + ex.Message);
                 List<string> messages = new List<string>();
                 messages.Add(string.Format(Properties.Resources.Exception_UnAuthorisedFileAccess,fileName));
-                MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
             }
             catch (Exception)
             {
                 List<string> messages = new List<string>();
                 messages.Add(Properties.Resources.Exception_ExportTrace_Failed);
-                MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
             }
         }
@@ -1318,9 +1311,9 @@ namespace ScopePanel
                 List<String> messageToUser = new List<String>();
                 messageToUser.Add(Properties.Resources.USER_CONFIRMATION_ON_TYPE_CHANGE);
 
-                MsgConf msgConfig = new MsgConf(MsgIco.QUESTION, MsgStyle.OK_AND_CANCEL, MsgBt.CANCEL, Properties.Resources.USER_CONFIRMATION_ON_TYPE_CHANGE_TITLE);
+                MsgConf msgConfig = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Cancel, Properties.Resources.USER_CONFIRMATION_ON_TYPE_CHANGE_TITLE);
                 MsgBt messageBoxResult = DialogService.DisplayMessageDialogBox(msgConfig, kernel, messageToUser);
-                if (messageBoxResult == MsgBt.OK)
+                if (messageBoxResult == MsgBt.Ok)
                     ret = true;
                 else
                     ret = false;
@@ -1348,14 +1341,14 @@ namespace ScopePanel
                 Debug.WriteLine("Scope::SaveScopeConfiguration::Exception=" + ex.Message);
                 List<string> messages = new List<string>();
                 messages.Add(string.Format(Properties.Resources.Exception_UnAuthorisedFileAccess, fileName));
-                MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
             }
             catch (Exception)
             {
                 List<string> messages = new List<string>();
                 messages.Add(Properties.Resources.Exception_SaveConfig_Failed);
-                MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
             }
         }
@@ -1368,10 +1361,10 @@ namespace ScopePanel
                 return;
             }
 
-            MsgBt result = DialogService.DisplayMessageDialogBox(new MsgConf(MsgIco.WARNING, MsgStyle.OK_AND_CANCEL, MsgBt.CANCEL, Properties.Resources.Message_Title_Warning), kernel, new List<string>() { Properties.Resources.Message_ConfigOverwrite });
+            MsgBt result = DialogService.DisplayMessageDialogBox(new MsgConf(MsgIco.Warning, MsgStyle.OkCancel, MsgBt.Cancel, Properties.Resources.Message_Title_Warning), kernel, new List<string>() { Properties.Resources.Message_ConfigOverwrite });
             // Only an explicit Cancel aborts. Any other result goes on to overwrite the current
             // configuration.
-            if (result == MsgBt.CANCEL)
+            if (result == MsgBt.Cancel)
             {
                 return;
             }
@@ -1381,7 +1374,7 @@ namespace ScopePanel
                 {
                     List<string> messages = new List<string>();
                     messages.Add(Properties.Resources.Exception_OpenConfig_Failed);
-                    MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                    MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                     DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
                 }
             }
@@ -1389,14 +1382,14 @@ namespace ScopePanel
             {
                 List<string> messages = new List<string>();
                 messages.Add(Properties.Resources.Exception_OpenConfig_DeviceMisMatch);
-                MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
             }
             catch (InvalidScopeConfigFileException)
             {
                 List<string> messages = new List<string>();
                 messages.Add(Properties.Resources.Exception_OpenConfig_InvalidFile);
-                MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
             }
         }
@@ -1415,7 +1408,7 @@ namespace ScopePanel
             //Show Trace and Config file path
             string messageText = String.Format(Properties.Resources.Message_Save_Scope_Configuration_Trace,configFileName,traceFileName);
             List<string> messageList = new List<string>{ messageText };
-            MsgConf msgConfig = new MsgConf(MsgIco.INFORMATION, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Information);
+            MsgConf msgConfig = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Information);
             // The target paths are shown before saving, and saving goes ahead whatever the user
             // clicks.
             DialogService.DisplayMessageDialogBox(msgConfig, kernel, messageList);
@@ -1431,14 +1424,14 @@ namespace ScopePanel
                 Debug.WriteLine("Scope::SaveScopeConfiguration::Exception=" + ex.Message);
                 messageList = new List<string>();
                 messageList.Add(string.Format(Properties.Resources.Exception_UnAuthorisedFileAccess, configFileName));
-                msgConfig = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                msgConfig = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConfig, kernel, messageList);
             }
             catch (Exception)
             {
                 messageList = new List<string>();
                 messageList.Add(Properties.Resources.Exception_SaveConfig_Failed);
-                msgConfig = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                msgConfig = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConfig, kernel, messageList);
             }
             try
@@ -1450,14 +1443,14 @@ namespace ScopePanel
                 Debug.WriteLine("Scope::ExportTrace::Exception=" + ex.Message);
                 messageList = new List<string>();
                 messageList.Add(string.Format(Properties.Resources.Exception_UnAuthorisedFileAccess, traceFileName));
-                msgConfig = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                msgConfig = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConfig, kernel, messageList);
             }
             catch (Exception)
             {
                 messageList = new List<string>();
                 messageList.Add(Properties.Resources.Exception_ExportTrace_Failed);
-                msgConfig = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                msgConfig = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConfig, kernel, messageList);
             }
         }
@@ -1571,7 +1564,7 @@ namespace ScopePanel
             {
                 List<string> messages = new List<string>();
                 messages.Add(ex.Message);
-                MsgConf msgConf = new MsgConf(MsgIco.ERROR, MsgStyle.OK, MsgBt.OK, Properties.Resources.Message_Title_Error);
+                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConf, kernel, messages);
             }
         }

@@ -9,7 +9,6 @@ namespace ScopePanel.CommonControls
     using System.Text;
     using System.Windows.Forms;
     using GUILibraryInterfaces.Architecture;
-    using GUILibraryInterfaces.Common.PropertyModel;
     using GUILibraryInterfaces.DialogBox;
     using ScopeGUI;
 
@@ -362,13 +361,13 @@ namespace ScopePanel.CommonControls
             this.Name = "PSFftConfiguration";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.ResumeLayout(false);
             this.PerformLayout();
         }

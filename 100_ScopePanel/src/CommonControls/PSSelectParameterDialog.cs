@@ -6,10 +6,10 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Tools;
+using GUILibrary.Controls.Syncfusion;
 using GUILibraryInterfaces;
 using GUILibraryInterfaces.DialogBox;
 using GUILibraryInterfaces.Architecture;
-using GUILibraryInterfaces.Common.PropertyModel;
 using ArchitectureLayer.Architecture;
 using ScopeGUI;
 using Syncfusion.Windows.Forms;
@@ -42,7 +42,7 @@ namespace ScopePanel.CommonControls
         int maxParameterAllowed;
         int parameterCount;
         bool searchTextChanged = false;
-        PSTreeViewAdv tVParameter;
+        PSTreeView tVParameter;
         Button btnFindNext;
         TextBox tbSearch;
         Button btnCancel;
@@ -191,7 +191,7 @@ namespace ScopePanel.CommonControls
                         break;
                     case WidgetType.CaptureData: selectedParameters.Add((CaptureDataParameterInfo)(node.Tag as CaptureDataParameterInfo));
                         break;
-                    case WidgetType.Setting: selectedParameters.Add((SettingParameterInfo)(node.Tag as SettingParameterInfo));
+                    case WidgetType.Settings: selectedParameters.Add((SettingParameterInfo)(node.Tag as SettingParameterInfo));
                         break;
                    case WidgetType.Trigger: selectedParameters.Add((TriggerParameterInfo)(node.Tag as TriggerParameterInfo));
                         break;
@@ -584,7 +584,7 @@ namespace ScopePanel.CommonControls
         {
             TreeNodeAdvStyleInfo treeNodeAdvStyleInfo1 = new TreeNodeAdvStyleInfo();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(PSSelectParameterDialog));
-            tVParameter = new PSTreeViewAdv();
+            tVParameter = new PSTreeView();
             btnFindNext = new Button();
             tbSearch = new TextBox();
             btnCancel = new Button();
@@ -669,13 +669,13 @@ namespace ScopePanel.CommonControls
             Name = "PSSelectParameterDialog";
             PSBackColor.AttributeName = "";
             PSBackColor.AttributeType = "";
-            PSBackColor.Operation = OperationValue.None;
+            PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             PSVisible.AttributeName = "";
             PSVisible.AttributeType = "";
-            PSVisible.Operation = OperationValue.None;
+            PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             PSWidgetIdentifer.AttributeName = "";
             PSWidgetIdentifer.AttributeType = "";
-            PSWidgetIdentifer.Operation = OperationValue.None;
+            PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             ((ISupportInitialize)tVParameter).EndInit();
             ResumeLayout(false);
             PerformLayout();

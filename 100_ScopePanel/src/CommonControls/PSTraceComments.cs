@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using GUILibraryInterfaces;
 using GUILibraryInterfaces.DialogBox;
-using GUILibraryInterfaces.SystemModel;
-using GUILibraryInterfaces.Common.PropertyModel;
 using ScopePanel.Properties;
 using System.Globalization;
 using GUILibraryInterfaces.Architecture;
@@ -247,13 +245,13 @@ namespace ScopePanel.CommonControls
             this.Name = "PSTraceComments";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = OperationValue.None;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = OperationValue.None;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = OperationValue.None;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.ResumeLayout(false);
         }
 

@@ -74,7 +74,7 @@ namespace ScopePanel.CommonControls
                 Debug.WriteLine(string.Format(ScopePanel.Properties.Resources.Exception_DialogPanelNotDefined, "SelectScopeParameter"));
                 List<string> resultList = new List<string>();
                 resultList.Add(string.Format(ScopePanel.Properties.Resources.Exception_DialogPanelNotDefined, "SelectScopeParameter"));
-                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.CloseBox, MsgBt.Ok, Resources.Message_Title_Error);
+                MsgConf msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Resources.Message_Title_Error);
                 DialogService.DisplayMessageDialogBox(msgConf, kernel, resultList);
                 #endregion
                 return DialogResult.Cancel;

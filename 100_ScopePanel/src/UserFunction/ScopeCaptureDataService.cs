@@ -40,8 +40,8 @@ namespace ScopePanel.UserFunction
                 {
                     // The result is dereferenced directly, so the capture widget must exist
                     // whenever the view does.
-                    isVisible = ScopeGui.Controller.View.GetWidget<ICaptureView>(WidgetType.CaptureWidget).IsVisible;
-                    ScopeGui.Controller.View.ToggleWidget(WidgetType.CaptureWidget, !isVisible);
+                    isVisible = ScopeGui.Controller.View.GetWidget<ICaptureView>(WidgetType.CaptureData).IsVisible;
+                    ScopeGui.Controller.View.ToggleWidget(WidgetType.CaptureData, !isVisible);
                 }
                 else
                 {

@@ -345,8 +345,8 @@ namespace ScopePanel.UserFunction
                 {
                     // With a view open, the panel's real visibility is the source of truth and is
                     // toggled.
-                    currentState = ScopeGui.Controller.View.GetWidget<ScopeGUI.IView.IChannelView>(WidgetType.Channels).IsVisible;
-                    ScopeGui.Controller.View.ToggleWidget(WidgetType.Channels, !currentState);
+                    currentState = ScopeGui.Controller.View.GetWidget<ScopeGUI.IView.IChannelView>(WidgetType.Channel).IsVisible;
+                    ScopeGui.Controller.View.ToggleWidget(WidgetType.Channel, !currentState);
                 }
                 else
                 {

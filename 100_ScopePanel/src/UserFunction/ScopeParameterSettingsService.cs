@@ -44,8 +44,8 @@ namespace ScopePanel.UserFunction
                 {
                     // The result is dereferenced directly, so the settings widget must exist
                     // whenever the view does.
-                    isVisible = ScopeGui.Controller.View.GetWidget<ISettingsView>(WidgetType.SettingsWidget).IsVisible;
-                    ScopeGui.Controller.View.ToggleWidget(WidgetType.SettingsWidget, !isVisible);
+                    isVisible = ScopeGui.Controller.View.GetWidget<ISettingsView>(WidgetType.Settings).IsVisible;
+                    ScopeGui.Controller.View.ToggleWidget(WidgetType.Settings, !isVisible);
                 }
                 else
                 {

@@ -48,5 +48,11 @@ namespace ScopeGUI.Architecture.ScopeModel
         event EventHandler<TraceRemovedEventArgs> TraceRemoved;
         void UpdateTraceDataParameterSettings();
         string UsedDevices { get; set; }
+        // Read by the scope panel's widgets.
+        List<EnumDataObject> FmkTriggerViewsList { get; }
+        bool IsTraceDataPersisted { get; }
+        void InitializeTraceDataPersistedState();
+        void IncrementNextActiveTrace();
+        void ResetNextActiveTrace();
     }
 }

@@ -10,6 +10,7 @@ namespace ScopePanel.Widgets.CaptureData
     using ScopeGUI.Controller;
     using ScopeGUI.IView;
     using ScopeGUI.ScopeData;
+    using CaptureData = ScopeGUI.ScopeData.CaptureData;
     using ScopeGUI.Services;
     using ScopeGUI.Architecture;
     using ScopeGUI.Architecture.ScopeModel;

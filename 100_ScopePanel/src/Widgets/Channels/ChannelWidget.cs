@@ -13,11 +13,11 @@ using ArchitectureLayer.Architecture;
 using RENLAVO.FM;
 using GUILibraryInterfaces.Architecture;
 
-using Scope.Graph.Oscilloscope.Graph.GraphData;
 using ScopeGUI;
 using ScopeGUI.Architecture.ScopeModel;
 using ScopeGUI.Controller;
 using ScopeGUI.ScopeData;
+using ChannelData = ScopeGUI.ScopeData.ChannelData;
 using ScopeGUI.Services;
 
 using ScopePanel.CommonControls;
@@ -718,7 +718,7 @@ namespace ScopePanel.Widgets.Channels
         {
             var treeView = this.presenter.GetParameterList();
             var parameters = this.presenter.GetSelectedParameters();
-            using (var form = new SelectParameter(treeView, parameters, WidgetType.Channels, Kernel))
+            using (var form = new SelectParameter(treeView, parameters, WidgetType.Channel, Kernel))
             {                
                 // The dialog may only offer as many parameters as there are free channel slots.
                 // For example, a maximum of 8 with 5 rows allows 3.
@@ -840,11 +840,11 @@ namespace ScopePanel.Widgets.Channels
                     {
                         var msg = new List<string>();
                         msg.Add(Properties.Resources.Message_ChooseAnotherColor);
-                        var conf = new MsgConf(MsgIco.Ico_Information, MsgStyle.Style_OK, MsgBt.Bt_OK, Properties.Resources.Message_Title_Information);
+                        var conf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Information);
 
                         // When the message is confirmed with OK, the dialog is shown again. Any
                         // other result ends the loop at the break below.
-                        if ((RENLAVO.FM.MsgBt)DialogService.DisplayMessageDialogBox(conf, Kernel, msg) == MsgBt.Bt_OK)
+                        if ((RENLAVO.FM.MsgBt)DialogService.DisplayMessageDialogBox(conf, Kernel, msg) == MsgBt.Ok)
                             continue;
                     }
                 }
@@ -971,7 +971,7 @@ namespace ScopePanel.Widgets.Channels
             ChannelRowControl channelRow = null;
             var treeView = this.presenter.GetParameterList();
             var parameters = this.presenter.GetSelectedParameters();
-            using (var form = new SelectParameter(treeView, parameters, WidgetType.Channels, Kernel))
+            using (var form = new SelectParameter(treeView, parameters, WidgetType.Channel, Kernel))
             {
                 form.MaxParameterAllowed = 1;
                 if (form.ShowDialog() == DialogResult.OK)
@@ -1210,15 +1210,15 @@ namespace ScopePanel.Widgets.Channels
                         // The dialog gets the current comments. Its result is read as an array
                         // whose first element holds a status string, and then the new comment when
                         // the status is "OK".
-                        var result = ScopeGUI.Services.DialogService.ShowDialog("AddTraceComment", Kernel, new object[] { trace.Comments } );                        
+                        var result = ScopeGUI.DialogService.ShowDialog("AddTraceComment", Kernel, new object[] { trace.Comments } );                        
                         // A null result means the comment dialog is not available. An error is
                         // shown and the trace is left unchanged.
                         if (result == null)
                         {
                             var msg = new List<string>();
                             msg.Add(string.Format(Properties.Resources.Exception_DialogPanelNotDefined, "AddTraceComment"));
-                            var conf = new MsgConf(MsgIco.Ico_Stop, MsgStyle.Style_Critical, MsgBt.Bt_OK, Properties.Resources.Message_Title_Error);
-                            ScopeGUI.Services.DialogService.DisplayMessageDialogBox(conf, Kernel, msg);
+                            var conf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Properties.Resources.Message_Title_Error);
+                            ScopeGUI.DialogService.DisplayMessageDialogBox(conf, Kernel, msg);
                         }
                         else
                         {

@@ -498,7 +498,7 @@ namespace ScopePanel.Widgets.Settings
                         if (selectedControl != null)
                         {
                             //Request the presenter to modify the parameter 
-                            ParameterInfo oldParameter = presenter.GetParameter
+                            SettingParameterInfo oldParameter = presenter.GetParameter
                                           (selectedControl.ParameterPath, selectedControl.DeviceName);
                             if (presenter.ModifyParameter(oldParameter, changedControl))
                             {

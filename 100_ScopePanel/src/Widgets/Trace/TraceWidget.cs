@@ -10,7 +10,6 @@ using System.Resources;
 using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
 using RENLAVO.FM;
-using Framework.GUILibraryHelper;
 using GUILibraryInterfaces.Architecture;
 using Oscilloscope.Graph;
 using Oscilloscope.Graph.Components;
@@ -21,7 +20,6 @@ using ScopeGUI.Controller;
 using ScopeGUI.IView;
 using ScopeGUI.Services;
 using ScopePanel.CommonControls;
-using ScopePanel.CustomDialogs;
 using ScopePanel.Properties;
 using Syncfusion.Windows.Forms.Tools;
 
@@ -113,7 +111,7 @@ namespace ScopePanel.Widgets.Trace
                         List<String> errorLogMessage = new List<String>();
                         errorLogMessage.Add(String.Format(Resources.Exception_DialogPanelNotDefined,
                                                           "AddTraceComment"));
-                        MsgConf messageConfiguration = new MsgConf(MsgIco.error, MsgStyle.std, MsgBt.Ok,
+                        MsgConf messageConfiguration = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok,
                                                                    Resources.Message_Title_Error);
                         DialogService.DisplayMessageDialogBox(messageConfiguration, kernel, errorLogMessage);
                         break;
@@ -167,6 +165,7 @@ namespace ScopePanel.Widgets.Trace
         /// </summary>
         public TraceController Presenter
         {
+            get { return presenter; }
             set
             {
                 presenter = value;
@@ -762,7 +761,7 @@ namespace ScopePanel.Widgets.Trace
         {
             List<String> errorLogMessage = new List<String>();
             errorLogMessage.Add(Resources.CANNOT_DELETE_PRIMARY_TRACE);
-            MsgConf messageConfiguration = new MsgConf(MsgIco.asterisk, MsgStyle.std, MsgBt.Ok,
+            MsgConf messageConfiguration = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok,
                                                        Resources.CANNOT_DELETE_PRIMARY_TRACE_TITLE);
             DialogService.DisplayMessageDialogBox(messageConfiguration, kernel, errorLogMessage);
         }
@@ -1300,10 +1299,6 @@ namespace ScopePanel.Widgets.Trace
                     RemainingRecordingTimeVisible = true;
                     scopeControl.DisableDeleteAllTrace();
                     break;
-                case ScopeStates.Measurement:
-                    RemainingRecordingTimeVisible = true;
-                    scopeControl.DisableDeleteAllTrace();
-                    break;
             }
         }
 
@@ -1406,7 +1401,7 @@ namespace ScopePanel.Widgets.Trace
                             //log as per exception
                             List<String> errorLogMessage = new List<String>();
                             errorLogMessage.Add(String.Format(Resources.Exception_DialogPanelNotDefined, "AddTraceComment"));
-                            MsgConf messageConfiguration = new MsgConf(MsgIco.error, MsgStyle.std, MsgBt.Ok, Resources.Message_Title_Error);
+                            MsgConf messageConfiguration = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Resources.Message_Title_Error);
                             DialogService.DisplayMessageDialogBox(messageConfiguration, kernel, errorLogMessage);
                             return;
                         }

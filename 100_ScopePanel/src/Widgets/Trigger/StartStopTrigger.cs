@@ -9,7 +9,6 @@ using ScopeGUI;
 using ScopeGUI.Architecture.ScopeModel;
 using ScopeGUI.Controller;
 using ScopeGUI.Services;
-using ScopeGUI.TriggerHandler.Controllers;
 using Syncfusion.Windows.Forms;
 
 namespace ScopePanel.Widgets.Trigger

@@ -931,7 +931,7 @@ namespace ScopePanel.Widgets.Trigger
                     {
                         var commentsList = new List<string>();
                         commentsList.Add(messageText);
-                        var messageConf = new RENLAVO.FM.MsgConf(RENLAVO.FM.MsgIco.Warning, RENLAVO.FM.MsgStyle.Classic, RENLAVO.FM.MsgBt.Ok, Resources.Message_Title_Warning);
+                        var messageConf = new RENLAVO.FM.MsgConf(RENLAVO.FM.MsgIco.Warning, RENLAVO.FM.MsgStyle.Ok, RENLAVO.FM.MsgBt.Ok, Resources.Message_Title_Warning);
                         DialogService.DisplayMessageDialogBox(messageConf, this.kernel, commentsList);
                         validationStatus = false;
                     }

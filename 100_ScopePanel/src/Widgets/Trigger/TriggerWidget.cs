@@ -12,6 +12,7 @@ using ScopeGUI.Controller;
 using ScopeGUI.Architecture.ScopeModel;
 using ScopeGUI.Services;
 using ScopeGUI.ScopeData;
+using TriggerData = ScopeGUI.ScopeData.TriggerData;
 using ScopeGUI.IView;
 using ScopePanel.CommonControls;
 using TriggerType = ScopeGUI.TriggerType;
@@ -1135,11 +1136,11 @@ namespace ScopePanel.Widgets.Trigger
 
                 msgTxt.Add(Properties.Resources.Switch_Trigger_View);
 
-                MsgConf warningMsgConf = new MsgConf(MsgIco.Warning, MsgStyle.SystemModal,
-                    MsgBt.OKCancel, Properties.Resources.Message_Title_Warning);
+                MsgConf warningMsgConf = new MsgConf(MsgIco.Warning, MsgStyle.OkCancel,
+                    MsgBt.Cancel, Properties.Resources.Message_Title_Warning);
 
                 MsgBt msgRes = DialogService.DisplayMessageDialogBox(warningMsgConf, Kernel, msgTxt);
-                if (msgRes == MsgBt.OK)
+                if (msgRes == MsgBt.Ok)
                     retVal = true;
                 else
                     retVal = false;
