@@ -98,13 +98,13 @@ namespace RENLAVO.Fault.Panel
 			this.Padding = new System.Windows.Forms.Padding(6);
 			this.PSBackColor.AttributeName = "";
 			this.PSBackColor.AttributeType = "";
-			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Nod;
+			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSVisible.AttributeName = "";
 			this.PSVisible.AttributeType = "";
-			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Nod;
+			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSWidgetIdentifer.AttributeName = "";
 			this.PSWidgetIdentifer.AttributeType = "";
-			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Nod;
+			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.Size = new System.Drawing.Size(1004, 588);
 			((System.ComponentModel.ISupportInitialize)(this.treeViewTabsControl)).EndInit();
 			this.splitContainerAdv.Panel1.ResumeLayout(false);
@@ -422,11 +422,11 @@ namespace RENLAVO.Fault.Panel
                     functionManager = kernel.ElementsProvider.GetElement<FM.Architecture.FunctionsManagerBrick>(kernel.DomainId + "#FunctionModule#FunctionModule.DD.UserFunctions");
                 }
 
-                FM.MsgConf config = new FM.MsgConf(FM.MsgIco.Warning, FM.MsgStyle.Warning, FM.MsgBt.MBYN, RENLAVO.Fault.Panel.Properties.Resources.Warning_Persist_Error_Status_Title);
+                FM.MsgConf config = new FM.MsgConf(FM.MsgIco.Warning, FM.MsgStyle.YesNo, FM.MsgBt.No, RENLAVO.Fault.Panel.Properties.Resources.Warning_Persist_Error_Status_Title);
 
                 FM.MsgBt response = functionManager.DisplayMessageDialogBox(config, new List<string> { RENLAVO.Fault.Panel.Properties.Resources.Warning_Persist_Error_Status });
 
-                if (response == FM.MsgBt.MBN)
+                if (response == FM.MsgBt.No)
                 {
                     chkPersist.Checked = true;
                     return;

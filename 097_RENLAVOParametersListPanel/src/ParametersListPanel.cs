@@ -5,22 +5,12 @@ using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Tools;
 using Syncfusion.Drawing;
 
-using ExtGUILibrary.Controls.Syncfusion.Shared;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView;
-using ExtGUILibrary.MappingPS;
-using ExtGUILibrary.Menu;
 using ExtGUILibrary.Panels;
-using ExtGUILibrary.Panels.ParameterView;
 
 using GUILibraryInterfaces.BaseClassContainer;
-using GUILibraryInterfaces.Common.PropertyModel;
-using GUILibraryInterfaces.Common.TranslationTable;
-using GUILibraryInterfaces.Common.ImageManager;
 using GUILibraryInterfaces.FunctionalPanel;
-using GUILibraryInterfaces.UserAction.Input.DragDrop;
-using GUILibraryInterfaces.UserAction.Input.Keyboard;
-using GUILibraryInterfaces.UserAction.Input.Mouse;
 
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Attributes.Enum;
@@ -36,9 +26,9 @@ namespace RENLAVO.ParametersList.Panel
 		#region panels and controls declaration SplitContainerAdv all its panels
 
 		private Syncfusion.Windows.Forms.Tools.SplitContainerAdv splitContainerAdv;
-		private Panel displayPanel = null;
+		private System.Windows.Forms.Panel displayPanel = null;
 
-		private Panel toolPanel = null;
+		private System.Windows.Forms.Panel toolPanel = null;
 		private Color mainColor;
 		private Color darkColor;
 		/// <summary>
@@ -165,7 +155,7 @@ namespace RENLAVO.ParametersList.Panel
 					kernel = (ArchitectureLayer.Architecture.IKernel)propertyValue;
 					if (kernel != null)
 					{
-						representationModePanel.BitmapsFolderPath = kernel.GetFullAbsoluteBitmapsPath();
+						representationModePanel.BitmapsFolderPath = kernel.GetFullAbsoluteBitmapsPath(string.Empty);
 
 						IList<ParametersManagerBrick> parametersManagerBricks = kernel.ElementsProvider.GetElements<ParametersManagerBrick>();
 						foreach (ParametersManagerBrick b in parametersManagerBricks)
@@ -385,13 +375,13 @@ namespace RENLAVO.ParametersList.Panel
 			this.Padding = new System.Windows.Forms.Padding(6);
 			this.PSBackColor.AttributeName = "";
 			this.PSBackColor.AttributeType = "";
-			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.SET_VALUE;
+			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSVisible.AttributeName = "";
 			this.PSVisible.AttributeType = "";
-			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.SET_VALUE;
+			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSWidgetIdentifer.AttributeName = "";
 			this.PSWidgetIdentifer.AttributeType = "";
-			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.SET_VALUE;
+			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.Size = new System.Drawing.Size(1004, 588);
 
 			((System.ComponentModel.ISupportInitialize)(this.treeViewTabsControl)).EndInit();
