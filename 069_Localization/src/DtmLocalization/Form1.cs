@@ -540,6 +540,8 @@ namespace DtmLocalization
                    resultTrace.Items.Add(str);
                 waitingForm.Finish();
                 lastCommand = CommandBackground.COMMAND_REPOS;
+                // A failed step ends an auto run, so the next command does not go on with its steps.
+                modeAuto = AutoState.TERMINER;
                 EnableCommand();
             }
         }
@@ -698,6 +700,15 @@ namespace DtmLocalization
                     // empty-path check apply again in auto mode.
                     btnDEGenerate_Click(sender, arg);
                     modeAuto = AutoState.TERMINER;
+                    // Cancelled at its confirmation, the step starts no worker: the run ends here.
+                    if (!backFileOperation.IsBusy)
+                    {
+                        resultTrace.Items.Clear();
+                        foreach (String str in resultMess)
+                            resultTrace.Items.Add(str);
+                        waitingForm.Finish();
+                        EnableCommand();
+                    }
                     return true;
                 case AutoState.SCAN:
                     resultMess.Add("*****  Scan  *****");
