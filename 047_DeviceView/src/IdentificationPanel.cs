@@ -3,7 +3,7 @@
 using System;
 using System.Windows.Forms;
 using GUILibraryInterfaces.BaseClassContainer;
-using GUILibraryInterfaces.Common.PropertyModel;
+using static GUILibraryInterfaces.Common.PropertyModel;
 
 using GUILibrary.Controls.WindowsForms;
 using ParametersManager.Valorizations.Attributes;
@@ -142,14 +142,14 @@ namespace DeviceView
             this.referencedPanelContainer1.PropertyObjectType = null;
             this.referencedPanelContainer1.PSBackColor.AttributeName = "";
             this.referencedPanelContainer1.PSBackColor.AttributeType = "";
-            this.referencedPanelContainer1.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.referencedPanelContainer1.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.referencedPanelContainer1.PSReferencedPanelId.identifierPanel = "DeviceView.IdentificationPanel.Description";
             this.referencedPanelContainer1.PSVisible.AttributeName = "";
             this.referencedPanelContainer1.PSVisible.AttributeType = "";
-            this.referencedPanelContainer1.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.referencedPanelContainer1.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.referencedPanelContainer1.PSWidgetIdentifer.AttributeName = "";
             this.referencedPanelContainer1.PSWidgetIdentifer.AttributeType = "";
-            this.referencedPanelContainer1.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.referencedPanelContainer1.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.referencedPanelContainer1.UIOwnerName = null;
             // 
             // psManufacturerLogo
@@ -162,10 +162,10 @@ namespace DeviceView
     "ocalizableDatas|CFG#DeviceView.IdentificationPanel|ATB#identificationPanel.manuf" +
     "acturerLogo.bitmapPath";
             this.psManufacturerLogo.PSImageFilePath.AttributeType = "String";
-            this.psManufacturerLogo.PSImageFilePath.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.psManufacturerLogo.PSImageFilePath.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psManufacturerLogo.PSTooltipText.AttributeName = null;
             this.psManufacturerLogo.PSTooltipText.AttributeType = "String";
-            this.psManufacturerLogo.PSTooltipText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.psManufacturerLogo.PSTooltipText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // psDeviceLogo
             // 
@@ -177,10 +177,10 @@ namespace DeviceView
     "ocalizableDatas|CFG#DeviceView.IdentificationPanel|ATB#identificationPanel.devic" +
     "eLogo.bitmapPath";
             this.psDeviceLogo.PSImageFilePath.AttributeType = "String";
-            this.psDeviceLogo.PSImageFilePath.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.psDeviceLogo.PSImageFilePath.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psDeviceLogo.PSTooltipText.AttributeName = null;
             this.psDeviceLogo.PSTooltipText.AttributeType = "String";
-            this.psDeviceLogo.PSTooltipText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.psDeviceLogo.PSTooltipText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // IdentificationPanel
             // 
@@ -196,13 +196,13 @@ namespace DeviceView
     "ocalizableDatas|CFG#DeviceView.IdentificationPanel|ATB#identificationPanel.backC" +
     "olor";
             this.PSBackColor.AttributeType = null;
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = null;
             this.PSVisible.AttributeType = null;
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = null;
             this.PSWidgetIdentifer.AttributeType = null;
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.ResumeLayout(false);
 
         }
