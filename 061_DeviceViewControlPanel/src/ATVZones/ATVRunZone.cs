@@ -1,5 +1,4 @@
 using System;
-using GUILibraryInterfaces.Common.PropertyModel;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
@@ -7,14 +6,8 @@ using System.Windows.Forms;
 using DeviceView.ControlPanel.Common;
 using DeviceView.ControlPanel.Controls;
 using DeviceView.ControlPanel.BaseZone;
-using GUILibraryInterfaces.Common.PropertyModel.FunctionGroup;
-using GUILibraryInterfaces.Common.WidgetPack.Internal;
-using GUILibraryInterfaces.ImageProvider;
-using GUILibraryInterfaces.StyleModel.ZonePack.Internal;
 using Syncfusion.Windows.Forms;
 using ParametersManager;
-using GUILibraryInterfaces.Common.ZonePack.Internal;
-using GUILibraryInterfaces.Common.ZonePack.Internal.PropertySchema;
 
 
 namespace DeviceView.ControlPanel.ATVZones
@@ -495,13 +488,13 @@ namespace DeviceView.ControlPanel.ATVZones
 			this.Name = "ATVRunZone";
 			this.PSBackColor.AttributeName = "";
 			this.PSBackColor.AttributeType = "";
-			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Get;
+			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSVisible.AttributeName = "";
 			this.PSVisible.AttributeType = "";
-			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Get;
+			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSWidgetIdentifer.AttributeName = "";
 			this.PSWidgetIdentifer.AttributeType = "";
-			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Get;
+			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.tableLayoutPanel.ResumeLayout(false);
 			this.controlsPanel.ResumeLayout(false);
 			this.controlsPanel.PerformLayout();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Configuration;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;
@@ -11,7 +10,6 @@ using ParametersManager.Valorizations;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
 using System.Diagnostics;
-using ParametersManager.Valorizations.Elements;
 using DeviceView.ControlPanel.Common;
 
 namespace DeviceView.ControlPanel.Architecture

@@ -4,11 +4,9 @@ using System.Windows.Forms;
 using System.Diagnostics;
 
 using GUILibraryInterfaces.FunctionalPanel;
-using GUILibraryInterfaces.Common.ElementsModel;
 
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Elements;
 
 using ArchitectureLayer.Architecture;
 

@@ -48,13 +48,13 @@ namespace DeviceView.ControlPanel.Safety {
             //
             this.PSBackColor.AttributeName = Resources.String1;
             this.PSBackColor.AttributeType = Resources.String1;
-            this.PSBackColor.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equals;
+            this.PSBackColor.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = Resources.String1;
             this.PSVisible.AttributeType = Resources.String1;
-            this.PSVisible.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equals;
+            this.PSVisible.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = Resources.String1;
             this.PSWidgetIdentifer.AttributeType = Resources.String1;
-            this.PSWidgetIdentifer.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.Equals;
+            this.PSWidgetIdentifer.Operation = global::GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.ResumeLayout(false);
             this.PerformLayout();
         }
