@@ -38,7 +38,8 @@ namespace DeviceView.Tests
                 view.ApplyProperty("KERNEL", kernel);
                 // The screen host puts a panel in each section, as the views file names them.
                 var built = new System.Collections.Generic.List<FunctionalPanel>();
-                foreach (string name in new[] { "identificationPanelContainer", "toolbarsPanelContainer", "tabsPanelContainer", "commandPanelContainer", "statusBarPanelContainer" })
+                Section(view, "identificationPanelContainer").Controls.Add(new IdentificationPanel());
+                foreach (string name in new[] { "toolbarsPanelContainer", "tabsPanelContainer", "commandPanelContainer", "statusBarPanelContainer" })
                 {
                     var section = new Built(built);
                     Section(view, name).Controls.Add(section);
@@ -53,7 +54,7 @@ namespace DeviceView.Tests
                 topology.SetPropertyValue("LastSelectedButton", "OK");
                 topology.Visible = false;
                 Assert.True(table.Visible);
-                Assert.Equal(5, built.Count);
+                Assert.Equal(4, built.Count);
                 Assert.Equal(100f, table.RowStyles[0].Height);
                 Assert.Equal(SizeType.Percent, table.RowStyles[2].SizeType);
 
