@@ -198,6 +198,7 @@ namespace CommonTools.IO
                 // C:\App\data\x\a.xml becomes data\x\a.xml.
                 string removeDataPath = dataPath.Substring(dataPath.IndexOf(Constants.Data));
                 string formatedDataPath = (removeDataPath.Contains("\\")) ? removeDataPath.Replace("\\", "/") : removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
 
                 formatedDataPath = (formatedDataPath.Contains(Constants.DatawithEscChar)) ?
                     formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
@@ -319,6 +320,7 @@ namespace CommonTools.IO
             {
                 string removeDataPath = dataFolderPath.Substring(dataFolderPath.IndexOf(Constants.Data));
                 string formatedDataPath = (removeDataPath.Contains(Constants.CharBackSlash)) ? removeDataPath.Replace(Constants.CharBackSlash, "/") : removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = (formatedDataPath.Contains(Constants.DatawithEscChar)) ?
                     formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
 
@@ -363,6 +365,7 @@ namespace CommonTools.IO
                 }
                 MemoryStream destMemoryStream = new MemoryStream();
                 string formatedDataPath = (srcpath.Contains(Constants.CharBackSlash)) ? srcpath.Replace(Constants.CharBackSlash, "/") : srcpath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = (formatedDataPath.Contains(Constants.DatawithEscChar)) ?
                     formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
                 formatedDataPath = (formatedDataPath.Contains(Constants.CharFrontSlash)) ?
@@ -401,6 +404,7 @@ namespace CommonTools.IO
                 // throwing.
                 string removeDataPath = (dataPath.Contains(Constants.Data))?dataPath.Substring(dataPath.IndexOf(Constants.Data)):dataPath;
                 string formatedDataPath=(removeDataPath.Contains(Constants.CharBackSlash))?removeDataPath.Replace(Constants.CharBackSlash,"/"):removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = (formatedDataPath.Contains(Constants.DatawithEscChar)) ?
                     formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
                 formatedDataPath = (formatedDataPath.Contains(Constants.CharFrontSlash)) ?
@@ -426,6 +430,7 @@ namespace CommonTools.IO
             {
                 string removeDataPath = (dataPath.Contains(Constants.Data)) ? dataPath.Substring(dataPath.IndexOf(Constants.Data)) : dataPath;
                 string formatedDataPath = (removeDataPath.Contains(Constants.CharBackSlash)) ? removeDataPath.Replace(Constants.CharBackSlash, "/") : removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = (formatedDataPath.Contains(Constants.DatawithEscChar)) ?
                     formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
                 formatedDataPath = (formatedDataPath.Contains(Constants.CharFrontSlash)) ?
@@ -463,6 +468,7 @@ namespace CommonTools.IO
             {
                 string removeDataPath = (dataPath.Contains(Constants.Data)) ? dataPath.Substring(dataPath.IndexOf(Constants.Data)) : dataPath;
                 string formatedDataPath = (removeDataPath.Contains(Constants.CharBackSlash)) ? removeDataPath.Replace(Constants.CharBackSlash, "/") : removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = (formatedDataPath.Contains(Constants.DatawithEscChar)) ?
                     formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
                 formatedDataPath = (formatedDataPath.Contains(Constants.CharFrontSlash)) ?
@@ -491,6 +497,7 @@ namespace CommonTools.IO
             {
                 string removeDataPath = dataPath.Substring(dataPath.IndexOf(Constants.Data));
                 string formatedDataPath = (removeDataPath.Contains(Constants.CharBackSlash)) ? removeDataPath.Replace(Constants.CharBackSlash, "/") : removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = (formatedDataPath.Contains(Constants.DatawithEscChar)) ?
                     formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
                 ZipEntry xmlDataEntry = zippedFile[formatedDataPath];
@@ -633,6 +640,7 @@ namespace CommonTools.IO
                     removeDataPath = removeDataPath.Replace(Constants.ParameterModel, string.Empty);
                 }
                 string formatedDataPath = (removeDataPath.Contains(Constants.CharBackSlash)) ? removeDataPath.Replace(Constants.CharBackSlash, "/") : removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = formatedDataPath.Contains(Constants.DatawithEscChar) ?
                     formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
                 ZipEntry compFileEntry = zippedFile[formatedDataPath];
@@ -651,6 +659,7 @@ namespace CommonTools.IO
             {
                 string removeDataPath = dataPath.Substring(dataPath.IndexOf(Constants.Data));
                 string formatedDataPath = (removeDataPath.Contains(Constants.CharBackSlash)) ? removeDataPath.Replace(Constants.CharBackSlash, "/") : removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = formatedDataPath.Contains(Constants.DatawithEscChar) ? formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
                 ZipEntry compFileEntry = zippedFile[formatedDataPath];
                 // This needs an entry whose exact name matches. In DotNetZip, directory entries
@@ -675,6 +684,7 @@ namespace CommonTools.IO
             {
                 string removeDataPath = dataPath.Substring(dataPath.IndexOf(Constants.Data));
                 string formatedDataPath = (removeDataPath.Contains(Constants.CharBackSlash)) ? removeDataPath.Replace(Constants.CharBackSlash, "/") : removeDataPath;
+                formatedDataPath = ResolveParentFolders(formatedDataPath);
                 formatedDataPath = formatedDataPath.Contains(Constants.DatawithEscChar) ? formatedDataPath.Replace(Constants.DatawithEscChar, string.Empty) : formatedDataPath;
 
                 // True if any entry name contains the path, files included. It therefore also
@@ -752,6 +762,23 @@ namespace CommonTools.IO
         /// </summary>
         /// <param name="filePath">Complete path of file which needs to be obtained from</param>
         /// <returns>Folder path</returns>
+        /// <summary>
+        /// Resolves the "." and ".." folders of a zip entry path ("data/a/b/../c.xml" gives
+        /// "data/a/c.xml"), as the file system does for the same path on disk.
+        /// </summary>
+        private static string ResolveParentFolders(string entryPath)
+        {
+            List<string> folders = new List<string>();
+            foreach (string folder in entryPath.Split('/'))
+            {
+                if (folder == ".." && folders.Count > 0)
+                    folders.RemoveAt(folders.Count - 1);
+                else if (folder != ".")
+                    folders.Add(folder);
+            }
+            return string.Join("/", folders);
+        }
+
         public static string GetFolderPathOfFile(string filePath)
         {
             string remFileName = null;

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using Jigfdt.COMInterop;
+using Jigfdt.Fdt100;
+
+namespace Dtm.Tests
+{
+    /// <summary>
+    /// The frame's side of the FDT calls: the container that records what the DTM tells it, and
+    /// the property bag that holds the DTM's saved data.
+    /// </summary>
+    public class FrameDouble : IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtDialog, UCOMIPropertyBag
+    {
+        public readonly List<string> Events = new List<string>();
+        public readonly Dictionary<string, object> Bag = new Dictionary<string, object>();
+
+        public bool LockDataSet(string systemTag) { Events.Add("LockDataSet"); return true; }
+        public bool SaveRequest(string systemTag) { Events.Add("SaveRequest"); return true; }
+        public bool UnlockDataSet(string systemTag) { Events.Add("UnlockDataSet"); return true; }
+        public void OnApplicationClosed(string invokeId) { Events.Add("OnApplicationClosed"); }
+        public void OnDownloadFinished(string invokeId, bool success) { Events.Add("OnDownloadFinished " + success); }
+        public void OnErrorMessage(string systemTag, string errorMessage) { Events.Add("OnErrorMessage " + errorMessage); }
+        public void OnFunctionChanged(string systemTag) { Events.Add("OnFunctionChanged"); }
+        public void OnInvokedFunctionFinished(string invokeId, bool success) { Events.Add("OnInvokedFunctionFinished " + success); }
+        public void OnOnlineStateChanged(string systemTag, bool onlineState) { Events.Add("OnOnlineStateChanged " + onlineState); }
+        public void OnParameterChanged(string systemTag, string parameterDescription) { Events.Add("OnParameterChanged"); }
+        public void OnPreparedToRelease(string systemTag) { Events.Add("OnPreparedToRelease"); }
+        public void OnPreparedToReleaseCommunication(string systemTag) { Events.Add("OnPreparedToReleaseCommunication"); }
+        public void OnProgress(string systemTag, string title, short percent, bool showProgressBar) { }
+        public void OnUploadFinished(string invokeId, bool success) { Events.Add("OnUploadFinished " + success); }
+        public void OnStateChanged(string systemTag, string dtmState) { Events.Add("OnStateChanged"); }
+
+        public bool OpenActiveXControlRequest(string systemTag, string functionCall) { Events.Add("OpenActiveXControlRequest " + functionCall); return true; }
+        public bool CloseActiveXControlRequest(string invokeId) { Events.Add("CloseActiveXControlRequest"); return true; }
+        public string UserDialog(string systemTag, string userMessage) { Events.Add("UserDialog " + userMessage); return "0"; }
+
+        public void Read(string pszPropName, out object pVar, UCOMIErrorLog pErrorLog)
+        {
+            Bag.TryGetValue(pszPropName, out pVar);
+        }
+
+        public void Write(string pszPropName, ref object pVar)
+        {
+            Bag[pszPropName] = pVar;
+        }
+    }
+}
