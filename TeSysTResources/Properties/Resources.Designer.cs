@@ -1,0 +1,22 @@
+namespace TeSysTResources.Properties
+{
+    /// <summary>
+    /// The TeSysT parts' texts, read by key through ResourceManager.
+    /// </summary>
+    public class Resources
+    {
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        public static global::System.Resources.ResourceManager ResourceManager
+        {
+            get
+            {
+                if (resourceMan == null)
+                {
+                    resourceMan = new global::System.Resources.ResourceManager("TeSysTResources.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+    }
+}
