@@ -1,0 +1,284 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Xml;
+using Jigfdt.COMInterop;
+using Jigfdt.Fdt100;
+
+namespace FdtFrame
+{
+    /// <summary>
+    /// An FDT frame's part, and no more: creates the DTM by its ProgId, gives it its container,
+    /// starts it new or from a saved file, lists its functions in a menu and invokes the one
+    /// chosen, opens its ActiveX in a window when it asks, and saves its data to a file.
+    /// </summary>
+    public class FrameForm : Form, IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtDialog, UCOMIPropertyBag
+    {
+        private const string SAVED_DATA_NAME = "DtmConfiguration";
+        private const string DEVICE_TYPE = "<FDT xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmInit><fdt:VersionInformation name=\"{0}\" version=\"1.0\"/></DtmInit></FDT>";
+        private const string USER_INFO = "<FDT><FDTUserInformation projectName=\"FdtFrame\" userName=\"{0}\" userLevel=\"planningEngineer\"/></FDT>";
+        private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
+        private const string FUNCTION_CALL = "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"{0}\" ops:operationPhase=\"engineering\"/></FDT>";
+
+        private readonly string progId;
+        private readonly MenuStrip menu = new MenuStrip();
+        private readonly ToolStripMenuItem functionsMenu = new ToolStripMenuItem("Functions");
+        private readonly TextBox log = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill };
+        private readonly Dictionary<string, object> propertyBag = new Dictionary<string, object>();
+        private readonly Dictionary<string, Form> activeXWindows = new Dictionary<string, Form>();
+        private IDtm dtm;
+        private int dtmCount;
+
+        public FrameForm(string progId)
+        {
+            this.progId = progId;
+            Text = "FDT frame - " + progId;
+            Size = new System.Drawing.Size(800, 500);
+            ToolStripMenuItem file = new ToolStripMenuItem("File");
+            file.DropDownItems.Add("New", null, delegate { StartDtm(null); });
+            file.DropDownItems.Add("Open...", null, delegate { Open(); });
+            file.DropDownItems.Add("Save as...", null, delegate { SaveAs(); });
+            file.DropDownItems.Add("Close DTM", null, delegate { ReleaseDtm(); });
+            file.DropDownItems.Add("Exit", null, delegate { Close(); });
+            menu.Items.Add(file);
+            menu.Items.Add(functionsMenu);
+            Controls.Add(log);
+            Controls.Add(menu);
+            MainMenuStrip = menu;
+        }
+
+        private void Log(string line)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<string>(Log), line);
+                return;
+            }
+            log.AppendText(line + Environment.NewLine);
+        }
+
+        /// <summary>
+        /// The class of bin/ that carries the ProgId, created as COM would.
+        /// </summary>
+        private object CreateByProgId(string name)
+        {
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+            {
+                Type[] types;
+                try
+                {
+                    types = Assembly.LoadFrom(file).GetTypes();
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                foreach (Type type in types)
+                {
+                    ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
+                    if (attribute != null && attribute.Value == name)
+                    {
+                        return Activator.CreateInstance(type);
+                    }
+                }
+            }
+            throw new ArgumentException("No class of ProgId '" + name + "' in " + AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        /// <summary>
+        /// A new DTM takes its device type, a loaded one its saved data; both take their container
+        /// and the user, then give their functions.
+        /// </summary>
+        private void StartDtm(string savedData)
+        {
+            ReleaseDtm();
+            try
+            {
+                dtm = (IDtm)CreateByProgId(progId);
+                string systemTag = progId + "_" + (++dtmCount);
+                UCOMIPersistPropertyBag persist = (UCOMIPersistPropertyBag)dtm;
+                if (savedData == null)
+                {
+                    persist.InitNew();
+                    Log("Environment: " + dtm.Environment(systemTag, this));
+                    Log("InitNew: " + dtm.InitNew(string.Format(DEVICE_TYPE, progId)));
+                }
+                else
+                {
+                    propertyBag[SAVED_DATA_NAME] = savedData;
+                    persist.Load(this, null);
+                    Log("Environment: " + dtm.Environment(systemTag, this));
+                }
+                Log("Config: " + dtm.Config(string.Format(USER_INFO, Environment.UserName)));
+                ListFunctions();
+            }
+            catch (Exception e)
+            {
+                Log(e.ToString());
+            }
+        }
+
+        private void ListFunctions()
+        {
+            functionsMenu.DropDownItems.Clear();
+            string functions = dtm.GetFunctions(FUNCTIONS_REQUEST);
+            if (string.IsNullOrEmpty(functions) || functions == "<FDT/>")
+            {
+                Log("The DTM gives no functions in its state.");
+                return;
+            }
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(functions);
+            foreach (XmlElement function in document.GetElementsByTagName("Function"))
+            {
+                XmlElement status = function["Status"];
+                if (status != null && status.GetAttribute("hidden") == "1")
+                {
+                    continue;
+                }
+                string functionId = function.GetAttribute("functionId");
+                functionsMenu.DropDownItems.Add(function.GetAttribute("label"), null, delegate
+                {
+                    Log("InvokeFunctionRequest " + functionId + ": " + dtm.InvokeFunctionRequest(Guid.NewGuid().ToString(), string.Format(FUNCTION_CALL, functionId)));
+                });
+            }
+        }
+
+        private void Open()
+        {
+            using (OpenFileDialog dialog = new OpenFileDialog())
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    StartDtm(File.ReadAllText(dialog.FileName));
+                }
+            }
+        }
+
+        private void SaveAs()
+        {
+            if (dtm == null)
+            {
+                return;
+            }
+            propertyBag.Clear();
+            ((UCOMIPersistPropertyBag)dtm).Save(this, true, true);
+            object savedData;
+            if (!propertyBag.TryGetValue(SAVED_DATA_NAME, out savedData))
+            {
+                Log("The DTM saves nothing in its state.");
+                return;
+            }
+            using (SaveFileDialog dialog = new SaveFileDialog())
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    File.WriteAllText(dialog.FileName, (string)savedData);
+                }
+            }
+        }
+
+        private void ReleaseDtm()
+        {
+            foreach (Form window in new List<Form>(activeXWindows.Values))
+            {
+                window.Close();
+            }
+            if (dtm != null)
+            {
+                Log("PrepareToRelease: " + dtm.PrepareToRelease());
+                dtm = null;
+            }
+            functionsMenu.DropDownItems.Clear();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            ReleaseDtm();
+            base.OnFormClosed(e);
+        }
+
+        #region IFdtActiveX, IFdtDialog
+
+        /// <summary>
+        /// Opens the DTM's ActiveX for the function in its own window, on the frame's thread.
+        /// </summary>
+        public bool OpenActiveXControlRequest(string systemTag, string functionCall)
+        {
+            if (InvokeRequired)
+            {
+                return (bool)Invoke(new Func<string, string, bool>(OpenActiveXControlRequest), systemTag, functionCall);
+            }
+            IDtmActiveXControl activeX = (IDtmActiveXControl)CreateByProgId(((IDtmActiveXInformation)dtm).GetActiveXProgId(functionCall));
+            string invokeId = Guid.NewGuid().ToString();
+            Control control = (Control)activeX;
+            if (!activeX.Init(invokeId, functionCall, dtm))
+            {
+                control.Dispose();
+                return false;
+            }
+            Form window = new Form { Text = Text, Size = control.Size };
+            window.Controls.Add(control);
+            window.FormClosing += delegate(object sender, FormClosingEventArgs e) { e.Cancel = !activeX.PrepareToRelease(); };
+            window.FormClosed += delegate { activeXWindows.Remove(invokeId); };
+            activeXWindows[invokeId] = window;
+            window.Show(this);
+            return true;
+        }
+
+        public bool CloseActiveXControlRequest(string invokeId)
+        {
+            Form window;
+            if (activeXWindows.TryGetValue(invokeId, out window))
+            {
+                window.BeginInvoke(new Action(window.Close));
+            }
+            return window != null;
+        }
+
+        public string UserDialog(string systemTag, string userMessage)
+        {
+            Log(userMessage);
+            return "0";
+        }
+
+        #endregion
+
+        #region IFdtContainer, IDtmEvents, IDtmEvents2
+
+        public bool LockDataSet(string systemTag) { return true; }
+        public bool SaveRequest(string systemTag) { Log(systemTag + " asks to be saved."); return true; }
+        public bool UnlockDataSet(string systemTag) { return true; }
+        public void OnApplicationClosed(string invokeId) { Log("Application closed " + invokeId); }
+        public void OnDownloadFinished(string invokeId, bool success) { Log("Download finished: " + success); }
+        public void OnErrorMessage(string systemTag, string errorMessage) { Log("Error: " + errorMessage); }
+        public void OnFunctionChanged(string systemTag) { Log("Functions changed"); BeginInvoke(new Action(ListFunctions)); }
+        public void OnInvokedFunctionFinished(string invokeId, bool success) { Log("Function finished: " + success); }
+        public void OnOnlineStateChanged(string systemTag, bool onlineState) { Log(onlineState ? "Online" : "Offline"); }
+        public void OnParameterChanged(string systemTag, string parameterDescription) { }
+        public void OnPreparedToRelease(string systemTag) { }
+        public void OnPreparedToReleaseCommunication(string systemTag) { }
+        public void OnProgress(string systemTag, string title, short percent, bool showProgressBar) { }
+        public void OnUploadFinished(string invokeId, bool success) { Log("Upload finished: " + success); }
+        public void OnStateChanged(string systemTag, string dtmState) { }
+
+        #endregion
+
+        #region UCOMIPropertyBag
+
+        public void Read(string pszPropName, out object pVar, UCOMIErrorLog pErrorLog)
+        {
+            propertyBag.TryGetValue(pszPropName, out pVar);
+        }
+
+        public void Write(string pszPropName, ref object pVar)
+        {
+            propertyBag[pszPropName] = pVar;
+        }
+
+        #endregion
+    }
+}
