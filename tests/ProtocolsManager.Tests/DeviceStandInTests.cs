@@ -59,6 +59,21 @@ namespace ProtocolsManager.Tests
         }
 
         [Fact]
+        public void IdentificationAndDiagnosticsAreAnsweredFromTheMap()
+        {
+            port.SetWorkingPhysicalProtocol(ArchitectureTest.MODBUS_SL);
+            string connectionId = (string)port.Connect(FakeDevice.ADDRESS, 1000)[0];
+
+            object[] identification = port.ExecuteCommunicationService("ZALLANEX_IDENTIFICATION", connectionId, (byte)1, 1000);
+            object[] diagnostics = port.ExecuteCommunicationService("DIAGNOSTICS", connectionId, (ushort)0, "A537", 1000);
+
+            Assert.Equal(new[] { "00", "Stand-in vendor" }, ((System.Collections.Generic.List<string[]>)identification[6])[0]);
+            Assert.Equal(3, (byte)identification[5]);
+            Assert.Equal("A537", diagnostics[2]);
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void SdoUploadReturnsTheObjectAndTunnelledModbusReadsTheRegisters()
         {
             host.Use(CANOPEN);
