@@ -1,9 +1,10 @@
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using ArchitectureLayer;
 using CommonDomain.Tests;
 using CommonTools.IO;
-using DeviceView.CommandPanel.Commands.Stie.Reset;
-using DeviceView.CommandPanel.Panels.Generic;
+using DeviceView.CommandPanel.Commands.Generic.Controls;
 using DeviceView.CommandPanel.Panels.Stie;
 using ExtGUILibrary.Tests;
 using ParametersManager.Architecture;
@@ -12,12 +13,13 @@ using Xunit;
 namespace DeviceView.Tests
 {
     /// <summary>
-    /// A command of the command panel, made, handed the panel's tool, initialized, configured from its
-    /// description file and enabled as the panel does it, writes its command attribute.
+    /// The command panel, made and configured as the device brick does it (owner, initialize, its
+    /// description file), shown, and made active by the device: a pressed command writes its command
+    /// attribute and its request, and follows the device's answer.
     /// </summary>
     public class CommandPanelTests
     {
-        private const string Reset = "MDL#Commands|CFG#Drive|PRM#Reset|ATB#";
+        private const string Drive = "MDL#Commands|CFG#Drive|PRM#";
         private readonly Kernel kernel;
         private readonly ParametersManagerBrick brick;
 
@@ -30,66 +32,80 @@ namespace DeviceView.Tests
             brick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("CPTest#MainModule#PM");
         }
 
-        private string Value(string attribute)
+        private string Value(string path)
         {
-            return brick.parameterManagerPort.GetAttribute(Reset + attribute).AsString();
+            return brick.parameterManagerPort.GetAttribute(Drive + path).AsString();
         }
 
-        private ResetCommandStie MakeReset()
+        private void Set(string path, string value)
         {
-            var command = new ResetCommandStie(CommandPanelStieDefault._ResetCommandStieId, kernel);
-            command.Tool = new DefaultCommandTool { Kernel = kernel, ArchitectureElementOwner = brick };
-            command.Initialize();
-            command.LoadConfiguration(command.Tool.GetFullAbsoluteDataPath(null, "data\\CPTest\\CommandPanel\\Reset.Command.xml"));
-            return command;
+            Assert.True(brick.parameterManagerPort.GetAttribute(Drive + path).ChangeFromString(this, value));
         }
 
-        private static void Release(ResetCommandStie command)
-        {
-            var control = command.Control;
-            command.Release();
-            control.Dispose();
-        }
-
-        [Fact]
-        public void ResetWritesItsCommandAndRequestUntilTheDeviceAnswers()
+        /// <summary>Runs the test on the shown panel's reset button, then releases the panel.</summary>
+        private void OnResetButton(System.Action<RectangularShadedButton> test)
         {
             UiThread.Run(() =>
             {
-                var command = MakeReset();
-                // The panel enables its commands once it is active; until then the button can't be pressed.
-                Assert.False(command.Control.Enabled);
-                command.Enabled = true;
-                Assert.True(command.Control.Enabled);
-
-                command.LaunchCommand(this, "Reset");
-                Assert.Equal("True", Value("value"));
-                Assert.Equal("1", Value("request"));
-
-                // The device has done it: the request is cleared.
-                Assert.True(brick.parameterManagerPort.GetAttribute(Reset + "request").ChangeFromString(this, "2"));
-                Assert.Equal("0", Value("request"));
-                Release(command);
+                var panel = new CommandPanelStie();
+                panel.SetPropertyValue("KERNEL", kernel);
+                panel.SetPropertyValue("ARCHITECTURE_ELEMENT_OWNER", brick);
+                panel.SetPropertyValue("INITIALIZE", null);
+                panel.SetPropertyValue("CONFIGURE", kernel.GetFullAbsoluteDataPath(null, "data\\CPTest\\CommandPanel\\Drive.CommandPanel.xml"));
+                var form = new Form();
+                form.Controls.Add(panel);
+                form.Show();
+                panel.BuildLayout("");
+                // The reset command comes last in the panel.
+                Control reset = ((TableLayoutPanel)panel.Controls[0]).Controls.Cast<Control>().Last();
+                test(Descendants(reset).OfType<RectangularShadedButton>().Single());
+                panel.DestroyLayout();
+                panel.SetPropertyValue("RELEASE", null);
+                form.Dispose();
             });
             kernel.PrepareToRelease();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        [Fact]
+        public void APressedResetWritesItsCommandAndRequestUntilTheDeviceHasDoneIt()
+        {
+            OnResetButton(button =>
+            {
+                // Until the panel is active its commands can't be pressed.
+                Assert.False(button.CanSelect);
+                Set("Panel|ATB#active", "true");
+                Assert.True(button.CanSelect);
+
+                button.PerformClick();
+                Assert.Equal("True", Value("Reset|ATB#value"));
+                Assert.Equal("1", Value("Reset|ATB#request"));
+                // While the device hasn't answered, the command can't be pressed again.
+                Assert.False(button.CanSelect);
+
+                Set("Reset|ATB#request", "2");
+                Assert.Equal("0", Value("Reset|ATB#request"));
+                Assert.True(button.CanSelect);
+            });
         }
 
         [Fact]
         public void ARefusedResetIsClearedAndCanBeAskedAgain()
         {
-            UiThread.Run(() =>
+            OnResetButton(button =>
             {
-                var command = MakeReset();
-                command.Enabled = true;
-                command.LaunchCommand(this, "Reset");
-                Assert.True(brick.parameterManagerPort.GetAttribute(Reset + "request").ChangeFromString(this, "-1"));
-                Assert.Equal("0", Value("request"));
+                Set("Panel|ATB#active", "true");
+                button.PerformClick();
+                Set("Reset|ATB#request", "-1");
+                Assert.Equal("0", Value("Reset|ATB#request"));
 
-                command.LaunchCommand(this, "Reset");
-                Assert.Equal("1", Value("request"));
-                Release(command);
+                button.PerformClick();
+                Assert.Equal("1", Value("Reset|ATB#request"));
             });
-            kernel.PrepareToRelease();
         }
     }
 }
