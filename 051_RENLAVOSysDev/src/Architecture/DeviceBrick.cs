@@ -711,7 +711,7 @@ namespace RENLAVO.SysDev.Architecture
             public IDeviceBrick GetSubDevice(string deviceFullId)
             {
                 IDeviceBrick retVal = null;
-                System.Collections.ICollection subDeviceCollection = device.SubDevices.Values;
+                global::System.Collections.ICollection subDeviceCollection = device.SubDevices.Values;
                 foreach (IDeviceBrick sub in subDeviceCollection)
                 {
                     bool isRoot = sub.FullId.Equals(deviceFullId);
@@ -1038,7 +1038,7 @@ namespace RENLAVO.SysDev.Architecture
             public IDeviceBrick GetSubDevice(string deviceFullId)
             {
                 IDeviceBrick retVal = null;
-                System.Collections.ICollection subDeviceCollection = device.SubDevices.Values;
+                global::System.Collections.ICollection subDeviceCollection = device.SubDevices.Values;
                 foreach (IDeviceBrick sub in subDeviceCollection)
                 {
                     bool isRoot = sub.FullId.Equals(deviceFullId);
@@ -1601,7 +1601,7 @@ namespace RENLAVO.SysDev.Architecture
             return kernel.ServicesManager.InitInternalService(serviceId, this, arguments);
         }
         /// <see cref="IDeviceBrick.ExecuteSynchronousDeviceService"/>
-        public object[] ExecuteSynchronousDeviceService(string serviceId, object[] arguments)
+        public object[] ExecuteSynchronousDeviceService(string serviceId, params object[] arguments)
         {
             return kernel.ServicesManager.ExecuteInternalService(serviceId, this, arguments);
         }
@@ -1616,7 +1616,7 @@ namespace RENLAVO.SysDev.Architecture
             return kernel.ServicesManager.SynchronousServiceRegistered(serviceId, this);
         }
         /// <see cref="IDeviceBrick.ExecuteAsynchronousDeviceService"/>
-        public bool ExecuteAsynchronousDeviceService(string serviceId, IAsynchronousServiceLauncher callBack, object[] parameters)
+        public bool ExecuteAsynchronousDeviceService(string serviceId, IAsynchronousServiceLauncher callBack, params object[] parameters)
         {
             return kernel.ServicesManager.Start(serviceId, this, callBack, parameters);
         }
@@ -1688,7 +1688,7 @@ namespace RENLAVO.SysDev.Architecture
 
                 filesCount = extraDataDependenciesEngineFiles.Count;
                 for (int fileIndex = 0; fileIndex < filesCount; fileIndex++)
-                    dependenciesEngine.LoadDependencies(deviceId, extraDataDependenciesEngineFiles[fileIndex], true);
+                    dependenciesEngine.LoadDependencies(deviceId, extraDataDependenciesEngineFiles[fileIndex], true, null);
             }
 
             #region function services
@@ -1875,7 +1875,7 @@ namespace RENLAVO.SysDev.Architecture
                 }
 
                 foreach (string file in dependenciesEngineFiles)
-                    dependenciesEngine.LoadDependencies(deviceId, file, true);
+                    dependenciesEngine.LoadDependencies(deviceId, file, true, null);
             }
         }
 
@@ -2961,7 +2961,7 @@ namespace RENLAVO.SysDev.Architecture
                 string configuration = string.Empty;
                 string modelId = string.Empty;
                 string config = daPan.Configuration;
-                System.Diagnostics.Debug.Assert(!string.IsNullOrEmpty(config), "configuration is null");
+                global::System.Diagnostics.Debug.Assert(!string.IsNullOrEmpty(config), "configuration is null");
                 if (!(string.IsNullOrEmpty(config)))
                 {
                     XmlDocument loadedFileXml = new XmlDocument();
@@ -2986,7 +2986,7 @@ namespace RENLAVO.SysDev.Architecture
                     gridConfig = extraDataParametersManager.GetModel(modelId);
                 }
             }
-            System.Diagnostics.Debug.Assert(gridConfig != null, "gridConfig is null");
+            global::System.Diagnostics.Debug.Assert(gridConfig != null, "gridConfig is null");
 
             if ((this.parametersManager != null) && (dataSourceId != null) && (gridConfig != null))
             {
@@ -3091,11 +3091,11 @@ namespace RENLAVO.SysDev.Architecture
             }
             if (ScopeSupported)
             {
-                System.Diagnostics.Debug.WriteLine("Scope Supported by " + this.DeviceId);
+                global::System.Diagnostics.Debug.WriteLine("Scope Supported by " + this.DeviceId);
             }
             else
             {
-                System.Diagnostics.Debug.WriteLine("Scope not Supported by " + this.DeviceId);
+                global::System.Diagnostics.Debug.WriteLine("Scope not Supported by " + this.DeviceId);
             }
         }
         #endregion

@@ -7,34 +7,23 @@ using System.Xml;
 using System.Globalization;
 using System.Threading;
 
-using CommonTools.PersistentCollections;
 using CommonTools;
 using CommonTools.IO;
 
-using CommonDomain.Consistency.Architecture;
 
 using KernelInterfaces.Architecture;
-using KernelInterfaces.Architecture.States;
 
-using CommonDomain.UI;
 
 using CommonDomain.HelpManager.Architecture;
-using CommonDomain.HelpManager.Services;
-using CommonDomain.HelpManager.Tools;
 
 using CommonDomain.WizardManager.Architecture;
 using CommonDomain.WizardManager.Services;
 
-using CommonTools.Parameters;
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Architecture.BootStrap;
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Domains;
 using ArchitectureLayer.Informations;
 
-using DependenciesEngineInterfaces.Architecture;
-using DependenciesEngineInterfaces.Services;
 
 using ArchitectureLayer.Languages;
 
@@ -42,23 +31,16 @@ using ParametersManager.Architecture;
 using ParametersManager.Services;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Attributes.ListEnum;
 using ParametersManager.Valorizations.Attributes.Enum;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
-using ParametersManager.Valorizations.Parameters.Custom;
 
 using GUIManager.Services;
 using GUIManager.Architecture;
-using GUIManager.Architecture.Attributes;
 
-using FunctionsManager.Architecture;
-using FunctionsManager.Services;
 
-using ProtocolsManager.Architecture;
 
-using DeviceView.CommandPanel.Functions;
 
 using Consistency;
 
@@ -67,34 +49,20 @@ using RENLAVO.SysDev.System;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.SystemTools;
 using RENLAVO.SysDev.Device;
-using RENLAVO.SysDev.Device.Architecture;
-using RENLAVO.SysDev.Device.Services;
-using RENLAVO.SysDev.Device.Tools;
 using RENLAVO.SysDev.Informations;
-using RENLAVO.SysDev.Services;
-using RENLAVO.SysDev.Functions;
-using RENLAVO.SysDev.Panels;
 using RENLAVO.SysDev.Scope;
 using RENLAVO.SysDev.Scope.System;
-using DD.DeviceCommand.Architecture;
 
-using CET.ScopeGUI.Architecture;
 
 using System.Windows.Forms;
 
-using XtraEditors;
 
-using CommonTools.PrintManager;
 
-using ProtocolsManager.XSData;
-using CommonTools.Resources;
 
 using System.Drawing;
 
 using System.IO;
 using System.Diagnostics;
-using CommonTools.Xml;
-using CommonTools.PrintManager.Tools;
 using Tools.Xml;
 
 #endregion
@@ -1890,17 +1858,17 @@ namespace RENLAVO.SysDev.Architecture
                 string path;
 
                 #region Saved data
-                if (kernel.StatesManager.FunctionCanBeLaunched(ArchitectureLayer.Architecture.States.Functions.SaveProject))
+                if (kernel.StatesManager.FunctionCanBeLaunched(ArchitectureLayer.Architecture.States.Functions.ArchiLayer_GetDataToSave))
                 {
                     //on enregistre le Project
-                    kernel.StatesManager.ChangeCondition(ArchitectureLayer.Architecture.States.Conditions.SaveFuncIsRequested, true);
+                    kernel.StatesManager.ChangeCondition(ArchitectureLayer.Architecture.States.Conditions.SAVE_REQUESTED, true);
                     try
                     {
 
                         // Module data is saved only if the state machine reaches EstablishSave.
                         // The request condition is set before the wait and reset afterwards,
                         // including after a failed save, so the request is never left raised.
-                        if (kernel.StatesManager.WaitForState(ArchitectureLayer.Architecture.States.States.EstablishSave))
+                        if (kernel.StatesManager.WaitForState(ArchitectureLayer.Architecture.States.States.SAVING))
                         {                            
                             savedProject = kernel.ModulesManager.SaveModulesData();
                         }
@@ -1910,7 +1878,7 @@ namespace RENLAVO.SysDev.Architecture
                         kernel.ServicesManager.NotifyError(ErrorLevel.Info, "error while saving the data");
                         Debug.WriteLine("Exception::UpdateTopology. Message=" + e.Message);
                     }
-                    kernel.StatesManager.ChangeCondition(ArchitectureLayer.Architecture.States.Conditions.SaveFuncIsRequested, false);
+                    kernel.StatesManager.ChangeCondition(ArchitectureLayer.Architecture.States.Conditions.SAVE_REQUESTED, false);
                 }
                 #endregion
 

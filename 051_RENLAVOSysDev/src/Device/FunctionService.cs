@@ -1,6 +1,5 @@
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
-using ProtocolsManager;
 
 namespace RENLAVO.SysDev.Device
 {
@@ -63,7 +62,7 @@ namespace RENLAVO.SysDev.Device
     /// <summary>
     /// Defines an interface for a function service
     /// </summary>
-    interface IFunctionService
+    public interface IFunctionService
     {
         string Id { get; }
 

@@ -7,33 +7,17 @@ using System.Xml;
 using System.IO;
 using Tools;
 using kernel = ArchitectureLayer.Kernel;
-using ctrlDeviceDrop = DeviceView.CommandPanel.CtrlDeviceDrop;
 using RENLAVO.SysDev.Architecture;
-using RENLAVO.SysDev.Data;
-using ctrlDev = DeviceView;
-using ParamExtEnum = SystemDevice.Param.Extended.Enum;
-using devMan = DeviceView.DeviceManager;
-using RENLAVO.SysDev.DeviceDrop;
-using ComManager;
-using RENLAVO.SysDev.DeviceIoManager;
-using RENLAVO.SysDev.Device.RefreshManager;
-using RENLAVO.SysDev.Device.BusRefreshManager;
-using INodeType = RENLAVO.SysDev.DeviceIoManager.INodeType;
-using RENLAVO.SysDev.Common;
-using DeviceManagement;
 using System.Drawing;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Attributes.Enums;
 using ParametersManager.Valorizations.Configurations;
-using ParametersManager.Valorizations.Units;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting;
 using ExtGUILibrary.Common;
-using ParametersManager.Valorizations.Attributes.Extended;
 using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridDescriptor;
 using System.ComponentModel;
 using System.Collections.Generic;
@@ -119,9 +103,9 @@ namespace RENLAVO.SysDev.Device
                         // both attributes to be IExtendedAttribute, and it throws if either one is
                         // null.
                         if (!string.IsNullOrEmpty(columnSetting.StyleElementName) &&
-                            columnSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.DisplayStyle &&
-                            columnSetting.StyleType == StyleDefinitionSetting.eStyleType.ELEMENTATTRIBUTE &&
-                            columnSetting.StyleElementType == eElementType.ATTRIBUT)
+                            columnSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.Bitmap_XOR_Text &&
+                            columnSetting.StyleType == StyleDefinitionSetting.eStyleType.BmpStyle &&
+                            columnSetting.StyleElementType == eElementType.Property)
                         {
                             IAttribute subAttribX = ((IExtendedAttribute)attribX).GetProperty(columnSetting.StyleElementName);
                             IAttribute subAttribY = ((IExtendedAttribute)attribY).GetProperty(columnSetting.StyleElementName);
@@ -203,7 +187,7 @@ namespace RENLAVO.SysDev.Device
                     object[] valuesResult = null;
                     try
                     {
-                        valuesResult = m_executeInternalService("ParametersManagerServices", PMServicesType.SYSTEM_GET_DISPLAY_MODE_VALUE_OF_ATTRIBUTE, attribute);
+                        valuesResult = m_executeInternalService("ParametersManagerServices", PMServicesType.GetDisplayModeValueOfAttribute, attribute);
                     }
                     catch
                     {
@@ -346,14 +330,14 @@ namespace RENLAVO.SysDev.Device
                     {
                         IAttribute defaultFilter = null;
 
-                        if (columnSetting.StyleElementType == eElementType.ATTRIBUT)
+                        if (columnSetting.StyleElementType == eElementType.Property)
                         {
                             if (editElement != null)
                             {
                                 defaultFilter = editElement.GetProperty(columnSetting.StyleElementName);
                             }
                         }
-                        else if (columnSetting.StyleElementType == eElementType.PARAMETER)
+                        else if (columnSetting.StyleElementType == eElementType.Attribute)
                         {
                             defaultFilter = param.GetAttribute(columnSetting.StyleElementName);
                         }
@@ -376,14 +360,14 @@ namespace RENLAVO.SysDev.Device
                             break;
                         }
                     }
-                    if (columnSetting.HideRowElementType == eElementType.ATTRIBUT)
+                    if (columnSetting.HideRowElementType == eElementType.Property)
                     {
                         if (editElement != null)
                         {
                             hideRowElement = editElement.GetProperty(columnSetting.HideRowElementName);
                         }
                     }
-                    else if (columnSetting.HideRowElementType == eElementType.PARAMETER)
+                    else if (columnSetting.HideRowElementType == eElementType.Attribute)
                     {
                         hideRowElement = param.GetAttribute(columnSetting.HideRowElementName);
                     }
@@ -432,13 +416,13 @@ namespace RENLAVO.SysDev.Device
                             StyleDefinitionSetting styleDefinitionSetting = null;
                             IAttribute styleElementAttribute = null;
 
-                            if (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.ELEMENTATTRIBUTE)
+                            if (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.BmpStyle)
                             {
-                                if (columnSetting.StyleElementType == eElementType.ATTRIBUT)
+                                if (columnSetting.StyleElementType == eElementType.Property)
                                 {
                                     styleElementAttribute = currentParamAttribute.GetProperty(columnSetting.StyleElementName);
                                 }
-                                else if (columnSetting.StyleElementType == eElementType.PARAMETER)
+                                else if (columnSetting.StyleElementType == eElementType.Attribute)
                                 {
                                     styleElementAttribute = param.GetAttribute(columnSetting.StyleElementName);
                                 }
@@ -460,13 +444,13 @@ namespace RENLAVO.SysDev.Device
                                     }
                                 }
                             }
-                            else if (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.ATTRIBUTEVALUE)
+                            else if (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.TextStyle)
                             {
-                                if (columnSetting.StyleElementType == eElementType.ATTRIBUT)
+                                if (columnSetting.StyleElementType == eElementType.Property)
                                 {
                                     styleElementAttribute = currentParamAttribute.GetProperty(columnSetting.StyleElementName);
                                 }
-                                else if (columnSetting.StyleElementType == eElementType.PARAMETER)
+                                else if (columnSetting.StyleElementType == eElementType.Attribute)
                                 {
                                     styleElementAttribute = param.GetAttribute(columnSetting.StyleElementName);
                                 }
@@ -486,29 +470,29 @@ namespace RENLAVO.SysDev.Device
                                 }
                             }
 
-                            if (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.ELEMENTATTRIBUTE &&
+                            if (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.BmpStyle &&
                                 styleDefinitionSetting != null)
                             {
                                 // ELEMENTATTRIBUTE cells write a bitmap path plus the raw value,
                                 // and they get no bgcolor.
-                                xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_BMPPATH, kernel.Instance.GetFullAbsoluteBitmapsPath(styleDefinitionSetting.BitmapPath));
+                                xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_BMPPATH, kernel.GetFullAbsoluteBitmapsPath(styleDefinitionSetting.BitmapPath));
 
                                 xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_VALUE, styleElementAttribute.AsString());
                             }
-                            else if (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.ATTRIBUTEVALUE ||
-                                columnSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.DisplayEditValue)
+                            else if (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.TextStyle ||
+                                columnSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.Bitmap_OR_Text)
                             {
                                 string valueToDisplay = currentParamAttribute.AsDisplayedValue();
 
                                 // Same lookup as in GetDisplayModeValueOfAttribute, but it goes
                                 // through the kernel's services manager. It is skipped when that
                                 // service is not registered.
-                                if (kernel.Instance.ServicesManager.SynchronousServiceRegistered("ParametersManagerServices"))
+                                if (kernel.ServicesManager.SynchronousServiceRegistered("ParametersManagerServices"))
                                 {
                                     object[] valuesResult = null;
                                     try
                                     {
-                                        valuesResult = kernel.Instance.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.SYSTEM_GET_DISPLAY_MODE_VALUE_OF_ATTRIBUTE, currentParamAttribute);
+                                        valuesResult = kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.GetDisplayModeValueOfAttribute, currentParamAttribute);
                                     }
                                     catch
                                     {
@@ -530,7 +514,7 @@ namespace RENLAVO.SysDev.Device
                                 // Only ATTRIBUTEVALUE styles colour the cell, and only when a
                                 // BackColor is set.
                                 if (styleDefinitionSetting != null &&
-                                    columnSetting.StyleType == StyleDefinitionSetting.eStyleType.ATTRIBUTEVALUE &&
+                                    columnSetting.StyleType == StyleDefinitionSetting.eStyleType.TextStyle &&
                                     !styleDefinitionSetting.BackColor.IsEmpty)
                                 {
                                     xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_BGCOLOR, ColorToHtml(styleDefinitionSetting.BackColor));
@@ -700,7 +684,7 @@ namespace RENLAVO.SysDev.Device
             string hideAttribute = String.Empty;
             string hideAttributeSub = String.Empty;
             bool hideInPrint = false;
-            eElementType hideElementType = eElementType.ATTRIBUT;
+            eElementType hideElementType = eElementType.Property;
             IAttribute hideInPrintDataAttribute = null;
 
             foreach (ColumnSetting columnSetting in m_tableSetting.ColumnSettings)
@@ -709,7 +693,7 @@ namespace RENLAVO.SysDev.Device
                 if (!String.IsNullOrEmpty(hideAttribute))
                 {
                     hideElementType = columnSetting.HideRowElementType;
-                    if (hideElementType == eElementType.ATTRIBUT)
+                    if (hideElementType == eElementType.Property)
                     {
                         hideAttributeSub = columnSetting.EditParamAttribName;
                     }
@@ -719,11 +703,11 @@ namespace RENLAVO.SysDev.Device
                          
             foreach (IParameter subParam in parameters)
             {
-                if (hideElementType == eElementType.PARAMETER && !String.IsNullOrEmpty(hideAttribute))
+                if (hideElementType == eElementType.Attribute && !String.IsNullOrEmpty(hideAttribute))
                 {
                     hideInPrintDataAttribute = subParam.GetAttribute(hideAttribute);
                 }
-                else if (hideElementType == eElementType.ATTRIBUT && !String.IsNullOrEmpty(hideAttribute) && !String.IsNullOrEmpty(hideAttributeSub))
+                else if (hideElementType == eElementType.Property && !String.IsNullOrEmpty(hideAttribute) && !String.IsNullOrEmpty(hideAttributeSub))
                 {
                     // The cast throws when a parameter lacks the edit attribute that the column
                     // names.
@@ -808,7 +792,7 @@ namespace RENLAVO.SysDev.Device
                 xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_ID, dataSet.Id);
                 xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_PREFIX, prefix);
                 xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_LABEL, setLabel);
-                xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_COLSPAN, m_tableSetting.GetVisibleColumnCount().ToString(System.Globalization.CultureInfo.InvariantCulture));
+                xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_COLSPAN, m_tableSetting.GetVisibleColumnCount().ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                 xmlWriter.WriteAttributeString(_XMLELEMENTATTRIB_BGCOLOR, groupBarMainColor);
             }
 
@@ -873,7 +857,7 @@ namespace RENLAVO.SysDev.Device
             string columnAlignement = _ALIGN_LEFT;
             ColumnSetting columnSetting = m_tableSetting.GetColumnSetting(columnId);
 
-            if ((columnSetting != null) && (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.ELEMENTATTRIBUTE))
+            if ((columnSetting != null) && (columnSetting.StyleType == StyleDefinitionSetting.eStyleType.BmpStyle))
             {
                 columnAlignement = _ALIGN_CENTER;
             }
@@ -951,11 +935,11 @@ namespace RENLAVO.SysDev.Device
 
             xmlWriter.WriteEndElement(); // TableHeader
 
-            if (m_tableSetting.GridMode == eGridMode.FLAT)
+            if (m_tableSetting.GridMode == eGridMode.Flat)
             {
                 WriteFlatParameterTable(xmlWriter, m_elementToPrint);
             }
-            else if (m_tableSetting.GridMode == eGridMode.HIERARCHIZED)
+            else if (m_tableSetting.GridMode == eGridMode.Hierarchized)
             {
                 WriteHierarchizedParameterTable(xmlWriter, m_elementToPrint);
             }

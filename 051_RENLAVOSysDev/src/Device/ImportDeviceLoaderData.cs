@@ -7,7 +7,6 @@ using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.System;
-using WizardManager.Control;
 
 namespace RENLAVO.SysDev.Device {
 

@@ -130,7 +130,7 @@ namespace RENLAVO.SysDev.DeviceServices
             catch (ReflectionTypeLoadException e)
             {
                 // Reports the assembly, its path and the loader message in one TypeLoadException.
-                throw new System.TypeLoadException(_EXCEPTION_ASSEMBLYGETTYPES.Replace("%1", loadedAssembly.ToString()).Replace("%2", assemblyPath).Replace("%3", e.Message));
+                throw new global::System.TypeLoadException(_EXCEPTION_ASSEMBLYGETTYPES.Replace("%1", loadedAssembly.ToString()).Replace("%2", assemblyPath).Replace("%3", e.Message));
             }
 
             foreach (Type type in loadedTypes)

@@ -6,17 +6,14 @@ using Services = ArchitectureLayer.Services;
 using ArchitectureLayer.Services;
 using ArchitectureLayer.Architecture.Attributes;
 using ParamsMngr = ParametersManager;
-using DualityElementPool;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Scope.ScopeInterface;
-using ScopeGUIBrick;
 using RENLAVO.SysDev.Properties;
 using ScopeGUI;
 using ScopeGUI.Architecture.ScopeModel;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Services;
 using ScopeGUI.tools;
-using CircularQueueTools;
 
 namespace RENLAVO.SysDev.Scope
 {
@@ -436,7 +433,7 @@ namespace RENLAVO.SysDev.Scope
                                             object[] results = null;
                                             try
                                             {
-                                                results = kernel.ServicesManager.ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, PMServicesType.DISPLAY_FD, attrToGet);
+                                                results = kernel.ServicesManager.ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, PMServicesType.GetDisplayModeValueOfAttribute, attrToGet);
                                             }
                                             catch
                                             {

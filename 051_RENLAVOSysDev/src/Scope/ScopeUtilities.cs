@@ -4,7 +4,6 @@ using RENLAVO.SysDev.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using RENLAVO.SysDev.Scope.ScopeInterface;
 using System.Xml.Serialization;
-using RENLAVO.SysDev.ClockChain;
 using RENLAVO.SysDev.Properties;
 
 namespace RENLAVO.SysDev.Scope

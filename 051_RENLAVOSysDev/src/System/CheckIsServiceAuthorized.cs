@@ -4,13 +4,9 @@ using System.Diagnostics;
 using System.Text;
 using System.Xml;
 using RENLAVO.FM;
-using DD.MM;
 using RENLAVO.SysDev.Architecture;
-using KernelInterfaces.Kernel;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Lists;
-using ParametersManager.Valorizations.Lists.Enum;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Attributes.Enum;
 using ParametersManager.Valorizations.Configurations;
@@ -393,7 +389,7 @@ namespace RENLAVO.SysDev.System
     /// <see cref="ArchitectureLayer.Services.ASynchronousService::Execute(Object[])"/>
     protected override object[] DoExecute(params object[] arguments)
     {
-      ServiceResult retVal = ServiceResult.ServiceAccepted;
+      ServiceResult retVal = ServiceResult.Accepted;
 
       // Called here so the attribute cache is filled even when a caller runs DoExecute without
       // going through BeforeExecute.
@@ -455,7 +451,7 @@ namespace RENLAVO.SysDev.System
     /// <returns>Service result</returns>
     protected virtual ServiceResult IsAuthorizedService(String serviceId, object[] serviceArgs)
     {
-      ServiceResult retVal = ServiceResult.ServiceAccepted;
+      ServiceResult retVal = ServiceResult.Accepted;
 
       switch (serviceId)
       {
@@ -468,31 +464,31 @@ namespace RENLAVO.SysDev.System
           if (isCommandActive)
           {
             this.systemDevice.functionManager.DisplayComplexDialogBoxNoBorder("SafetyPopup.SafetyCommandActiveDanger");
-            retVal = ServiceResult.ServiceRejected;
+            retVal = ServiceResult.Rejected;
           }
           else
           {
-            retVal = ServiceResult.ServiceAccepted;
+            retVal = ServiceResult.Accepted;
           }
 
           // Reject disconnect during scope acquisition
-          if (retVal == ServiceResult.ServiceAccepted && connectedAtt != null && connectedAtt.AsString() == "ONLINE" &&
+          if (retVal == ServiceResult.Accepted && connectedAtt != null && connectedAtt.AsString() == "ONLINE" &&
               scopeState != null && (scopeState.AsString() == "TRIGGERING" || scopeState.AsString() == "READY"))
           {
             // "Application disconnection"
             // Disconnection from drive is not possible in this phase. Please try again later.
             this.systemDevice.functionManager.DisplayMessageDialogBox(
-              new MsgConf(MsgIco.MsgIcoInfo, MsgStyle.MsgSolid, MsgBt.MsgButtonOk,
+              new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok,
                           Properties.Resources.DISCONNECT_REFUSED_DURING_SCOPE_ACQUISITION_TITLE),
               new List<String>() { Properties.Resources.DISCONNECT_REFUSED_DURING_SCOPE_ACQUISITION_MESSAGE }
               );
-            retVal = ServiceResult.ServiceRejected;
+            retVal = ServiceResult.Rejected;
           }
           break;
         case "Connect":
           // Once the first warning has been confirmed, later Connect requests pass without a
           // prompt.
-          retVal = this.DisplayFirstActivationDangerScreen(serviceId) ? ServiceResult.ServiceAccepted : ServiceResult.ServiceRejected;
+          retVal = this.DisplayFirstActivationDangerScreen(serviceId) ? ServiceResult.Accepted : ServiceResult.Rejected;
           break;
 
         case "Upload":
@@ -508,16 +504,16 @@ namespace RENLAVO.SysDev.System
 
               // In PS3 FDT mode a refusal is reported as cancelled rather than rejected, which
               // matches the success=false sent in the notification.
-              retVal = this.systemDevice.IsPS3FDT() ? ServiceResult.ServiceCancelled : ServiceResult.ServiceRejected;
+              retVal = this.systemDevice.IsPS3FDT() ? ServiceResult.Cancelled : ServiceResult.Rejected;
             }
             else
             {
-              retVal = ServiceResult.ServiceAccepted;
+              retVal = ServiceResult.Accepted;
             }
           }
           break;
         default:
-          retVal = ServiceResult.ServiceAccepted;
+          retVal = ServiceResult.Accepted;
           break;
       }
 

@@ -8,14 +8,10 @@ using ArchitectureLayer.Architecture.Attributes;
 
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Model;
-using ParametersManager.Valorizations.Lists;
-using ParametersManager.Valorizations.Lists.Int32;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
 
 using RENLAVO.FM;
-using DD.MM;
-using DD.MM.Attributes;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Properties;
 
@@ -111,8 +107,8 @@ namespace RENLAVO.SysDev.System
       {
         MsgConf msgConf = new MsgConf()
         {
-          buttonsList = MsgStyle.MsgSolid,
-          iconType = MsgIco.MsgIcoInfo,
+          buttonsList = MsgStyle.Ok,
+          iconType = MsgIco.Information,
           title = Resources.Close_Window_Title
         };
         if (isMotorRunning)

@@ -1,7 +1,7 @@
 using System;
 using ParametersManager.Architecture;
 using RENLAVO.SysDev.Architecture;
-using ArchitectureLayer.Kernel;
+using RENLAVO.SysDev.Device;
 using ParametersManager;
 using ArchitectureLayer.Services;
 using ArchitectureLayer.Architecture;

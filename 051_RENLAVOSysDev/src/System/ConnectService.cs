@@ -6,7 +6,6 @@ using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using RENLAVO.SysDev.Presentation.Commands;
 
 namespace RENLAVO.SysDev.System
 {
@@ -81,6 +80,24 @@ namespace RENLAVO.SysDev.System
             No,
             Yes,
             Synchronizing
+        }
+
+        /// <summary>
+        /// Values of the connection status attribute (ConnexionStatus of the environment model).
+        /// </summary>
+        enum feedbackSWDynamicBrick
+        {
+            Deconnected,
+            Connected,
+            ConnectionLost
+        }
+
+        /// <summary>
+        /// The function (and service) id of the disconnection.
+        /// </summary>
+        static class DisconnectAction
+        {
+            public const string DISCONNECT_FCT_ID = "Disconnect";
         }
 
         /// <summary>

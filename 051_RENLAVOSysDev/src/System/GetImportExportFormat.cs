@@ -4,6 +4,7 @@ using System.Text;
 using System.Xml;
 using ArchitectureLayer.Architecture.Attributes;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
 using ArchitectureLayer.Services;
 using Tools.Xml;
 using RENLAVO.SysDev.Properties;
@@ -71,7 +72,7 @@ namespace RENLAVO.SysDev.System
 
                 if (success == false)
                 {
-                    systemDevice.functionManager.DisplayMessageDialogBox(new MsgConf(MsgIco.Information, MsgStyle.MsgBox, MsgBt.OkCancel, Resources.MESSAGE_IMPORT_ERROR_TITLE),
+                    systemDevice.functionManager.DisplayMessageDialogBox(new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.MESSAGE_IMPORT_ERROR_TITLE),
                         new List<string> { Resources.MESSAGE_IMPORT_ERROR });
                 }
             }

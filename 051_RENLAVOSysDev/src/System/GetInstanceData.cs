@@ -1,6 +1,7 @@
 using System;
 using ArchitectureLayer.Architecture.Attributes;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
 
 namespace RENLAVO.SysDev.System
 {

@@ -6,7 +6,6 @@ using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using System.IO;
 using System.Diagnostics;
-using HelpManager.Services;
 using ArchitectureLayer.Architecture.Attributes;
 
 namespace RENLAVO.SysDev.System

@@ -1,7 +1,7 @@
 using System;
-using ArchitectureLayer.Kernel.Services;
 using System.Threading;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
 using ArchitectureLayer.Services;
 using ArchitectureLayer.Architecture.Attributes;
 
@@ -49,7 +49,7 @@ namespace RENLAVO.SysDev.System
                 this.systemDevice.functionManager.ExecuteFunctionId("Connect", this, out res);
 
                 // Only a launched connect is waited for; any other result returns straight away.
-                if (res == ServiceResult.launched)
+                if (res == ServiceResult.Accepted)
                 {
                     this.connectFinishedEvent.WaitOne();
                 }
@@ -88,7 +88,7 @@ namespace RENLAVO.SysDev.System
                     this.systemDevice.functionManager.ExecuteFunctionId("Connect", this, out res);
                     // A connect that completes synchronously releases the waiting thread here;
                     // otherwise the later Connect callback does.
-                    if (res == ServiceResult.completed)
+                    if (res == ServiceResult.SUCCESS)
                     {
                         connectFinishedEvent.Set();
                     }

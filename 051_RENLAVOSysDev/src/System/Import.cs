@@ -81,7 +81,7 @@ namespace RENLAVO.SysDev.System
             if (result == null)
             {
                 systemDevice.functionManager.DisplayMessageDialogBox(
-                     new RENLAVO.FM.MsgConf(RENLAVO.FM.MsgIco.Error, RENLAVO.FM.MsgStyle.OkOnly, RENLAVO.FM.MsgBt.Ok,
+                     new RENLAVO.FM.MsgConf(RENLAVO.FM.MsgIco.Error, RENLAVO.FM.MsgStyle.Ok, RENLAVO.FM.MsgBt.Ok,
                      RENLAVO.SysDev.Properties.Resources.MESSAGE_IMPORT_ERROR_TITLE) ,
                      new List<string> { RENLAVO.SysDev.Properties.Resources.MESSAGE_IMPORT_ERROR }
                  );

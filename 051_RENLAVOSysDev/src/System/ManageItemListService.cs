@@ -5,6 +5,7 @@ using System.Text;
 using System.Xml;
 using ArchitectureLayer.Architecture.Attributes;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
 using ArchitectureLayer.Services;
 using Tools.Xml;
 namespace RENLAVO.SysDev.System

@@ -4,6 +4,7 @@ namespace RENLAVO.SysDev.System
     using global::System.Threading;
     using ArchitectureLayer.Services;
     using RENLAVO.SysDev.Architecture;
+    using RENLAVO.SysDev.Device;
 
     /// <summary>
     /// <para>Category:		Service</para>

@@ -3,6 +3,7 @@ namespace RENLAVO.SysDev.System
     using global::System.Diagnostics;
     using ArchitectureLayer.Architecture.Attributes;
     using RENLAVO.SysDev.Architecture;
+    using RENLAVO.SysDev.Device;
 
     /// <summary>
     /// OnlineCompare.

@@ -6,7 +6,6 @@ namespace RENLAVO.SysDev.System
     using ArchitectureLayer.Architecture;
     using ArchitectureLayer.Services;
     using CommonTools;
-    using CommonTools.GUI.ClosableFloatingTools.WarningWindow;
     using RENLAVO.SysDev.Architecture;
     using RENLAVO.SysDev.Device;
     using RENLAVO.SysDev.Properties;

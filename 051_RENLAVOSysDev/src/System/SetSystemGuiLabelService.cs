@@ -6,6 +6,7 @@ using System.Xml.Schema;
 using ArchitectureLayer.Architecture; 
 using ArchitectureLayer.Architecture.Attributes;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
 
 namespace RENLAVO.SysDev.System
 {
@@ -50,7 +51,7 @@ namespace RENLAVO.SysDev.System
             {
                 xmlDocument.Schemas.Add(null, this.systemDevice.Kernel.GetFullAbsoluteDataPath((IArchitectureElement)null, _SERVICE_SCHEMA_FILE));
 
-                xmlDocument.Validate(_OnSchemaValidationFailed);
+                xmlDocument.Validate(Utilities._OnSchemaValidationFailed);
             }
 
             XmlAttribute labelNode = xmlDocument.SelectSingleNode(_XpathLabelSelect) as XmlAttribute;

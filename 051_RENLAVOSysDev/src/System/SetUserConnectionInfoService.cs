@@ -1,5 +1,6 @@
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ArchitectureLayer.Architecture.Attributes;

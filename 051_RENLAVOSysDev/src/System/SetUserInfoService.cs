@@ -9,6 +9,7 @@ using ParametersManager.Architecture;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
 
 namespace RENLAVO.SysDev.System
 {
@@ -84,7 +85,7 @@ namespace RENLAVO.SysDev.System
             {
                 xmlDocument.Schemas.Add(null, kernel.GetFullAbsoluteDataPath((IArchitectureElement)null, _SERVICE_SCHEMA_FILE));
 
-                xmlDocument.Validate(_OnSchemaValidationFailed);
+                xmlDocument.Validate(Utilities._OnSchemaValidationFailed);
             }
 
             XmlAttribute projectName = xmlDocument.SelectSingleNode(_SetUserInfoArgsProjectNameAttribute) as XmlAttribute;

@@ -4,7 +4,6 @@ namespace RENLAVO.SysDev.System
     using global::System.IO;
     using ArchitectureLayer.Architecture.Attributes;
     using ArchitectureLayer.Services;
-    using CommonTools.GUI.ClosableFloatingTools.WarningWindow;
     using RENLAVO.SysDev.Architecture;
     using RENLAVO.SysDev.Properties;
 

@@ -88,7 +88,7 @@ namespace RENLAVO.SysDev.System
             {
                 if (!upoadedSuccess)
                 {
-                    this.systemDevice.functionManager.DisplayMessageDialogBox(new MsgConf(MsgIco.Error, MsgStyle.Modal, MsgBt.Ok, Resources.MESSAGE_IDENTIFICATION_TITLE),
+                    this.systemDevice.functionManager.DisplayMessageDialogBox(new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Resources.MESSAGE_IDENTIFICATION_TITLE),
                                                                        new global::System.Collections.Generic.List<string> { Resources.MESSAGE_IDENTIFICATION_ERROR });
 
                     return new object[]{false};
@@ -143,7 +143,7 @@ namespace RENLAVO.SysDev.System
             object[] defaultResult;
             if (this.systemDevice.SubDevices.Count == 0)
             {
-                this.systemDevice.functionManager.DisplayMessageDialogBox(new MsgConf(MsgIco.Error, MsgStyle.Modal, MsgBt.Ok, Resources.MESSAGE_IDENTIFICATION_TITLE),
+                this.systemDevice.functionManager.DisplayMessageDialogBox(new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Resources.MESSAGE_IDENTIFICATION_TITLE),
                                                                            new global::System.Collections.Generic.List<string> { Resources.MESSAGE_TOPOLOGY_IS_NOT_CONSTISTENT });
 
                 defaultResult = new object[] { false };

@@ -5,6 +5,7 @@ using System.Xml;
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 

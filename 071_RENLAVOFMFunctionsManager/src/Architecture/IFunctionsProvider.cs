@@ -39,5 +39,10 @@ namespace RENLAVO.FM.Architecture
 		object[] DisplayComplexDialogBox(string panelId, params object[] userData);
 		object[] DisplayComplexDialogBoxNoBorder(string panelId, params object[] userData);
 		object[] DisplayFileDialogBox(FileDialogSettings fileDialogSettings);
+
+		// The host's functions list, function start and function service id, as XML (see FunctionsManager).
+		string GetFunctionsList(string operationPhase);
+		string RequestFunctionExecution(int functionDtmId, string operationPhase);
+		string GetFunctionService(int functionDtmId);
 	}
 }

@@ -1,6 +1,6 @@
 namespace RENLAVO.SysDev.Scope.Device
 {
-    using System.Diagnostics;
+    using global::System.Diagnostics;
     using ArchitectureLayer.Architecture.Attributes;
     using ArchitectureLayer.Services;
     using RENLAVO.SysDev.Architecture;

@@ -203,7 +203,7 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
             // Debug.Fail only asserts in builds where DEBUG is defined. In release builds the
             // failure is reported through the return value alone.
             if (!ret)
-                System.Diagnostics.Debug.Fail("ScopeTriggerAttributes: Scope Interface incorrect");
+                global::System.Diagnostics.Debug.Fail("ScopeTriggerAttributes: Scope Interface incorrect");
             return ret;
         }
     }

@@ -10,6 +10,18 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
     /// </summary>
     public class ScopeAcquisitionAttributes : ScopeAttributes
     {
+        /// <summary>
+        /// The scope states, in the order of the scope state attributes' enum.
+        /// </summary>
+        public enum ScopeStateValues
+        {
+            NONE,
+            STOPPED,
+            WAITING,
+            TRIGGERING,
+            READY
+        }
+
         public BooleanAttribute RunAttr { get { return runAttr; } }
         public DoubleAttribute RemainingRecordingTimeAttr { get { return remainingRecordingTimeAttr; } }
         public DoubleAttribute StartRecordingTimeAttr { get { return startRecordingTimeAttr; } }
@@ -95,7 +107,7 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
             // Without DEBUG defined, the assert is not raised and a false return is the only
             // signal.
             if (!ret)
-                System.Diagnostics.Debug.Fail("ScopeAcquisitionAttributes: Scope Interface incorrect");
+                global::System.Diagnostics.Debug.Fail("ScopeAcquisitionAttributes: Scope Interface incorrect");
             return ret;
         }
     }

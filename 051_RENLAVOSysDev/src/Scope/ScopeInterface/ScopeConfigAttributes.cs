@@ -1,6 +1,6 @@
 namespace RENLAVO.SysDev.Scope.ScopeInterface
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using ParametersManager.Architecture;
     using ParametersManager.Valorizations.Attributes;
 

@@ -43,7 +43,7 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
                 }
             }
             if (!ret)
-                System.Diagnostics.Debug.Fail("ScopeConfigTopAttributes: Scope Interface incorrect");
+                global::System.Diagnostics.Debug.Fail("ScopeConfigTopAttributes: Scope Interface incorrect");
             return ret;
         }
     }

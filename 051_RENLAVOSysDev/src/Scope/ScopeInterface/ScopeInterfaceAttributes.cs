@@ -1,7 +1,5 @@
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Architecture;
-using ParametersManager.Valorizations.Domains;
-using ParametersManager.Valorizations.Values;
 using ParametersManager.Valorizations.Configurations;
 using System.Diagnostics;
 

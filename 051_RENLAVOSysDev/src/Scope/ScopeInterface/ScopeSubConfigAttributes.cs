@@ -107,7 +107,7 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
                 }
             }
             if (!ret)
-                System.Diagnostics.Debug.Fail("ScopeSubConfigAttributes: Scope Interface incorrect");
+                global::System.Diagnostics.Debug.Fail("ScopeSubConfigAttributes: Scope Interface incorrect");
             return ret;
         }
     }

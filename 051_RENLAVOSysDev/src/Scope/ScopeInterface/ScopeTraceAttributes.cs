@@ -1,4 +1,4 @@
-using ParametersManager.Valorizations.Attributes;using ParametersManager.Valorizations.Attributes.Enum;using ParametersManager.Architecture;using ParametersManager.Valorizations.Domains;using ParametersManager.Valorizations.Values;using ParametersManager.Valorizations.Configurations;using ParametersManager.Valorizations.Parameters;using System.Diagnostics;
+using ParametersManager.Valorizations.Attributes;using ParametersManager.Valorizations.Attributes.Enum;using ParametersManager.Architecture;using ParametersManager.Valorizations.Configurations;using ParametersManager.Valorizations.Parameters;using global::System.Diagnostics;
 
 namespace RENLAVO.SysDev.Scope.ScopeInterface
 {

@@ -1,7 +1,7 @@
 namespace RENLAVO.SysDev.Scope.ScopeInterface
 {
-    using System.Collections.Generic;
-    using System.Diagnostics;
+    using global::System.Collections.Generic;
+    using global::System.Diagnostics;
     using ParametersManager.Architecture;
     using ParametersManager.Valorizations.Attributes;
 

@@ -1,6 +1,6 @@
 namespace RENLAVO.SysDev.Scope.ScopeInterface
 {
-    using System.Diagnostics;
+    using global::System.Diagnostics;
     using ParametersManager.Architecture;
     using ParametersManager.Valorizations.Attributes;
 

@@ -8,7 +8,6 @@ using float_t = System.Double;
 
 using RENLAVO.SysDev.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
-using ArchitectureLayer.Interfaces;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Scope.ScopeInterface;
 

@@ -6,11 +6,8 @@ using ArchitectureLayer.Architecture.Attributes;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Scope.ScopeInterface;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Data;
 using System.Xml.Serialization;
-using FilesManager;
 using RENLAVO.SysDev.Properties;
-using RENLAVO.SysDev.ClockChain;
 
 namespace RENLAVO.SysDev.Scope.System
 {

@@ -5,7 +5,6 @@ using any = System.Object;
 
 using RENLAVO.SysDev.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
-using ArchitectureLayer.Interfaces;
 using ArchitectureLayer.Services;
 using ParametersManager.Architecture;
 

@@ -1,0 +1,12 @@
+namespace RENLAVO.SysDev.Architecture
+{
+    /// <summary>
+    /// The phase a device's "GetFunctionsIdToHideOrShow" service is asked about.
+    /// </summary>
+    public enum FdtDtmContextPhase
+    {
+        TopologyCreated,
+        SwitchToConnectedMode,
+        SwitchToDisconnectedMode
+    }
+}

@@ -1,0 +1,56 @@
+using System.Globalization;
+using System.Xml;
+using ArchitectureLayer.Architecture.Attributes;
+using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.Device;
+
+namespace RENLAVO.SysDev.System
+{
+    /// <summary>
+    /// "GetSupporteddevices": the devices of the topology that the protocol reaches: each device answers its own "GetSupportedDevices" service when it has one.
+    /// </summary>
+    [DefaultService(true)]
+    class GetSupportedDevicesService : InputService
+    {
+        private readonly SystemDeviceBrick systemDevice;
+
+        public GetSupportedDevicesService(DeviceBrick serviceOwner) : base("GetSupporteddevices", serviceOwner)
+        {
+            systemDevice = (SystemDeviceBrick)serviceOwner;
+        }
+
+        /// <summary>
+        /// The one argument is the XML of the caller's arguments; its root element is handed on.
+        /// </summary>
+        protected override object[] DecodeParameters(object[] parameters)
+        {
+            XmlDocument arguments = new XmlDocument();
+            if (parameters != null && parameters.Length > 0 && !string.IsNullOrEmpty(parameters[0] as string))
+            {
+                arguments.LoadXml((string)parameters[0]);
+            }
+            return new object[] { arguments.DocumentElement };
+        }
+
+        protected override object[] ExecuteService(object[] parameters)
+        {
+            XmlElement arguments = (XmlElement)parameters[0];
+            global::System.Text.StringBuilder result = new global::System.Text.StringBuilder("<GetSupportedDevicesRet>");
+            string protocolId = arguments == null ? null : arguments.GetAttribute("protocolId");
+            foreach (IDeviceBrick device in systemDevice.SubDevices.Values)
+            {
+                if (device.SynchronousServiceExists("GetSupportedDevices"))
+                {
+                    object[] answer = device.ExecuteSynchronousDeviceService("GetSupportedDevices", new object[] { protocolId });
+                    if (answer != null && answer.Length > 0) result.Append(answer[0]);
+                }
+            }
+            return new object[] { result.Append("</GetSupportedDevicesRet>").ToString() };
+        }
+
+        protected override object[] EncodeResult(object[] parameters)
+        {
+            return parameters;
+        }
+    }
+}
