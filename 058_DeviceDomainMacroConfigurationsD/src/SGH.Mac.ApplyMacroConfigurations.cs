@@ -3,23 +3,17 @@ using System.Diagnostics;
 using System.Globalization;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
-using ArchitectureLayer.ExpressionEvaluation;
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Values;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Errors;
-using ParametersManager.Valorizations.Factories;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
-using ParametersManager.Valorizations.States;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Configurations;
 using Tools.Xml;
 using ParametersManager.Tools;
-using ArchitectureLayer.Resources;
 
 namespace DeviceDomain.MacroConfigurationsDefaultServices.Services
 {

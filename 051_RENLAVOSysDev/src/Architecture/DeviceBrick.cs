@@ -1327,6 +1327,11 @@ namespace RENLAVO.SysDev.Architecture
         /// </summary>
         private const string _ApplyMacroConfigurationsServiceId = "ApplyMacroConfigurationsService";
 
+        /// <summary>
+        /// Event told to the host when a device parameter changes.
+        /// </summary>
+        public const string PARAMETER_CHANGE_EVENT_NAME = "OnParameterChanged";
+
         #endregion
 
         #region scope management

@@ -1,7 +1,5 @@
 using ArchitectureLayer.Services;
-using ProtocolsManager;
 using RENLAVO.SysDev.Architecture;
-using Tools.Protocols;
 
 namespace DefaultServicesModbus.Common
 {

@@ -2,7 +2,6 @@ using ArchitectureLayer.Architecture.Attributes;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.DefaultAttributes;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
 

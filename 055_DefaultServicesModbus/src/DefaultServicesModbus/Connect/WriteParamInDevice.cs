@@ -6,11 +6,9 @@ using RENLAVO.SysDev.Architecture;
 using RENLAVO.DefaultServicesModbus.Common;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.DefaultAttributes;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
-using ParametersMgrContext.Datas.Structures;
 using System.Collections.Generic;
 using ParametersManager.Descriptors.DataTypes;
 

@@ -1,15 +1,12 @@
 using ArchitectureLayer.Services;
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.SysDev.Architecture;
-using RENLAVO.SysDev.Services;
 using RENLAVO.DefaultServicesModbus.Common;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.DefaultAttributes;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
-using ParametersMgrContext.Datas.Structures;
 using System.Collections.Generic;
 using Tools.Xml;
 using ArchitectureLayer.Architecture;

@@ -1,11 +1,8 @@
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
-using RENLAVO.SysDev.Services;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.DefaultAttributes;
 using ParametersManager.Valorizations.Groups;
-using ParametersMgrContext.Datas.Structures;
 using ArchitectureLayer.Architecture.Attributes;
 
 namespace RENLAVO.DefaultServicesModbus
