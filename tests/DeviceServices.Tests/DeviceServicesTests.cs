@@ -86,6 +86,19 @@ namespace DeviceServices.Tests
         }
 
         [Fact]
+        public void DownloadDeviceWritesTheParametersIntoTheDeviceRegisters()
+        {
+            device.UpdateDeviceServices(port.GetWorkingPhysicalProtocol());
+            IParametersManagerPort pm = device.ParametersManager;
+            pm.GetAttribute(SPEED).ChangeFromString(this, "300");
+            pm.GetAttribute(ENERGY).ChangeFromString(this, "100000");
+
+            Assert.Equal(new object[] { true }, device.ExecuteSynchronousDeviceService("DownloadDevice"));
+
+            Assert.Equal(new ushort[] { 0x012C, 0x0001, 0x86A0 }, new ushort[] { fake.Registers[3], fake.Registers[4], fake.Registers[5] });
+        }
+
+        [Fact]
         public void UploadFromASilentDeviceReadsNothingAndARefusedReadFailsTheUpload()
         {
             fake.Registers[3] = 7;

@@ -7,7 +7,7 @@ namespace ProtocolsManager.Tests
 {
     /// <summary>
     /// The host's communication channel and, behind it, one Modbus slave at address 5 with 16
-    /// holding registers, reached over Modbus SL or CANopen (tunnelled through SDO 0x5FFD). It
+    /// holding registers (read and written), reached over Modbus SL or CANopen (tunnelled through SDO 0x5FFD). It
     /// answers the "ComRequest" service the way the host does: a response
     /// element, an MBErrorResponse for a Modbus exception, or a ComError when the slave is silent.
     /// </summary>
@@ -45,6 +45,9 @@ namespace ProtocolsManager.Tests
                     string value = "";
                     for (int i = start; i < start + quantity; i++) value += Registers[i].ToString("X4");
                     return "<MBReadHoldingRegistersResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" value=\"" + value + "\" />";
+                case "MBWriteSingleRegisterRequest":
+                    Registers[int.Parse(root.GetAttribute("address"))] = System.Convert.ToUInt16(root.GetAttribute("value"), 16);
+                    return "<MBWriteSingleRegisterResponse communicationId=\"" + root.GetAttribute("communicationId") + "\" />";
                 case "CANConnectRequest":
                 case "CANDisconnectRequest":
                     string reference = root.Name == "CANConnectRequest" ? "r" + root.GetAttribute("nodeID") : root.GetAttribute("communicationReference");
