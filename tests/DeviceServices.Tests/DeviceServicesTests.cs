@@ -1,11 +1,14 @@
 using System.IO;
+using System.Threading;
 using System.Xml;
 using ArchitectureLayer;
+using ArchitectureLayer.Services;
 using CommonTools.IO;
 using ParametersManager.Architecture;
 using ProtocolsManager.Tests;
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.SysDev.Architecture;
+using RENLAVO.SysDev.DeviceServices;
 using Xunit;
 
 namespace DeviceServices.Tests
@@ -66,6 +69,41 @@ namespace DeviceServices.Tests
             Assert.False(device.UpdateDeviceServices("unknown protocol"));
             Assert.False(device.SynchronousServiceExists("UploadDevice"));
             Assert.True(device.SynchronousServiceExists("ApplyFactorySettingsService"));
+        }
+
+        [Fact]
+        public void TheSystemDeviceUploadsEveryDeviceWithTheServicesOfItsServicesFile()
+        {
+            fake.Registers[3] = 0x012C;
+            device.UpdateDeviceServices(port.GetWorkingPhysicalProtocol());
+            XmlDocument services = new XmlDocument();
+            services.Load(Path.Combine(new FilesManager("DeviceServices.Tests").BinFolderAbsolutePath, "data\\DefaultServices\\SystemDevice.DeviceServices.xml"));
+            DeviceServicesManager systemServices = new DeviceServicesManager(kernel, device);
+            systemServices.LoadDeviceServicesDefinition(services.DocumentElement, "System");
+
+            Assert.True(systemServices.UpdateDeviceServices(port.GetWorkingPhysicalProtocol()));
+            foreach (XmlElement service in services.DocumentElement.FirstChild.ChildNodes)
+            {
+                string id = service.GetAttribute("serviceId");
+                Assert.True(device.SynchronousServiceExists(id) || device.AsynchronousServiceExists(id), id);
+            }
+            Launcher launcher = new Launcher();
+            Assert.True(device.ExecuteAsynchronousDeviceService("UploadSystem", launcher));
+            Assert.True(launcher.Finished.WaitOne(30000));
+            Assert.Equal(new object[] { true }, launcher.Result);
+            Assert.Equal("300", device.ParametersManager.GetAttribute(SPEED).AsString());
+        }
+
+        private class Launcher : IAsynchronousServiceLauncher
+        {
+            public readonly ManualResetEvent Finished = new ManualResetEvent(false);
+            public object[] Result;
+
+            public void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
+            {
+                Result = result;
+                Finished.Set();
+            }
         }
 
         [Fact]
