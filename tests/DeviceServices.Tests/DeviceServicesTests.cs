@@ -4,11 +4,13 @@ using System.Xml;
 using ArchitectureLayer;
 using ArchitectureLayer.Services;
 using CommonTools.IO;
+using DefaultServiceCANopen;
 using ParametersManager.Architecture;
 using ProtocolsManager.Tests;
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.DeviceServices;
+using Tools.Collection;
 using Xunit;
 
 namespace DeviceServices.Tests
@@ -134,6 +136,24 @@ namespace DeviceServices.Tests
             Assert.Equal(new object[] { true }, device.ExecuteSynchronousDeviceService("DownloadDevice"));
 
             Assert.Equal(new ushort[] { 0x012C, 0x0001, 0x86A0 }, new ushort[] { fake.Registers[3], fake.Registers[4], fake.Registers[5] });
+        }
+
+        [Fact]
+        public void OverCANopenTheParametersAreSetAndGotByIndexAndSubIndex()
+        {
+            device.UpdateDeviceServices(CANOPEN);
+            DoubleDictionnary<uint, uint, CANopenParameter> parameters = new DoubleDictionnary<uint, uint, CANopenParameter>();
+            parameters.Add(0x2000, 1, new CANopenParameter(0x2000, 1, "250"));
+            parameters.Add(0x2000, 2, new CANopenParameter(0x2000, 2, "9"));
+
+            device.ExecuteSynchronousDeviceService("SetParameters", parameters);
+            Assert.Equal("250", device.ParametersManager.GetAttribute(SPEED).AsString());
+            Assert.Contains("OnParameterChanged ", fake.Events);
+
+            parameters[0x2000, 1].value = null;
+            device.ExecuteSynchronousDeviceService("GetParameters", parameters);
+            Assert.Equal("250", parameters[0x2000, 1].value);
+            Assert.Equal("9", parameters[0x2000, 2].value);
         }
 
         [Fact]
