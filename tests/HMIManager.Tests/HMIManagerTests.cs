@@ -18,7 +18,7 @@ namespace HMIManager.Tests
     /// <summary>
     /// Starts the architecture of data\HMITest: the GUI manager and the shipped function module.
     /// The test stands for the owner of the views (a device brick): it loads them and gives the
-    /// function of the functions file its panel. The screens come from the HMIManager over the
+    /// function of the functions file its panel; and for the system device's "GetServiceId". The screens come from the HMIManager over the
     /// GUI manager's UI messaging, as the frame's "Launch HMI" gets them.
     /// </summary>
     public class HMIManagerTests
@@ -41,6 +41,7 @@ namespace HMIManager.Tests
                 + "<Panel id=\"BoundPanel\" assembly=\"" + Path.DirectorySeparatorChar + "HMIManager.Tests.dll\" className=\"HMIManager.Tests.BoundPanel\" isDialogBox=\"false\" />"
                 + "</Panels><Views><View id=\"MainSettings\" panelId=\"MainSettingsPanel\" /></Views></GUIModule>");
             kernel.ElementsProvider.GetElements<FunctionsManagerBrick>()[0].functionsProvider.RegisterFunctionService("SystemFunctions", "MainSettings", "MainSettingsPanel");
+            kernel.ServicesManager.RegisterSynchronousService(new GetServiceIdService(kernel.ElementsProvider.GetElements<FunctionsManagerBrick>()[0]));
 
             hmiManager = new Manager.HMIManager(guiManager.guiManagerPort.GetBusinessUiMessaging());
         }
@@ -99,6 +100,23 @@ namespace HMIManager.Tests
         public BoundPanel()
         {
             PSBackColor.AttributeName = "#MainModule#PM|MDL#Example|CFG#Main|ATB#Name";
+        }
+    }
+
+    /// <summary>
+    /// Stands for the system device's "GetServiceId" (051): the functions manager's service id of a function id.
+    /// </summary>
+    internal class GetServiceIdService : ArchitectureLayer.Services.SynchronousService
+    {
+        private readonly FunctionsManagerBrick functions;
+
+        public GetServiceIdService(FunctionsManagerBrick owner) : base("GetServiceId", owner) { functions = owner; }
+
+        protected override object[] DoExecute(params object[] arguments)
+        {
+            System.Xml.XmlDocument args = new System.Xml.XmlDocument();
+            args.LoadXml((string)arguments[0]);
+            return new object[] { functions.functionsProvider.GetFunctionService(int.Parse(args.DocumentElement.GetAttribute("functionId"))) };
         }
     }
 }

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 using ArchitectureLayer;
 using CommonTools.IO;
-using KernelInterfaces.Architecture;
 using KernelInterfaces.Techno;
+using RENLAVO.FM.Architecture;
 using CommonDomain.Tests;
 using Xunit;
 
@@ -24,24 +24,23 @@ namespace RENLAVOFM.Tests
             Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", kernelConfigPath), string.Join("\n", technoLayer.Events));
         }
 
-        private string GetServiceId(string functionId)
+        private IFunctionsProvider Port
         {
-            IInternalServicesProvider services = kernel.GetServiceProvider();
-            return services.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + functionId + "\"/>");
+            get { return kernel.ElementsProvider.GetElements<FunctionsManagerBrick>()[0].functionsProvider; }
         }
 
         [Fact]
         public void FunctionIdOfTheShippedFunctionsFileAnswersItsServiceId()
         {
-            Assert.Equal("<GetServiceIdRet serviceId=\"SafetyPopup.GenericSafetyDialogBox\"/>", GetServiceId("0"));
+            Assert.Equal("<GetServiceIdRet serviceId=\"SafetyPopup.GenericSafetyDialogBox\"/>", Port.GetFunctionService(0));
             kernel.PrepareToRelease();
         }
 
         [Fact]
-        public void UnknownFunctionIdAnswersEmptyAndReportsTheError()
+        public void UnknownFunctionIdIsRefused()
         {
-            Assert.Equal("", GetServiceId("7"));
-            Assert.Contains(technoLayer.Events, e => e.StartsWith("KI_ErrorOccured") && e.Contains("ExecuteInternalService failed"));
+            Assert.Throws<KeyNotFoundException>(() => Port.GetFunctionService(7));
+            Assert.Equal("<InvokeFunctionRequestRet started=\"false\"/>", Port.RequestFunctionExecution(7, "online"));
             kernel.PrepareToRelease();
         }
     }

@@ -50,7 +50,7 @@ namespace Simulator.Tests
 
         private IParametersManagerPort FunctionsPM()
         {
-            return kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#FunctionModule#FunctionModule.DD.FunctionsPM").parameterManagerPort;
+            return kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#FunctionModule#FunctionModule.CD.ParameterModel").parameterManagerPort;
         }
 
         /// <summary>

@@ -1418,9 +1418,13 @@ namespace RENLAVO.SysDev.Architecture
         {
             base.ReleaseDeviceView();
 
-            Kernel.ServicesManager.ExecuteInternalService("DeviceView.TabsPanel.RemoveAttributeProvider", new object[] { parametersManager });
-            guiManager.SetFunctionalProperty("UNREGISTER_CLIENT#" + deviceId, (object)new object[] { ownerUI.UIOwnerId });
-            guiManager.SetFunctionalProperty(OwnerUI, TOOLBAR_PANEL_ID, "REMOVE_TOOLBAR", deviceId + "Functions");
+            // As in the base: the device view is gone with the GUI manager, when that is released first.
+            if (this.guiManager != null)
+            {
+                Kernel.ServicesManager.ExecuteInternalService("DeviceView.TabsPanel.RemoveAttributeProvider", new object[] { parametersManager });
+                guiManager.SetFunctionalProperty("UNREGISTER_CLIENT#" + deviceId, (object)new object[] { ownerUI.UIOwnerId });
+                guiManager.SetFunctionalProperty(OwnerUI, TOOLBAR_PANEL_ID, "REMOVE_TOOLBAR", deviceId + "Functions");
+            }
         }
 
         protected virtual void ReleaseIdentificationPanel()

@@ -55,7 +55,7 @@ namespace RENLAVO.SysDev.System
     /// <summary>
     /// Connexion status path
     /// </summary>
-    protected const string CONNEXION_STATUS_PATH = "MDL#Environment|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
+    protected const string CONNEXION_STATUS_PATH = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
 
     /// <summary>
     /// drive states path

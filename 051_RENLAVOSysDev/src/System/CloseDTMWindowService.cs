@@ -28,7 +28,7 @@ namespace RENLAVO.SysDev.System
     /// This path has no "CFG#States" level, unlike the MotorRunning path used in
     /// CheckIsServiceAuthorized. If it resolves to nothing, motor running reads as false.
     /// </summary>
-    protected const string motorRunningAttPath = "MDL#Environment|CFG#DeviceStates|PRM#MotorRunning|ATB#value";
+    protected const string motorRunningAttPath = "MDL#Environment|CFG#States|CFG#DeviceStates|PRM#MotorRunning|ATB#value";
     private const string STATE_RUNNING = "MDL#Environment|CFG#ATVCommandState|PRM#State_Running|ATB#command.state";
     private SystemDeviceBrick systemDevice;
     // DTM mode

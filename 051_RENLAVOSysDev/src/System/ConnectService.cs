@@ -116,7 +116,7 @@ namespace RENLAVO.SysDev.System
             if (connectedAtt == null)
             {
 
-                connectedAtt = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+                connectedAtt = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
 
             }
 

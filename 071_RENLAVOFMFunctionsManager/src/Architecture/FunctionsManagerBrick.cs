@@ -1,10 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Xml;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
-using ArchitectureLayer.Services;
 using DependenciesEngine;
 using GUIManager.Architecture;
 using GUIManager.Informations;
@@ -13,9 +10,9 @@ using ParametersManager.Architecture;
 namespace RENLAVO.FM.Architecture
 {
 	/// <summary>
-	/// Brick of the functions manager: provides the port "FunctionsManager", initialises it with
-	/// the parameters manager that holds the functions models, and answers the host's
-	/// "GetFunctions", "InvokeFunctionRequest" and "GetServiceId" services.
+	/// Brick of the functions manager: provides the port "FunctionsManager" and initialises it with
+	/// the parameters manager that holds the functions models. The host's "GetFunctions",
+	/// "InvokeFunctionRequest" and "GetServiceId" services are the system device's (051), over this port.
 	/// </summary>
 	public class FunctionsManagerBrick : Brick
 	{
@@ -46,15 +43,6 @@ namespace RENLAVO.FM.Architecture
 		[ProvidedInformation]
 		private PrivateDialogBorderStyleInfo privateDialogBorderStyleInfo;
 
-		[ProvidedService]
-		private FunctionsService getFunctionsService;
-
-		[ProvidedService]
-		private FunctionsService invokeFunctionRequestService;
-
-		[ProvidedService]
-		private FunctionsService getServiceIdService;
-
 		private FunctionsManager.FunctionsManager functionsManager;
 
 		public MsgBt DisplayMessageDialogBox(MsgConf settings, List<string> textLinesList)
@@ -78,13 +66,6 @@ namespace RENLAVO.FM.Architecture
 			functionsProvider = functionsManager;
 			privateDialogBorderStyleInfo = new PrivateDialogBorderStyleInfo(this);
 			functionsManager.DialogBorderStyleInfo = privateDialogBorderStyleInfo;
-
-			getFunctionsService = new FunctionsService("GetFunctions", this, delegate(XmlElement args)
-				{ return functionsManager.GetFunctionsList(args.GetAttribute("operationPhase")); });
-			invokeFunctionRequestService = new FunctionsService("InvokeFunctionRequest", this, delegate(XmlElement args)
-				{ return functionsManager.RequestFunctionExecution(int.Parse(args.GetAttribute("functionId"), CultureInfo.InvariantCulture), args.GetAttribute("operationPhase")); });
-			getServiceIdService = new FunctionsService("GetServiceId", this, delegate(XmlElement args)
-				{ return functionsManager.GetFunctionService(int.Parse(args.GetAttribute("functionId"), CultureInfo.InvariantCulture)); });
 		}
 
 		/// <summary>
@@ -118,27 +99,5 @@ namespace RENLAVO.FM.Architecture
 		public override void BeforeRelease() { }
 		public override void Start() { }
 		public override void Stop() { }
-
-		/// <summary>
-		/// A service whose single argument is an XML document; its root element is handed to the
-		/// port call, whose XML answer is returned.
-		/// </summary>
-		private class FunctionsService : SynchronousService
-		{
-			private readonly Converter<XmlElement, string> execute;
-
-			public FunctionsService(string serviceId, IServiceOwner owner, Converter<XmlElement, string> myExecute)
-				: base(serviceId, owner)
-			{
-				execute = myExecute;
-			}
-
-			protected override object[] DoExecute(params object[] arguments)
-			{
-				XmlDocument argumentsDocument = new XmlDocument();
-				argumentsDocument.LoadXml((string)arguments[0]);
-				return new object[] { execute(argumentsDocument.DocumentElement) };
-			}
-		}
 	}
 }

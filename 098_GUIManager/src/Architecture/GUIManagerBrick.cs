@@ -804,7 +804,9 @@ namespace GUIManager.Architecture
         {
             List<string> dialogList = new List<string>();
 
-            if (panelsCollection.ContainsKey(uiOwner.UIOwnerId))
+            // Once the brick is released it has no panels: a device released after it (the system
+            // device's functions) finds no dialog box.
+            if (panelsCollection != null && panelsCollection.ContainsKey(uiOwner.UIOwnerId))
             {
                 foreach (KeyValuePair<string, GUIManager.Common.PanelData> panelValue in panelsCollection.GetPanelsByUIOwner(uiOwner.UIOwnerId))
                 {

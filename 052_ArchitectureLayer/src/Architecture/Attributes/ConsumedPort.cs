@@ -30,8 +30,9 @@ namespace ArchitectureLayer.Architecture.Attributes
             initializationRequired = initializationIsRequired.Equals(InitializationRequired.YES);
         }
 
+        // The device bricks name their ports alone and use them all while they initialize.
         public ConsumedPort(string publishedPortId)
-            : this(publishedPortId, InitializationRequired.NO)
+            : this(publishedPortId, InitializationRequired.YES)
         {
         }
 
