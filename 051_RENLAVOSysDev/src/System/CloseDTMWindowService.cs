@@ -8,14 +8,10 @@ using ArchitectureLayer.Architecture.Attributes;
 
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Model;
-using ParametersManager.Valorizations.Lists;
-using ParametersManager.Valorizations.Lists.Int32;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
 
 using RENLAVO.FM;
-using DD.MM;
-using DD.MM.Attributes;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Properties;
 
@@ -32,7 +28,7 @@ namespace RENLAVO.SysDev.System
     /// This path has no "CFG#States" level, unlike the MotorRunning path used in
     /// CheckIsServiceAuthorized. If it resolves to nothing, motor running reads as false.
     /// </summary>
-    protected const string motorRunningAttPath = "MDL#Environment|CFG#DeviceStates|PRM#MotorRunning|ATB#value";
+    protected const string motorRunningAttPath = "MDL#Environment|CFG#States|CFG#DeviceStates|PRM#MotorRunning|ATB#value";
     private const string STATE_RUNNING = "MDL#Environment|CFG#ATVCommandState|PRM#State_Running|ATB#command.state";
     private SystemDeviceBrick systemDevice;
     // DTM mode
@@ -111,8 +107,8 @@ namespace RENLAVO.SysDev.System
       {
         MsgConf msgConf = new MsgConf()
         {
-          buttonsList = MsgStyle.MsgSolid,
-          iconType = MsgIco.MsgIcoInfo,
+          buttonsList = MsgStyle.Ok,
+          iconType = MsgIco.Information,
           title = Resources.Close_Window_Title
         };
         if (isMotorRunning)

@@ -6,7 +6,6 @@ using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using RENLAVO.SysDev.Presentation.Commands;
 
 namespace RENLAVO.SysDev.System
 {
@@ -84,6 +83,24 @@ namespace RENLAVO.SysDev.System
         }
 
         /// <summary>
+        /// Values of the connection status attribute (ConnexionStatus of the environment model).
+        /// </summary>
+        enum feedbackSWDynamicBrick
+        {
+            Deconnected,
+            Connected,
+            ConnectionLost
+        }
+
+        /// <summary>
+        /// The function (and service) id of the disconnection.
+        /// </summary>
+        static class DisconnectAction
+        {
+            public const string DISCONNECT_FCT_ID = "Disconnect";
+        }
+
+        /// <summary>
         /// Only prepares flags and caches the connection status attribute; it always allows the
         /// run.
         /// </summary>
@@ -99,7 +116,7 @@ namespace RENLAVO.SysDev.System
             if (connectedAtt == null)
             {
 
-                connectedAtt = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+                connectedAtt = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
 
             }
 
