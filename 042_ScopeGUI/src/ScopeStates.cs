@@ -33,17 +33,7 @@ namespace ScopeGUI
         /// </summary>
         READY,
 
-        Stopped = STOPPED,
-
-        // The scope panel's names of the same states: idle, result shown, waiting for the trigger, acquiring.
-        Default = STOPPED,
-        Closed = STOPPED,
-        Active = STOPPED,
-        CurrentScopeSelected = STOPPED,
-        Pause = READY,
-        TriggerWaiting = WAITING,
-        TriggerArrived = TRIGGERING,
-        Measurement = TRIGGERING
+        Stopped = STOPPED
     }
 
     #endregion

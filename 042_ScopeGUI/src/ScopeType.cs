@@ -22,12 +22,6 @@ namespace ScopeGUI
         /// <summary>
         /// Scope Fast
         /// </summary>
-        FastScope,
-
-        // The scope panel's names: the slow scope's rolling trace, the fast scope's captured block.
-        SLOW = SlowScope,
-        FAST = FastScope,
-        SpectrumView = SlowScope,
-        ConceptualDataView = FastScope
+        FastScope
     }
 }

@@ -27,10 +27,6 @@ namespace ScopeGUI
 
         FrequencyAxisTime = FFT,
 
-        TDT_Frequency = FFT,
-
-        RectangularTrace = Time,
-
-        Fast_Fourier_Trace = FFT
+        TDT_Frequency = FFT
     }
 }

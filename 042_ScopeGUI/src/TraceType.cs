@@ -22,10 +22,6 @@ namespace ScopeGUI
 
         None,
 
-        Measured,
-
-        // The scope panel's names: a trace the user made free of its channel, a trace received from the device.
-        DERIVED = Free,
-        RECEIVED = Acquired
+        Measured
     }
 }

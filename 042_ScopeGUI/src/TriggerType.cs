@@ -13,10 +13,6 @@ namespace ScopeGUI
         /// <summary>
         /// Expert : affiche pour les déclenchements le temps en entier (surtout pour les analyses du temps reel)
         /// </summary>
-        Expert,
-
-        // The scope panel's trigger controls: a single trigger, or the start and stop triggers of the expert view.
-        Single = Standard,
-        Appalistic = Expert
+        Expert
     }
 }

@@ -445,12 +445,12 @@ namespace ScopePanel
             }
             else
             {
-                if(scopeType == ScopeType.SLOW)
+                if(scopeType == ScopeType.SlowScope)
                 {
                     toolBar.SlowScopeChecked = true;
                     toolBar.FastScopeChecked = false;
                 }
-                else if(scopeType == ScopeType.FAST)
+                else if(scopeType == ScopeType.FastScope)
                 {
                     toolBar.SlowScopeChecked = false;
                     toolBar.FastScopeChecked = true;
@@ -477,12 +477,12 @@ namespace ScopePanel
         {
             // The toolbar check state is updated first so the reloaded widgets and the toolbar
             // agree on the active scope type.
-            if (scopeController.SelectedScopeType == ScopeType.SLOW)
+            if (scopeController.SelectedScopeType == ScopeType.SlowScope)
             {
                 toolBar.SlowScopeChecked = true;
                 toolBar.FastScopeChecked = false;
             }
-            else if (scopeController.SelectedScopeType == ScopeType.FAST)
+            else if (scopeController.SelectedScopeType == ScopeType.FastScope)
             {
                 toolBar.SlowScopeChecked = false;
                 toolBar.FastScopeChecked = true;
@@ -547,9 +547,9 @@ namespace ScopePanel
                             {
                                 if (scopeConfiguration.ChannelLinkList[channelIdx].Traces[traceIdx] != null && scopeConfiguration.ChannelLinkList[channelIdx].Traces[0].Data.Count == 0)
                                 {
-                                    if (scopeConfiguration.ChannelLinkList[channelIdx].Traces[traceIdx].Type == TraceType.DERIVED)
+                                    if (scopeConfiguration.ChannelLinkList[channelIdx].Traces[traceIdx].Type == TraceType.Free)
                                     {
-                                        scopeConfiguration.ChannelLinkList[channelIdx].Traces[traceIdx].Type = TraceType.RECEIVED;
+                                        scopeConfiguration.ChannelLinkList[channelIdx].Traces[traceIdx].Type = TraceType.Acquired;
                                         traceWidget.RemoveChannel(scopeConfiguration.ChannelLinkList[channelIdx]);
                                     }
                                 }
@@ -688,11 +688,11 @@ namespace ScopePanel
                 kernelElements[0].ReloadScopeHmi();
             }
 
-            if (scopeController.SelectedScopeType == ScopeType.FAST && scopeController.FastScopeSupported)
+            if (scopeController.SelectedScopeType == ScopeType.FastScope && scopeController.FastScopeSupported)
             {
                 toolBar.FastScopeChecked = true;
             }
-            else if (scopeController.SelectedScopeType == ScopeType.SLOW && scopeController.SlowScopeSupported)
+            else if (scopeController.SelectedScopeType == ScopeType.SlowScope && scopeController.SlowScopeSupported)
             {
                 toolBar.SlowScopeChecked = true;
             }
@@ -1266,7 +1266,7 @@ namespace ScopePanel
             // current type does nothing.
             if (toolBar.SlowScopeChecked)
             {
-                if (scopeController.SelectedScopeType == ScopeType.SLOW)
+                if (scopeController.SelectedScopeType == ScopeType.SlowScope)
                 {
                     return;
                 }
@@ -1278,7 +1278,7 @@ namespace ScopePanel
 
                 // The controller is switched before the function states are flipped, so the slow
                 // and fast checked states change together.
-                scopeController.SelectedScopeType = ScopeType.SLOW;
+                scopeController.SelectedScopeType = ScopeType.SlowScope;
                 functionManager.ChangeFunctionState("SystemFunctions", "ScopeSlowService", "Status.checked", "true");
                 functionManager.ChangeFunctionState("SystemFunctions", "ScopeFastService", "Status.checked", "false");
             }
@@ -1287,7 +1287,7 @@ namespace ScopePanel
         {
             if (toolBar.FastScopeChecked)
             {
-                if (scopeController.SelectedScopeType == ScopeType.FAST)
+                if (scopeController.SelectedScopeType == ScopeType.FastScope)
                 {
                     return;
                 }
@@ -1295,7 +1295,7 @@ namespace ScopePanel
                 channelWidget.ColorManager = traceColorManager;
                 traceWidget.ColorManager = traceColorManager;
 
-                scopeController.SelectedScopeType = ScopeType.FAST;
+                scopeController.SelectedScopeType = ScopeType.FastScope;
                 functionManager.ChangeFunctionState("SystemFunctions", "ScopeFastService", "Status.checked", "true");
                 functionManager.ChangeFunctionState("SystemFunctions", "ScopeSlowService", "Status.checked", "false");
             }

@@ -952,7 +952,7 @@ namespace ScopePanel.Widgets.Channels
             // they are.
             switch (scopesStatusManagement)
             {
-                case ScopeStates.CurrentScopeSelected:
+                case ScopeStates.STOPPED:
                     this.cmbSamplingRateLevel.Enabled = true;
                     this.cmbSamplingRate.Enabled = true;
                     this.cmbDisplayMode.Enabled = true;

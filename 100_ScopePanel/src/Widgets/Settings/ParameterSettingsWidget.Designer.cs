@@ -579,21 +579,21 @@ namespace ScopePanel.Widgets.Settings
 
         private void UpdateButtonStatus()
         {
-            btnAdd.Enabled = !keepTrace && (scopesStatusManagement == ScopeStates.Closed)
+            btnAdd.Enabled = !keepTrace && (scopesStatusManagement == ScopeStates.STOPPED)
                                             && (settingCount < maxSettingsAllowed);
 
             btnEdit.Enabled = !keepTrace && (flpWorkspace.Controls.Count > 0) &&
-                                    (scopesStatusManagement == ScopeStates.Closed) &&
+                                    (scopesStatusManagement == ScopeStates.STOPPED) &&
                                      (settingCount < maxSettingsAllowed);
 
             btnDelete.Enabled = !keepTrace && (flpWorkspace.Controls.Count > 0) &&
-                    (scopesStatusManagement == ScopeStates.Closed);
+                    (scopesStatusManagement == ScopeStates.STOPPED);
 
             btnApplyOnKeepTrace.Visible = keepTrace;
             btnApplyOnKeepTrace.Enabled =
                 keepTrace &&
                 (flpWorkspace.Controls.Count > 0) &&
-                (scopesStatusManagement == ScopeStates.Closed) &&
+                (scopesStatusManagement == ScopeStates.STOPPED) &&
                 GetApplyButtonStatus();
         }
 

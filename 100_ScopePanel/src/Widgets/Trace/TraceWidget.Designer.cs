@@ -164,13 +164,13 @@ namespace ScopePanel.Widgets.Trace
             this.scopeControl.AllowMultiview = false;
             resources.ApplyResources(this.scopeControl, "scopeControl");
             this.scopeControl.BackColor = System.Drawing.SystemColors.ControlDark;
-            this.scopeControl.DisplayType = ScopeGUI.TraceDisplayType.RectangularTrace;
+            this.scopeControl.DisplayType = ScopeGUI.TraceDisplayType.Time;
             this.scopeControl.FifthTraceReached = false;
             this.scopeControl.IsTracePresent = false;
             this.scopeControl.LegendsVisible = false;
             this.scopeControl.Name = "scopeControl";
             this.scopeControl.PanChecked = false;
-            this.scopeControl.ScopesStatusManagement = ScopeGUI.ScopeStates.Default;
+            this.scopeControl.ScopesStatusManagement = ScopeGUI.ScopeStates.STOPPED;
             this.scopeControl.ShowGridlines = false;
             this.scopeControl.ShowLegendChecked = false;
             this.scopeControl.ZoomAreaChecked = false;

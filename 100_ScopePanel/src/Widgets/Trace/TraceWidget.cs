@@ -190,11 +190,11 @@ namespace ScopePanel.Widgets.Trace
                     displayType = value;
                     scopeControl.DisplayType = displayType;
                     //Task#2094: Update FFT(Max Trace) tool button
-                    if ((displayType != TraceDisplayType.Fast_Fourier_Trace) && Toolbar.SwitchFftChecked)
+                    if ((displayType != TraceDisplayType.FFT) && Toolbar.SwitchFftChecked)
                     {
                         Toolbar.SwitchFftChecked = false;
                     }
-                    else if (displayType == TraceDisplayType.Fast_Fourier_Trace)
+                    else if (displayType == TraceDisplayType.FFT)
                     {
                         Toolbar.SwitchFftChecked = true;
                     }
@@ -528,11 +528,11 @@ namespace ScopePanel.Widgets.Trace
 
             // Only conceptual and spectrum views are drawn here; any other scope type drops the
             // update.
-            if (scopeConfiguration.ActiveScopeType == ScopeType.ConceptualDataView)
+            if (scopeConfiguration.ActiveScopeType == ScopeType.FastScope)
             {
                 UpdateTraceData(traceId, data);
             }
-            else if (scopeConfiguration.ActiveScopeType == ScopeType.SpectrumView)
+            else if (scopeConfiguration.ActiveScopeType == ScopeType.SlowScope)
             {
                 UpdateTrace1(traceId, data);
             }
@@ -550,7 +550,7 @@ namespace ScopePanel.Widgets.Trace
             scopeControl.UpdateLegends();
             // This check always holds when called from UpdateTrace, so the conceptual view
             // rescales after every data update.
-            if (scopeConfiguration.ActiveScopeType == ScopeType.ConceptualDataView)
+            if (scopeConfiguration.ActiveScopeType == ScopeType.FastScope)
             {
                 scopeControl.AutoScale();
             }
@@ -838,7 +838,7 @@ namespace ScopePanel.Widgets.Trace
             scopeControl.AllowMultiview = !scopeControl.AllowMultiview;
             // After the layout changes, the conceptual view's sampling window is applied again
             // from the stored duration.
-            if (scopeConfiguration.ActiveScopeType == ScopeType.ConceptualDataView)
+            if (scopeConfiguration.ActiveScopeType == ScopeType.FastScope)
             {
                 scopeControl.SetTraceSampling(_samplingDuration);
             }
@@ -897,12 +897,12 @@ namespace ScopePanel.Widgets.Trace
             if (scopeConfiguration.KeepTrace)
             {
                 //Conceptual Code
-                if (presenter.ScopeConfiguration.ActiveScopeType == ScopeType.ConceptualDataView)
+                if (presenter.ScopeConfiguration.ActiveScopeType == ScopeType.FastScope)
                 {
                     scopeControl.SetTraceSampling(_samplingDuration);
                 }
                     //spectrum Code
-                else if (presenter.ScopeConfiguration.ActiveScopeType == ScopeType.SpectrumView)
+                else if (presenter.ScopeConfiguration.ActiveScopeType == ScopeType.SlowScope)
                 {
                     scopeControl.SetTraceSamplingWindow(_windowSize, _samplingDuration);
                 }
@@ -911,12 +911,12 @@ namespace ScopePanel.Widgets.Trace
             {
                 ResetActiveTraces();
                 //Conceptual Code
-                if (presenter.ScopeConfiguration.ActiveScopeType == ScopeType.ConceptualDataView)
+                if (presenter.ScopeConfiguration.ActiveScopeType == ScopeType.FastScope)
                 {
                     scopeControl.SetTraceSampling(_samplingDuration);
                 }
                     //spectrum Code
-                else if (presenter.ScopeConfiguration.ActiveScopeType == ScopeType.SpectrumView)
+                else if (presenter.ScopeConfiguration.ActiveScopeType == ScopeType.SlowScope)
                 {
                     // Set the time range for the signal trace
                     scopeControl.SetTraceSamplingWindow(_windowSize, _samplingDuration);
@@ -1250,8 +1250,8 @@ namespace ScopePanel.Widgets.Trace
                 // In case of switching from Measurement state to pause State, we have to
                 // 1. remove data points and update with trace's data points
                 // 2. AutoScale the Trace
-                if (scopeConfiguration.ActiveScopeType == ScopeType.SpectrumView
-                    && lastScopeState == ScopeStates.Measurement)
+                if (scopeConfiguration.ActiveScopeType == ScopeType.SlowScope
+                    && lastScopeState == ScopeStates.TRIGGERING)
                 {
                     Debug.WriteLine("Scope::Clear, Update n Auto Scale Trace");
                     scopeControl.BeginUpdate();
@@ -1277,25 +1277,25 @@ namespace ScopePanel.Widgets.Trace
         {
             // Keep Trace, multi-view and cursors are usable only in the Default state; every other
             // state disables them.
-            btnKeepTrace.Enabled = (scopesStatusManagement == ScopeStates.Default) ? true : false;
-            btnMultiView.Enabled = (scopesStatusManagement == ScopeStates.Default) ? true : false;
-            Toolbar.CursorEnabled = (scopesStatusManagement == ScopeStates.Default) ? true : false;
+            btnKeepTrace.Enabled = (scopesStatusManagement == ScopeStates.STOPPED) ? true : false;
+            btnMultiView.Enabled = (scopesStatusManagement == ScopeStates.STOPPED) ? true : false;
+            Toolbar.CursorEnabled = (scopesStatusManagement == ScopeStates.STOPPED) ? true : false;
             // The remaining-time bar is shown only while a trigger has arrived or a measurement
             // runs; delete-all is disabled in the three active states.
             switch (scopesStatusManagement)
             {
-                case ScopeStates.Pause:
+                case ScopeStates.READY:
                     RemainingRecordingTimeVisible = false;
                     break;
-                case ScopeStates.Default:
+                case ScopeStates.STOPPED:
                     RemainingRecordingTimeVisible = false;
                     scopeControl.RefreshScopeControl();
                     break;
-                case ScopeStates.TriggerWaiting:
+                case ScopeStates.WAITING:
                     RemainingRecordingTimeVisible = false;
                     scopeControl.DisableDeleteAllTrace();
                     break;
-                case ScopeStates.TriggerArrived:
+                case ScopeStates.TRIGGERING:
                     RemainingRecordingTimeVisible = true;
                     scopeControl.DisableDeleteAllTrace();
                     break;

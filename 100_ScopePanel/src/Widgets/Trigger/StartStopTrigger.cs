@@ -37,7 +37,7 @@ namespace ScopePanel.Widgets.Trigger
             // against it to tell start from stop.
             startTrigger.Name = "startTrigger";
             startTrigger.Dock = DockStyle.Fill;
-            startTrigger.TrigView = TriggerType.Appalistic;
+            startTrigger.TrigView = TriggerType.Expert;
             // The start trigger begins selected and the stop trigger unselected, so
             // SelectedTrigger reports Start until the user picks the stop trigger.
             startTrigger.IsSelected = true;
@@ -46,7 +46,7 @@ namespace ScopePanel.Widgets.Trigger
 
             stopTrigger.Name = "stopTrigger";
             stopTrigger.Dock = DockStyle.Fill;
-            stopTrigger.TrigView = TriggerType.Appalistic;
+            stopTrigger.TrigView = TriggerType.Expert;
             stopTrigger.IsSelected = false;
             stopTrigger.DrawConditionLine = false;
             stopTrigger.ShowConditionPanel = false;
@@ -205,7 +205,7 @@ namespace ScopePanel.Widgets.Trigger
                     stopTrigger.TriggerParameter = stopTriggerParameter;
                     // The stop view is set again after a parameter change so it stays in the same
                     // view as the start trigger. The start setter does not do this.
-                    stopTrigger.TrigView = TriggerType.Appalistic;
+                    stopTrigger.TrigView = TriggerType.Expert;
                 }
             }
         }

@@ -209,7 +209,7 @@ namespace ScopePanel.Widgets.Trigger
                 trigView = value;
                 // The condition panel shows only for non-Single views and only when
                 // ShowConditionPanel allows it.
-                pnlCondition.Visible = trigView != TriggerType.Single & ShowConditionPanel;
+                pnlCondition.Visible = trigView != TriggerType.Standard & ShowConditionPanel;
                 this.Invalidate();
             }
         }
@@ -675,7 +675,7 @@ namespace ScopePanel.Widgets.Trigger
             set
             {
                 this.showConditionPanel = value;
-                pnlCondition.Visible = trigView != TriggerType.Single & this.showConditionPanel;
+                pnlCondition.Visible = trigView != TriggerType.Standard & this.showConditionPanel;
                 this.Invalidate();
             }
 

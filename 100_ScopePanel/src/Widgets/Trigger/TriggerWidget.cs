@@ -1207,9 +1207,9 @@ namespace ScopePanel.Widgets.Trigger
             {
                 // A Count of 2 means the mode block plus one console. Standard allows exactly one
                 // console, and Edit and Delete need it.
-                btnAdd.Enabled = !(flpWorkspace.Controls.Count == 2) && scopesStatusManagement == ScopeStates.Active;
-                btnDelete.Enabled = (flpWorkspace.Controls.Count == 2) && scopesStatusManagement == ScopeStates.Active;
-                btnEdit.Enabled = (flpWorkspace.Controls.Count == 2) && scopesStatusManagement == ScopeStates.Active;
+                btnAdd.Enabled = !(flpWorkspace.Controls.Count == 2) && scopesStatusManagement == ScopeStates.STOPPED;
+                btnDelete.Enabled = (flpWorkspace.Controls.Count == 2) && scopesStatusManagement == ScopeStates.STOPPED;
+                btnEdit.Enabled = (flpWorkspace.Controls.Count == 2) && scopesStatusManagement == ScopeStates.STOPPED;
             }
             else
             {
@@ -1218,15 +1218,15 @@ namespace ScopePanel.Widgets.Trigger
                 {
                     btnAdd.Enabled = false;
                     btnDelete.Enabled = false;
-                    btnEdit.Enabled = scopesStatusManagement == ScopeStates.Active;
+                    btnEdit.Enabled = scopesStatusManagement == ScopeStates.STOPPED;
                 }
                 else
                 {
                     // With multi-trigger support, Add stays enabled while there are fewer than 11
                     // children, that is up to 10 consoles. Without it, Add allows only one
                     // console.
-                    if ((multiTriggerSupported && (scopesStatusManagement == ScopeStates.Active) && flpWorkspace.Controls.Count < 11) ||
-                        (!multiTriggerSupported && (scopesStatusManagement == ScopeStates.Active) && flpWorkspace.Controls.Count < 2))
+                    if ((multiTriggerSupported && (scopesStatusManagement == ScopeStates.STOPPED) && flpWorkspace.Controls.Count < 11) ||
+                        (!multiTriggerSupported && (scopesStatusManagement == ScopeStates.STOPPED) && flpWorkspace.Controls.Count < 2))
                     {
                         btnAdd.Enabled = true;
                     }
@@ -1235,8 +1235,8 @@ namespace ScopePanel.Widgets.Trigger
                         btnAdd.Enabled = false;
                     }
 
-                    btnDelete.Enabled = (flpWorkspace.Controls.Count >= 2) && scopesStatusManagement == ScopeStates.Active;
-                    btnEdit.Enabled = (flpWorkspace.Controls.Count >= 2) && scopesStatusManagement == ScopeStates.Active;
+                    btnDelete.Enabled = (flpWorkspace.Controls.Count >= 2) && scopesStatusManagement == ScopeStates.STOPPED;
+                    btnEdit.Enabled = (flpWorkspace.Controls.Count >= 2) && scopesStatusManagement == ScopeStates.STOPPED;
                 }
             }
         }

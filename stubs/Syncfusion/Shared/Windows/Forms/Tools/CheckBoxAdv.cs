@@ -21,8 +21,12 @@ namespace Syncfusion.Windows.Forms.Tools
 
     public delegate void CheckedChangedEventHandler(object sender, CheckedChangedEventArgs e);
 
-    public class CheckBoxAdv : CheckBox
+    public class CheckBoxAdv : CheckBox, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         private Image checkedImage;
         private Image uncheckedImage;
         private bool imageCheckBox;

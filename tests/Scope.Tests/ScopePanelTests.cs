@@ -1,0 +1,96 @@
+using System.IO;
+using System.Linq;
+using ArchitectureLayer;
+using CommonDomain.Tests;
+using CommonTools.IO;
+using ExtGUILibrary.Tests;
+using ScopeGUI;
+using ScopeGUI.Architecture;
+using ScopeGUI.Architecture.ScopeModel;
+using ScopeGUI.IView;
+using ScopePanel;
+using Xunit;
+
+// The kernels of these tests load their bricks' assemblies by reflection, which Mono does not do from two threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Scope.Tests
+{
+    /// <summary>
+    /// The scope screen on the scope brick of data\ScopeTest with a functions manager, built as the GUI manager builds
+    /// it: kernel, the controller that the brick hands to the panel, then the layout.
+    /// </summary>
+    public class ScopePanelTests
+    {
+        private readonly TechnoLayer technoLayer = new TechnoLayer();
+        private readonly Kernel kernel = new Kernel();
+        private readonly FilesManager filesManager = new FilesManager("Scope.Tests");
+
+        private ScopeGUIBrick StartScope()
+        {
+            Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag",
+                                          Path.Combine(filesManager.BinFolderAbsolutePath, "data\\ScopeTest\\Panel.kernel.config")),
+                        string.Join("\n", technoLayer.Events));
+            return kernel.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+        }
+
+        private static ScopePanelContainer BuildPanel(ScopeGUIBrick scope)
+        {
+            ScopePanelContainer panel = new ScopePanelContainer();
+            panel.SetKernel(scope.Kernel);
+            panel.SetPropertyValue("ScopeController", scope.Controller);
+            panel.BuildLayout("");
+            return panel;
+        }
+
+        private static T DeviceParameter<T>(ScopeGUIBrick scope, string id) where T : class, IParameterInfo
+        {
+            ScopeSettings settings = scope.ServicesManager.GetService<IDeviceParameterService>().RootDeviceModel.DeviceModels[0].FastScopeSettings;
+            return settings.Channels.ChannelParameters.Concat(settings.Triggers.TriggerParameters)
+                           .OfType<T>().First(p => p.Path.EndsWith(id));
+        }
+
+        private static string[] Channels(ScopeGUIBrick scope)
+        {
+            return scope.ScopeConfiguration.ActiveScope.Channels.Where(c => c.ChannelParamInfo != null).Select(c => c.ParameterPath).ToArray();
+        }
+
+        private static string[] StartConditions(ScopeGUIBrick scope)
+        {
+            return scope.ScopeConfiguration.ActiveScope.Triggers.ActiveTrigger.TriggerList[0].Conditions
+                        .Where(c => !string.IsNullOrEmpty(c.ParameterPath)).Select(c => c.ParameterPath).ToArray();
+        }
+
+        [Fact]
+        public void SavedConfigurationOpensWithTheSameChannelsAndTrigger()
+        {
+            ScopeGUIBrick scope = StartScope();
+            string file = Path.Combine(filesManager.BinFolderAbsolutePath, "Panel.ps3sconfig");
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var channels = panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter;
+                var trigger = panel.GetWidget<ITriggerView>(WidgetType.Trigger).Presenter;
+                Assert.True(channels.AddParameter(DeviceParameter<ChannelParameterInfo>(scope, "Current")));
+                Assert.True(channels.AddParameter(DeviceParameter<ChannelParameterInfo>(scope, "Voltage")));
+                Assert.True(trigger.AddParameter(DeviceParameter<TriggerParameterInfo>(scope, "Voltage")));
+                string[] savedChannels = Channels(scope);
+                string[] savedTrigger = StartConditions(scope);
+                Assert.Equal(2, savedChannels.Length);
+                Assert.Single(savedTrigger);
+
+                Assert.True(scope.Controller.SaveConfig(file, true));
+                channels.RemoveParameter(channels.GetParameter(savedChannels[0], "Device"));
+                trigger.RemoveAllParameters();
+                Assert.Single(Channels(scope));
+
+                Assert.True(scope.Controller.OpenConfig(file, true));
+                Assert.Equal(savedChannels, Channels(scope));
+                Assert.Equal(savedTrigger, StartConditions(scope));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+    }
+}
