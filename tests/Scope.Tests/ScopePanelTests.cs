@@ -92,5 +92,58 @@ namespace Scope.Tests
             });
             kernel.PrepareToRelease();
         }
+
+        [Fact]
+        public void StartedCaptureDrawsTheValuesReadFromTheDevice()
+        {
+            ScopeGUIBrick scope = StartScope();
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                ChannelParameterInfo current = DeviceParameter<ChannelParameterInfo>(scope, "Current");
+                Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(current));
+                current.Parameter.GetAttribute("Value").ChangeFromString(this, "4.5");
+
+                panel.TraceWidget.Presenter.PrepareStartDataAcquisition();
+                current.Parameter.GetAttribute("Value").ChangeFromString(this, "7.25");
+                panel.TraceWidget.Presenter.PrepareStartDataAcquisition();
+
+                TraceData trace = scope.ScopeConfiguration.TraceDataList.Single(t => t.ParameterPath == current.Path);
+                Assert.True(panel.TraceWidget.ScopeControl.GetChannelAndTraceByTraceId(out var graphTrace, out var channel, trace.Id));
+                Assert.Equal(new[] { "0:4.5", "1:7.25" },
+                             graphTrace.Series.Points.Cast<Syncfusion.Windows.Forms.Chart.ChartPoint>().Select(p => p.X + ":" + p.YValues[0]));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void ExportedCaptureImportsBackAsATraceOfTheSameSamples()
+        {
+            ScopeGUIBrick scope = StartScope();
+            string file = Path.Combine(filesManager.BinFolderAbsolutePath, "Capture.ps3trace");
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                ChannelParameterInfo current = DeviceParameter<ChannelParameterInfo>(scope, "Current");
+                Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(current));
+                current.Parameter.GetAttribute("Value").ChangeFromString(this, "3");
+                panel.TraceWidget.Presenter.PrepareStartDataAcquisition();
+                current.Parameter.GetAttribute("Value").ChangeFromString(this, "5");
+                panel.TraceWidget.Presenter.PrepareStartDataAcquisition();
+
+                File.Delete(file);
+                scope.Controller.ExportTrace(kernel.DomainId, file);
+                Assert.True(File.Exists(file));
+                Assert.True(scope.Controller.ImportTrace(file));
+
+                TraceData imported = scope.ScopeConfiguration.TraceDataList.Single(t => t.Type == TraceType.Imported);
+                Assert.Equal(new[] { "0:3", "1:5" }, imported.Data.Select(p => p.Key + ":" + p.Value));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
     }
 }

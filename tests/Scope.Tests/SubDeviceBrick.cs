@@ -1,8 +1,12 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
 using ParametersManager.Architecture;
+using ParametersManager.Valorizations.Model;
+using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Parameters;
 using ScopeGUI;
 using ScopeGUI.tools;
 
@@ -10,7 +14,8 @@ namespace Scope.Tests
 {
     /// <summary>
     /// Stands for a device that the system device brick (051, not yet built) adds under the system in the scope's
-    /// devices tree once the scope runs, as a device added to the topology is.
+    /// devices tree once the scope runs, as a device added to the topology is, and for 051's scope acquisition: asked
+    /// to start, it reads each trace's parameter from the device and adds the value to the trace.
     /// </summary>
     public class SubDeviceBrick : Brick
     {
@@ -21,8 +26,34 @@ namespace Scope.Tests
         {
             TreeElement device = new TreeElement();
             device.SetElement("Device", parametersManager);
-            ((TreeElement)kernel.ElementsProvider.GetElements<ScopeGUIBrick>()[0].devicesTreeParametersManagerPort).AddChild("Device", device);
+            ScopeGUIBrick scope = kernel.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+            ((TreeElement)scope.devicesTreeParametersManagerPort).AddChild("Device", device);
+            scopeModel = scope.scopeParametersManagerPort.GetModel("ExtraDataPM");
+            start = scopeModel.GetConfiguration("ScopeServices").GetAttribute("SystemStartAcquisition");
+            start.ValueChanged += Start_ValueChanged;
         }
+
+        private IModel scopeModel;
+        private IExtendedAttribute start;
+
+        private void Start_ValueChanged(object sender, IAttribute attribute)
+        {
+            if (attribute.AsString() != "ExecuteServiceAsked")
+                return;
+            foreach (IParameter trace in scopeModel.GetConfiguration("ScopeTraces").GetParameters())
+            {
+                string path = trace.GetAttribute("ParameterPath").AsString();
+                IParameter parameter = string.IsNullOrEmpty(path) ? null : parametersManager.GetElement(path) as IParameter;
+                if (parameter != null)
+                {
+                    IExtendedAttribute points = trace.GetAttribute("Trace");
+                    points.ChangeFromString(this, string.Format(CultureInfo.InvariantCulture, "+{{({0};{1})}}", samples++, parameter.GetAttribute("Value").AsString()));
+                }
+            }
+            start.ChangeFromString(this, "ExecutionSucceeded");
+        }
+
+        private int samples;
 
         protected override void Loading(XmlDocument architectureElementConfiguration) { }
         protected override void Initializing() { }
