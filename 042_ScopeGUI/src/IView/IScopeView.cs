@@ -19,5 +19,14 @@ namespace ScopeGUI.IView
         T GetWidget<T>(WidgetType widgetType);
         ITraceView GetTraceWidget();
         int SettingPanelWidth { get; set; }
+        // Called by the scope's function services (100).
+        void ToggleWidget(WidgetType widgetType, bool show);
+        void OpenScopeConfiguration();
+        void SaveScopeConfiguration();
+        void ImportScopeTrace();
+        void ExportScopeTrace();
+        void AddTraceComment();
+        void SaveCopyTraceImage();
+        void GetFftConfiguration();
     }
 }

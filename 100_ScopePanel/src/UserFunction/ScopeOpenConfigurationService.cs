@@ -1,14 +1,11 @@
 using ArchitectureLayer.Architecture;
 using RENLAVO.FM;
-using FunctionsManager;
 using ScopeGUI;
 using ScopeGUI.Controller;
 using ScopeGUI.IView;
 using ScopeGUI.Services;
 using System.Collections.Generic;
-using SysDevice;
 using ScopeGUI.Architecture.ScopeModel;
-using ParametersManager.Managers;
 using ScopePanel.Properties;
 
 namespace ScopePanel.UserFunction

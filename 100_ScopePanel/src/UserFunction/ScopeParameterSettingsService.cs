@@ -1,13 +1,10 @@
 using ArchitectureLayer.Architecture;
 using RENLAVO.FM;
-using FunctionsManager;
 using ScopeGUI;
 using ScopeGUI.Controller;
 using ScopeGUI.IView;
 using ScopeGUI.Services;
-using SysDevice;
 using ScopeGUI.Architecture.ScopeModel;
-using ParametersManager.Managers;
 using ScopePanel.Properties;
 
 namespace ScopePanel.UserFunction
