@@ -143,23 +143,20 @@ namespace ScopePanel.CommonControls
         }
 
         /// <summary>
-        /// Shows or hides the widget; a change is reported to the panel through ControlOpenEvent or ControlClosedEvent.
+        /// Shows or hides the widget and reports it to the panel through ControlOpenEvent or ControlClosedEvent, so
+        /// that the tool bar and the functions' checked states follow.
         /// </summary>
         public bool IsVisible
         {
             get { return isVisible; }
             set
             {
-                bool changed = isVisible != value;
                 isVisible = value;
                 Visible = value;
-                if (changed)
-                {
-                    if (value)
-                        ControlOpenEvent(this, EventArgs.Empty);
-                    else
-                        ControlClosedEvent(this, EventArgs.Empty);
-                }
+                if (value)
+                    ControlOpenEvent(this, EventArgs.Empty);
+                else
+                    ControlClosedEvent(this, EventArgs.Empty);
             }
         }
 
