@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using AKLoaderTechnoLayer;
 using ArchitectureLayer;
 using RENLAVO.SysDev.Architecture;
@@ -63,6 +64,51 @@ namespace SystemDevice.Tests
                 Assert.Equal("", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"99\"/>"));
                 Assert.Contains(messages, m => m.StartsWith("Error KI_ErrorOccured") && m.Contains("ExecuteInternalService failed"));
                 Assert.Equal("<InvokeFunctionRequestRet started=\"false\"/>", akLoaderTL.ExecuteInternalService("InvokeFunctionRequest", "<InvokeFunctionRequestArgs functionId=\"99\" operationPhase=\"online\"/>"));
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
+
+        private const string ModbusSerialLine = "59629a40-285f-11db-a98b-0800200c9a66";
+
+        [Fact]
+        public void TheProtocolOfTheFrameBringsTheDeviceServicesOfItsServicesFile()
+        {
+            Assert.True(akLoaderTL.StartArchi(this, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "SystemDeviceTest"), null), string.Join("\n", messages));
+            try
+            {
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                Assert.False(system.SynchronousServiceExists("ReadDeviceName"));
+
+                Assert.Equal("<SetCurrentProtocolRet accepted=\"true\"/>", akLoaderTL.ExecuteInternalService("SetCurrentProtocol", "<SetCurrentProtocolArgs protocolId=\"" + ModbusSerialLine + "\"/>"));
+                Assert.Equal(new object[] { "System@" + ModbusSerialLine }, system.ExecuteSynchronousDeviceService("ReadDeviceName"));
+
+                // The frame takes its channel back: the protocol's services go with it.
+                Assert.Equal("<ReleaseCurrentProtocolRet released=\"true\"/>", akLoaderTL.ExecuteInternalService("ReleaseCurrentProtocol", "<ReleaseCurrentProtocolArgs/>"));
+                Assert.False(system.SynchronousServiceExists("ReadDeviceName"));
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
+
+        [Fact]
+        public void ConnectIsRefusedUntilTheFirstActivationDangerScreenIsAccepted()
+        {
+            Assert.True(akLoaderTL.StartArchi(this, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "SystemDeviceTest"), null), string.Join("\n", messages));
+            try
+            {
+                Assert.Equal("<SetCurrentProtocolRet accepted=\"true\"/>", akLoaderTL.ExecuteInternalService("SetCurrentProtocol", "<SetCurrentProtocolArgs protocolId=\"" + ModbusSerialLine + "\"/>"));
+
+                // The system device's authorization shows the danger screen before the first
+                // connection; the frame shows none here, so the user accepted nothing.
+                Assert.Equal("False", akLoaderTL.ExecuteAsynchronousService("Connect", "<Connect/>"));
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                Assert.Equal("NO", system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").AsString());
+                Assert.False(system.IsServiceRunning("Connect"));
             }
             finally
             {

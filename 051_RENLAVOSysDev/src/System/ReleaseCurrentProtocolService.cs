@@ -7,7 +7,7 @@ using RENLAVO.SysDev.Device;
 namespace RENLAVO.SysDev.System
 {
     /// <summary>
-    /// "ReleaseCurrentProtocol": the frame takes its channel back: the system device works with no protocol.
+    /// "ReleaseCurrentProtocol": the frame takes its channel back: the system device works with no protocol, and its devices drop that protocol's services.
     /// </summary>
     [DefaultService(true)]
     class ReleaseCurrentProtocolService : InputService
@@ -35,7 +35,7 @@ namespace RENLAVO.SysDev.System
         protected override object[] ExecuteService(object[] parameters)
         {
             XmlElement arguments = (XmlElement)parameters[0];
-            bool released = systemDevice.ProtocolsManager.SetWorkingPhysicalProtocol(null);
+            bool released = systemDevice.SetWorkingProtocol(null);
             return new object[] { string.Format(CultureInfo.InvariantCulture, "<ReleaseCurrentProtocolRet released=\"{0}\"/>", released.ToString().ToLowerInvariant()) };
         }
 
