@@ -59,6 +59,7 @@ namespace DeviceView.Tests
                 monitoring.SetPropertyValue("KERNEL", null);
                 monitoring.DestroyLayout();
                 monitoring.Dispose();
+                panels.Unload();
             });
             kernel.PrepareToRelease();
         }
@@ -80,6 +81,7 @@ namespace DeviceView.Tests
                 Assert.Equal(true, panels.Made["DrivePanel"].GetPropertyValue("EXPAND_ALL"));
                 monitoring.DestroyLayout();
                 monitoring.Dispose();
+                panels.Unload();
             });
             kernel.PrepareToRelease();
         }
@@ -101,6 +103,7 @@ namespace DeviceView.Tests
         public void GetReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
         public void ReleaseReferencedPanel(string uiOwner, ReferencedPanelContainer container) { }
         public void ChangePanelVisibility(string panelId, bool visible) { }
-        public void Unload() { }
+        /// <summary>Disposes the panels it made, as the host does when it unloads its screens.</summary>
+        public void Unload() { foreach (FunctionalPanel panel in Made.Values) panel.Dispose(); }
     }
 }

@@ -10,6 +10,7 @@ using ExtGUILibrary.Panels;
 using ExtGUILibrary.Tests;
 using GUILibraryInterfaces.FunctionalPanel;
 using ParametersManager.Architecture;
+using RENLAVO.ParametersList.Panel;
 using Xunit;
 
 namespace DeviceView.Tests
@@ -47,10 +48,11 @@ namespace DeviceView.Tests
             return (T)panel.Controls.Find(name, true).Single();
         }
 
-        private static void Click(LinkLabel link)
+        /// <summary>Clicks the expand (0) or collapse (1) button of a collapsing bar.</summary>
+        private static void Click(Control bar, int button)
         {
-            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(bar.Controls[0].Controls[button], new object[] { System.EventArgs.Empty });
         }
 
         [Fact]
@@ -81,9 +83,9 @@ namespace DeviceView.Tests
                 search.Search(search, null);
                 Assert.Equal(Color.Red, text.ForeColor);
 
-                Click(Find<LinkLabel>(list, "linkLabelExpand"));
+                Click(Find<CollapsingPanel>(list, "collapsingPanel"), 0);
                 Assert.Equal(true, grid.GetPropertyValue("EXPAND_ALL"));
-                Click(Find<LinkLabel>(list, "linkLabelCollapse"));
+                Click(Find<CollapsingPanel>(list, "collapsingPanel"), 1);
                 Assert.Equal(false, grid.GetPropertyValue("EXPAND_ALL"));
 
                 list.SetPropertyValue("UNREGISTER_CLIENT", new object[] { "Dev" });
@@ -91,6 +93,7 @@ namespace DeviceView.Tests
                 list.DestroyLayout();
                 list.Unload();
                 list.Dispose();
+                list.GUITool.Unload();
             });
             kernel.PrepareToRelease();
         }
@@ -119,6 +122,77 @@ namespace DeviceView.Tests
                 fault.DestroyLayout();
                 fault.Unload();
                 fault.Dispose();
+                fault.GUITool.Unload();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        public static IEnumerable<object[]> TreeTabs()
+        {
+            yield return new object[] { typeof(CustomPanel.CustomParametersListPanel) };
+            yield return new object[] { typeof(CustomPanel.DiagnosticsListPanel) };
+            yield return new object[] { typeof(TeSysTDiagnosticsPanel.DiagnosticsListPanel) };
+            yield return new object[] { typeof(TeSysTCustomPanel.TeSysTCustomParameterListPanel) };
+        }
+
+        /// <summary>The parameters-list and diagnostics tabs expand the grid of a selected node.</summary>
+        [Theory]
+        [MemberData(nameof(TreeTabs))]
+        public void TabExpandsTheGridOfASelectedNode(System.Type tab)
+        {
+            UiThread.Run(() =>
+            {
+                var list = (ParametersListPanel)System.Activator.CreateInstance(tab);
+                list.SetGUITool(new Panels(() => new GridPanel()));
+                list.SetPropertyValue("KERNEL", kernel);
+                list.BuildLayout("");
+                list.SetPropertyValue("REGISTER_CLIENT", new object[] { "Dev", pm, pm });
+                var tree = list.TreeViewList.Single();
+                tree.SelectedNode = tree.Nodes[0];
+                Assert.Equal(true, ((FunctionalPanel)list.CurrentSelectedPanel).GetPropertyValue("EXPAND_ALL"));
+                list.SetPropertyValue("UNREGISTER_CLIENT", new object[] { "Dev" });
+                list.SetPropertyValue("KERNEL", null);
+                list.DestroyLayout();
+                list.Unload();
+                list.Dispose();
+                list.GUITool.Unload();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        /// <summary>The fault tabs' own tool bar searches the grid of the selected fault node.</summary>
+        [Theory]
+        [InlineData(typeof(CustomPanel.CustomFaultPanel))]
+        [InlineData(typeof(TeSysTCustomPanel.TeSysTCustomFaultPanel))]
+        public void FaultTabToolBarSearchesTheSelectedGrid(System.Type tab)
+        {
+            UiThread.Run(() =>
+            {
+                var panels = new Panels(Grid);
+                var fault = (RENLAVO.Fault.Panel.FaultPanel)System.Activator.CreateInstance(tab);
+                fault.SetGUITool(panels);
+                fault.SetPropertyValue("KERNEL", kernel);
+                fault.BuildLayout("");
+                fault.SetPropertyValue("REGISTER_CLIENT", new object[] { "Dev", pm, pm });
+                var tree = fault.TreeViewList.Single();
+                tree.SelectedNode = tree.Nodes[0];
+                FunctionalPanel grid = panels.Made["SettingsPanel"];
+                Assert.Same(grid, fault.CurrentSelectedPanel);
+
+                var search = Find<RENLAVO.ParametersList.Panel.SearchPanel>(fault, "searchPanel");
+                var text = Find<TextBox>(search, "textBoxExtSearch");
+                text.Text = "Start delay";
+                search.Search(search, null);
+                Assert.Equal(true, grid.GetPropertyValue("LAST_SEARCH_SUCCESSFULL"));
+                Click(Find<CollapsingPanel>(fault, "collapsingPanel"), 0);
+                Assert.Equal(true, grid.GetPropertyValue("EXPAND_ALL"));
+
+                fault.SetPropertyValue("UNREGISTER_CLIENT", new object[] { "Dev" });
+                fault.SetPropertyValue("KERNEL", null);
+                fault.DestroyLayout();
+                fault.Unload();
+                fault.Dispose();
+                fault.GUITool.Unload();
             });
             kernel.PrepareToRelease();
         }
