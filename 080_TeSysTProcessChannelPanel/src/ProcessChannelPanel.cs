@@ -134,7 +134,7 @@ namespace TeSysTProcessChannelPanel
                 //Notify to FDT
                 NotifyToFDTOnParameterChanged();
 
-                RENLAVO.FM.MsgConf msgConf = new RENLAVO.FM.MsgConf(MsgIco.INFORMATION, MsgStyle.OKONLY, MsgBt.OK, "Process Channel");
+                RENLAVO.FM.MsgConf msgConf = new RENLAVO.FM.MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, "Process Channel");
                 List<String> listText = new List<String>();
                 listText.Add("Changed");
                 (kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).FunctionManager
