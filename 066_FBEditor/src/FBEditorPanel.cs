@@ -534,7 +534,7 @@ namespace FBEditor
                 false));
 
             string fileName = string.Empty;
-            if (results != null && (int)results[0] == (int)DialogBoxResult.OK)
+            if (results != null && (int)results[0] == (int)DialogBoxResult.YesOrOK)
             {
                 fileName = ((FileDialogSettings)results[1]).SelectedFile;
             }
