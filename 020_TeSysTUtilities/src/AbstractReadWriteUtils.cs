@@ -5,11 +5,11 @@ using System.Collections.Generic;
 using ParametersManager;
 using ParametersManager.Valorizations.Attributes.Enum;
 
-using SysDev = SystemDevice;
-using ProtocolsMgr = ProtocolsManager;
-using SysDevArchitecture = SystemDevice.Architecture;
+using SysDev = RENLAVO.SysDev;
+using ProtocolsMgr = RENLAVO.ProtMgr;
+using SysDevArchitecture = RENLAVO.SysDev.Architecture;
 
-using Messenger = FunctionsManager;
+using Messenger = RENLAVO.FM;
 using System.Threading;
 using TeSysTResources.Properties;
 
@@ -451,7 +451,7 @@ namespace TeSysTUtilities
                 canDownload = false;
 
                 //display a popup showing report
-                Messenger.MsgConf msgProperties = new Messenger.MsgConf(Messenger.MsgIco.erreur, Messenger.MsgStyle.stsure, Messenger.MsgBt.Yes_No, Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", Thread.CurrentThread.CurrentUICulture));
+                Messenger.MsgConf msgProperties = new Messenger.MsgConf(Messenger.MsgIco.Error, Messenger.MsgStyle.YesNo, Messenger.MsgBt.Yes, Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", Thread.CurrentThread.CurrentUICulture));
                 // Two lines are shown: the status failure and the refused transfer.
                 List<string> messageLines = new List<string>();
                 messageLines.Add(Resources.ResourceManager.GetString("REPORT_STATUSNOK", Thread.CurrentThread.CurrentUICulture));
@@ -492,7 +492,7 @@ namespace TeSysTUtilities
                 canDownload = false;
 
                 //display a popup showing report
-                Messenger.MsgConf msgProperties = new Messenger.MsgConf(Messenger.MsgIco.erreur, Messenger.MsgStyle.stsure, Messenger.MsgBt.Yes_No, Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", Thread.CurrentThread.CurrentUICulture));
+                Messenger.MsgConf msgProperties = new Messenger.MsgConf(Messenger.MsgIco.Error, Messenger.MsgStyle.YesNo, Messenger.MsgBt.Yes, Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", Thread.CurrentThread.CurrentUICulture));
                 // Only the protection message is shown here, unlike the unknown-port case, which
                 // shows two lines.
                 List<string> messageLines = new List<string>();
@@ -519,7 +519,7 @@ namespace TeSysTUtilities
             {
                 // Unlike the port checks there is no early return here, so execution falls through
                 // to the shared disconnect below.
-                Messenger.MsgConf msgProperties = new Messenger.MsgConf(Messenger.MsgIco.erreur, Messenger.MsgStyle.stsure, Messenger.MsgBt.Yes_No, Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", Thread.CurrentThread.CurrentUICulture));
+                Messenger.MsgConf msgProperties = new Messenger.MsgConf(Messenger.MsgIco.Error, Messenger.MsgStyle.YesNo, Messenger.MsgBt.Yes, Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", Thread.CurrentThread.CurrentUICulture));
                 List<string> messageLines = new List<string>();
                 messageLines.Add(Resources.ResourceManager.GetString("REPORT_WRITERUNNOK", Thread.CurrentThread.CurrentUICulture));
                 systemDevice.FunctionManager.DisplayMessageDialogBox(msgProperties, messageLines);

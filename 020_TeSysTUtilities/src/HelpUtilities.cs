@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using CommonTools.IO;
-using SysDevArch = SystemDevice.Architecture;
+using SysDevArch = RENLAVO.SysDev.Architecture;
 
 namespace TeSysTUtilities
 {

@@ -1,6 +1,4 @@
 using System.Collections;
-using RENLAVO.SysDev.FileFormat.Services;
-using RENLAVO.SysDev.Services;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Device;
 

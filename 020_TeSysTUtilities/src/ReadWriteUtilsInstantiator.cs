@@ -45,7 +45,7 @@ namespace TeSysTUtilities
                 {
                     // For an unknown protocol, a modal error box is shown and null is still
                     // returned, so callers must check the result.
-                    MsgConf stMsgConf = new MsgConf(MsgIco.MsgIcoError, MsgStyle.MsgApplicationModal, MsgBt.MsgBtOk, UTIL_MSG_TITLE);
+                    MsgConf stMsgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, UTIL_MSG_TITLE);
                     List<string> listObjects = new List<string>();
                     listObjects.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_PROTOCOLNOK",System.Threading.Thread.CurrentThread.CurrentUICulture));
                     systemDevice.FunctionManager.DisplayMessageDialogBox(stMsgConf, listObjects);

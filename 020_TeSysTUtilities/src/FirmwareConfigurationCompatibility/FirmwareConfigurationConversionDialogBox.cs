@@ -1,7 +1,5 @@
 using RENLAVO.SysDev.Architecture;
-using DD.Utils.SmartMeter.Parameter;
 using GUILibraryInterfaces.DialogBox;
-using ProtocolsManager.DataExchangeLayer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -427,13 +425,13 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
 			base.Name = "FirmwareConfigurationConversionDialogBox";
 			base.PSBackColor.AttributeName = "";
 			base.PSBackColor.AttributeType = "";
-			base.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.IsEqual;
+			base.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			base.PSVisible.AttributeName = "";
 			base.PSVisible.AttributeType = "";
-			base.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.IsEqual;
+			base.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			base.PSWidgetIdentifer.AttributeName = "";
 			base.PSWidgetIdentifer.AttributeType = "";
-			base.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.IsEqual;
+			base.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.tableLayoutPanel.ResumeLayout(false);
 			this.tlpTop.ResumeLayout(false);
 			this.tlpTop.PerformLayout();
