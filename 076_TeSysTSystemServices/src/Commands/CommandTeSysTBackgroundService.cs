@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using RENLAVO.SysDev.Architecture;
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Architecture.Bricks;
 using ArchitectureLayer.Services;
-using TeSysTDeviceDTM;
-using TeSysTDeviceModuleUserInterface.TM2Rack;
 using ArchitectureLayer.Architecture.Attributes;
-using TeSysTDeviceModule.TM2Rack;
 
 namespace TeSysTSystemServices.Commands
 {

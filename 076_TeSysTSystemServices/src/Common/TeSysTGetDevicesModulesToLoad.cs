@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.System;
-using ParametersManager.DevicesModules;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 

@@ -5,13 +5,10 @@ using System.Windows.Forms;
 using RENLAVO.FM;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Valorizations;
-using ParametersManager.Valorizations.Acquisitions;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Attributes.Ranges;
 using ParametersManager.Valorizations.Configurations;
-using ParametersManager.Valorizations.InputLabels;
 using ParametersManager.Valorizations.Parameters;
-using ParametersManager.Valorizations.Readers;
 using TeSysTResources.Properties;
 using TeSysTUtilities;
 
@@ -158,7 +155,7 @@ namespace TeSysTSystemServices.Common
                                 // and the edit is refused after the message.
                                 if (!IsValidCTRatio(primaryCTValue, secondaryCTValue, minRange, maxRange))
                                 {
-                                    MsgConf message = new MsgConf(MsgIco.Information, MsgStyle.Application, MsgBt.Ok,
+                                    MsgConf message = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok,
                                                                             Resources.ResourceManager.GetString
                                                                             ("MENUID_VALUEEDIT",
                                                              System.Threading.Thread.CurrentThread.CurrentUICulture));
@@ -180,7 +177,7 @@ namespace TeSysTSystemServices.Common
                                 decimal maxRange = new decimal(1000);
                                 if (!IsValidCTRatio(primaryCTValue, secondaryCTValue, minRange, maxRange))
                                 {
-                                    MsgConf message = new MsgConf(MsgIco.Information, MsgStyle.Application, MsgBt.Ok,
+                                    MsgConf message = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok,
                                                                             Resources.ResourceManager.GetString
                                                                             ("MENUID_VALUEEDIT",
                                                              System.Threading.Thread.CurrentThread.CurrentUICulture));
@@ -202,7 +199,7 @@ namespace TeSysTSystemServices.Common
                                 decimal maxRange = new decimal(2000);
                                 if (!IsValidCTRatio(primaryCTValue, secondaryCTValue, minRange, maxRange))
                                 {
-                                    MsgConf message = new MsgConf(MsgIco.Information, MsgStyle.Application, MsgBt.Ok,
+                                    MsgConf message = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok,
                                                                             Resources.ResourceManager.GetString
                                                                             ("MENUID_VALUEEDIT",
                                                              System.Threading.Thread.CurrentThread.CurrentUICulture));
@@ -221,7 +218,7 @@ namespace TeSysTSystemServices.Common
                                 decimal maxRange = new decimal(2000);
                                 if (!IsValidCTRatio(primaryCTValue, secondaryCTValue, minRange, maxRange))
                                 {
-                                    MsgConf message = new MsgConf(MsgIco.Information, MsgStyle.Application, MsgBt.Ok,
+                                    MsgConf message = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok,
                                                                             Resources.ResourceManager.GetString
                                                                             ("MENUID_VALUEEDIT",
                                                              System.Threading.Thread.CurrentThread.CurrentUICulture));

@@ -5,24 +5,16 @@ using System.Security;
 using System.Windows.Forms;
 using System.Reflection;
 using ArchitectureLayer;
-using ArchitectureLayer.Elements;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
-using TeSysT;
 using TeSysTUtilities;
 using ParametersManager.Architecture;
-using ParametersManager.Graphics;
 using ParametersManager.Services;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Parameters;
-using SystemDevice;
-using SystemDevice.Properties;
-using FunctionsManager.Services.Functions;
-using SystemDevice.ResourcesReferences;
 using KernelInterfaces;
-using KernelInterfaces.Actions;
 using System.Collections.Generic;
 namespace TeSysTSystemServices.Common
 {

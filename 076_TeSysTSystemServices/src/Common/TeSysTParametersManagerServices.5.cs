@@ -8,19 +8,9 @@ using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Parameters;
 using TeSysTResources.Properties;
-using TeSysTResources.Resources;
-using TeSysTResources.Texts;
 using TeSysTUtilities;
-using TeSysTUtilities.PasswordUtilities;
-using TeSysTUtilities.ValueTypes;
-using TeSysTUtilities.TeSysTServices;
 using RENLAVO.SysDev.Architecture;
 using GUILibraryInterfaces;
-using FilesManager.Architecture;
-using ParametersManager.DefinitionXMLManager;
-using ParametersManager.Valorizations.Attributes.Extended;
-using FilesManager;
-using RENLAVO.SysDev.Services;
 using ArchitectureLayer;
 
 namespace TeSysTSystemServices.Common

@@ -1,10 +1,8 @@
-using ParametersManager.Attributes.RWEnumItems;
 using System;
 using System.Globalization;
 using System.Threading;
 using System.Xml.XPath;
 using RENLAVO.SysDev.Architecture;
-using TeSysTTopologyInformationPanel;
 using ParametersManager.Valorizations;
 
 namespace TeSysTSystemServices.Common

@@ -13,21 +13,9 @@ using ParametersManager.Descriptors;
 using TeSysTUtilities;
 using System.Reflection;
 using System.Windows.Forms;
-using ParametersManager.Valorizations.Conversions;
-using TeSysTResources.Languages;
-using FilesManager;
 using System.Xml.Serialization;
 using System.Xml.XPath;
-using KernelInterfaces.Services;
-using GUIInterfaces;
-using DD.Common.Architecture;
-using TeSysTResources.I18N;
-using ParametersManager.Valorizations.Parameters.Persistence;
-using GUIInterfaces.I18N;
-using ParametersManager.Valorizations.Utilities;
-using ParametersManager.Xml;
 using System.Windows;
-using DD.Common.Services.PSM;
 
 namespace TeSysTSystemServices.Common
 {

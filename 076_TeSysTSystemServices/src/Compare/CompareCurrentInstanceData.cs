@@ -4,20 +4,10 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Xml;
-using TeSysTApplicativeBricks.Constants;
-using TeSysTResources.WordingResources;
 using RENLAVO.FM;
 using RENLAVO.SysDev.Architecture;
-using FilesManager;
-using FilesManager.Configuration;
-using FilesManager.FileSystem;
-using KernelInterfaces.Datas;
-using Zallanex.Logger;
-using Zallanex.Package;
-using DependenciesEngine.Bibliotheque.DependenciesModel;
 using ParametersManager.Services;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Attributes.Definition;
 using KernelInterfaces.Architecture;
 using TeSysTUtilities;
 
@@ -336,7 +326,7 @@ namespace TeSysTSystemServices.Compare
 
 
 							MsgConf DialogConfig;
-							DialogConfig = new MsgConf(MsgIco.WARNING, MsgStyle.CONFIG1, MsgBt.OK, TeSysTResources.Properties.Resources.ResourceManager.GetString("CETB_COMPARE", Thread.CurrentThread.CurrentUICulture));
+							DialogConfig = new MsgConf(MsgIco.Warning, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("CETB_COMPARE", Thread.CurrentThread.CurrentUICulture));
 							List<string> valuesAndUnits = new List<string>();
 							valuesAndUnits.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_COMPARETOPONOK", Thread.CurrentThread.CurrentUICulture));
 							systemdevice.FunctionManager.DisplayMessageDialogBox(DialogConfig, valuesAndUnits);
@@ -616,7 +606,7 @@ namespace TeSysTSystemServices.Compare
                 // The conversion runs through the other project's kernel, so its attribute
                 // definitions decide the formatting.
                 convertResults = GetCurrentInstanceData.secondDTMSystemDevice.Kernel.ServicesManager.ExecuteInternalService(
-                            SERVICE_PARAMETERMANAGER, new object[] { PMServicesType.indexEditSAttribute, editAttribute,
+                            SERVICE_PARAMETERMANAGER, new object[] { PMServicesType.GetDisplayModeValueFromRawValue, editAttribute,
                             editAttributeCompareValue });
             }
             catch
@@ -651,7 +641,7 @@ namespace TeSysTSystemServices.Compare
                 // Same conversion as GetDisplayModeValueFromRawValue, but it runs through this
                 // project's kernel, for values that belong to this project.
                 convertResults = this.systemDevice.Kernel.ServicesManager.ExecuteInternalService(
-                            SERVICE_PARAMETERMANAGER, new object[] { PMServicesType.indexEditSAttribute, editAttribute,
+                            SERVICE_PARAMETERMANAGER, new object[] { PMServicesType.GetDisplayModeValueFromRawValue, editAttribute,
                             editAttributeCompareValue });
             }
             catch

@@ -1,14 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DependenciesEngine.Bibliotheque.DependenciesModel;
 using RENLAVO.SysDev.Architecture;
-using KernelInterfaces.Datas;
-using FilesManager.FileSystem;
-using FilesManager.Configuration;
-using FilesManager;
-using Zallanex.Logger;
-using Zallanex.Package;
 using KernelInterfaces.Architecture;
 using TeSysTUtilities;
 

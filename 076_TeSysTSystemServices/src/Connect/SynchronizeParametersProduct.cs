@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DependenciesEngine.Bibliotheque.DependenciesModel;
 using RENLAVO.SysDev.Architecture;
-using KernelInterfaces.Datas;
-using FilesManager.FileSystem;
-using FilesManager.Configuration;
-using FilesManager;
-using Zallanex.Logger;
 using KernelInterfaces.Architecture;
-using KernelInterfaces.Plugs;
 
 namespace TeSysTSystemServices.Connect
 {

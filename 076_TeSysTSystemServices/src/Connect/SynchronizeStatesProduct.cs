@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zallanex.Logger;
 using TeSysTUtilities;
 using RENLAVO.SysDev.Architecture;
 

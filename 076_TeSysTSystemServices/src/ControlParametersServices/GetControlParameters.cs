@@ -5,6 +5,7 @@ using ArchitectureLayer.Architecture.Attributes;
 
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.System;
+using RENLAVO.SysDev.Device;
 
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Architecture;
@@ -116,7 +117,7 @@ namespace TeSysTSystemServices.ControlParametersServices
                                     // XML.
                                     XMLControlParameters = val;
                                     string datatag = GetDeviceName(XMLControlParameters);
-                                    string deviceName = paraMana.GetElement(extraDataParaManaFullPath).AsString();
+                                    string deviceName = ((IAttribute)paraMana.GetElement(extraDataParaManaFullPath)).AsString();
                                     if (deviceName!="")
                                     {
                                         datatag = deviceName;

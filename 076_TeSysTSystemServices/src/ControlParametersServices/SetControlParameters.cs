@@ -5,6 +5,7 @@ using ArchitectureLayer.Architecture.Attributes;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using RENLAVO.SysDev.System;
+using RENLAVO.SysDev.Device;
 using RENLAVO.SysDev.Architecture;
 
 namespace TeSysTSystemServices.ControlParametersServices

@@ -7,10 +7,8 @@ using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
 
 using RENLAVO.SysDev.Architecture;
-using RENLAVO.SysDev.Attributes;
 using RENLAVO.SysDev.System;
 
-using ParametersManager.Serialization;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;

@@ -13,7 +13,6 @@ using RENLAVO.SysDev.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;
-using ParametersManager.Valorizations.Variables;
 using TeSysTResources.Properties;
 using TeSysTUtilities;
 
@@ -184,9 +183,9 @@ namespace TeSysTSystemServices.Identification
             bool retval = false;
             MsgConf msgConf;
             if (isConnect)
-                msgConf = new MsgConf(MsgIco.Information, MsgStyle.ApplicationModal, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_CONNECT", Thread.CurrentThread.CurrentUICulture));
+                msgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_CONNECT", Thread.CurrentThread.CurrentUICulture));
             else
-                msgConf = new MsgConf(MsgIco.Information, MsgStyle.ApplicationModal, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_TRANSFD2PC", Thread.CurrentThread.CurrentUICulture));
+                msgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_TRANSFD2PC", Thread.CurrentThread.CurrentUICulture));
             List<string> argsDialogBox = new List<string>();
             argsDialogBox.Add(Resources.ResourceManager.GetString("ASK_P2DCONVERT2", Thread.CurrentThread.CurrentUICulture));
             MsgBt result = systemDevice.FunctionManager.DisplayMessageDialogBox(msgConf, argsDialogBox);
@@ -268,6 +267,19 @@ namespace TeSysTSystemServices.Identification
         /// Always appends exactly two entries, empty strings when the device cannot be reached, to
         /// keep slot positions fixed.
         /// </summary>
+        /// <summary>
+        /// With no configured sub-devices: the physical controller's reference must be one of the
+        /// supported values of the configured controller reference.
+        /// </summary>
+        private bool IsDeviceSupported()
+        {
+            alPhysicalTopology.Clear();
+            ReadPhysicalControllerInfo();
+            IExtendedAttribute reference = (IExtendedAttribute)parametersManager.GetAttribute(PATH_CURRENT_CONTROLLER_IDENTIFICATION + ATTRIBUTE_CONTROLLER_REFERENCE);
+            ListOfStringsAttribute supportedValues = (ListOfStringsAttribute)reference.GetProperty(SUPPORTED_VALUES_PROPERTY);
+            return supportedValues.AsList().Contains(alPhysicalTopology[0]);
+        }
+
         private void ReadPhysicalControllerInfo()
         {
             string commercial = "";

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
-using GUILibraryInterfaces.Common.PropertyModel;
 using System.Windows.Forms;
 
 using GUILibraryInterfaces.DialogBox;
 using TeSysTResources.Properties;
 using TeSysTUtilities;
-using TeSysTUtilities.PS2PathManager;
 
 namespace TeSysTSystemServices.PS2ConfigurationRecovery
 {
@@ -668,13 +666,13 @@ namespace TeSysTSystemServices.PS2ConfigurationRecovery
             this.Name = "EditTopologyDialogBox";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = OperationValue.CONSTANT;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = OperationValue.CONSTANT;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = OperationValue.CONSTANT;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Size = new Size(600, 400);
             this.Controls.SetChildIndex(this.tableLayoutPanel, 0);
             this.tableLayoutPanel.ResumeLayout(false);

@@ -3,17 +3,15 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using ArchitectureLayer.Services;
-using DD = DeviceDescriptionSpace;
-using DeviceDescriptionSpace.FM;
 using DependenciesEngine;
 using Resources = TeSysTResources.Properties.Resources;
 using TeSysTUtilities;
+using RENLAVO.FM;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Parameters;
 using TeSysTSystemServices.Common;
-using ProtocolsManager.Constants;
 using System.Text.RegularExpressions;
 using System.Globalization;
 
@@ -25,7 +23,7 @@ namespace TeSysTSystemServices.Upload
     public abstract class TransfertProduct : AsynchronousService
     {
 
-        protected DeviceDescriptionSpace.SysDev.Architecture.SystemDeviceBrick systemDevice;
+        protected RENLAVO.SysDev.Architecture.SystemDeviceBrick systemDevice;
         bool tranferSuceeded;
         private string msSystemServiceId = "";
         private string msDeviceServiceId = "";
@@ -65,7 +63,7 @@ namespace TeSysTSystemServices.Upload
         private const string PATH_Temp_CONTROLLER_IDENTIFICATION = @"MDL#Topology|CFG#CONTROLLER_Temp|PRM#CONTROLLER_Identification|ATB#CONTROLLER_CommercialReference";
 
 
-        protected TransfertProduct(string serviceId, DeviceDescriptionSpace.SysDev.Architecture.SystemDeviceBrick serviceOwner, string deviceServiceId)
+        protected TransfertProduct(string serviceId, RENLAVO.SysDev.Architecture.SystemDeviceBrick serviceOwner, string deviceServiceId)
             : base(serviceId, serviceOwner)
         {
             systemDevice = serviceOwner;
@@ -327,7 +325,7 @@ namespace TeSysTSystemServices.Upload
                 else
                 {
                     readWriteUtil.DisconnectFromDevice();
-                    MsgConf myMsgBoxConf = new MsgConf(MsgIco.Warning, MsgStyle.Modal, MsgBt.BtOK, 
+                    MsgConf myMsgBoxConf = new MsgConf(MsgIco.Warning, MsgStyle.Ok, MsgBt.Ok, 
                         Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", Thread.CurrentThread.CurrentUICulture));
                     List<string> lstTemp = new List<string>();
 
@@ -427,7 +425,7 @@ namespace TeSysTSystemServices.Upload
             {
                 if (!LaunchTransfer())
                 {
-                    MsgConf myMsgBoxConf = new MsgConf(MsgIco.Information, MsgStyle.Modal, MsgBt.BtOK, Resources.ResourceManager.GetString("MENUID_CONNECT", Thread.CurrentThread.CurrentUICulture));
+                    MsgConf myMsgBoxConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_CONNECT", Thread.CurrentThread.CurrentUICulture));
                     List<string> lstTemp = new List<string>();
 
                     lstTemp.Add(Resources.ResourceManager.GetString("REPORT_OPNOK", Thread.CurrentThread.CurrentUICulture));
@@ -470,8 +468,8 @@ namespace TeSysTSystemServices.Upload
             string device_passwordridge = string.Empty;
             string status_response = string.Empty;
             bool _result = true;
-            DeviceDescriptionSpace.FM.Architecture.FunctionsManagerBrick fmUserFunction =
-                systemDevice.Kernel.ElementsProvider.GetElement<DeviceDescriptionSpace.FM.Architecture.FunctionsManagerBrick>(TESYST_FM_USRFUNCTIONS_PATH);
+            RENLAVO.FM.Architecture.FunctionsManagerBrick fmUserFunction =
+                systemDevice.Kernel.ElementsProvider.GetElement<RENLAVO.FM.Architecture.FunctionsManagerBrick>(TESYST_FM_USRFUNCTIONS_PATH);
             IReadWriteUtils readWriteUtil = ReadWriteUtilsInstantiator.CreateRelInstance(systemDevice);
             if (readWriteUtil == null)
             {
@@ -528,7 +526,7 @@ namespace TeSysTSystemServices.Upload
         }
         private void PasswordInvalidMsgBox()
         {
-            MsgConf myMsgBoxConf = new MsgConf(MsgIco.Warning, MsgStyle.Modal, MsgBt.BtOK,
+            MsgConf myMsgBoxConf = new MsgConf(MsgIco.Warning, MsgStyle.Ok, MsgBt.Ok,
                 Resources.ResourceManager.GetString("F1_PASS", Thread.CurrentThread.CurrentUICulture));
 
             List<string> lstTemp = new List<string>();

@@ -1,6 +1,6 @@
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
-using DeviceDescriptionSpace.SysDev.Architecture;
+using RENLAVO.SysDev.Architecture;
 
 namespace TeSysTSystemServices.Upload
 {
