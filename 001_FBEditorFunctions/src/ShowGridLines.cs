@@ -2,7 +2,6 @@ using System;
 using RENLAVO.SysDev.Device;
 using ArchitectureLayer.Architecture;
 using RENLAVO.SysDev.Architecture;
-using DD.GUI;
 
 namespace FBEditorFunctions
 {
@@ -58,10 +57,10 @@ namespace FBEditorFunctions
 			this.m_bResult = true;
 			try
 			{
-				IArchitectureElementsProvider ep = this.deviceBrick.Kernel.ElementsProvider;
+				var ep = this.deviceBrick.Kernel.ElementsProvider;
 				// If the system device brick cannot be found or cast, the exception is caught
 				// below and the command reports false.
-				IGUIManager guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
+				var guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
 				guiManager.SetFunctionalProperty(FUNCTIONBLOCK_EDITOR_PANEL, PROPERTY_NAME_SHOW_GRID_LINES, 1);
 			}
 			catch(Exception ex)

@@ -2,7 +2,6 @@ using System;
 using RENLAVO.SysDev.Device;
 using ArchitectureLayer.Architecture;
 using RENLAVO.SysDev.Architecture;
-using DD.GUI;
 
 namespace FBEditorFunctions
 {
@@ -50,10 +49,10 @@ namespace FBEditorFunctions
 
 			try
 			{
-				IArchitectureElementsProvider ep = this.deviceBrick.Kernel.ElementsProvider;
+				var ep = this.deviceBrick.Kernel.ElementsProvider;
 				// Looks up the system device brick by its path and casts it to DeviceBrick to
 				// reach its GUI manager; a failed lookup or cast lands in the catch below.
-				IGUIManager guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
+				var guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
 				guiManager.SetFunctionalProperty(FUNCTIONBLOCK_EDITOR_PANEL, PROPERTY_NAME_SHOW_ALL_LINKS, 1);
 			}
 			catch(Exception ex)

@@ -2,7 +2,6 @@ using System;
 using RENLAVO.SysDev.Device;
 using ArchitectureLayer.Architecture;
 using RENLAVO.SysDev.Architecture;
-using DD.GUI;
 
 namespace FBEditorFunctions
 {
@@ -57,10 +56,10 @@ namespace FBEditorFunctions
 			this.m_bResult = true;
 			try
 			{
-				IArchitectureElementsProvider ep = this.deviceBrick.Kernel.ElementsProvider;
+				var ep = this.deviceBrick.Kernel.ElementsProvider;
 				// If the brick cannot be found or cast to DeviceBrick, this throws and the catch
 				// turns it into a false result.
-				IGUIManager guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
+				var guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
 				guiManager.SetFunctionalProperty(FUNCTIONBLOCK_EDITOR_PANEL, PROPERTY_NAME_TOOLBOX, 1);
 			}
 			catch(Exception ex)

@@ -2,7 +2,6 @@ using System;
 using RENLAVO.SysDev.Device;
 using ArchitectureLayer.Architecture;
 using RENLAVO.SysDev.Architecture;
-using DD.GUI;
 
 namespace FBEditorFunctions
 {
@@ -59,10 +58,10 @@ namespace FBEditorFunctions
 
 			try
 			{
-				IArchitectureElementsProvider ep = this.deviceBrick.Kernel.ElementsProvider;
+				var ep = this.deviceBrick.Kernel.ElementsProvider;
 				// If the brick lookup or the cast to DeviceBrick fails, control passes to the
 				// catch below and the command returns false.
-				IGUIManager guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
+				var guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
 				guiManager.SetFunctionalProperty(FUNCTIONBLOCK_EDITOR_PANEL, PROPERTY_NAME_UNSELECT, 1);
 			}
 			catch(Exception ex)

@@ -2,7 +2,6 @@ using System;
 using RENLAVO.SysDev.Device;
 using ArchitectureLayer.Architecture;
 using RENLAVO.SysDev.Architecture;
-using DD.GUI;
 
 namespace FBEditorFunctions
 {
@@ -60,9 +59,9 @@ namespace FBEditorFunctions
 
 			try
 			{
-				IArchitectureElementsProvider ep = this.deviceBrick.Kernel.ElementsProvider;
+				var ep = this.deviceBrick.Kernel.ElementsProvider;
 				// A failed lookup or cast throws here and the command returns false.
-				IGUIManager guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
+				var guiManager = ((DeviceBrick)ep.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH)).guiManager;
 				guiManager.SetFunctionalProperty(FUNCTIONBLOCK_EDITOR_PANEL, PROPERTY_NAME_ZOOM_IN, 1);
 			}
 			catch(Exception ex)

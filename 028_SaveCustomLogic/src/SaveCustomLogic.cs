@@ -1,8 +1,6 @@
 using System;
 using RENLAVO.SysDev.Architecture;
-using RENLAVO.SysDev.Configuration;
 using RENLAVO.SysDev.Device;
-using RENLAVO.SysDev.GUI;
 using System.Runtime.InteropServices;
 namespace SaveCustomLogic
 {

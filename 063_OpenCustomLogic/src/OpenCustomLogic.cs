@@ -2,14 +2,9 @@ using System;
 using RENLAVO.SysDev.Device;
 using CommonTools.IO;
 using RENLAVO.SysDev.Architecture;
-using GUILibraryInterfaces.GUI;
 using ArchitectureLayer.Architecture;
-using RENLAVO.SysDev.View.Architecture;
 using RENLAVO.SysDev;
-using ServicesLayer.ArchitectureServices;
-using Global.Tools;
 using System.Windows.Forms;
-using Functional.Services;
 using GUILibraryInterfaces.DialogBox;
 using System.IO;
 
@@ -58,7 +53,7 @@ namespace OpenCustomLogic
                 string fileExtension=null;
                 // Element 0 holds the DisplayResult and element 1 the settings carrying the chosen
                 // file; a null result or a cancel does nothing and still returns true.
-                if (fileDialogResult != null && (DisplayResult)fileDialogResult[0] == DisplayResult.OK)
+                if (fileDialogResult != null && (int)fileDialogResult[0] == (int)DialogBoxResult.YesOrOK)
                 {
                        string fullFilePath = ((FileDialogSettings)fileDialogResult[1]).SelectedFile;
                        fileExtension = Path.GetExtension(fullFilePath);

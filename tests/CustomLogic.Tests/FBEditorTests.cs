@@ -47,11 +47,15 @@ namespace CustomLogic.Tests
                     Assert.Equal(new[] { "LOAD_K_BIT  0", "SET_TMP_BIT  70 0", "LOAD_NOT_TMP_BIT  70 0" },
                         compiled.Cast<LogicStatement>().Select(s => s.CodeSection));
 
-                    // The text editor puts the Logic ID first before compiling.
-                    compiled.Insert(0, new LogicStatement("LOGIC_ID 256"));
-                    var compiler = new LogicCompiler();
-                    compiler.Compile(compiled);
-                    Assert.Empty(compiler.Errors);
+                    // The text editor takes them (what the compile's event sets on "CustomLogicPanel"), puts the
+                    // Logic ID first, compiles them and opens them in a new tab.
+                    CustomLogicPanelTests.OnPanel((textPanel, tabs) =>
+                    {
+                        textPanel.SetPropertyValue("OpenLogicPanel", compiled);
+                        Assert.EndsWith(".glf", ((LogicEditorTabPage)tabs.SelectedTab).FileName);
+                        Assert.Equal(new[] { "LOGIC_ID  256//", "LOAD_K_BIT  0//FB0", "SET_TMP_BIT  70 0//", "LOAD_NOT_TMP_BIT  70 0//FB1" },
+                            CustomLogicPanelTests.Program(tabs.SelectedTab));
+                    });
                 }
                 finally
                 {

@@ -11,12 +11,10 @@ using System.Linq;
 using System.Threading;
 
 using Zallanex.Windows.Forms;
-using Zallanex.Windows.Forms.Scheme;
 using Zallanex.Windows.Forms.Docker;
 
 using RENLAVO.SysDev.Architecture;
 
-using GUILibraryInterfaces.BaseClassContainer.PanelContainer;
 using GUILibraryInterfaces.DialogBox;
 using GUILibraryInterfaces.FunctionalPanel;
 
