@@ -1,11 +1,8 @@
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Architecture.RuntimeInstances;
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Event;
 using RENLAVO.SysDev.System;
 using RENLAVO.SysDev.Architecture;
-using SystemDeviceCommonPortDD;
 
 namespace TeSysTCANOpenSystemServices.Common
 {

@@ -1,7 +1,6 @@
 using ArchitectureLayer.Services;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
-using KernelInterfaces.System;
 using RENLAVO.SysDev.Architecture;
 
 namespace TeSysTCANOpenSystemServices.Identification

@@ -3,13 +3,11 @@ using System.Collections;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Common.Inputs;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.ProtMgr.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using TeSysTUtilities;
-using ArchitectureLayer.Communications;
 using TeSysTResources;
 
 namespace TeSysTCANOpenSystemServices.Identification
@@ -175,6 +173,19 @@ namespace TeSysTCANOpenSystemServices.Identification
     /// <summary>
     /// Read controller information 
     /// </summary>
+    /// <summary>
+    /// With no configured sub-devices: the physical controller's reference must be one of the
+    /// supported values of the configured controller reference.
+    /// </summary>
+    private bool IsDeviceSupported()
+    {
+      alPhysicalTopology.Clear();
+      ReadPhysicalControllerInfo();
+      IExtendedAttribute _reference = (IExtendedAttribute)parametersManager.GetAttribute(PATH_CURRENT_CONTROLLER_IDENTIFICATION + ATTRIBUTE_CONTROLLER_REFERENCE);
+      ListOfStringsAttribute _supportedValues = (ListOfStringsAttribute)_reference.GetProperty(SUPPORTED_VALUES_PROPERTY);
+      return _supportedValues.AsList().Contains(alPhysicalTopology[0]);
+    }
+
     private void ReadPhysicalControllerInfo()
     {
       // The empty defaults are still added when there are no utilities or the connection fails.

@@ -3,14 +3,12 @@ using ArchitectureLayer.Services;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
 using RENLAVO.SysDev.Architecture;
-using RENLAVO.SysDev.Model;
 using RENLAVO.SysDev.System;
 using ParametersManager.Architecture;
 using TeSysTUtilities;
 using System.IO;
 using System.Collections;
 using ParametersManager.Valorizations.Attributes;
-using ArchitectureLayer.Data;
 using ParametersManager.Valorizations.Model;
 using TeSysTResources;
 

@@ -1,21 +1,11 @@
 using System;
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.SystemServices;
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Common.Inputs;
 using ParametersManager.Architecture;
-using ParametersManager.Constants;
-using ParametersManager.Initialisations;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Parameters;
-using ParametersManager.ParametersCollections;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Expressions;
-using FunctionsManager.Architecture;
-using ProtocolsManager.Architecture;
-using KernelInterfaces.Workspace;
-using KernelInterfaces.System;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.FM;
 using TeSysTUtilities;
@@ -193,7 +183,7 @@ namespace TeSysTCANOpenSystemServices.Upload
         // returned unchanged.
         if (_rwUtils.ConnectToDevice())
         {
-          _rwUtils.ReadResetModeRegister(out usMarkerBitsCondTest);
+          _rwUtils.ReadResetModeRegister(ref usMarkerBitsCondTest);
           ushort _uBitFieldInPc = GetCurrentValueofResetModeReg(); // Current value of Download mode register in PC software
           bool _match = true;
           // Only bits 0 to 2 are compared. For example, a PC value of 0x0005 and a device value of
@@ -211,7 +201,7 @@ namespace TeSysTCANOpenSystemServices.Upload
             //Disable marker bits
             ushort _usConfigRegValueAux = 0;
             // Only bit 0 is cleared and the other bits are kept as read, so 0x0007 becomes 0x0006.
-            if (_rwUtils.ReadConfigRegister(out _usConfigRegValueAux))
+            if (_rwUtils.ReadConfigRegister(ref _usConfigRegValueAux))
               _usConfigRegValueAux = RegisterUtilities.SetBitValue(_usConfigRegValueAux, 0, false);
              _rwUtils.WriteConfigRegister(_usConfigRegValueAux);
              _rwUtils.DisconnectFromDevice();
@@ -220,7 +210,7 @@ namespace TeSysTCANOpenSystemServices.Upload
           {
             // The connection is released before the modal dialog, which waits for the user.
             _rwUtils.DisconnectFromDevice();
-            MsgConf _messageConfig = new MsgConf(MsgIco.MSG_ERROR, MsgStyle.MSG_MODAL, MsgBt.MSG_OK, TeSysTResources.Properties.Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", System.Threading.Thread.CurrentThread.CurrentUICulture));
+            MsgConf _messageConfig = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("MENUID_TRANSFPC2D", System.Threading.Thread.CurrentThread.CurrentUICulture));
             System.Collections.Generic.List<string> messageList = new System.Collections.Generic.List<string>();
             messageList.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_TRANSFPC2DNOK", System.Threading.Thread.CurrentThread.CurrentUICulture));
             messageList.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_STAYCONF", System.Threading.Thread.CurrentThread.CurrentUICulture));

@@ -1,20 +1,6 @@
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Communications;
-using ArchitectureLayer.Page;
-using ArchitectureLayer.Common.Inputs;
-using ArchitectureLayer.Common.Outputs;
-using ArchitectureLayer.History;
-using ArchitectureLayer.Workspace;
-using ArchitectureLayer.Event;
-using ArchitectureLayer.Data;
-using ArchitectureLayer.DP;
-using ArchitectureLayer.Extensibility;
-using ArchitectureLayer.Logging;
-using ArchitectureLayer.HM;
-using ProgressState = ArchitectureLayer.Common.Inputs.ProgressState;
-using RENLAVO.SysDev.System.Inputs;
 using RENLAVO.SysDev.Architecture;
 
 namespace TeSysTCANOpenSystemServices.Upload
