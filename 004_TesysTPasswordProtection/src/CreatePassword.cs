@@ -141,7 +141,7 @@ namespace TesysTPasswordProtection
                                                                                         });
                                                 systemDevice.functionManager.DisableFunctions(arrDisableFunctions);
 
-                                                MsgConf objMsgConf = new MsgConf(MsgIco.ICONINFORMATION, MsgStyle.MODAL, MsgBt.OK, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSNEW", Thread.CurrentThread.CurrentUICulture));
+                                                MsgConf objMsgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSNEW", Thread.CurrentThread.CurrentUICulture));
                                                 List<String> lstMessages = new List<String>();
                                                 lstMessages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_PASSNEWOK", Thread.CurrentThread.CurrentUICulture));
                                                 systemDevice.FunctionManager.DisplayMessageDialogBox(objMsgConf, lstMessages);
@@ -180,7 +180,7 @@ namespace TesysTPasswordProtection
             // dialog, or a cancel, return false with no message.
             if ((m_bResult == false) && (p_strStatus == STATUS_OK))
             {
-                MsgConf objMsgConf = new MsgConf(MsgIco.ICONINFORMATION, MsgStyle.MODAL, MsgBt.OK, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSNEW", Thread.CurrentThread.CurrentUICulture));
+                MsgConf objMsgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSNEW", Thread.CurrentThread.CurrentUICulture));
                 List<String> lstMessages = new List<String>();
                 lstMessages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_PASSNEWNOK", Thread.CurrentThread.CurrentUICulture));
                 systemDevice.FunctionManager.DisplayMessageDialogBox(objMsgConf, lstMessages);

@@ -144,7 +144,7 @@ namespace TesysTPasswordProtection
                                                                                         "DeletePassword",
                                                                                         });
 
-                                            MsgConf objMsgConf = new MsgConf(MsgIco.ICONINFORMATION, MsgStyle.MODAL, MsgBt.OK, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSDEL", Thread.CurrentThread.CurrentUICulture));
+                                            MsgConf objMsgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSDEL", Thread.CurrentThread.CurrentUICulture));
                                             List<String> lstMessages = new List<String>();
                                             lstMessages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_PASSDELOK", Thread.CurrentThread.CurrentUICulture));
                                             deviceBrick.FunctionManager.DisplayMessageDialogBox(objMsgConf, lstMessages);
@@ -177,7 +177,7 @@ namespace TesysTPasswordProtection
             // As in create, a failure is reported only after the user confirmed the dialog.
             if ((m_bResult == false)&&(p_strStatus == STATUS_OK))
             {
-                MsgConf objMsgConf = new MsgConf(MsgIco.ICONINFORMATION, MsgStyle.MODAL, MsgBt.OK, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSDEL", Thread.CurrentThread.CurrentUICulture));
+                MsgConf objMsgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSDEL", Thread.CurrentThread.CurrentUICulture));
                 List<String> lstMessages = new List<String>();
                 lstMessages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_PASSDELNOK", Thread.CurrentThread.CurrentUICulture));
                 deviceBrick.FunctionManager.DisplayMessageDialogBox(objMsgConf, lstMessages);

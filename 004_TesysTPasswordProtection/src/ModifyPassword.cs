@@ -164,7 +164,7 @@ namespace TesysTPasswordProtection
 
                                                     // The success title uses F2_PASSCHG_EDS, while the
                                                     // failure message below uses F2_PASSCHG.
-                                                    MsgConf objMsgConf = new MsgConf(MsgIco.ICONINFORMATION, MsgStyle.MODAL, MsgBt.OK, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSCHG_EDS", Thread.CurrentThread.CurrentUICulture));
+                                                    MsgConf objMsgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSCHG_EDS", Thread.CurrentThread.CurrentUICulture));
                                                     List<String> lstMessages = new List<String>();
                                                     lstMessages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_PASSCHGOK", Thread.CurrentThread.CurrentUICulture));
                                                     deviceBrick.FunctionManager.DisplayMessageDialogBox(objMsgConf, lstMessages);
@@ -204,7 +204,7 @@ namespace TesysTPasswordProtection
             // failure returns false silently.
             if ((m_bResult == false) && (p_strStatus == STATUS_OK))
             {
-                MsgConf objMsgConf = new MsgConf(MsgIco.ICONINFORMATION, MsgStyle.MODAL, MsgBt.OK, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSCHG", Thread.CurrentThread.CurrentUICulture));
+                MsgConf objMsgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("F2_PASSCHG", Thread.CurrentThread.CurrentUICulture));
                 List<String> lstMessages = new List<String>();
                 lstMessages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_PASSCHGNOK", Thread.CurrentThread.CurrentUICulture));
                 deviceBrick.FunctionManager.DisplayMessageDialogBox(objMsgConf, lstMessages);

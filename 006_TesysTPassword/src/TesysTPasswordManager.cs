@@ -4,9 +4,6 @@ using RENLAVO.SysDev.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using TeSysTUtilities;
 using ArchitectureLayer.Architecture;
-using RENLAVO.SysDev.Utilities;
-using RENLAVO.SysDev.CommonInterfaces;
-using RENLAVO.SysDev.CommonImplementation;
 
 namespace TesysTPassword
 {
@@ -56,6 +53,15 @@ namespace TesysTPassword
         /// Synchronized attribute
         /// </summary>
         private IAttribute synchronizedAttribute;
+
+        /// <summary>
+        /// The password manager of a device: the system device, whose controller holds the password.
+        /// </summary>
+        public TesysTPasswordManager(DeviceBrick deviceBrick)
+        {
+            this.deviceBrick = deviceBrick;
+            this.systemBrick = deviceBrick;
+        }
         
         #region Internal
         /// <summary>
@@ -64,6 +70,11 @@ namespace TesysTPassword
         /// </summary>
         public bool IsConnected()
         {
+            if (synchronizedAttribute == null)
+            {
+                // Read once the device's extra data model is loaded, which is after the function services are made.
+                synchronizedAttribute = deviceBrick.ExtraDataParametersManager.GetAttribute(_SynchronizedAttributeParametersManagerPath);
+            }
             return synchronizedAttribute.AsString().Equals(_SynchronizedAttributeEnumYesId);
         }
 

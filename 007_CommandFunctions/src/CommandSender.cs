@@ -42,7 +42,7 @@ namespace CommandFunctions
             // Stays false when configuration mode is already on, because no write is made in that
             // case.
             bool result = false;
-            MsgConf configMsg = new MsgConf(MsgIco.MSG_ICO_QUESTION, MsgStyle.MSG_STYLE_OK_CANCEL, MsgBt.MSG_BT_NO, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
+            MsgConf configMsg = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Cancel, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
             List<string> configMsgList = new List<string>();
             if (state == ConfigState.Enter)
             {
@@ -54,7 +54,7 @@ namespace CommandFunctions
             }
             // Cancel returns false before any connection is opened, so a refusal leaves the device
             // untouched.
-            if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.MSG_BT_CANCEL)
+            if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.Cancel)
             {
                 return false;
             }
@@ -126,11 +126,11 @@ namespace CommandFunctions
             // device has been checked.
             if (deviceCommand == DeviceCommand.RemoteLocal)
             {
-                MsgConf configMsg = new MsgConf(MsgIco.MSG_ICO_QUESTION, MsgStyle.MSG_STYLE_OK_CANCEL, MsgBt.MSG_BT_NO, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
+                MsgConf configMsg = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Cancel, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
                 List<string> configMsgList = new List<string>();
                 configMsgList.Add(Resources.ResourceManager.GetString("ASK_COMMANDRL", System.Threading.Thread.CurrentThread.CurrentUICulture));
 
-                if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.MSG_BT_CANCEL)
+                if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.Cancel)
                 {
                     return false;
                 }
@@ -175,10 +175,10 @@ namespace CommandFunctions
                                 // Check if command received is RunForward
                                 if (deviceCommand == DeviceCommand.RunForward)
                                 {
-                                    MsgConf configMsg = new MsgConf(MsgIco.MSG_ICO_QUESTION, MsgStyle.MSG_STYLE_OK_CANCEL, MsgBt.MSG_BT_NO, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
+                                    MsgConf configMsg = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Cancel, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
                                     List<string> configMsgList = new List<string>();
                                     configMsgList.Add(Resources.ResourceManager.GetString("ASK_COMMANDAUX1", System.Threading.Thread.CurrentThread.CurrentUICulture));
-                                    if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.MSG_BT_CANCEL)
+                                    if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.Cancel)
                                     {
                                         // Returning here still runs the finally block, so the
                                         // connection is closed on cancel.
@@ -194,10 +194,10 @@ namespace CommandFunctions
                                 }
                                 if (deviceCommand == DeviceCommand.RunReverse)
                                 {
-                                    MsgConf configMsg = new MsgConf(MsgIco.MSG_ICO_QUESTION, MsgStyle.MSG_STYLE_OK_CANCEL, MsgBt.MSG_BT_NO, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
+                                    MsgConf configMsg = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Cancel, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
                                     List<string> configMsgList = new List<string>();
                                     configMsgList.Add(Resources.ResourceManager.GetString("ASK_COMMANDAUX2", System.Threading.Thread.CurrentThread.CurrentUICulture));
-                                    if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.MSG_BT_CANCEL)
+                                    if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.Cancel)
                                     {
                                         return false;
                                     }
@@ -209,10 +209,10 @@ namespace CommandFunctions
                                 }
                                 if (deviceCommand == DeviceCommand.Stop)
                                 {
-                                    MsgConf configMsg = new MsgConf(MsgIco.MSG_ICO_QUESTION, MsgStyle.MSG_STYLE_OK_CANCEL, MsgBt.MSG_BT_NO, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
+                                    MsgConf configMsg = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Cancel, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
                                     List<string> configMsgList = new List<string>();
                                     configMsgList.Add(Resources.ResourceManager.GetString("ASK_COMMANDSTOP", System.Threading.Thread.CurrentThread.CurrentUICulture));
-                                    if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.MSG_BT_CANCEL)
+                                    if (m_deviceBrick.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList) == MsgBt.Cancel)
                                     {
                                         return false;
                                     }

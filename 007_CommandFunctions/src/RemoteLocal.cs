@@ -87,7 +87,7 @@ namespace CommandFunctions
                             // the method still returns true.
                             if (this.IsInRemoteMode(ref isInRemoteLocal))
                             {
-                                MsgConf configMsg = new MsgConf(MsgIco.MSG_ICO_INFO, MsgStyle.MSG_STYLE_OK, MsgBt.MSG_BT_OK, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
+                                MsgConf configMsg = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
                                 List<string> configMsgList = new List<string>();
                                 if (isInRemoteLocal)
                                     configMsgList.Add(Resources.ResourceManager.GetString("STATUS_REMOTE", System.Threading.Thread.CurrentThread.CurrentUICulture));

@@ -124,13 +124,13 @@ namespace TeSysTDTMChangeModeType.src
 			this.Name = "TeSysUDTMChangeModeType";
 			this.PSBackColor.AttributeName = "";
 			this.PSBackColor.AttributeType = "";
-			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Nothing;
+			this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSVisible.AttributeName = "";
 			this.PSVisible.AttributeType = "";
-			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Nothing;
+			this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.PSWidgetIdentifer.AttributeName = "";
 			this.PSWidgetIdentifer.AttributeType = "";
-			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.Nothing;
+			this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
 			this.Controls.SetChildIndex(this.radioBtnStandard, 0);
 			this.Controls.SetChildIndex(this.radioBtnExpert, 0);
 			this.Controls.SetChildIndex(this.labelStandard, 0);

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.IO;
 using RENLAVO.FM;
-using DD.IDevModel;
-using DD.Kernel;
 using RENLAVO.SysDev;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Device;
@@ -73,12 +71,12 @@ namespace SetDeviceDateTime
                 // manager and the device link used below.
                 SystemDeviceBrick systemDeviceBrick = this.deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
 
-                MsgConf myMsgConf = new MsgConf(MsgIco.question, MsgStyle.oui_non, MsgBt.ok_cancel, TeSysTResources.Properties.Resources.ResourceManager.GetString("MENUID_SETTIME", System.Threading.Thread.CurrentThread.CurrentUICulture));
+                MsgConf myMsgConf = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("MENUID_SETTIME", System.Threading.Thread.CurrentThread.CurrentUICulture));
                 List<String> arrayMsgCom = new List<string>();
                 arrayMsgCom.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("ASK_SETTIME", System.Threading.Thread.CurrentThread.CurrentUICulture));
 
                 // Cancel ends the function before any connection is made and reports false.
-                if (((DeviceBrick)systemDeviceBrick).FunctionManager.DisplayMessageDialogBox(myMsgConf, arrayMsgCom) == MsgBt.cancel)
+                if (((DeviceBrick)systemDeviceBrick).FunctionManager.DisplayMessageDialogBox(myMsgConf, arrayMsgCom) == MsgBt.Cancel)
                     return false;
 
 
@@ -214,7 +212,7 @@ namespace SetDeviceDateTime
                             if (m_bResult)
                             {
                                 // Ecriture réussie
-                                myMsgConf = new MsgConf(MsgIco.information, MsgStyle.ok, MsgBt.ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("MENUID_SETTIME", System.Threading.Thread.CurrentThread.CurrentUICulture));
+                                myMsgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, TeSysTResources.Properties.Resources.ResourceManager.GetString("MENUID_SETTIME", System.Threading.Thread.CurrentThread.CurrentUICulture));
                                 List<String> arrayMsg = new List<string>();
                                 arrayMsg.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_SETTIMEOK", System.Threading.Thread.CurrentThread.CurrentUICulture));
                                 ((DeviceBrick)systemDeviceBrick).FunctionManager.DisplayMessageDialogBox(myMsgConf, arrayMsg);
