@@ -7,14 +7,14 @@ namespace ProtocolsManager.Tests
 {
     /// <summary>
     /// The host's communication channel and, behind it, one Modbus slave at address 5 with 16
-    /// holding registers (read and written), reached over Modbus SL or CANopen (tunnelled through SDO 0x5FFD). It
+    /// holding registers, reached over Modbus SL or CANopen (tunnelled through SDO 0x5FFD). It
     /// answers the "ComRequest" service the way the host does: a response
     /// element, an MBErrorResponse for a Modbus exception, or a ComError when the slave is silent.
     /// </summary>
     public class FakeDevice : ITechnoLayer, IRemoteInformationProvider
     {
         public const byte ADDRESS = 5;
-        public readonly ushort[] Registers = new ushort[16];
+        public readonly ushort[] Registers;
         public readonly List<string> Requests = new List<string>();
         public readonly List<string> Events = new List<string>();
         public bool Silent;
@@ -23,6 +23,16 @@ namespace ProtocolsManager.Tests
         /// </summary>
         public bool TunnelNeverReady;
         private byte[] tunnelAnswer = new byte[0];
+
+        public FakeDevice() : this(16) { }
+
+        /// <summary>
+        /// A slave with the given number of holding registers (a device's register map).
+        /// </summary>
+        public FakeDevice(int registerCount)
+        {
+            Registers = new ushort[registerCount];
+        }
 
         public string ExecuteExternalService(string serviceId, string serviceArguments)
         {
@@ -46,7 +56,9 @@ namespace ProtocolsManager.Tests
                     for (int i = start; i < start + quantity; i++) value += Registers[i].ToString("X4");
                     return "<MBReadHoldingRegistersResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" value=\"" + value + "\" />";
                 case "MBWriteSingleRegisterRequest":
-                    Registers[int.Parse(root.GetAttribute("address"))] = System.Convert.ToUInt16(root.GetAttribute("value"), 16);
+                    int address = int.Parse(root.GetAttribute("address"));
+                    if (address >= Registers.Length) return "<MBErrorResponse modbusExceptionCode=\"2\" />";
+                    Registers[address] = System.Convert.ToUInt16(root.GetAttribute("value"), 16);
                     return "<MBWriteSingleRegisterResponse communicationId=\"" + root.GetAttribute("communicationId") + "\" />";
                 case "CANConnectRequest":
                 case "CANDisconnectRequest":
