@@ -345,7 +345,7 @@ namespace TeSysTTopologyPanel
                 this.Linker.RegisterLink("ConnectionStatus", CONNECTION_STATUS_PATH);
 
                 // If the used does not change anything in Topology page just switches between tabs, then LTM_R version and Fw version should not change.
-                if (EditionMode == TopologyControl.TopologyEditionMode.PreConfiguration)
+                if (EditionMode == GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
                 {
                     // Make sure that the first index is selected for controller and expansion modules, that is Non if Hard Factory and Managed if Soft Factory as per the list addresses
                     cmbControllerReference.SelectedIndex = 0;
@@ -353,7 +353,7 @@ namespace TeSysTTopologyPanel
                     cmbExpansionReference.SelectedIndex = 1;
                     cmbExpansionVersion.SelectedIndex = 0;
                 }
-                else if (EditionMode == TopologyControl.TopologyEditionMode.Configuration)
+                else if (EditionMode == GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Modification)
                 {                    
                     if (cmbControllerVersion.SelectedItem != null)
                     {
@@ -827,7 +827,7 @@ namespace TeSysTTopologyPanel
 
             // currentTopologyMode is not defined in this class; this method reads it, while
             // LinkTeSysTTopologyInterface reads EditionMode.
-            if (currentTopologyMode == TopologyControl.TopologyEditionMode.PreConfiguration)
+            if (currentTopologyMode == GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
             {
                 enableOkButton = true;
             }
@@ -906,7 +906,7 @@ namespace TeSysTTopologyPanel
                 //If FDT sends modify topology call i.e., topology panel has to be opened in modify mode                
                 if (this.isModifyButtonClicked || this.isModifyTopology)
                 {
-                    this.EditionMode = TopologyControl.TopologyEditionMode.Configuration;
+                    this.EditionMode = GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Modification;
                 }
 
                 LinkTeSysTTopologyInterface(true);
@@ -1113,19 +1113,19 @@ namespace TeSysTTopologyPanel
             resources.ApplyResources(this.psButtonHelp, "psButtonHelp");
             this.psButtonHelp.PSBitmap.AttributeName = "";
             this.psButtonHelp.PSBitmap.AttributeType = "";
-            this.psButtonHelp.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSEnabled.AttributeName = "";
             this.psButtonHelp.PSEnabled.AttributeType = "";
-            this.psButtonHelp.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSLabel.AttributeName = "";
             this.psButtonHelp.PSLabel.AttributeType = "";
-            this.psButtonHelp.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSToolTip.AttributeName = "";
             this.psButtonHelp.PSToolTip.AttributeType = "";
-            this.psButtonHelp.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSVisible.AttributeName = "";
             this.psButtonHelp.PSVisible.AttributeType = "";
-            this.psButtonHelp.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonHelp.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.Click += new System.EventHandler(this.psButtonHelp_Click);
             // 
             // psButtonCancel
@@ -1135,19 +1135,19 @@ namespace TeSysTTopologyPanel
             resources.ApplyResources(this.psButtonCancel, "psButtonCancel");
             this.psButtonCancel.PSBitmap.AttributeName = "";
             this.psButtonCancel.PSBitmap.AttributeType = "";
-            this.psButtonCancel.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSEnabled.AttributeName = "";
             this.psButtonCancel.PSEnabled.AttributeType = "";
-            this.psButtonCancel.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSLabel.AttributeName = "";
             this.psButtonCancel.PSLabel.AttributeType = "";
-            this.psButtonCancel.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSToolTip.AttributeName = "";
             this.psButtonCancel.PSToolTip.AttributeType = "";
-            this.psButtonCancel.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSVisible.AttributeName = "";
             this.psButtonCancel.PSVisible.AttributeType = "";
-            this.psButtonCancel.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonCancel.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // psButtonOK
             // 
@@ -1156,19 +1156,19 @@ namespace TeSysTTopologyPanel
             resources.ApplyResources(this.psButtonOK, "psButtonOK");
             this.psButtonOK.PSBitmap.AttributeName = "";
             this.psButtonOK.PSBitmap.AttributeType = "";
-            this.psButtonOK.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSEnabled.AttributeName = "";
             this.psButtonOK.PSEnabled.AttributeType = "";
-            this.psButtonOK.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSLabel.AttributeName = "";
             this.psButtonOK.PSLabel.AttributeType = "";
-            this.psButtonOK.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSToolTip.AttributeName = "";
             this.psButtonOK.PSToolTip.AttributeType = "";
-            this.psButtonOK.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSVisible.AttributeName = "";
             this.psButtonOK.PSVisible.AttributeType = "";
-            this.psButtonOK.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psButtonOK.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // groupBoxTopology
             // 
@@ -1196,7 +1196,7 @@ namespace TeSysTTopologyPanel
             this.psLabel1.PropertyObjectType = null;
             this.psLabel1.PSText.AttributeName = "";
             this.psLabel1.PSText.AttributeType = "";
-            this.psLabel1.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psLabel1.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // cmbControllerVersion
             // 
@@ -1206,10 +1206,10 @@ namespace TeSysTTopologyPanel
             this.cmbControllerVersion.PropertyObjectType = null;
             this.cmbControllerVersion.PSItems.AttributeName = "";
             this.cmbControllerVersion.PSItems.AttributeType = "";
-            this.cmbControllerVersion.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.cmbControllerVersion.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbControllerVersion.PSSelectedItem.AttributeName = "";
             this.cmbControllerVersion.PSSelectedItem.AttributeType = "";
-            this.cmbControllerVersion.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.cmbControllerVersion.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // psLabel3
             // 
@@ -1219,7 +1219,7 @@ namespace TeSysTTopologyPanel
             this.psLabel3.PropertyObjectType = null;
             this.psLabel3.PSText.AttributeName = "";
             this.psLabel3.PSText.AttributeType = "";
-            this.psLabel3.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psLabel3.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // cmbControllerReference
             // 
@@ -1229,10 +1229,10 @@ namespace TeSysTTopologyPanel
             this.cmbControllerReference.PropertyObjectType = null;
             this.cmbControllerReference.PSItems.AttributeName = "";
             this.cmbControllerReference.PSItems.AttributeType = "";
-            this.cmbControllerReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.cmbControllerReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbControllerReference.PSSelectedItem.AttributeName = "";
             this.cmbControllerReference.PSSelectedItem.AttributeType = "";
-            this.cmbControllerReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.cmbControllerReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // gpBoxCommunicationModule
             // 
@@ -1252,7 +1252,7 @@ namespace TeSysTTopologyPanel
             this.pslbModuleVersion.PropertyObjectType = null;
             this.pslbModuleVersion.PSText.AttributeName = "";
             this.pslbModuleVersion.PSText.AttributeType = "";
-            this.pslbModuleVersion.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.pslbModuleVersion.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // cmbExpansionVersion
             // 
@@ -1262,10 +1262,10 @@ namespace TeSysTTopologyPanel
             this.cmbExpansionVersion.PropertyObjectType = null;
             this.cmbExpansionVersion.PSItems.AttributeName = "";
             this.cmbExpansionVersion.PSItems.AttributeType = "";
-            this.cmbExpansionVersion.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.cmbExpansionVersion.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbExpansionVersion.PSSelectedItem.AttributeName = "";
             this.cmbExpansionVersion.PSSelectedItem.AttributeType = "";
-            this.cmbExpansionVersion.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.cmbExpansionVersion.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // psLabel2
             // 
@@ -1275,7 +1275,7 @@ namespace TeSysTTopologyPanel
             this.psLabel2.PropertyObjectType = null;
             this.psLabel2.PSText.AttributeName = "";
             this.psLabel2.PSText.AttributeType = "";
-            this.psLabel2.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psLabel2.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // cmbExpansionReference
             // 
@@ -1285,10 +1285,10 @@ namespace TeSysTTopologyPanel
             this.cmbExpansionReference.PropertyObjectType = null;
             this.cmbExpansionReference.PSItems.AttributeName = "";
             this.cmbExpansionReference.PSItems.AttributeType = "";
-            this.cmbExpansionReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.cmbExpansionReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbExpansionReference.PSSelectedItem.AttributeName = "";
             this.cmbExpansionReference.PSSelectedItem.AttributeType = "";
-            this.cmbExpansionReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.cmbExpansionReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // psLabelInfo
             // 
@@ -1298,7 +1298,7 @@ namespace TeSysTTopologyPanel
             this.psLabelInfo.PropertyObjectType = null;
             this.psLabelInfo.PSText.AttributeName = "";
             this.psLabelInfo.PSText.AttributeType = "";
-            this.psLabelInfo.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.psLabelInfo.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // TeSysTTopologyPanel
             // 
@@ -1309,13 +1309,13 @@ namespace TeSysTTopologyPanel
             this.Name = "TeSysTTopologyPanel";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.None;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Load += new System.EventHandler(this.TeSysTTopologyPanel_Load);
             this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.TeSysTTopologyPanel_MouseClick);
             this.Controls.SetChildIndex(this.psLabelInfo, 0);
