@@ -115,5 +115,32 @@ namespace SystemDevice.Tests
                 akLoaderTL.StopArchi();
             }
         }
+
+        [Fact]
+        public void ADeviceAppliedToTheTopologyGetsTheServicesOfItsServicesFile()
+        {
+            Start();
+            try
+            {
+                // The user's topology edit: the generic device in slot 1, then applied.
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#Slot1_Temp|ATB#DeviceModuleToLoad").ChangeFromString(this, "{data\\GenericDevice}");
+                system.PrepareForEditTopology(true);
+                system.ApplyTopology(true);
+
+                DeviceBrick device = Assert.Single(Kernel.Instance.ElementsProvider.GetElements<DeviceBrick>(), d => d.DeviceId == "DEV#Slot1");
+                Assert.Equal("3", device.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#Settings|PRM#Speed|ATB#mbAddress").AsString());
+                Assert.False(device.SynchronousServiceExists("UploadDevice"));
+
+                Assert.Equal("<SetCurrentProtocolRet accepted=\"true\"/>", akLoaderTL.ExecuteInternalService("SetCurrentProtocol", "<SetCurrentProtocolArgs protocolId=\"" + ModbusSerialLine + "\"/>"));
+                Assert.True(device.SynchronousServiceExists("UploadDevice"), string.Join("\n", messages));
+                Assert.True(device.SynchronousServiceExists("ApplyFactorySettingsService"));
+                Assert.False(device.SynchronousServiceExists("GetParameters"));
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
     }
 }

@@ -1680,7 +1680,7 @@ namespace RENLAVO.SysDev.Architecture
             // dependency engine can resolve their attributes.
             int filesCount = extraDataParametersManagerModelFiles.Count;
             for (int fileIndex = 0; fileIndex < filesCount; fileIndex++)
-                extraDataParametersManager.LoadModelFromResource(deviceId, extraDataParametersManagerModelFiles[fileIndex]);
+                extraDataParametersManager.LoadModelFromResource(deviceId, extraDataParametersManagerModelFiles[fileIndex], null);
 
             if (dependenciesEngine != null)
             {
@@ -1864,7 +1864,7 @@ namespace RENLAVO.SysDev.Architecture
                 foreach (string file in parametersManagerModelFiles)
                 {
                     DateTime startTime = DateTime.Now;
-                    this.parametersManager.LoadModelFromResource(this.deviceId, file);
+                    this.parametersManager.LoadModelFromResource(this.deviceId, file, null);
                     DateTime endTime = DateTime.Now;
                     TimeSpan initializingMainSpan = endTime - startTime;
                     Debug.WriteLine("DeviceBrick:LoadPMAndDE ;" + file + "; Duration ;" + initializingMainSpan.TotalSeconds);
