@@ -116,17 +116,24 @@ namespace SystemDevice.Tests
             }
         }
 
+        /// <summary>
+        /// The topology edit as the topology dialog does it: the generic device in slot 1, then applied.
+        /// </summary>
+        private void ApplyGenericDeviceInSlot1(SystemDeviceBrick system)
+        {
+            system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#Slot1_Temp|ATB#DeviceModuleToLoad").ChangeFromString(this, "{data\\GenericDevice}");
+            system.PrepareForEditTopology(true);
+            system.ApplyTopology(true);
+        }
+
         [Fact]
         public void ADeviceAppliedToTheTopologyGetsTheServicesOfItsServicesFile()
         {
             Start();
             try
             {
-                // The user's topology edit: the generic device in slot 1, then applied.
                 SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
-                system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#Slot1_Temp|ATB#DeviceModuleToLoad").ChangeFromString(this, "{data\\GenericDevice}");
-                system.PrepareForEditTopology(true);
-                system.ApplyTopology(true);
+                ApplyGenericDeviceInSlot1(system);
 
                 DeviceBrick device = Assert.Single(Kernel.Instance.ElementsProvider.GetElements<DeviceBrick>(), d => d.DeviceId == "DEV#Slot1");
                 Assert.Equal("3", device.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#Settings|PRM#Speed|ATB#mbAddress").AsString());
@@ -136,6 +143,29 @@ namespace SystemDevice.Tests
                 Assert.True(device.SynchronousServiceExists("UploadDevice"), string.Join("\n", messages));
                 Assert.True(device.SynchronousServiceExists("ApplyFactorySettingsService"));
                 Assert.False(device.SynchronousServiceExists("GetParameters"));
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
+
+        [Fact]
+        public void TheFunctionIdOfADeviceScreenAnswersItsView()
+        {
+            Start();
+            try
+            {
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                ApplyGenericDeviceInSlot1(system);
+
+                // The device's functions join the list, each with the id the frame invokes it by.
+                string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
+                string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"DeviceParameters\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
+                Assert.NotEqual("", functionId);
+                Assert.Equal("<GetServiceIdRet serviceId=\"DEV#Slot1.DeviceParameters\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + functionId + "\"/>"));
+                // The screen's service is the device's view, as the system's main settings is the system's.
+                Assert.True(Kernel.Instance.ServicesManager.GraphicalServiceRegistered("DEV#Slot1.DeviceParameters"));
             }
             finally
             {
