@@ -172,5 +172,32 @@ namespace SystemDevice.Tests
                 akLoaderTL.StopArchi();
             }
         }
+
+        [Fact]
+        public void AProjectSavedWithTheDeviceOpensWithIt()
+        {
+            Start();
+            string project;
+            try
+            {
+                ApplyGenericDeviceInSlot1(Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0]);
+                project = akLoaderTL.Save();
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+
+            Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, project), string.Join("\n", messages));
+            try
+            {
+                Assert.Single(Kernel.Instance.ElementsProvider.GetElements<DeviceBrick>(), d => d.DeviceId == "DEV#Slot1");
+                Assert.Contains("<Function name=\"DeviceParameters\"", akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>"));
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
     }
 }
