@@ -163,8 +163,8 @@ namespace SystemDevice.Tests
                 string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
                 string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"DeviceParameters\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
                 Assert.NotEqual("", functionId);
-                Assert.Equal("<GetServiceIdRet serviceId=\"DEV#Slot1.DeviceParameters\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + functionId + "\"/>"));
-                // The screen's service is the device's view, as the system's main settings is the system's.
+                Assert.Equal("<GetServiceIdRet serviceId=\"DEV#Slot1.DeviceParametersPanel\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + functionId + "\"/>"));
+                // The screen of that id is the device's panel, as the system's main settings is the system's.
                 Assert.True(Kernel.Instance.ServicesManager.GraphicalServiceRegistered("DEV#Slot1.DeviceParameters"));
             }
             finally
