@@ -115,5 +115,89 @@ namespace SystemDevice.Tests
                 akLoaderTL.StopArchi();
             }
         }
+
+        /// <summary>
+        /// The topology edit as the topology dialog does it: the generic device in slot 1, then applied.
+        /// </summary>
+        private void ApplyGenericDeviceInSlot1(SystemDeviceBrick system)
+        {
+            system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#Slot1_Temp|ATB#DeviceModuleToLoad").ChangeFromString(this, "{data\\GenericDevice}");
+            system.PrepareForEditTopology(true);
+            system.ApplyTopology(true);
+        }
+
+        [Fact]
+        public void ADeviceAppliedToTheTopologyGetsTheServicesOfItsServicesFile()
+        {
+            Start();
+            try
+            {
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                ApplyGenericDeviceInSlot1(system);
+
+                DeviceBrick device = Assert.Single(Kernel.Instance.ElementsProvider.GetElements<DeviceBrick>(), d => d.DeviceId == "DEV#Slot1");
+                Assert.Equal("3", device.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#Settings|PRM#Speed|ATB#mbAddress").AsString());
+                Assert.False(device.SynchronousServiceExists("UploadDevice"));
+
+                Assert.Equal("<SetCurrentProtocolRet accepted=\"true\"/>", akLoaderTL.ExecuteInternalService("SetCurrentProtocol", "<SetCurrentProtocolArgs protocolId=\"" + ModbusSerialLine + "\"/>"));
+                Assert.True(device.SynchronousServiceExists("UploadDevice"), string.Join("\n", messages));
+                Assert.True(device.SynchronousServiceExists("ApplyFactorySettingsService"));
+                Assert.False(device.SynchronousServiceExists("GetParameters"));
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
+
+        [Fact]
+        public void TheFunctionIdOfADeviceScreenAnswersItsView()
+        {
+            Start();
+            try
+            {
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                ApplyGenericDeviceInSlot1(system);
+
+                // The device's functions join the list, each with the id the frame invokes it by.
+                string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
+                string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"DeviceParameters\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
+                Assert.NotEqual("", functionId);
+                Assert.Equal("<GetServiceIdRet serviceId=\"DEV#Slot1.DeviceParametersPanel\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + functionId + "\"/>"));
+                // The screen of that id is the device's panel, as the system's main settings is the system's.
+                Assert.True(Kernel.Instance.ServicesManager.GraphicalServiceRegistered("DEV#Slot1.DeviceParameters"));
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
+
+        [Fact]
+        public void AProjectSavedWithTheDeviceOpensWithIt()
+        {
+            Start();
+            string project;
+            try
+            {
+                ApplyGenericDeviceInSlot1(Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0]);
+                project = akLoaderTL.Save();
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+
+            Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, project), string.Join("\n", messages));
+            try
+            {
+                Assert.Single(Kernel.Instance.ElementsProvider.GetElements<DeviceBrick>(), d => d.DeviceId == "DEV#Slot1");
+                Assert.Contains("<Function name=\"DeviceParameters\"", akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>"));
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
     }
 }
