@@ -5,9 +5,7 @@ using Xunit;
 namespace Dtm.Tests
 {
     /// <summary>
-    /// The TeSysU DTM driven through the calls an FDT frame makes. The system device brick (051)
-    /// is not in its architecture yet, so what needs it (the device type of InitNew, the user
-    /// information of Config) is refused.
+    /// The TeSysU DTM driven through the calls an FDT frame makes.
     /// </summary>
     public class DtmTests
     {
@@ -23,9 +21,11 @@ namespace Dtm.Tests
             newDtm.InitNew();
             Assert.True(newDtm.Environment("TeSysU_1", frame));
             Assert.Equal("TeSysU", Kernel.Instance.DomainId);
-            // Enabled: a second Environment is refused, and the device type needs the system device.
+            // Enabled: a second Environment is refused; the device type makes it run.
             Assert.False(newDtm.Environment("TeSysU_1", frame));
-            Assert.False(newDtm.InitNew(DEVICE_TYPE));
+            Assert.True(newDtm.InitNew(DEVICE_TYPE));
+            Assert.True(newDtm.Config(USER_INFO));
+            Assert.Contains("label=\"Connect\"", newDtm.GetFunctions("<FDT operationPhase=\"engineering\"/>"));
             string savedData = Kernel.Instance.GetDataToSave();
             Assert.True(newDtm.PrepareToRelease());
             Assert.False(newDtm.PrepareToRelease());
