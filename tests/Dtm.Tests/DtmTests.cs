@@ -1,4 +1,6 @@
 using ArchitectureLayer;
+using DeviceSimulator;
+using RENLAVO.ProtMgr.Architecture;
 using TeSysUDtm.Kernel;
 using Xunit;
 
@@ -11,6 +13,18 @@ namespace Dtm.Tests
     {
         private const string DEVICE_TYPE = "<FDT xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmInit><fdt:VersionInformation name=\"TeSysU\" version=\"1.0\"/></DtmInit></FDT>";
         private const string USER_INFO = "<FDT><FDTUserInformation projectName=\"P\" userName=\"U\" userLevel=\"planningEngineer\"/></FDT>";
+        private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
+        private const string MODBUS_SL = "59629a40-285f-11db-a98b-0800200c9a66";
+
+        private static TeSysUDtmKernel StartNew(FrameDouble frame)
+        {
+            TeSysUDtmKernel dtm = new TeSysUDtmKernel();
+            dtm.InitNew();
+            Assert.True(dtm.Environment("TeSysU_1", frame));
+            Assert.True(dtm.InitNew(DEVICE_TYPE));
+            Assert.True(dtm.Config(USER_INFO));
+            return dtm;
+        }
 
         [Fact]
         public void NewDtmIsEnabledByEnvironmentThenLoadedOneRunsWithItsData()
@@ -25,7 +39,7 @@ namespace Dtm.Tests
             Assert.False(newDtm.Environment("TeSysU_1", frame));
             Assert.True(newDtm.InitNew(DEVICE_TYPE));
             Assert.True(newDtm.Config(USER_INFO));
-            Assert.Contains("label=\"Connect\"", newDtm.GetFunctions("<FDT operationPhase=\"engineering\"/>"));
+            Assert.Contains("label=\"Connect\"", newDtm.GetFunctions(FUNCTIONS_REQUEST));
             string savedData = Kernel.Instance.GetDataToSave();
             Assert.True(newDtm.PrepareToRelease());
             Assert.False(newDtm.PrepareToRelease());
@@ -34,13 +48,33 @@ namespace Dtm.Tests
             TeSysUDtmKernel loadedDtm = new TeSysUDtmKernel();
             loadedDtm.Load(frame, null);
             Assert.True(loadedDtm.Environment("TeSysU_2", frame));
-            // Running: configured, whatever the system device says of the user, then saved.
             loadedDtm.Config(USER_INFO);
-            Assert.Contains("label=\"Main settings\"", loadedDtm.GetFunctions("<FDT operationPhase=\"engineering\"/>"));
+            Assert.Contains("label=\"Main settings\"", loadedDtm.GetFunctions(FUNCTIONS_REQUEST));
             frame.Bag.Clear();
             loadedDtm.Save(frame, true, true);
             Assert.Equal(savedData, frame.Bag["DtmConfiguration"]);
             Assert.True(loadedDtm.PrepareToRelease());
+        }
+
+        [Fact]
+        public void ConnectThenReadGoesThroughTheFramesChannelToTheDevice()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartNew(frame);
+            try
+            {
+                SimulatedDevice device = new SimulatedDevice();
+                Assert.True(dtm.SetCommunication(device));
+                IProtocolsManagerPort port = Kernel.Instance.ElementsProvider.GetElements<ProtocolsManagerBrick>()[0].protocolsManagerPort;
+                port.SetWorkingPhysicalProtocol(MODBUS_SL);
+                string connectionId = (string)port.Connect((byte)5, 1000)[0];
+                Assert.Equal(new object[] { connectionId, "04D2ABCD" }, port.ExecuteCommunicationService("READ_PARAMETER", connectionId, 3, 2, 1000));
+                port.Disconnect(connectionId, 1000);
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
         }
     }
 }
