@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
+using DeviceSimulator;
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
 
@@ -12,8 +13,10 @@ namespace FdtFrame
 {
     /// <summary>
     /// An FDT frame's part, and no more: creates the DTM by its ProgId, gives it its container,
-    /// starts it new or from a saved file, lists its functions in a menu and invokes the one
-    /// chosen, opens its ActiveX in a window when it asks, and saves its data to a file.
+    /// starts it new or from a saved file, hands it a channel with the device stand-in behind it,
+    /// lists its functions in a menu and opens the screen of the one chosen (its ActiveX) or
+    /// invokes it, connects and disconnects through its functions of those names, opens its
+    /// ActiveX in a window when it asks, and saves its data to a file.
     /// </summary>
     public class FrameForm : Form, IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtDialog, UCOMIPropertyBag
     {
@@ -26,10 +29,13 @@ namespace FdtFrame
         private readonly string progId;
         private readonly MenuStrip menu = new MenuStrip();
         private readonly ToolStripMenuItem functionsMenu = new ToolStripMenuItem("Functions");
+        private readonly ToolStripMenuItem deviceMenu = new ToolStripMenuItem("Device");
         private readonly TextBox log = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill };
         private readonly Dictionary<string, object> propertyBag = new Dictionary<string, object>();
         private readonly Dictionary<string, Form> activeXWindows = new Dictionary<string, Form>();
+        private readonly Dictionary<string, string> functionIds = new Dictionary<string, string>();
         private IDtm dtm;
+        private string systemTag;
         private int dtmCount;
 
         public FrameForm(string progId)
@@ -45,6 +51,9 @@ namespace FdtFrame
             file.DropDownItems.Add("Exit", null, delegate { Close(); });
             menu.Items.Add(file);
             menu.Items.Add(functionsMenu);
+            deviceMenu.DropDownItems.Add("Connect", null, delegate { InvokeFunction("Connect"); });
+            deviceMenu.DropDownItems.Add("Disconnect", null, delegate { InvokeFunction("Disconnect"); });
+            menu.Items.Add(deviceMenu);
             Controls.Add(log);
             Controls.Add(menu);
             MainMenuStrip = menu;
@@ -98,7 +107,7 @@ namespace FdtFrame
             try
             {
                 dtm = (IDtm)CreateByProgId(progId);
-                string systemTag = progId + "_" + (++dtmCount);
+                systemTag = progId + "_" + (++dtmCount);
                 UCOMIPersistPropertyBag persist = (UCOMIPersistPropertyBag)dtm;
                 if (savedData == null)
                 {
@@ -113,6 +122,7 @@ namespace FdtFrame
                     Log("Environment: " + dtm.Environment(systemTag, this));
                 }
                 Log("Config: " + dtm.Config(string.Format(USER_INFO, Environment.UserName)));
+                Log("SetCommunication: " + dtm.SetCommunication(new SimulatedDevice()));
                 ListFunctions();
             }
             catch (Exception e)
@@ -124,6 +134,7 @@ namespace FdtFrame
         private void ListFunctions()
         {
             functionsMenu.DropDownItems.Clear();
+            functionIds.Clear();
             string functions = dtm.GetFunctions(FUNCTIONS_REQUEST);
             if (string.IsNullOrEmpty(functions) || functions == "<FDT/>")
             {
@@ -140,11 +151,42 @@ namespace FdtFrame
                     continue;
                 }
                 string functionId = function.GetAttribute("functionId");
-                functionsMenu.DropDownItems.Add(function.GetAttribute("label"), null, delegate
+                functionIds[function.GetAttribute("fdt:name")] = functionId;
+                ToolStripItem item = functionsMenu.DropDownItems.Add(function.GetAttribute("label"), null, delegate
                 {
-                    Log("InvokeFunctionRequest " + functionId + ": " + dtm.InvokeFunctionRequest(Guid.NewGuid().ToString(), string.Format(FUNCTION_CALL, functionId)));
+                    string functionCall = string.Format(FUNCTION_CALL, functionId);
+                    try
+                    {
+                        if (function.GetAttribute("hasGUI") == "1")
+                        {
+                            Log("Open " + functionId + ": " + OpenActiveXControlRequest(systemTag, functionCall));
+                        }
+                        else
+                        {
+                            Log("InvokeFunctionRequest " + functionId + ": " + dtm.InvokeFunctionRequest(Guid.NewGuid().ToString(), functionCall));
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Log(e.ToString());
+                    }
                 });
+                item.Enabled = status == null || status.GetAttribute("enabled") != "0";
             }
+        }
+
+        /// <summary>
+        /// The DTM's function of that name, as its menu item runs it.
+        /// </summary>
+        private void InvokeFunction(string name)
+        {
+            string functionId;
+            if (dtm == null || !functionIds.TryGetValue(name, out functionId))
+            {
+                Log("The DTM gives no function " + name + ".");
+                return;
+            }
+            Log(name + ": " + dtm.InvokeFunctionRequest(Guid.NewGuid().ToString(), string.Format(FUNCTION_CALL, functionId)));
         }
 
         private void Open()
@@ -189,10 +231,13 @@ namespace FdtFrame
             }
             if (dtm != null)
             {
+                Log("PrepareToReleaseCommunication: " + dtm.PrepareToReleaseCommunication());
+                Log("ReleaseCommunication: " + dtm.ReleaseCommunication());
                 Log("PrepareToRelease: " + dtm.PrepareToRelease());
                 dtm = null;
             }
             functionsMenu.DropDownItems.Clear();
+            functionIds.Clear();
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

@@ -57,6 +57,23 @@ namespace Dtm.Tests
         }
 
         [Fact]
+        public void FunctionWithScreenGivesTheActiveXThatShowsIt()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartNew(frame);
+            try
+            {
+                string mainSettings = "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"1\" ops:operationPhase=\"engineering\"/></FDT>";
+                Assert.Equal("TeSysU.ActiveX", dtm.GetActiveXProgId(mainSettings));
+                Assert.Equal("", dtm.GetActiveXProgId(mainSettings.Replace("\"1\"", "\"2\"")));
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
         public void ConnectThenReadGoesThroughTheFramesChannelToTheDevice()
         {
             FrameDouble frame = new FrameDouble();
