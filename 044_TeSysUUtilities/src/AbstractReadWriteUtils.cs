@@ -8,13 +8,8 @@ using System.Threading;
 using ParametersManager.Valorizations.Attributes.Enum;
 using RENLAVO.SysDev.Architecture;
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Architecture.Kernel;
-using ArchitectureLayer.Architecture.Managers;
 using RENLAVO.ProtMgr.Architecture;
-using DD.MDL.DD.Architecture;
-using RENLAVO.ProtMgr.DD.Architecture;
 using RENLAVO.FM.Architecture;
-using RENLAVO.FM.DD.Architecture;
 using TeSysUResources.Properties;
 
 namespace TeSysUUtilities

@@ -7,7 +7,6 @@ using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.FM;
 using RENLAVO.SysDev.Architecture;
 
-using DD.UI.Widget;
 
 namespace TeSysUUtilities
 {

@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DD.CCOMListe;
-using DD.FilMgr.Architecture;
-using DD.ParMgr.Architecture;
-using DD.ParMgr.Solution;
 using RENLAVO.ProtMgr.Architecture;
-using DD.PtyMgr.Architecture;
 using RENLAVO.SysDev.Architecture;
-using DD.WNDACT;
 using System.Collections;
 using TeSysUResources;
 

@@ -5,8 +5,6 @@ using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.FM;
 using RENLAVO.SysDev.Architecture;
 
-using DD.UI.Widget;
-using DD.ComMgr.Architecture;
 
 
 namespace TeSysUUtilities
@@ -74,7 +72,7 @@ namespace TeSysUUtilities
             else
             {
                 // This is an exception case. the controls talk in one of the above two protocols
-                MsgConf paramDialog = new MsgConf(MsgIco.Error, MsgStyle.OnlyOkBt, MsgBt.Ok, STR_UTILITIES);
+                MsgConf paramDialog = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, STR_UTILITIES);
                 List<string> ms = new List<string>();
                 ms.Add(TeSysUResources.Properties.Resources.ResourceManager.GetString("REPORT_PROTOCOLNOK", System.Threading.Thread.CurrentThread.CurrentUICulture));
                 systemDevice.FunctionManager.DisplayMessageDialogBox(paramDialog, ms);

@@ -14,7 +14,7 @@ namespace ProtocolsManager.Tests
     public class FakeDevice : ITechnoLayer, IRemoteInformationProvider
     {
         public const byte ADDRESS = 5;
-        public readonly ushort[] Registers = new ushort[16];
+        public readonly ushort[] Registers;
         public readonly List<string> Requests = new List<string>();
         public readonly List<string> Events = new List<string>();
         public bool Silent;
@@ -23,6 +23,16 @@ namespace ProtocolsManager.Tests
         /// </summary>
         public bool TunnelNeverReady;
         private byte[] tunnelAnswer = new byte[0];
+
+        public FakeDevice() : this(16) { }
+
+        /// <summary>
+        /// A slave with the given number of holding registers (a device's register map).
+        /// </summary>
+        public FakeDevice(int registerCount)
+        {
+            Registers = new ushort[registerCount];
+        }
 
         public string ExecuteExternalService(string serviceId, string serviceArguments)
         {
@@ -45,6 +55,11 @@ namespace ProtocolsManager.Tests
                     string value = "";
                     for (int i = start; i < start + quantity; i++) value += Registers[i].ToString("X4");
                     return "<MBReadHoldingRegistersResponse connectionId=\"" + root.GetAttribute("connectionId") + "\" value=\"" + value + "\" />";
+                case "MBWriteSingleRegisterRequest":
+                    int address = int.Parse(root.GetAttribute("address"));
+                    if (address >= Registers.Length) return "<MBErrorResponse modbusExceptionCode=\"2\" />";
+                    Registers[address] = System.Convert.ToUInt16(root.GetAttribute("value"), 16);
+                    return "<MBWriteSingleRegisterResponse communicationId=\"" + root.GetAttribute("communicationId") + "\" />";
                 case "CANConnectRequest":
                 case "CANDisconnectRequest":
                     string reference = root.Name == "CANConnectRequest" ? "r" + root.GetAttribute("nodeID") : root.GetAttribute("communicationReference");
