@@ -1,7 +1,6 @@
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 
-using KeywordsManager.Architecture;
 
 namespace TeSysUSystemServices.Commands
 {

@@ -1,14 +1,8 @@
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Presentation;
 using ArchitectureLayer.Services;
-using DependenciesEngine.Architecture;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Architecture;
-using ParametersManager.ParameterizationPath;
-using ParametersManager.Visualizations;
-using FunctionsManager.Architecture;
 
-using PF = FunctionsManager.Architecture;
 
 
 namespace TesysUSystemServices.Common

@@ -1,8 +1,6 @@
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Kernel;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
-using RENLAVO.SysDev.Architecture.States;
 using RENLAVO.ProtMgr.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations;

@@ -9,8 +9,6 @@ using ParametersManager.Architecture;
 using RENLAVO.SysDev.System;
 using RENLAVO.SysDev.Architecture;
 
-using ActionsManager.Valorizations.Action;
-using KeywordsManager.Architecture;
 using ArchitectureLayer.Architecture;
 
 namespace TesysUSystemServices.Common

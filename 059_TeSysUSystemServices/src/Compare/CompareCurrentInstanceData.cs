@@ -11,7 +11,6 @@ using ArchitectureLayer.Architecture;
 using ParametersManager.Valorizations.Parameters;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
-using ArchitectureLayer.Architecture.ModelsFamilyDefinition;
 using RENLAVO.SysDev.Architecture;
 using GUIManager.Architecture;
 
@@ -194,7 +193,7 @@ namespace TeSysUSystemServices.Compare
                                     // The message is shown through the system device found by its
                                     // element path, not through this service's owner.
                                     SystemDeviceBrick subDevice = systemDevice.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
-                                    RENLAVO.FM.MsgConf messagedialog = new RENLAVO.FM.MsgConf(RENLAVO.FM.MsgIco.Information, RENLAVO.FM.MsgStyle.MB_OK_CANCEL, RENLAVO.FM.MsgBt.None, TeSysUResources.Properties.Resources.ResourceManager.GetString("CETB_COMPARE", System.Threading.Thread.CurrentThread.CurrentUICulture));
+                                    RENLAVO.FM.MsgConf messagedialog = new RENLAVO.FM.MsgConf(RENLAVO.FM.MsgIco.Information, RENLAVO.FM.MsgStyle.OkCancel, RENLAVO.FM.MsgBt.None, TeSysUResources.Properties.Resources.ResourceManager.GetString("CETB_COMPARE", System.Threading.Thread.CurrentThread.CurrentUICulture));
                                     List<string> listmessage = new List<string>();
                                     listmessage.Add(TeSysUResources.Properties.Resources.ResourceManager.GetString("REPORT_COMPARETOPONOK", System.Threading.Thread.CurrentThread.CurrentUICulture));
                                     subDevice.FunctionManager.DisplayMessageDialogBox(messagedialog, listmessage);

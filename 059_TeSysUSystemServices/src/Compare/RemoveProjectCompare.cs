@@ -5,7 +5,6 @@ namespace TeSysUSystemServices.Compare
     using ArchitectureLayer.Architecture;
     using ArchitectureLayer.Architecture.Attributes;
     
-    using DD.GUIMgr;
     using RENLAVO.SysDev.System;
     using RENLAVO.SysDev.Architecture;
 

@@ -1,7 +1,6 @@
 using System;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
-using Architecture.Attributes;
 using ArchitectureLayer.Architecture.Attributes;
 
 namespace TeSysUSystemServices.Connect

@@ -5,7 +5,6 @@ using ArchitectureLayer.Services;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using RENLAVO.SysDev.Architecture;
-using ArchitectureLayer.Services.ElementSearch;
 
 namespace TeSysUSystemServices.Connect
 {

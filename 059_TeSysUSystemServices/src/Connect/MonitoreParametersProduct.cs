@@ -1,4 +1,3 @@
-using Architecture.Attributes;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;

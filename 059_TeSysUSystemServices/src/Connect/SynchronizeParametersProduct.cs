@@ -3,7 +3,6 @@ namespace TeSysUSystemServices.Connect
     using ArchitectureLayer.Services;
     using RENLAVO.SysDev.Architecture;
     using KernelInterfaces.Architecture;
-    using ParametersManager.Architecture.Exceptions;
     using ParametersManager.Valorizations.Attributes;
 
     /// <summary>

@@ -2,9 +2,7 @@ using System;
 using ArchitectureLayer.Services;
 using ArchitectureLayer.Architecture.Attributes;
 using TeSysUUtilities;
-using DD.CMTR.Architecture;
 using RENLAVO.SysDev.Architecture;
-using TeSysUUtilities.TeSysUParameters;
 
 namespace TeSysUSystemServices.Connect
 {

@@ -4,13 +4,11 @@ namespace TeSysUSystemServices.Connect
 
 
     using ArchitectureLayer.Architecture.Attributes;
-    using ArchitectureLayer.Architecture.ModelsFamilyDefinition;
     using ArchitectureLayer.Services;
     using ParametersManager.Architecture;
     using ParametersManager.Valorizations.Attributes;
     using ParametersManager.Valorizations.Groups;
     using ParametersManager.Valorizations.Parameters;
-    using ParametersManager.Valorizations.Repositories;
 
     using RENLAVO.SysDev.Architecture;
     using RENLAVO.ProtMgr.Architecture;

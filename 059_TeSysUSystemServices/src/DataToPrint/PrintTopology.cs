@@ -2,12 +2,10 @@ using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.System;
-using ParametersManager.Architecture.ParametersManager;
 using ParametersManager.Valorizations.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Architecture.Attributes;
 using System.Threading;
 using ArchitectureLayer.Architecture.Attributes;
 

@@ -4,12 +4,10 @@ namespace TeSysUSystemServices.Identification
 
     using System;
     using System.Collections;
-    using ArchitectureLayer.Architecture.ModelsFamilyDefinition;
     using ArchitectureLayer.Architecture.Attributes;
     using ArchitectureLayer.Services;
     using ParametersManager.Architecture;
     using ParametersManager.Valorizations.Attributes;
-    using ProtocolsManager.Architecture;
     using RENLAVO.SysDev.Architecture;
     using RENLAVO.ProtMgr.Architecture;
     using TeSysUUtilities;

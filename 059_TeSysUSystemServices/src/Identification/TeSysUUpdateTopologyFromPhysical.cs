@@ -1,10 +1,7 @@
 using ArchitectureLayer.Services;
-using ArchitectureLayer.ParametersManager;
 using RENLAVO.SysDev.Architecture;
-using KernelInterfaces.Exceptions;
 using System;
 using System.Collections;
-using ArchitectureLayer.Communication;
 using ArchitectureLayer.Architecture.Attributes;
 
 namespace TeSysUSystemServices.Identification
@@ -122,7 +119,7 @@ namespace TeSysUSystemServices.Identification
 			String controllerRef = INVARIANT_EMPTY_ITEM;
 			String controllerVersion = INVARIANT_EMPTY_ITEM;
 
-			string controlUnitType = readWriteUtils.GetControlUnitType();
+			int controlUnitType = readWriteUtils.GetControlUnitType();
 
             // Expects at least two entries, reference first and version second; a shorter list
             // throws.

@@ -1,12 +1,9 @@
-using SystemDevice.Architecture;
-using DependenciesEngine.Architecture;
 using RENLAVO.SysDev.Architecture;
 
 using T = TesysUSystemServices;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using ParametersManager.Architecture;
-using ParametersManager.ParameterizationPath;
 
 
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Kernel;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
-using RENLAVO.SysDev.Architecture.States;
 using RENLAVO.ProtMgr.Architecture;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations;
@@ -15,7 +13,6 @@ using RENLAVO.FM.Architecture;
 using TeSysUResources;
 using RENLAVO.FM;
 using System.Threading;
-using TeSysUSystemServices.PS2ConfigurationRecovery;
 
 namespace TesysUSystemServices.PS2ConfigurationRecovery
 {

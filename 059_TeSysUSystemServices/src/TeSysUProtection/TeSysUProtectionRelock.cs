@@ -7,7 +7,6 @@ namespace TeSysUProtection
     using ParametersManager.Valorizations.Attributes;
     using ParametersManager.Valorizations.Attributes.Mixed;
     using ParametersManager.Valorizations.Model;
-    using ProtocolsManager.Architecture;
 
     /// <summary>
     /// Relock With Rebuild Password Service Class

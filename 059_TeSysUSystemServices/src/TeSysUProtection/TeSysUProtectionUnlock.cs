@@ -3,7 +3,6 @@ using ArchitectureLayer.Services;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using RENLAVO.SysDev.Architecture;
-using DD.CommunicationProtocol.Architecture.Operation;
 using ParametersManager.Valorizations.Attributes.Mixed;
 using RENLAVO.FM.Architecture;
 

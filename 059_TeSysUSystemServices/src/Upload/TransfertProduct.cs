@@ -344,7 +344,7 @@ namespace TesysUSystemServices.Upload
             // BeforeRun blocked it.
             if(this.mbLaunchTransfer && this.LaunchTransfer() == false)
             {
-                MsgConf mc = new MsgConf(MsgIco.MB_ICONERROR, MsgStyle.MB_SYSTEMMODAL, MsgBt.MB_OK, Resources.ResourceManager.GetString("MENUID_CONNECT", Thread.CurrentThread.CurrentUICulture));
+                MsgConf mc = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_CONNECT", Thread.CurrentThread.CurrentUICulture));
                 List<string> strLst = new List<string>();
                 strLst.Add(Resources.ResourceManager.GetString("REPORT_OPNOK", Thread.CurrentThread.CurrentUICulture));
                 this.systemDevice.FunctionManager.DisplayMessageDialogBox(mc, strLst);
