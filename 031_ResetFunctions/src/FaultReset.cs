@@ -57,8 +57,8 @@ namespace ResetFunctions
             m_bResult = true;
             try
             {
-                MsgConf msgConf = new MsgConf(MsgIco.QUESTION, MsgStyle.YESNO,
-                           MsgBt.YES, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                MsgConf msgConf = new MsgConf(MsgIco.Question, MsgStyle.YesNo,
+                           MsgBt.Yes, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
                            "MENUID_RESETFAULT", Thread.CurrentThread.CurrentUICulture));
 
                 List<string> msgList = new List<string>();
@@ -67,7 +67,7 @@ namespace ResetFunctions
 
 
                 MsgBt result = systemDevice.FunctionManager.DisplayMessageDialogBox(msgConf, msgList);
-                if (result == MsgBt.NO)
+                if (result == MsgBt.No)
                 {
                     // A NO answer returns false before any device access. Any other button
                     // proceeds with the reset.
@@ -91,8 +91,8 @@ namespace ResetFunctions
                 command = RegisterUtilities.SetBitValue(command, 3, true);
                 if (readWriteUtils.WriteFaultResetRegister(command))
                 {
-                    msgConf = new MsgConf(MsgIco.INFORMATION, MsgStyle.INFORMATION,
-                               MsgBt.OKONLY, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                    msgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok,
+                               MsgBt.Ok, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
                                "MENUID_RESETFAULT", Thread.CurrentThread.CurrentUICulture));
 
                     msgList = new List<string>();
@@ -102,8 +102,8 @@ namespace ResetFunctions
                 }
                 else
                 {
-                    msgConf = new MsgConf(MsgIco.WARNING, MsgStyle.INFORMATION,
-                          MsgBt.OKONLY, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                    msgConf = new MsgConf(MsgIco.Warning, MsgStyle.Ok,
+                          MsgBt.Ok, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
                           "MENUID_RESETFAULT", Thread.CurrentThread.CurrentUICulture));
 
                     msgList = new List<string>();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ArchitectureLayer.Architecture;
 using RENLAVO.FM;
-using DD.PRS;
 using RENLAVO.ProtMgr;
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.SysDev.Architecture;
@@ -55,14 +54,14 @@ namespace MaintenanceFunctions
             // Message box to ask cancel ?
             try
             {
-                MsgConf message = new MsgConf(MsgIco.QUESTION, MsgStyle.INTERACTION, MsgBt.MSGBT_CANCEL_OK,
+                MsgConf message = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Ok,
                                               Resources.MENUID_TESTSHUNT);
                 List<string> details = new List<string>();
                 details.Add(Resources.ASK_TESTSHUNT);
                 MsgBt response = systemDevice.FunctionManager.DisplayMessageDialogBox(message, details);
                 // Cancelling returns before any connection is opened, so nothing is written to the
                 // device.
-                if (response == MsgBt.MSGBT_CANCEL)
+                if (response == MsgBt.Cancel)
                     return false;
 
                 IReadWriteUtils utils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDevice);
@@ -74,7 +73,7 @@ namespace MaintenanceFunctions
                 // acceptance does not prove the trip happened.
                 if (utils.WriteCommandRegister1(shuntTestCommand))
                 {
-                    message = new MsgConf(MsgIco.INFORMATION, MsgStyle.WARNING, MsgBt.MSGBT_OK, Resources.MENUID_TESTSHUNT);
+                    message = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.MENUID_TESTSHUNT);
                     details = new List<string>();
                     details.Add(Resources.REPORT_COMMANDOK);
                     details.Add(Resources.REPORT_STATUSDEPENDENT);
@@ -82,7 +81,7 @@ namespace MaintenanceFunctions
                 }
                 else
                 {
-                    message = new MsgConf(MsgIco.WARNING, MsgStyle.WARNING, MsgBt.MSGBT_OK, Resources.MENUID_TESTSHUNT);
+                    message = new MsgConf(MsgIco.Warning, MsgStyle.Ok, MsgBt.Ok, Resources.MENUID_TESTSHUNT);
                     details = new List<string>();
                     details.Add(Resources.REPORT_COMMANDNOK);
                     systemDevice.FunctionManager.DisplayMessageDialogBox(message, details);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ArchitectureLayer.Architecture;
 using RENLAVO.FM;
-using DD.PRS;
 using RENLAVO.ProtMgr;
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.SysDev.Architecture;
@@ -56,14 +55,14 @@ namespace MaintenanceFunctions
             // Message box to ask cancel ?
             try
             {
-                MsgConf message = new MsgConf(MsgIco.QUESTION, MsgStyle.INTERACTION, MsgBt.MSGBT_CANCEL_OK,
+                MsgConf message = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Ok,
                                               Resources.MENUID_TESTTHO);
                 List<string> details = new List<string>();
                 details.Add(Resources.ASK_TESTTHO);
                 MsgBt response = systemDevice.FunctionManager.DisplayMessageDialogBox(message, details);
                 // Any answer other than cancel goes on to the write, so closing the dialog another
                 // way still triggers the test.
-                if (response == MsgBt.MSGBT_CANCEL)
+                if (response == MsgBt.Cancel)
                     return false;
 
                 IReadWriteUtils utils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDevice);
@@ -72,7 +71,7 @@ namespace MaintenanceFunctions
                 utils.ConnectToDevice();
                 if (utils.WriteCommandRegister1(thermalOverloadTestCommand))
                 {
-                    message = new MsgConf(MsgIco.INFORMATION, MsgStyle.WARNING, MsgBt.MSGBT_OK, Resources.MENUID_TESTTHO);
+                    message = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.MENUID_TESTTHO);
                     details = new List<string>();
                     details.Add(Resources.REPORT_COMMANDOK);
                     details.Add(Resources.REPORT_STATUSDEPENDENT);
@@ -80,7 +79,7 @@ namespace MaintenanceFunctions
                 }
                 else
                 {
-                    message = new MsgConf(MsgIco.WARNING, MsgStyle.WARNING, MsgBt.MSGBT_OK, Resources.MENUID_TESTTHO);
+                    message = new MsgConf(MsgIco.Warning, MsgStyle.Ok, MsgBt.Ok, Resources.MENUID_TESTTHO);
                     details = new List<string>();
                     details.Add(Resources.REPORT_COMMANDNOK);
                     systemDevice.FunctionManager.DisplayMessageDialogBox(message, details);

@@ -4,8 +4,6 @@ using System.Threading;
 using ArchitectureLayer.Architecture;
 using GUILibraryInterfaces.DialogBox;
 using RENLAVO.SysDev.Architecture;
-using PSDIAG_GCS;
-using GUILibraryInterfaces.C_Interaction_Layer;
 using TesysUFunctionTools.src;
 
 namespace TesysUFunctionTools

@@ -7,9 +7,6 @@ using System.Threading;
 using GUILibraryInterfaces.DialogBox;
 using RENLAVO.SysDev.Architecture;
 using ArchitectureLayer.Architecture;
-using PSDIAG_GCS;
-using DD.CC_DataBase;
-using GUILibraryInterfaces.C_Interaction_Layer;
 using RENLAVO.FM.Architecture;
 
 namespace TesysUFunctionTools.src
@@ -97,13 +94,13 @@ namespace TesysUFunctionTools.src
             this.Name = "PleaseWaitDialogBox";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NONE;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.ShowTitleBar = false;
 
             this.ResumeLayout(false);

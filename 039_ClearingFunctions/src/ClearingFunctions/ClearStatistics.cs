@@ -8,18 +8,10 @@ using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Device;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Configurations;
-using RENLAVO.SysDev.Common;
 using RENLAVO.FM.Architecture;
 using ParametersManager.Architecture;
-using ParametersManager.Valorizations.ExtraData;
-using ParametersManager.Business.BusinessLogic.Valorizations.DataContainers;
 using ParametersManager.Valorizations.Parameters;
-using ParametersManager.Valorizations.Models;
 using ParametersManager.Valorizations.Attributes.Enum;
-using ParametersManager.Valorizations.Etapes;
-using ParametersManager.Valorizations.Data;
-using CommonObjectsForOptions;
-using ParametersManager.Exceptions;
 using RENLAVO.FM;
 using System.Threading;
 using TeSysUResources.Properties;
@@ -96,7 +88,7 @@ namespace ClearingFunctions
                 {
                     // Load the system device
                     SystemDeviceBrick systemDevice = this.systemDevice.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
-                    MsgConf msgConf = new MsgConf(MsgIco.Ico_EXCLAMATION, MsgStyle.Style_Ok, MsgBt.Bt_Ok, Resources.ResourceManager.GetString(@"MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
+                    MsgConf msgConf = new MsgConf(MsgIco.Warning, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString(@"MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
                     List<string> messageList = new List<string>();
                     messageList.Add(Resources.ResourceManager.GetString(@"REPORT_WRITERUNNOK", Thread.CurrentThread.CurrentUICulture));
                     systemDevice.FunctionManager.DisplayMessageDialogBox(msgConf, messageList);

@@ -11,7 +11,6 @@ using RENLAVO.FM;
 using ParametersManager.Valorizations.Attributes.Enum;
 using System.Threading;
 using System.Resources;
-using ParametersManager.Valorizations.Models;
 using ArchitectureLayer.Architecture;
 using RENLAVO.FM.Architecture;
 using TeSysUResources.Properties;
@@ -107,11 +106,11 @@ namespace ClearingFunctions
             // confirmation.
             if (command == ServiceCommand.ClearThermalMemory)
             {
-                msgConf = new MsgConf(MsgIco.Ico_INFORMATION, MsgStyle.Style_YesNo, MsgBt.Bt_Yes, Resources.ResourceManager.GetString(@"MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
+                msgConf = new MsgConf(MsgIco.Information, MsgStyle.YesNo, MsgBt.Yes, Resources.ResourceManager.GetString(@"MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
             }
             else
             {
-                msgConf = new MsgConf(MsgIco.Ico_INFORMATION, MsgStyle.Style_YesNo, MsgBt.Bt_Yes, Resources.ResourceManager.GetString(@"MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
+                msgConf = new MsgConf(MsgIco.Information, MsgStyle.YesNo, MsgBt.Yes, Resources.ResourceManager.GetString(@"MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
             }
 
             List<string> messageList = new List<string>();
@@ -121,7 +120,7 @@ namespace ClearingFunctions
             MsgBt response = this.systemDevice.FunctionManager.DisplayMessageDialogBox(msgConf, messageList);
 
             // Any answer other than No goes ahead, including a dialog closed without a choice.
-            if (response == MsgBt.Bt_No)
+            if (response == MsgBt.No)
                 return false;
 
             IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(this.systemDevice);
@@ -151,7 +150,7 @@ namespace ClearingFunctions
             // Send the command
             if (readWriteUtils.WriteCommandRegister2((ushort)command))
             {
-                msgConf = new MsgConf(MsgIco.Ico_EXCLAMATION, MsgStyle.Style_Ok, MsgBt.Bt_Ok, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
+                msgConf = new MsgConf(MsgIco.Warning, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
                 messageList = new List<string>();
                 messageList.Add(Resources.ResourceManager.GetString(@"REPORT_COMMANDOK", Thread.CurrentThread.CurrentUICulture));
 
@@ -167,7 +166,7 @@ namespace ClearingFunctions
             }
             else
             {
-                msgConf = new MsgConf(MsgIco.Ico_STOP, MsgStyle.Style_Ok, MsgBt.Bt_Ok, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
+                msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", Thread.CurrentThread.CurrentUICulture));
                 messageList = new List<string>();
                 messageList.Add(Resources.ResourceManager.GetString(@"REPORT_COMMANDNOK", Thread.CurrentThread.CurrentUICulture));
                 this.systemDevice.FunctionManager.DisplayMessageDialogBox(msgConf, messageList);

@@ -1,5 +1,4 @@
 using System;
-using TeSysUCANOpenSystemDevice.Services;
 using RENLAVO.SysDev.Architecture;
 using ArchitectureLayer.Services;
 

@@ -1,7 +1,6 @@
 using TeSysUResources;
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
-using TeSysUCANOpenSystemDevice.Services;
 using TeSysUCANOpenSystemServices.Upload;
 using ParametersManager.Valorizations;
 using ParametersManager.Architecture;
