@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Device;
 using RENLAVO.FM;
-using DD.Notif;
 using System.Threading;
-using System.ServiceModel;
 using ArchitectureLayer.Architecture;
 using TeSysTResources.Properties;
 using TeSysTUtilities;
@@ -92,7 +90,7 @@ namespace FileTransferFunctions
                 // caller.
                 SystemDeviceBrick systemDeviceBrick = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
                 // Construction du message de confirmation du transfert.
-                MsgConf msgConf = new MsgConf(MsgIco.lclICO_Question, MsgStyle.Vbyesno, MsgBt.lclBT_Yes,
+                MsgConf msgConf = new MsgConf(MsgIco.Question, MsgStyle.YesNo, MsgBt.Yes,
                     Resources.ResourceManager.GetString("MENUID_TRANSFD2PS", Thread.CurrentThread.CurrentUICulture));  // Transfer
                 List<string> lstMsg = new List<string>();
                 lstMsg.Add(Resources.ResourceManager.GetString("ASK_TRANSFD2PS", Thread.CurrentThread.CurrentUICulture));  // message to confirm the data save into the device
@@ -100,7 +98,7 @@ namespace FileTransferFunctions
                 MsgBt msgBt = systemDeviceBrick.FunctionManager.DisplayMessageDialogBox(msgConf, lstMsg);
                 // Only an explicit No cancels; any other button returned by the dialog goes on to
                 // send the command.
-                if (msgBt == MsgBt.lclBT_No)
+                if (msgBt == MsgBt.No)
                     return false;
                 IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDeviceBrick);
                 // Without a read/write helper nothing can be sent, so the function returns false
@@ -112,14 +110,14 @@ namespace FileTransferFunctions
                 // the backup has finished on the device.
                 if (readWriteUtils.WriteCommandRegister2(FDRDataBackupCommand)) // 0x0020
                 {  // Save successful
-					msgConf = new MsgConf(MsgIco.Information, MsgStyle.OK, MsgBt.lclBT_OK, Resources.ResourceManager.GetString("DDT_FDRSYNC_SAVE", Thread.CurrentThread.CurrentUICulture));
+					msgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("DDT_FDRSYNC_SAVE", Thread.CurrentThread.CurrentUICulture));
                     lstMsg = new List<string>();
                     lstMsg.Add(Resources.ResourceManager.GetString("FDR_BACKUP_COMMANDOK", Thread.CurrentThread.CurrentUICulture));  // message to confirm the data save into the device has been succesfuly passed
                     systemDeviceBrick.FunctionManager.DisplayMessageDialogBox(msgConf, lstMsg);
                 }
                 else
                 {  // Save failed
-					msgConf = new MsgConf(MsgIco.Error, MsgStyle.OK, MsgBt.lclBT_OK, Resources.ResourceManager.GetString("DDT_FDRSYNC_SAVE", Thread.CurrentThread.CurrentUICulture));
+					msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("DDT_FDRSYNC_SAVE", Thread.CurrentThread.CurrentUICulture));
                     lstMsg = new List<string>();
                     lstMsg.Add(Resources.ResourceManager.GetString("FDR_BACKUP_COMMANDNOK", Thread.CurrentThread.CurrentUICulture));  // message to confirm the data save into the device has been have problem
                     systemDeviceBrick.FunctionManager.DisplayMessageDialogBox(msgConf, lstMsg);

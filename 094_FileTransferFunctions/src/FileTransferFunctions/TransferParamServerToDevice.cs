@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Device;
 using RENLAVO.FM;
-using DD.Notif;
 using System.Threading;
-using System.ServiceModel;
 using ArchitectureLayer.Architecture;
 using TeSysTResources.Properties;
 using TeSysTUtilities;
@@ -90,7 +88,7 @@ namespace FileTransferFunctions
                 // user sees no dialog about it.
                 SystemDeviceBrick systemDeviceBrick = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
                 // Construction du message de confirmation du transfert.
-                MsgConf msgConf = new MsgConf(MsgIco.lclICO_Question, MsgStyle.Vbyesno, MsgBt.lclBT_Yes,
+                MsgConf msgConf = new MsgConf(MsgIco.Question, MsgStyle.YesNo, MsgBt.Yes,
                     Resources.ResourceManager.GetString("MENUID_TRANSFPS2D", Thread.CurrentThread.CurrentUICulture));  // Transfer
                 List<string> lstMsg = new List<string>();
                 lstMsg.Add(Resources.ResourceManager.GetString("ASK_TRANSFPS2D", Thread.CurrentThread.CurrentUICulture));
@@ -98,7 +96,7 @@ namespace FileTransferFunctions
                 MsgBt msgBt = systemDeviceBrick.FunctionManager.DisplayMessageDialogBox(msgConf, lstMsg);
                 // Only No cancels the restore; every other button sends the command, and that
                 // overwrites the device's settings.
-                if (msgBt == MsgBt.lclBT_No)
+                if (msgBt == MsgBt.No)
                     return false;
                 IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDeviceBrick);
                 // Returning false here happens before any connection is opened, so there is
@@ -110,14 +108,14 @@ namespace FileTransferFunctions
                 // the restore has completed.
                 if (readWriteUtils.WriteCommandRegister2(FDRDataRestoreCommand)) // 0x0040
                 {  // Restore successful
-                    msgConf = new MsgConf(MsgIco.Information, MsgStyle.OK, MsgBt.lclBT_OK, Resources.ResourceManager.GetString("DDT_FDRSYNC_RESTORE", Thread.CurrentThread.CurrentUICulture));
+                    msgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("DDT_FDRSYNC_RESTORE", Thread.CurrentThread.CurrentUICulture));
                     lstMsg = new List<string>();
                     lstMsg.Add(Resources.ResourceManager.GetString("FDR_REPORT_COMMANDOK", Thread.CurrentThread.CurrentUICulture));  // message to confirm the data restore into the device has been succesfuly passed
                     systemDeviceBrick.FunctionManager.DisplayMessageDialogBox(msgConf, lstMsg);
                 }
                 else
                 {  // Restore failed
-					msgConf = new MsgConf(MsgIco.Error, MsgStyle.OK, MsgBt.lclBT_OK, Resources.ResourceManager.GetString("DDT_FDRSYNC_RESTORE", Thread.CurrentThread.CurrentUICulture));
+					msgConf = new MsgConf(MsgIco.Error, MsgStyle.Ok, MsgBt.Ok, Resources.ResourceManager.GetString("DDT_FDRSYNC_RESTORE", Thread.CurrentThread.CurrentUICulture));
                     lstMsg = new List<string>();
                     lstMsg.Add(Resources.ResourceManager.GetString("FDR_REPORT_COMMANDNOK", Thread.CurrentThread.CurrentUICulture));  // message to report that the data restore into the device has failed
                     systemDeviceBrick.FunctionManager.DisplayMessageDialogBox(msgConf, lstMsg);

@@ -2,13 +2,8 @@ using System;
 using System.IO;
 using ArchitectureLayer.Architecture;
 using RENLAVO.ProtMgr.Architecture;
-using RENLAVO.ProtMgr.Protocol.Model;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Device;
-using RENLAVO.SysDev.Protocol.Model;
-using DataExchange0405Interfaces;
-using XmlModelExtensions;
-using TeSysUManagers;
 using TeSysUUtilities;
 
 namespace TeSysUFactorySettings

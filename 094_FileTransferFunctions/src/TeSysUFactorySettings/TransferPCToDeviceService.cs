@@ -1,14 +1,9 @@
 using System;
 using ArchitectureLayer.Architecture;
 using RENLAVO.ProtMgr.Architecture;
-using RENLAVO.ProtMgr.Protocol.Model;
 using RENLAVO.SysDev.Architecture;
 using RENLAVO.SysDev.Device;
-using RENLAVO.SysDev.Protocol.Model;
-using DataExchange0405Interfaces;
-using TeSysUManagers;
 using TeSysUUtilities;
-using XmlModelExtensions;
 
 namespace TeSysUFactorySettings
 {
