@@ -13,6 +13,7 @@ namespace TeSysT.Tests
     /// <summary>
     /// The TeSysT function services' own rules, on a system device.
     /// </summary>
+    [Collection("Kernel")]
     public class FunctionsTests
     {
         [Fact]

@@ -12,6 +12,7 @@ namespace TeSysT.Tests
     /// The TeSysT register access over Modbus SL, through the protocols manager of the ProtTest architecture, to a
     /// fake controller at address 5 with the TeSysT register map (up to 1210).
     /// </summary>
+    [Collection("Kernel")]
     public class ReadWriteUtilsTests
     {
         public const string MODBUS_SL = "59629a40-285f-11db-a98b-0800200c9a66";

@@ -15,6 +15,7 @@ namespace TeSysT.Tests
     /// 076's "ParametersManagerServices", owned by a system device as the device services manager creates it, over a
     /// TeSysT setting of the parameters manager (data\TeSysTPM).
     /// </summary>
+    [Collection("Kernel")]
     public class SystemServicesTests
     {
         private const string LOAD_CT_PRIMARY = "MDL#DeviceParameters|CFG#conf1|PRM#00628|ATB#Value";
