@@ -60,6 +60,13 @@ namespace TeSysTDevicePresenters.Operate
         {
         }
 
+        protected override void InitializeDevice()
+        {
+            base.InitializeDevice();
+            this.systemDevice = this.SystemDevice;
+            this.deviceBrick = this.Device;
+        }
+
         #endregion
 
         #region Protected implementation
@@ -730,7 +737,7 @@ namespace TeSysTDevicePresenters.Operate
 
                             // Enum items are replaced only when their content differs, which
                             // avoids needless collection churn in the view.
-                            if (!Utilities.AreEnumItemsEqual(settingParamInfo.EnumItems, enumCollection))
+                            if (!global::Operate.Common.Utilities.AreEnumItemsEqual(settingParamInfo.EnumItems, enumCollection))
                             {
                                 settingParamInfo.EnumItems = enumCollection;
                             }

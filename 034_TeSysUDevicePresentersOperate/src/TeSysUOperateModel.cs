@@ -9,8 +9,8 @@ using ParametersManager.Descriptors.DataTypes;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Parameters;
-using SystemDevice.CommunicationService;
 using RENLAVO.SysDev.Architecture;
+using Utilities = Operate.Common.Utilities;
 
 namespace TeSysUDevicePresenters.Operate
 {
@@ -56,6 +56,13 @@ namespace TeSysUDevicePresenters.Operate
         public TeSysUOperateModel(BusinessPresenter businessPresenter)
             : base(businessPresenter)
         {
+        }
+
+        protected override void InitializeDevice()
+        {
+            base.InitializeDevice();
+            this.systemDevice = this.SystemDevice;
+            this.deviceBrick = this.Device;
         }
 
         /// <summary>

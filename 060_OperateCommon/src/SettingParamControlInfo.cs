@@ -59,5 +59,14 @@ namespace Operate.Common
         /// The NumericUpDown based controller
         /// </summary>
         NumericUpDown, 
+
+        /// <summary>
+        /// The names the operate models and panel give the same two controllers.
+        /// </summary>
+        ComboBox = Combobox,
+        Enumeration = Combobox,
+        Enumerator = Combobox,
+        Integer = NumericUpDown,
+        Text = NumericUpDown,
     }
 }
