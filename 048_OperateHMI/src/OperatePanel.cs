@@ -10,7 +10,7 @@ namespace Operate.HMI
     using Operate.Common;
     using Operate.HMI.Properties;
     using Operate.HMIControls;
-    using GUILibraryInterfaces.Common.PropertyModel;
+    using static GUILibraryInterfaces.Common.PropertyModel;
     using GUILibraryInterfaces.FunctionalPanel;
     using GUILibraryInterfaces.UIPresenter;
     using RENLAVO.FM.Architecture;

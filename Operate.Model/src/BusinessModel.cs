@@ -215,8 +215,15 @@ namespace Operate.Model
                 case MessageIds.PerformAction.GetEditModeValue:
                     return GetEditModeValue(arguments as ParamControlInfo);
                 case MessageIds.PerformAction.WriteEditModeValue:
+                    // The panel sends the control's value and whether the user validated it (Return): only then is it
+                    // written; else the control gets back the value as it stands.
                     object[] write = (object[])arguments;
-                    return WriteEditModeValue(write[0] as ParamControlInfo, Convert.ToString(write[1], CultureInfo.InvariantCulture));
+                    ParamControlInfo written = write[0] as ParamControlInfo;
+                    return write[1] is bool && (bool)write[1] && written != null ? WriteEditModeValue(written, written.Value) : GetEditModeValue(written);
+                case MessageIds.PerformAction.GetIncrementedEditModeValue:
+                    return StepEditModeValue(arguments as ParamControlInfo, 1);
+                case MessageIds.PerformAction.GetDecrementedEditModeValue:
+                    return StepEditModeValue(arguments as ParamControlInfo, -1);
                 case MessageIds.PerformAction.AddSettingParameters:
                     List<SettingParamControlInfo> settings = new List<SettingParamControlInfo>();
                     foreach (string parameterId in (IEnumerable<string>)arguments)
@@ -278,6 +285,18 @@ namespace Operate.Model
 
             value.ChangeFromDisplayedString(this, displayedValue);
             return GetDisplayModeValue(value);
+        }
+
+        /// <summary>Gets the value shown in a control one step up or down, not written until validated.</summary>
+        protected static string StepEditModeValue(ParamControlInfo controlInfo, int step)
+        {
+            double value;
+            if (controlInfo != null && double.TryParse(Operate.Common.Utilities.GetValueWithoutUnit(controlInfo.Value), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+            {
+                return (value + step).ToString(CultureInfo.InvariantCulture);
+            }
+
+            return controlInfo != null ? controlInfo.Value : null;
         }
 
         private static IList<string> ParameterIds(IList<IParameter> parameters)

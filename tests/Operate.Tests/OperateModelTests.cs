@@ -19,17 +19,19 @@ namespace Operate.Tests
     /// </summary>
     public class OperateModelTests
     {
-        private static Kernel Start()
+        internal static Kernel Start()
         {
             Kernel kernel = new Kernel();
             FilesManager filesManager = new FilesManager("Operate.Tests");
-            Assert.True(kernel.Initialize(null, null, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\OperatePM\\kernel.config")));
+            // The functions manager's module (the panel's dialogs) starts under a frame: the protocols tests' one.
+            var frame = new ProtocolsManager.Tests.FakeDevice();
+            Assert.True(kernel.Initialize(frame, frame, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\OperatePM\\kernel.config")), string.Join("\n", frame.Events));
             // The system services register it in the program; it shows values as the device family shows them.
             kernel.ServicesManager.RegisterSynchronousService(new ParametersManagerServices(new SystemDeviceBrick()));
             return kernel;
         }
 
-        private static GUILibraryInterfaces.UIPresenter.BusinessPresenter Presenter(Kernel kernel, string assembly, string typeName)
+        internal static GUILibraryInterfaces.UIPresenter.BusinessPresenter Presenter(Kernel kernel, string assembly, string typeName)
         {
             var presenter = (GUILibraryInterfaces.UIPresenter.BusinessPresenter)CsUtils.InstanciateByReflection(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, assembly), typeName);
             presenter.SetKernel(kernel);
@@ -77,8 +79,9 @@ namespace Operate.Tests
                 var events = new List<UiEventMessage>();
                 presenter.BusinessEventOccured += messages => events.AddRange(messages);
                 var setting = ((IList<SettingParamControlInfo>)GetInfo(presenter, MessageIds.GetInfo.CurrentSettingParameters))[0];
+                setting.Value = "15";
 
-                var written = (PerformActionRspExt)presenter.TreatCurrentRequest(new PerformActionRqst("OperatePanel") { ActionId = MessageIds.PerformAction.WriteEditModeValue, Arguments = new object[] { setting, "15" } });
+                var written = (PerformActionRspExt)presenter.TreatCurrentRequest(new PerformActionRqst("OperatePanel") { ActionId = MessageIds.PerformAction.WriteEditModeValue, Arguments = new object[] { setting, true } });
 
                 Assert.Equal("15", written.Result);
                 Assert.Equal("15", kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#FLC|ATB#Value").AsString());
