@@ -30,6 +30,11 @@ namespace Linker
         {
             UnRegisterLink(key);
             int separator = attributeFullPath.IndexOf('|');
+            // A widget property bound to no attribute (an empty path, or a parameters manager with no attribute after it) has no link.
+            if (separator < 0 || separator == attributeFullPath.Length - 1)
+            {
+                return;
+            }
             string parametersManagerId = attributeFullPath.Substring(0, separator);
             if (parametersManagerId.StartsWith("#"))
             {

@@ -2,31 +2,17 @@ namespace GenericTopology
 {
 	using GUIDeviceLibrary.TopologyPanel;
 	using GUIDeviceLibrary.TopologyPanel.TopologyControl;
-	using GUIDeviceLibrary.TopologyPanel.ChamberControl;
 	using GUILibraryInterfaces.BaseClassContainer;
 	using System.Collections.Generic;
 	using System.ComponentModel;
 	using System.Diagnostics;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using GUIDeviceLibrary.MeasurePanel.ChameleonCurve;
-	using GUIDeviceLibrary.MeasurePanel.ChameleonData;
 	using ParametersManager.Valorizations.Model;
 	using ParametersManager.Valorizations.Configurations;
 	using ParametersManager.Valorizations;
-	using ParametersManager.Valorizations.Connection;
 	using ParametersManager.Valorizations.Parameters;
-	using ParametersManager.Valorizations.Warnings;
-	using ParametersManager.Valorizations.Commands;
-	using ParametersManager.Valorizations.AttributeDefinition;
-	using ParametersManager.Valorizations.Errors;
-	using ParametersManager.Valorizations.Specifications;
-	using ParametersManager.Valorizations.MeasureResult;
-	using ParametersManager.Valorizations.AbstractDevice;
 	using ParametersManager.Valorizations.Attributes;
-	using ParametersManager.Valorizations.SequenceDefinition;
-	using ParametersManager.Managers;
-	using ParametersManager.Events;
 	
 	
 	public class GenericTopologyPanel : TopologyPanel
