@@ -1,6 +1,3 @@
-using GUILibraryInterfaces.Common.DataModel;
-using GUILibraryInterfaces.Common.GUIModel;
-using GUILibraryInterfaces.Common.PropertyModel;
 using ParametersManager.Architecture;
 using System;
 using System.Collections.Generic;

@@ -185,19 +185,19 @@ namespace TeSysUTopologyPanel
             this.psButtonHelp.Location = new System.Drawing.Point(355, 19);
             this.psButtonHelp.PSBitmap.AttributeName = "";
             this.psButtonHelp.PSBitmap.AttributeType = "";
-            this.psButtonHelp.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonHelp.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSEnabled.AttributeName = "";
             this.psButtonHelp.PSEnabled.AttributeType = "";
-            this.psButtonHelp.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonHelp.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSLabel.AttributeName = "";
             this.psButtonHelp.PSLabel.AttributeType = "";
-            this.psButtonHelp.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonHelp.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSToolTip.AttributeName = "";
             this.psButtonHelp.PSToolTip.AttributeType = "";
-            this.psButtonHelp.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonHelp.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.PSVisible.AttributeName = "";
             this.psButtonHelp.PSVisible.AttributeType = "";
-            this.psButtonHelp.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonHelp.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonHelp.Click += new System.EventHandler(this.psButtonHelp_Click);
             // 
             // psButtonCancel
@@ -207,19 +207,19 @@ namespace TeSysUTopologyPanel
             this.psButtonCancel.Location = new System.Drawing.Point(274, 19);
             this.psButtonCancel.PSBitmap.AttributeName = "";
             this.psButtonCancel.PSBitmap.AttributeType = "";
-            this.psButtonCancel.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonCancel.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSEnabled.AttributeName = "";
             this.psButtonCancel.PSEnabled.AttributeType = "";
-            this.psButtonCancel.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonCancel.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSLabel.AttributeName = "";
             this.psButtonCancel.PSLabel.AttributeType = "";
-            this.psButtonCancel.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonCancel.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSToolTip.AttributeName = "";
             this.psButtonCancel.PSToolTip.AttributeType = "";
-            this.psButtonCancel.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonCancel.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonCancel.PSVisible.AttributeName = "";
             this.psButtonCancel.PSVisible.AttributeType = "";
-            this.psButtonCancel.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonCancel.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // psButtonOK
             // 
@@ -228,19 +228,19 @@ namespace TeSysUTopologyPanel
             this.psButtonOK.Location = new System.Drawing.Point(193, 19);
             this.psButtonOK.PSBitmap.AttributeName = "";
             this.psButtonOK.PSBitmap.AttributeType = "";
-            this.psButtonOK.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonOK.PSBitmap.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSEnabled.AttributeName = "";
             this.psButtonOK.PSEnabled.AttributeType = "";
-            this.psButtonOK.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonOK.PSEnabled.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSLabel.AttributeName = "";
             this.psButtonOK.PSLabel.AttributeType = "";
-            this.psButtonOK.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonOK.PSLabel.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSToolTip.AttributeName = "";
             this.psButtonOK.PSToolTip.AttributeType = "";
-            this.psButtonOK.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonOK.PSToolTip.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psButtonOK.PSVisible.AttributeName = "";
             this.psButtonOK.PSVisible.AttributeType = "";
-            this.psButtonOK.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psButtonOK.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             // 
             // groupBoxTopology
             // 
@@ -276,10 +276,10 @@ namespace TeSysUTopologyPanel
             this.cmbBaseReference.PropertyObjectType = null;
             this.cmbBaseReference.PSItems.AttributeName = "";
             this.cmbBaseReference.PSItems.AttributeType = "";
-            this.cmbBaseReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.cmbBaseReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbBaseReference.PSSelectedItem.AttributeName = "";
             this.cmbBaseReference.PSSelectedItem.AttributeType = "";
-            this.cmbBaseReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.cmbBaseReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbBaseReference.Size = new System.Drawing.Size(284, 22);
             this.cmbBaseReference.TabIndex = 9;
             // 
@@ -292,7 +292,7 @@ namespace TeSysUTopologyPanel
             this.psLabel5.PropertyObjectType = null;
             this.psLabel5.PSText.AttributeName = "";
             this.psLabel5.PSText.AttributeType = "";
-            this.psLabel5.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psLabel5.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psLabel5.Size = new System.Drawing.Size(151, 24);
             this.psLabel5.TabIndex = 10;
             this.psLabel5.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -318,7 +318,7 @@ namespace TeSysUTopologyPanel
             this.psLabel2.PropertyObjectType = null;
             this.psLabel2.PSText.AttributeName = "";
             this.psLabel2.PSText.AttributeType = "";
-            this.psLabel2.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psLabel2.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psLabel2.Size = new System.Drawing.Size(156, 24);
             this.psLabel2.TabIndex = 10;
             this.psLabel2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -332,10 +332,10 @@ namespace TeSysUTopologyPanel
             this.cmbModuleReference.PropertyObjectType = null;
             this.cmbModuleReference.PSItems.AttributeName = "";
             this.cmbModuleReference.PSItems.AttributeType = "";
-            this.cmbModuleReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.cmbModuleReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbModuleReference.PSSelectedItem.AttributeName = "";
             this.cmbModuleReference.PSSelectedItem.AttributeType = "";
-            this.cmbModuleReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.cmbModuleReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbModuleReference.Size = new System.Drawing.Size(285, 22);
             this.cmbModuleReference.TabIndex = 9;
             // 
@@ -362,7 +362,7 @@ namespace TeSysUTopologyPanel
             this.pslbControlUnitVersion.PropertyObjectType = null;
             this.pslbControlUnitVersion.PSText.AttributeName = "";
             this.pslbControlUnitVersion.PSText.AttributeType = "";
-            this.pslbControlUnitVersion.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.pslbControlUnitVersion.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.pslbControlUnitVersion.Size = new System.Drawing.Size(151, 24);
             this.pslbControlUnitVersion.TabIndex = 14;
             this.pslbControlUnitVersion.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -376,10 +376,10 @@ namespace TeSysUTopologyPanel
             this.cmbControUnitVersion.PropertyObjectType = null;
             this.cmbControUnitVersion.PSItems.AttributeName = "";
             this.cmbControUnitVersion.PSItems.AttributeType = "";
-            this.cmbControUnitVersion.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.cmbControUnitVersion.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbControUnitVersion.PSSelectedItem.AttributeName = "";
             this.cmbControUnitVersion.PSSelectedItem.AttributeType = "";
-            this.cmbControUnitVersion.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.cmbControUnitVersion.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbControUnitVersion.Size = new System.Drawing.Size(284, 22);
             this.cmbControUnitVersion.TabIndex = 13;
             // 
@@ -392,7 +392,7 @@ namespace TeSysUTopologyPanel
             this.psLabel1.PropertyObjectType = null;
             this.psLabel1.PSText.AttributeName = "";
             this.psLabel1.PSText.AttributeType = "";
-            this.psLabel1.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.psLabel1.PSText.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.psLabel1.Size = new System.Drawing.Size(151, 24);
             this.psLabel1.TabIndex = 10;
             this.psLabel1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -406,10 +406,10 @@ namespace TeSysUTopologyPanel
             this.cmbControUnitlReference.PropertyObjectType = null;
             this.cmbControUnitlReference.PSItems.AttributeName = "";
             this.cmbControUnitlReference.PSItems.AttributeType = "";
-            this.cmbControUnitlReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.cmbControUnitlReference.PSItems.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbControUnitlReference.PSSelectedItem.AttributeName = "";
             this.cmbControUnitlReference.PSSelectedItem.AttributeType = "";
-            this.cmbControUnitlReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.cmbControUnitlReference.PSSelectedItem.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.cmbControUnitlReference.Size = new System.Drawing.Size(284, 22);
             this.cmbControUnitlReference.TabIndex = 9;
             // 
@@ -421,13 +421,13 @@ namespace TeSysUTopologyPanel
             this.Name = "TeSysUTopologyPanel";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.none;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Size = new System.Drawing.Size(605, 480);
             this.Load += new System.EventHandler(this.TeSysUTopologyPanel_Load);
             this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.TeSysUTopologyPanel_MouseClick);
@@ -535,7 +535,7 @@ namespace TeSysUTopologyPanel
                 
                 // Outside creation mode the current selections are captured first, because
                 // Items.Clear below drops them. They are put back at the end of this method.
-                if(currentTopologyMode!=TopologyControl.TopologyEditionMode.Creation)
+                if(currentTopologyMode!=GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
                 {
                     base_CBSelItm =  cmbBaseReference.SelectedItem.ToString();
                     controlUnit_CBSrctItm = cmbControUnitlReference.SelectedItem.ToString();
@@ -623,7 +623,7 @@ namespace TeSysUTopologyPanel
                 // In edit mode the saved selections are restored over the defaults chosen above. A
                 // saved value that is not in the rebuilt list leaves that combo's selection
                 // unchanged.
-                if (currentTopologyMode != TopologyControl.TopologyEditionMode.Creation)
+                if (currentTopologyMode != GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
                 {
                     this.psButtonOK.Visible = true;
                     this.psButtonCancel.Visible = true;
@@ -675,7 +675,7 @@ namespace TeSysUTopologyPanel
                 Linker.RegisterLink(widgetAndPropertyInstanceSelectedItem, selectedItemToLink);
 
                 //Select the second item only in creation mode
-                if (EditionMode == TopologyControl.TopologyEditionMode.Creation)
+                if (EditionMode == GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
                 {
                     // Only in creation mode, and only when at least two entries exist, does the
                     // second entry become the default. Lists with zero or one entry keep their
@@ -813,7 +813,7 @@ namespace TeSysUTopologyPanel
             bool isValid =true;
 
 
-            if (currentTopologyMode == TopologyControl.TopologyEditionMode.Creation)
+            if (currentTopologyMode == GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
             {
                 if (isValid)
                     saveEnable = true;
