@@ -698,13 +698,13 @@ namespace TeSysUTopologyInformationPanel
             this.Name = "TeSysUTopologyInformationPanel";
             this.PSBackColor.AttributeName = "";
             this.PSBackColor.AttributeType = "";
-            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.SET_ATTRIBUTE_VALUE;
+            this.PSBackColor.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSVisible.AttributeName = "";
             this.PSVisible.AttributeType = "";
-            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.SET_ATTRIBUTE_VALUE;
+            this.PSVisible.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.PSWidgetIdentifer.AttributeName = "";
             this.PSWidgetIdentifer.AttributeType = "";
-            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.SET_ATTRIBUTE_VALUE;
+            this.PSWidgetIdentifer.Operation = GUILibraryInterfaces.Common.PropertyModel.OperationValue.NoOperation;
             this.Load += new System.EventHandler(this.TeSysUTopologyInformationPanel_Load);
             (this.dataGridViewStructure as System.ComponentModel.ISupportInitialize).EndInit();
 
