@@ -483,7 +483,6 @@ namespace TeSysUTopologyInformationPanel
             dataGridViewCellStyle1.SelectionForeColor = System.Drawing.SystemColors.ControlText;
             dataGridViewCellStyle1.WrapMode = System.Windows.Forms.DataGridViewTriState.False;
             this.dataGridViewStructure.AlternatingRowsDefaultCellStyle = dataGridViewCellStyle1;
-            this.dataGridViewStructure.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
             this.dataGridViewStructure.AutoSizeRowsMode = System.Windows.Forms.DataGridViewAutoSizeRowsMode.AllCells;
             this.dataGridViewStructure.BackgroundColor = System.Drawing.SystemColors.Control;
             this.dataGridViewStructure.BorderStyle = System.Windows.Forms.BorderStyle.None;
@@ -497,6 +496,8 @@ namespace TeSysUTopologyInformationPanel
             this.dataGridViewStructure.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle2;
             this.dataGridViewStructure.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.dataGridViewStructure.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { this.ColumnDeviceType, this.ColumnReference, this.ColumnFirmwareVersion });
+            // Set once the columns are there: Mono sizes every column to its cells while a column is added, before the new row holds a cell for it.
+            this.dataGridViewStructure.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
             resources.ApplyResources(this.dataGridViewStructure, "dataGridViewStructure");
             this.dataGridViewStructure.EnableHeadersVisualStyles = false;
             this.dataGridViewStructure.GridColor = Color.FromArgb(242, 242, 242);

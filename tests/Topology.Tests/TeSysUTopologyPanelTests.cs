@@ -20,12 +20,19 @@ namespace Topology.Tests
     {
         private const string Topology = "MDL#Topology|CFG#";
 
-        private static void WithPanel(System.Action<Kernel, IParametersManagerPort, TeSysUTopologyPanel.TeSysUTopologyPanel, List<string>> test)
+        /// <summary>A TeSysU domain with the system device's module and its two parameters managers.</summary>
+        internal static Kernel StartTeSysU()
         {
             var kernel = new Kernel();
             var technoLayer = new TechnoLayer();
             var filesManager = new FilesManager("Topology.Tests");
             Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\TeSysUTopo\\kernel.config")), string.Join("\n", technoLayer.Events));
+            return kernel;
+        }
+
+        private static void WithPanel(System.Action<Kernel, IParametersManagerPort, TeSysUTopologyPanel.TeSysUTopologyPanel, List<string>> test)
+        {
+            Kernel kernel = StartTeSysU();
             try
             {
                 IParametersManagerPort pm = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("TeSysU#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel").parameterManagerPort;
