@@ -1,4 +1,3 @@
-using static GUILibraryInterfaces.Common.PropertyModel;
 using ParametersManager.Architecture;
 using System;
 using System.Collections.Generic;

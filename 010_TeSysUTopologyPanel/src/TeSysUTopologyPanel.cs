@@ -536,7 +536,7 @@ namespace TeSysUTopologyPanel
                 
                 // Outside creation mode the current selections are captured first, because
                 // Items.Clear below drops them. They are put back at the end of this method.
-                if(currentTopologyMode!=TopologyControl.TopologyEditionMode.Creation)
+                if(currentTopologyMode!=GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
                 {
                     base_CBSelItm =  cmbBaseReference.SelectedItem.ToString();
                     controlUnit_CBSrctItm = cmbControUnitlReference.SelectedItem.ToString();
@@ -624,7 +624,7 @@ namespace TeSysUTopologyPanel
                 // In edit mode the saved selections are restored over the defaults chosen above. A
                 // saved value that is not in the rebuilt list leaves that combo's selection
                 // unchanged.
-                if (currentTopologyMode != TopologyControl.TopologyEditionMode.Creation)
+                if (currentTopologyMode != GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
                 {
                     this.psButtonOK.Visible = true;
                     this.psButtonCancel.Visible = true;
@@ -676,7 +676,7 @@ namespace TeSysUTopologyPanel
                 Linker.RegisterLink(widgetAndPropertyInstanceSelectedItem, selectedItemToLink);
 
                 //Select the second item only in creation mode
-                if (EditionMode == TopologyControl.TopologyEditionMode.Creation)
+                if (EditionMode == GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
                 {
                     // Only in creation mode, and only when at least two entries exist, does the
                     // second entry become the default. Lists with zero or one entry keep their
@@ -814,7 +814,7 @@ namespace TeSysUTopologyPanel
             bool isValid =true;
 
 
-            if (currentTopologyMode == TopologyControl.TopologyEditionMode.Creation)
+            if (currentTopologyMode == GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
             {
                 if (isValid)
                     saveEnable = true;
