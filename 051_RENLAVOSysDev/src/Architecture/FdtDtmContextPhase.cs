@@ -7,6 +7,9 @@ namespace RENLAVO.SysDev.Architecture
     {
         TopologyCreated,
         SwitchToConnectedMode,
-        SwitchToDisconnectedMode
+        SwitchToDisconnectedMode,
+        WorkingContext,
+        OnLineContext,
+        ControlPanelContext
     }
 }

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using TeSysTUtilities;
 using ParametersManager.Valorizations.Attributes;
-using ParametersManager.Valorizations.Attributes.Representation;
 using ParametersManager.Architecture;
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Valorizations;
 using RENLAVO.SysDev.Architecture;
-using ArchitectureLayer.VueCicoModel;
 
 namespace TeSysTDeviceServices.Common
 {

@@ -1,10 +1,8 @@
 using ArchitectureLayer.Services;
 using RENLAVO.SysDev.Architecture;
-using ParametersManager.Valorizations.XmlManager;
 using ParametersManager.Valorizations;
 
 using ParametersManager.Architecture;
-using ProtocolsManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using TeSysTDeviceServices.Common;
 

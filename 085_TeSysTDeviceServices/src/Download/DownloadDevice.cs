@@ -6,7 +6,6 @@ using ArchitectureLayer.Services;
 using RENLAVO.DefaultServicesModbus.Common;
 using RENLAVO.FM;
 using RENLAVO.ProtMgr.Architecture;
-using RENLAVO.ProtMgr.Modbus;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Descriptors;
 using ParametersManager.Valorizations.Attributes;
@@ -228,7 +227,7 @@ namespace TeSysTDeviceServices.Download
 
             if (this.undefinedValueParamList.Count > 0)
             {
-                MsgConf msgConf = new MsgConf(MsgIco.Warning, MsgStyle.MsgBox, MsgBt.YesNo, TeSysTResources.Properties.Resources.ResourceManager.GetString("MENUID_CONNECT", Thread.CurrentThread.CurrentUICulture));
+                MsgConf msgConf = new MsgConf(MsgIco.Warning, MsgStyle.YesNo, MsgBt.Yes, TeSysTResources.Properties.Resources.ResourceManager.GetString("MENUID_CONNECT", Thread.CurrentThread.CurrentUICulture));
                 List<string> messages = new List<string>();
 
                 messages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("REPORT_UNDEFVAL", Thread.CurrentThread.CurrentUICulture));
@@ -244,9 +243,7 @@ namespace TeSysTDeviceServices.Download
 
                 MsgBt pressedButton = fp.DisplayMessageDialogBox(msgConf, messages);
 
-                // The write proceeds only when the dialog returns MsgBt.YesNo, which depends on
-                // what DisplayMessageDialogBox returns.
-                result = pressedButton.Equals(MsgBt.YesNo) ? true : false;
+                result = pressedButton.Equals(MsgBt.Yes) ? true : false;
 
             }
             return result;

@@ -6,7 +6,6 @@ using ArchitectureLayer.Services;
 using RENLAVO.DefaultServicesModbus.Common;
 
 using RENLAVO.ProtMgr.Architecture;
-using RENLAVO.ProtMgr.Modbus;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
@@ -241,7 +240,7 @@ namespace TeSysTDeviceServices.Upload
             string resultReadingValue = string.Empty;
             if (this.protocolsManager.LockProtocol())
             {
-                resultReadingValue = ReadAsHexString(this.protocolsManager, this.connectionId, regAddr, size, this.transferConfiguration.littleEndian, this.transferConfiguration.blockSize);
+                resultReadingValue = ReadAsHexString(this.protocolsManager, this.connectionId, regAddr, (ushort)size, this.transferConfiguration.littleEndian, this.transferConfiguration.blockSize);
                 this.protocolsManager.ReleaseProtocolLock();
             }
             if (resultReadingValue != null)

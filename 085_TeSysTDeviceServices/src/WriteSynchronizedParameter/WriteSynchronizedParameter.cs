@@ -5,7 +5,6 @@ using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
 using RENLAVO.DefaultServicesModbus.Common;
 using RENLAVO.ProtMgr.Architecture;
-using RENLAVO.ProtMgr.Modbus;
 using RENLAVO.SysDev.Architecture;
 using ParametersManager.Valorizations.Parameters;
 using TeSysTUtilities;
