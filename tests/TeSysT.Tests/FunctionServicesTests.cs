@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Xml;
+using ArchitectureLayer;
+using ArchitectureLayer.Services;
+using CommonTools.IO;
+using RENLAVO.ProtMgr.Architecture;
+using RENLAVO.SysDev.Architecture;
+using Xunit;
+
+namespace TeSysT.Tests
+{
+    /// <summary>
+    /// The TeSysT function services as the program runs them: loaded by the system device of a TeSysT architecture
+    /// (data\TeSysT) from its context's function services, started through the services manager, talking to the fake
+    /// device over Modbus SL, their message boxes answered by the host.
+    /// </summary>
+    public class FunctionServicesTests : IAsynchronousServiceLauncher, IDisposable
+    {
+        private const string SYSTEMDEVICE_PATH = "TeSysT#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
+        private readonly TestHost host = new TestHost();
+        private readonly Kernel kernel = new Kernel();
+        private readonly SystemDeviceBrick system;
+        private readonly ManualResetEvent finished = new ManualResetEvent(false);
+        private object[] result;
+
+        public FunctionServicesTests()
+        {
+            FilesManager filesManager = new FilesManager("TeSysT.Tests");
+            Assert.True(kernel.Initialize(host, host, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\TeSysT\\kernel.config")), string.Join("\n", host.Device.Events));
+            kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>()[0].protocolsManagerPort.SetWorkingPhysicalProtocol(ReadWriteUtilsTests.MODBUS_SL);
+            system = kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
+        }
+
+        public void Dispose()
+        {
+            kernel.PrepareToRelease();
+            finished.Close();
+        }
+
+        public void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
+        {
+            this.result = result;
+            finished.Set();
+        }
+
+        private object[] Run(string serviceId)
+        {
+            Assert.True(kernel.ServicesManager.Start(serviceId, this), serviceId + " did not start");
+            Assert.True(finished.WaitOne(60000), serviceId + " did not finish");
+            return result;
+        }
+
+        /// <summary>
+        /// The values written to one register, in order, as the device got them (hex).
+        /// </summary>
+        private string[] Writes(int address)
+        {
+            List<string> values = new List<string>();
+            foreach (string request in host.Device.Requests)
+            {
+                XmlDocument document = new XmlDocument();
+                document.LoadXml(request);
+                if (document.DocumentElement.Name == "MBWriteSingleRegisterRequest" && document.DocumentElement.GetAttribute("address") == address.ToString())
+                    values.Add(document.DocumentElement.GetAttribute("value"));
+            }
+            return values.ToArray();
+        }
+
+        private static ushort Bcd(int value)
+        {
+            return (ushort)Convert.ToInt32(value.ToString(), 16);
+        }
+
+        [Fact]
+        public void SetDeviceDateTimeWritesTheClockAsBcdRegisters()
+        {
+            host.Device.Registers[655] = 0x00AB;
+            DateTime before = DateTime.Now;
+
+            Run("SetDeviceDateTime");
+
+            Assert.Equal(0xAB, host.Device.Registers[655] & 0xFF);
+            Assert.Equal(Bcd(before.Year), host.Device.Registers[658]);
+            Assert.Equal((Bcd(before.Month) << 8) | Bcd(before.Day), host.Device.Registers[657]);
+            Assert.Equal(2, host.Messages.Count);
+        }
+
+        [Fact]
+        public void RunOnePulsesTheCommandRegister()
+        {
+            Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFromString(this, "YES"));
+            host.Device.Registers[1199] = 1;
+
+            Run("Run1");
+
+            Assert.Equal(new[] { "1000", "0000" }, Writes(1100));
+        }
+    }
+}
