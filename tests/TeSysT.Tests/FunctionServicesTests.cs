@@ -32,6 +32,7 @@ namespace TeSysT.Tests
             Assert.True(kernel.Initialize(host, host, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\TeSysT\\kernel.config")), string.Join("\n", host.Device.Events));
             kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>()[0].protocolsManagerPort.SetWorkingPhysicalProtocol(ReadWriteUtilsTests.MODBUS_SL);
             system = kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
+            host.Kernel = kernel;
         }
 
         public void Dispose()
@@ -88,10 +89,42 @@ namespace TeSysT.Tests
             Assert.Equal(2, host.Messages.Count);
         }
 
+        private void Synchronized()
+        {
+            Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFromString(this, "YES"));
+        }
+
+        /// <summary>
+        /// Modify password: the old password typed must be the device's; a wrong one is refused and nothing is written.
+        /// </summary>
+        [Fact]
+        public void ModifyPasswordRefusesAWrongOldPasswordAndWritesTheNewOneForTheRightOne()
+        {
+            Synchronized();
+            host.Device.Registers[600] = 1234;
+            host.DialogId = "ModifyProtectionServiceId";
+            host.Typed["passwordTextBox"] = "1111";
+            host.Typed["txtNewPassword"] = "5678";
+            host.Typed["txtConfirmPswd"] = "5678";
+
+            Run("ModifyPassword");
+
+            Assert.Equal(1, host.Dialogs);
+            Assert.Empty(Writes(600));
+            Assert.Equal(1234, host.Device.Registers[600]);
+            Assert.Contains("REPORT_PASSCHGNOK", host.Messages[host.Messages.Count - 1]);
+
+            host.Typed["passwordTextBox"] = "1234";
+            finished.Reset();
+            Run("ModifyPassword");
+
+            Assert.Equal(5678, host.Device.Registers[600]);
+        }
+
         [Fact]
         public void RunOnePulsesTheCommandRegister()
         {
-            Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFromString(this, "YES"));
+            Synchronized();
             host.Device.Registers[1199] = 1;
 
             Run("Run1");
