@@ -23,6 +23,7 @@ namespace TeSysT.Tests
         private readonly TestHost host = new TestHost();
         private readonly Kernel kernel = new Kernel();
         private readonly SystemDeviceBrick system;
+        private readonly DeviceBrick controller;
         private readonly ManualResetEvent finished = new ManualResetEvent(false);
         private object[] result;
 
@@ -33,6 +34,9 @@ namespace TeSysT.Tests
             kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>()[0].protocolsManagerPort.SetWorkingPhysicalProtocol(ReadWriteUtilsTests.MODBUS_SL);
             system = kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
             host.Kernel = kernel;
+            // The controller, as the system device's topology links it: its sub-device in slot "CONTROLLER".
+            controller = kernel.ElementsProvider.GetElement<DeviceBrick>("TeSysT#CONTROLLER#Device");
+            system.SetSubDevice("CONTROLLER", controller.DeviceId, controller);
         }
 
         public void Dispose()
@@ -94,31 +98,47 @@ namespace TeSysT.Tests
             Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFromString(this, "YES"));
         }
 
+        private string LastMessage()
+        {
+            return host.Messages[host.Messages.Count - 1];
+        }
+
         /// <summary>
-        /// Modify password: the old password typed must be the device's; a wrong one is refused and nothing is written.
+        /// Create password writes the device and its controller's setting; a change then asks for it: a wrong old
+        /// password is refused with nothing written, the right one lets the new password through.
         /// </summary>
         [Fact]
-        public void ModifyPasswordRefusesAWrongOldPasswordAndWritesTheNewOneForTheRightOne()
+        public void ACreatedPasswordIsAskedForAndAWrongOneIsRefused()
         {
             Synchronized();
-            host.Device.Registers[600] = 1234;
+            host.DialogId = "CreateProtectionServiceId";
+            host.Typed["passwordTextBox"] = "4321";
+            host.Typed["txtConfirmPassword"] = "4321";
+
+            Run("CreatePassword");
+
+            Assert.Equal(4321, host.Device.Registers[600]);
+            Assert.Equal("4321", controller.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#00600|ATB#Value").AsString());
+            Assert.Contains("REPORT_PASSNEWOK", LastMessage());
+
             host.DialogId = "ModifyProtectionServiceId";
+            host.Typed.Clear();
             host.Typed["passwordTextBox"] = "1111";
             host.Typed["txtNewPassword"] = "5678";
             host.Typed["txtConfirmPswd"] = "5678";
-
+            finished.Reset();
             Run("ModifyPassword");
 
-            Assert.Equal(1, host.Dialogs);
-            Assert.Empty(Writes(600));
-            Assert.Equal(1234, host.Device.Registers[600]);
-            Assert.Contains("REPORT_PASSCHGNOK", host.Messages[host.Messages.Count - 1]);
+            Assert.Single(Writes(600));
+            Assert.Equal(4321, host.Device.Registers[600]);
+            Assert.Contains("REPORT_PASSCHGNOK", LastMessage());
 
-            host.Typed["passwordTextBox"] = "1234";
+            host.Typed["passwordTextBox"] = "4321";
             finished.Reset();
             Run("ModifyPassword");
 
             Assert.Equal(5678, host.Device.Registers[600]);
+            Assert.Contains("REPORT_PASSCHGOK", LastMessage());
         }
 
         [Fact]
