@@ -142,6 +142,17 @@ namespace TeSysT.Tests
         }
 
         [Fact]
+        public void SetDeviceDateTimeCancelledWritesNothing()
+        {
+            host.Button = "buttonCancel";
+
+            Run("SetDeviceDateTime");
+
+            Assert.Empty(host.Device.Requests);
+            Assert.Single(host.Messages);
+        }
+
+        [Fact]
         public void RunOnePulsesTheCommandRegister()
         {
             Synchronized();
