@@ -142,6 +142,20 @@ namespace TeSysT.Tests
         }
 
         [Fact]
+        public void EnterConfigModeSetsTheConfigurationBitOnce()
+        {
+            Synchronized();
+            host.Device.Registers[601] = 0x0010;
+
+            Run("Enter Config Mode");
+            finished.Reset();
+            Run("Enter Config Mode");
+
+            Assert.Equal(new[] { "0011" }, Writes(601));
+            Assert.Equal(0x0011, host.Device.Registers[601]);
+        }
+
+        [Fact]
         public void SetDeviceDateTimeCancelledWritesNothing()
         {
             host.Button = "buttonCancel";
