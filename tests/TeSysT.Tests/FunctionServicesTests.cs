@@ -8,6 +8,7 @@ using ArchitectureLayer.Services;
 using CommonTools.IO;
 using RENLAVO.ProtMgr.Architecture;
 using RENLAVO.SysDev.Architecture;
+using TeSysTUtilities;
 using Xunit;
 
 namespace TeSysT.Tests
@@ -31,12 +32,12 @@ namespace TeSysT.Tests
         {
             FilesManager filesManager = new FilesManager("TeSysT.Tests");
             Assert.True(kernel.Initialize(host, host, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\TeSysT\\kernel.config")), string.Join("\n", host.Device.Events));
-            kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>()[0].protocolsManagerPort.SetWorkingPhysicalProtocol(ReadWriteUtilsTests.MODBUS_SL);
             system = kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
             host.Kernel = kernel;
             // The controller, as the system device's topology links it: its sub-device in slot "CONTROLLER".
             controller = kernel.ElementsProvider.GetElement<DeviceBrick>("TeSysT#CONTROLLER#Device");
             system.SetSubDevice("CONTROLLER", controller.DeviceId, controller);
+            Assert.True(kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>()[0].protocolsManagerPort.SetWorkingPhysicalProtocol(ReadWriteUtilsTests.MODBUS_SL));
         }
 
         public void Dispose()
@@ -153,6 +154,33 @@ namespace TeSysT.Tests
 
             Assert.Equal(new[] { "0011" }, Writes(601));
             Assert.Equal(0x0011, host.Device.Registers[601]);
+        }
+
+        /// <summary>
+        /// 085's functions to hide in the working context of a PS3 frame: a command channel (HMI) hides Command,
+        /// another channel does not.
+        /// </summary>
+        [Fact]
+        public void InTheWorkingContextACommandChannelHidesTheCommandFunction()
+        {
+            Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#IsPS3Fdt").ChangeFromString(this, "true"));
+            host.Device.Registers[510] = 2;
+            // The controller's services file for Modbus SL, handed to its device services manager as the device does
+            // when the topology initializes it.
+            XmlDocument services = new XmlDocument();
+            services.LoadXml("<DeviceServices><Protocol id=\"" + ReadWriteUtilsTests.MODBUS_SL + "\"><Service serviceId=\"GetFunctionsIdToHideOrShow\" assemblyPath=\"TeSysTDeviceServices.dll\" /></Protocol></DeviceServices>");
+            controller.DeviceServicesManager.LoadDeviceServicesDefinition(services.DocumentElement, controller.DeviceId);
+            Assert.True(system.UpdateDeviceServices(ReadWriteUtilsTests.MODBUS_SL));
+
+            object[] lists = controller.ExecuteSynchronousDeviceService("GetFunctionsIdToHideOrShow", FdtDtmContextPhase.WorkingContext);
+
+            Assert.Equal(new[] { TeSysTFunctionIds.FUNCTION_CONNECTTODEVICE, TeSysTFunctionIds.FUNCTION_LAUNCH_FIRMWAREUPDATER }, (string[])lists[0]);
+            Assert.Contains(TeSysTFunctionIds.FUNCTION_COMMAND, (string[])lists[1]);
+
+            host.Device.Registers[510] = 0;
+            lists = controller.ExecuteSynchronousDeviceService("GetFunctionsIdToHideOrShow", FdtDtmContextPhase.WorkingContext);
+
+            Assert.DoesNotContain(TeSysTFunctionIds.FUNCTION_COMMAND, (string[])lists[1]);
         }
 
         [Fact]
