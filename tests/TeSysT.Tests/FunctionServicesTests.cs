@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Xml;
+using ArchitectureLayer;
+using ArchitectureLayer.Services;
+using CommonTools.IO;
+using RENLAVO.ProtMgr.Architecture;
+using RENLAVO.SysDev.Architecture;
+using TeSysTUtilities;
+using Xunit;
+
+namespace TeSysT.Tests
+{
+    /// <summary>
+    /// The TeSysT function services as the program runs them: loaded by the system device of a TeSysT architecture
+    /// (data\TeSysT) from its context's function services, started through the services manager, talking to the fake
+    /// device over Modbus SL, their message boxes answered by the host.
+    /// </summary>
+    [Collection("Kernel")]
+    public class FunctionServicesTests : IAsynchronousServiceLauncher, IDisposable
+    {
+        private const string SYSTEMDEVICE_PATH = "TeSysT#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
+        private readonly TestHost host = new TestHost();
+        private readonly Kernel kernel = new Kernel();
+        private readonly SystemDeviceBrick system;
+        private readonly DeviceBrick controller;
+        private readonly ManualResetEvent finished = new ManualResetEvent(false);
+        private object[] result;
+
+        public FunctionServicesTests()
+        {
+            FilesManager filesManager = new FilesManager("TeSysT.Tests");
+            Assert.True(kernel.Initialize(host, host, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\TeSysT\\kernel.config")), string.Join("\n", host.Device.Events));
+            system = kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
+            host.Kernel = kernel;
+            // The controller, as the system device's topology links it: its sub-device in slot "CONTROLLER".
+            controller = kernel.ElementsProvider.GetElement<DeviceBrick>("TeSysT#CONTROLLER#Device");
+            system.SetSubDevice("CONTROLLER", controller.DeviceId, controller);
+            Assert.True(kernel.ElementsProvider.GetElements<ProtocolsManagerBrick>()[0].protocolsManagerPort.SetWorkingPhysicalProtocol(ReadWriteUtilsTests.MODBUS_SL));
+        }
+
+        public void Dispose()
+        {
+            kernel.PrepareToRelease();
+            finished.Close();
+        }
+
+        public void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
+        {
+            this.result = result;
+            finished.Set();
+        }
+
+        private object[] Run(string serviceId)
+        {
+            Assert.True(kernel.ServicesManager.Start(serviceId, this), serviceId + " did not start");
+            Assert.True(finished.WaitOne(60000), serviceId + " did not finish");
+            return result;
+        }
+
+        /// <summary>
+        /// The values written to one register, in order, as the device got them (hex).
+        /// </summary>
+        private string[] Writes(int address)
+        {
+            List<string> values = new List<string>();
+            foreach (string request in host.Device.Requests)
+            {
+                XmlDocument document = new XmlDocument();
+                document.LoadXml(request);
+                if (document.DocumentElement.Name == "MBWriteSingleRegisterRequest" && document.DocumentElement.GetAttribute("address") == address.ToString())
+                    values.Add(document.DocumentElement.GetAttribute("value"));
+            }
+            return values.ToArray();
+        }
+
+        private static ushort Bcd(int value)
+        {
+            return (ushort)Convert.ToInt32(value.ToString(), 16);
+        }
+
+        [Fact]
+        public void SetDeviceDateTimeWritesTheClockAsBcdRegisters()
+        {
+            host.Device.Registers[655] = 0x00AB;
+            DateTime before = DateTime.Now;
+
+            Run("SetDeviceDateTime");
+
+            Assert.Equal(0xAB, host.Device.Registers[655] & 0xFF);
+            Assert.Equal(Bcd(before.Year), host.Device.Registers[658]);
+            Assert.Equal((Bcd(before.Month) << 8) | Bcd(before.Day), host.Device.Registers[657]);
+            Assert.Equal(2, host.Messages.Count);
+        }
+
+        private void Synchronized()
+        {
+            Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFromString(this, "YES"));
+        }
+
+        private string LastMessage()
+        {
+            return host.Messages[host.Messages.Count - 1];
+        }
+
+        /// <summary>
+        /// Create password writes the device and its controller's setting; a change then asks for it: a wrong old
+        /// password is refused with nothing written, the right one lets the new password through.
+        /// </summary>
+        [Fact]
+        public void ACreatedPasswordIsAskedForAndAWrongOneIsRefused()
+        {
+            Synchronized();
+            host.DialogId = "CreateProtectionServiceId";
+            host.Typed["passwordTextBox"] = "4321";
+            host.Typed["txtConfirmPassword"] = "4321";
+
+            Run("CreatePassword");
+
+            Assert.Equal(4321, host.Device.Registers[600]);
+            Assert.Equal("4321", controller.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#00600|ATB#Value").AsString());
+            Assert.Contains("REPORT_PASSNEWOK", LastMessage());
+
+            host.DialogId = "ModifyProtectionServiceId";
+            host.Typed.Clear();
+            host.Typed["passwordTextBox"] = "1111";
+            host.Typed["txtNewPassword"] = "5678";
+            host.Typed["txtConfirmPswd"] = "5678";
+            finished.Reset();
+            Run("ModifyPassword");
+
+            Assert.Single(Writes(600));
+            Assert.Equal(4321, host.Device.Registers[600]);
+            Assert.Contains("REPORT_PASSCHGNOK", LastMessage());
+
+            host.Typed["passwordTextBox"] = "4321";
+            finished.Reset();
+            Run("ModifyPassword");
+
+            Assert.Equal(5678, host.Device.Registers[600]);
+            Assert.Contains("REPORT_PASSCHGOK", LastMessage());
+        }
+
+        [Fact]
+        public void EnterConfigModeSetsTheConfigurationBitOnce()
+        {
+            Synchronized();
+            host.Device.Registers[601] = 0x0010;
+
+            Run("Enter Config Mode");
+            finished.Reset();
+            Run("Enter Config Mode");
+
+            Assert.Equal(new[] { "0011" }, Writes(601));
+            Assert.Equal(0x0011, host.Device.Registers[601]);
+        }
+
+        /// <summary>
+        /// 085's functions to hide in the working context of a PS3 frame: a command channel (HMI) hides Command,
+        /// another channel does not.
+        /// </summary>
+        [Fact]
+        public void InTheWorkingContextACommandChannelHidesTheCommandFunction()
+        {
+            Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#IsPS3Fdt").ChangeFromString(this, "true"));
+            host.Device.Registers[510] = 2;
+            // The controller's services file for Modbus SL, handed to its device services manager as the device does
+            // when the topology initializes it.
+            XmlDocument services = new XmlDocument();
+            services.LoadXml("<DeviceServices><Protocol id=\"" + ReadWriteUtilsTests.MODBUS_SL + "\"><Service serviceId=\"GetFunctionsIdToHideOrShow\" assemblyPath=\"TeSysTDeviceServices.dll\" /></Protocol></DeviceServices>");
+            controller.DeviceServicesManager.LoadDeviceServicesDefinition(services.DocumentElement, controller.DeviceId);
+            Assert.True(system.UpdateDeviceServices(ReadWriteUtilsTests.MODBUS_SL));
+
+            object[] lists = controller.ExecuteSynchronousDeviceService("GetFunctionsIdToHideOrShow", FdtDtmContextPhase.WorkingContext);
+
+            Assert.Equal(new[] { TeSysTFunctionIds.FUNCTION_CONNECTTODEVICE, TeSysTFunctionIds.FUNCTION_LAUNCH_FIRMWAREUPDATER }, (string[])lists[0]);
+            Assert.Contains(TeSysTFunctionIds.FUNCTION_COMMAND, (string[])lists[1]);
+
+            host.Device.Registers[510] = 0;
+            lists = controller.ExecuteSynchronousDeviceService("GetFunctionsIdToHideOrShow", FdtDtmContextPhase.WorkingContext);
+
+            Assert.DoesNotContain(TeSysTFunctionIds.FUNCTION_COMMAND, (string[])lists[1]);
+        }
+
+        [Fact]
+        public void SetDeviceDateTimeCancelledWritesNothing()
+        {
+            host.Button = "buttonCancel";
+
+            Run("SetDeviceDateTime");
+
+            Assert.Empty(host.Device.Requests);
+            Assert.Single(host.Messages);
+        }
+
+        [Fact]
+        public void RunOnePulsesTheCommandRegister()
+        {
+            Synchronized();
+            host.Device.Registers[1199] = 1;
+
+            Run("Run1");
+
+            Assert.Equal(new[] { "1000", "0000" }, Writes(1100));
+        }
+    }
+}
