@@ -52,7 +52,8 @@ namespace Dtm.Tests
             Assert.Contains("label=\"Main settings\"", loadedDtm.GetFunctions(FUNCTIONS_REQUEST));
             frame.Bag.Clear();
             loadedDtm.Save(frame, true, true);
-            Assert.Equal(savedData, frame.Bag["DtmConfiguration"]);
+            // The same models with the same values; a model's configurations may come back in another order.
+            Assert.Equal(Unzipped(savedData), Unzipped((string)frame.Bag["DtmConfiguration"]));
             Assert.True(loadedDtm.PrepareToRelease());
         }
 
@@ -92,6 +93,28 @@ namespace Dtm.Tests
             {
                 dtm.PrepareToRelease();
             }
+        }
+
+        /// <summary>
+        /// The saved data's text with every zipped part (a 4-byte length, then gzip, in base64) opened in place and the
+        /// configurations of each model sorted.
+        /// </summary>
+        private static string Unzipped(string data)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(data, ">([A-Za-z0-9+/=]{16,})<", match =>
+            {
+                byte[] zipped = System.Convert.FromBase64String(match.Groups[1].Value);
+                using (var gzip = new System.IO.Compression.GZipStream(new System.IO.MemoryStream(zipped, 4, zipped.Length - 4), System.IO.Compression.CompressionMode.Decompress))
+                using (var reader = new System.IO.StreamReader(gzip))
+                {
+                    string text = Unzipped(reader.ReadToEnd());
+                    var configs = System.Text.RegularExpressions.Regex.Matches(text, "<Config [^>]*/>|<Config [^>]*>.*?</Config>");
+                    var sorted = new System.Collections.Generic.List<string>();
+                    foreach (System.Text.RegularExpressions.Match config in configs) sorted.Add(config.Value);
+                    sorted.Sort(System.StringComparer.Ordinal);
+                    return ">" + (sorted.Count > 0 && sorted.Count == configs.Count && string.Concat(sorted).Length == text.Length ? string.Concat(sorted) : text) + "<";
+                }
+            });
         }
     }
 }
