@@ -7,6 +7,10 @@ namespace RENLAVO.SysDev.Architecture
     {
         TopologyCreated,
         SwitchToConnectedMode,
-        SwitchToDisconnectedMode
+        SwitchToDisconnectedMode,
+        // The phases 073's TeSysU service lists its functions for.
+        OFFLINE,
+        ONLINE,
+        OFFLINEONDEMAND
     }
 }

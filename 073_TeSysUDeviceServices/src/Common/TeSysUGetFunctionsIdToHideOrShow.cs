@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 
 using ArchitectureLayer.Services;
-using ArchitectureLayer.Protocols.Port;
 
 
 using RENLAVO.SysDev.Architecture;

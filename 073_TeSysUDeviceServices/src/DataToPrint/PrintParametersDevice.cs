@@ -56,19 +56,19 @@ namespace TeSysUDeviceServices.DataToPrint
             {
                 switch (fdtDocVariable)
                 {
-                    case eFdtDocVariable.Label:
+                    case eFdtDocVariable.FdtDocVar_Name:
                         result = "LongLabel";
                         break;
-                    case eFdtDocVariable.CurrentValue:
+                    case eFdtDocVariable.FdtDocVar_Display:
                         result = "CurrentValue";
                         break;
-                    case eFdtDocVariable.MinValue:
+                    case eFdtDocVariable.FdtDocVar_LowerRange:
                         result = "MinValue";
                         break;
-                    case eFdtDocVariable.MaxValue:
+                    case eFdtDocVariable.FdtDocVar_UpperRange:
                         result = "MaxValue";
                         break;
-                    case eFdtDocVariable.Status:
+                    case eFdtDocVariable.FdtDocVar_StatusFlag:
                         result = "Modified";
                         break;
                     default:
@@ -82,13 +82,13 @@ namespace TeSysUDeviceServices.DataToPrint
             {
                 switch (fdtDocVariable)
                 {
-                    case eFdtDocVariable.Label:
+                    case eFdtDocVariable.FdtDocVar_Name:
                         result = "LongLabel";
                         break;
-                    case eFdtDocVariable.CurrentValue:
+                    case eFdtDocVariable.FdtDocVar_Display:
                         result = "Value";
                         break;
-                    case eFdtDocVariable.Status:
+                    case eFdtDocVariable.FdtDocVar_StatusFlag:
                         result = "Status";
                         break;
                 }

@@ -5,8 +5,6 @@
     using System.Threading;
     using System.Xml;
 
-    using ArchitectureLayer.Kernel;
-    using ArchitectureLayer.Protocols.Port;
     using ArchitectureLayer.Services;
 
     using RENLAVO.DefaultServicesModbus.Common;
@@ -19,6 +17,7 @@
 	using ParametersManager.Valorizations;
     using ParametersManager.Valorizations.Parameters;
 	using ParametersManager.Valorizations.Groups;
+	using ParametersManager.Valorizations.Attributes;
 	using ArchitectureLayer.Architecture.Attributes;
 #endregion
 

@@ -1,4 +1,3 @@
-using ArchitectureLayer.Data;
 using System.Collections.Generic;
 
 namespace TeSysUDeviceServices.Upload

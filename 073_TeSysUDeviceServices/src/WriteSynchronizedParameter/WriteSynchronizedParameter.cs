@@ -11,7 +11,6 @@
 
     using ArchitectureLayer.Services;
 
-    using ParametersManager.Attributes;
     using ParametersManager.Valorizations;
     using ParametersManager.Valorizations.Attributes;
     using ParametersManager.Valorizations.Parameters;
