@@ -10,6 +10,10 @@ namespace RENLAVO.SysDev.Architecture
         SwitchToDisconnectedMode,
         WorkingContext,
         OnLineContext,
-        ControlPanelContext
+        ControlPanelContext,
+        // The phases 073's TeSysU service lists its functions for.
+        OFFLINE,
+        ONLINE,
+        OFFLINEONDEMAND
     }
 }
