@@ -11,6 +11,7 @@ namespace SystemDevice.Tests
     /// <summary>
     /// The system device in the program's architecture (AKLoader's kernel.config), started as the frame starts it.
     /// </summary>
+    [Collection("Frame")]
     public class SystemDeviceTests : AKLoaderTL.IDemoFrame
     {
         private readonly List<string> messages = new List<string>();
@@ -163,7 +164,7 @@ namespace SystemDevice.Tests
                 string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
                 string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"DeviceParameters\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
                 Assert.NotEqual("", functionId);
-                Assert.Equal("<GetServiceIdRet serviceId=\"DEV#Slot1.DeviceParametersPanel\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + functionId + "\"/>"));
+                Assert.Equal("<GetServiceIdRet serviceId=\"DEV#Slot1.ParametersListPanel\"/>", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + functionId + "\"/>"));
                 // The screen of that id is the device's panel, as the system's main settings is the system's.
                 Assert.True(Kernel.Instance.ServicesManager.GraphicalServiceRegistered("DEV#Slot1.DeviceParameters"));
             }

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using AKLoaderTechnoLayer;
+using ArchitectureLayer;
+using ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping;
+using ExtGUILibrary.Tests;
+using KernelInterfaces.Architecture;
+using RENLAVO.ParametersList.Panel;
+using RENLAVO.SysDev.Architecture;
+using KernelInterfaces.Techno;
+using Syncfusion.Windows.Forms.Grid.Grouping;
+using Xunit;
+
+namespace SystemDevice.Tests
+{
+    /// <summary>
+    /// The generic device's function opens its screen as the frame's Launch HMI does: the HMI manager over the
+    /// "GetUIMessenger" messenger, for the function id of the system device's function list.
+    /// </summary>
+    [Collection("Frame")]
+    public class DeviceScreenTests : AKLoaderTL.IDemoFrame
+    {
+        /// <summary>The frame's place for a screen.</summary>
+        private class Container : IScreenContainer
+        {
+            public void OnReadyToRelease() { }
+
+            public bool RequestToReleaseScreen() { return true; }
+        }
+
+        private const string Speed = "MDL#DeviceParameters|CFG#Settings|PRM#Speed";
+        private readonly List<string> messages = new List<string>();
+        private readonly AKLoaderTL akLoaderTL = new AKLoaderTL();
+
+        public void LogMessage(string messageGroup, string message) { lock (messages) messages.Add(messageGroup + " " + message); }
+
+        public string ExecuteExternalService(string serviceId, string arguments) { return null; }
+
+        private DeviceBrick Device()
+        {
+            return Kernel.Instance.ElementsProvider.GetElements<DeviceBrick>().Single(d => d.DeviceId == "DEV#Slot1");
+        }
+
+        [Fact]
+        public void TheDeviceFunctionOpensItsParametersWhoseGridEditsThemAndSaveDataHoldsTheEdit()
+        {
+            string project = null;
+            // The GUI manager appends a panel's assembly to the bin folder, which ends with a separator in the
+            // program but not in the test host.
+            var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            UiThread.Run(() =>
+            {
+                Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, null), string.Join("\n", messages));
+                var hmi = new HMIManager.Manager.HMIManager((IAKUIMessaging)akLoaderTL.ExecuteInternalService("GetUIMessenger")[1]);
+                try
+                {
+                    SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                    system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#Slot1_Temp|ATB#DeviceModuleToLoad").ChangeFromString(this, "{data\\GenericDevice}");
+                    system.PrepareForEditTopology(true);
+                    system.ApplyTopology(true);
+                    string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
+                    string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"DeviceParameters\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
+
+                    IScreen screen = hmi.RetreiveUseOfScreen("<FDTFunctionCall xmlns:fc=\"x-schema:DTMFunctionsSchema.xml\" fc:functionId=\"" + functionId + "\"/>");
+                    Assert.True(screen != null, functionId + "\n" + string.Join("\n", messages));
+                    var list = Assert.IsType<ParametersListPanel>(Assert.Single(((Control)screen).Controls));
+                    list.CreateControl();
+                    screen.Display(new Container(), "");
+                    var tree = list.TreeViewList.Single();
+                    tree.SelectedNode = tree.Nodes[0];
+                    var grid = (ExtPSGridGrouping)((Control)list.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
+                    Assert.Equal(new[] { "Speed", "Acceleration" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
+                    Assert.Equal(new[] { "1500", "30" }, grid.Table.FilteredRecords.Select(r => r.GetValue("Value") as string));
+
+                    GridTableControl table = grid.TableControl;
+                    int row = Enumerable.Range(1, table.Model.RowCount - 1).First(r => grid.GetCell(table.Model[r, 2].TableCellIdentity)?.RowId == Speed);
+                    Assert.True(table.CurrentCell.MoveTo(row, 2));
+                    table.CurrentCell.BeginEdit();
+                    table.CurrentCell.Renderer.ControlText = "2000";
+                    table.CurrentCell.EndEdit();
+                    Assert.Equal("2000", Device().ParametersManager.GetAttribute(Speed + "|ATB#Value").AsString());
+                    project = akLoaderTL.Save();
+                    Assert.True(screen.Releasing());
+                }
+                finally
+                {
+                    hmi.Release();
+                    akLoaderTL.StopArchi();
+                }
+            });
+
+            Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, project), string.Join("\n", messages));
+            try
+            {
+                Assert.Equal("2000", Device().ParametersManager.GetAttribute(Speed + "|ATB#Value").AsString());
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
+    }
+}
