@@ -44,6 +44,43 @@ namespace SystemDevice.Tests
         }
 
         [Fact]
+        public void TheFaultFunctionOpensTheFaultTreeWhoseNodeShowsTheFaultParameters()
+        {
+            var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            UiThread.Run(() =>
+            {
+                Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, null), string.Join("\n", messages));
+                var hmi = new HMIManager.Manager.HMIManager((IAKUIMessaging)akLoaderTL.ExecuteInternalService("GetUIMessenger")[1]);
+                try
+                {
+                    SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                    system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#Slot1_Temp|ATB#DeviceModuleToLoad").ChangeFromString(this, "{data\\GenericDevice}");
+                    system.PrepareForEditTopology(true);
+                    system.ApplyTopology(true);
+                    string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
+                    string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"DeviceFault\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
+
+                    IScreen screen = hmi.RetreiveUseOfScreen("<FDTFunctionCall xmlns:fc=\"x-schema:DTMFunctionsSchema.xml\" fc:functionId=\"" + functionId + "\"/>");
+                    Assert.True(screen != null, functionId + "\n" + string.Join("\n", messages));
+                    var fault = Assert.IsType<RENLAVO.Fault.Panel.FaultPanel>(Assert.Single(((Control)screen).Controls));
+                    fault.CreateControl();
+                    screen.Display(new Container(), "");
+                    var tree = fault.TreeViewList.Single();
+                    tree.SelectedNode = tree.Nodes[0];
+                    var grid = (ExtPSGridGrouping)((Control)fault.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
+                    Assert.Equal(new[] { "Fault" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
+                    Assert.True(screen.Releasing());
+                }
+                finally
+                {
+                    hmi.Release();
+                    akLoaderTL.StopArchi();
+                }
+            });
+        }
+
+        [Fact]
         public void TheDeviceFunctionOpensItsParametersWhoseGridEditsThemAndSaveDataHoldsTheEdit()
         {
             string project = null;
