@@ -16,9 +16,9 @@ namespace FdtFrame
     /// starts it new or from a saved file, hands it a channel with the device stand-in behind it,
     /// lists its functions in a menu and opens the screen of the one chosen (its ActiveX) or
     /// invokes it, connects and disconnects through its functions of those names, opens its
-    /// ActiveX in a window when it asks, and saves its data to a file.
+    /// ActiveX in a window when it asks (a modal one for its dialog boxes), and saves its data to a file.
     /// </summary>
-    public class FrameForm : Form, IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtDialog, UCOMIPropertyBag
+    public class FrameForm : Form, IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtActiveX2, IFdtDialog, UCOMIPropertyBag
     {
         private const string SAVED_DATA_NAME = "DtmConfiguration";
         private const string DEVICE_TYPE = "<FDT xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmInit><fdt:VersionInformation name=\"{0}\" version=\"1.0\"/></DtmInit></FDT>";
@@ -246,7 +246,7 @@ namespace FdtFrame
             base.OnFormClosed(e);
         }
 
-        #region IFdtActiveX, IFdtDialog
+        #region IFdtActiveX, IFdtActiveX2, IFdtDialog
 
         /// <summary>
         /// Opens the DTM's ActiveX for the function in its own window, on the frame's thread.
@@ -257,21 +257,47 @@ namespace FdtFrame
             {
                 return (bool)Invoke(new Func<string, string, bool>(OpenActiveXControlRequest), systemTag, functionCall);
             }
+            Form window = CreateActiveXWindow(functionCall);
+            window?.Show(this);
+            return window != null;
+        }
+
+        /// <summary>
+        /// Opens the DTM's ActiveX for the function (a dialog box of the DTM) in a modal window, and
+        /// returns once the DTM or the user has closed it.
+        /// </summary>
+        public bool OpenDialogActiveXControlRequest(string systemTag, string functionCall)
+        {
+            if (InvokeRequired)
+            {
+                return (bool)Invoke(new Func<string, string, bool>(OpenDialogActiveXControlRequest), systemTag, functionCall);
+            }
+            Form window = CreateActiveXWindow(functionCall);
+            if (window == null)
+            {
+                return false;
+            }
+            window.ShowDialog(this);
+            window.Dispose();
+            return true;
+        }
+
+        private Form CreateActiveXWindow(string functionCall)
+        {
             IDtmActiveXControl activeX = (IDtmActiveXControl)CreateByProgId(((IDtmActiveXInformation)dtm).GetActiveXProgId(functionCall));
             string invokeId = Guid.NewGuid().ToString();
             Control control = (Control)activeX;
             if (!activeX.Init(invokeId, functionCall, dtm))
             {
                 control.Dispose();
-                return false;
+                return null;
             }
             Form window = new Form { Text = Text, Size = control.Size };
             window.Controls.Add(control);
             window.FormClosing += delegate(object sender, FormClosingEventArgs e) { e.Cancel = !activeX.PrepareToRelease(); };
             window.FormClosed += delegate { activeXWindows.Remove(invokeId); };
             activeXWindows[invokeId] = window;
-            window.Show(this);
-            return true;
+            return window;
         }
 
         public bool CloseActiveXControlRequest(string invokeId)
