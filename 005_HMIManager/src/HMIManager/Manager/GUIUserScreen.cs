@@ -6,19 +6,26 @@ namespace HMIManager.Manager
 {
     /// <summary>
     /// The screen handed to the frame for a panel built by the HMIManager: it holds the panel,
-    /// lays it out when displayed and asks it whether it may close.
+    /// lays it out when displayed and asks it whether it may close; it owns the panel, whose
+    /// request to unload (a dialog box's OK or Cancel) unloads the screen.
     /// </summary>
-    public class GUIUserScreen : UserScreen
+    public class GUIUserScreen : UserScreen, IPanelContainerOwner
     {
         private readonly IPanelContainer panel;
 
         public GUIUserScreen(IPanelContainer panel)
         {
             this.panel = panel;
+            panel.PanelContainerOwner = this;
             Control panelControl = (Control)panel;
             this.Size = panelControl.Size;
             panelControl.Dock = DockStyle.Fill;
             this.Controls.Add(panelControl);
+        }
+
+        public void RequestUnload()
+        {
+            Unload();
         }
 
         protected override void BuildLayout(string context)
