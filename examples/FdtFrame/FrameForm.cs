@@ -8,6 +8,7 @@ using System.Xml;
 using DeviceSimulator;
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
+using ZallanexElectric.Cet.FrameDtm;
 
 namespace FdtFrame
 {
@@ -295,7 +296,12 @@ namespace FdtFrame
             Form window = new Form { Text = Text, Size = control.Size };
             window.Controls.Add(control);
             window.FormClosing += delegate(object sender, FormClosingEventArgs e) { e.Cancel = !activeX.PrepareToRelease(); };
-            window.FormClosed += delegate { activeXWindows.Remove(invokeId); };
+            window.FormClosed += delegate
+            {
+                activeXWindows.Remove(invokeId);
+                // Released: the ActiveX lets its screens go (a dialog box hands its result to the DTM).
+                (activeX as ICetDtmActiveX)?.OnReadyToRelease();
+            };
             activeXWindows[invokeId] = window;
             return window;
         }
