@@ -2,6 +2,7 @@ using ArchitectureLayer;
 using DeviceSimulator;
 using RENLAVO.ProtMgr.Architecture;
 using TeSysUDtm.Kernel;
+using System.Linq;
 using Xunit;
 
 namespace Dtm.Tests
@@ -88,6 +89,35 @@ namespace Dtm.Tests
                 string connectionId = (string)port.Connect((byte)5, 1000)[0];
                 Assert.Equal(new object[] { connectionId, "04D2ABCD" }, port.ExecuteCommunicationService("READ_PARAMETER", connectionId, 3, 2, 1000));
                 port.Disconnect(connectionId, 1000);
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// The DTM's Connect function: the system device asks the frame for its danger dialog,
+        /// the user answers; OK lets the connect run to the end, Cancel refuses it.
+        /// </summary>
+        [Theory]
+        [InlineData("OK", true)]
+        [InlineData("Cancel", false)]
+        public void ConnectFunctionRunsOnceTheDangerDialogIsAnsweredOk(string answer, bool connected)
+        {
+            FrameDouble frame = new FrameDouble { DialogAnswer = answer };
+            TeSysUDtmKernel dtm = StartNew(frame);
+            frame.Dtm = dtm;
+            try
+            {
+                Assert.True(dtm.SetCommunication(new SimulatedDevice()));
+                string connect = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*functionId=\"(\\d+)\"[^>]*label=\"Connect\"|<Function [^>]*label=\"Connect\"[^>]*functionId=\"(\\d+)\"").Groups.Cast<System.Text.RegularExpressions.Group>().Skip(1).First(g => g.Success).Value;
+                string call = "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + connect + "\" ops:operationPhase=\"engineering\"/></FDT>";
+                Assert.Equal(connected, dtm.InvokeFunctionRequest("connect", call));
+                Assert.Contains("OpenDialogActiveXControlRequest", frame.Events);
+                // Accepted, the connect runs on the system device's service thread and tells the frame its end.
+                for (int i = 0; connected && i < 100 && !frame.Events.Contains("OnInvokedFunctionFinished True"); i++) System.Threading.Thread.Sleep(100);
+                Assert.Equal(connected, frame.Events.Contains("OnInvokedFunctionFinished True"));
             }
             finally
             {

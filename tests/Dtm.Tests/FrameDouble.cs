@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
+using System.Windows.Forms;
+using Xunit;
+using ExtGUILibrary.Tests;
 
 namespace Dtm.Tests
 {
@@ -8,7 +11,7 @@ namespace Dtm.Tests
     /// The frame's side of the FDT calls: the container that records what the DTM tells it, and
     /// the property bag that holds the DTM's saved data.
     /// </summary>
-    public class FrameDouble : IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtDialog, UCOMIPropertyBag
+    public class FrameDouble : IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtActiveX2, IFdtDialog, UCOMIPropertyBag
     {
         public readonly List<string> Events = new List<string>();
         public readonly Dictionary<string, object> Bag = new Dictionary<string, object>();
@@ -30,6 +33,42 @@ namespace Dtm.Tests
         public void OnStateChanged(string systemTag, string dtmState) { Events.Add("OnStateChanged"); }
 
         public bool OpenActiveXControlRequest(string systemTag, string functionCall) { Events.Add("OpenActiveXControlRequest " + functionCall); return true; }
+        /// <summary>
+        /// A DTM's dialog box, answered as a user would: its ActiveX is shown, the button of that
+        /// text clicked, and the window released as the frame releases it.
+        /// </summary>
+        public bool OpenDialogActiveXControlRequest(string systemTag, string functionCall)
+        {
+            Events.Add("OpenDialogActiveXControlRequest");
+            UiThread.Run(() =>
+            {
+                var activeX = new TeSysUDtm.Kernel.TeSysUHMIActiveX();
+                using (var window = new Form())
+                {
+                    Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), functionCall, Dtm));
+                    window.Controls.Add(activeX);
+                    window.Show();
+                    Find(activeX, DialogAnswer).PerformClick();
+                    Assert.True(activeX.PrepareToRelease());
+                    activeX.OnReadyToRelease();
+                }
+            });
+            return true;
+        }
+
+        public IDtm Dtm;
+        public string DialogAnswer = "OK";
+
+        private static Button Find(Control parent, string text)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                Button button = control as Button ?? (control.HasChildren ? Find(control, text) : null);
+                if (button != null && button.Text == text) return button;
+            }
+            return null;
+        }
+
         public bool CloseActiveXControlRequest(string invokeId) { Events.Add("CloseActiveXControlRequest"); return true; }
         public string UserDialog(string systemTag, string userMessage) { Events.Add("UserDialog " + userMessage); return "0"; }
 

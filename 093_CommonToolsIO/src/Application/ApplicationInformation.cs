@@ -16,7 +16,8 @@ namespace CommonTools.Application
         /// </summary>
         public static string GetAppInformation(string vendorName, string appId, string key)
         {
-            string binFolder = AppDomain.CurrentDomain.BaseDirectory;
+            // The folder ends with its separator, as the callers join names to it (a test host gives it without).
+            string binFolder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             switch (key)
             {
                 case "Bin":
