@@ -118,6 +118,8 @@ namespace Dtm.Tests
                 // Accepted, the connect runs on the system device's service thread and tells the frame its end.
                 for (int i = 0; connected && i < 100 && !frame.Events.Contains("OnInvokedFunctionFinished True"); i++) System.Threading.Thread.Sleep(100);
                 Assert.Equal(connected, frame.Events.Contains("OnInvokedFunctionFinished True"));
+                // Where it ends: the topology holds no device yet, so the connect synchronizes none.
+                Assert.Equal("NO", Kernel.Instance.ElementsProvider.GetElements<RENLAVO.SysDev.Architecture.SystemDeviceBrick>()[0].ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").AsString());
             }
             finally
             {
