@@ -16,8 +16,7 @@ namespace CommonTools.Application
         /// </summary>
         public static string GetAppInformation(string vendorName, string appId, string key)
         {
-            // The folder ends with its separator, as the callers join names to it (a test host gives it without).
-            string binFolder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string binFolder = AppDomain.CurrentDomain.BaseDirectory;
             switch (key)
             {
                 case "Bin":

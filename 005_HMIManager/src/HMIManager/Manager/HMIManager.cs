@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using System.Xml;
 using System.Windows.Forms;
 using System.Globalization;
@@ -324,9 +323,7 @@ namespace HMIManager.Manager
 
         private string GetAssemblyPath(string assembly)
         {
-            StringBuilder sb = new StringBuilder(binDirectoryPath);
-            sb.Append(assembly);
-            return sb.ToString();
+            return System.IO.Path.Combine(binDirectoryPath, assembly);
         }
 
         public ScreenData GetViewByPanelId(string panelId)
