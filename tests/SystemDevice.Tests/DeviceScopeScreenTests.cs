@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using AKLoaderTechnoLayer;
+using ArchitectureLayer;
+using ExtGUILibrary.Tests;
+using KernelInterfaces.Architecture;
+using KernelInterfaces.Techno;
+using RENLAVO.SysDev.Architecture;
+using ScopePanel;
+using Xunit;
+
+namespace SystemDevice.Tests
+{
+    /// <summary>
+    /// The generic device's scope function opens the scope screen as the frame's Launch HMI does, the screen holding
+    /// the controller of the system device module's scope brick.
+    /// </summary>
+    [Collection("Frame")]
+    public class DeviceScopeScreenTests : AKLoaderTL.IDemoFrame
+    {
+        private readonly System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
+        private readonly AKLoaderTL akLoaderTL = new AKLoaderTL();
+
+        public void LogMessage(string messageGroup, string message) { lock (messages) messages.Add(messageGroup + " " + message); }
+
+        public string ExecuteExternalService(string serviceId, string arguments) { return null; }
+
+        [Fact]
+        public void TheDeviceScopeFunctionOpensTheScopeScreen()
+        {
+            var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            UiThread.Run(() =>
+            {
+                Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, null), string.Join("\n", messages));
+                var hmi = new HMIManager.Manager.HMIManager((IAKUIMessaging)akLoaderTL.ExecuteInternalService("GetUIMessenger")[1]);
+                try
+                {
+                    SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                    system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#Slot1_Temp|ATB#DeviceModuleToLoad").ChangeFromString(this, "{data\\GenericDevice}");
+                    system.PrepareForEditTopology(true);
+                    system.ApplyTopology(true);
+                    string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
+                    string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"Scope\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
+
+                    IScreen screen = hmi.RetreiveUseOfScreen("<FDTFunctionCall xmlns:fc=\"x-schema:DTMFunctionsSchema.xml\" fc:functionId=\"" + functionId + "\"/>");
+                    Assert.True(screen != null, functions + "\n" + string.Join("\n", messages));
+                    Assert.IsType<ScopePanelContainer>(Assert.Single(((Control)screen).Controls));
+                    Assert.True(screen.Releasing());
+                }
+                finally
+                {
+                    hmi.Release();
+                    akLoaderTL.StopArchi();
+                }
+            });
+        }
+    }
+}
