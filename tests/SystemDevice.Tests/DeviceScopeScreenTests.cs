@@ -46,7 +46,8 @@ namespace SystemDevice.Tests
 
                     IScreen screen = hmi.RetreiveUseOfScreen("<FDTFunctionCall xmlns:fc=\"x-schema:DTMFunctionsSchema.xml\" fc:functionId=\"" + functionId + "\"/>");
                     Assert.True(screen != null, functions + "\n" + string.Join("\n", messages));
-                    Assert.IsType<ScopePanelContainer>(Assert.Single(((Control)screen).Controls));
+                    var panel = Assert.IsType<ScopePanelContainer>(Assert.Single(((Control)screen).Controls));
+                    Assert.NotNull(panel.GetPropertyValue("ScopeController"));
                     Assert.True(screen.Releasing());
                 }
                 finally
