@@ -39,7 +39,7 @@ namespace RENLAVOFM.Tests
         [Fact]
         public void UnknownFunctionIdIsRefused()
         {
-            Assert.Throws<KeyNotFoundException>(() => Port.GetFunctionService(7));
+            Assert.Throws<KeyNotFoundException>(() => Port.GetFunctionService(999));
             Assert.Equal("<InvokeFunctionRequestRet started=\"false\"/>", Port.RequestFunctionExecution(7, "online"));
             kernel.PrepareToRelease();
         }

@@ -7,6 +7,10 @@ using ExtGUILibrary.Tests;
 using KernelInterfaces.Architecture;
 using KernelInterfaces.Techno;
 using RENLAVO.SysDev.Architecture;
+using ScopeGUI;
+using ScopeGUI.Architecture;
+using ScopeGUI.Architecture.ScopeModel;
+using ScopeGUI.IView;
 using ScopePanel;
 using Xunit;
 
@@ -19,6 +23,14 @@ namespace SystemDevice.Tests
     [Collection("Frame")]
     public class DeviceScopeScreenTests : AKLoaderTL.IDemoFrame
     {
+        /// <summary>The frame's place for a screen.</summary>
+        private class Container : IScreenContainer
+        {
+            public void OnReadyToRelease() { }
+
+            public bool RequestToReleaseScreen() { return true; }
+        }
+
         private readonly System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
         private readonly AKLoaderTL akLoaderTL = new AKLoaderTL();
 
@@ -48,6 +60,14 @@ namespace SystemDevice.Tests
                     Assert.True(screen != null, functions + "\n" + string.Join("\n", messages));
                     var panel = Assert.IsType<ScopePanelContainer>(Assert.Single(((Control)screen).Controls));
                     Assert.NotNull(panel.GetPropertyValue("ScopeController"));
+
+                    // The scope reads the device's capabilities from its model: its current can be a channel.
+                    ScopeGUIBrick scope = Kernel.Instance.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+                    IDeviceModel device = scope.ServicesManager.GetService<IDeviceParameterService>().RootDeviceModel.DeviceModels.Single();
+                    panel.CreateControl();
+                    screen.Display(new Container(), "");
+                    ChannelParameterInfo current = device.FastScopeSettings.Channels.ChannelParameters.OfType<ChannelParameterInfo>().Single(p => p.Path.EndsWith("Current"));
+                    Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(current));
                     Assert.True(screen.Releasing());
                 }
                 finally
