@@ -68,6 +68,10 @@ namespace SystemDevice.Tests
                     screen.Display(new Container(), "");
                     ChannelParameterInfo current = device.FastScopeSettings.Channels.ChannelParameters.OfType<ChannelParameterInfo>().Single(p => p.Path.EndsWith("Current"));
                     Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(current));
+
+                    // The scope's menu functions are served by its function services: the fast scope's id answers its service.
+                    string fastId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"ScopeFastService\"[^>]* functionId=\"(\\d+)\"").Groups[1].Value;
+                    Assert.Contains("ScopeFastService", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + fastId + "\"/>"));
                     Assert.True(screen.Releasing());
                 }
                 finally
