@@ -37,8 +37,8 @@ namespace HMIManager.Tests
             // The panel assembly is appended to the bin folder, which ends with a separator in the
             // program but not in the test host.
             guiManager.guiManagerPort.LoadGraphicalViews(new OwnerUI(guiManager, "Settings"), "<GUIModule><Panels>"
-                + "<Panel id=\"MainSettingsPanel\" assembly=\"" + Path.DirectorySeparatorChar + "MainSettingsPanel.dll\" className=\"MainSettingsPanel.MainSettingsPanel\" isDialogBox=\"false\" />"
-                + "<Panel id=\"BoundPanel\" assembly=\"" + Path.DirectorySeparatorChar + "HMIManager.Tests.dll\" className=\"HMIManager.Tests.BoundPanel\" isDialogBox=\"false\" />"
+                + "<Panel id=\"MainSettingsPanel\" assembly=\"MainSettingsPanel.dll\" className=\"MainSettingsPanel.MainSettingsPanel\" isDialogBox=\"false\" />"
+                + "<Panel id=\"BoundPanel\" assembly=\"HMIManager.Tests.dll\" className=\"HMIManager.Tests.BoundPanel\" isDialogBox=\"false\" />"
                 + "</Panels><Views><View id=\"MainSettings\" panelId=\"MainSettingsPanel\" /></Views></GUIModule>");
             kernel.ElementsProvider.GetElements<FunctionsManagerBrick>()[0].functionsProvider.RegisterFunctionService("SystemFunctions", "MainSettings", "MainSettingsPanel");
             kernel.ServicesManager.RegisterSynchronousService(new GetServiceIdService(kernel.ElementsProvider.GetElements<FunctionsManagerBrick>()[0]));
