@@ -10,26 +10,10 @@ namespace RENLAVO.SysDev.System
     /// "EnablePrivateDialog": whether the system device may open its own dialog boxes; it answers whether the state was read.
     /// </summary>
     [DefaultService(true)]
-    class EnablePrivateDialogService : InputService
+    class EnablePrivateDialogService : XmlArgumentsService
     {
-        private readonly SystemDeviceBrick systemDevice;
-
         public EnablePrivateDialogService(DeviceBrick serviceOwner) : base("EnablePrivateDialog", serviceOwner)
         {
-            systemDevice = (SystemDeviceBrick)serviceOwner;
-        }
-
-        /// <summary>
-        /// The one argument is the XML of the caller's arguments; its root element is handed on.
-        /// </summary>
-        protected override object[] DecodeParameters(object[] parameters)
-        {
-            XmlDocument arguments = new XmlDocument();
-            if (parameters != null && parameters.Length > 0 && !string.IsNullOrEmpty(parameters[0] as string))
-            {
-                arguments.LoadXml((string)parameters[0]);
-            }
-            return new object[] { arguments.DocumentElement };
         }
 
         protected override object[] ExecuteService(object[] parameters)
@@ -40,11 +24,6 @@ namespace RENLAVO.SysDev.System
             bool enabled;
             bool successed = bool.TryParse(arguments.GetAttribute("enabled"), out enabled);
             return new object[] { string.Format(CultureInfo.InvariantCulture, "<EnablePrivateDialogRet successed=\"{0}\"/>", successed.ToString().ToLowerInvariant()) };
-        }
-
-        protected override object[] EncodeResult(object[] parameters)
-        {
-            return parameters;
         }
     }
 }

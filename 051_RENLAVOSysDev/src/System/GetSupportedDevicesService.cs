@@ -10,26 +10,10 @@ namespace RENLAVO.SysDev.System
     /// "GetSupporteddevices": the devices of the topology that the protocol reaches: each device answers its own "GetSupportedDevices" service when it has one.
     /// </summary>
     [DefaultService(true)]
-    class GetSupportedDevicesService : InputService
+    class GetSupportedDevicesService : XmlArgumentsService
     {
-        private readonly SystemDeviceBrick systemDevice;
-
         public GetSupportedDevicesService(DeviceBrick serviceOwner) : base("GetSupporteddevices", serviceOwner)
         {
-            systemDevice = (SystemDeviceBrick)serviceOwner;
-        }
-
-        /// <summary>
-        /// The one argument is the XML of the caller's arguments; its root element is handed on.
-        /// </summary>
-        protected override object[] DecodeParameters(object[] parameters)
-        {
-            XmlDocument arguments = new XmlDocument();
-            if (parameters != null && parameters.Length > 0 && !string.IsNullOrEmpty(parameters[0] as string))
-            {
-                arguments.LoadXml((string)parameters[0]);
-            }
-            return new object[] { arguments.DocumentElement };
         }
 
         protected override object[] ExecuteService(object[] parameters)
@@ -46,11 +30,6 @@ namespace RENLAVO.SysDev.System
                 }
             }
             return new object[] { result.Append("</GetSupportedDevicesRet>").ToString() };
-        }
-
-        protected override object[] EncodeResult(object[] parameters)
-        {
-            return parameters;
         }
     }
 }

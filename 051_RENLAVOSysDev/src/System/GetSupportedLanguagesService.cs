@@ -10,26 +10,10 @@ namespace RENLAVO.SysDev.System
     /// "GetSupportedLanguages": the languages of the languages manager.
     /// </summary>
     [DefaultService(true)]
-    class GetSupportedLanguagesService : InputService
+    class GetSupportedLanguagesService : XmlArgumentsService
     {
-        private readonly SystemDeviceBrick systemDevice;
-
         public GetSupportedLanguagesService(DeviceBrick serviceOwner) : base("GetSupportedLanguages", serviceOwner)
         {
-            systemDevice = (SystemDeviceBrick)serviceOwner;
-        }
-
-        /// <summary>
-        /// The one argument is the XML of the caller's arguments; its root element is handed on.
-        /// </summary>
-        protected override object[] DecodeParameters(object[] parameters)
-        {
-            XmlDocument arguments = new XmlDocument();
-            if (parameters != null && parameters.Length > 0 && !string.IsNullOrEmpty(parameters[0] as string))
-            {
-                arguments.LoadXml((string)parameters[0]);
-            }
-            return new object[] { arguments.DocumentElement };
         }
 
         protected override object[] ExecuteService(object[] parameters)
@@ -41,11 +25,6 @@ namespace RENLAVO.SysDev.System
                 result.AppendFormat(CultureInfo.InvariantCulture, "<LanguageId id=\"{0}\"/>", languageId);
             }
             return new object[] { result.Append("</GetSupportedLanguagesRet>").ToString() };
-        }
-
-        protected override object[] EncodeResult(object[] parameters)
-        {
-            return parameters;
         }
     }
 }

@@ -10,26 +10,10 @@ namespace RENLAVO.SysDev.System
     /// "GetSupportedProtocols": the physical protocols that the protocols manager loaded.
     /// </summary>
     [DefaultService(true)]
-    class GetSupportedProtocolsService : InputService
+    class GetSupportedProtocolsService : XmlArgumentsService
     {
-        private readonly SystemDeviceBrick systemDevice;
-
         public GetSupportedProtocolsService(DeviceBrick serviceOwner) : base("GetSupportedProtocols", serviceOwner)
         {
-            systemDevice = (SystemDeviceBrick)serviceOwner;
-        }
-
-        /// <summary>
-        /// The one argument is the XML of the caller's arguments; its root element is handed on.
-        /// </summary>
-        protected override object[] DecodeParameters(object[] parameters)
-        {
-            XmlDocument arguments = new XmlDocument();
-            if (parameters != null && parameters.Length > 0 && !string.IsNullOrEmpty(parameters[0] as string))
-            {
-                arguments.LoadXml((string)parameters[0]);
-            }
-            return new object[] { arguments.DocumentElement };
         }
 
         protected override object[] ExecuteService(object[] parameters)
@@ -41,11 +25,6 @@ namespace RENLAVO.SysDev.System
                 result.AppendFormat("<SupportedProtocol id=\"{0}\"/>", global::System.Security.SecurityElement.Escape(protocolId));
             }
             return new object[] { result.Append("</GetSupportedProtocolsRet>").ToString() };
-        }
-
-        protected override object[] EncodeResult(object[] parameters)
-        {
-            return parameters;
         }
     }
 }

@@ -10,26 +10,10 @@ namespace RENLAVO.SysDev.System
     /// "SetCurrentLanguage": the language of the frame becomes the current one of the languages manager when it supports it.
     /// </summary>
     [DefaultService(true)]
-    class SetCurrentLanguageService : InputService
+    class SetCurrentLanguageService : XmlArgumentsService
     {
-        private readonly SystemDeviceBrick systemDevice;
-
         public SetCurrentLanguageService(DeviceBrick serviceOwner) : base("SetCurrentLanguage", serviceOwner)
         {
-            systemDevice = (SystemDeviceBrick)serviceOwner;
-        }
-
-        /// <summary>
-        /// The one argument is the XML of the caller's arguments; its root element is handed on.
-        /// </summary>
-        protected override object[] DecodeParameters(object[] parameters)
-        {
-            XmlDocument arguments = new XmlDocument();
-            if (parameters != null && parameters.Length > 0 && !string.IsNullOrEmpty(parameters[0] as string))
-            {
-                arguments.LoadXml((string)parameters[0]);
-            }
-            return new object[] { arguments.DocumentElement };
         }
 
         protected override object[] ExecuteService(object[] parameters)
@@ -42,11 +26,6 @@ namespace RENLAVO.SysDev.System
                 systemDevice.languagesManager.SetCurrentLanguage(languageId);
             }
             return new object[] { string.Format(CultureInfo.InvariantCulture, "<SetCurrentLanguageRet accepted=\"{0}\"/>", accepted.ToString().ToLowerInvariant()) };
-        }
-
-        protected override object[] EncodeResult(object[] parameters)
-        {
-            return parameters;
         }
     }
 }

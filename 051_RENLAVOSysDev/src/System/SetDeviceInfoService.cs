@@ -10,28 +10,12 @@ namespace RENLAVO.SysDev.System
     /// "SetDeviceInfo": the version information of the device type that the frame holds, kept in the environment model of the system device.
     /// </summary>
     [DefaultService(true)]
-    class SetDeviceInfoService : InputService
+    class SetDeviceInfoService : XmlArgumentsService
     {
-        private readonly SystemDeviceBrick systemDevice;
-
         private const string DeviceNamePath = "MDL#Environment|CFG#ProjectInformation|ATB#DeviceTypeName";
 
         public SetDeviceInfoService(DeviceBrick serviceOwner) : base("SetDeviceInfo", serviceOwner)
         {
-            systemDevice = (SystemDeviceBrick)serviceOwner;
-        }
-
-        /// <summary>
-        /// The one argument is the XML of the caller's arguments; its root element is handed on.
-        /// </summary>
-        protected override object[] DecodeParameters(object[] parameters)
-        {
-            XmlDocument arguments = new XmlDocument();
-            if (parameters != null && parameters.Length > 0 && !string.IsNullOrEmpty(parameters[0] as string))
-            {
-                arguments.LoadXml((string)parameters[0]);
-            }
-            return new object[] { arguments.DocumentElement };
         }
 
         protected override object[] ExecuteService(object[] parameters)
@@ -44,11 +28,6 @@ namespace RENLAVO.SysDev.System
                 name.ChangeFromString(systemDevice, arguments.GetAttribute("name"));
             }
             return new object[] { string.Format(CultureInfo.InvariantCulture, "<SetDeviceInfoRet accepted=\"{0}\"/>", accepted.ToString().ToLowerInvariant()) };
-        }
-
-        protected override object[] EncodeResult(object[] parameters)
-        {
-            return parameters;
         }
     }
 }
