@@ -11,6 +11,11 @@ using RENLAVO.ParametersList.Panel;
 using RENLAVO.SysDev.Architecture;
 using KernelInterfaces.Techno;
 using Syncfusion.Windows.Forms.Grid.Grouping;
+using ScopeGUI;
+using ScopeGUI.Architecture;
+using ScopeGUI.Architecture.ScopeModel;
+using ScopeGUI.IView;
+using ScopePanel;
 using Xunit;
 
 namespace SystemDevice.Tests
@@ -43,47 +48,12 @@ namespace SystemDevice.Tests
             return Kernel.Instance.ElementsProvider.GetElements<DeviceBrick>().Single(d => d.DeviceId == "DEV#Slot1");
         }
 
-        [Fact]
-        public void TheFaultFunctionOpensTheFaultTreeWhoseNodeShowsTheFaultParameters()
+        /// <summary>
+        /// Starts the program's architecture, puts the generic device in slot 1 and opens the screen of its function
+        /// of that name as Launch HMI does; then checks it and releases all.
+        /// </summary>
+        private void OnDeviceScreen(string functionName, Action<IScreen, string> check)
         {
-            var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
-            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
-            UiThread.Run(() =>
-            {
-                Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, null), string.Join("\n", messages));
-                var hmi = new HMIManager.Manager.HMIManager((IAKUIMessaging)akLoaderTL.ExecuteInternalService("GetUIMessenger")[1]);
-                try
-                {
-                    SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
-                    system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Temp|CFG#Slot1_Temp|ATB#DeviceModuleToLoad").ChangeFromString(this, "{data\\GenericDevice}");
-                    system.PrepareForEditTopology(true);
-                    system.ApplyTopology(true);
-                    string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
-                    string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"DeviceFault\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
-
-                    IScreen screen = hmi.RetreiveUseOfScreen("<FDTFunctionCall xmlns:fc=\"x-schema:DTMFunctionsSchema.xml\" fc:functionId=\"" + functionId + "\"/>");
-                    Assert.True(screen != null, functionId + "\n" + string.Join("\n", messages));
-                    var fault = Assert.IsType<RENLAVO.Fault.Panel.FaultPanel>(Assert.Single(((Control)screen).Controls));
-                    fault.CreateControl();
-                    screen.Display(new Container(), "");
-                    var tree = fault.TreeViewList.Single();
-                    tree.SelectedNode = tree.Nodes[0];
-                    var grid = (ExtPSGridGrouping)((Control)fault.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
-                    Assert.Equal(new[] { "Fault" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
-                    Assert.True(screen.Releasing());
-                }
-                finally
-                {
-                    hmi.Release();
-                    akLoaderTL.StopArchi();
-                }
-            });
-        }
-
-        [Fact]
-        public void TheDeviceFunctionOpensItsParametersWhoseGridEditsThemAndSaveDataHoldsTheEdit()
-        {
-            string project = null;
             // The GUI manager appends a panel's assembly to the bin folder, which ends with a separator in the
             // program but not in the test host.
             var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
@@ -99,34 +69,60 @@ namespace SystemDevice.Tests
                     system.PrepareForEditTopology(true);
                     system.ApplyTopology(true);
                     string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
-                    string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"DeviceParameters\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
+                    string functionId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"" + functionName + "\" hasGUI=\"true\" functionId=\"(\\d+)\"").Groups[1].Value;
 
                     IScreen screen = hmi.RetreiveUseOfScreen("<FDTFunctionCall xmlns:fc=\"x-schema:DTMFunctionsSchema.xml\" fc:functionId=\"" + functionId + "\"/>");
-                    Assert.True(screen != null, functionId + "\n" + string.Join("\n", messages));
-                    var list = Assert.IsType<ParametersListPanel>(Assert.Single(((Control)screen).Controls));
-                    list.CreateControl();
-                    screen.Display(new Container(), "");
-                    var tree = list.TreeViewList.Single();
-                    tree.SelectedNode = tree.Nodes[0];
-                    var grid = (ExtPSGridGrouping)((Control)list.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
-                    Assert.Equal(new[] { "Speed", "Acceleration" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
-                    Assert.Equal(new[] { "1500", "30" }, grid.Table.FilteredRecords.Select(r => r.GetValue("Value") as string));
-
-                    GridTableControl table = grid.TableControl;
-                    int row = Enumerable.Range(1, table.Model.RowCount - 1).First(r => grid.GetCell(table.Model[r, 2].TableCellIdentity)?.RowId == Speed);
-                    Assert.True(table.CurrentCell.MoveTo(row, 2));
-                    table.CurrentCell.BeginEdit();
-                    table.CurrentCell.Renderer.ControlText = "2000";
-                    table.CurrentCell.EndEdit();
-                    Assert.Equal("2000", Device().ParametersManager.GetAttribute(Speed + "|ATB#Value").AsString());
-                    project = akLoaderTL.Save();
-                    Assert.True(screen.Releasing());
+                    Assert.True(screen != null, functions + "\n" + string.Join("\n", messages));
+                    check(screen, functions);
                 }
                 finally
                 {
                     hmi.Release();
                     akLoaderTL.StopArchi();
                 }
+            });
+        }
+
+        [Fact]
+        public void TheFaultFunctionOpensTheFaultTreeWhoseNodeShowsTheFaultParameters()
+        {
+            OnDeviceScreen("DeviceFault", (screen, functions) =>
+            {
+                var fault = Assert.IsType<RENLAVO.Fault.Panel.FaultPanel>(Assert.Single(((Control)screen).Controls));
+                fault.CreateControl();
+                screen.Display(new Container(), "");
+                var tree = fault.TreeViewList.Single();
+                tree.SelectedNode = tree.Nodes[0];
+                var grid = (ExtPSGridGrouping)((Control)fault.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
+                Assert.Equal(new[] { "Fault" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
+                Assert.True(screen.Releasing());
+            });
+        }
+
+        [Fact]
+        public void TheDeviceFunctionOpensItsParametersWhoseGridEditsThemAndSaveDataHoldsTheEdit()
+        {
+            string project = null;
+            OnDeviceScreen("DeviceParameters", (screen, functions) =>
+            {
+                var list = Assert.IsType<ParametersListPanel>(Assert.Single(((Control)screen).Controls));
+                list.CreateControl();
+                screen.Display(new Container(), "");
+                var tree = list.TreeViewList.Single();
+                tree.SelectedNode = tree.Nodes[0];
+                var grid = (ExtPSGridGrouping)((Control)list.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
+                Assert.Equal(new[] { "Speed", "Acceleration" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
+                Assert.Equal(new[] { "1500", "30" }, grid.Table.FilteredRecords.Select(r => r.GetValue("Value") as string));
+
+                GridTableControl table = grid.TableControl;
+                int row = Enumerable.Range(1, table.Model.RowCount - 1).First(r => grid.GetCell(table.Model[r, 2].TableCellIdentity)?.RowId == Speed);
+                Assert.True(table.CurrentCell.MoveTo(row, 2));
+                table.CurrentCell.BeginEdit();
+                table.CurrentCell.Renderer.ControlText = "2000";
+                table.CurrentCell.EndEdit();
+                Assert.Equal("2000", Device().ParametersManager.GetAttribute(Speed + "|ATB#Value").AsString());
+                project = akLoaderTL.Save();
+                Assert.True(screen.Releasing());
             });
 
             Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, project), string.Join("\n", messages));
@@ -138,6 +134,28 @@ namespace SystemDevice.Tests
             {
                 akLoaderTL.StopArchi();
             }
+        }
+        [Fact]
+        public void TheDeviceScopeFunctionOpensTheScopeScreen()
+        {
+            OnDeviceScreen("Scope", (screen, functions) =>
+            {
+                var panel = Assert.IsType<ScopePanelContainer>(Assert.Single(((Control)screen).Controls));
+                Assert.NotNull(panel.GetPropertyValue("ScopeController"));
+
+                // The scope reads the device's capabilities from its model: its current can be a channel.
+                ScopeGUIBrick scope = Kernel.Instance.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+                IDeviceModel device = scope.ServicesManager.GetService<IDeviceParameterService>().RootDeviceModel.DeviceModels.Single();
+                panel.CreateControl();
+                screen.Display(new Container(), "");
+                ChannelParameterInfo current = device.FastScopeSettings.Channels.ChannelParameters.OfType<ChannelParameterInfo>().Single(p => p.Path.EndsWith("Current"));
+                Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(current));
+
+                // The scope's menu functions are served by its function services: the fast scope's id answers its service.
+                string fastId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"ScopeFastService\"[^>]* functionId=\"(\\d+)\"").Groups[1].Value;
+                Assert.Contains("ScopeFastService", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + fastId + "\"/>"));
+                Assert.True(screen.Releasing());
+            });
         }
     }
 }
