@@ -20,10 +20,20 @@ namespace DeviceSimulator
         private readonly DeviceMap map;
         private readonly IocBoard ioc;
 
+        /// <summary>
+        /// The custom-logic memory, where the map has its registers: a write that reaches its token register
+        /// runs the token's command.
+        /// </summary>
+        public readonly LogicMemory Logic;
+
         public ModbusSlave(DeviceMap map)
         {
             this.map = map;
             ioc = new IocBoard(map);
+            if (Mapped(LogicMemory.FREE_SPACE, LogicMemory.WINDOW + LogicMemory.BLOCK_SIZE - LogicMemory.FREE_SPACE))
+            {
+                Logic = new LogicMemory(address => map.Registers[address], (address, value) => map.Registers[address] = value);
+            }
         }
 
         public byte[] Answer(byte[] pdu)
@@ -84,6 +94,7 @@ namespace DeviceSimulator
             if (pdu.Length < 5) return Exception(pdu[0], ILLEGAL_DATA_VALUE);
             if (!Mapped(Word(pdu, 1), 1)) return Exception(pdu[0], ILLEGAL_DATA_ADDRESS);
             map.Registers[Word(pdu, 1)] = (ushort)Word(pdu, 3);
+            Logic?.Written(Word(pdu, 1), 1);
             return pdu.Take(5).ToArray();
         }
 
@@ -97,6 +108,7 @@ namespace DeviceSimulator
             {
                 map.Registers[start + i] = (ushort)Word(pdu, 6 + 2 * i);
             }
+            Logic?.Written(start, quantity);
             return pdu.Take(5).ToArray();
         }
 

@@ -19,6 +19,10 @@ namespace ProtocolsManager.Tests
         public readonly List<string> Events = new List<string>();
         public bool Silent;
         /// <summary>
+        /// Told of each write (first register, count) once its registers hold the values: a device's logic behind them.
+        /// </summary>
+        public System.Action<int, int> Written;
+        /// <summary>
         /// The CANopen side never gets the tunnelled Modbus answer ready.
         /// </summary>
         public bool TunnelNeverReady;
@@ -59,7 +63,15 @@ namespace ProtocolsManager.Tests
                     int address = int.Parse(root.GetAttribute("address"));
                     if (address >= Registers.Length) return "<MBErrorResponse modbusExceptionCode=\"2\" />";
                     Registers[address] = System.Convert.ToUInt16(root.GetAttribute("value"), 16);
+                    Written?.Invoke(address, 1);
                     return "<MBWriteSingleRegisterResponse communicationId=\"" + root.GetAttribute("communicationId") + "\" />";
+                case "MBWriteMultipleRegistersRequest":
+                    int first = int.Parse(root.GetAttribute("startAddress"));
+                    string values = root.GetAttribute("value");
+                    if (first + values.Length / 4 > Registers.Length) return "<MBErrorResponse modbusExceptionCode=\"2\" />";
+                    for (int i = 0; i < values.Length / 4; i++) Registers[first + i] = System.Convert.ToUInt16(values.Substring(4 * i, 4), 16);
+                    Written?.Invoke(first, values.Length / 4);
+                    return "<MBWriteMultipleRegistersResponse communicationId=\"" + root.GetAttribute("communicationId") + "\" />";
                 case "CANConnectRequest":
                 case "CANDisconnectRequest":
                     string reference = root.Name == "CANConnectRequest" ? "r" + root.GetAttribute("nodeID") : root.GetAttribute("communicationReference");
