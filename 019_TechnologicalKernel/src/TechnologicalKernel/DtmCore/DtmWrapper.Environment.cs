@@ -69,6 +69,8 @@ namespace TechnologicalKernel.DtmCore
                     // The system device brick hands the screens' messenger as [true, messenger].
                     object[] messenger = servicesProvider.ExecuteInternalService("GetUIMessenger", new object[0]);
                     uiMessenger = messenger != null && messenger.Length > 1 ? messenger[1] as IAKUIMessaging : null;
+                    // The screens' events (a panel's functional properties, linked values) reach the ActiveXs through it.
+                    if (uiMessenger != null) uiMessenger.DtmSpecificEventOccured += OnEventMessagesOccured;
 
                     ApplyNewStateFromDtmFunction(function);
                 }
