@@ -75,6 +75,37 @@ namespace Dtm.Tests
             }
         }
 
+        /// <summary>
+        /// An ActiveX's messenger, as the DTM calls it back with the screens' events.
+        /// </summary>
+        private class ActiveXMessenger : IDTMUIMessaging.IDtmUICallbackMessaging
+        {
+            public readonly System.Collections.Generic.List<IDTMUIMessaging.IUIComMessage> Events = new System.Collections.Generic.List<IDTMUIMessaging.IUIComMessage>();
+            public string Id { get { return "ActiveX"; } }
+            public void DtmEventOccured(IDTMUIMessaging.IUIComMessage[] eventComMessages) { Events.AddRange(eventComMessages); }
+            public void DtmAsynchronousResponseOccured(IDTMUIMessaging.IUIComMessage eventComMessages) { }
+        }
+
+        [Fact]
+        public void ScreensEventsOfTheSystemDevicesMessengerReachTheActiveXs()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartNew(frame);
+            try
+            {
+                ActiveXMessenger activeX = new ActiveXMessenger();
+                ((IDTMUIMessaging.IDtmUiMessaging)dtm).RegisterUICallbackMessaging(activeX);
+                // What the GUI manager sends when a command sets a property on an open panel.
+                object[] messenger = Kernel.Instance.ServicesManager.ExecuteInternalService("GetUIMessenger");
+                ((GUIManager.UIMessenger.BusinessUIMessaging)messenger[1]).NotifyDtmEventOccured(new UIMessagesLibrary.UISpecificMessages.HMIEventMessage("CustomLogicPanel", "NewFile", 1));
+                Assert.Single(activeX.Events);
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
         [Fact]
         public void ConnectThenReadGoesThroughTheFramesChannelToTheDevice()
         {
