@@ -41,7 +41,10 @@ namespace SystemDevice.Tests
 
         public void LogMessage(string messageGroup, string message) { lock (messages) messages.Add(messageGroup + " " + message); }
 
-        public string ExecuteExternalService(string serviceId, string arguments) { return null; }
+        /// <summary>The device behind the host's communication channel ("ComRequest").</summary>
+        private readonly ProtocolsManager.Tests.FakeDevice device = new ProtocolsManager.Tests.FakeDevice();
+
+        public string ExecuteExternalService(string serviceId, string arguments) { return device.ExecuteExternalService(serviceId, arguments); }
 
         private DeviceBrick Device()
         {
@@ -154,6 +157,64 @@ namespace SystemDevice.Tests
                 // The scope's menu functions are served by its function services: the fast scope's id answers its service.
                 string fastId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"ScopeFastService\"[^>]* functionId=\"(\\d+)\"").Groups[1].Value;
                 Assert.Contains("ScopeFastService", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + fastId + "\"/>"));
+                Assert.True(screen.Releasing());
+            });
+        }
+            private class Launcher : ArchitectureLayer.Services.IAsynchronousServiceLauncher
+        {
+            public void NotifyAsynchronousServiceExecutionFinished(string serviceId, ArchitectureLayer.Services.IServiceOwner owner, object[] result) { }
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(20)) Application.DoEvents();
+        }
+
+        [Fact]
+        public void AStartedSlowCaptureDrawsTheValuesReadFromTheDeviceOverItsProtocol()
+        {
+            OnDeviceScreen("Scope", (screen, functions) =>
+            {
+                var panel = (ScopePanelContainer)((Control)screen).Controls[0];
+                ScopeGUIBrick scope = Kernel.Instance.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                panel.CreateControl();
+                screen.Display(new Container(), "");
+                scope.Controller.SelectSlowScope();
+                IDeviceModel model = scope.ServicesManager.GetService<IDeviceParameterService>().RootDeviceModel.DeviceModels.Single();
+                ChannelParameterInfo current = model.SlowScopeSettings.Channels.ChannelParameters.OfType<ChannelParameterInfo>().Single(p => p.Path.EndsWith("Current"));
+                Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(current));
+
+                // The device's services of the working protocol, the scope's loop as the connect starts it.
+                Assert.True(Device().ProtocolsManager.SetWorkingPhysicalProtocol("59629a40-285f-11db-a98b-0800200c9a66"));
+                Device().ProtocolsManager.SetUserConnectionInfo("<MBAddress protocolId=\"59629a40-285f-11db-a98b-0800200c9a66\" address=\"5\" />");
+                Assert.True(Device().UpdateDeviceServices(Device().ProtocolsManager.GetWorkingPhysicalProtocol()));
+                Assert.True(system.ExecuteAsynchronousDeviceService("ScopeSynchroService", new Launcher(), 2));
+                try
+                {
+                    device.Registers[5] = 42;
+                    panel.TraceWidget.Presenter.PrepareStartDataAcquisition();
+                    WaitFor(() => scope.ScopeConfiguration.Acquisition.Run);
+                    panel.TraceWidget.Presenter.ForceTrigger();
+                    TraceData trace = scope.ScopeConfiguration.TraceDataList.Single(t => t.ParameterPath == current.Path);
+                    WaitFor(() => trace.Data.Count() >= 2);
+                    device.Registers[5] = 57;
+                    WaitFor(() => trace.Data.Any(p => p.Value == 57));
+                    Assert.Equal(42d, trace.Data.First().Value);
+                    Assert.Contains(57d, trace.Data.Select(p => p.Value));
+                    Assert.True(panel.TraceWidget.ScopeControl.GetChannelAndTraceByTraceId(out var graphTrace, out var channel, trace.Id));
+                    Assert.Contains(57d, graphTrace.Series.Points.Cast<Syncfusion.Windows.Forms.Chart.ChartPoint>().Select(p => p.YValues[0]));
+
+                    panel.TraceWidget.Presenter.StopDataAcquisition();
+                    WaitFor(() => !scope.ScopeConfiguration.Acquisition.Run);
+                    Assert.False(scope.ScopeConfiguration.Acquisition.Run);
+                }
+                finally
+                {
+                    var stopped = new System.Threading.ManualResetEvent(false);
+                    system.StopAsynchronousDeviceService("ScopeSynchroService", stopped);
+                    WaitFor(() => stopped.WaitOne(0));
+                }
                 Assert.True(screen.Releasing());
             });
         }

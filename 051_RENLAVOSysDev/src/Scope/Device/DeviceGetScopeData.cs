@@ -1,13 +1,18 @@
 namespace RENLAVO.SysDev.Scope.Device
 {
+    using global::System.Collections.Generic;
     using global::System.Diagnostics;
+    using global::System.Globalization;
     using ArchitectureLayer.Architecture.Attributes;
     using ArchitectureLayer.Services;
     using RENLAVO.SysDev.Architecture;
     using RENLAVO.SysDev.Scope.ScopeInterface;
 
     /// <summary>
-    /// Always returns success. Provides edge-detection helpers for derived classes.
+    /// The slow scope's data of a device: while the scope waits or triggers, the device's values are read from
+    /// the device (its upload service, through the protocols manager), the selected conditions of the trigger on
+    /// its parameters are evaluated with the edge helpers, and while triggering each active trace of its
+    /// parameters gets the value read, at the seconds since the trigger. Always returns success.
     /// </summary>
     [DefaultService(true)]
     public class DeviceGetScopeData : SynchronousService
@@ -57,7 +62,60 @@ namespace RENLAVO.SysDev.Scope.Device
                 bInitialized = true;
             }
 
+            string state = scopeInterfaceAttrs.ScopeAcquisition.ScopeStateCurrentAttr.AsString();
+            if (scopeInterfaceAttrs.ScopeConfig.SelectedScopeAttr.AsString() == "SlowScope" && (state == "WAITING" || state == "TRIGGERING"))
+            {
+                if (deviceBrick.SynchronousServiceExists("UploadDevice"))
+                {
+                    deviceBrick.ExecuteSynchronousDeviceService("UploadDevice");
+                }
+                ScopeTriggersConfigAttributes triggers = scopeInterfaceAttrs.ScopeConfig.ScopeSubConfigDic["SlowScope"].TriggersConfig;
+                ScopeTriggerAttributes trigger = triggers.TriggersSubConfigDic[triggers.SelectedDisplayAttr.AsString()].ScopeTriggersArray[state == "WAITING" ? 0 : 1];
+                foreach (TriggerConditionAttributes condition in trigger.TriggerConditionsArray)
+                {
+                    double value, last, level;
+                    if (condition != null && condition.SelectedAttr.Value)
+                    {
+                        bool known = lastValues.TryGetValue(condition.ParameterPath.Value, out last);
+                        condition.TriggeredAttr.Value = ReadValue(condition.ParameterDeviceName.Value, condition.ParameterPath.Value, out value) && known
+                            && double.TryParse(condition.Value1Attr.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out level)
+                            && (condition.TypeAttr.Value == "FallingEdge" ? FallingEdgeHappened(value, last, level) : GrowingEdgeHappened(value, last, level));
+                    }
+                }
+                foreach (ScopeTraceChannelLinkAttributes link in scopeInterfaceAttrs.ScopeTraceChannelLinks.ChannelsLinksArray)
+                {
+                    ParametersManager.Valorizations.Attributes.StringAttribute traceName;
+                    ScopeTraceAttributes trace;
+                    double value;
+                    if (state == "TRIGGERING" && link.ActiveTraceAttr != null && link.TracesAttrsDic.TryGetValue(link.ActiveTraceAttr.Value, out traceName)
+                        && scopeInterfaceAttrs.ScopeTraces.TracesDic.TryGetValue(traceName.Value, out trace) && trace.TraceAttr != null
+                        && ReadValue(trace.ParameterDeviceNameAttr.Value, trace.ParameterPathAttr.Value, out value))
+                    {
+                        double seconds = (global::System.DateTime.Now.Ticks / 10.0 - scopeInterfaceAttrs.ScopeAcquisition.StartRecordingTimeAttr.Value) / 1e6;
+                        trace.TraceAttr.ChangeFromString(this, string.Format(CultureInfo.InvariantCulture, "+{{({0};{1})}}", seconds, value));
+                    }
+                }
+            }
             return new object[] { true, string.Empty };
+        }
+
+        /// <summary>The last value read of each parameter of the device, by path.</summary>
+        private readonly Dictionary<string, double> lastValues = new Dictionary<string, double>();
+
+        /// <summary>
+        /// Reads the scope's value attribute of the parameter of that path when the device is the one named; keeps it
+        /// as the parameter's last value.
+        /// </summary>
+        private bool ReadValue(string deviceName, string path, out double value)
+        {
+            value = 0;
+            ParametersManager.Valorizations.Parameters.IParameter parameter = deviceName == deviceBrick.DeviceId && !string.IsNullOrEmpty(path) ? deviceBrick.ParametersManager.GetElement(path) as ParametersManager.Valorizations.Parameters.IParameter : null;
+            if (parameter == null || !double.TryParse(parameter.GetAttribute(scopeInterfaceAttrs.DeviceScopeAttributeMapping.MappedDisplayedValueAttr.Value).AsString(), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+            {
+                return false;
+            }
+            lastValues[path] = value;
+            return true;
         }
 
         /// <summary>
