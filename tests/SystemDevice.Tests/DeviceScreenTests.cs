@@ -44,7 +44,24 @@ namespace SystemDevice.Tests
         /// <summary>The device behind the host's communication channel ("ComRequest").</summary>
         private readonly ProtocolsManager.Tests.FakeDevice device = new ProtocolsManager.Tests.FakeDevice();
 
-        public string ExecuteExternalService(string serviceId, string arguments) { return device.ExecuteExternalService(serviceId, arguments); }
+        /// <summary>The user's part in a dialog box that the frame opens (true: closed by OK).</summary>
+        private Func<Control, bool> answerDialog;
+        private IAKUIMessaging messenger;
+
+        /// <summary>
+        /// The frame opens a dialog box's screen as the program's frame does (its own HMI manager over the messenger,
+        /// for the function id asked); the user answers it; the channel takes the rest to the device.
+        /// </summary>
+        public string ExecuteExternalService(string serviceId, string arguments)
+        {
+            if (serviceId != "OpenScreenInModalWindow") return device.ExecuteExternalService(serviceId, arguments);
+            var hmi = new HMIManager.Manager.HMIManager(messenger);
+            IScreen screen = hmi.RetreiveUseOfScreen("<FDTFunctionCall xmlns:fc=\"x-schema:DTMFunctionsSchema.xml\" fc:functionId=\"" + System.Text.RegularExpressions.Regex.Match(arguments, "functionId=\"(\\d+)\"").Groups[1].Value + "\"/>");
+            screen.Display(new Container(), "");
+            bool ok = answerDialog((Control)screen);
+            hmi.Release();
+            return "<OpenScreenInModalWindowRet success=\"" + ok + "\"/>";
+        }
 
         private DeviceBrick Device()
         {
@@ -64,7 +81,8 @@ namespace SystemDevice.Tests
             UiThread.Run(() =>
             {
                 Assert.True(akLoaderTL.StartArchi(this, AppDomain.CurrentDomain.BaseDirectory, null), string.Join("\n", messages));
-                var hmi = new HMIManager.Manager.HMIManager((IAKUIMessaging)akLoaderTL.ExecuteInternalService("GetUIMessenger")[1]);
+                messenger = (IAKUIMessaging)akLoaderTL.ExecuteInternalService("GetUIMessenger")[1];
+                var hmi = new HMIManager.Manager.HMIManager(messenger);
                 try
                 {
                     SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
@@ -160,7 +178,39 @@ namespace SystemDevice.Tests
                 Assert.True(screen.Releasing());
             });
         }
-            private class Launcher : ArchitectureLayer.Services.IAsynchronousServiceLauncher
+            [Fact]
+        public void TheChannelDialogAddsTheParametersChosenInItsTreeAsTheScopesChannels()
+        {
+            OnDeviceScreen("Scope", (screen, functions) =>
+            {
+                var panel = (ScopePanelContainer)((Control)screen).Controls[0];
+                ScopeGUIBrick scope = Kernel.Instance.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+                panel.CreateControl();
+                screen.Display(new Container(), "");
+                scope.Controller.SelectSlowScope();
+                foreach (string parameter in new[] { "Current", "Speed" })
+                {
+                    answerDialog = dialog =>
+                    {
+                        var tree = (Syncfusion.Windows.Forms.Tools.TreeViewAdv)dialog.Controls.Find("tVParameter", true).Single();
+                        tree.SelectedNode = Nodes(tree.Nodes).Single(n => (n.Tag as ChannelParameterInfo)?.Path.EndsWith(parameter) == true);
+                        ((Button)dialog.Controls.Find("btnAddOrSelect", true).Single()).PerformClick();
+                        return true;
+                    };
+                    ((ScopePanel.Widgets.Channels.ChannelWidget)panel.GetWidget<IChannelView>(WidgetType.Channel)).AddItem();
+                }
+                Assert.Equal(new[] { "MDL#DeviceParameters|CFG#Monitoring|PRM#Current", Speed },
+                             scope.ScopeConfiguration.ActiveScope.Channels.Where(c => c.ChannelParamInfo != null).Select(c => c.ParameterPath));
+                Assert.True(screen.Releasing());
+            });
+        }
+
+        private static IEnumerable<Syncfusion.Windows.Forms.Tools.TreeNodeAdv> Nodes(Syncfusion.Windows.Forms.Tools.TreeNodeAdvCollection nodes)
+        {
+            return nodes.Cast<Syncfusion.Windows.Forms.Tools.TreeNodeAdv>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+        }
+
+        private class Launcher : ArchitectureLayer.Services.IAsynchronousServiceLauncher
         {
             public void NotifyAsynchronousServiceExecutionFinished(string serviceId, ArchitectureLayer.Services.IServiceOwner owner, object[] result) { }
         }

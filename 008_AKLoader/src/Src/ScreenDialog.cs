@@ -29,8 +29,10 @@ namespace AKLoader.Src
 		/// </summary>
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
+			// The screen is asked once the closing message is done: a button's DialogResult closes the
+			// window (under Mono before the button's Click has run), and that Click may release the screen.
 			if (!released)
-				released = screen.Releasing();
+				BeginInvoke(new MethodInvoker(() => { if (!released && screen.Releasing()) { released = true; Close(); } }));
 			e.Cancel = !released;
 			base.OnFormClosing(e);
 		}

@@ -273,7 +273,6 @@ namespace ScopePanel.Widgets.CaptureData
                 g.DrawLine(pen, 1, 1, Width - 1, 1);
                 g.DrawLine(pen, 1, Height - 1, Width - 1, Height - 1);
             }
-            g.Dispose();
         }
 
         /// <summary>

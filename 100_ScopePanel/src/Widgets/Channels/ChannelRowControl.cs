@@ -147,7 +147,6 @@ namespace ScopePanel.Widgets.Channels
                 g.DrawLine(pen, 1, 1, this.Width - 1, 1);
                 g.DrawLine(pen, 1, Height - 1, this.Width - 1, Height - 1);
             }
-            g.Dispose();
         }
 
         private void lblChannelText_Click(object sender, EventArgs e)
