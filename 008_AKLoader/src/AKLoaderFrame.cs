@@ -136,6 +136,21 @@ namespace AKLoader
 				else
 					result = @"<OpenScreenInModalWindowRet success=""" + success.ToString() + @"""/>";
 			}
+			else if (serviceId == "OpenScreenMessageInModalWindow")
+			{
+				// A message box of the functions manager: its title, text lines and buttons; the reply names
+				// the button pressed.
+				XmlDocument xmlDoc = new XmlDocument();
+				xmlDoc.InnerXml = arguments;
+				XmlElement args = xmlDoc.DocumentElement;
+				List<string> lines = new List<string>();
+				foreach (XmlElement line in args.SelectNodes("TextLine"))
+					lines.Add(line.GetAttribute("value"));
+				string style = args.GetAttribute("buttonsList");
+				DialogResult answer = MessageBox.Show(this, string.Join(Environment.NewLine, lines.ToArray()), args.GetAttribute("title"),
+					style == "OkCancel" ? MessageBoxButtons.OKCancel : style == "YesNo" ? MessageBoxButtons.YesNo : MessageBoxButtons.OK);
+				result = @"<OpenScreenMessageInModalWindowRet result=""" + (answer == DialogResult.OK ? "Ok" : answer.ToString()) + @""" status=""""/>";
+			}
 			else
 				this.LogMessage("Error", "Unknown service : " + serviceId);
 
