@@ -83,13 +83,14 @@ namespace RENLAVO.SysDev.System
         }
 
         /// <summary>
-        /// Values of the connection status attribute (ConnexionStatus of the environment model).
+        /// Values of the connection status attribute (ConnexionStatus of the environment model, whose
+        /// ids OFFLINE and ONLINE the device services read; 2 and 3 are their connecting and disconnecting).
         /// </summary>
         enum feedbackSWDynamicBrick
         {
             Deconnected,
             Connected,
-            ConnectionLost
+            ConnectionLost = 4
         }
 
         /// <summary>
