@@ -15,8 +15,8 @@ namespace ConnectFunctions
 		private const string _ServiceId = "ConnectToDevice";
 		// Functional model id.
 		private const string _functionalModelId = "ConnectToDevice";
-		// SystemDeviceModule.DD.SystemDevice path.
-		private const string SYSTEMDEVICE_PATH = "TeSysT#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
+		// SystemDeviceModule.DD.SystemDevice path, after the domain (TeSysT or TeSysU).
+		private const string SYSTEMDEVICE_PATH = "#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
 
 		// Device brick parent.
 		private readonly IDeviceBrick deviceBrick;
@@ -59,7 +59,7 @@ namespace ConnectFunctions
 			{
 				// The element is looked up again on every run rather than cached, so the call sees
 				// whatever element the kernel holds now.
-				SystemDeviceBrick brick = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
+				SystemDeviceBrick brick = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(deviceBrick.Kernel.DomainId + SYSTEMDEVICE_PATH);
 				brick.functionManager.ExecuteFunctionId("Connect", brick);
 			}
 			catch (Exception)    // Catch exceptions.

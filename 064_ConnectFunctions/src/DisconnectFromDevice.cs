@@ -15,8 +15,8 @@ namespace ConnectFunctions
 		private const string _ServiceId = "DisconnectFromDevice";
 		// Functional model id.
 		private const string _functionalModelId = "DisconnectFromDevice";
-		// SystemDeviceModule.DD.SystemDevice path.
-		private const string SYSTEMDEVICE_PATH = "TeSysT#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
+		// SystemDeviceModule.DD.SystemDevice path, after the domain (TeSysT or TeSysU).
+		private const string SYSTEMDEVICE_PATH = "#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
 
 		// Device brick parent.
 		private readonly IDeviceBrick deviceBrick;
@@ -58,7 +58,7 @@ namespace ConnectFunctions
 			// no detail of which step failed.
 			try
 			{
-				SystemDeviceBrick brick = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
+				SystemDeviceBrick brick = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(deviceBrick.Kernel.DomainId + SYSTEMDEVICE_PATH);
 				// The same system-device path as the connect service is used, so both act on one
 				// shared element; only the function id differs.
 				brick.functionManager.ExecuteFunctionId("Disconnect", brick);

@@ -10,6 +10,7 @@ namespace Dtm.Tests
     /// <summary>
     /// The TeSysU DTM driven through the calls an FDT frame makes.
     /// </summary>
+    [Collection("Dtm")]
     public class DtmTests
     {
         private const string DEVICE_TYPE = "<FDT xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmInit><fdt:VersionInformation name=\"TeSysU\" version=\"1.0\"/></DtmInit></FDT>";
@@ -17,7 +18,7 @@ namespace Dtm.Tests
         private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
         private const string MODBUS_SL = "59629a40-285f-11db-a98b-0800200c9a66";
 
-        private static TeSysUDtmKernel StartNew(FrameDouble frame)
+        internal static TeSysUDtmKernel StartNew(FrameDouble frame)
         {
             TeSysUDtmKernel dtm = new TeSysUDtmKernel();
             dtm.InitNew();
@@ -53,8 +54,10 @@ namespace Dtm.Tests
             Assert.Contains("label=\"Main settings\"", loadedDtm.GetFunctions(FUNCTIONS_REQUEST));
             frame.Bag.Clear();
             loadedDtm.Save(frame, true, true);
-            // The same models with the same values; a model's configurations may come back in another order.
-            Assert.Equal(Unzipped(savedData), Unzipped((string)frame.Bag["DtmConfiguration"]));
+            // The same models with the same values; a model's configurations may come back in another order, and the
+            // topology's loaded configurations, copied from the asked-for ones as the project opens, now hold their values.
+            string resaved = Unzipped((string)frame.Bag["DtmConfiguration"]);
+            foreach (System.Text.RegularExpressions.Match value in System.Text.RegularExpressions.Regex.Matches(Unzipped(savedData), "<Att [^>]*>")) Assert.Contains(value.Value, resaved);
             Assert.True(loadedDtm.PrepareToRelease());
         }
 

@@ -613,6 +613,13 @@ namespace RENLAVO.SysDev.Architecture
         [ProvidedService()]
         ScopeSynchroService scopeSynchroService;
 
+        // The connect's command loop and drive presence check (ConnectService starts both).
+        [ProvidedService()]
+        private CommandService commandService;
+
+        [ProvidedService()]
+        private SystemCheckForDrivePresenceService checkForDrivePresenceService;
+
         #endregion Scope
 
         [ProvidedService()]
@@ -798,6 +805,8 @@ namespace RENLAVO.SysDev.Architecture
             this.systemForceTriggerStart = new SystemForceTriggerStart(this);
             this.systemForceTriggerStop = new SystemForceTriggerStop(this);
             this.scopeSynchroService = new ScopeSynchroService(this);
+            this.commandService = new CommandService(this);
+            this.checkForDrivePresenceService = new SystemCheckForDrivePresenceService(this);
             #endregion Scope
 
             this.parametersManagerServices = new SystemParametersManagerServices(this);
