@@ -15,6 +15,8 @@ namespace Dtm.Tests
     public class TeSysUDeviceTests
     {
         private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
+        private const string FLC = "MDL#DeviceParameters|CFG#conf1|PRM#00096|ATB#Value";
+        private const string LANGUAGE = "MDL#DeviceParameters|CFG#conf1|PRM#00650|ATB#Value";
 
         /// <summary>
         /// Runs the DTM's function of that label as the frame's menu does, and waits for the end it tells the frame.
@@ -29,19 +31,29 @@ namespace Dtm.Tests
         }
 
         [Fact]
-        public void AppliedTopologyLoadsTheBaseControlUnitAndModule()
+        public void AppliedTopologyLoadsItsDevicesWhichTransferAndAreSavedAndOpened()
         {
             FrameDouble frame = new FrameDouble();
             TeSysUDtmKernel dtm = DtmTests.StartNew(frame);
             frame.Dtm = dtm;
             try
             {
-                Assert.True(dtm.SetCommunication(new SimulatedDevice()));
+                SimulatedDevice device = new SimulatedDevice();
+                Assert.True(dtm.SetCommunication(device));
                 SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
                 system.PrepareForEditTopology(true);
                 system.ApplyTopology(true);
                 Assert.Equal(new[] { "BASE", "CONTROLUNIT", "MODULE" }, new System.Collections.Generic.List<string>(system.SubDevices.Keys).ToArray());
                 Assert.Contains("label=\"Fault reset\"", dtm.GetFunctions(FUNCTIONS_REQUEST));
+
+                // Uploaded, the control unit's settings are the stand-in's registers; a changed one, downloaded, is its register.
+                Assert.True(Invoke(dtm, frame, "Transfer device to PC"));
+                ParametersManager.Architecture.IParametersManagerPort controlUnit = system.SubDevices["CONTROLUNIT"].ParametersManager;
+                Assert.Equal("120", controlUnit.GetAttribute(FLC).AsString());
+                Assert.Equal("2", controlUnit.GetAttribute(LANGUAGE).AsString());
+                controlUnit.GetAttribute(LANGUAGE).ChangeFromString(this, "5");
+                Assert.True(Invoke(dtm, frame, "Transfer PC to device"));
+                Assert.Equal(5, device.Map.Registers[650]);
 
             }
             finally
