@@ -316,10 +316,26 @@ namespace FdtFrame
             return window != null;
         }
 
+        /// <summary>
+        /// Shows the DTM's message (its text lines, title and buttons) in a message box, on the frame's thread,
+        /// and answers the button the user pressed.
+        /// </summary>
         public string UserDialog(string systemTag, string userMessage)
         {
-            Log(userMessage);
-            return "0";
+            if (InvokeRequired)
+            {
+                return (string)Invoke(new Func<string, string, string>(UserDialog), systemTag, userMessage);
+            }
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(userMessage);
+            XmlElement message = (XmlElement)document.GetElementsByTagName("FDTUserMessage")[0];
+            List<string> lines = new List<string>();
+            foreach (XmlElement line in message.GetElementsByTagName("TextLine")) lines.Add(line.GetAttribute("string", "x-schema:FDTDataTypesSchema.xml"));
+            string buttons = message.GetAttribute("messageButtons");
+            DialogResult answer = MessageBox.Show(this, string.Join(Environment.NewLine, lines), message.GetAttribute("title"),
+                buttons == "buttonsYesNo" ? MessageBoxButtons.YesNo : buttons == "buttonsOkCancel" ? MessageBoxButtons.OKCancel : MessageBoxButtons.OK);
+            Log(message.GetAttribute("title") + ": " + string.Join(" ", lines) + " -> " + answer);
+            return "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"button" + (answer == DialogResult.OK ? "Ok" : answer.ToString()) + "\" resultStatus=\"OK\" /></FDT>";
         }
 
         #endregion

@@ -70,7 +70,15 @@ namespace Dtm.Tests
         }
 
         public bool CloseActiveXControlRequest(string invokeId) { Events.Add("CloseActiveXControlRequest"); return true; }
-        public string UserDialog(string systemTag, string userMessage) { Events.Add("UserDialog " + userMessage); return "0"; }
+        /// <summary>
+        /// A DTM's message, answered with its default button, as a user pressing Enter would.
+        /// </summary>
+        public string UserDialog(string systemTag, string userMessage)
+        {
+            Events.Add("UserDialog " + userMessage);
+            string answer = System.Text.RegularExpressions.Regex.Match(userMessage, "messageDefault=\"(\\w+)\"").Groups[1].Value;
+            return "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"" + answer + "\" resultStatus=\"OK\" /></FDT>";
+        }
 
         public void Read(string pszPropName, out object pVar, UCOMIErrorLog pErrorLog)
         {

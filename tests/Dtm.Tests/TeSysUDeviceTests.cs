@@ -2,7 +2,6 @@ using ArchitectureLayer;
 using DeviceSimulator;
 using RENLAVO.SysDev.Architecture;
 using TeSysUDtm.Kernel;
-using System.Linq;
 using Xunit;
 
 namespace Dtm.Tests
@@ -30,19 +29,29 @@ namespace Dtm.Tests
             return frame.Events.Contains("OnInvokedFunctionFinished True");
         }
 
+        /// <summary>
+        /// A new TeSysU DTM on the stand-in whose topology (the model's: a LUB32 base, a LUCM32BL V3.3 control unit, a
+        /// LULC031 module, the stand-in's own) is applied as the topology dialog's OK applies it.
+        /// </summary>
+        private static TeSysUDtmKernel StartWithTopology(FrameDouble frame, SimulatedDevice device, out SystemDeviceBrick system)
+        {
+            TeSysUDtmKernel dtm = DtmTests.StartNew(frame);
+            frame.Dtm = dtm;
+            Assert.True(dtm.SetCommunication(device));
+            system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+            system.PrepareForEditTopology(true);
+            system.ApplyTopology(true);
+            return dtm;
+        }
+
         [Fact]
         public void AppliedTopologyLoadsItsDevicesWhichTransferAndAreSavedAndOpened()
         {
             FrameDouble frame = new FrameDouble();
-            TeSysUDtmKernel dtm = DtmTests.StartNew(frame);
-            frame.Dtm = dtm;
+            SimulatedDevice device = new SimulatedDevice();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
             try
             {
-                SimulatedDevice device = new SimulatedDevice();
-                Assert.True(dtm.SetCommunication(device));
-                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
-                system.PrepareForEditTopology(true);
-                system.ApplyTopology(true);
                 Assert.Equal(new[] { "BASE", "CONTROLUNIT", "MODULE" }, new System.Collections.Generic.List<string>(system.SubDevices.Keys).ToArray());
                 Assert.Contains("label=\"Fault reset\"", dtm.GetFunctions(FUNCTIONS_REQUEST));
 
@@ -55,6 +64,51 @@ namespace Dtm.Tests
                 Assert.True(Invoke(dtm, frame, "Transfer PC to device"));
                 Assert.Equal(5, device.Map.Registers[650]);
 
+                // Saved, then opened in a new DTM: the same topology and values.
+                frame.Bag.Clear();
+                dtm.Save(frame, true, true);
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+            TeSysUDtmKernel opened = new TeSysUDtmKernel();
+            opened.Load(frame, null);
+            try
+            {
+                Assert.True(opened.Environment("TeSysU_2", frame));
+                system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                Assert.Equal(new[] { "BASE", "CONTROLUNIT", "MODULE" }, new System.Collections.Generic.List<string>(system.SubDevices.Keys).ToArray());
+                Assert.Equal("5", system.SubDevices["CONTROLUNIT"].ParametersManager.GetAttribute(LANGUAGE).AsString());
+                Assert.Equal("LUCM32BL", system.ParametersManager.GetAttribute("MDL#Topology|CFG#CONTROLUNIT_Current|PRM#CONTROLUNIT_Identification|ATB#CONTROLUNIT_CommercialReference").AsString());
+            }
+            finally
+            {
+                opened.PrepareToRelease();
+            }
+        }
+    
+        /// <summary>
+        /// The TeSysU menu commands, each confirmed with its default button: the fault reset sets bit 3 of command
+        /// register 1 (704), clear statistics writes its command (2) to command register 2 (705), the shunt test its
+        /// command (4096) to command register 1; each reports the command done.
+        /// </summary>
+        [Fact]
+        public void MenuCommandsWriteTheirCommandRegistersAndReport()
+        {
+            FrameDouble frame = new FrameDouble();
+            SimulatedDevice device = new SimulatedDevice();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
+            try
+            {
+                Assert.True(Invoke(dtm, frame, "Fault reset"));
+                Assert.Equal(8, device.Map.Registers[704]);
+                Assert.Contains(frame.Events, e => e.Contains("REPORT_COMMANDOK"));
+                Assert.True(Invoke(dtm, frame, "Clear statistics"));
+                Assert.Equal(2, device.Map.Registers[705]);
+                Assert.Contains(frame.Events, e => e.Contains("REPORT_COMMANDOK"));
+                Assert.True(Invoke(dtm, frame, "Shunt test"));
+                Assert.Equal(4096, device.Map.Registers[704]);
             }
             finally
             {
