@@ -22,11 +22,20 @@ namespace Dtm.Tests
         /// </summary>
         private static bool Invoke(TeSysUDtmKernel dtm, FrameDouble frame, string label)
         {
-            string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*label=\"" + label + "\"[^>]*functionId=\"(\\d+)\"").Groups[1].Value;
+            string call = Call(dtm, label);
             frame.Events.Clear();
-            if (!dtm.InvokeFunctionRequest(label, "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>")) return false;
+            if (!dtm.InvokeFunctionRequest(label, call)) return false;
             for (int i = 0; i < 300 && !frame.Events.Exists(e => e.StartsWith("OnInvokedFunctionFinished")); i++) System.Threading.Thread.Sleep(100);
             return frame.Events.Contains("OnInvokedFunctionFinished True");
+        }
+
+        /// <summary>
+        /// The frame's call of the DTM's function of that label.
+        /// </summary>
+        private static string Call(TeSysUDtmKernel dtm, string label)
+        {
+            string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*label=\"" + label + "\"[^>]*functionId=\"(\\d+)\"").Groups[1].Value;
+            return "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>";
         }
 
         /// <summary>
@@ -88,6 +97,32 @@ namespace Dtm.Tests
             }
         }
     
+        /// <summary>
+        /// Connected, the topology being the stand-in's, the system device goes online and its synchronization loops
+        /// keep the connection (no connection lost); then it disconnects.
+        /// </summary>
+        [Fact]
+        public void ConnectGoesOnlineAndSynchronizesUntilDisconnect()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                const string STATUS = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
+                Assert.True(dtm.InvokeFunctionRequest("connect", Call(dtm, "Connect")));
+                for (int i = 0; i < 100 && system.ExtraDataParametersManager.GetAttribute(STATUS).AsString() != "ONLINE"; i++) System.Threading.Thread.Sleep(100);
+                System.Threading.Thread.Sleep(3000);
+                Assert.Equal("ONLINE", system.ExtraDataParametersManager.GetAttribute(STATUS).AsString());
+                Assert.Equal("YES", system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").AsString());
+                Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+                Assert.True(Invoke(dtm, frame, "Disconnect"));
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
         /// <summary>
         /// The TeSysU menu commands, each confirmed with its default button: the fault reset sets bit 3 of command
         /// register 1 (704), clear statistics writes its command (2) to command register 2 (705), the shunt test its
