@@ -1,0 +1,154 @@
+using ArchitectureLayer;
+using DeviceSimulator;
+using RENLAVO.SysDev.Architecture;
+using TeSysUDtm.Kernel;
+using Xunit;
+
+namespace Dtm.Tests
+{
+    /// <summary>
+    /// The TeSysU DTM with a topology: its base, control unit and module loaded from the DTM's data, against the
+    /// device stand-in behind the frame's channel.
+    /// </summary>
+    [Collection("Dtm")]
+    public class TeSysUDeviceTests
+    {
+        private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
+        private const string FLC = "MDL#DeviceParameters|CFG#conf1|PRM#00096|ATB#Value";
+        private const string LANGUAGE = "MDL#DeviceParameters|CFG#conf1|PRM#00650|ATB#Value";
+
+        /// <summary>
+        /// Runs the DTM's function of that label as the frame's menu does, and waits for the end it tells the frame.
+        /// </summary>
+        private static bool Invoke(TeSysUDtmKernel dtm, FrameDouble frame, string label)
+        {
+            string call = Call(dtm, label);
+            frame.Events.Clear();
+            if (!dtm.InvokeFunctionRequest(label, call)) return false;
+            for (int i = 0; i < 300 && !frame.Events.Exists(e => e.StartsWith("OnInvokedFunctionFinished")); i++) System.Threading.Thread.Sleep(100);
+            return frame.Events.Contains("OnInvokedFunctionFinished True");
+        }
+
+        /// <summary>
+        /// The frame's call of the DTM's function of that label.
+        /// </summary>
+        private static string Call(TeSysUDtmKernel dtm, string label)
+        {
+            string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*label=\"" + label + "\"[^>]*functionId=\"(\\d+)\"").Groups[1].Value;
+            return "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>";
+        }
+
+        /// <summary>
+        /// A new TeSysU DTM on the stand-in whose topology (the model's: a LUB32 base, a LUCM32BL V3.3 control unit, a
+        /// LULC031 module, the stand-in's own) is applied as the topology dialog's OK applies it.
+        /// </summary>
+        private static TeSysUDtmKernel StartWithTopology(FrameDouble frame, SimulatedDevice device, out SystemDeviceBrick system)
+        {
+            TeSysUDtmKernel dtm = DtmTests.StartNew(frame);
+            frame.Dtm = dtm;
+            Assert.True(dtm.SetCommunication(device));
+            system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+            system.PrepareForEditTopology(true);
+            system.ApplyTopology(true);
+            return dtm;
+        }
+
+        [Fact]
+        public void AppliedTopologyLoadsItsDevicesWhichTransferAndAreSavedAndOpened()
+        {
+            FrameDouble frame = new FrameDouble();
+            SimulatedDevice device = new SimulatedDevice();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
+            try
+            {
+                Assert.Equal(new[] { "BASE", "CONTROLUNIT", "MODULE" }, new System.Collections.Generic.List<string>(system.SubDevices.Keys).ToArray());
+                Assert.Contains("label=\"Fault reset\"", dtm.GetFunctions(FUNCTIONS_REQUEST));
+
+                // Uploaded, the control unit's settings are the stand-in's registers; a changed one, downloaded, is its register.
+                Assert.True(Invoke(dtm, frame, "Transfer device to PC"));
+                ParametersManager.Architecture.IParametersManagerPort controlUnit = system.SubDevices["CONTROLUNIT"].ParametersManager;
+                Assert.Equal("120", controlUnit.GetAttribute(FLC).AsString());
+                Assert.Equal("2", controlUnit.GetAttribute(LANGUAGE).AsString());
+                controlUnit.GetAttribute(LANGUAGE).ChangeFromString(this, "5");
+                Assert.True(Invoke(dtm, frame, "Transfer PC to device"));
+                Assert.Equal(5, device.Map.Registers[650]);
+
+                // Saved, then opened in a new DTM: the same topology and values.
+                frame.Bag.Clear();
+                dtm.Save(frame, true, true);
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+            TeSysUDtmKernel opened = new TeSysUDtmKernel();
+            opened.Load(frame, null);
+            try
+            {
+                Assert.True(opened.Environment("TeSysU_2", frame));
+                system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                Assert.Equal(new[] { "BASE", "CONTROLUNIT", "MODULE" }, new System.Collections.Generic.List<string>(system.SubDevices.Keys).ToArray());
+                Assert.Equal("5", system.SubDevices["CONTROLUNIT"].ParametersManager.GetAttribute(LANGUAGE).AsString());
+                Assert.Equal("LUCM32BL", system.ParametersManager.GetAttribute("MDL#Topology|CFG#CONTROLUNIT_Current|PRM#CONTROLUNIT_Identification|ATB#CONTROLUNIT_CommercialReference").AsString());
+            }
+            finally
+            {
+                opened.PrepareToRelease();
+            }
+        }
+    
+        /// <summary>
+        /// Connected, the topology being the stand-in's, the system device goes online and its synchronization loops
+        /// keep the connection (no connection lost); then it disconnects.
+        /// </summary>
+        [Fact]
+        public void ConnectGoesOnlineAndSynchronizesUntilDisconnect()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                const string STATUS = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
+                Assert.True(dtm.InvokeFunctionRequest("connect", Call(dtm, "Connect")));
+                for (int i = 0; i < 100 && system.ExtraDataParametersManager.GetAttribute(STATUS).AsString() != "ONLINE"; i++) System.Threading.Thread.Sleep(100);
+                System.Threading.Thread.Sleep(3000);
+                Assert.Equal("ONLINE", system.ExtraDataParametersManager.GetAttribute(STATUS).AsString());
+                Assert.Equal("YES", system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").AsString());
+                Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+                Assert.True(Invoke(dtm, frame, "Disconnect"));
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// The TeSysU menu commands, each confirmed with its default button: the fault reset sets bit 3 of command
+        /// register 1 (704), clear statistics writes its command (2) to command register 2 (705), the shunt test its
+        /// command (4096) to command register 1; each reports the command done.
+        /// </summary>
+        [Fact]
+        public void MenuCommandsWriteTheirCommandRegistersAndReport()
+        {
+            FrameDouble frame = new FrameDouble();
+            SimulatedDevice device = new SimulatedDevice();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
+            try
+            {
+                Assert.True(Invoke(dtm, frame, "Fault reset"));
+                Assert.Equal(8, device.Map.Registers[704]);
+                Assert.Contains(frame.Events, e => e.Contains("REPORT_COMMANDOK"));
+                Assert.True(Invoke(dtm, frame, "Clear statistics"));
+                Assert.Equal(2, device.Map.Registers[705]);
+                Assert.Contains(frame.Events, e => e.Contains("REPORT_COMMANDOK"));
+                Assert.True(Invoke(dtm, frame, "Shunt test"));
+                Assert.Equal(4096, device.Map.Registers[704]);
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+    }
+}
