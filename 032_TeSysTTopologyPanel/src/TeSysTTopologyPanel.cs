@@ -118,8 +118,8 @@ namespace TeSysTTopologyPanel
         //Path of string that is given to the parameters manager brick
         private const string BRICK_PATH = "TeSysT#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel";
         private const string CONNECTION_STATUS_PATH = BRICK_PATH + "|MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
-        //Path of string that is given to the protocols manager brick
-        private const string PROTOCOLSMANAGERBRICK_PATH = "TeSysT#ProtocolsManagerModule#ProtocolsManagerModule.DD.ProtocolsManager";
+        //Path of the protocols manager brick in the TeSysT architecture (TeSysT.kernel.config: MainModule)
+        private const string PROTOCOLSMANAGERBRICK_PATH = "TeSysT#MainModule#ProtocolsManager";
         //Path of attribute for requested Identification Panel Image
         private const string IDENTIFICATIONPANELIMAGE_PATH_ATTRIBUT_PATH = "MDL#LocalizableDatas|CFG#DeviceView.IdentificationPanel|ATB#identificationPanel.deviceLogo.bitmapPath";
         //Path of attribute for wheather LTM is PS3 Fdt Application or not
@@ -167,6 +167,11 @@ namespace TeSysTTopologyPanel
         /// </summary>
         public override void SetUserData(params object[] userData)
         {
+            // Opened as a view (CreateTopologyDialog), the HMI manager hands no user data at all (null): no modify.
+            if (userData == null)
+            {
+                return;
+            }
             if (userData.Length >= 1)
             {
                 if ((userData[0] is bool) && ((bool)userData[0]))

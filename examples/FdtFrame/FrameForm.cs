@@ -17,7 +17,8 @@ namespace FdtFrame
     /// starts it new or from a saved file, hands it a channel with the device stand-in behind it,
     /// lists its functions in a menu and opens the screen of the one chosen (its ActiveX) or
     /// invokes it, connects and disconnects through its functions of those names, opens its
-    /// ActiveX in a window when it asks (a modal one for its dialog boxes), and saves its data to a file.
+    /// ActiveX in a window when it asks (a modal one for its dialog boxes), uploads from and downloads to the
+    /// device (its online parameters), and saves its data to a file.
     /// </summary>
     public class FrameForm : Form, IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtActiveX2, IFdtDialog, UCOMIPropertyBag
     {
@@ -54,6 +55,8 @@ namespace FdtFrame
             menu.Items.Add(functionsMenu);
             deviceMenu.DropDownItems.Add("Connect", null, delegate { InvokeFunction("Connect"); });
             deviceMenu.DropDownItems.Add("Disconnect", null, delegate { InvokeFunction("Disconnect"); });
+            deviceMenu.DropDownItems.Add("Upload", null, delegate { if (dtm != null) Log("UploadRequest: " + ((IDtmOnlineParameter)dtm).UploadRequest(Guid.NewGuid().ToString(), "")); });
+            deviceMenu.DropDownItems.Add("Download", null, delegate { if (dtm != null) Log("DownloadRequest: " + ((IDtmOnlineParameter)dtm).DownloadRequest(Guid.NewGuid().ToString(), "")); });
             menu.Items.Add(deviceMenu);
             Controls.Add(log);
             Controls.Add(menu);
@@ -62,6 +65,7 @@ namespace FdtFrame
 
         private void Log(string line)
         {
+            Console.WriteLine(line);
             if (InvokeRequired)
             {
                 BeginInvoke(new Action<string>(Log), line);
@@ -123,7 +127,7 @@ namespace FdtFrame
                     Log("Environment: " + dtm.Environment(systemTag, this));
                 }
                 Log("Config: " + dtm.Config(string.Format(USER_INFO, Environment.UserName)));
-                Log("SetCommunication: " + dtm.SetCommunication(new SimulatedDevice()));
+                Log("SetCommunication: " + dtm.SetCommunication(new SimulatedDevice(progId)));
                 ListFunctions();
             }
             catch (Exception e)
@@ -316,10 +320,35 @@ namespace FdtFrame
             return window != null;
         }
 
+        /// <summary>
+        /// Shows the DTM's message in a message box with its buttons, and hands the message back with the button
+        /// pressed (resultMessage, e.g. "buttonOk").
+        /// </summary>
         public string UserDialog(string systemTag, string userMessage)
         {
+            if (InvokeRequired)
+            {
+                return (string)Invoke(new Func<string, string, string>(UserDialog), systemTag, userMessage);
+            }
             Log(userMessage);
-            return "0";
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(userMessage);
+            XmlElement message = (XmlElement)document.GetElementsByTagName("FDTUserMessage")[0];
+            List<string> lines = new List<string>();
+            foreach (XmlElement line in message.GetElementsByTagName("TextLine")) lines.Add(line.GetAttribute("fdt:string"));
+            MessageBoxButtons buttons;
+            switch (message.GetAttribute("messageButtons"))
+            {
+                case "buttonsOkCancel": buttons = MessageBoxButtons.OKCancel; break;
+                case "buttonsYesNo": buttons = MessageBoxButtons.YesNo; break;
+                case "buttonsYesNoCancel": buttons = MessageBoxButtons.YesNoCancel; break;
+                default: buttons = MessageBoxButtons.OK; break;
+            }
+            DialogResult pressed = MessageBox.Show(this, string.Join(Environment.NewLine, lines), message.GetAttribute("title"), buttons);
+            message.SetAttribute("resultMessage", "button" + (pressed == DialogResult.OK ? "Ok" : pressed.ToString()));
+            message.SetAttribute("resultStatus", "OK");
+            Log(message.GetAttribute("title") + ": " + message.GetAttribute("resultMessage"));
+            return document.OuterXml;
         }
 
         #endregion

@@ -33,10 +33,19 @@ namespace DeviceSimulator
         /// </summary>
         public static DeviceMap Load()
         {
-            return Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(DeviceMap).Assembly.CodeBase).LocalPath), FILE_NAME));
+            return ForDevice(null);
         }
 
-        public static DeviceMap Load(string path)
+        /// <summary>
+        /// The map of DeviceMap.xml beside this assembly, with the entries of its section for that device (a
+        /// &lt;Device name="..."&gt; element, e.g. the DTM's name) after the common ones.
+        /// </summary>
+        public static DeviceMap ForDevice(string device)
+        {
+            return Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(DeviceMap).Assembly.CodeBase).LocalPath), FILE_NAME), device);
+        }
+
+        public static DeviceMap Load(string path, string device = null)
         {
             XmlDocument document = new XmlDocument();
             document.Load(path);
@@ -44,7 +53,10 @@ namespace DeviceSimulator
             XmlElement root = document.DocumentElement;
             if (root.HasAttribute("protocol")) map.Protocol = root.GetAttribute("protocol");
             if (root.HasAttribute("iocAddress")) map.IocAddress = (byte)Number(root.GetAttribute("iocAddress"));
-            foreach (XmlNode node in root.ChildNodes)
+            List<XmlNode> nodes = new List<XmlNode>();
+            foreach (XmlNode node in root.ChildNodes) nodes.Add(node);
+            foreach (XmlElement section in root.SelectNodes("Device[@name='" + device + "']")) foreach (XmlNode node in section.ChildNodes) nodes.Add(node);
+            foreach (XmlNode node in nodes)
             {
                 XmlElement entry = node as XmlElement;
                 if (entry == null) continue;

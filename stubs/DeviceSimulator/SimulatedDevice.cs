@@ -47,6 +47,14 @@ namespace DeviceSimulator
         {
         }
 
+        /// <summary>
+        /// The device of DeviceMap.xml beside this assembly, with its section for that device (the DTM's name).
+        /// </summary>
+        public SimulatedDevice(string device)
+            : this(DeviceMap.ForDevice(device))
+        {
+        }
+
         public SimulatedDevice(DeviceMap map)
         {
             Map = map;

@@ -1,0 +1,28 @@
+using GUILibraryInterfaces.UIPresenter;
+using KernelInterfaces.Techno;
+using RENLAVO.SysDev.Architecture;
+using UIMessagesLibrary.UISpecificMessages;
+
+namespace RENLAVO.SysDev.System
+{
+    /// <summary>
+    /// Business presenter of the topology dialogs ("CreateTopologyDialog", "EditTopologyDialog"): answers the
+    /// topology panel's requests (095's TopologyHMIPresenter) from the system device and the MODE that the
+    /// system device gives the dialog ("Create" or "Update"), and applies the topology being edited.
+    /// </summary>
+    public class TopologyDialogPresenter : PSDialogBoxGenericPresenter
+    {
+        public override UiResponseMessage TreatCurrentExternalRequest(UiRequestMessage request)
+        {
+            SystemDeviceBrick systemDevice = (SystemDeviceBrick)GetFunctionnalProperties()["SYSTEM_DEVICE"];
+            if (request is GetInfoRqst info)
+            {
+                object value = info.InfoId == "IsPS3FDT" ? systemDevice.IsPS3FDT() : (object)("Create".Equals(GetFunctionnalProperties()["MODE"]));
+                return new GetInfoRsp(request.PanelId) { InfoId = info.InfoId, Value = value };
+            }
+            PerformActionRqst action = (PerformActionRqst)request;
+            systemDevice.ApplyTopology(true);
+            return new PerformActionRsp(request.PanelId) { ActionId = action.ActionId, Success = true };
+        }
+    }
+}
