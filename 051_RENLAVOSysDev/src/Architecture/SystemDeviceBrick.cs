@@ -613,6 +613,9 @@ namespace RENLAVO.SysDev.Architecture
         [ProvidedService()]
         ScopeSynchroService scopeSynchroService;
 
+        [ProvidedService()]
+        SystemCheckForDrivePresenceService checkForDrivePresenceService;
+
         #endregion Scope
 
         [ProvidedService()]
@@ -779,6 +782,8 @@ namespace RENLAVO.SysDev.Architecture
             this.partialTransferAllowed = new PartialTransferInfo(this);
             this.connectService = new ConnectService(this);
             this.disconnectService = new DisconnectService(this);
+            // The drive presence check that the connect starts beside the synchronisations.
+            this.checkForDrivePresenceService = new SystemCheckForDrivePresenceService(this);
             this.getUserConnectionInfo = new GetUserConnectionInfoService(this);
             this.setUserConnectionInfo = new SetUserConnectionInfoService(this);
 
