@@ -95,6 +95,34 @@ namespace TeSysT.Tests
             Assert.Equal(2, host.Messages.Count);
         }
 
+        /// <summary>
+        /// 085's upload reads the controller's settings from the device into its model (the model the TeSysT DTM ships),
+        /// and its download writes the model's values back, a changed one included.
+        /// </summary>
+        [Fact]
+        public void UploadThenDownloadMovesTheSettingsThroughTheControllersModel()
+        {
+            const string SETTING = "MDL#DeviceParameters|CFG#conf1|PRM#00620|ATB#Value";
+            host.Device.Registers[620] = 123;
+            host.Device.Registers[621] = 50;
+            // The system device that the device services read, as the system device's services manager makes it.
+            new TeSysTSystemServices.Common.TeSysTParametersManagerServices(system);
+            // 085's services, made from their assembly for the controller as its device services manager makes them.
+            foreach (SynchronousService service in Utilities._GetClassTypeInstancesFromAssembly<SynchronousService>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeSysTDeviceServices.dll"), new object[] { controller }))
+            {
+                if (service.Id == "UploadDevice" || service.Id == "DownloadDevice") kernel.ServicesManager.RegisterSynchronousService(service);
+            }
+
+            Assert.True((bool)controller.ExecuteSynchronousDeviceService("UploadDevice", null)[0]);
+            Assert.Equal("123", controller.ParametersManager.GetAttribute(SETTING).AsString());
+            Assert.Equal("50", controller.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#00621|ATB#Value").AsString());
+
+            Assert.True(controller.ParametersManager.GetAttribute(SETTING).ChangeFromString(this, "77"));
+            Assert.True((bool)controller.ExecuteSynchronousDeviceService("DownloadDevice", null)[0]);
+            Assert.Equal(77, host.Device.Registers[620]);
+            Assert.Equal(50, host.Device.Registers[621]);
+        }
+
         private void Synchronized()
         {
             Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFromString(this, "YES"));
