@@ -17,7 +17,8 @@ namespace FdtFrame
     /// starts it new or from a saved file, hands it a channel with the device stand-in behind it,
     /// lists its functions in a menu and opens the screen of the one chosen (its ActiveX) or
     /// invokes it, connects and disconnects through its functions of those names, opens its
-    /// ActiveX in a window when it asks (a modal one for its dialog boxes), and saves its data to a file.
+    /// ActiveX in a window when it asks (a modal one for its dialog boxes), uploads from and downloads to the
+    /// device (its online parameters), and saves its data to a file.
     /// </summary>
     public class FrameForm : Form, IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtActiveX2, IFdtDialog, UCOMIPropertyBag
     {
@@ -54,6 +55,8 @@ namespace FdtFrame
             menu.Items.Add(functionsMenu);
             deviceMenu.DropDownItems.Add("Connect", null, delegate { InvokeFunction("Connect"); });
             deviceMenu.DropDownItems.Add("Disconnect", null, delegate { InvokeFunction("Disconnect"); });
+            deviceMenu.DropDownItems.Add("Upload", null, delegate { if (dtm != null) Log("UploadRequest: " + ((IDtmOnlineParameter)dtm).UploadRequest(Guid.NewGuid().ToString(), "")); });
+            deviceMenu.DropDownItems.Add("Download", null, delegate { if (dtm != null) Log("DownloadRequest: " + ((IDtmOnlineParameter)dtm).DownloadRequest(Guid.NewGuid().ToString(), "")); });
             menu.Items.Add(deviceMenu);
             Controls.Add(log);
             Controls.Add(menu);
@@ -62,6 +65,7 @@ namespace FdtFrame
 
         private void Log(string line)
         {
+            Console.WriteLine(line);
             if (InvokeRequired)
             {
                 BeginInvoke(new Action<string>(Log), line);
@@ -123,7 +127,7 @@ namespace FdtFrame
                     Log("Environment: " + dtm.Environment(systemTag, this));
                 }
                 Log("Config: " + dtm.Config(string.Format(USER_INFO, Environment.UserName)));
-                Log("SetCommunication: " + dtm.SetCommunication(new SimulatedDevice()));
+                Log("SetCommunication: " + dtm.SetCommunication(new SimulatedDevice(progId)));
                 ListFunctions();
             }
             catch (Exception e)
