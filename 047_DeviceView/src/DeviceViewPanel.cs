@@ -536,6 +536,7 @@ namespace DeviceView
             {
                 // The sections are only built after the topology is confirmed, and then every
                 // section is built.
+                currentDisplayMode = DisplayMode.DeviceView;
                 foreach (SubPanelData subPanelData in subPanelsData.Values)
                 {
                     ((IPanelContainer)subPanelData.MyControl).BuildLayout(string.Empty);
@@ -813,6 +814,22 @@ namespace DeviceView
         }
 
         /// <summary>
+        /// Shows the topology dialog once, over the whole screen, out of the hidden main table; its OK builds
+        /// the sections (topologyPanelContainer_VisibleChanged).
+        /// </summary>
+        public override void BuildLayout(string context)
+        {
+            base.BuildLayout(context);
+            if (!topologyPanelBuilt)
+            {
+                currentDisplayMode = DisplayMode.Topology;
+                Controls.Add(topologyPanelContainer);
+                topologyPanelContainer.BuildLayout(context);
+                topologyPanelBuilt = true;
+            }
+        }
+
+        /// <summary>
         /// Destroy the layout and dispose object
         /// </summary>
         public override void DestroyLayout()
@@ -823,8 +840,6 @@ namespace DeviceView
                 ((IPanelContainer)subPanelData.MyControl).DestroyLayout();
             }
 
-            // topologyPanelBuilt is never set to true in this class, so this branch depends on a
-            // subclass or other code setting it.
             if (topologyPanelBuilt)
             {
                 this.topologyPanelContainer.DestroyLayout();

@@ -16,6 +16,8 @@ using ScopeGUI.Architecture;
 using ScopeGUI.Architecture.ScopeModel;
 using ScopeGUI.IView;
 using ScopePanel;
+using DeviceView.TabsPanel.MonitoringPanel.SubPanels;
+using ExtGUILibrary.Panels;
 using Xunit;
 
 namespace SystemDevice.Tests
@@ -155,6 +157,105 @@ namespace SystemDevice.Tests
                 string fastId = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"ScopeFastService\"[^>]* functionId=\"(\\d+)\"").Groups[1].Value;
                 Assert.Contains("ScopeFastService", akLoaderTL.ExecuteInternalService("GetServiceId", "<GetServiceIdArgs functionId=\"" + fastId + "\"/>"));
                 Assert.True(screen.Releasing());
+            });
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return parent.Controls.Find(name, true).OfType<T>().First();
+        }
+
+        /// <summary>
+        /// Opens the device view as Launch HMI does, in a shown window: the topology dialog comes first, its OK
+        /// shows the sections; then checks the tab of that title, selected, and releases all.
+        /// </summary>
+        private void OnDeviceViewTab(string tabTitle, Action<Control, TreeViewScreenPanel> check)
+        {
+            OnDeviceScreen("DeviceView", (screen, functions) =>
+            {
+                var form = new Form { Size = new System.Drawing.Size(1100, 800) };
+                form.Controls.Add((Control)screen);
+                form.Show();
+                screen.Display(new Container(), "");
+                try
+                {
+                    var view = Assert.IsType<DeviceView.DeviceViewPanel>(Assert.Single(((Control)screen).Controls));
+                    var table = Find<TableLayoutPanel>(view, "mainTableLayoutPanel");
+                    Assert.False(table.Visible);
+                    Assert.IsType<GenericTopology.GenericTopologyPanel>(Find<Control>(view, "topologyPanelContainer").Controls[0]);
+                    Find<Button>(view, "psButtonOK").PerformClick();
+                    Assert.True(table.Visible);
+
+                    var tabs = Find<TabControl>(view, "tabControl");
+                    TabPage page = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == tabTitle);
+                    tabs.SelectedTab = page;
+                    // The tabs panel loads a page's panel once the selection's message is handled.
+                    Application.DoEvents();
+                    var tab = (TreeViewScreenPanel)page.Controls[0].Controls[0];
+                    var tree = tab.TreeViewList.Single();
+                    tree.SelectedNode = tree.Nodes[0];
+                    check(view, tab);
+                }
+                finally
+                {
+                    Assert.True(screen.Releasing());
+                    form.Dispose();
+                }
+            });
+        }
+
+        [Fact]
+        public void TheDeviceViewShowsItsSectionsOnceTheTopologyIsConfirmedAndTheDevicesTabs()
+        {
+            OnDeviceViewTab("Faults", (view, fault) =>
+            {
+                Assert.IsType<DeviceView.IdentificationPanel>(Assert.Single(Find<Control>(view, "identificationPanelContainer").Controls));
+                Assert.IsType<DeviceView.CommandPanel.Panels.Stie.CommandPanelStie>(Assert.Single(Find<Control>(view, "commandPanelContainer").Controls));
+                Assert.IsType<DeviceViewSynchronizationStatusPanel.SynchronizationStatusPanel>(Assert.Single(Find<Control>(view, "statusBarPanelContainer").Controls));
+                var titles = Find<TabControl>(view, "tabControl").TabPages.Cast<TabPage>().Select(p => p.Text).ToList();
+                Assert.Equal(new[] { "Monitoring", "Parameters list", "Faults", "Diagnostics" }, titles.Where(t => t != "Simulator"));
+
+                Assert.IsType<CustomPanel.CustomFaultPanel>(fault);
+                var grid = (ExtPSGridGrouping)((Control)fault.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
+                Assert.Equal(new[] { "Fault" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
+            });
+        }
+
+        [Fact]
+        public void TheParametersListTabFindsAParameterAndItsGridEditsIt()
+        {
+            OnDeviceViewTab("Parameters list", (view, list) =>
+            {
+                var grid = (ExtPSGridGrouping)((Control)list.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
+                Assert.Equal(new[] { "Speed", "Acceleration" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
+                var search = Find<SearchPanel>(list, "searchPanel");
+                Find<TextBox>(search, "textBoxExtSearch").Text = "Acceleration time";
+                search.Search(search, null);
+                Assert.Equal(true, ((GUILibraryInterfaces.FunctionalPanel.FunctionalPanel)list.CurrentSelectedPanel).GetPropertyValue("LAST_SEARCH_SUCCESSFULL"));
+
+                GridTableControl table = grid.TableControl;
+                int row = Enumerable.Range(1, table.Model.RowCount - 1).First(r => grid.GetCell(table.Model[r, 2].TableCellIdentity)?.RowId == Speed);
+                Assert.True(table.CurrentCell.MoveTo(row, 2));
+                table.CurrentCell.BeginEdit();
+                table.CurrentCell.Renderer.ControlText = "2000";
+                table.CurrentCell.EndEdit();
+                Assert.Equal("2000", Device().ParametersManager.GetAttribute(Speed + "|ATB#Value").AsString());
+            });
+        }
+
+        [Fact]
+        public void TheMonitoringTabPlacesAWidgetThatShowsTheCurrent()
+        {
+            OnDeviceViewTab("Monitoring", (view, monitoring) =>
+            {
+                var board = Assert.IsType<MonitoringDynamicPanel>(monitoring.CurrentSelectedPanel);
+                typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(board, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 20, 30, 0) });
+                var child = board.Controls.OfType<MonitoringDynamicPanelChild>().Single();
+                Assert.Equal("Current > Motor current", child.CaptionTitle);
+                var gauge = child.Controls[0].Controls.OfType<GUILibrary.Controls.Monitoring.PSLinearGauge>().Single();
+                Assert.True(Device().ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#Monitoring|PRM#Current|ATB#Value").ChangeFromString(this, "12"));
+                Assert.Equal(12.0, gauge.GetPropertyValue("PSValue"));
             });
         }
     }

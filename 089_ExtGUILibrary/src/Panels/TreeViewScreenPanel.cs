@@ -534,10 +534,11 @@ namespace ExtGUILibrary.Panels
 
                         tabPage.Controls.Add (subTrView);
 
-                        treeViewTabsControl.Controls.Add (tabPage);
-
+                        // Known before the page joins the tab control, whose selection handler looks it up.
                         KeyValuePair<TabPageAdv, ExtPSTreeView> tabTrViewPair = new KeyValuePair<TabPageAdv, ExtPSTreeView> (tabPage, subTrView);
                         treeViewTabs.Add (tabId, tabTrViewPair);
+
+                        treeViewTabsControl.Controls.Add (tabPage);
 
                         // tip the resulting tab ids
                         IList<string> clientTabs = null;

@@ -225,7 +225,7 @@ namespace GUIDeviceLibrary.TopologyPanel
                 {
                     // Without an owner the choice goes out through the LastSelectedButton property
                     // instead of Result, and OK or Cancel hides the panel.
-                    this.UpdatePropertyValue("LastSelectedButton", btTag);
+                    this.SetPropertyValue("LastSelectedButton", btTag);
 
                     if ((btTag == this.psButtonOK.Tag.ToString()) || (btTag == this.psButtonCancel.Tag.ToString()))
                     {

@@ -38,7 +38,8 @@ namespace Syncfusion.Windows.Forms.Tools
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public new TabPageAdv SelectedTab
         {
-            get => base.SelectedTab as TabPageAdv;
+            // Mono's tab control keeps its selected index once its last page is removed: no page, no tab.
+            get => TabCount == 0 ? null : base.SelectedTab as TabPageAdv;
             set => base.SelectedTab = value;
         }
 
