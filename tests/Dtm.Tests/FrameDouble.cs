@@ -40,6 +40,8 @@ namespace Dtm.Tests
         public bool OpenDialogActiveXControlRequest(string systemTag, string functionCall)
         {
             Events.Add("OpenDialogActiveXControlRequest");
+            // As a frame does, the ActiveX's ProgId is asked first: the DTM loads the dialog's screen there.
+            Assert.Equal("TeSysU.ActiveX", ((IDtmActiveXInformation)Dtm).GetActiveXProgId(functionCall));
             UiThread.Run(() =>
             {
                 var activeX = new TeSysUDtm.Kernel.TeSysUHMIActiveX();

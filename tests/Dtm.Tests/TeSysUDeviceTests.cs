@@ -124,6 +124,31 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Edit topology runs the system device's edit service, which asks the frame for the topology dialog box;
+        /// cancelled, the topology stays as it was.
+        /// </summary>
+        [Fact]
+        public void EditTopologyOpensTheTopologyDialogBox()
+        {
+            // The GUI manager appends the dialog's presenter assembly to the bin folder, which ends with a separator
+            // in the program but not in the test host.
+            var setup = (System.AppDomainSetup)typeof(System.AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(System.AppDomain.CurrentDomain);
+            setup.ApplicationBase = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            FrameDouble frame = new FrameDouble { DialogAnswer = "BUTTON_CANCEL" };
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                Assert.True(Invoke(dtm, frame, "Edit topology"), string.Join("|", frame.Events));
+                Assert.Contains("OpenDialogActiveXControlRequest", frame.Events);
+                Assert.Equal(new[] { "BASE", "CONTROLUNIT", "MODULE" }, new System.Collections.Generic.List<string>(system.SubDevices.Keys).ToArray());
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
         /// The TeSysU menu commands, each confirmed with its default button: the fault reset sets bit 3 of command
         /// register 1 (704), clear statistics writes its command (2) to command register 2 (705), the shunt test its
         /// command (4096) to command register 1; each reports the command done.
