@@ -295,7 +295,21 @@ namespace FdtFrame
             }
             Form window = new Form { Text = Text, Size = control.Size };
             window.Controls.Add(control);
-            window.FormClosing += delegate(object sender, FormClosingEventArgs e) { e.Cancel = !activeX.PrepareToRelease(); };
+            bool released = false;
+            window.FormClosing += delegate(object sender, FormClosingEventArgs e)
+            {
+                if (!released && window.DialogResult == DialogResult.None)
+                {
+                    released = activeX.PrepareToRelease();
+                }
+                else if (!released)
+                {
+                    // A button's DialogResult closes the window (under Mono before the button's Click has run, which may
+                    // still read the screen): the ActiveX is asked once the closing message is done.
+                    window.BeginInvoke(new Action(() => { if (!released && activeX.PrepareToRelease()) { released = true; window.Close(); } }));
+                }
+                e.Cancel = !released;
+            };
             window.FormClosed += delegate
             {
                 activeXWindows.Remove(invokeId);
