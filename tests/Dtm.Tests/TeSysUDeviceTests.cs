@@ -98,6 +98,24 @@ namespace Dtm.Tests
         }
     
         /// <summary>
+        /// The control unit's Scope function has the scope screen, which the frame opens in the DTM's ActiveX.
+        /// </summary>
+        [Fact]
+        public void ControlUnitsScopeFunctionGivesTheScopeScreen()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                Assert.Equal("TeSysU.ActiveX", dtm.GetActiveXProgId(Call(dtm, "Scope")));
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
         /// Connected, the topology being the stand-in's, the system device goes online and its synchronization loops
         /// keep the connection (no connection lost); then it disconnects.
         /// </summary>
