@@ -136,9 +136,9 @@ namespace TeSysTSystemServices.Connect
 
                 object[] results = this.currentDevice.ExecuteSynchronousDeviceService("Monitoring");
 
-                // Only an explicit single false result stops the loop; a null result or one of
-                // another length keeps it running.
-                if ((results != null) && (results.Length == 1)&&(!(bool)results[0]))
+                // Only an explicit single false result stops the loop; a null result, one of
+                // another length or a refused step's answer keeps it running.
+                if ((results != null) && (results.Length == 1) && false.Equals(results[0]))
                 {
                     // Stop does not break out of the foreach, so the remaining sub-devices are
                     // still polled during this step.

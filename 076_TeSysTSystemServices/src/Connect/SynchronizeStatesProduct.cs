@@ -136,9 +136,9 @@ namespace TeSysTSystemServices.Connect
                 this.currentDevice = subDevice;
 
                 object[] results = this.currentDevice.ExecuteSynchronousDeviceService(SUB_SERVICE_ID);
-                // Only an explicit single false stops the loop; other sub-devices are still
-                // processed during this step.
-                if ((results != null) && (results.Length == 1) && ((bool)results[0] == false))
+                // Only an explicit single false stops the loop (a refused step's answer does not);
+                // other sub-devices are still processed during this step.
+                if ((results != null) && (results.Length == 1) && false.Equals(results[0]))
                 {
                     this.Stop();
                 }
