@@ -48,6 +48,7 @@ namespace Dtm.Tests
                     Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), functionCall, Dtm));
                     window.Controls.Add(activeX);
                     window.Show();
+                    if (DialogChoice != null) ((RadioButton)activeX.Controls.Find(DialogChoice, true)[0]).Checked = true;
                     Find(activeX, DialogAnswer).PerformClick();
                     Assert.True(activeX.PrepareToRelease());
                     activeX.OnReadyToRelease();
@@ -58,6 +59,8 @@ namespace Dtm.Tests
 
         public IDtm Dtm;
         public string DialogAnswer = "OK";
+        /// <summary>The name of a radio button of the dialog to check before answering.</summary>
+        public string DialogChoice;
 
         private static Button Find(Control parent, string text)
         {

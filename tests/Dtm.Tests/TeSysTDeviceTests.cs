@@ -1,0 +1,59 @@
+using ArchitectureLayer;
+using DeviceSimulator;
+using RENLAVO.SysDev.Architecture;
+using TeSysTDtm.Kernel;
+using Xunit;
+
+namespace Dtm.Tests
+{
+    /// <summary>
+    /// The TeSysT DTM with its topology (a LTMR08MBD controller and a LTMEV40BD expansion, standard mode) applied as
+    /// the topology dialog's OK applies it, against the device stand-in behind the frame's channel.
+    /// </summary>
+    [Collection("Dtm")]
+    public class TeSysTDeviceTests
+    {
+        private const string DEVICE_TYPE = "<FDT xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmInit><fdt:VersionInformation name=\"TeSysT\" version=\"1.0\"/></DtmInit></FDT>";
+        private const string USER_INFO = "<FDT><FDTUserInformation projectName=\"P\" userName=\"U\" userLevel=\"planningEngineer\"/></FDT>";
+        private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
+        private const string IDENTIFICATION = "MDL#Topology|CFG#System_Temp|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_IsStandardMode";
+
+        /// <summary>
+        /// Change mode, with Expert chosen in its dialog, writes "NO" in the controller's and the expansion's
+        /// standard-mode flags and applies the topology again.
+        /// </summary>
+        [Fact]
+        public void ChangeModeToExpertWritesTheStandardModeFlags()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysTDtmKernel dtm = new TeSysTDtmKernel();
+            dtm.InitNew();
+            Assert.True(dtm.Environment("TeSysT_1", frame));
+            Assert.True(dtm.InitNew(DEVICE_TYPE));
+            Assert.True(dtm.Config(USER_INFO));
+            frame.Dtm = dtm;
+            try
+            {
+                Assert.True(dtm.SetCommunication(new SimulatedDevice("TeSysT")));
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                system.PrepareForEditTopology(true);
+                system.ApplyTopology(true);
+                Assert.Equal("YES", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "CONTROLLER")).AsString());
+
+                string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*functionId=\"(\\d+)\" fdt:name=\"ChangeModeTypeService\"").Groups[1].Value;
+                string call = "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>";
+                frame.DialogChoice = "radioBtnExpert";
+                Assert.True(dtm.InvokeFunctionRequest("mode", call));
+                for (int i = 0; i < 300 && !frame.Events.Exists(e => e.StartsWith("OnInvokedFunctionFinished")); i++) System.Threading.Thread.Sleep(100);
+                Assert.Contains("OnInvokedFunctionFinished True", frame.Events);
+                Assert.Equal("NO", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "CONTROLLER")).AsString());
+                Assert.Equal("NO", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "EXPANSION")).AsString());
+                Assert.True(system.IsTopologyInitialized);
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+    }
+}
