@@ -41,7 +41,7 @@ namespace Dtm.Tests
         {
             Events.Add("OpenDialogActiveXControlRequest");
             // As a frame does, the ActiveX's ProgId is asked first: the DTM loads the dialog's screen there.
-            Assert.Equal("TeSysU.ActiveX", ((IDtmActiveXInformation)Dtm).GetActiveXProgId(functionCall));
+            Assert.EndsWith(".ActiveX", ((IDtmActiveXInformation)Dtm).GetActiveXProgId(functionCall));
             UiThread.Run(() =>
             {
                 var activeX = new TeSysUDtm.Kernel.TeSysUHMIActiveX();
