@@ -63,6 +63,21 @@ namespace Scope.Tests
         }
 
         [Fact]
+        public void AcquisitionStateIsTheStateTheScopeModelHolds()
+        {
+            Assert.True(Initialize("kernel.config"), string.Join("\n", technoLayer.Events));
+            ScopeGUIBrick scope = kernel.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+            var state = scope.scopeParametersManagerPort.GetModel("ExtraDataPM").GetConfiguration("ScopeAcquisition").GetAttribute("ScopeStateCurrent");
+
+            foreach (ScopeStates expected in new[] { ScopeStates.TRIGGERING, ScopeStates.STOPPED, ScopeStates.READY })
+            {
+                state.ChangeFromString(this, expected.ToString());
+                Assert.Equal(expected, scope.ScopeConfiguration.Acquisition.ScopeStateCurrent);
+            }
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void ScopeWithoutDevicesFailsToStart()
         {
             Assert.False(Initialize("NoDevice.kernel.config"));
