@@ -272,6 +272,11 @@ namespace SystemDevice.Tests
             });
         }
 
+        private static IEnumerable<Control> All(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return parent.Controls.Find(name, true).OfType<T>().First();
@@ -330,6 +335,24 @@ namespace SystemDevice.Tests
                 Assert.IsType<CustomPanel.CustomFaultPanel>(fault);
                 var grid = (ExtPSGridGrouping)((Control)fault.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
                 Assert.Equal(new[] { "Fault" }, grid.Table.FilteredRecords.Select(r => r.GetValue("ExtPSGridGrouping_Name") as string));
+            });
+        }
+
+        [Fact]
+        public void ACommandOfTheDeviceViewsCommandPanelWritesItsCommandAttribute()
+        {
+            OnDeviceViewTab("Faults", (view, fault) =>
+            {
+                const string commands = "MDL#DeviceParameters|CFG#Commands|PRM#";
+                Control panel = Find<Control>(view, "commandPanelContainer").Controls[0];
+                // The system function that shows the command panel is checked, as its menu item does; the device makes it active.
+                Device().FunctionManager.ChangeFunctionState("SystemFunctions", "CommandPanelDisplay", "Status.checked", "True");
+                Assert.True(Device().ParametersManager.GetAttribute(commands + "CommandPanel|ATB#Active").ChangeFromString(this, "true"));
+                // The reset command comes last in the panel.
+                Control command = ((TableLayoutPanel)panel.Controls[0]).Controls.Cast<Control>().Last();
+                All(command).OfType<DeviceView.CommandPanel.Commands.Generic.Controls.RectangularShadedButton>().Single().PerformClick();
+                Assert.Equal("True", Device().ParametersManager.GetAttribute(commands + "Reset|ATB#Command").AsString());
+                Assert.Equal("1", Device().ParametersManager.GetAttribute(commands + "Reset|ATB#Request").AsString());
             });
         }
 
