@@ -808,7 +808,6 @@ namespace RENLAVO.SysDev.Architecture
             this.systemForceTriggerStop = new SystemForceTriggerStop(this);
             this.scopeSynchroService = new ScopeSynchroService(this);
             this.commandService = new CommandService(this);
-            this.checkForDrivePresenceService = new SystemCheckForDrivePresenceService(this);
             #endregion Scope
 
             this.parametersManagerServices = new SystemParametersManagerServices(this);
