@@ -20,10 +20,17 @@ namespace Dtm.Tests
 
         internal static TeSysUDtmKernel StartNew(FrameDouble frame)
         {
-            TeSysUDtmKernel dtm = new TeSysUDtmKernel();
+            return Start(new TeSysUDtmKernel(), "TeSysU", frame);
+        }
+
+        /// <summary>
+        /// A new DTM of that name, started as a frame starts it (Environment, InitNew, Config).
+        /// </summary>
+        internal static T Start<T>(T dtm, string name, FrameDouble frame) where T : TechnologicalKernel.DtmCore.DtmWrapper
+        {
             dtm.InitNew();
-            Assert.True(dtm.Environment("TeSysU_1", frame));
-            Assert.True(dtm.InitNew(DEVICE_TYPE));
+            Assert.True(dtm.Environment(name + "_1", frame));
+            Assert.True(dtm.InitNew(DEVICE_TYPE.Replace("TeSysU", name)));
             Assert.True(dtm.Config(USER_INFO));
             return dtm;
         }

@@ -13,8 +13,6 @@ namespace Dtm.Tests
     [Collection("Dtm")]
     public class TeSysTDeviceTests
     {
-        private const string DEVICE_TYPE = "<FDT xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmInit><fdt:VersionInformation name=\"TeSysT\" version=\"1.0\"/></DtmInit></FDT>";
-        private const string USER_INFO = "<FDT><FDTUserInformation projectName=\"P\" userName=\"U\" userLevel=\"planningEngineer\"/></FDT>";
         private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
         private const string IDENTIFICATION = "MDL#Topology|CFG#System_Temp|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_IsStandardMode";
 
@@ -26,11 +24,7 @@ namespace Dtm.Tests
         public void ChangeModeToExpertWritesTheStandardModeFlags()
         {
             FrameDouble frame = new FrameDouble();
-            TeSysTDtmKernel dtm = new TeSysTDtmKernel();
-            dtm.InitNew();
-            Assert.True(dtm.Environment("TeSysT_1", frame));
-            Assert.True(dtm.InitNew(DEVICE_TYPE));
-            Assert.True(dtm.Config(USER_INFO));
+            TeSysTDtmKernel dtm = DtmTests.Start(new TeSysTDtmKernel(), "TeSysT", frame);
             frame.Dtm = dtm;
             try
             {
