@@ -100,8 +100,10 @@ namespace SystemDevice.Tests
                 }
                 finally
                 {
-                    hmi.Release();
+                    // The architecture goes first: its release reaches the command panel's commands through the
+                    // messenger while the screen stands (see UiThread).
                     akLoaderTL.StopArchi();
+                    hmi.Release();
                 }
             });
         }

@@ -216,9 +216,12 @@ namespace ExtGUILibrary.Panels
                 }
                 psGrid1.UnregisterFunctionOnBeforeStateTransition(OnBeforeStateTransition);
                 psGrid1.UnregisterFunctionOnAfterStateTransition(OnAfterStateTransition);
-                // The grid is disposed whatever disposing is, so it also happens on the finalizer
-                // path.
-                psGrid1.Dispose();
+                // The grid is disposed with the panel; on the finalizer path it is left to its own
+                // finalizer, which does not wait for the UI thread.
+                if (disposing)
+                {
+                    psGrid1.Dispose();
+                }
                 FontChanged -= new System.EventHandler(this.GridPanel_FontChanged);
                 m_bDisposed = true;
             }

@@ -175,8 +175,13 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
         protected override void Dispose(bool disposing)
         {
             // Disposal touches grid objects and must run on the UI thread. Invoke waits, so the
-            // grid is fully disposed when the caller returns.
-            if (this.InvokeRequired)
+            // grid is fully disposed when the caller returns. The finalizer leaves them: the UI
+            // thread may be gone, and Invoke would wait for it for ever.
+            if (!disposing)
+            {
+                base.Dispose(disposing);
+            }
+            else if (this.InvokeRequired)
             {
                 Invoke(new DisposeDelegtae(this.Dispose), new object[] { disposing });
             }
