@@ -142,6 +142,42 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Connected, a slow capture leaves the screens' editing mode as it is (the scope's Stop stays enabled) while
+        /// the synchronization keeps the values; Stop ends it.
+        /// </summary>
+        [Fact]
+        public void ConnectedSlowCaptureKeepsTheEditingModeAndStops()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                Assert.True(dtm.InvokeFunctionRequest("connect", Call(dtm, "Connect")));
+                for (int i = 0; i < 100 && system.ScopeInterface == null; i++) System.Threading.Thread.Sleep(100);
+                ScopeGUI.ScopeGUIBrick scope = Kernel.Instance.ElementsProvider.GetElements<ScopeGUI.ScopeGUIBrick>()[0];
+                system.ScopeInterface.ScopeConfig.SelectedScopeAttr.ChangeFromString(this, "SlowScope");
+                var editingModeChanges = new System.Collections.Generic.List<string>();
+                system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#EditingMode")
+                      .ValueChanged += (sender, attribute) => { lock (editingModeChanges) editingModeChanges.Add(attribute.AsString()); };
+
+                scope.ServicesManager.GetService<ScopeGUI.Architecture.IScopeServices>().StartAcquisition();
+                for (int i = 0; i < 100 && !scope.ScopeConfiguration.Acquisition.Run; i++) System.Threading.Thread.Sleep(100);
+                System.Threading.Thread.Sleep(2000);
+                Assert.Equal(ScopeGUI.ScopeStates.WAITING, scope.ScopeConfiguration.Acquisition.ScopeStateCurrent);
+                lock (editingModeChanges) Assert.Empty(editingModeChanges);
+
+                scope.ServicesManager.GetService<ScopeGUI.Architecture.IScopeServices>().StopAcquisition();
+                for (int i = 0; i < 100 && scope.ScopeConfiguration.Acquisition.Run; i++) System.Threading.Thread.Sleep(100);
+                Assert.Equal(ScopeGUI.ScopeStates.STOPPED, scope.ScopeConfiguration.Acquisition.ScopeStateCurrent);
+                Assert.True(Invoke(dtm, frame, "Disconnect"));
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
         /// Edit topology runs the system device's edit service, which asks the frame for the topology dialog box;
         /// cancelled, the topology stays as it was.
         /// </summary>

@@ -3,6 +3,7 @@ namespace RENLAVO.SysDev.Scope.Device
     using global::System.Collections.Generic;
     using global::System.Diagnostics;
     using global::System.Globalization;
+    using global::System.Linq;
     using ArchitectureLayer.Architecture.Attributes;
     using ArchitectureLayer.Services;
     using RENLAVO.SysDev.Architecture;
@@ -10,7 +11,7 @@ namespace RENLAVO.SysDev.Scope.Device
 
     /// <summary>
     /// The slow scope's data of a device: while the scope waits or triggers, the device's values are read from
-    /// the device (its upload service, through the protocols manager), the selected conditions of the trigger on
+    /// the device (its upload service, through the protocols manager, unless connected), the selected conditions of the trigger on
     /// its parameters are evaluated with the edge helpers, and while triggering each active trace of its
     /// parameters gets the value read, at the seconds since the trigger. Always returns success.
     /// </summary>
@@ -65,7 +66,9 @@ namespace RENLAVO.SysDev.Scope.Device
             string state = scopeInterfaceAttrs.ScopeAcquisition.ScopeStateCurrentAttr.AsString();
             if (scopeInterfaceAttrs.ScopeConfig.SelectedScopeAttr.AsString() == "SlowScope" && (state == "WAITING" || state == "TRIGGERING"))
             {
-                if (deviceBrick.SynchronousServiceExists("UploadDevice"))
+                // While connected, the synchronization loops keep the device's values; the upload service (which
+                // turns the screens' editing mode off and on, the scope's Stop with them) reads them only offline.
+                if (!kernel.ElementsProvider.GetElements<SystemDeviceBrick>().Any(s => s.IsInSynchroMode) && deviceBrick.SynchronousServiceExists("UploadDevice"))
                 {
                     deviceBrick.ExecuteSynchronousDeviceService("UploadDevice");
                 }
