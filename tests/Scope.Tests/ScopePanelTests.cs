@@ -94,6 +94,38 @@ namespace Scope.Tests
         }
 
         [Fact]
+        public void AnOpenedConfigurationShowsItsTriggersConditionInTheTriggerWidget()
+        {
+            ScopeGUIBrick scope = StartScope();
+            string file = Path.Combine(filesManager.BinFolderAbsolutePath, "Trigger.ps3sconfig");
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var form = new System.Windows.Forms.Form { Size = new System.Drawing.Size(1000, 800) };
+                panel.Dock = System.Windows.Forms.DockStyle.Fill;
+                form.Controls.Add(panel);
+                form.Show();
+                Assert.True(panel.GetWidget<ITriggerView>(WidgetType.Trigger).Presenter.AddParameter(DeviceParameter<TriggerParameterInfo>(scope, "Voltage")));
+                Assert.True(scope.Controller.SaveConfig(file, true));
+                Assert.True(scope.Controller.OpenConfig(file, true));
+                System.Windows.Forms.Application.DoEvents();
+
+                // The condition's type box lies inside each of its parents up to the console, so it is seen.
+                var console = panel.Controls.Find("TriggerControl", true).Single(c => c.Visible);
+                var type = console.Controls.Find("cmbTriggerType", true).Single();
+                for (var control = type; control != console; control = control.Parent)
+                {
+                    Assert.True(control.Parent.ClientRectangle.Contains(control.Bounds), control.Name + " " + control.Bounds + " in " + control.Parent.Name + " " + control.Parent.ClientRectangle);
+                }
+                form.Close();
+                panel.Unload();
+                panel.Dispose();
+                form.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void StartedCaptureDrawsTheValuesReadFromTheDevice()
         {
             ScopeGUIBrick scope = StartScope();
