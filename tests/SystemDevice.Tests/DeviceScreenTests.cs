@@ -308,9 +308,8 @@ namespace SystemDevice.Tests
                     tabs.SelectedTab = page;
                     // The tabs panel loads a page's panel once the selection's message is handled.
                     Application.DoEvents();
-                    var tab = (TreeViewScreenPanel)page.Controls[0].Controls[0];
-                    var tree = tab.TreeViewList.Single();
-                    tree.SelectedNode = tree.Nodes[0];
+                    var tab = page.Controls[0].Controls[0] as TreeViewScreenPanel;
+                    if (tab != null) tab.TreeViewList.Single().SelectedNode = tab.TreeViewList.Single().Nodes[0];
                     check(view, tab);
                 }
                 finally
@@ -330,7 +329,7 @@ namespace SystemDevice.Tests
                 Assert.IsType<DeviceView.CommandPanel.Panels.Stie.CommandPanelStie>(Assert.Single(Find<Control>(view, "commandPanelContainer").Controls));
                 Assert.IsType<DeviceViewSynchronizationStatusPanel.SynchronizationStatusPanel>(Assert.Single(Find<Control>(view, "statusBarPanelContainer").Controls));
                 var titles = Find<TabControl>(view, "tabControl").TabPages.Cast<TabPage>().Select(p => p.Text).ToList();
-                Assert.Equal(new[] { "Monitoring", "Parameters list", "Faults", "Diagnostics" }, titles.Where(t => t != "Simulator"));
+                Assert.Equal(new[] { "Control panel", "Monitoring", "Parameters list", "Faults", "Diagnostics" }, titles.Where(t => t != "Simulator"));
 
                 Assert.IsType<CustomPanel.CustomFaultPanel>(fault);
                 var grid = (ExtPSGridGrouping)((Control)fault.CurrentSelectedPanel).Controls.Find("psGrid1", true).Single();
@@ -391,6 +390,23 @@ namespace SystemDevice.Tests
                 var gauge = child.Controls[0].Controls.OfType<GUILibrary.Controls.Monitoring.PSLinearGauge>().Single();
                 Assert.True(Device().ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#Monitoring|PRM#Current|ATB#Value").ChangeFromString(this, "12"));
                 Assert.Equal(12.0, gauge.GetPropertyValue("PSValue"));
+            });
+        }
+
+        [Fact]
+        public void TheControlPanelsZoneFollowsTheFaultStateOfTheEnvironment()
+        {
+            OnDeviceViewTab("Control panel", (view, none) =>
+            {
+                const string states = "MDL#Environment|CFG#ATVCommandState|PRM#";
+                var zone = All(view).OfType<DeviceView.ControlPanel.ATVZones.ATVFaultZone>().Single();
+                Label text = Find<Label>(zone, "textLabel");
+                var environment = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0].ExtraDataParametersManager;
+                Assert.True(environment.GetAttribute(states + "State_FaultLabel|ATB#command.label").ChangeFromString(this, "Overcurrent"));
+                Assert.True(environment.GetAttribute(states + "State_CurrentFaultLabel|ATB#command.label").ChangeFromString(this, "Motor"));
+                // The control panel's service polls the states and the zone shows them on its next step.
+                WaitFor(() => text.Text == "Overcurrent : Motor");
+                Assert.Equal("Overcurrent : Motor", text.Text);
             });
         }
     }
