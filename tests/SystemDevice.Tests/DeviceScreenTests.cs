@@ -407,6 +407,8 @@ namespace SystemDevice.Tests
                 // The control panel's service polls the states and the zone shows them on its next step.
                 WaitFor(() => text.Text == "Overcurrent : Motor");
                 Assert.Equal("Overcurrent : Motor", text.Text);
+                // Its text lies in the zone, under its title.
+                Assert.True(zone.ClientRectangle.Contains(zone.RectangleToClient(text.RectangleToScreen(text.ClientRectangle))));
             });
         }
     }
