@@ -101,7 +101,7 @@ namespace SystemDevice.Tests
                 finally
                 {
                     // The architecture goes first: its release reaches the command panel's commands through the
-                    // messenger while the screen stands (see UiThread).
+                    // messenger while the screen stands; their finalizers would call the UI thread once it is gone.
                     akLoaderTL.StopArchi();
                     hmi.Release();
                 }
