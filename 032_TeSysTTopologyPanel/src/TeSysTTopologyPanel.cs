@@ -869,8 +869,8 @@ namespace TeSysTTopologyPanel
             {
                 if (
                 (this.cmbSelectedControlVersion != null) && (this.cmbSelectedFirmwareVersion != null) &&
-                (this.cmbControllerVersion.SelectedItem.ToString() != null) &&
-                (this.cmbExpansionVersion.SelectedItem.ToString() != null))
+                (this.cmbControllerVersion.SelectedItem != null) &&
+                (this.cmbExpansionVersion.SelectedItem != null))
                 {
                     if ((this.cmbSelectedControlVersion == this.cmbControllerVersion.SelectedItem.ToString()) &&
                         (this.cmbSelectedFirmwareVersion == this.cmbExpansionVersion.SelectedItem.ToString()))
