@@ -2,6 +2,7 @@ using ArchitectureLayer;
 using DeviceSimulator;
 using RENLAVO.SysDev.Architecture;
 using TeSysTDtm.Kernel;
+using TeSysTUtilities.FirmwareConfigurationCompatibility;
 using Xunit;
 
 namespace Dtm.Tests
@@ -15,6 +16,9 @@ namespace Dtm.Tests
     {
         private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
         private const string IDENTIFICATION = "MDL#Topology|CFG#System_Temp|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_IsStandardMode";
+        private const string CONTROLLER_FIRMWARE = "MDL#Topology|CFG#CONTROLLER_Temp|PRM#CONTROLLER_Identification|ATB#CONTROLLER_FirmwareVersion";
+        private const string CONTROLLER_MODULE = "MDL#Topology|CFG#System_Current|CFG#CONTROLLER_Current|ATB#DeviceModuleToLoad";
+        private const string SETTING = "MDL#DeviceParameters|CFG#conf1|PRM#00620|ATB#Value";
 
         /// <summary>
         /// Change mode, with Expert chosen in its dialog, writes "NO" in the controller's and the expansion's
@@ -46,6 +50,42 @@ namespace Dtm.Tests
             }
             finally
             {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// Edit topology's firmware change, as 032's dialog makes it (the source configuration saved, another
+        /// firmware chosen for the controller, the topology applied): the controller's module of that firmware
+        /// loads, with the setting changed before.
+        /// </summary>
+        [Fact]
+        public void AFirmwareChangeLoadsTheControllersModuleOfThatFirmwareWithItsSettings()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysTDtmKernel dtm = DtmTests.Start(new TeSysTDtmKernel(), "TeSysT", frame);
+            frame.Dtm = dtm;
+            try
+            {
+                Assert.True(dtm.SetCommunication(new SimulatedDevice("TeSysT")));
+                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
+                system.PrepareForEditTopology(true);
+                system.ApplyTopology(true);
+                Assert.True(system.SubDevices["CONTROLLER"].ParametersManager.GetAttribute(SETTING).ChangeFromString(this, "77"));
+
+                system.PrepareForEditTopology(false);
+                Assert.True(FirmwareConfigurationConversionManager.SaveSourceConfiguration(system, "v2.5", "v1.9"));
+                Assert.True(system.ParametersManager.GetAttribute(CONTROLLER_FIRMWARE).ChangeFromString(this, "v1.8"));
+                system.ApplyTopology(true);
+
+                Assert.Contains("LTMRMB_V18Standard", system.ParametersManager.GetAttribute(CONTROLLER_MODULE).AsString());
+                Assert.Equal("77", system.SubDevices["CONTROLLER"].ParametersManager.GetAttribute(SETTING).AsString());
+            }
+            finally
+            {
+                // As the frame releases it: its channel first, then the DTM (and its system device).
+                dtm.PrepareToReleaseCommunication();
+                dtm.ReleaseCommunication();
                 dtm.PrepareToRelease();
             }
         }

@@ -1424,6 +1424,20 @@ namespace RENLAVO.SysDev.Architecture
             return (this.isPS3Fdt.AsBoolean());
         }
 
+        /// <summary>
+        /// The temporary file that a mode change keeps open (exclusively) until the next one is let go with the system
+        /// device, so that a system device started after it under the same tag can read it.
+        /// </summary>
+        public override void BeforeRelease()
+        {
+            base.BeforeRelease();
+            if (tempfileStream != null)
+            {
+                tempfileStream.Close();
+                tempfileStream = null;
+            }
+        }
+
         protected override void ReleaseDeviceView()
         {
             base.ReleaseDeviceView();
