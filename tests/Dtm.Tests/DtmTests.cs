@@ -35,6 +35,21 @@ namespace Dtm.Tests
             return dtm;
         }
 
+        /// <summary>
+        /// A new DTM of that name started by Start, on the device behind its channel, with its topology applied as
+        /// the topology dialog's OK applies it.
+        /// </summary>
+        internal static T StartWithTopology<T>(T dtm, string name, FrameDouble frame, SimulatedDevice device, out RENLAVO.SysDev.Architecture.SystemDeviceBrick system) where T : TechnologicalKernel.DtmCore.DtmWrapper
+        {
+            Start(dtm, name, frame);
+            frame.Dtm = dtm;
+            Assert.True(dtm.SetCommunication(device));
+            system = Kernel.Instance.ElementsProvider.GetElements<RENLAVO.SysDev.Architecture.SystemDeviceBrick>()[0];
+            system.PrepareForEditTopology(true);
+            system.ApplyTopology(true);
+            return dtm;
+        }
+
         [Fact]
         public void NewDtmIsEnabledByEnvironmentThenLoadedOneRunsWithItsData()
         {

@@ -28,14 +28,9 @@ namespace Dtm.Tests
         public void ChangeModeToExpertWritesTheStandardModeFlags()
         {
             FrameDouble frame = new FrameDouble();
-            TeSysTDtmKernel dtm = DtmTests.Start(new TeSysTDtmKernel(), "TeSysT", frame);
-            frame.Dtm = dtm;
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
             try
             {
-                Assert.True(dtm.SetCommunication(new SimulatedDevice("TeSysT")));
-                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
-                system.PrepareForEditTopology(true);
-                system.ApplyTopology(true);
                 Assert.Equal("YES", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "CONTROLLER")).AsString());
 
                 string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*functionId=\"(\\d+)\" fdt:name=\"ChangeModeTypeService\"").Groups[1].Value;
@@ -63,14 +58,9 @@ namespace Dtm.Tests
         public void AFirmwareChangeLoadsTheControllersModuleOfThatFirmwareWithItsSettings()
         {
             FrameDouble frame = new FrameDouble();
-            TeSysTDtmKernel dtm = DtmTests.Start(new TeSysTDtmKernel(), "TeSysT", frame);
-            frame.Dtm = dtm;
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
             try
             {
-                Assert.True(dtm.SetCommunication(new SimulatedDevice("TeSysT")));
-                SystemDeviceBrick system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
-                system.PrepareForEditTopology(true);
-                system.ApplyTopology(true);
                 Assert.True(system.SubDevices["CONTROLLER"].ParametersManager.GetAttribute(SETTING).ChangeFromString(this, "77"));
 
                 system.PrepareForEditTopology(false);

@@ -44,13 +44,7 @@ namespace Dtm.Tests
         /// </summary>
         private static TeSysUDtmKernel StartWithTopology(FrameDouble frame, SimulatedDevice device, out SystemDeviceBrick system)
         {
-            TeSysUDtmKernel dtm = DtmTests.StartNew(frame);
-            frame.Dtm = dtm;
-            Assert.True(dtm.SetCommunication(device));
-            system = Kernel.Instance.ElementsProvider.GetElements<SystemDeviceBrick>()[0];
-            system.PrepareForEditTopology(true);
-            system.ApplyTopology(true);
-            return dtm;
+            return DtmTests.StartWithTopology(new TeSysUDtmKernel(), "TeSysU", frame, device, out system);
         }
 
         [Fact]

@@ -311,7 +311,8 @@ namespace SystemDevice.Tests
                     // The tabs panel loads a page's panel once the selection's message is handled.
                     Application.DoEvents();
                     var tab = page.Controls[0].Controls[0] as TreeViewScreenPanel;
-                    if (tab != null) tab.TreeViewList.Single().SelectedNode = tab.TreeViewList.Single().Nodes[0];
+                    var tree = tab?.TreeViewList.Single();
+                    if (tree != null) tree.SelectedNode = tree.Nodes[0];
                     check(view, tab);
                 }
                 finally
