@@ -516,10 +516,10 @@ namespace TeSysUTopologyPanel
                 // only tears down what the base class handles.
                 if (linkState == false) return;
 
-                // Cleared while the lists are rebuilt and restored at the end, so the cascading
-                // list rebuilds in OnComboSelectedIndexChanged are skipped for programmatic
-                // selections. Model writes in that handler still run, because they sit outside the
-                // isManualChange check.
+                // Cleared while the lists are rebuilt and set again before the saved selections are
+                // put back, so the cascading list rebuilds in OnComboSelectedIndexChanged are skipped
+                // for the defaults. Model writes in that handler still run, because they sit outside
+                // the isManualChange check.
                 isManualChange = false;
 
                 string base_CBSelItm = string.Empty;
@@ -621,9 +621,12 @@ namespace TeSysUTopologyPanel
                 else
                     Linker.UnRegisterLink(CONNECTION_STATUS_STRINGID);
                 
-                // In edit mode the saved selections are restored over the defaults chosen above. A
-                // saved value that is not in the rebuilt list leaves that combo's selection
-                // unchanged.
+                // Any exception is swallowed by the empty catch below, and it leaves this flag as
+                // it was when the exception occurred.
+                isManualChange = true;
+
+                // In edit mode the saved selections are restored over the defaults chosen above,
+                // each rebuilding the lists that depend on it (a 32 base's control units).
                 if (currentTopologyMode != GUIDeviceLibrary.TopologyPanel.TopologyControl.TopologyEditionMode.Creation)
                 {
                     this.psButtonOK.Visible = true;
@@ -642,10 +645,6 @@ namespace TeSysUTopologyPanel
                     else
                         cmbControUnitVersion.Enabled = true;
                 }
-
-                // Any exception is swallowed by the empty catch below, and it leaves this flag as
-                // it was when the exception occurred.
-                isManualChange = true;
             }
             catch
             {

@@ -482,6 +482,7 @@ namespace TeSysUTopologyInformationPanel
             dataGridViewCellStyle1.SelectionBackColor = System.Drawing.Color.FromArgb(230, 230, 230);
             dataGridViewCellStyle1.SelectionForeColor = System.Drawing.SystemColors.ControlText;
             dataGridViewCellStyle1.WrapMode = System.Windows.Forms.DataGridViewTriState.False;
+            this.dataGridViewStructure.AllowUserToAddRows = false;
             this.dataGridViewStructure.AlternatingRowsDefaultCellStyle = dataGridViewCellStyle1;
             this.dataGridViewStructure.AutoSizeRowsMode = System.Windows.Forms.DataGridViewAutoSizeRowsMode.AllCells;
             this.dataGridViewStructure.BackgroundColor = System.Drawing.SystemColors.Control;
@@ -725,7 +726,7 @@ namespace TeSysUTopologyInformationPanel
             // rows stay blank as spacers. The link code and the handlers address cells by these
             // indexes.
             dataGridViewStructure.Rows.Clear();
-            dataGridViewStructure.Rows.Add(5);
+            dataGridViewStructure.Rows.Add(6);
 
             // Only these five UI cultures have resources. Any other culture falls back to en-US,
             // and the same rule is repeated wherever resources are looked up.

@@ -155,6 +155,11 @@ namespace FdtFrame
                 {
                     continue;
                 }
+                if (status != null && status.GetAttribute("separator") == "1")
+                {
+                    functionsMenu.DropDownItems.Add(new ToolStripSeparator());
+                    continue;
+                }
                 string functionId = function.GetAttribute("functionId");
                 functionIds[function.GetAttribute("fdt:name")] = functionId;
                 ToolStripItem item = functionsMenu.DropDownItems.Add(function.GetAttribute("label"), null, delegate

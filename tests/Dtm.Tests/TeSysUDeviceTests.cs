@@ -47,6 +47,16 @@ namespace Dtm.Tests
             return DtmTests.StartWithTopology(new TeSysUDtmKernel(), "TeSysU", frame, device, out system);
         }
 
+        /// <summary>
+        /// The GUI manager appends a dialog's presenter assembly to the bin folder, which ends with a separator in the
+        /// program but not in the test host.
+        /// </summary>
+        private static void EndBinFolderWithASeparator()
+        {
+            var setup = (System.AppDomainSetup)typeof(System.AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(System.AppDomain.CurrentDomain);
+            setup.ApplicationBase = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+        }
+
         [Fact]
         public void AppliedTopologyLoadsItsDevicesWhichTransferAndAreSavedAndOpened()
         {
@@ -178,10 +188,7 @@ namespace Dtm.Tests
         [Fact]
         public void EditTopologyOpensTheTopologyDialogBox()
         {
-            // The GUI manager appends the dialog's presenter assembly to the bin folder, which ends with a separator
-            // in the program but not in the test host.
-            var setup = (System.AppDomainSetup)typeof(System.AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(System.AppDomain.CurrentDomain);
-            setup.ApplicationBase = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            EndBinFolderWithASeparator();
             FrameDouble frame = new FrameDouble { DialogAnswer = "BUTTON_CANCEL" };
             TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
             try
@@ -189,6 +196,43 @@ namespace Dtm.Tests
                 Assert.True(Invoke(dtm, frame, "Edit topology"), string.Join("|", frame.Events));
                 Assert.Contains("OpenDialogActiveXControlRequest", frame.Events);
                 Assert.Equal(new[] { "BASE", "CONTROLUNIT", "MODULE" }, new System.Collections.Generic.List<string>(system.SubDevices.Keys).ToArray());
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// Edit topology opens its dialog on the topology in force, which OK keeps; each control unit firmware and
+        /// module reference that the dialog offers then loads a module, in standard mode and in expert mode.
+        /// </summary>
+        [Fact]
+        public void EditTopologyOpensOnTheTopologyInForceAndEachChoiceItOffersLoads()
+        {
+            EndBinFolderWithASeparator();
+            FrameDouble frame = new FrameDouble { DialogAnswer = "BUTTON_OK" };
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                Assert.True(Invoke(dtm, frame, "Edit topology"), string.Join("|", frame.Events));
+                Assert.Equal("LUCM32BL", system.ParametersManager.GetAttribute("MDL#Topology|CFG#CONTROLUNIT_Current|PRM#CONTROLUNIT_Identification|ATB#CONTROLUNIT_CommercialReference").AsString());
+                Assert.Contains("LULC031Standard", system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Current|CFG#MODULE_Current|ATB#DeviceModuleToLoad").AsString());
+                // Expert mode (IsStandardMode "NO") is the one that a SoMachine or PS3 frame sets.
+                foreach (string mode in new[] { "YES", "NO" })
+                {
+                    foreach (string choice in new[] { "BASE_CommercialReference LUB12 LUB", "CONTROLUNIT_FirmwareVersion V3.2 LUCMX_V32", "CONTROLUNIT_FirmwareVersion V3.3 LUCMX_V33", "MODULE_CommercialReference LULC033 LULC033", "MODULE_CommercialReference LULC08 LULC08", "MODULE_CommercialReference LULC09 LULC09", "MODULE_CommercialReference LULC07 LULC07", "MODULE_CommercialReference LULC15 LULC15", "MODULE_CommercialReference LULC031 LULC031" })
+                    {
+                        string[] c = choice.Split(' ');
+                        string slot = c[0].Split('_')[0];
+                        string identification = "MDL#Topology|CFG#" + slot + "_Temp|PRM#" + slot + "_Identification|ATB#";
+                        system.PrepareForEditTopology(false);
+                        system.ParametersManager.GetAttribute(identification + slot + "_IsStandardMode").ChangeFromString(this, mode);
+                        Assert.True(system.ParametersManager.GetAttribute(identification + c[0]).ChangeFromString(this, c[1]));
+                        system.ApplyTopology(true);
+                        Assert.EndsWith(c[2] + (mode == "YES" ? "Standard}" : "}"), system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Current|CFG#" + slot + "_Current|ATB#DeviceModuleToLoad").AsString());
+                    }
+                }
             }
             finally
             {

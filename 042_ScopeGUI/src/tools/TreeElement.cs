@@ -31,9 +31,14 @@ namespace ScopeGUI.tools
             if (OnChildAdded != null) { OnChildAdded(this, childId); }
         }
 
+        /// <summary>
+        /// Removes the child added under that id; the listeners are given the removed child's Id, which the scope's
+        /// device models hold.
+        /// </summary>
         public void RemoveChild(string childId)
         {
-            if (childs.Remove(childId) && OnChildRemoved != null) { OnChildRemoved(this, childId); }
+            ITreeElement child = GetChild(childId);
+            if (childs.Remove(childId) && OnChildRemoved != null) { OnChildRemoved(this, child.Id); }
         }
 
         public void RemoveAllChilds()

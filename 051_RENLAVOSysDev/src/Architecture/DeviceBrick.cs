@@ -2738,8 +2738,9 @@ namespace RENLAVO.SysDev.Architecture
         {
             if (devicePMTree != null)
             {
-                // This forwards the removal to the parent using this device's own "slot,deviceId"
-                // id. The ident argument only appears in the trace.
+                // The child leaves this device's tree (the scope drops its model), then the removal
+                // is forwarded to the parent using this device's own "slot,deviceId" id.
+                devicePMTree.RemoveChild(ident);
                 string id = string.Empty;
                 if (SlotId != null) { id += SlotId; }
                 id += ",";
