@@ -5,7 +5,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 namespace IDTMUIMessaging
 {
     /// <summary>
-    /// Holds a UI message binary-serialised, and gives it back with Deserialize.
+    /// Holds a UI message binary-serialised, and gives it back with Deserialize; no message (the GUI manager's
+    /// answer for a panel no views file names) is held as no data and given back as null.
     /// </summary>
     [Serializable]
     public class UIComMessage : IUIComMessage
@@ -14,6 +15,8 @@ namespace IDTMUIMessaging
 
         public UIComMessage(object message)
         {
+            serialisedData = new byte[0];
+            if (message == null) return;
             using (MemoryStream stream = new MemoryStream())
             {
                 new BinaryFormatter().Serialize(stream, message);
@@ -33,6 +36,7 @@ namespace IDTMUIMessaging
 
         public object Deserialize()
         {
+            if (serialisedData.Length == 0) return null;
             using (MemoryStream stream = new MemoryStream(serialisedData))
             {
                 return new BinaryFormatter().Deserialize(stream);

@@ -823,6 +823,9 @@ namespace DeviceView.TabsPanel
 				// The title handler is unsubscribed together with the removal, so a detached
 				// page's title change does not resize the remaining tabs.
 				tabDescriptor.OnTitleChanged -= UpdateTabItemSize;
+				// The active control leaves the page first: Mono's tab control, made active as the page goes,
+				// reads its selected page at the old index, which no longer exists.
+				if (tabPage.Contains(ActiveControl)) ActiveControl = tabControl;
 				tabControl.TabPages.Remove(tabPage);
 			}
 

@@ -1,5 +1,8 @@
+using System.Linq;
+using System.Windows.Forms;
 using ArchitectureLayer;
 using DeviceSimulator;
+using ExtGUILibrary.Tests;
 using RENLAVO.SysDev.Architecture;
 using TeSysTDtm.Kernel;
 using TeSysTUtilities.FirmwareConfigurationCompatibility;
@@ -42,6 +45,55 @@ namespace Dtm.Tests
                 Assert.Equal("NO", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "CONTROLLER")).AsString());
                 Assert.Equal("NO", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "EXPANSION")).AsString());
                 Assert.True(system.IsTopologyInitialized);
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// The controller's Device view, opened in the DTM's ActiveX as the frame opens it: the topology dialog first,
+        /// whose OK shows the identification and the controller's four tabs, each on its TeSysT panel.
+        /// </summary>
+        [Fact]
+        public void TheControllersDeviceViewOpensItsFourTabs()
+        {
+            // The GUI manager appends a panel's assembly to the bin folder, which ends with a separator in the
+            // program but not in the test host.
+            var setup = (System.AppDomainSetup)typeof(System.AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(System.AppDomain.CurrentDomain);
+            setup.ApplicationBase = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            FrameDouble frame = new FrameDouble();
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
+            try
+            {
+                string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*functionId=\"(\\d+)\" fdt:name=\"DeviceView\"").Groups[1].Value;
+                string call = "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>";
+                Assert.Equal("TeSysT.ActiveX", dtm.GetActiveXProgId(call));
+                UiThread.Run(() =>
+                {
+                    var activeX = new TeSysTHMIActiveX();
+                    using (var window = new Form { Size = new System.Drawing.Size(1100, 800) })
+                    {
+                        Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), call, dtm));
+                        window.Controls.Add(activeX);
+                        window.Show();
+                        ((Button)activeX.Controls.Find("psButtonOK", true)[0]).PerformClick();
+                        Assert.IsType<DeviceView.IdentificationPanel>(activeX.Controls.Find("identificationPanelContainer", true)[0].Controls[0]);
+                        var tabs = (TabControl)activeX.Controls.Find("tabControl", true)[0];
+                        Assert.Equal(new[] { "Monitoring", "Parameters list", "Faults", "Diagnostics" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+                        var panels = tabs.TabPages.Cast<TabPage>().Select(page =>
+                        {
+                            // The tabs panel loads a page's panel once the selection's message is handled.
+                            tabs.SelectedTab = page;
+                            Application.DoEvents();
+                            return page.Controls[0].Controls[0].GetType();
+                        }).ToArray();
+                        Assert.Equal(new[] { typeof(TeSysTCustomPanel.TeSysTCustomMonitoringPanel), typeof(TeSysTCustomPanel.TeSysTCustomParameterListPanel), typeof(TeSysTCustomPanel.TeSysTCustomFaultPanel), typeof(TeSysTDiagnosticsPanel.DiagnosticsListPanel) }, panels);
+                        Assert.True(activeX.PrepareToRelease());
+                        activeX.OnReadyToRelease();
+                    }
+                });
             }
             finally
             {
