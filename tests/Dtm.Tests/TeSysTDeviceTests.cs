@@ -18,6 +18,7 @@ namespace Dtm.Tests
         private const string IDENTIFICATION = "MDL#Topology|CFG#System_Temp|CFG#{0}_Temp|PRM#{0}_Identification|ATB#{0}_IsStandardMode";
         private const string CONTROLLER_FIRMWARE = "MDL#Topology|CFG#CONTROLLER_Temp|PRM#CONTROLLER_Identification|ATB#CONTROLLER_FirmwareVersion";
         private const string CONTROLLER_MODULE = "MDL#Topology|CFG#System_Current|CFG#CONTROLLER_Current|ATB#DeviceModuleToLoad";
+        private const string EXPANSION = "MDL#Topology|CFG#EXPANSION_Temp|PRM#EXPANSION_Identification|ATB#EXPANSION_";
         private const string SETTING = "MDL#DeviceParameters|CFG#conf1|PRM#00620|ATB#Value";
 
         /// <summary>
@@ -45,6 +46,47 @@ namespace Dtm.Tests
             }
             finally
             {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// Connected, to expert mode and back: the system services' handlers of the controller's status and
+        /// configuration registers run to their end (the device status is shown, no error reaches the frame), and
+        /// the controller keeps its parameters and Operate functions in expert mode.
+        /// </summary>
+        [Fact]
+        public void ModeChangesKeepTheControllersFunctionsAndItsStatus()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
+            try
+            {
+                void Run(string label, string choice = null)
+                {
+                    frame.DialogChoice = choice;
+                    Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, label), label);
+                    Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+                }
+                // The stand-in's expansion, as the topology dialog gives it.
+                system.PrepareForEditTopology(false);
+                Assert.True(system.ParametersManager.GetAttribute(EXPANSION + "CommercialReference").ChangeFromString(this, "LTMEV40BD"));
+                Assert.True(system.ParametersManager.GetAttribute(EXPANSION + "FirmwareVersion").ChangeFromString(this, "v1.9"));
+                system.ApplyTopology(true);
+                Run("Connect");
+                Assert.Equal("STATUS_CONF", system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#DTMStatusBar|PRM#DeviceStatus_Area|ATB#label.Text").AsString());
+                Run("ChangeModeTypeService", "radioBtnExpert");
+                Assert.Contains("label=\"Controller parameters\"", dtm.GetFunctions(FUNCTIONS_REQUEST));
+                Assert.Contains("label=\"Operate\"", dtm.GetFunctions(FUNCTIONS_REQUEST));
+                Run("ChangeModeTypeService", "radioBtnStandard");
+                Run("Disconnect");
+            }
+            finally
+            {
+                // As the frame releases it: its channel first, then the DTM, whose system device lets go of the mode
+                // change's temp file for the next DTM.
+                dtm.PrepareToReleaseCommunication();
+                dtm.ReleaseCommunication();
                 dtm.PrepareToRelease();
             }
         }

@@ -20,7 +20,7 @@ namespace Dtm.Tests
         /// <summary>
         /// Runs the DTM's function of that label as the frame's menu does, and waits for the end it tells the frame.
         /// </summary>
-        private static bool Invoke(TeSysUDtmKernel dtm, FrameDouble frame, string label)
+        internal static bool Invoke(TechnologicalKernel.DtmCore.DtmWrapper dtm, FrameDouble frame, string label)
         {
             string call = Call(dtm, label);
             frame.Events.Clear();
@@ -30,11 +30,12 @@ namespace Dtm.Tests
         }
 
         /// <summary>
-        /// The frame's call of the DTM's function of that label.
+        /// The frame's call of the DTM's function of that label (or name).
         /// </summary>
-        private static string Call(TeSysUDtmKernel dtm, string label)
+        private static string Call(TechnologicalKernel.DtmCore.DtmWrapper dtm, string label)
         {
-            string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*label=\"" + label + "\"[^>]*functionId=\"(\\d+)\"").Groups[1].Value;
+            var match = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*label=\"" + label + "\"[^>]*functionId=\"(\\d+)\"|<Function [^>]*functionId=\"(\\d+)\" fdt:name=\"" + label + "\"");
+            string id = match.Groups[1].Value + match.Groups[2].Value;
             return "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>";
         }
 
