@@ -386,11 +386,13 @@ namespace DeviceView
 
         private void UpdateCommandPanelVisibility(object sender, IAttribute attribute)
         {
-            // Attribute change notifications can arrive on a non-UI thread, so the update is
-            // posted to the UI thread when needed.
-            if (commandPanelContainer.InvokeRequired)
+            // Attribute change notifications can arrive on a non-UI thread (the CommandPanelDisplay
+            // service's), so the update is posted to the UI thread when needed. The hidden container
+            // has no window yet and Mono then tells no other thread apart: the view's is asked, or
+            // the panel's windows would be created on the notifying thread, which runs no message loop.
+            if (InvokeRequired)
             {
-                commandPanelContainer.BeginInvoke((UpdateCommandPanelVisibilityDelegate)UpdateCommandPanelVisibilityEvent);
+                BeginInvoke((UpdateCommandPanelVisibilityDelegate)UpdateCommandPanelVisibilityEvent);
             }
             else
             {

@@ -21,19 +21,35 @@ namespace ExtGUILibrary.Tests
             thread.Start();
         }
 
-        public static void Run(Action test)
+        /// <summary>
+        /// Runs the test on the thread; past the timeout (if any) each of its waits is broken in turn (one for
+        /// ever, on a thread gone), so that it fails and ends instead of holding the host.
+        /// </summary>
+        public static void Run(Action test, int timeoutSeconds = Timeout.Infinite)
         {
             ExceptionDispatchInfo failure = null;
+            var gate = new object();
+            Thread running = null;
+            bool late = false;
             using (var done = new ManualResetEventSlim())
             {
                 work.Add(() =>
                 {
+                    lock (gate) running = Thread.CurrentThread;
                     try { test(); }
                     catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
+                    // No interrupt comes after this; one still pending is taken here.
+                    for (bool over = false; !over; )
+                        try { lock (gate) running = null; Thread.Sleep(0); over = true; } catch (ThreadInterruptedException) { }
                     done.Set();
                 });
-                done.Wait();
+                while (!done.Wait(timeoutSeconds == Timeout.Infinite ? Timeout.Infinite : timeoutSeconds * 1000))
+                {
+                    late = true;
+                    lock (gate) running?.Interrupt();
+                }
             }
+            if (late) throw new TimeoutException("The test ran past " + timeoutSeconds + " s", failure?.SourceException);
             failure?.Throw();
         }
     }

@@ -74,7 +74,7 @@ namespace SystemDevice.Tests
         /// Starts the program's architecture, puts the generic device in slot 1 and opens the screen of its function
         /// of that name as Launch HMI does; then checks it and releases all.
         /// </summary>
-        private void OnDeviceScreen(string functionName, Action<IScreen, string> check)
+        private void OnDeviceScreen(string functionName, Action<IScreen, string> check, int timeoutSeconds = System.Threading.Timeout.Infinite)
         {
             // The GUI manager appends a panel's assembly to the bin folder, which ends with a separator in the
             // program but not in the test host.
@@ -105,7 +105,7 @@ namespace SystemDevice.Tests
                     akLoaderTL.StopArchi();
                     hmi.Release();
                 }
-            });
+            }, timeoutSeconds);
         }
 
         [Fact]
@@ -288,7 +288,7 @@ namespace SystemDevice.Tests
         /// Opens the device view as Launch HMI does, in a shown window: the topology dialog comes first, its OK
         /// shows the sections; then checks the tab of that title, selected, and releases all.
         /// </summary>
-        private void OnDeviceViewTab(string tabTitle, Action<Control, TreeViewScreenPanel> check)
+        private void OnDeviceViewTab(string tabTitle, Action<Control, TreeViewScreenPanel> check, int timeoutSeconds = System.Threading.Timeout.Infinite)
         {
             OnDeviceScreen("DeviceView", (screen, functions) =>
             {
@@ -320,7 +320,7 @@ namespace SystemDevice.Tests
                     Assert.True(screen.Releasing());
                     form.Dispose();
                 }
-            });
+            }, timeoutSeconds);
         }
 
         [Fact]
@@ -356,6 +356,48 @@ namespace SystemDevice.Tests
                 Assert.Equal("True", Device().ParametersManager.GetAttribute(commands + "Reset|ATB#Command").AsString());
                 Assert.Equal("1", Device().ParametersManager.GetAttribute(commands + "Reset|ATB#Request").AsString());
             });
+        }
+
+        /// <summary>
+        /// The command panel shown by the host's function, whose service runs on its own thread, is activated by
+        /// its activation command through the danger screen (its panel's windows on a thread without a message
+        /// loop waited for ever in Invoke: hence the timeout).
+        /// </summary>
+        [Fact]
+        public void TheCommandPanelShownByItsFunctionIsActivatedByItsCommandThroughTheDangerScreen()
+        {
+            OnDeviceViewTab("Faults", (view, fault) =>
+            {
+                const string commands = "MDL#DeviceParameters|CFG#Commands|PRM#";
+                Control panel = Find<Control>(view, "commandPanelContainer");
+                // The host's function CommandPanelDisplay, which its service runs on its own thread.
+                string functions = akLoaderTL.ExecuteInternalService("GetFunctions", "<GetFunctionsArgs operationPhase=\"online\"/>");
+                string id = System.Text.RegularExpressions.Regex.Match(functions, "<Function name=\"CommandPanelDisplay\"[^>]* functionId=\"(\\d+)\"").Groups[1].Value;
+                Assert.Contains("started=\"true\"", akLoaderTL.ExecuteInternalService("InvokeFunctionRequest", "<InvokeFunctionRequestArgs functionId=\"" + id + "\" operationPhase=\"online\"/>"));
+                WaitFor(() => panel.Visible);
+                // The activation command comes first, the fault reset last.
+                var activate = All(panel).OfType<DeviceView.CommandPanel.Commands.Generic.Commutator.GraphicalInterface.CommutatorCommandGraphicalInterface>().First();
+                Assert.Equal(new[] { "Command panel", "Active", "Inactive" }, new[] { "titleLabel", "firstStateButton", "secondStateButton" }.Select(n => Find<Control>(activate, n).Text));
+                string text = null;
+                // The user answers the danger screen with Escape (Cancel), then Enter (OK).
+                foreach (Keys key in new[] { Keys.Escape, Keys.Return })
+                {
+                    answerDialog = dialog =>
+                    {
+                        text = Find<Label>(dialog, "warningTextRichTextBox").Text;
+                        var bar = All(dialog).OfType<GUILibraryInterfaces.DialogBox.CommandBar>().Single();
+                        bar.OnKeyDown(bar, new KeyEventArgs(key));
+                        return true;
+                    };
+                    Find<Button>(activate, "firstStateButton").PerformClick();
+                    Assert.Equal(key == Keys.Return ? "True" : "False", Device().ParametersManager.GetAttribute(commands + "CommandPanel|ATB#Active").AsString());
+                }
+                Assert.StartsWith("Activating the command panel", text);
+                var reset = All(panel).OfType<DeviceView.CommandPanel.Commands.Generic.Controls.RectangularShadedButton>().Last();
+                Assert.Equal("Reset", reset.Text);
+                reset.PerformClick();
+                Assert.Equal("True", Device().ParametersManager.GetAttribute(commands + "Reset|ATB#Command").AsString());
+            }, 30);
         }
 
         [Fact]

@@ -144,8 +144,9 @@ namespace DeviceView.CommandPanel.Commands.Generic.Commutator.GraphicalInterface
         }
 
         /// <summary>
-        /// Runs on every CheckStateChanged of the lever. That includes changes made by the button
-        /// handlers and by ActivateFirstState and ActivateSecondState, not just user clicks.
+        /// Runs on every CheckedChanged of the lever. That includes changes made by the button
+        /// handlers and by ActivateFirstState and ActivateSecondState, not just user clicks (Mono's
+        /// Checked setter raises CheckedChanged alone, not CheckStateChanged).
         /// </summary>
         private void LeverChangedHandler(object sender, EventArgs eventArguments)
         {
@@ -659,7 +660,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Commutator.GraphicalInterface
             //  Second state
             SecondStateButton.Click += new EventHandler(SecondStateChangedHandler);
 
-            LeverButton.CheckStateChanged += new EventHandler(LeverChangedHandler);
+            LeverButton.CheckedChanged += new EventHandler(LeverChangedHandler);
         }
 
         /// <summary>
@@ -673,7 +674,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Commutator.GraphicalInterface
             //  Second state
             SecondStateButton.Click -= new EventHandler(SecondStateChangedHandler);
 
-            LeverButton.CheckStateChanged -= new EventHandler(LeverChangedHandler);
+            LeverButton.CheckedChanged -= new EventHandler(LeverChangedHandler);
 
             base.Release();
         }
