@@ -46,7 +46,6 @@ namespace TeSysUUtilities
         protected string msConnectionId;
         protected IProtocolsManagerPort protocolsManager;
         private FunctionsManagerBrick functionManager;
-        private bool bStatusConnected = false;
         
         #endregion
 
@@ -122,20 +121,17 @@ namespace TeSysUUtilities
         /// <summary>
         /// Returns true only when the device has no blocking fault, is not in the mode flagged by
         /// status bit 7, accepts the password and, for multi-function units, has its keypad locked.
-        /// Connects on its own if not already online and disconnects again afterwards.
+        /// Connects and disconnects again afterwards.
         /// </summary>
         public bool CanLaunchDownload(SystemDeviceBrick systemDevice)
         {
-            bStatusConnected = GetConnectionStatus(systemDevice);
-            
-           
 
             bool registerReadOk = true;
             ushort systemFaultRegisterData = 0;
 
-            // When already online the existing connection is reused and left open in the finally
-            // block.
-            if (!bStatusConnected && !ConnectToDevice())
+            // When already online the protocol hands back the connection already open (it counts
+            // its users), so the disconnect in the finally block leaves it open.
+            if (!ConnectToDevice())
             {
                 
                 return false;
@@ -251,11 +247,7 @@ namespace TeSysUUtilities
             {
                 
                 // Disconnect form device
-                if (!bStatusConnected)
-                {
-                    DisconnectFromDevice();
-                }
-                    
+                DisconnectFromDevice();
             }            
             return registerReadOk;
         }
@@ -304,11 +296,11 @@ namespace TeSysUUtilities
         /// </summary>
         public void EndLaunchDownload()
         {
+            // Connected first: the control unit's type is read from the device.
+            ConnectToDevice();
             // Force un-lock the keypad
             if (IsMultiFunctionCtrlUnit())
             {
-                ConnectToDevice();
-
                 ushort configControlUnitRegisterData = 0;
                 if (ReadConfigRegister(ref configControlUnitRegisterData))
                 {
@@ -317,9 +309,8 @@ namespace TeSysUUtilities
                 // Written even when the read failed, in which case the whole config word is
                 // written as 0.
                 WriteConfigRegister (configControlUnitRegisterData);
-				
-                DisconnectFromDevice();
             }
+            DisconnectFromDevice();
         }
          public bool DisconnectFromDevice()
         {

@@ -136,6 +136,67 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Connected, Transfer PC to device locks the keypad, writes a changed full load current and unlocks it, the
+        /// device staying connected; Transfer device to PC gives the device's value back after a local change.
+        /// </summary>
+        [Fact]
+        public void ConnectedTransfersWriteAndReadTheDeviceAndStayConnected()
+        {
+            FrameDouble frame = new FrameDouble();
+            SimulatedDevice device = new SimulatedDevice();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
+            try
+            {
+                const string STATUS = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
+                // Connected: the device's settings read, the synchronization running.
+                Assert.True(Invoke(dtm, frame, "Connect"));
+                ParametersManager.Architecture.IParametersManagerPort controlUnit = system.SubDevices["CONTROLUNIT"].ParametersManager;
+                Assert.Equal("120", controlUnit.GetAttribute(FLC).AsString());
+                controlUnit.GetAttribute(FLC).ChangeFromString(this, "100");
+                Assert.True(Invoke(dtm, frame, "Transfer PC to device"));
+                Assert.Equal(100, device.Map.Registers[96]);
+                Assert.Equal(0, device.Map.Registers[601] & 1);
+                controlUnit.GetAttribute(FLC).ChangeFromString(this, "110");
+                Assert.True(Invoke(dtm, frame, "Transfer device to PC"));
+                Assert.Equal("100", controlUnit.GetAttribute(FLC).AsString());
+                Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+                Assert.Equal("ONLINE", system.ExtraDataParametersManager.GetAttribute(STATUS).AsString());
+                Assert.True(Invoke(dtm, frame, "Disconnect"));
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// Closed while connected, as the frame closes it (its channel released, then the DTM), the DTM ends its
+        /// connection first; a new DTM then starts.
+        /// </summary>
+        [Fact]
+        public void ClosingAConnectedDtmDisconnectsBeforeItsChannelIsReleased()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                const string STATUS = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
+                Assert.True(Invoke(dtm, frame, "Connect"));
+                Assert.Equal("ONLINE", system.ExtraDataParametersManager.GetAttribute(STATUS).AsString());
+                // The frame's order: the channel's release asked for (nothing to prepare: the connection is the DTM's own),
+                // the channel released, then the DTM.
+                dtm.PrepareToReleaseCommunication();
+                Assert.True(dtm.ReleaseCommunication());
+                Assert.Equal("OFFLINE", system.ExtraDataParametersManager.GetAttribute(STATUS).AsString());
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+            DtmTests.StartNew(frame).PrepareToRelease();
+        }
+
+        /// <summary>
         /// Connected, a slow capture leaves the screens' editing mode as it is (the scope's Stop stays enabled) while
         /// the synchronization keeps the values; Stop ends it.
         /// </summary>

@@ -7,7 +7,9 @@ using RENLAVO.SysDev.Device;
 namespace RENLAVO.SysDev.System
 {
     /// <summary>
-    /// "ReleaseCurrentProtocol": the frame takes its channel back: the system device works with no protocol, and its devices drop that protocol's services.
+    /// "ReleaseCurrentProtocol": the frame takes its channel back: a connection still running is ended first (as an
+    /// aborted one: its disconnect, waited for), then the system device works with no protocol, and its devices drop
+    /// that protocol's services.
     /// </summary>
     [DefaultService(true)]
     class ReleaseCurrentProtocolService : XmlArgumentsService
@@ -19,6 +21,7 @@ namespace RENLAVO.SysDev.System
         protected override object[] ExecuteService(object[] parameters)
         {
             XmlElement arguments = (XmlElement)parameters[0];
+            kernel.ServicesManager.ExecuteInternalService("OnConnectionAborted", new object[] { string.Empty });
             bool released = systemDevice.SetWorkingProtocol(null);
             return new object[] { string.Format(CultureInfo.InvariantCulture, "<ReleaseCurrentProtocolRet released=\"{0}\"/>", released.ToString().ToLowerInvariant()) };
         }
