@@ -304,12 +304,15 @@ namespace SystemDevice.Tests
                     Assert.IsType<GenericTopology.GenericTopologyPanel>(Find<Control>(view, "topologyPanelContainer").Controls[0]);
                     Find<Button>(view, "psButtonOK").PerformClick();
                     Assert.True(table.Visible);
+                    // The sections' panels come as the GUI manager hands them in, the tabs among them.
+                    WaitFor(() => view.Controls.Find("tabControl", true).Length > 0);
 
                     var tabs = Find<TabControl>(view, "tabControl");
                     TabPage page = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == tabTitle);
                     tabs.SelectedTab = page;
                     // The tabs panel loads a page's panel once the selection's message is handled.
                     Application.DoEvents();
+                    WaitFor(() => page.Controls.Count > 0 && page.Controls[0].Controls.Count > 0);
                     var tab = page.Controls[0].Controls[0] as TreeViewScreenPanel;
                     var tree = tab?.TreeViewList.Single();
                     if (tree != null) tree.SelectedNode = tree.Nodes[0];
