@@ -68,16 +68,13 @@ namespace GUIManager.Common
         public bool DisplayWarningBeforeClosing { get; set; }
 
         /// <summary>
-        /// Keeps the property, after those of the same name stored before, for the presenter
-        /// that is created later.
+        /// Keeps the property for the presenter that is created later, in the order the properties
+        /// were set, whatever their names (a device's client unregistered, then its new module's
+        /// registered under the same id, are handed on in that order).
         /// </summary>
         public void StoreFunctionnalProperty(FunctionalProperty functionalProperty)
         {
-            if (!functionnalProperties.ContainsKey(functionalProperty.Name))
-            {
-                functionnalProperties.Add(functionalProperty.Name, new List<FunctionalProperty>());
-            }
-            functionnalProperties[functionalProperty.Name].Add(functionalProperty);
+            functionnalProperties.Add(functionnalProperties.Count + "#" + functionalProperty.Name, new List<FunctionalProperty> { functionalProperty });
         }
 
         public Dictionary<string, List<FunctionalProperty>> GetFunctionnalProperties()
