@@ -57,7 +57,8 @@ namespace Dtm.Tests
 
         /// <summary>
         /// The controller's Device view, opened in the DTM's ActiveX as the frame opens it: the topology dialog first,
-        /// whose OK shows the identification and the controller's four tabs, each on its TeSysT panel.
+        /// whose OK shows the identification and the controller's four tabs, each on its TeSysT panel; after a change
+        /// to expert mode (its module loaded in place of the standard one) too.
         /// </summary>
         [Fact]
         public void TheControllersDeviceViewOpensItsFourTabs()
@@ -70,6 +71,8 @@ namespace Dtm.Tests
             TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
             try
             {
+                frame.DialogChoice = "radioBtnExpert";
+                Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "ChangeModeTypeService"));
                 string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*functionId=\"(\\d+)\" fdt:name=\"DeviceView\"").Groups[1].Value;
                 string call = "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>";
                 Assert.Equal("TeSysT.ActiveX", dtm.GetActiveXProgId(call));
