@@ -50,6 +50,17 @@ namespace Dtm.Tests
             return dtm;
         }
 
+        /// <summary>
+        /// Releases the DTM as the frame does: its channel first, then the DTM (and its system device, which lets go of
+        /// the mode change's temp file for the next DTM).
+        /// </summary>
+        internal static void ReleaseAsTheFrame(TechnologicalKernel.DtmCore.DtmWrapper dtm)
+        {
+            dtm.PrepareToReleaseCommunication();
+            dtm.ReleaseCommunication();
+            dtm.PrepareToRelease();
+        }
+
         [Fact]
         public void NewDtmIsEnabledByEnvironmentThenLoadedOneRunsWithItsData()
         {

@@ -37,21 +37,15 @@ namespace Dtm.Tests
             {
                 Assert.Equal("YES", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "CONTROLLER")).AsString());
 
-                string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*functionId=\"(\\d+)\" fdt:name=\"ChangeModeTypeService\"").Groups[1].Value;
-                string call = "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>";
                 frame.DialogChoice = "radioBtnExpert";
-                Assert.True(dtm.InvokeFunctionRequest("mode", call));
-                for (int i = 0; i < 300 && !frame.Events.Exists(e => e.StartsWith("OnInvokedFunctionFinished")); i++) System.Threading.Thread.Sleep(100);
-                Assert.Contains("OnInvokedFunctionFinished True", frame.Events);
+                Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "ChangeModeTypeService"));
                 Assert.Equal("NO", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "CONTROLLER")).AsString());
                 Assert.Equal("NO", system.ParametersManager.GetAttribute(string.Format(IDENTIFICATION, "EXPANSION")).AsString());
                 Assert.True(system.IsTopologyInitialized);
             }
             finally
             {
-                dtm.PrepareToReleaseCommunication();
-                dtm.ReleaseCommunication();
-                dtm.PrepareToRelease();
+                DtmTests.ReleaseAsTheFrame(dtm);
             }
         }
 
@@ -73,8 +67,7 @@ namespace Dtm.Tests
             {
                 frame.DialogChoice = "radioBtnExpert";
                 Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "ChangeModeTypeService"));
-                string id = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*functionId=\"(\\d+)\" fdt:name=\"DeviceView\"").Groups[1].Value;
-                string call = "<FDT xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\"><FDTFunctionCall func:functionId=\"" + id + "\" ops:operationPhase=\"engineering\"/></FDT>";
+                string call = TeSysUDeviceTests.Call(dtm, "DeviceView");
                 Assert.Equal("TeSysT.ActiveX", dtm.GetActiveXProgId(call));
                 UiThread.Run(() =>
                 {
@@ -103,9 +96,7 @@ namespace Dtm.Tests
             }
             finally
             {
-                dtm.PrepareToReleaseCommunication();
-                dtm.ReleaseCommunication();
-                dtm.PrepareToRelease();
+                DtmTests.ReleaseAsTheFrame(dtm);
             }
         }
 
@@ -133,10 +124,7 @@ namespace Dtm.Tests
             }
             finally
             {
-                // As the frame releases it: its channel first, then the DTM (and its system device).
-                dtm.PrepareToReleaseCommunication();
-                dtm.ReleaseCommunication();
-                dtm.PrepareToRelease();
+                DtmTests.ReleaseAsTheFrame(dtm);
             }
         }
 
@@ -173,11 +161,7 @@ namespace Dtm.Tests
             }
             finally
             {
-                // As the frame releases it: its channel first, then the DTM, whose system device lets go of the mode
-                // change's temp file for the next DTM.
-                dtm.PrepareToReleaseCommunication();
-                dtm.ReleaseCommunication();
-                dtm.PrepareToRelease();
+                DtmTests.ReleaseAsTheFrame(dtm);
             }
         }
     }

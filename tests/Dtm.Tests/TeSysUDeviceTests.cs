@@ -16,6 +16,7 @@ namespace Dtm.Tests
         private const string FUNCTIONS_REQUEST = "<FDT operationPhase=\"engineering\"/>";
         private const string FLC = "MDL#DeviceParameters|CFG#conf1|PRM#00096|ATB#Value";
         private const string LANGUAGE = "MDL#DeviceParameters|CFG#conf1|PRM#00650|ATB#Value";
+        private const string STATUS = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
 
         /// <summary>
         /// Runs the DTM's function of that label as the frame's menu does, and waits for the end it tells the frame.
@@ -32,7 +33,7 @@ namespace Dtm.Tests
         /// <summary>
         /// The frame's call of the DTM's function of that label (or name).
         /// </summary>
-        private static string Call(TechnologicalKernel.DtmCore.DtmWrapper dtm, string label)
+        internal static string Call(TechnologicalKernel.DtmCore.DtmWrapper dtm, string label)
         {
             var match = System.Text.RegularExpressions.Regex.Match(dtm.GetFunctions(FUNCTIONS_REQUEST), "<Function [^>]*label=\"" + label + "\"[^>]*functionId=\"(\\d+)\"|<Function [^>]*functionId=\"(\\d+)\" fdt:name=\"" + label + "\"");
             string id = match.Groups[1].Value + match.Groups[2].Value;
@@ -131,7 +132,6 @@ namespace Dtm.Tests
             TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
             try
             {
-                const string STATUS = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
                 Assert.True(dtm.InvokeFunctionRequest("connect", Call(dtm, "Connect")));
                 for (int i = 0; i < 100 && system.ExtraDataParametersManager.GetAttribute(STATUS).AsString() != "ONLINE"; i++) System.Threading.Thread.Sleep(100);
                 System.Threading.Thread.Sleep(3000);
@@ -158,7 +158,6 @@ namespace Dtm.Tests
             TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
             try
             {
-                const string STATUS = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
                 // Connected: the device's settings read, the synchronization running.
                 Assert.True(Invoke(dtm, frame, "Connect"));
                 ParametersManager.Architecture.IParametersManagerPort controlUnit = system.SubDevices["CONTROLUNIT"].ParametersManager;
@@ -191,7 +190,6 @@ namespace Dtm.Tests
             TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
             try
             {
-                const string STATUS = "MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value";
                 Assert.True(Invoke(dtm, frame, "Connect"));
                 Assert.Equal("ONLINE", system.ExtraDataParametersManager.GetAttribute(STATUS).AsString());
                 // The frame's order: the channel's release asked for (nothing to prepare: the connection is the DTM's own),
