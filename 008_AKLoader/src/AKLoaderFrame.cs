@@ -79,8 +79,9 @@ namespace AKLoader
 		/// <param name="s">Message to log</param>
 		public void LogMessage(string messageGroup, string s)
 		{
-			// Thread synchronization
-			if (this.errorLog.InvokeRequired)
+			// Thread synchronization: the form is asked, a log page's text box has no handle to tell
+			// by until its page is first shown
+			if (this.InvokeRequired)
 			{
 				this.BeginInvoke(new myDelegate(SetMessage), new object[] { messageGroup, s });
 			}
