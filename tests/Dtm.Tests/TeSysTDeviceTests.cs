@@ -103,7 +103,8 @@ namespace Dtm.Tests
         /// <summary>
         /// Edit topology's firmware change, as 032's dialog makes it (the source configuration saved, another
         /// firmware chosen for the controller, the topology applied): the controller's module of that firmware
-        /// loads, with the setting changed before.
+        /// loads, with the setting changed before. Edit topology then reopens the dialog on the topology in force,
+        /// among the firmwares it offers, and each other firmware chosen there (the expansion following) loads.
         /// </summary>
         [Fact]
         public void AFirmwareChangeLoadsTheControllersModuleOfThatFirmwareWithItsSettings()
@@ -117,10 +118,26 @@ namespace Dtm.Tests
                 system.PrepareForEditTopology(false);
                 Assert.True(FirmwareConfigurationConversionManager.SaveSourceConfiguration(system, "v2.5", "v1.9"));
                 Assert.True(system.ParametersManager.GetAttribute(CONTROLLER_FIRMWARE).ChangeFromString(this, "v1.8"));
+                Assert.True(system.ParametersManager.GetAttribute(EXPANSION + "CommercialReference").ChangeFromString(this, "LTMEV40BD"));
+                Assert.True(system.ParametersManager.GetAttribute(EXPANSION + "FirmwareVersion").ChangeFromString(this, "v1.9"));
                 system.ApplyTopology(true);
 
                 Assert.Contains("LTMRMB_V18Standard", system.ParametersManager.GetAttribute(CONTROLLER_MODULE).AsString());
                 Assert.Equal("77", system.SubDevices["CONTROLLER"].ParametersManager.GetAttribute(SETTING).AsString());
+
+                // The dialog selects the firmwares in force in the lists of their supported values.
+                foreach (string[] c in new[] { new[] { "v1.8", "v1.9", "v2.5", "v1.9", "LTMRMB_V25Standard" }, new[] { "v2.5", "v1.9", "v1.7", "v1.3", "LTMRMB_V1Standard" }, new[] { "v1.7", "v1.3", "v1.8", "v1.9", "LTMRMB_V18Standard" } })
+                {
+                    system.PrepareForEditTopology(false);
+                    Assert.Equal(c[0], system.ParametersManager.GetAttribute(CONTROLLER_FIRMWARE).AsString());
+                    Assert.Contains(c[0], (System.Collections.Generic.List<string>)system.ParametersManager.GetAttribute(CONTROLLER_FIRMWARE + "|PPT#SupportedValues").AsObject());
+                    Assert.Equal(c[1], system.ParametersManager.GetAttribute(EXPANSION + "FirmwareVersion").AsString());
+                    Assert.Contains(c[1], (System.Collections.Generic.List<string>)system.ParametersManager.GetAttribute(EXPANSION + "FirmwareVersion|PPT#SupportedValues").AsObject());
+                    Assert.True(system.ParametersManager.GetAttribute(CONTROLLER_FIRMWARE).ChangeFromString(this, c[2]));
+                    Assert.True(system.ParametersManager.GetAttribute(EXPANSION + "FirmwareVersion").ChangeFromString(this, c[3]));
+                    system.ApplyTopology(true);
+                    Assert.Contains(c[4], system.ParametersManager.GetAttribute(CONTROLLER_MODULE).AsString());
+                }
             }
             finally
             {
