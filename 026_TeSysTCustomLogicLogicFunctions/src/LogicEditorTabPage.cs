@@ -209,7 +209,9 @@ namespace TeSysTCustomLogic.LogicFunctions
 			m_TextualEditor.Document.Clear();
 			float MaxLineWidth = 0.0f;
 			float CurrLineWidth = 0.0f;
-			Graphics g = CreateGraphics();
+			// Measured off screen: the page's own graphics would make its window before the tab control's, which
+			// under Mono then shows the page blank.
+			Graphics g = Graphics.FromImage(new Bitmap(1, 1));
 			// Code is padded with tabs so trailing comments line up; lines wider than the first
 			// code line get one tab fewer.
 			string FillerBeforeMaxWidth = "\t\t\t\t\t\t";

@@ -101,6 +101,47 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// The custom-logic editor opened in the DTM's ActiveX as the frame opens it, given New, released as the frame
+        /// releases its window, then opened again: the second editor runs no earlier request (it shows no tab).
+        /// </summary>
+        [Fact]
+        public void TheCustomLogicEditorOpenedAgainRunsNoEarlierRequest()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out _);
+            try
+            {
+                string call = TeSysUDeviceTests.Call(dtm, "Custom logic editor");
+                UiThread.Run(() =>
+                {
+                    int Open(System.Action use)
+                    {
+                        var activeX = new TeSysTHMIActiveX();
+                        using (var window = new Form())
+                        {
+                            Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), call, dtm));
+                            window.Controls.Add(activeX);
+                            window.Show();
+                            use();
+                            // The editor runs a request that reaches its window once its message is handled.
+                            Application.DoEvents();
+                            int tabs = ((TabControl)activeX.Controls.Find("tcLogicEditor", true)[0]).TabCount;
+                            Assert.True(activeX.PrepareToRelease());
+                            activeX.OnReadyToRelease();
+                            return tabs;
+                        }
+                    }
+                    Assert.Equal(1, Open(() => Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "Custom logic: New"))));
+                    Assert.Equal(0, Open(() => { }));
+                }, 120);
+            }
+            finally
+            {
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// Edit topology's firmware change, as 032's dialog makes it (the source configuration saved, another
         /// firmware chosen for the controller, the topology applied): the controller's module of that firmware
         /// loads, with the setting changed before.

@@ -247,28 +247,28 @@ namespace TeSysTCustomLogic
             {
                 case NEW_FILE:
                     CreateNewFile();
-                    return;
+                    break;
                 case OPEN_FILE:
                     OpenFile(propertyValue.ToString());
-                    return;
+                    break;
                 case CLOSE_FILE:
                     CloseFile();
-                    return;
+                    break;
                 case COMPILE_TO_PCODE:
                     CompileToPCode();
-                    return;
+                    break;
                 case DOWNLOAD_PCODE_TODEVICE:
                     ValidatingDownloadPCodeToDevice(propertyValue);
-                    return;
+                    break;
                 case UPLOAD_PCODE_TOPC:
                     UploadPCodeFromDevice(propertyValue as SystemDeviceBrick);
-                    return;
+                    break;
                 case SAVE_FILE_AS:
                     SaveAsButtonClick(new object(), new EventArgs());
-                    return;
+                    break;
                 case SAVE_FILE:
                     SaveFile();
-                    return;
+                    break;
                 case CLOSE_FIRMWAREUPDATER:
                     SetFirmwareUpdater(propertyValue as LaunchFirmwareUpdater.LaunchFirmwareUpdater);
                     return;
@@ -276,11 +276,14 @@ namespace TeSysTCustomLogic
                     // Graphical editor logic is opened with Logic ID 256, the lowest value the
                     // download accepts.
                     OpenLogicFunctionfromGE(propertyValue as LogicStatementList, (ushort)256);
-                    return;
+                    break;
                 default:
                     base.SetPropertyValue(propertyName, propertyValue);
                     return;
             }
+            // The GUI manager keeps what is set on the panel and hands it to each editor opened later: a request,
+            // once run, is taken out, so that no later editor runs it again.
+            (GetPropertyValue(GUI_MANAGER_PROPERTY) as GUIManager.Architecture.IGUIManagerPort)?.GetPanelData(CUSTOM_LOGIC_PANEL)?.Presenter?.GetFunctionnalProperties()?.Remove(propertyName);
         }
 
         private void SetFirmwareUpdater(LaunchFirmwareUpdater.LaunchFirmwareUpdater launchFirmwareUpdater)
