@@ -101,6 +101,60 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// The controller's Operate screen, opened in the DTM's ActiveX before a change to expert mode (which releases
+        /// the controller's module, its panels with it), then released as the frame closes its window: the window's
+        /// close (which validates the screen's setting) and the ActiveX's release raise no error.
+        /// </summary>
+        [Fact]
+        public void AScreenOpenedBeforeAModeChangeIsReleasedAsTheFrameClosesIt()
+        {
+            TeSysUDeviceTests.EndBinFolderWithASeparator();
+            FrameDouble frame = new FrameDouble();
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
+            Form window = null;
+            try
+            {
+                string call = TeSysUDeviceTests.Call(dtm, "Operate");
+                UiThread.Run(() =>
+                {
+                    var activeX = new TeSysTHMIActiveX();
+                    window = new Form { Size = new System.Drawing.Size(800, 500) };
+                    Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), call, dtm));
+                    window.Controls.Add(activeX);
+                    // As the frame's window: the ActiveX is asked on closing, and released once closed.
+                    window.FormClosing += (sender, e) => e.Cancel = !activeX.PrepareToRelease();
+                    window.FormClosed += (sender, e) => activeX.OnReadyToRelease();
+                    window.Show();
+                });
+                frame.DialogChoice = "radioBtnExpert";
+                Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "ChangeModeTypeService"));
+                UiThread.Run(() =>
+                {
+                    // An exception in the window's messages reaches the frame's loop.
+                    System.Exception error = null;
+                    System.Threading.ThreadExceptionEventHandler toTheFrame = (sender, e) => error = e.Exception;
+                    Application.ThreadException += toTheFrame;
+                    try
+                    {
+                        Application.DoEvents();
+                        window.Close();
+                    }
+                    finally
+                    {
+                        Application.ThreadException -= toTheFrame;
+                    }
+                    Assert.Null(error);
+                }, 60);
+                Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+            }
+            finally
+            {
+                UiThread.Run(() => window?.Dispose(), 60);
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// Edit topology's firmware change, as 032's dialog makes it (the source configuration saved, another
         /// firmware chosen for the controller, the topology applied): the controller's module of that firmware
         /// loads, with the setting changed before.

@@ -53,7 +53,7 @@ namespace Dtm.Tests
         /// The GUI manager appends a dialog's presenter assembly to the bin folder, which ends with a separator in the
         /// program but not in the test host.
         /// </summary>
-        private static void EndBinFolderWithASeparator()
+        internal static void EndBinFolderWithASeparator()
         {
             var setup = (System.AppDomainSetup)typeof(System.AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(System.AppDomain.CurrentDomain);
             setup.ApplicationBase = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";

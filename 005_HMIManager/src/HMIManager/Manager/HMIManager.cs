@@ -456,6 +456,40 @@ namespace HMIManager.Manager
                 hmiuiMessaging.Release();
             }
         }
+
+        /// <summary>
+        /// The owner's panels are gone on the business side (its module released, by a mode change for instance): a
+        /// screen shown on one of them is let go as Release lets it go, its panel unloaded and disposed (on its own
+        /// thread, so that its window holds it no more), and its container is asked to close it.
+        /// </summary>
+        private void ReleaseScreensOfUIOwner(string uiOwner)
+        {
+            Dictionary<string, ScreenData> screens = screensCollection.GetScreensByUIOwner(uiOwner);
+            if (screens == null)
+            {
+                return;
+            }
+            foreach (ScreenData screenData in screens.Values)
+            {
+                PanelContainer panel = screenData.Panel;
+                IPanelContainerOwner screen = panel != null ? panel.PanelContainerOwner : null;
+                if (screen != null && panel.IsHandleCreated)
+                {
+                    panel.BeginInvoke(new MethodInvoker(delegate
+                    {
+                        HMIPresenter presenter = screenData.Presenter;
+                        screenData.Release();
+                        if (presenter != null)
+                        {
+                            presenter.sendUIRequestHandler -= hmiuiMessaging.SendUIRequestAsync;
+                            presenter.waitUIResponseHandler -= hmiuiMessaging.WaitUIResponseAsync;
+                        }
+                        screenData.Dispose();
+                        screen.RequestUnload();
+                    }));
+                }
+            }
+        }
         #endregion
 
         #region private methods
@@ -1062,6 +1096,7 @@ namespace HMIManager.Manager
                                 break;
                             case "RemoveScreenCollectionFromUIOwner":
                                 string uiOwner = ((HMILocaleEventMessage)eventTriggered).Message;
+                                this.ReleaseScreensOfUIOwner(uiOwner);
                                 this.screensCollection.RemoveUIOwner(uiOwner);
                                 break;
                             case "changeUICultureEvent":
