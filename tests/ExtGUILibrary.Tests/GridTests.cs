@@ -199,5 +199,33 @@ namespace ExtGUILibrary.Tests
                 tree.Dispose();
             });
         }
+
+        /// <summary>
+        /// A tree left to its finalizer, whose thread is not the tree's UI thread: the finalizer does not wait for
+        /// that thread (under Mono an Invoke to a UI thread that no longer pumps, or is gone, waits for ever, and
+        /// the frame or the test host never exits).
+        /// </summary>
+        [Fact]
+        public void TreeLeftToTheFinalizerDoesNotWaitForItsUIThread()
+        {
+            TreeLeftToTheFinalizer tree = null;
+            UiThread.Run(() => { tree = new TreeLeftToTheFinalizer(); System.IntPtr handle = tree.Handle; });
+            var finalizer = new System.Threading.Thread(tree.Finalized) { IsBackground = true };
+            finalizer.Start();
+            Assert.True(finalizer.Join(10000));
+            UiThread.Run(tree.Dispose);
+        }
+
+        private class TreeLeftToTheFinalizer : ExtPSTreeView
+        {
+            public TreeLeftToTheFinalizer() : base(null, string.Empty)
+            {
+            }
+
+            public void Finalized()
+            {
+                Dispose(false);
+            }
+        }
     }
 }

@@ -148,8 +148,13 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView
         protected override void Dispose(bool disposing)
         {
             // Disposal is marshalled to the UI thread because it changes control properties and
-            // unhooks events.
-            if (InvokeRequired)
+            // unhooks events; the finalizer's path leaves them be, as it cannot wait for a UI thread
+            // that may be gone.
+            if (!disposing)
+            {
+                base.Dispose(false);
+            }
+            else if (InvokeRequired)
             {
                 Invoke(new DisposeDelegate(Dispose), disposing);
             }
