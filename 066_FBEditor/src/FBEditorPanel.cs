@@ -800,9 +800,11 @@ namespace FBEditor
                     break;
                 default:
                     base.SetPropertyValue(propertyName, propertyValue);
-                    break;
+                    return;
             }
-       
+            // The GUI manager keeps what is set on the panel and hands it to each editor opened later: a request,
+            // once run, is taken out, so that no later editor runs it again.
+            (GetPropertyValue(GUI_MANAGER_PROPERTY) as GUIManager.Architecture.IGUIManagerPort)?.GetPanelData("FBEditorPanel")?.Presenter?.GetFunctionnalProperties()?.Remove(propertyName);
         }
         private void RegisterToEvents(IDeviceBrick deviceBrick)
         {

@@ -107,14 +107,35 @@ namespace Dtm.Tests
         [Fact]
         public void TheCustomLogicEditorOpenedAgainRunsNoEarlierRequest()
         {
+            Assert.Equal(new[] { 1, 0 }, OpenTwice("Custom logic editor", "Custom logic: New", activeX => ((TabControl)activeX.Controls.Find("tcLogicEditor", true)[0]).TabCount));
+        }
+
+        /// <summary>
+        /// The function-block editor, the same way: the second editor runs no earlier request (its text is not cleared
+        /// by New again, and no message box tells of a diagram not yet made).
+        /// </summary>
+        [Fact]
+        public void TheFunctionBlockEditorOpenedAgainRunsNoEarlierRequest()
+        {
+            Assert.Equal(new[] { "", "Create Diagram and Hit Compile !!" }, OpenTwice("Function block editor", "FB: New", activeX => activeX.Controls.Find("richTextBox1", true)[0].Text));
+        }
+
+        /// <summary>
+        /// The editor opened in the DTM's ActiveX as the frame opens it, given the request, released as the frame
+        /// releases its window, then opened again with no request: what is read of each, with no message box shown.
+        /// </summary>
+        private static T[] OpenTwice<T>(string editor, string request, System.Func<Control, T> read)
+        {
             FrameDouble frame = new FrameDouble();
             TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out _);
             try
             {
-                string call = TeSysUDeviceTests.Call(dtm, "Custom logic editor");
+                string call = TeSysUDeviceTests.Call(dtm, editor);
+                T[] seen = new T[2];
+                var boxes = new System.Collections.Generic.List<string>();
                 UiThread.Run(() =>
                 {
-                    int Open(System.Action use)
+                    T Open(System.Action use)
                     {
                         var activeX = new TeSysTHMIActiveX();
                         using (var window = new Form())
@@ -125,15 +146,30 @@ namespace Dtm.Tests
                             use();
                             // The editor runs a request that reaches its window once its message is handled.
                             Application.DoEvents();
-                            int tabs = ((TabControl)activeX.Controls.Find("tcLogicEditor", true)[0]).TabCount;
+                            T value = read(activeX);
                             Assert.True(activeX.PrepareToRelease());
                             activeX.OnReadyToRelease();
-                            return tabs;
+                            return value;
                         }
                     }
-                    Assert.Equal(1, Open(() => Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "Custom logic: New"))));
-                    Assert.Equal(0, Open(() => { }));
+                    // A message box is closed, and what it said kept.
+                    using (var answer = new Timer { Interval = 100 })
+                    {
+                        answer.Tick += delegate
+                        {
+                            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                            {
+                                boxes.Add(box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(box) as string);
+                                box.Close();
+                            }
+                        };
+                        answer.Start();
+                        seen[0] = Open(() => Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, request)));
+                        seen[1] = Open(() => { });
+                    }
                 }, 120);
+                Assert.Empty(boxes);
+                return seen;
             }
             finally
             {
