@@ -42,7 +42,7 @@ namespace Dtm.Tests
             Events.Add("OpenDialogActiveXControlRequest");
             // As a frame does, the ActiveX's ProgId is asked first: the DTM loads the dialog's screen there.
             Assert.EndsWith(".ActiveX", ((IDtmActiveXInformation)Dtm).GetActiveXProgId(functionCall));
-            UiThread.Run(() =>
+            System.Action answer = () =>
             {
                 var activeX = new TeSysUDtm.Kernel.TeSysUHMIActiveX();
                 using (var window = new Form())
@@ -51,11 +51,14 @@ namespace Dtm.Tests
                     window.Controls.Add(activeX);
                     window.Show();
                     if (DialogChoice != null) ((RadioButton)activeX.Controls.Find(DialogChoice, true)[0]).Checked = true;
+                    if (DialogFileName != null) activeX.Controls.Find("fileNameCombo", true)[0].Text = DialogFileName;
                     Find(activeX, DialogAnswer).PerformClick();
                     Assert.True(activeX.PrepareToRelease());
                     activeX.OnReadyToRelease();
                 }
-            });
+            };
+            // Asked from a screen on the UI thread (its forms there need no Invoke), the dialog is shown on it, as the frame does.
+            if (Application.OpenForms.Count > 0 && !Application.OpenForms[0].InvokeRequired) answer(); else UiThread.Run(answer);
             return true;
         }
 
@@ -63,6 +66,8 @@ namespace Dtm.Tests
         public string DialogAnswer = "OK";
         /// <summary>The name of a radio button of the dialog to check before answering.</summary>
         public string DialogChoice;
+        /// <summary>The file name to type in a file dialog before answering.</summary>
+        public string DialogFileName;
 
         private static Button Find(Control parent, string text)
         {

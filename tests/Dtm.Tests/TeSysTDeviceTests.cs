@@ -121,6 +121,50 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// The custom-logic editor's Save as, its file dialog given a name: the tab takes the file's name, and a later
+        /// Save writes to that file.
+        /// </summary>
+        [Fact]
+        public void SaveAsGivesTheTabTheFileThatALaterSaveWrites()
+        {
+            TeSysUDeviceTests.EndBinFolderWithASeparator();
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName() + ".lf");
+            FrameDouble frame = new FrameDouble { DialogFileName = path, DialogAnswer = "FILE_DIALOG_SAVE_BUTTON" };
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out _);
+            try
+            {
+                string call = TeSysUDeviceTests.Call(dtm, "Custom logic editor");
+                UiThread.Run(() =>
+                {
+                    var activeX = new TeSysTHMIActiveX();
+                    using (var window = new Form())
+                    {
+                        Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), call, dtm));
+                        window.Controls.Add(activeX);
+                        window.Show();
+                        // A command reaches the editor once its message is handled.
+                        void Run(string label) { Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, label)); Application.DoEvents(); }
+                        Run("Custom logic: New");
+                        var page = (TeSysTCustomLogic.LogicFunctions.LogicEditorTabPage)((TabControl)activeX.Controls.Find("tcLogicEditor", true)[0]).SelectedTab;
+                        page.TextualEditor.AppendText("LOGIC_ID 256");
+                        Run("Custom logic: Save as...");
+                        Assert.Equal(System.IO.Path.GetFileName(path), page.Title);
+                        page.TextualEditor.AppendText("\nLOAD_K_REG 5");
+                        Run("Custom logic: Save");
+                        Assert.Contains("LOAD_K_REG", System.IO.File.ReadAllText(path));
+                        Assert.True(activeX.PrepareToRelease());
+                        activeX.OnReadyToRelease();
+                    }
+                }, 120);
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// The editor opened in the DTM's ActiveX as the frame opens it, given the request, released as the frame
         /// releases its window, then opened again with no request: what is read of each, with no message box shown.
         /// </summary>

@@ -1271,6 +1271,7 @@ namespace TeSysTCustomLogic
                     {
                         FileDialogSettings fileChosen = results[1] as FileDialogSettings;
                         string logicPath = fileChosen.SelectedFile;
+                        SetFileName(logicPath);
                         SaveFileAs(logicPath);
                     }
                 }
