@@ -180,6 +180,12 @@ namespace FBEditor
             HiddenBlockWindow.ToolBox.LargeImageList = imgHiddenList;
             HiddenBlockWindow.ToolBox.LargeItemSize = new System.Drawing.Size(64, 64);
             HiddenBlockWindow.ToolBox.AddTab(HiddentoolTab);
+
+            // What was set before the diagram was made (a request sent while the editor was closed) runs now.
+            foreach (var property in new System.Collections.Generic.Dictionary<string, object>(GetPropertiesValues()))
+            {
+                SetPropertyValue(property.Key, property.Value);
+            }
         }
 
         public static Stream GetResource(string resourceName)
@@ -716,6 +722,12 @@ namespace FBEditor
 
         public override void SetPropertyValue(string propertyName, object propertyValue)
         {
+            // Until Load has made the diagram, a property is only kept: Load runs it.
+            if (this.graphControl1 == null)
+            {
+                base.SetPropertyValue(propertyName, propertyValue);
+                return;
+            }
 
             switch (propertyName)
             {

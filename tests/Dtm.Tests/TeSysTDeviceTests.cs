@@ -121,10 +121,21 @@ namespace Dtm.Tests
         }
 
         /// <summary>
-        /// The editor opened in the DTM's ActiveX as the frame opens it, given the request, released as the frame
-        /// releases its window, then opened again with no request: what is read of each, with no message box shown.
+        /// The function-block editor given New while it is closed, then opened: it runs New once its diagram is made
+        /// (its text is cleared, with no message box), and the editor opened again runs it no more.
         /// </summary>
-        private static T[] OpenTwice<T>(string editor, string request, System.Func<Control, T> read)
+        [Fact]
+        public void TheFunctionBlockEditorOpenedAfterARequestRunsIt()
+        {
+            Assert.Equal(new[] { "", "Create Diagram and Hit Compile !!" }, OpenTwice("Function block editor", "FB: New", activeX => activeX.Controls.Find("richTextBox1", true)[0].Text, true));
+        }
+
+        /// <summary>
+        /// The editor opened in the DTM's ActiveX as the frame opens it, given the request (or sent it before), released
+        /// as the frame releases its window, then opened again with no request: what is read of each, with no message
+        /// box shown.
+        /// </summary>
+        private static T[] OpenTwice<T>(string editor, string request, System.Func<Control, T> read, bool sentBefore = false)
         {
             FrameDouble frame = new FrameDouble();
             TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out _);
@@ -164,7 +175,8 @@ namespace Dtm.Tests
                             }
                         };
                         answer.Start();
-                        seen[0] = Open(() => Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, request)));
+                        if (sentBefore) Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, request));
+                        seen[0] = Open(() => Assert.True(sentBefore || TeSysUDeviceTests.Invoke(dtm, frame, request)));
                         seen[1] = Open(() => { });
                     }
                 }, 120);
