@@ -57,10 +57,7 @@ namespace Dtm.Tests
         [Fact]
         public void TheControllersDeviceViewOpensItsFourTabs()
         {
-            // The GUI manager appends a panel's assembly to the bin folder, which ends with a separator in the
-            // program but not in the test host.
-            var setup = (System.AppDomainSetup)typeof(System.AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(System.AppDomain.CurrentDomain);
-            setup.ApplicationBase = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            TeSysUDeviceTests.EndBinFolderWithASeparator();
             FrameDouble frame = new FrameDouble();
             TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
             try
@@ -69,30 +66,21 @@ namespace Dtm.Tests
                 Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "ChangeModeTypeService"));
                 string call = TeSysUDeviceTests.Call(dtm, "DeviceView");
                 Assert.Equal("TeSysT.ActiveX", dtm.GetActiveXProgId(call));
-                UiThread.Run(() =>
+                UiThread.Run(() => InActiveX(dtm, call, activeX =>
                 {
-                    var activeX = new TeSysTHMIActiveX();
-                    using (var window = new Form { Size = new System.Drawing.Size(1100, 800) })
+                    ((Button)activeX.Controls.Find("psButtonOK", true)[0]).PerformClick();
+                    Assert.IsType<DeviceView.IdentificationPanel>(activeX.Controls.Find("identificationPanelContainer", true)[0].Controls[0]);
+                    var tabs = (TabControl)activeX.Controls.Find("tabControl", true)[0];
+                    Assert.Equal(new[] { "Monitoring", "Parameters list", "Faults", "Diagnostics" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+                    var panels = tabs.TabPages.Cast<TabPage>().Select(page =>
                     {
-                        Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), call, dtm));
-                        window.Controls.Add(activeX);
-                        window.Show();
-                        ((Button)activeX.Controls.Find("psButtonOK", true)[0]).PerformClick();
-                        Assert.IsType<DeviceView.IdentificationPanel>(activeX.Controls.Find("identificationPanelContainer", true)[0].Controls[0]);
-                        var tabs = (TabControl)activeX.Controls.Find("tabControl", true)[0];
-                        Assert.Equal(new[] { "Monitoring", "Parameters list", "Faults", "Diagnostics" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
-                        var panels = tabs.TabPages.Cast<TabPage>().Select(page =>
-                        {
-                            // The tabs panel loads a page's panel once the selection's message is handled.
-                            tabs.SelectedTab = page;
-                            Application.DoEvents();
-                            return page.Controls[0].Controls[0].GetType();
-                        }).ToArray();
-                        Assert.Equal(new[] { typeof(TeSysTCustomPanel.TeSysTCustomMonitoringPanel), typeof(TeSysTCustomPanel.TeSysTCustomParameterListPanel), typeof(TeSysTCustomPanel.TeSysTCustomFaultPanel), typeof(TeSysTDiagnosticsPanel.DiagnosticsListPanel) }, panels);
-                        Assert.True(activeX.PrepareToRelease());
-                        activeX.OnReadyToRelease();
-                    }
-                });
+                        // The tabs panel loads a page's panel once the selection's message is handled.
+                        tabs.SelectedTab = page;
+                        Application.DoEvents();
+                        return page.Controls[0].Controls[0].GetType();
+                    }).ToArray();
+                    Assert.Equal(new[] { typeof(TeSysTCustomPanel.TeSysTCustomMonitoringPanel), typeof(TeSysTCustomPanel.TeSysTCustomParameterListPanel), typeof(TeSysTCustomPanel.TeSysTCustomFaultPanel), typeof(TeSysTDiagnosticsPanel.DiagnosticsListPanel) }, panels);
+                }, new System.Drawing.Size(1100, 800)));
             }
             finally
             {
@@ -134,28 +122,19 @@ namespace Dtm.Tests
             try
             {
                 string call = TeSysUDeviceTests.Call(dtm, "Custom logic editor");
-                UiThread.Run(() =>
+                UiThread.Run(() => InActiveX(dtm, call, activeX =>
                 {
-                    var activeX = new TeSysTHMIActiveX();
-                    using (var window = new Form())
-                    {
-                        Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), call, dtm));
-                        window.Controls.Add(activeX);
-                        window.Show();
-                        // A command reaches the editor once its message is handled.
-                        void Run(string label) { Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, label)); Application.DoEvents(); }
-                        Run("Custom logic: New");
-                        var page = (TeSysTCustomLogic.LogicFunctions.LogicEditorTabPage)((TabControl)activeX.Controls.Find("tcLogicEditor", true)[0]).SelectedTab;
-                        page.TextualEditor.AppendText("LOGIC_ID 256");
-                        Run("Custom logic: Save as...");
-                        Assert.Equal(System.IO.Path.GetFileName(path), page.Title);
-                        page.TextualEditor.AppendText("\nLOAD_K_REG 5");
-                        Run("Custom logic: Save");
-                        Assert.Contains("LOAD_K_REG", System.IO.File.ReadAllText(path));
-                        Assert.True(activeX.PrepareToRelease());
-                        activeX.OnReadyToRelease();
-                    }
-                }, 120);
+                    // A command reaches the editor once its message is handled.
+                    void Run(string label) { Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, label)); Application.DoEvents(); }
+                    Run("Custom logic: New");
+                    var page = (TeSysTCustomLogic.LogicFunctions.LogicEditorTabPage)((TabControl)activeX.Controls.Find("tcLogicEditor", true)[0]).SelectedTab;
+                    page.TextualEditor.AppendText("LOGIC_ID 256");
+                    Run("Custom logic: Save as...");
+                    Assert.Equal(System.IO.Path.GetFileName(path), page.Title);
+                    page.TextualEditor.AppendText("\nLOAD_K_REG 5");
+                    Run("Custom logic: Save");
+                    Assert.Contains("LOAD_K_REG", System.IO.File.ReadAllText(path));
+                }), 120);
             }
             finally
             {
@@ -172,6 +151,25 @@ namespace Dtm.Tests
         public void TheFunctionBlockEditorOpenedAfterARequestRunsIt()
         {
             Assert.Equal(new[] { "", "Create Diagram and Hit Compile !!" }, OpenTwice("Function block editor", "FB: New", activeX => activeX.Controls.Find("richTextBox1", true)[0].Text, true));
+        }
+
+        /// <summary>
+        /// The DTM's ActiveX for the function call, in a window shown as the frame shows it (of the size given, if
+        /// any), used, then released as the frame releases it.
+        /// </summary>
+        private static void InActiveX(TeSysTDtmKernel dtm, string call, System.Action<Control> use, System.Drawing.Size? size = null)
+        {
+            var activeX = new TeSysTHMIActiveX();
+            using (var window = new Form())
+            {
+                window.Size = size ?? window.Size;
+                Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), call, dtm));
+                window.Controls.Add(activeX);
+                window.Show();
+                use(activeX);
+                Assert.True(activeX.PrepareToRelease());
+                activeX.OnReadyToRelease();
+            }
         }
 
         /// <summary>
@@ -192,20 +190,15 @@ namespace Dtm.Tests
                 {
                     T Open(System.Action use)
                     {
-                        var activeX = new TeSysTHMIActiveX();
-                        using (var window = new Form())
+                        T value = default(T);
+                        InActiveX(dtm, call, activeX =>
                         {
-                            Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), call, dtm));
-                            window.Controls.Add(activeX);
-                            window.Show();
                             use();
                             // The editor runs a request that reaches its window once its message is handled.
                             Application.DoEvents();
-                            T value = read(activeX);
-                            Assert.True(activeX.PrepareToRelease());
-                            activeX.OnReadyToRelease();
-                            return value;
-                        }
+                            value = read(activeX);
+                        });
+                        return value;
                     }
                     // A message box is closed, and what it said kept.
                     using (var answer = new Timer { Interval = 100 })
