@@ -103,6 +103,8 @@ namespace ScopePanel
                 channelWidget.TraceSelectChanged -= channelWidget_TraceSelectChanged;
                 channelWidget.ControlOpenEvent -= Widget_ControlOpenEvent;
                 channelWidget.ShowHelpEvent -= Widget_ShowHelp;
+                if (channelWidget.Presenter != null)
+                    channelWidget.Presenter.Release();
                 channelWidget.Dispose();
             }
             if (captureDataWidget != null)
@@ -141,7 +143,10 @@ namespace ScopePanel
                 iScopeServices.ScopeStartEnable -= iScopeServices_ScopeStartEnable;
                 iScopeServices.ScopeStopEnable -= iScopeServices_ScopeStopEnable;
                 iScopeServices.PrepareToExecute -= iScopeServices_PrepareToExecute;
+                iScopeServices.ProcessKeepTrace -= iScopeServices_ProcessKeepTrace;
             }
+            if (scopeConfiguration != null)
+                scopeConfiguration.Acquisition.ScopeStateCurrentChanged -= Acquisition_ScopeStateCurrentChanged;
             channelWidget = null;
             triggerWidget = null;
             settingsWidget = null;

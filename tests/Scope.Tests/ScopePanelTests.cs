@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using ArchitectureLayer;
 using CommonDomain.Tests;
 using CommonTools.IO;
@@ -147,6 +149,42 @@ namespace Scope.Tests
                 panel.Unload();
                 panel.Dispose();
             });
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void AReleasedScreenReceivesNoChangeOfTheCaptureThatGoesOn()
+        {
+            ScopeGUIBrick scope = StartScope();
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var form = new System.Windows.Forms.Form { Size = new System.Drawing.Size(1000, 800) };
+                panel.Dock = System.Windows.Forms.DockStyle.Fill;
+                form.Controls.Add(panel);
+                form.Show();
+                Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(DeviceParameter<ChannelParameterInfo>(scope, "Current")));
+                panel.Unload();
+                panel.Dispose();
+                form.Close();
+                form.Dispose();
+            });
+            // The device's scope thread goes on with the capture: it runs, its state changes and its trace grows.
+            Exception raised = null;
+            var capture = new Thread(() =>
+            {
+                try
+                {
+                    var acquisition = scope.scopeParametersManagerPort.GetModel("ExtraDataPM").GetConfiguration("ScopeAcquisition");
+                    acquisition.GetAttribute("Run").ChangeFromString(this, "true");
+                    acquisition.GetAttribute("ScopeStateCurrent").ChangeFromString(this, "TRIGGERING");
+                    scope.ServicesManager.GetService<IScopeServices>().StartAcquisition();
+                }
+                catch (Exception e) { raised = e; }
+            });
+            capture.Start();
+            capture.Join();
+            Assert.Null(raised);
             kernel.PrepareToRelease();
         }
 

@@ -44,13 +44,24 @@ namespace ScopeGUI.Controller
 
             windowPoints = iScopeConfiguration.Acquisition.WindowPoints;
 
-            // These handlers forward configuration events to the trace view, and they stay
-            // subscribed for the lifetime of the configuration.
+            // These handlers forward configuration events to the trace view until Release.
             iScopeConfiguration.TraceDataUpdated += iScopeConfiguration_TraceDataUpdated;
             iScopeConfiguration.TraceDataPointsCleared += iScopeConfiguration_TraceDataPointsCleared;
             iScopeConfiguration.KeepTraceChanged += iScopeConfiguration_KeepTraceChanged;
             iScopeConfiguration.TraceImported += iScopeConfiguration_TraceImported;
             iScopeConfiguration.TraceRemoved += iScopeConfiguration_TraceRemoved;
+        }
+
+        /// <summary>
+        /// Lets go of the configuration's events as the scope screen is released.
+        /// </summary>
+        public void Release()
+        {
+            iScopeConfiguration.TraceDataUpdated -= iScopeConfiguration_TraceDataUpdated;
+            iScopeConfiguration.TraceDataPointsCleared -= iScopeConfiguration_TraceDataPointsCleared;
+            iScopeConfiguration.KeepTraceChanged -= iScopeConfiguration_KeepTraceChanged;
+            iScopeConfiguration.TraceImported -= iScopeConfiguration_TraceImported;
+            iScopeConfiguration.TraceRemoved -= iScopeConfiguration_TraceRemoved;
         }
 
         private void iScopeConfiguration_TraceRemoved(object sender, TraceRemovedEventArgs e)

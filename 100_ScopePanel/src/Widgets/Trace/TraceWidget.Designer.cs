@@ -24,6 +24,15 @@ namespace ScopePanel.Widgets.Trace
             {
                 components.Dispose();
             }
+            // The released widget lets go of the acquisition events that LoadData hooked.
+            if (disposing && scopeConfiguration != null)
+            {
+                scopeConfiguration.Acquisition.RemainingTimeChange -= Acquisition_RemainingTimeChange;
+                scopeConfiguration.Acquisition.RunChange -= Acquisition_RunChange;
+                scopeConfiguration.Acquisition.StartEnableChange -= Acquisition_StartEnableChange;
+                scopeConfiguration.Acquisition.StatusChange -= Acquisition_StatusChange;
+                scopeConfiguration.Acquisition.StopEnableChange -= Acquisition_StopEnableChange;
+            }
             base.Dispose(disposing);
         }
 
