@@ -103,12 +103,15 @@ namespace FdtFrame
         }
 
         /// <summary>
-        /// A new DTM takes its device type, a loaded one its saved data; both take their container
-        /// and the user, then give their functions.
+        /// Once the DTM before it is released, a new DTM takes its device type, a loaded one its saved data; both
+        /// take their container and the user, then give their functions.
         /// </summary>
         private void StartDtm(string savedData)
         {
-            ReleaseDtm();
+            if (!ReleaseDtm())
+            {
+                return;
+            }
             try
             {
                 dtm = (IDtm)CreateByProgId(progId);
@@ -233,7 +236,11 @@ namespace FdtFrame
             }
         }
 
-        private void ReleaseDtm()
+        /// <summary>
+        /// Closes the DTM's windows, releases its channel, then the DTM; a DTM that refuses its release (its channel
+        /// kept for a connection it cannot end yet) stays, with its functions, and false is returned.
+        /// </summary>
+        private bool ReleaseDtm()
         {
             foreach (Form window in new List<Form>(activeXWindows.Values))
             {
@@ -243,17 +250,30 @@ namespace FdtFrame
             {
                 Log("PrepareToReleaseCommunication: " + dtm.PrepareToReleaseCommunication());
                 Log("ReleaseCommunication: " + dtm.ReleaseCommunication());
-                Log("PrepareToRelease: " + dtm.PrepareToRelease());
+                bool released = dtm.PrepareToRelease();
+                Log("PrepareToRelease: " + released);
+                if (!released)
+                {
+                    return false;
+                }
                 dtm = null;
             }
             functionsMenu.DropDownItems.Clear();
             functionIds.Clear();
+            return true;
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
-            ReleaseDtm();
+            bool released = ReleaseDtm();
             base.OnFormClosed(e);
+            if (!released)
+            {
+                // The DTM refused its release (a connection it could not end yet): it ends with the process as it is,
+                // as under a Windows frame; a return from Main would have Mono abort its service threads, whose abort
+                // handlers would then call into a runtime that is shutting down.
+                Environment.Exit(0);
+            }
         }
 
         #region IFdtActiveX, IFdtActiveX2, IFdtDialog

@@ -242,6 +242,41 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Closed as the frame closes it while a capture runs, the DTM refuses (its disconnect refused until the capture
+        /// stops): it keeps its channel and its connection, and is not released under its synchronization.
+        /// </summary>
+        [Fact]
+        public void ClosingADtmDuringACaptureIsRefusedAndLeavesItConnected()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            ScopeGUI.ScopeGUIBrick scope = null;
+            try
+            {
+                Assert.True(Invoke(dtm, frame, "Connect"));
+                scope = Kernel.Instance.ElementsProvider.GetElements<ScopeGUI.ScopeGUIBrick>()[0];
+                scope.ServicesManager.GetService<ScopeGUI.Architecture.IScopeServices>().StartAcquisition();
+                scope.ServicesManager.GetService<ScopeGUI.Architecture.IScopeServices>().ForceTriggerStart();
+                for (int i = 0; i < 100 && scope.ScopeConfiguration.Acquisition.ScopeStateCurrent != ScopeGUI.ScopeStates.TRIGGERING; i++) System.Threading.Thread.Sleep(100);
+                Assert.Equal(ScopeGUI.ScopeStates.TRIGGERING, scope.ScopeConfiguration.Acquisition.ScopeStateCurrent);
+
+                dtm.PrepareToReleaseCommunication();
+                Assert.False(dtm.ReleaseCommunication());
+                Assert.False(dtm.PrepareToRelease());
+                Assert.Contains(frame.Events, e => e.Contains("DISCONNECT_REFUSED_DURING_SCOPE_ACQUISITION"));
+                Assert.Equal("ONLINE", system.ExtraDataParametersManager.GetAttribute(STATUS).AsString());
+            }
+            finally
+            {
+                scope?.ServicesManager.GetService<ScopeGUI.Architecture.IScopeServices>().StopAcquisition();
+                for (int i = 0; i < 100 && scope != null && scope.ScopeConfiguration.Acquisition.Run; i++) System.Threading.Thread.Sleep(100);
+                Invoke(dtm, frame, "Disconnect");
+                dtm.ReleaseCommunication();
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
         /// Edit topology runs the system device's edit service, which asks the frame for the topology dialog box;
         /// cancelled, the topology stays as it was.
         /// </summary>
