@@ -154,6 +154,35 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Controller parameters open, the topology applied from the frame's UI thread (the device view's topology
+        /// panel's OK, with another controller firmware) returns: the DTM's events for the screens of that thread,
+        /// raised while it waits for the apply's answer, are taken in there.
+        /// </summary>
+        [Fact]
+        public void ATopologyAppliedFromTheUiThreadWithAParametersScreenOpenReturns()
+        {
+            TeSysUDeviceTests.EndBinFolderWithASeparator();
+            FrameDouble frame = new FrameDouble();
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
+            try
+            {
+                UiThread.Run(() => InActiveX(dtm, TeSysUDeviceTests.Call(dtm, "Controller parameters"), parameters =>
+                    InActiveX(dtm, TeSysUDeviceTests.Call(dtm, "DeviceView"), view =>
+                    {
+                        Assert.True(system.ParametersManager.GetAttribute(CONTROLLER_FIRMWARE).ChangeFromString(this, "v1.8"));
+                        ((Button)view.Controls.Find("psButtonOK", true)[0]).PerformClick();
+                    })), 60);
+                Assert.Contains("LTMRMB_V18Standard", system.ParametersManager.GetAttribute(CONTROLLER_MODULE).AsString());
+            }
+            finally
+            {
+                // What the DTM still has for the screens' thread (a hung apply's) is run there before the release.
+                UiThread.Run(() => { var queued = dtm.BeginSendNoComMessages(new KernelInterfaces.Techno.UiRequestMessage[0]); while (!queued.IsCompleted) Application.DoEvents(); }, 60);
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// The DTM's ActiveX for the function call, in a window shown as the frame shows it (of the size given, if
         /// any), used, then released as the frame releases it.
         /// </summary>

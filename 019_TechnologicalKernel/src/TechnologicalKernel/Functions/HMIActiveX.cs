@@ -123,7 +123,7 @@ namespace TechnologicalKernel.Functions
                     Debug.WriteLine("HMIActiveX: cast provider OK : " + screenProvider);
 
                     // Retrieve Messaging
-                    dtmUIMessaging = (IDTMUIMessaging.IDtmUiMessaging)dtm;
+                    dtmUIMessaging = new IDTMUIMessaging.ApartmentUiMessaging((IDTMUIMessaging.IDtmUiMessaging)dtm);
 
                     // The minimum size set in the constructor is cleared once a DTM is bound, so
                     // the frame can shrink the control and its scroll area.
