@@ -354,7 +354,13 @@ namespace FdtFrame
             Form window;
             if (activeXWindows.TryGetValue(invokeId, out window))
             {
-                window.BeginInvoke(new Action(window.Close));
+                // Under Mono a modal window (a DTM's dialog box, a message box) disables the others while it is shown, and a
+                // disabled window ignores Close: such a window is closed once it is enabled again.
+                window.BeginInvoke(new Action(delegate
+                {
+                    if (window.Enabled) window.Close();
+                    else window.EnabledChanged += delegate { if (window.Enabled) window.Close(); };
+                }));
             }
             return window != null;
         }
