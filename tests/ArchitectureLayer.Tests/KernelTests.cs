@@ -77,5 +77,38 @@ namespace ArchitectureLayer.Tests
             Assert.Contains(technoLayer.Events, e => e.Contains("Saved data version(9.0.0.0) is bigger than generated version(1.0.0.0)"));
             kernel.PrepareToRelease();
         }
+
+        /// <summary>
+        /// A loop whose step throws ends as interrupted: its launcher is told, it no longer runs, and a stop (a
+        /// disconnect's) returns instead of waiting for ever.
+        /// </summary>
+        [Fact]
+        public void LoopWhoseStepThrowsEndsAndItsStopReturns()
+        {
+            Kernel kernel = Start("data\\Test\\kernel.config", true);
+            UserBrick owner = kernel.ElementsProvider.GetElements<UserBrick>()[0];
+            Launcher launcher = new Launcher();
+
+            Assert.True(kernel.ServicesManager.Start("FailingLoop", owner, launcher));
+            Assert.True(launcher.Finished.WaitOne(10000));
+            Assert.Equal(new object[] { true }, launcher.Result);
+            Assert.False(kernel.ServicesManager.IsRunning("FailingLoop"));
+            System.Threading.ManualResetEvent stopped = new System.Threading.ManualResetEvent(false);
+            kernel.ServicesManager.Stop("FailingLoop", owner, stopped);
+            Assert.True(stopped.WaitOne(10000));
+            kernel.PrepareToRelease();
+        }
+
+        private class Launcher : IAsynchronousServiceLauncher
+        {
+            public readonly System.Threading.ManualResetEvent Finished = new System.Threading.ManualResetEvent(false);
+            public object[] Result;
+
+            public void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
+            {
+                Result = result;
+                Finished.Set();
+            }
+        }
     }
 }

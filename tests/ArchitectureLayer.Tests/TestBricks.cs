@@ -90,7 +90,10 @@ namespace ArchitectureLayer.Tests
         [ProvidedService]
         private CountService countService;
 
-        protected override void Loading(XmlDocument architectureElementConfiguration) { countService = new CountService(this); }
+        [ProvidedService]
+        private FailingLoop failingLoop;
+
+        protected override void Loading(XmlDocument architectureElementConfiguration) { countService = new CountService(this); failingLoop = new FailingLoop(this); }
 
         public override void Start() { ResultDuringStart = kernel.ServicesManager.ExecuteInternalService("Count", "start"); }
 
@@ -102,6 +105,18 @@ namespace ArchitectureLayer.Tests
             {
                 return new object[] { ((UserBrick)owner).counterPort.Next().ToString() };
             }
+        }
+
+        /// <summary>
+        /// A loop whose step fails, as a synchronization step meeting a device that a mode change has released.
+        /// </summary>
+        private class FailingLoop : AsynchronousServiceLoop
+        {
+            public FailingLoop(UserBrick owner) : base("FailingLoop", owner) { }
+
+            public override bool BeforeRun(params object[] arguments) { return true; }
+            public override object[] AfterRun(bool interupted, params object[] arguments) { return new object[] { interupted }; }
+            protected override void DoOneStep() { throw new System.NullReferenceException(); }
         }
     }
 }

@@ -137,10 +137,11 @@ namespace ArchitectureLayer.Services
 			}
 			catch(Exception ex)
 			{
-				// Any other failure also skips Finished in the finally.
+				// Any other failure ends the run as interrupted too, so a Stop waiting for it returns.
 				interrupted = true; // if not interupted ugly error message will raise on debug window.
 				string messageToShow = GetExceptionMessage(ex);
 				Debug.Fail(messageToShow);
+				Finished(true);
 			}
 			finally
 			{
