@@ -45,6 +45,18 @@ namespace Scope.Tests
             return panel;
         }
 
+        /// <summary>
+        /// The panel shown in a form of its own, as the frame shows the scope's window.
+        /// </summary>
+        private static System.Windows.Forms.Form InForm(ScopePanelContainer panel)
+        {
+            var form = new System.Windows.Forms.Form { Size = new System.Drawing.Size(1000, 800) };
+            panel.Dock = System.Windows.Forms.DockStyle.Fill;
+            form.Controls.Add(panel);
+            form.Show();
+            return form;
+        }
+
         private static T DeviceParameter<T>(ScopeGUIBrick scope, string id) where T : class, IParameterInfo
         {
             ScopeSettings settings = scope.ServicesManager.GetService<IDeviceParameterService>().RootDeviceModel.DeviceModels[0].FastScopeSettings;
@@ -103,10 +115,7 @@ namespace Scope.Tests
             UiThread.Run(() =>
             {
                 ScopePanelContainer panel = BuildPanel(scope);
-                var form = new System.Windows.Forms.Form { Size = new System.Drawing.Size(1000, 800) };
-                panel.Dock = System.Windows.Forms.DockStyle.Fill;
-                form.Controls.Add(panel);
-                form.Show();
+                var form = InForm(panel);
                 Assert.True(panel.GetWidget<ITriggerView>(WidgetType.Trigger).Presenter.AddParameter(DeviceParameter<TriggerParameterInfo>(scope, "Voltage")));
                 Assert.True(scope.Controller.SaveConfig(file, true));
                 Assert.True(scope.Controller.OpenConfig(file, true));
@@ -159,10 +168,7 @@ namespace Scope.Tests
             UiThread.Run(() =>
             {
                 ScopePanelContainer panel = BuildPanel(scope);
-                var form = new System.Windows.Forms.Form { Size = new System.Drawing.Size(1000, 800) };
-                panel.Dock = System.Windows.Forms.DockStyle.Fill;
-                form.Controls.Add(panel);
-                form.Show();
+                var form = InForm(panel);
                 Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(DeviceParameter<ChannelParameterInfo>(scope, "Current")));
                 panel.Unload();
                 panel.Dispose();
