@@ -571,11 +571,11 @@ namespace TeSysTTopologyPanel
                     else if (comboBox == this.cmbControllerVersion)
                     {
                         // The expansion version list is rebuilt by hand each time the controller
-                        // version changes. A disabled expansion combo means no expansion module is
-                        // selected, so "empty" goes first and stays at index 0.
+                        // version changes. With no expansion module selected, "empty" goes first and
+                        // stays at index 0 (a disabled window, under a modal dialog, disables the combo too).
                         this.cmbExpansionVersion.Items.Clear();
 
-						if (!this.cmbExpansionVersion.Enabled)
+						if (EMPTY.Equals(this.cmbExpansionReference.SelectedItem))
                         {
                             this.cmbExpansionVersion.Items.Add(EMPTY);
                         }

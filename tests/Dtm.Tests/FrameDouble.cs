@@ -52,6 +52,7 @@ namespace Dtm.Tests
                     window.Show();
                     if (DialogChoice != null) ((RadioButton)activeX.Controls.Find(DialogChoice, true)[0]).Checked = true;
                     if (DialogFileName != null) activeX.Controls.Find("fileNameCombo", true)[0].Text = DialogFileName;
+                    DialogUse?.Invoke(activeX);
                     Find(activeX, DialogAnswer).PerformClick();
                     Assert.True(activeX.PrepareToRelease());
                     activeX.OnReadyToRelease();
@@ -68,6 +69,8 @@ namespace Dtm.Tests
         public string DialogChoice;
         /// <summary>The file name to type in a file dialog before answering.</summary>
         public string DialogFileName;
+        /// <summary>What the user does in the dialog before answering.</summary>
+        public System.Action<Control> DialogUse;
 
         private static Button Find(Control parent, string text)
         {

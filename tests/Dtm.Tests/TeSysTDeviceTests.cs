@@ -183,6 +183,58 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// The device view open (its topology panel, 032's, left on the same topology once its OK shows the device)
+        /// and disabled while Edit topology's dialog is shown, as the frame's modal dialog disables it: the controller
+        /// firmware v1.8 chosen there keeps the expansion's v1.9, Convert converts the pair ("No differences Found"),
+        /// and Edit topology opened again loads its panel on the converted pair.
+        /// </summary>
+        [Fact]
+        public void WithTheDeviceViewOpenAControllerFirmwareChangeKeepsTheExpansionFirmware()
+        {
+            TeSysUDeviceTests.EndBinFolderWithASeparator();
+            string[] seen = null;
+            FrameDouble frame = new FrameDouble { DialogAnswer = "BUTTON_CONVERT" };
+            frame.DialogUse = dialog =>
+            {
+                var controller = (ComboBox)dialog.Controls.Find("cmbControllerVersion", true)[0];
+                if (frame.DialogAnswer == "BUTTON_CONVERT") controller.SelectedItem = "v1.8";
+                seen = new[] { controller.SelectedItem as string, ((ComboBox)dialog.Controls.Find("cmbExpansionVersion", true)[0]).SelectedItem as string };
+            };
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out _);
+            var activeX = new TeSysTHMIActiveX();
+            Form window = null;
+            Timer answer = null;
+            try
+            {
+                UiThread.Run(() =>
+                {
+                    window = new Form { Size = new System.Drawing.Size(1100, 800) };
+                    Assert.True(activeX.Init(System.Guid.NewGuid().ToString(), TeSysUDeviceTests.Call(dtm, "DeviceView"), dtm));
+                    window.Controls.Add(activeX);
+                    window.Show();
+                    ((Button)activeX.Controls.Find("psButtonOK", true)[0]).PerformClick();
+                    // Edit topology's dialog, modal in the frame, disables the other windows.
+                    window.Enabled = false;
+                    // The conversion's message box is answered (its message loop runs the timer).
+                    answer = new Timer { Interval = 100 };
+                    answer.Tick += delegate { Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm")?.Close(); };
+                    answer.Start();
+                }, 60);
+                Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "Edit topology"));
+                Assert.Equal(new[] { "v1.8", "v1.9" }, seen);
+                frame.DialogAnswer = "BUTTON_CANCEL";
+                seen = null;
+                Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "Edit topology"));
+                Assert.Equal(new[] { "v1.8", "v1.9" }, seen);
+            }
+            finally
+            {
+                UiThread.Run(() => { answer?.Dispose(); activeX.PrepareToRelease(); activeX.OnReadyToRelease(); window?.Dispose(); }, 60);
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// The DTM's ActiveX for the function call, in a window shown as the frame shows it (of the size given, if
         /// any), used, then released as the frame releases it.
         /// </summary>
