@@ -10,8 +10,8 @@ namespace IDTMUIMessaging
     /// Stand-in for the COM boundary between a DTM and its ActiveX, whose thread is a single-threaded apartment: while
     /// that thread waits for the answer of a call made through it, the DTM's calls of the callbacks registered on it
     /// (events, asynchronous answers) are run there, their caller waiting for the end, as the apartment takes in the
-    /// calls delivered to it while it waits; at other times they run on the DTM's thread as they come. The calls
-    /// themselves go straight through to the DTM.
+    /// calls delivered to it while it waits (and the messages posted to its windows, as its modal loop dispatches them);
+    /// at other times they run on the DTM's thread as they come. The calls themselves go straight through to the DTM.
     /// </summary>
     public class ApartmentUiMessaging : IDtmUiMessaging, INoComUIMessaging
     {
@@ -95,7 +95,13 @@ namespace IDTMUIMessaging
                 lock (calls) waits++;
                 try
                 {
-                    while (WaitHandle.WaitAny(new[] { answered, delivered }) == 1) RunDelivered();
+                    // As the apartment's modal loop, the wait also runs what is posted to the thread's windows (a screen's
+                    // Control.Invoke from the DTM's thread).
+                    while (WaitHandle.WaitAny(new[] { answered, delivered }, 20) != 0)
+                    {
+                        RunDelivered();
+                        System.Windows.Forms.Application.DoEvents();
+                    }
                 }
                 finally
                 {

@@ -186,9 +186,9 @@ namespace Dtm.Tests
         /// The DTM's ActiveX for the function call, in a window shown as the frame shows it (of the size given, if
         /// any), used, then released as the frame releases it.
         /// </summary>
-        private static void InActiveX(TeSysTDtmKernel dtm, string call, System.Action<Control> use, System.Drawing.Size? size = null)
+        internal static void InActiveX(TechnologicalKernel.DtmCore.DtmWrapper dtm, string call, System.Action<Control> use, System.Drawing.Size? size = null)
         {
-            var activeX = new TeSysTHMIActiveX();
+            var activeX = dtm is TeSysTDtmKernel ? new TeSysTHMIActiveX() : (TechnologicalKernel.Functions.HMIActiveX)new TeSysUDtm.Kernel.TeSysUHMIActiveX();
             using (var window = new Form())
             {
                 window.Size = size ?? window.Size;

@@ -336,6 +336,35 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// The scope open, the topology applied from the frame's UI thread (the topology dialog's OK, another control
+        /// unit firmware) returns: the scope's reload, which the released control unit's leaving the devices tree runs
+        /// on the DTM's thread through Invoke, gets to that thread while it waits for the apply's answer.
+        /// </summary>
+        [Fact]
+        public void ATopologyAppliedFromTheUiThreadWithTheScopeOpenReturns()
+        {
+            EndBinFolderWithASeparator();
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                ExtGUILibrary.Tests.UiThread.Run(() => TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Scope"), scope =>
+                    TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Create topology"), topology =>
+                    {
+                        Assert.True(system.ParametersManager.GetAttribute("MDL#Topology|CFG#CONTROLUNIT_Temp|PRM#CONTROLUNIT_Identification|ATB#CONTROLUNIT_FirmwareVersion").ChangeFromString(this, "V3.2"));
+                        ((System.Windows.Forms.Button)topology.Controls.Find("psButtonOK", true)[0]).PerformClick();
+                    })), 60);
+                Assert.Contains("LUCMX_V32", system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Current|CFG#CONTROLUNIT_Current|ATB#DeviceModuleToLoad").AsString());
+            }
+            finally
+            {
+                // What the DTM still has for the screens' thread (a hung apply's) is run there before the release.
+                ExtGUILibrary.Tests.UiThread.Run(() => { var queued = dtm.BeginSendNoComMessages(new KernelInterfaces.Techno.UiRequestMessage[0]); while (!queued.IsCompleted) System.Windows.Forms.Application.DoEvents(); }, 60);
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// The TeSysU menu commands, each confirmed with its default button: the fault reset sets bit 3 of command
         /// register 1 (704), clear statistics writes its command (2) to command register 2 (705), the shunt test its
         /// command (4096) to command register 1; each reports the command done.
