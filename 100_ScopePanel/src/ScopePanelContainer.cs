@@ -147,6 +147,9 @@ namespace ScopePanel
             }
             if (scopeConfiguration != null)
                 scopeConfiguration.Acquisition.ScopeStateCurrentChanged -= Acquisition_ScopeStateCurrentChanged;
+            // The controller, which hears the devices tree's changes, lets go of the released screen.
+            if (scopeController != null && scopeController.View == this)
+                scopeController.View = null;
             channelWidget = null;
             triggerWidget = null;
             settingsWidget = null;

@@ -194,6 +194,24 @@ namespace Scope.Tests
             kernel.PrepareToRelease();
         }
 
+        /// <summary>
+        /// A screen released, a device then leaving the scope's devices tree (a topology applied) reaches it no more
+        /// through the controller, and the change raises nothing.
+        /// </summary>
+        [Fact]
+        public void AReleasedScreenHearsNoChangeOfTheDevicesTree()
+        {
+            ScopeGUIBrick scope = StartScope();
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                panel.Unload();
+                panel.Dispose();
+            });
+            ((ScopeGUI.tools.TreeElement)scope.devicesTreeParametersManagerPort).RemoveChild("Device");
+            kernel.PrepareToRelease();
+        }
+
         [Fact]
         public void ExportedCaptureImportsBackAsATraceOfTheSameSamples()
         {

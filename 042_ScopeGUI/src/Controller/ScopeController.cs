@@ -222,6 +222,8 @@ namespace ScopeGUI.Controller
         /// </summary>
         protected override void OnViewSet()
         {
+            // A released screen leaves the controller with no view, whose devices' changes then reload none.
+            if (View == null) return;
             //Set Capture View's Presenter
             ScopeGUI.IView.ICaptureView captureViewPresenter
                 = View.GetWidget<ScopeGUI.IView.ICaptureView>(WidgetType.CaptureData);
