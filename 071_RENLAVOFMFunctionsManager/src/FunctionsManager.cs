@@ -267,7 +267,9 @@ namespace RENLAVO.FM.FunctionsManager
 
 		public void UnloadFunctionsModel(string modelId)
 		{
-			// An unknown model id does nothing and sends no notice.
+			// An unknown model id does nothing and sends no notice. Held as the loads hold it, so
+			// a list built on another thread never meets the model half unloaded.
+			lock (lockerFunctionsLoading)
 			if (functionsModels.ContainsKey(modelId))
 			{
 				FunctionsModelDatas functionsModelDatas = functionsModels[modelId];

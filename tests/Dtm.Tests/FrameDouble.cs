@@ -22,7 +22,16 @@ namespace Dtm.Tests
         public void OnApplicationClosed(string invokeId) { Events.Add("OnApplicationClosed"); }
         public void OnDownloadFinished(string invokeId, bool success) { Events.Add("OnDownloadFinished " + success); }
         public void OnErrorMessage(string systemTag, string errorMessage) { Events.Add("OnErrorMessage " + errorMessage); }
-        public void OnFunctionChanged(string systemTag) { Events.Add("OnFunctionChanged"); }
+        /// <summary>
+        /// As the frame does, the functions are listed again on each functions-changed event (into Lists, unless null).
+        /// </summary>
+        public void OnFunctionChanged(string systemTag)
+        {
+            Events.Add("OnFunctionChanged");
+            if (Lists == null) return;
+            string functions = Dtm.GetFunctions("<FDT operationPhase=\"engineering\"/>");
+            lock (Lists) Lists.Add(functions);
+        }
         public void OnInvokedFunctionFinished(string invokeId, bool success) { Events.Add("OnInvokedFunctionFinished " + success); }
         public void OnOnlineStateChanged(string systemTag, bool onlineState) { Events.Add("OnOnlineStateChanged " + onlineState); }
         public void OnParameterChanged(string systemTag, string parameterDescription) { Events.Add("OnParameterChanged"); }
@@ -63,6 +72,7 @@ namespace Dtm.Tests
         }
 
         public IDtm Dtm;
+        public List<string> Lists;
         public string DialogAnswer = "OK";
         /// <summary>The name of a radio button of the dialog to check before answering.</summary>
         public string DialogChoice;

@@ -50,6 +50,35 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Mode changes to expert and standard in turn, the functions listed again on each functions-changed event as the
+        /// frame lists them (while the change releases and loads the modules): the last list of each holds the controller's
+        /// functions, and no error reaches the frame.
+        /// </summary>
+        [Fact]
+        public void ModeChangesListedOnEachFunctionsChangeEndWithTheModesFunctions()
+        {
+            FrameDouble frame = new FrameDouble { Lists = new System.Collections.Generic.List<string>() };
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out SystemDeviceBrick system);
+            try
+            {
+                // Ten in a row, as a user tries them: a list meets a change's release of the modules in some.
+                for (int change = 0; change < 10; change++)
+                {
+                    frame.DialogChoice = change % 2 == 0 ? "radioBtnExpert" : "radioBtnStandard";
+                    frame.Lists.Clear();
+                    Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "ChangeModeTypeService"));
+                    for (int i = 0; i < 50 && frame.Lists.Count < frame.Events.Count(e => e == "OnFunctionChanged"); i++) System.Threading.Thread.Sleep(100);
+                    Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+                    Assert.Contains("label=\"Controller parameters\"", frame.Lists.Last());
+                }
+            }
+            finally
+            {
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// The controller's Device view, opened in the DTM's ActiveX as the frame opens it: the topology dialog first,
         /// whose OK shows the identification and the controller's four tabs, each on its TeSysT panel; after a change
         /// to expert mode (its module loaded in place of the standard one) too.
