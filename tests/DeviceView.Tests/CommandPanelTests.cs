@@ -1,10 +1,15 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using ArchitectureLayer;
 using CommonDomain.Tests;
 using CommonTools.IO;
 using DeviceView.CommandPanel.Commands.Generic.Controls;
+using DeviceView.CommandPanel.Commands.Generic.Trigger;
+using DeviceView.CommandPanel.Panels.Generic;
 using DeviceView.CommandPanel.Panels.Stie;
 using ExtGUILibrary.Tests;
 using ParametersManager.Architecture;
@@ -105,6 +110,26 @@ namespace DeviceView.Tests
 
                 button.PerformClick();
                 Assert.Equal("1", Value("Reset|ATB#request"));
+            });
+        }
+
+        /// <summary>
+        /// A pressed reset's command component left to its finalizer, off the UI thread, once its window is gone: the
+        /// finalizer does not call the button (its Invoke throws here, the window gone; in the program it ended in a
+        /// fatal exception, the display gone).
+        /// </summary>
+        [Fact]
+        public void ACommandLeftToItsFinalizerAfterItsWindowIsGoneDoesNotCallItsButton()
+        {
+            OnResetButton(button =>
+            {
+                Set("Panel|ATB#active", "true");
+                button.PerformClick();
+                var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                var commands = (Dictionary<string, ICommand>)typeof(CommandPanelBase).GetProperty("RegisteredCommands", flags).GetValue(button.FindForm().Controls[0]);
+                object component = typeof(TriggerCommand).GetProperty("TriggerCommandInterfaceComponent", flags).GetValue(commands["ResetCommandStie"]);
+                button.FindForm().Dispose();
+                Assert.True(Task.Run(() => typeof(object).GetMethod("Finalize", flags).Invoke(component, null)).Wait(10000));
             });
         }
     }

@@ -251,10 +251,12 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
 
         /// <summary>
         /// Release detaches every attribute and event handler before the reader handlers are
-        /// removed.
+        /// removed; here it keeps the value, so no change reaches the command and its screen,
+        /// whose UI thread may be gone.
         /// </summary>
         ~CommandValueInterfaceComponentBase()
         {
+            UpdateValueFromNoAttributeAllowed = false;
             Release();
 
             this.interfaceDataValueDataXmlReader.RootRead -= new CustomNodeReader.RootReadEventHandler(LoadInterfaceDataValueDataConfiguration);
