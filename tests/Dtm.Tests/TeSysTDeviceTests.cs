@@ -264,6 +264,37 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Edit topology with controller firmware v1.7 chosen (Convert enabled) and Cancel pressed: Edit topology opened
+        /// again shows the firmwares in force, v2.5 and the empty expansion's, Convert disabled.
+        /// </summary>
+        [Fact]
+        public void EditTopologyCancelledReopensOnTheFirmwaresInForce()
+        {
+            TeSysUDeviceTests.EndBinFolderWithASeparator();
+            var seen = new System.Collections.Generic.List<string>();
+            FrameDouble frame = new FrameDouble { DialogAnswer = "BUTTON_CANCEL" };
+            frame.DialogUse = dialog =>
+            {
+                var controller = (ComboBox)dialog.Controls.Find("cmbControllerVersion", true)[0];
+                void See() => seen.Add(controller.SelectedItem + " " + ((ComboBox)dialog.Controls.Find("cmbExpansionVersion", true)[0]).SelectedItem + " " + dialog.Controls.Find("psButtonOK", true)[0].Enabled);
+                See();
+                controller.SelectedItem = "v1.7";
+                See();
+            };
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, new SimulatedDevice("TeSysT"), out _);
+            try
+            {
+                Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "Edit topology"));
+                Assert.True(TeSysUDeviceTests.Invoke(dtm, frame, "Edit topology"));
+                Assert.Equal(new[] { "v2.5 empty False", "v1.7 empty True", "v2.5 empty False", "v1.7 empty True" }, seen);
+            }
+            finally
+            {
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// The DTM's ActiveX for the function call, in a window shown as the frame shows it (of the size given, if
         /// any), used, then released as the frame releases it.
         /// </summary>

@@ -8,7 +8,8 @@ namespace RENLAVO.SysDev.System
     /// <summary>
     /// Business presenter of the topology dialogs ("CreateTopologyDialog", "EditTopologyDialog"): answers the
     /// topology panel's requests (095's TopologyHMIPresenter) from the system device and the MODE that the
-    /// system device gives the dialog ("Create" or "Update"), and applies the topology being edited.
+    /// system device gives the dialog ("Create" or "Update"), prepares the topology to edit (a Cancel's choice is not kept)
+    /// and applies it.
     /// </summary>
     public class TopologyDialogPresenter : PSDialogBoxGenericPresenter
     {
@@ -17,6 +18,8 @@ namespace RENLAVO.SysDev.System
             SystemDeviceBrick systemDevice = (SystemDeviceBrick)GetFunctionnalProperties()["SYSTEM_DEVICE"];
             if (request is GetInfoRqst info)
             {
+                // The panel asks its mode as it opens: the topology being edited starts as the one in force.
+                if (info.InfoId == "CreationModeActivated") systemDevice.PrepareForEditTopology("Create".Equals(GetFunctionnalProperties()["MODE"]));
                 object value = info.InfoId == "IsPS3FDT" ? systemDevice.IsPS3FDT() : (object)("Create".Equals(GetFunctionnalProperties()["MODE"]));
                 return new GetInfoRsp(request.PanelId) { InfoId = info.InfoId, Value = value };
             }
