@@ -147,6 +147,32 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Disconnected, then released at once as the frame's Exit releases it, while the connection's last loop still
+        /// tells the connect service of its end (held here past the disconnect's return): that end meets the released
+        /// system device with no exception.
+        /// </summary>
+        [Fact]
+        public void ADtmReleasedRightAfterItsDisconnectLetsTheConnectionsLastEndFinish()
+        {
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            var released = new System.Threading.ManualResetEvent(false);
+            try
+            {
+                Assert.True(Invoke(dtm, frame, "Connect"));
+                system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#DTMSynchronizedMode").ValueChanged += (sender, attribute) => released.WaitOne(10000);
+                Assert.True(Invoke(dtm, frame, "Disconnect"));
+            }
+            finally
+            {
+                DtmTests.ReleaseAsTheFrame(dtm);
+                released.Set();
+            }
+            System.Threading.Thread.Sleep(1000);
+            Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+        }
+
+        /// <summary>
         /// Connected, Transfer PC to device locks the keypad, writes a changed full load current and unlocks it, the
         /// device staying connected; Transfer device to PC gives the device's value back after a local change.
         /// </summary>

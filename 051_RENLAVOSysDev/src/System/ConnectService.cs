@@ -416,7 +416,10 @@ namespace RENLAVO.SysDev.System
         /// </summary>
         public void NotifyAsynchronousServiceExecutionFinished(string serviceId, IServiceOwner owner, object[] result)
         {
-            systemDevice.FunctionManager.EnableNotifications(false);
+            // Kept for the end: the system device may be released (its functions manager let go) once the
+            // synchronized flag below has ended the disconnect's wait.
+            RENLAVO.FM.Architecture.IFunctionsProvider functionManager = systemDevice.FunctionManager;
+            functionManager.EnableNotifications(false);
 
             if (serviceId != "Disconnect") //to avoid sync problem with disconnect for eDD comm change 419989
             {
@@ -515,7 +518,7 @@ namespace RENLAVO.SysDev.System
 
 
             // Reenable now navigator refreshing.
-            systemDevice.FunctionManager.EnableNotifications(true);
+            functionManager.EnableNotifications(true);
         }
 
         #endregion
