@@ -18,9 +18,10 @@ namespace RENLAVO.SysDev.System
             SystemDeviceBrick systemDevice = (SystemDeviceBrick)GetFunctionnalProperties()["SYSTEM_DEVICE"];
             if (request is GetInfoRqst info)
             {
+                bool creation = "Create".Equals(GetFunctionnalProperties()["MODE"]);
                 // The panel asks its mode as it opens: the topology being edited starts as the one in force.
-                if (info.InfoId == "CreationModeActivated") systemDevice.PrepareForEditTopology("Create".Equals(GetFunctionnalProperties()["MODE"]));
-                object value = info.InfoId == "IsPS3FDT" ? systemDevice.IsPS3FDT() : (object)("Create".Equals(GetFunctionnalProperties()["MODE"]));
+                if (info.InfoId == "CreationModeActivated") systemDevice.PrepareForEditTopology(creation);
+                object value = info.InfoId == "IsPS3FDT" ? systemDevice.IsPS3FDT() : (object)creation;
                 return new GetInfoRsp(request.PanelId) { InfoId = info.InfoId, Value = value };
             }
             PerformActionRqst action = (PerformActionRqst)request;
