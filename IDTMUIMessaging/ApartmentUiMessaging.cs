@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using System.Windows.Forms;
 using KernelInterfaces.Techno;
 
 namespace IDTMUIMessaging
@@ -85,6 +87,7 @@ namespace IDTMUIMessaging
         /// </summary>
         private class Apartment
         {
+            private static readonly Assembly Forms = typeof(Application).Assembly;
             private readonly Thread thread = Thread.CurrentThread;
             private readonly Queue<Action> calls = new Queue<Action>();
             private readonly AutoResetEvent delivered = new AutoResetEvent(false);
@@ -95,13 +98,13 @@ namespace IDTMUIMessaging
                 lock (calls) waits++;
                 try
                 {
-                    // As the apartment's modal loop, the wait also runs what is posted to the thread's windows (a screen's
-                    // Control.Invoke from the DTM's thread).
-                    while (WaitHandle.WaitAny(new[] { answered, delivered }, 20) != 0)
-                    {
+                    // As the apartment's modal loop, the wait also dispatches what is posted to the thread's windows (a
+                    // screen's Control.Invoke from the DTM's thread), one message at a time with its handles checked
+                    // between them: Application.DoEvents returns only once the queue is empty, which may never come (a
+                    // control that repaints itself without pause).
+                    object[] peek = { Platform("StartLoop", thread), Activator.CreateInstance(Forms.GetType("System.Windows.Forms.MSG")), IntPtr.Zero, 0, 0, 1u };
+                    for (int timeout = 0; WaitHandle.WaitAny(new[] { answered, delivered }, timeout) != 0; timeout = DispatchOne(peek) ? 0 : 20)
                         RunDelivered();
-                        System.Windows.Forms.Application.DoEvents();
-                    }
                 }
                 finally
                 {
@@ -131,6 +134,28 @@ namespace IDTMUIMessaging
                     if (delivery == null) call(); else done.WaitOne();
                 }
                 if (error != null) error.Throw();
+            }
+
+            /// <summary>
+            /// Dispatches the thread's next message, if any, as Application.DoEvents dispatches each (Mono's XplatUI).
+            /// </summary>
+            private static bool DispatchOne(object[] peek)
+            {
+                if (!(bool)Platform("PeekMessage", peek)) return false;
+                object[] msg = { peek[1] };
+                Func<string, object> field = name => msg[0].GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(msg[0]);
+                Message message = Message.Create((IntPtr)field("hwnd"), Convert.ToInt32(field("message")), (IntPtr)field("wParam"), (IntPtr)field("lParam"));
+                if (!Application.FilterMessage(ref message))
+                {
+                    Platform("TranslateMessage", msg);
+                    Platform("DispatchMessage", msg);
+                }
+                return true;
+            }
+
+            private static object Platform(string method, params object[] args)
+            {
+                return Forms.GetType("System.Windows.Forms.XplatUI").GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
             }
 
             private void RunDelivered()

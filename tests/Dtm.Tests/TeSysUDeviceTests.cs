@@ -391,6 +391,56 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// The same with the thread's queue never empty, a control on it repainting itself without pause (the
+        /// function-block editor's canvas in Mono's drag loop): the apply returns while the control still repaints.
+        /// </summary>
+        [Fact]
+        public void ATopologyAppliedFromAUiThreadWhoseQueueIsNeverEmptyReturns()
+        {
+            EndBinFolderWithASeparator();
+            FrameDouble frame = new FrameDouble();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
+            try
+            {
+                ExtGUILibrary.Tests.UiThread.Run(() =>
+                {
+                    using (var window = new System.Windows.Forms.Form())
+                    {
+                        var canvas = new Repainting { Until = System.DateTime.Now.AddSeconds(20) };
+                        window.Controls.Add(canvas);
+                        window.Show();
+                        TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Scope"), scope =>
+                            TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Create topology"), topology =>
+                            {
+                                Assert.True(system.ParametersManager.GetAttribute("MDL#Topology|CFG#CONTROLUNIT_Temp|PRM#CONTROLUNIT_Identification|ATB#CONTROLUNIT_FirmwareVersion").ChangeFromString(this, "V3.2"));
+                                ((System.Windows.Forms.Button)topology.Controls.Find("psButtonOK", true)[0]).PerformClick();
+                            }));
+                        Assert.True(System.DateTime.Now < canvas.Until, "The apply returned only once the control stopped repainting");
+                        canvas.Until = System.DateTime.MinValue;
+                    }
+                }, 60);
+                Assert.Contains("LUCMX_V32", system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Current|CFG#CONTROLUNIT_Current|ATB#DeviceModuleToLoad").AsString());
+            }
+            finally
+            {
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
+        /// A control that repaints itself without pause until then.
+        /// </summary>
+        private class Repainting : System.Windows.Forms.Control
+        {
+            public System.DateTime Until;
+
+            protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
+            {
+                if (System.DateTime.Now < Until) Invalidate();
+            }
+        }
+
+        /// <summary>
         /// The TeSysU menu commands, each confirmed with its default button: the fault reset sets bit 3 of command
         /// register 1 (704), clear statistics writes its command (2) to command register 2 (705), the shunt test its
         /// command (4096) to command register 1; each reports the command done.
