@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
+using System.Threading;
 using System.Globalization;
 using System.Xml;
 using System.Diagnostics;
@@ -567,7 +568,9 @@ namespace RENLAVO.FM.FunctionsManager
 				// operation phase set just below) do not send FunctionsListChanged in the middle
 				// of the build. Those changes only set the pending flag. Turning it back on at the
 				// end does not send them. They go out with the next NotifyFunctionsListChange or
-				// EnableNotifications(true).
+				// EnableNotifications(true). A change notified from another thread meanwhile is
+				// sent once the build ends.
+				Interlocked.Exchange(ref functionsListBuild, 1);
 				notificationsAreInternallyAllowed = false;
 				SetOperationPhase(operationPhase);
 
@@ -652,6 +655,10 @@ namespace RENLAVO.FM.FunctionsManager
 				}
 
 				notificationsAreInternallyAllowed = true;
+				if (Interlocked.Exchange(ref functionsListBuild, 0) == 2)
+				{
+					NotifyPendingFunctionsListChange();
+				}
 
 				return functionsList.ToString();
 			}
@@ -849,16 +856,23 @@ namespace RENLAVO.FM.FunctionsManager
 			else
 			{
 				isNotifyFunctionsListChangeWaiting = true;
+				NotifyPendingFunctionsListChange();
 			}
 		}
 
 		/// <summary>
-		/// Notify pending _FunctionsListChanged event (private: called by the EnableNotifications only)
+		/// Notify pending _FunctionsListChanged event (private: called by the EnableNotifications, a held back notice and a list's build as it ends)
 		/// </summary>
 		private void NotifyPendingFunctionsListChange()
 		{
 			// This sends only when a change was marked as pending, so opening notifications twice
-			// sends one notice.
+			// sends one notice. Held back by a list being built on another thread, the notice is
+			// left to that build, which sends it as it ends (without waiting for it: the thread
+			// building may be waiting for this one), or sent here if the build has just ended.
+			if (!(notificationsAreExternallyAllowed && notificationsAreInternallyAllowed) && !Monitor.IsEntered(lockerFunctionsLoading))
+			{
+				Interlocked.CompareExchange(ref functionsListBuild, 2, 1);
+			}
 			if (notificationsAreExternallyAllowed && notificationsAreInternallyAllowed) 
 			{
 				if (isNotifyFunctionsListChangeWaiting)
@@ -1109,6 +1123,8 @@ namespace RENLAVO.FM.FunctionsManager
 		private bool notificationsAreExternallyAllowed;
 		private bool notificationsAreInternallyAllowed;
 		private bool firstCallOfGetFunctionsList = true;
+		// 1 while a list is built, 2 once another thread has notified a change meanwhile, else 0
+		private int functionsListBuild;
 		private IAttributeValueChangedHandler attributeValueChangedHandler;
 
 		// Functions manager datas model Id

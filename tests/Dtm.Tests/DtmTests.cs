@@ -195,6 +195,41 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// A function hidden from another thread (as the DTM's thread hides some while it applies a topology) while the
+        /// functions are listed: a functions-changed event follows the list, and the list built on it shows the function
+        /// hidden.
+        /// </summary>
+        [Fact]
+        public void FunctionHiddenFromAnotherThreadWhileListedIsFollowedByAFunctionsChange()
+        {
+            FrameDouble frame = new FrameDouble { Lists = new System.Collections.Generic.List<string>() };
+            TeSysUDtmKernel dtm = StartNew(frame);
+            frame.Dtm = dtm;
+            try
+            {
+                RENLAVO.FM.Architecture.FunctionsManagerBrick functions = Kernel.Instance.ElementsProvider.GetElements<RENLAVO.FM.Architecture.FunctionsManagerBrick>()[0];
+                // The list sets its operation phase first: there, once, another thread hides Connect.
+                ParametersManager.Valorizations.Attributes.IAttribute phase = functions.parametersManager.GetAttribute("MDL#RENLAVO.FM.DatasModel|CFG#Datas|PRM#OperationPhase|ATB#value");
+                ParametersManager.Valorizations.Attributes.IAttributeValueChangedHandler hide = null;
+                hide = (sender, attribute) =>
+                {
+                    phase.ValueChanged -= hide;
+                    System.Threading.Thread other = new System.Threading.Thread(() => functions.functionsProvider.HideFunctions(new[] { "Connect" }));
+                    other.Start();
+                    other.Join();
+                };
+                phase.ValueChanged += hide;
+                dtm.GetFunctions("<FDT operationPhase=\"commissioning\"/>");
+                for (int i = 0; i < 50 && frame.Lists.Count == 0; i++) System.Threading.Thread.Sleep(100);
+                Assert.Matches("label=\"Connect\"[^<]*<Status [^>]*hidden=\"1\"", Assert.Single(frame.Lists));
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
         /// The saved data's text with every zipped part (a 4-byte length, then gzip, in base64) opened in place and the
         /// configurations of each model sorted.
         /// </summary>
