@@ -374,12 +374,7 @@ namespace Dtm.Tests
             TeSysUDtmKernel dtm = StartWithTopology(frame, new SimulatedDevice(), out SystemDeviceBrick system);
             try
             {
-                ExtGUILibrary.Tests.UiThread.Run(() => TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Scope"), scope =>
-                    TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Create topology"), topology =>
-                    {
-                        Assert.True(system.ParametersManager.GetAttribute("MDL#Topology|CFG#CONTROLUNIT_Temp|PRM#CONTROLUNIT_Identification|ATB#CONTROLUNIT_FirmwareVersion").ChangeFromString(this, "V3.2"));
-                        ((System.Windows.Forms.Button)topology.Controls.Find("psButtonOK", true)[0]).PerformClick();
-                    })), 60);
+                ExtGUILibrary.Tests.UiThread.Run(() => ApplyV32WithTheScopeOpen(dtm, system), 60);
                 Assert.Contains("LUCMX_V32", system.ParametersManager.GetAttribute("MDL#Topology|CFG#System_Current|CFG#CONTROLUNIT_Current|ATB#DeviceModuleToLoad").AsString());
             }
             finally
@@ -409,12 +404,7 @@ namespace Dtm.Tests
                         var canvas = new Repainting { Until = System.DateTime.Now.AddSeconds(20) };
                         window.Controls.Add(canvas);
                         window.Show();
-                        TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Scope"), scope =>
-                            TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Create topology"), topology =>
-                            {
-                                Assert.True(system.ParametersManager.GetAttribute("MDL#Topology|CFG#CONTROLUNIT_Temp|PRM#CONTROLUNIT_Identification|ATB#CONTROLUNIT_FirmwareVersion").ChangeFromString(this, "V3.2"));
-                                ((System.Windows.Forms.Button)topology.Controls.Find("psButtonOK", true)[0]).PerformClick();
-                            }));
+                        ApplyV32WithTheScopeOpen(dtm, system);
                         Assert.True(System.DateTime.Now < canvas.Until, "The apply returned only once the control stopped repainting");
                         canvas.Until = System.DateTime.MinValue;
                     }
@@ -425,6 +415,19 @@ namespace Dtm.Tests
             {
                 DtmTests.ReleaseAsTheFrame(dtm);
             }
+        }
+
+        /// <summary>
+        /// The scope open, the topology dialog's OK with control unit firmware V3.2, on the calling thread.
+        /// </summary>
+        private void ApplyV32WithTheScopeOpen(TeSysUDtmKernel dtm, SystemDeviceBrick system)
+        {
+            TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Scope"), scope =>
+                TeSysTDeviceTests.InActiveX(dtm, Call(dtm, "Create topology"), topology =>
+                {
+                    Assert.True(system.ParametersManager.GetAttribute("MDL#Topology|CFG#CONTROLUNIT_Temp|PRM#CONTROLUNIT_Identification|ATB#CONTROLUNIT_FirmwareVersion").ChangeFromString(this, "V3.2"));
+                    ((System.Windows.Forms.Button)topology.Controls.Find("psButtonOK", true)[0]).PerformClick();
+                }));
         }
 
         /// <summary>
