@@ -13,9 +13,6 @@ using ScopeGUI.IView;
 using ScopePanel;
 using Xunit;
 
-// The kernels of these tests load their bricks' assemblies by reflection, which Mono does not do from two threads at once.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Scope.Tests
 {
     /// <summary>
