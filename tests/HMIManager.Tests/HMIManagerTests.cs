@@ -90,6 +90,80 @@ namespace HMIManager.Tests
             hmiManager.Release();
             kernel.PrepareToRelease();
         }
+
+        [Fact]
+        public void PanelAskedForAgainWhileItsRequestWaitsIsRegisteredOnce()
+        {
+            WaitRunningCallMessaging messaging = new WaitRunningCallMessaging(
+                kernel.ElementsProvider.GetElements<GUIManagerBrick>()[0].guiManagerPort.GetBusinessUiMessaging());
+            Manager.HMIManager manager = new Manager.HMIManager(messaging);
+            manager.RetreiveUseOfScreen(FunctionCall("1"));
+            IPanelContainer again = null;
+            messaging.DuringNextWait = () => again = manager.GetPanel("BoundPanel");
+
+            IPanelContainer first = manager.GetPanel("BoundPanel");
+
+            Assert.IsType<BoundPanel>(again);
+            Assert.Same(again, first);
+            manager.Release();
+            hmiManager.Release();
+            kernel.PrepareToRelease();
+        }
+    }
+
+    /// <summary>
+    /// The GUI manager's messaging, whose next wait first runs a call, as the apartment's wait runs a click's release
+    /// dispatched meanwhile.
+    /// </summary>
+    internal class WaitRunningCallMessaging : IAKUIMessaging, INoComUIMessaging
+    {
+        private readonly IAKUIMessaging messaging;
+        public System.Action DuringNextWait;
+
+        public WaitRunningCallMessaging(IAKUIMessaging messaging) { this.messaging = messaging; }
+
+        public bool IsMultiProc { get { return messaging.IsMultiProc; } }
+
+        public System.IAsyncResult BeginSendMessages(UiRequestMessage[] requests, System.Delegate callback, object asyncState)
+        {
+            return messaging.BeginSendMessages(requests, callback, asyncState);
+        }
+
+        public void CancelSendMessages(System.IAsyncResult asyncResult) { messaging.CancelSendMessages(asyncResult); }
+
+        public UiResponseMessage[] EndSendMessages(System.IAsyncResult asyncResult)
+        {
+            System.Action call = DuringNextWait;
+            DuringNextWait = null;
+            if (call != null) call();
+            return messaging.EndSendMessages(asyncResult);
+        }
+
+        public event DtmEventOccuredEventHandler DtmSpecificEventOccured
+        {
+            add { messaging.DtmSpecificEventOccured += value; }
+            remove { messaging.DtmSpecificEventOccured -= value; }
+        }
+
+        public void RegisterNoComUICallbackMessaging(INoComUICallBackMessaging callback)
+        {
+            ((INoComUIMessaging)messaging).RegisterNoComUICallbackMessaging(callback);
+        }
+
+        public void UnregisterNoComUICallbackMessaging(INoComUICallBackMessaging callback)
+        {
+            ((INoComUIMessaging)messaging).UnregisterNoComUICallbackMessaging(callback);
+        }
+
+        public System.IAsyncResult BeginSendNoComMessages(UiRequestMessage[] requests)
+        {
+            return ((INoComUIMessaging)messaging).BeginSendNoComMessages(requests);
+        }
+
+        public UiResponseMessage[] EndSendNoComMessages(System.IAsyncResult asyncResult)
+        {
+            return ((INoComUIMessaging)messaging).EndSendNoComMessages(asyncResult);
+        }
     }
 
     /// <summary>

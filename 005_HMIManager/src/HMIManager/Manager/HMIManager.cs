@@ -337,8 +337,11 @@ namespace HMIManager.Manager
                 // A function id of -1 means the view is looked up by panel id only.
                 RegisterViewRsp result = GetRegisteredView(-1, panelId);
                 PanelContainer panelContainer = null;
+                // The request's wait dispatches the UI's messages (a click's release among them), which may ask for
+                // this panel too: one registered meanwhile is the one returned.
+                screenData = screensCollection.GetScreenData(panelId);
 
-                if (result != null)
+                if (result != null && screenData == null)
                 {
                     ScreenData screenDataValue = new ScreenData(result.OwnerUIModule, result.PanelId, result.IsMultiProcPanel,
                         GetAssemblyPath(result.AssemblyPath), result.PanelFullNameType, result.IsDialogBox,
