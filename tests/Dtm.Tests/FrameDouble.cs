@@ -13,7 +13,7 @@ namespace Dtm.Tests
     /// </summary>
     public class FrameDouble : IFdtContainer, IDtmEvents, IDtmEvents2, IFdtActiveX, IFdtActiveX2, IFdtDialog, UCOMIPropertyBag
     {
-        public readonly List<string> Events = new List<string>();
+        public readonly EventList Events = new EventList();
         public readonly Dictionary<string, object> Bag = new Dictionary<string, object>();
 
         public bool LockDataSet(string systemTag) { Events.Add("LockDataSet"); return true; }
@@ -112,5 +112,22 @@ namespace Dtm.Tests
         {
             Bag[pszPropName] = pVar;
         }
+    }
+
+    /// <summary>
+    /// What the DTM told the frame, in order. The DTM tells it from its own threads (a functions-changed event on a
+    /// thread of its own, a function's end on the function's), so each add, clear and read holds the list's lock: two
+    /// adds at once on a plain list can lose one, and a wait for a function's end then runs out.
+    /// </summary>
+    public class EventList : IEnumerable<string>
+    {
+        private readonly List<string> items = new List<string>();
+        public void Add(string item) { lock (items) items.Add(item); }
+        public void Clear() { lock (items) items.Clear(); }
+        public bool Contains(string item) { lock (items) return items.Contains(item); }
+        public bool Exists(System.Predicate<string> match) { lock (items) return items.Exists(match); }
+        /// <summary>A copy, so that the list can grow while it is read.</summary>
+        public IEnumerator<string> GetEnumerator() { lock (items) return new List<string>(items).GetEnumerator(); }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 }
