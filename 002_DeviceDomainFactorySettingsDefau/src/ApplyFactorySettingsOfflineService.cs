@@ -522,9 +522,8 @@
                 string factorySettingsGroupId = GetAttributeValue(_NodeFactorySettingsIdAttributeName);
 
                 IGroup myFactorySettingsGroup = Context.MyParametersManagerModel.GetGroup(factorySettingsGroupId);
-                // Only debug builds stop here. In release, a missing group with "selected" true
-                // throws a NullReferenceException at the first GetAttribute below, and an
-                // unselected missing group is skipped.
+                // Only debug builds stop here. In release, a missing group is skipped whether it
+                // is selected or not.
                 Debug.Assert(myFactorySettingsGroup != null,
                     string.Format(CultureInfo.InvariantCulture,
                             _ErrorMsgCanNotFindFactorySettingsGroup,
@@ -534,7 +533,7 @@
 
                 // Unselected groups are still parsed, and their child groups are still read by the
                 // provider; only the copy and the trigger steps are skipped.
-                if (IsSelected)
+                if (IsSelected && myFactorySettingsGroup != null)
                 {
                     IAttribute sourceAttribute = myFactorySettingsGroup.GetAttribute(_FactorySettingsSourceAttributeIdParametersManagerId);
                     IAttribute targetAttribute = myFactorySettingsGroup.GetAttribute(_FactorySettingsTargetAttributeIdParametersManagerId);
@@ -811,15 +810,17 @@
                         // The file is checked against the schema under the data folder, which is
                         // resolved through the kernel, so a file that does not match the schema
                         // fails while it is being read.
-                        XmlReader reader = Tools.Xml.Reading.CreateXmlReader(this.kernel.FilesManager, factorySettingsFilePath, false, false, true, this.kernel.GetFullAbsoluteDataPath(null, _FactorySettingsXsdPath));
-                        // This first Read moves the reader onto the root node before the loader
-                        // takes over.
-                        reader.Read();                 
-                        FactorySettingsXmlReaderContext context = new FactorySettingsXmlReaderContext(version, model);
+                        using (XmlReader reader = Tools.Xml.Reading.CreateXmlReader(this.kernel.FilesManager, factorySettingsFilePath, false, false, true, this.kernel.GetFullAbsoluteDataPath(null, _FactorySettingsXsdPath)))
+                        {
+                            // This first Read moves the reader onto the root node before the loader
+                            // takes over.
+                            reader.Read();                 
+                            FactorySettingsXmlReaderContext context = new FactorySettingsXmlReaderContext(version, model);
 
-                        //Load the brick data from the factory settings file
-                        FactorySettingsXmlLoader factorySettingsLoader = new FactorySettingsXmlLoader(context);
-                        factorySettingsLoader.Read(reader);
+                            //Load the brick data from the factory settings file
+                            FactorySettingsXmlLoader factorySettingsLoader = new FactorySettingsXmlLoader(context);
+                            factorySettingsLoader.Read(reader);
+                        }
                     }                     
                 }
 

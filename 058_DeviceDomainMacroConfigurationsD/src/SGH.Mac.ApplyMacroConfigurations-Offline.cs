@@ -354,7 +354,7 @@ namespace DeviceDomain.MacroConfigurationsDefaultServices.Services
                 Debug.Assert(Context.XmlVersion.Equals(new Version(_ValidVersionNumber)), string.Format(CultureInfo.InvariantCulture, _ErrorMsgVersionValidityError, GetType().FullName, "ReadRoot", Context.XmlVersion));
 
                 // The group identifier in the file must name a group in the model; otherwise the
-                // lookups below fail with a null reference in release builds.
+                // group is skipped, and only debug builds stop here.
                 string macroConfigurationsStringId = GetAttributeValue(_NodeMacroConfigurationsIdAttributeName);
                 IGroup macroConfigurationsGroup = Context.MyParametersManagerModel.GetGroup (macroConfigurationsStringId);
 
@@ -362,7 +362,7 @@ namespace DeviceDomain.MacroConfigurationsDefaultServices.Services
 
                 // Unselected groups are read but change nothing, neither parameter values nor
                 // triggers.
-                if (IsSelected)
+                if (IsSelected && macroConfigurationsGroup != null)
                 {
                     // Finds the source and target configuration parameter or attribute path.
                     IAttribute sourceAttribute =
