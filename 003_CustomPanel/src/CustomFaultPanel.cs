@@ -202,8 +202,8 @@ namespace CustomPanel
             // 
             this.toolPanel.BackColor = System.Drawing.SystemColors.ActiveBorder;
             // The collapsing panel is added before the search and mode panels. Docking is applied
-            // in reverse order of the child list, so the Fill panel, added last, takes the space
-            // left by the right and left docked panels.
+            // in reverse order of the child list, so the Fill panel, brought to the front after
+            // being added, takes the space left by the right and left docked panels.
             this.toolPanel.Controls.Add(this.collapsingPanel);
             this.toolPanel.Dock = System.Windows.Forms.DockStyle.Top;
             this.toolPanel.Location = new System.Drawing.Point(0, 0);
@@ -214,6 +214,7 @@ namespace CustomPanel
             this.toolPanel.TabIndex = 0;
             toolPanel.Controls.Add(searchPanel);
             toolPanel.Controls.Add(representationModePanel);
+            representationModePanel.BringToFront();
 
             ((ContainerControl)this).Controls[0].Controls[1].Controls.Add(toolPanel);
 

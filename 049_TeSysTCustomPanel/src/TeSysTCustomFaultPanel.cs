@@ -236,6 +236,7 @@ namespace TeSysTCustomPanel
 			this.toolPanel.TabIndex = 0;
 			toolPanel.Controls.Add(this.searchPanel);
 			toolPanel.Controls.Add(this.representationModePanel);
+			this.representationModePanel.BringToFront();
 			// This depends on the base FaultPanel layout having a container at
 			// Controls[0].Controls[1]. If that layout changes, this line throws or the toolbar
 			// lands in the wrong place.

@@ -315,7 +315,7 @@ namespace RENLAVO.ParametersList.Panel
 			// toolPanel
 			// 
 			this.toolPanel.BackColor = System.Drawing.SystemColors.ActiveBorder;
-			this.toolPanel.Controls.AddRange(new Control[] { this.searchPanel, this.representationModePanel, this.collapsingPanel });
+			this.toolPanel.Controls.AddRange(new Control[] { this.representationModePanel, this.searchPanel, this.collapsingPanel });
 			this.toolPanel.Dock = System.Windows.Forms.DockStyle.Top;
 			this.toolPanel.Location = new System.Drawing.Point(0, 0);
 			this.toolPanel.MinimumSize = new System.Drawing.Size(0, 46);

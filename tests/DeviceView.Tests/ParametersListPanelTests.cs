@@ -160,6 +160,29 @@ namespace DeviceView.Tests
             kernel.PrepareToRelease();
         }
 
+        /// <summary>A shown tool bar's mode panel takes the room its search panel and collapsing bar leave, over neither.</summary>
+        [Theory]
+        [InlineData(typeof(CustomPanel.CustomFaultPanel))]
+        [InlineData(typeof(TeSysTCustomPanel.TeSysTCustomFaultPanel))]
+        [InlineData(typeof(RENLAVO.ParametersList.Panel.ParametersListPanel))]
+        public void TheToolBarsModePanelLiesOverNeitherItsSearchPanelNorItsCollapsingBar(System.Type tab)
+        {
+            UiThread.Run(() =>
+            {
+                var panel = (Control)System.Activator.CreateInstance(tab);
+                var form = new Form { Size = new Size(1200, 600) };
+                panel.Dock = DockStyle.Fill;
+                form.Controls.Add(panel);
+                form.Show();
+                Control search = Find<Control>(panel, "searchPanel");
+                Control mode = Find<Control>(panel, "representationModePanel");
+                Control bar = Find<Control>(panel, "collapsingPanel");
+                Assert.False(mode.Bounds.IntersectsWith(search.Bounds), mode.Bounds + " over " + search.Bounds);
+                Assert.False(mode.Bounds.IntersectsWith(bar.Bounds), mode.Bounds + " over " + bar.Bounds);
+                form.Dispose();
+            });
+        }
+
         /// <summary>The fault tabs' own tool bar searches the grid of the selected fault node.</summary>
         [Theory]
         [InlineData(typeof(CustomPanel.CustomFaultPanel))]
