@@ -144,7 +144,7 @@ namespace CustomPanel
                         if (port != null)
                         {
                             IModel model = port.GetModel("DeviceParameters");
-                            IList<IElement> subConfigs = null;
+                            IReadOnlyCollection<IElement> subConfigs = null;
                             IList<IParameter> parameters = null;
                             if (model != null)
                             {
@@ -156,15 +156,13 @@ namespace CustomPanel
                                     IConfiguration config = model.GetConfiguration(linkSetting.DataSourceId);
                                     if (config != null)
                                     {
-                                        // With "as", a list of another element type gives null and
-                                        // counts as having no sub-elements.
-                                        subConfigs = config.GetSubConfigurations() as IList<IElement>;
+                                        subConfigs = config.GetSubConfigurations() as IReadOnlyCollection<IElement>;
                                         parameters = config.GetParameters();
                                     }
                                 }
                                 else
                                 {
-                                    subConfigs = group.GetSubgroups() as IList<IElement>;
+                                    subConfigs = group.GetSubgroups() as IReadOnlyCollection<IElement>;
                                     parameters = group.GetParameters();
                                 }
                                 // A node counts as non-empty if it has sub-elements, its own
@@ -174,6 +172,10 @@ namespace CustomPanel
                                            node.Nodes.Count > 0)
                                 {
                                     bHide = false;
+                                }
+                                else
+                                {
+                                    bHide = true;
                                 }
                             }
                         }
