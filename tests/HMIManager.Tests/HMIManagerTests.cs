@@ -109,6 +109,20 @@ namespace HMIManager.Tests
             hmiManager.Release();
             kernel.PrepareToRelease();
         }
+
+        [Fact]
+        public void HelpKeyOnAReferencedPanelWithoutHelpIdGoesOnToThePanel()
+        {
+            using (ReferencedPanelContainer container = new ReferencedPanelContainer())
+            {
+                container.Controls.Add(new PanelContainer());
+                Message helpKey = Message.Create(container.Handle, 0x100, new System.IntPtr(0x70), System.IntPtr.Zero);
+
+                Assert.False(new HelpManager.HelpFilter(topicId => { }).PreFilterMessage(ref helpKey));
+            }
+            hmiManager.Release();
+            kernel.PrepareToRelease();
+        }
     }
 
     /// <summary>

@@ -84,10 +84,9 @@ namespace HMIManager.HelpManager
 				}
 				else if (ctrl is ReferencedPanelContainer)
 				{
-					if (ctrl.Controls.Count > 0 && ctrl.Controls[0] is PanelContainer)
+					if (ctrl.Controls.Count > 0 && ctrl.Controls[0] is PanelContainer && ctrl.Controls[0].Tag != null)
 					{
-						// Only the first child is inspected; a null Tag there throws
-						// NullReferenceException.
+						// Only the first child is inspected; a null Tag there is skipped.
 						deviceID = ctrl.Controls[0].Tag.ToString();
 					}
 				}
