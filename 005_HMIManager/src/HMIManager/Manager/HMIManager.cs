@@ -1108,11 +1108,16 @@ namespace HMIManager.Manager
                                 this.ChangeUICulture(culture);
                                 break;
                             case "UIDtmAsyncResponseEvent":
-                                this.OnEventAsyncExecuteActionFinished((OnAsyncActionEvent)eventTriggered);
+                                if (eventTriggered is OnAsyncActionEvent)
+                                    this.OnEventAsyncExecuteActionFinished((OnAsyncActionEvent)eventTriggered);
                                 break;
                             default:
                                 break;
                         }
+                    }
+                    else if (eventTriggered is OnAsyncActionEvent)
+                    {
+                        this.OnEventAsyncExecuteActionFinished((OnAsyncActionEvent)eventTriggered);
                     }
                 }
                 else
