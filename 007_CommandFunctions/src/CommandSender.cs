@@ -108,6 +108,11 @@ namespace CommandFunctions
             else
             {
                 result = false;
+                if (state == ConfigState.Exit)
+                {
+                    warmResetHandler.ContinueServices();
+                    warmResetHandler.Dispose();
+                }
             }
             return result;
         }
@@ -119,9 +124,8 @@ namespace CommandFunctions
         /// <returns></returns>
         public bool SendCommand(DeviceCommand deviceCommand)
         {
-            // Starts true, so a run or stop request the device does not accept still returns true;
-            // only the remote/local path, a missing reader or an exception give false.
-            bool result = true;
+            // Starts false; it becomes true only when the device accepts the command write.
+            bool result = false;
             // Only the remote/local toggle asks before connecting; run and stop ask only after the
             // device has been checked.
             if (deviceCommand == DeviceCommand.RemoteLocal)
@@ -184,11 +188,12 @@ namespace CommandFunctions
                                         // connection is closed on cancel.
                                         return false;
                                     }
-                                    // The write result is not copied into result; a failed write
-                                    // only skips the reset to 0 and the log entry.
+                                    // A failed write leaves result false and skips the reset to 0
+                                    // and the log entry.
                                     if (readWriteUtils.WriteCommandRegister3((ushort)DeviceCommand.RunForward))//Aux1
                                     {
                                         readWriteUtils.WriteCommandRegister3((ushort)0);
+                                        result = true;
                                         Logger.Instance.LogMessage(this, "Run 1 Success", DateTime.Now);
                                     }
                                 }
@@ -204,6 +209,7 @@ namespace CommandFunctions
                                     if (readWriteUtils.WriteCommandRegister3((ushort)DeviceCommand.RunReverse))
                                     {
                                         readWriteUtils.WriteCommandRegister3((ushort)0);
+                                        result = true;
                                         Logger.Instance.LogMessage(this, "Run 2 Success", DateTime.Now);
                                     }
                                 }
@@ -219,6 +225,7 @@ namespace CommandFunctions
                                     if (readWriteUtils.WriteCommandRegister3((ushort)DeviceCommand.Stop))
                                     {
                                         readWriteUtils.WriteCommandRegister3((ushort)0);
+                                        result = true;
                                         Logger.Instance.LogMessage(this, "Stop Success", DateTime.Now);
                                     }
                                 }
