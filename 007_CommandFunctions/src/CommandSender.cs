@@ -39,8 +39,7 @@ namespace CommandFunctions
         /// <param name="state"> Configuration state to switch to</param>
         public bool SendCommand(ConfigState state)
         {
-            // Stays false when configuration mode is already on, because no write is made in that
-            // case.
+            // True when configuration mode is already on, where no write is made.
             bool result = false;
             MsgConf configMsg = new MsgConf(MsgIco.Question, MsgStyle.OkCancel, MsgBt.Cancel, Resources.ResourceManager.GetString("MENUID_COMMANDSEND", System.Threading.Thread.CurrentThread.CurrentUICulture));
             List<string> configMsgList = new List<string>();
@@ -81,6 +80,10 @@ namespace CommandFunctions
                     {
                         cfgIDMode = RegisterUtilities.SetBitValue(cfgIDMode, 0, true);
                         result = readWriteUtils.WriteConfigRegister(cfgIDMode);
+                    }
+                    else
+                    {
+                        result = true;
                     }
                 }
                 else if (state == ConfigState.Exit)
