@@ -100,9 +100,9 @@ namespace CommandFunctions
                 {
                     if (this.sendCommand != null)
                     {
-                        // The result of SendCommand is ignored; a cancelled dialog or failed write
-                        // still counts as success here.
-                        this.sendCommand.SendCommand(ConfigState.Exit);
+                        // The result of SendCommand decides the outcome; a cancelled dialog or failed
+                        // write counts as failure here.
+                        m_bResult = this.sendCommand.SendCommand(ConfigState.Exit);
                     }
                 }
                 else
