@@ -79,7 +79,7 @@ namespace CommandFunctions
                     if (this.sendCommand != null)
                     {
                         // The status is read back only when the toggle was accepted; a refused
-                        // toggle shows no result.
+                        // toggle shows no result and returns false.
                         if (this.sendCommand.SendCommand(DeviceCommand.RemoteLocal))
                         {
                             bool isInRemoteLocal = false;
@@ -96,11 +96,15 @@ namespace CommandFunctions
                                 m_systemDevice.FunctionManager.DisplayMessageDialogBox(configMsg, configMsgList);
                             }
                         }
+                        else
+                        {
+                            m_bResult = false;
+                        }
                     }
                 }
                 else
                 {
-                    // Only an unsynchronized project or an exception give false.
+                    // An unsynchronized project, a refused toggle or an exception give false.
                     m_bResult = false;
                 }
             }

@@ -75,14 +75,14 @@ namespace CommandFunctions
                 {
                     if (this.sendCommand != null)
                     {
-                        // The result is ignored, so a cancelled dialog or refused command still
-                        // returns true.
-                        this.sendCommand.SendCommand(DeviceCommand.RunForward);
+                        // The send result decides the outcome, so a cancelled dialog or refused
+                        // command returns false.
+                        m_bResult = this.sendCommand.SendCommand(DeviceCommand.RunForward);
                     }
                 }
                 else
                 {
-                    // Only an unsynchronized project or an exception give false.
+                    // An unsynchronized project, a failed send or an exception give false.
                     m_bResult = false;
                 }
             }
