@@ -76,14 +76,13 @@ namespace CommandFunctions
                 {
                     if (this.sendCommand != null)
                     {
-                        // The result is ignored, so a cancelled dialog or refused command still
-                        // returns true.
-                        this.sendCommand.SendCommand(DeviceCommand.Stop);
+                        // A cancelled dialog or refused command returns false.
+                        m_bResult = this.sendCommand.SendCommand(DeviceCommand.Stop);
                     }
                 }
                 else
                 {
-                    // Only an unsynchronized project or an exception give false.
+                    // An unsynchronized project gives false.
                     m_bResult = false;
                 }
             }

@@ -233,5 +233,20 @@ namespace TeSysT.Tests
 
             Assert.Equal(new[] { "1000", "0000" }, Writes(1100));
         }
+
+        /// <summary>
+        /// Stop on a device whose Magelis register is not in command mode sends nothing and reports the failure.
+        /// </summary>
+        [Fact]
+        public void StopThatTheDeviceDoesNotTakeReportsFailure()
+        {
+            Synchronized();
+            host.Device.Registers[1199] = 0;
+
+            object[] stopped = Run("Stop");
+
+            Assert.Empty(Writes(1100));
+            Assert.Equal(bool.FalseString, stopped[0]);
+        }
     }
 }
