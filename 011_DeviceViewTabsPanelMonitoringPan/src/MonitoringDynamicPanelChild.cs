@@ -201,8 +201,7 @@ namespace DeviceView.TabsPanel.MonitoringPanel.SubPanels
         }
 
         /// <summary>
-        /// Called from Dispose on every path, including finalisation, and assumes the linker was
-        /// created.
+        /// Called from Dispose when disposing explicitly, and only if the linker was created.
         /// </summary>
         private void Clean()
         {
@@ -243,7 +242,11 @@ namespace DeviceView.TabsPanel.MonitoringPanel.SubPanels
 
         protected override void Dispose(bool disposing)
         {
-            Clean();
+            if (disposing && linker != null)
+            {
+                Clean();
+                linker = null;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
