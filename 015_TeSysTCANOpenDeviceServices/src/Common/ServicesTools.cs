@@ -45,11 +45,10 @@ namespace TeSysTCANOpenDeviceServices.Common
             bool success = true;
             UInt16 index = 0;
             UInt16 subIndex = 0;
-            // The address lookup and the register access are both attempted; a failed lookup still
-            // lets the register call run with index or sub-index left at zero, but the result is
-            // false.
+            // The register access is attempted only after a successful address lookup; otherwise
+            // the result is false.
             success &= giveCOAdressFromParameter(param, ref index, ref subIndex);
-            if (readWriteUtils != null)
+            if (success && readWriteUtils != null)
                 success &= readWriteUtils.WriteRegister(value, index, subIndex);
             else
                 success = false;
