@@ -39,9 +39,9 @@ namespace TeSysTCANOpenDeviceServices.Common
         // Perform element synchronization
         protected override object[] DoExecute(params object[] arguments)
         {
-            bool success = true;
-            // A failed connection returns true without transferring anything.
-            if (communicationTools.Connect())
+            bool success = communicationTools.Connect();
+            // A failed connection returns false without transferring anything.
+            if (success)
             {
                 try
                 {
