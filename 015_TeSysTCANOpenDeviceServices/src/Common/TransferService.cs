@@ -17,10 +17,9 @@ namespace TeSysTCANOpenDeviceServices.Common
         protected DeviceBrick device;
         private string transferGroupId;
         /// <summary>
-        /// Static, so the title is shared by every transfer service; the service constructed last
-        /// sets the title that all of them show.
+        /// Each transfer service sets its own title.
         /// </summary>
-        protected static string progressTitle;
+        protected string progressTitle;
         private XmlElement onProgressElement;
         private XmlDocument progressDocument;
         private const string TITLE_ATTRIBUTE_NAME = "title";

@@ -35,7 +35,7 @@ namespace TeSysTCANOpenDeviceServices.Upload
 
         protected override bool ProcessTransfer(IParameter param, IGroup currentGroup)
         {
-            string title = TeSysTCANOpenDeviceServices.Common.TransferService.progressTitle;
+            string title = progressTitle;
             int total = currentGroup.GetParameters().Count;
             // Progress is reported before the hidden check, and the total is the size of the
             // current group only.

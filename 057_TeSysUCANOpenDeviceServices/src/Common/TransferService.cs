@@ -31,10 +31,9 @@ namespace TeSysUCANOpenDeviceServices.Common
         private string transferGroupId;
 
         /// <summary>
-        /// Static, so it is shared by every TransferService instance. The constructor that ran last
-        /// decides the title shown by all of them.
+        /// Each transfer service sets its own title.
         /// </summary>
-        protected static string progressTitle;
+        protected string progressTitle;
         private XmlElement onProgressElement;
         private XmlDocument progressDocument;
         protected readonly ServicesTools communicationTools;
