@@ -136,6 +136,10 @@ namespace TeSysTDevicePresenters.Operate
                 }
                 else if (id.StartsWith("InputOutputTerminal_"))
                 {
+                    if (id.EndsWith("_Analog"))
+                    {
+                        id = id.Substring(0, id.Length - "_Analog".Length);
+                    }
                     this.UpdateOnIOParameterValueChange(id);
                 }
             }
@@ -821,8 +825,8 @@ namespace TeSysTDevicePresenters.Operate
                     var registerbitAttribute = IOAnalogParametersGroup.GetParameter(parameterId).GetAttribute("RegisterBit");
                     if (registerbitAttribute != null)
                     {
-                        // The "_Analog" linker id has no "InputOutputTerminal_"-only suffix
-                        // handling in the notification router, so it takes the full-id IO path.
+                        // The notification router strips the "_Analog" suffix from this linker id,
+                        // so it takes the same IO path as the value linker.
                         RegisterLinker(ioParamInfo.Id + "_Analog", registerbitAttribute as IAttribute);
                     }
                 }
