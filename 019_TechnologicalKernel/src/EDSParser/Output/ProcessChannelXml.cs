@@ -43,6 +43,11 @@ namespace EDSParser.Output
         /// </summary>
         Dictionary<string, int> mappedParameters;
 
+        /// <summary>
+        /// Bit offset, within the PDO being processed, of the next mapped object.
+        /// </summary>
+        private uint pdoBitOffset;
+
 		public ProcessChannelXml()
         {
             mappedParameters = new Dictionary<string, int>();
@@ -103,6 +108,7 @@ namespace EDSParser.Output
             // first real mapping entry is skipped instead.
             mappedObjectEnumeartor.MoveNext(); // In order to skip the first object in the index (which contains how many PDO mapped objects there are)
             bool hasMore = mappedObjectEnumeartor.MoveNext();
+            this.pdoBitOffset = 0;
 
             while (hasMore)
             {
@@ -133,6 +139,7 @@ namespace EDSParser.Output
                         EDS.CANobject mappedObject = edsFile.GetCANobject(referencedObjectIndex, referencedObjectSubIndex);
 
                         this.GenerateXMLBuffer(edsFile, pdoObject, mappedObject, signalType, objectSize, processChannelDictionnary, nodeId);
+                        this.pdoBitOffset += objectSize;
                     }
                 }
                 else
@@ -230,7 +237,7 @@ namespace EDSParser.Output
             // PDOAddress
             outputWriter.WriteStartElement("PDOAddress");
             WriteAssociatedCOBId(pdoObject, edsFile, outputWriter, nodeID);
-            outputWriter.WriteAttributeString("bitOffset", (objectSize).ToString());
+            outputWriter.WriteAttributeString("bitOffset", (this.pdoBitOffset).ToString());
             outputWriter.WriteEndElement();
 
             // SDOAddress
