@@ -44,5 +44,19 @@ namespace ProtocolsManager.Tests
             Assert.Equal("0", ((XmlElement)first.GetElementsByTagName("PDOAddress")[0]).GetAttribute("bitOffset"));
             Assert.Equal("8", ((XmlElement)second.GetElementsByTagName("PDOAddress")[0]).GetAttribute("bitOffset"));
         }
+
+        [Fact]
+        public void ConnectionInfoOfAProtocolThatFollowsOneWithoutInfoIsKept()
+        {
+            object convertor = Create("TechnologicalKernel.Communication.CommunicationDataConvertor", filesManager, "Tag");
+            Call(convertor, "AddProtocolConvertor", Create("TechnologicalKernel.Communication.Protocols.ModbusSerialConvertor", null, filesManager, "Tag"));
+            System.Text.StringBuilder output = new System.Text.StringBuilder();
+            XmlWriter writer = XmlWriter.Create(output, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment });
+
+            Call(convertor, "AppendNeededConnectionInfo", writer, "Dtm", "<UserConnectionInfo><Protocol id=\"other\" /><Protocol id=\"" + ArchitectureTest.MODBUS_SL + "\"><MBAddress address=\"5\" /></Protocol></UserConnectionInfo>");
+            writer.Flush();
+
+            Assert.Contains("<SlaveAddress slaveAddress=\"5\" />", output.ToString());
+        }
     }
 }

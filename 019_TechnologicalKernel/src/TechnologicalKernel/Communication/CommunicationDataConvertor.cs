@@ -202,14 +202,10 @@ namespace TechnologicalKernel.Communication
             while (reader.ReadToFollowing("Protocol"))
             {
                 protocolId = reader.GetAttribute("id");
-                // Step off the Protocol start tag and skip whitespace, text and end tags until the
-                // first child element. The third pass relies on the reader sitting on that child
-                // when it calls ReadSubtree.
-                reader.Read();
-                while (!reader.IsStartElement())
-                {
-                    reader.Read();
-                }
+                // Step off the Protocol start tag and skip whitespace and text until the first
+                // child element, stopping at the Protocol end tag when there is none. The third
+                // pass relies on the reader sitting on that child when it calls ReadSubtree.
+                MoveToFirstChildElement(reader);
                 if (protocolConvertors.ContainsKey(protocolId))
                 {
                     mustWrite |= protocolConvertors[protocolId].SupportsProcessChannel();
@@ -230,11 +226,7 @@ namespace TechnologicalKernel.Communication
                 while (reader.ReadToFollowing("Protocol"))
                 {
                     protocolId = reader.GetAttribute("id");
-                    reader.Read();
-                    while (!reader.IsStartElement())
-                    {
-                        reader.Read();
-                    }
+                    MoveToFirstChildElement(reader);
                     if (protocolConvertors.ContainsKey(protocolId))
                     {
                         protocolConvertors[protocolId].AppendChannelReference(outputWriter);
@@ -249,12 +241,8 @@ namespace TechnologicalKernel.Communication
             while (reader.ReadToFollowing("Protocol"))
             {
                 protocolId = reader.GetAttribute("id");
-                reader.Read();
-                while (!reader.IsStartElement())
-                {
-                    reader.Read();
-                }
-                if (protocolConvertors.ContainsKey(protocolId))
+                bool hasChild = MoveToFirstChildElement(reader);
+                if (hasChild && protocolConvertors.ContainsKey(protocolId))
                 {
                     // The convertor gets a subtree reader scoped to the first child element of
                     // this Protocol, so it cannot read past that element into the next protocol.
@@ -265,6 +253,28 @@ namespace TechnologicalKernel.Communication
             // Closes DtmDevice. The caller's writer must be positioned where a DtmDevice element
             // is allowed, as if the CommunicationRessource content were being written.
             outputWriter.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Move from an element start tag to its first child element, staying inside the element.
+        /// </summary>
+        /// <param name="reader">A reader positioned on an element start tag.</param>
+        /// <returns>True if the reader is on the first child element.</returns>
+        private static bool MoveToFirstChildElement(XmlReader reader)
+        {
+            if (reader.IsEmptyElement)
+            {
+                return false;
+            }
+            int depth = reader.Depth;
+            while (reader.Read() && reader.Depth > depth)
+            {
+                if (reader.NodeType == XmlNodeType.Element)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         #endregion
