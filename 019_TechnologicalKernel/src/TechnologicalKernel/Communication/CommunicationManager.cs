@@ -374,6 +374,12 @@ namespace TechnologicalKernel.Communication
                 #endregion
                 
                 started = CheckIfUploadOrDownloadRequestNoError(crRBuffer, "UploadRet");
+                if (!started)
+                {
+                    dtmWrapper.uploading = false;
+                    fdt.UnlockDataSet(systemTag);
+                    dtmWrapper.FlushOnParameterChanged();
+                }
 
             }
             return started;
