@@ -750,10 +750,9 @@ namespace TechnologicalKernel.Communication.Protocols
                 {
                     EDS.CANobject dataObject = e.Current.Value;
                     string defaultValue = dataObject.GetAttribute("DefaultValue", lastNodeId);
-                    // int.Parse accepts only decimal text, so a default written in any other form
-                    // throws FormatException here. A null default is skipped, but an empty default
-                    // is not.
-                    if (defaultValue != null) { parameters.Add(dataObject, int.Parse(defaultValue)); }
+                    // Only the collected objects are used, so the default value is not parsed here.
+                    // A null default is skipped, but an empty default is not.
+                    if (defaultValue != null) { parameters.Add(dataObject, 0); }
                     
                 }
 				next = i.MoveNext();
