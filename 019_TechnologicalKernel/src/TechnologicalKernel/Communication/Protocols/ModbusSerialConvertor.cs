@@ -170,7 +170,7 @@ namespace TechnologicalKernel.Communication.Protocols
             // RegExpr element is not matched here.
             if( inputReader.Name == "Value" )
             {
-                var vendor = inputReader.Value;
+                var vendor = inputReader.ReadElementContentAsString();
                 WriteOneElementWithOneAttribute( outputWriter, "IdManufacturer", O_MBDEVICE_SCHEMA, "vendorName", O_MBIDENT_SCHEMA, vendor );
             }
             else if( inputReader.Name == "RegExpr" )
@@ -191,7 +191,7 @@ namespace TechnologicalKernel.Communication.Protocols
             inputReader.Read();
             if( inputReader.LocalName == "Value" )
             {
-                var productCode = inputReader.Value;
+                var productCode = inputReader.ReadElementContentAsString();
                 WriteOneElementWithOneAttribute( outputWriter, "IdTypeID", O_MBDEVICE_SCHEMA, "productCode", O_MBIDENT_SCHEMA, productCode );
             }
             else if( inputReader.LocalName == "RegExpr" )
@@ -212,7 +212,7 @@ namespace TechnologicalKernel.Communication.Protocols
             inputReader.Read();
             if( inputReader.LocalName == "Value" )
             {
-                var majorMinor = inputReader.Value;
+                var majorMinor = inputReader.ReadElementContentAsString();
                 WriteOneElementWithOneAttribute( outputWriter, "IdSoftwareRevision",
                     O_MBDEVICE_SCHEMA, "majorMinorRevision", O_MBIDENT_SCHEMA, majorMinor );
             }
