@@ -202,10 +202,9 @@ namespace TechnologicalKernel.Communication.Protocols
 			// Value element is matched only by those builders.
 			if (inputReader.Name == "Value")
 			{
-				// Value is read while the reader sits on the Value element itself. An element
-				// node's Value is empty, so this relies on Value not being a start tag holding
-				// child text.
-				string value = inputReader.Value;
+				// The text content of the Value element is read, which moves the reader past its
+				// end tag.
+				string value = inputReader.ReadElementContentAsString();
 				WriteOneElementWithOneAttribute(
 					outputWriter,
 					"IdManufacturer", O_MBDEVICE_SCHEMA,
@@ -230,7 +229,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 			if (inputReader.LocalName == "Value")
 			{
-				string value = inputReader.Value;
+				string value = inputReader.ReadElementContentAsString();
 				WriteOneElementWithOneAttribute(
 					outputWriter,
 					"IdTypeID", O_MBDEVICE_SCHEMA,
@@ -255,7 +254,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 			if (inputReader.LocalName == "Value")
 			{
-				string value = inputReader.Value;
+				string value = inputReader.ReadElementContentAsString();
 				WriteOneElementWithOneAttribute(
 					outputWriter,
 					"IdSoftwareRevision", O_MBDEVICE_SCHEMA,
