@@ -192,7 +192,7 @@ namespace TechnologicalKernel
                 writer.WriteStartElement("TextLine");
                 // The message text is placed in a prefixed "string" attribute of a single
                 // TextLine.
-                writer.WriteAttributeString(_NS_FDT_PREFIX, "string", errorText);
+                writer.WriteAttributeString(_NS_FDT_PREFIX, "string", null, errorText);
                 writer.WriteEndElement();
                 Writing.CloseBuffer(writer);
                 return outputData.ToString();
@@ -275,12 +275,13 @@ namespace TechnologicalKernel
                         // When it ends, the outer reader continues to the next one.
                         XmlReader dtmSpecificDataReader = xmlReader.ReadSubtree();
                         dtmSpecificDataReader.Read(); // DataToPrint
-                        while (dtmSpecificDataReader.Read())
+                        dtmSpecificDataReader.Read();
+                        while (!dtmSpecificDataReader.EOF)
                         {
                             if (dtmSpecificDataReader.Name == "ParameterTable")
                             {
                                 // WriteNode copies the table and moves the reader past it, so the
-                                // next Read continues after the copied element.
+                                // loop continues on the node that follows the copied element.
                                 xmlWriter.WriteNode(dtmSpecificDataReader, false); 
                             }
                             else if (dtmSpecificDataReader.Name == "TopologyTable")
@@ -637,13 +638,13 @@ namespace TechnologicalKernel
                                     hasAttributes = dtmSpecificDataReader.MoveToNextAttribute();
                                 }
                                 dtmSpecificDataReader.MoveToElement();
-                                // Only the attribute is needed here. Skip leaves the rest of the
-                                // topology subtree unread.
-                                dtmSpecificDataReader.Skip();
+                                // Only the attribute is needed here. The rest of the topology
+                                // subtree is passed over unread.
+                                dtmSpecificDataReader.ReadSubtree().Close();
                             }
-                            else
+                            else if (dtmSpecificDataReader.NodeType == XmlNodeType.Element)
                             {
-                                dtmSpecificDataReader.Skip();
+                                dtmSpecificDataReader.ReadSubtree().Close();
                             }
                         }
                     }
