@@ -640,8 +640,8 @@ namespace TechnologicalKernel
         }
 
         /// <summary>
-        /// Returns true once the kernel reports success, even when writing to the stream fails,
-        /// because that exception is only logged.
+        /// Returns true once the kernel reports success and the data is written to the stream.
+        /// A failure while writing to the stream is logged and gives false.
         /// </summary>
         public bool Export(UCOMIStream stream, string fileFormat)
         {
@@ -666,7 +666,7 @@ namespace TechnologicalKernel
                     byte[] bytesToSave = System.Text.Encoding.UTF8.GetBytes(exportData);
                     stream.Write(bytesToSave, bytesToSave.Length, IntPtr.Zero);
                 }
-                catch (System.Exception exc) { Debug.WriteLine(exc.Message + " / " + exc.StackTrace); }
+                catch (System.Exception exc) { Debug.WriteLine(exc.Message + " / " + exc.StackTrace); return false; }
                 return true;
             }
             else
