@@ -15,6 +15,7 @@ namespace TechnologicalKernel.Functions
         SynchronizationContext creationContext;
         bool prepareToReleaseResult;
         public bool closing;
+        public Thread thread;
 
         private System.ComponentModel.IContainer components = null;
 
@@ -34,6 +35,7 @@ namespace TechnologicalKernel.Functions
             // Captures the creating (UI) thread's context; CanClose and CloseApplicationForm use
             // it to run panel calls on that thread from any caller.
             creationContext = SynchronizationContext.Current;
+            thread = Thread.CurrentThread;
 
             closing = false;
         }

@@ -47,7 +47,7 @@ namespace TechnologicalKernel.Functions
         private readonly Dictionary<string, string>invokeFunctionIds;
         /// <summary>
         /// Keyed by invoke id; touched from both the caller thread and each window's own UI thread
-        /// without a lock.
+        /// under a lock on the dictionary itself.
         /// </summary>
         private readonly Dictionary<string, ApplicationForm> windows;
 
@@ -434,8 +434,7 @@ namespace TechnologicalKernel.Functions
             }
         }
         /// <summary>
-        /// Only the thread of the most recent StartApplication is kept, so with several windows
-        /// open ExitApplication joins that one, whichever window it closes.
+        /// Only the thread of the most recent StartApplication is kept.
         /// </summary>
         Thread currentThreadApplication;
         bool notificationInProgess = false;
@@ -463,14 +462,22 @@ namespace TechnologicalKernel.Functions
             System.Diagnostics.Debug.WriteLine("StartApplicationForm " + invokeId + " started ... ");
             // A second start with the same invoke id brings the existing window forward instead of
             // opening another.
-            if (windows.ContainsKey(invokeId))
+            ApplicationForm existingWindow;
+            ApplicationForm newWindow = null;
+            lock (windows)
             {
-                ((ApplicationForm)windows[invokeId]).BringToFront();
+                if (!windows.TryGetValue(invokeId, out existingWindow))
+                {
+                    newWindow = new ApplicationForm();
+                    windows.Add(invokeId, newWindow);
+                }
+            }
+            if (existingWindow != null)
+            {
+                existingWindow.BringToFront();
             }
             else
             {
-                ApplicationForm newWindow = new ApplicationForm();
-                windows.Add(invokeId, newWindow);
 
                 newWindow.Text = windowTitle;
                 newWindow.FormClosed += new FormClosedEventHandler(OnWindowclosed);
@@ -493,23 +500,32 @@ namespace TechnologicalKernel.Functions
             System.Diagnostics.Debug.WriteLine("ExitApplicationForm " + invokeId + " started ... ");
             bool retVal = false;
             ApplicationForm target = null;
-            if (windows.ContainsKey(invokeId))
+            lock (windows)
             {
-                target = (ApplicationForm)windows[invokeId]; 
+                windows.TryGetValue(invokeId, out target);
+            }
+            if (target != null)
+            {
                 bool canClose = target.CanClose();
                 if (canClose)
                 {
+                    bool onWindowThread = !target.InvokeRequired;
                     target.CloseApplicationForm();
                     // Reports the closure to the frame here, since the handler is also attached to
                     // FormClosed and this path must notify even if that event does not reach the
                     // frame first.
-                    OnWindowclosed(windows[invokeId], null);
-                    windows.Remove(invokeId);
+                    OnWindowclosed(target, null);
+                    lock (windows)
+                    {
+                        windows.Remove(invokeId);
+                    }
                     retVal = true;
-                    // Waits for the window thread's message loop to finish before forgetting the
-                    // thread.
-                    currentThreadApplication.Join();
-                    currentThreadApplication = null;
+                    // Waits for the window thread's message loop to finish, unless running on the
+                    // closing window's own thread.
+                    if (!onWindowThread)
+                    {
+                        target.thread.Join();
+                    }
 
                 }
                 else
@@ -541,7 +557,7 @@ namespace TechnologicalKernel.Functions
             {
                 // If the application has not been cleaned, the application might not have been terminated
                 // by the DTM or is still terminating.
-                ExitApplication(myWindow.invokeId);
+                e.Cancel = !ExitApplication(myWindow.invokeId);
             }
         }
 
