@@ -319,6 +319,7 @@ namespace TechnologicalKernel.Functions
                         result = screenProvider.BeforeCloseHMI();
                         if (result == false)
                         {
+                            _prepareToReleaseCalled = false;
                             return result;
                         }
                     }
