@@ -157,7 +157,7 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                                 // snapshot; on comparison they are reported as created.
                                 if (p1 != null && p2 != null)
                                 {
-                                    parameterList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), p2.AsString(), p3.AsString(), DiffStatus.None));
+                                    parameterList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), p2.AsString(), (p3 != null) ? p3.AsString() : string.Empty, DiffStatus.None));
                                 }
                             }
                         }
@@ -256,7 +256,7 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                                                     }
                                                     // The list entry carries an empty value; the dialog
                                                     // shows only the id, label and address.
-                                                    differentParamInfoList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), string.Empty, p3.AsString(), DiffStatus.ResetToDefault));
+                                                    differentParamInfoList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), string.Empty, (p3 != null) ? p3.AsString() : string.Empty, DiffStatus.ResetToDefault));
                                                     //remove from source configuration to reduce the search space
                                                     sourceConfigurationParameterList.Remove(sourceConfigParam);
                                                 }
@@ -269,7 +269,7 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                                         }
                                         else //source configuration is not having..
                                         {
-                                            differentParamInfoList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), string.Empty, p3.AsString(), DiffStatus.CreatedWithDefault));
+                                            differentParamInfoList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), string.Empty, (p3 != null) ? p3.AsString() : string.Empty, DiffStatus.CreatedWithDefault));
                                         }
                                     }
                                 }
