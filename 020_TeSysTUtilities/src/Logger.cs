@@ -155,8 +155,8 @@ namespace TeSysTUtilities
                 // dropped even if logging is later enabled.
                 if (textWriter != null)
                 {
-                    // A null sender throws here on the pool thread.
-                    textWriter.WriteLine(SENDER + " : " + sender.ToString());
+                    // A null sender is written as an empty string.
+                    textWriter.WriteLine(SENDER + " : " + sender);
                     textWriter.WriteLine(MESSAAGE + " : " + message);
                     // Only the time of day is written, not the date.
                     textWriter.WriteLine(TIME + " : " + timeStamp.ToLongTimeString());
@@ -182,8 +182,10 @@ namespace TeSysTUtilities
             {
                 foreach (XmlNode childNode in node)
                 {
-                    // Every child must have both a key and a value attribute. A comment node or an
-                    // element missing either one throws here.
+                    // A child without both a key and a value attribute, such as a comment node, is
+                    // skipped.
+                    if (childNode.Attributes == null || childNode.Attributes["key"] == null || childNode.Attributes["value"] == null)
+                        continue;
                     string key = childNode.Attributes["key"].Value;
                     string value = childNode.Attributes["value"].Value;
 
@@ -359,8 +361,7 @@ namespace TeSysTUtilities
         #region Constructors
 
         /// <summary>
-        /// A message made this way has a null sender, which the writer cannot log because it calls
-        /// ToString on the sender.
+        /// A message made this way has a null sender, which the writer logs as an empty string.
         /// </summary>
         public LogMessage()
         {
