@@ -139,6 +139,8 @@ namespace TeSysTUtilities
                 ushort noOfRegs = 1;
                 if (protocolsManager.LockProtocol())
                 {
+                    try
+                    {
                     serviceValues = protocolsManager.ExecuteCommunicationService(this._ReadServiceId, new object[] { msConnectionId, regId, noOfRegs, miTimeOut });
                     
                     if ((serviceValues == null) || (serviceValues.Length != 2))
@@ -152,7 +154,10 @@ namespace TeSysTUtilities
                        // and leaves registerData at 0.
                        registerData = Convert.ToUInt16(serviceValues[1].ToString(), 16);
                     }
-                { protocolsManager.ReleaseProtocolLock(); } }
+                    }
+                    finally
+                    { protocolsManager.ReleaseProtocolLock(); }
+                }
                 else 
                 { retVal = false; } }
             
@@ -190,6 +195,8 @@ namespace TeSysTUtilities
                     {
                         // The value is sent as four uppercase hex digits, so 255 goes out as
                         // "00FF". This mirrors the hex parsing in ReadRegisterInternal.
+                        try
+                        {
                         object[] serviceValues = protocolsManager.ExecuteCommunicationService(this._WriteServiceId, new object[] { msConnectionId, regId, registerData.ToString("X4"), miTimeOut });
                         // A successful write is expected to return exactly one element. Any other
                         // length is reported as failure, though the lock is still released below.
@@ -197,7 +204,11 @@ namespace TeSysTUtilities
                         {
                             retVal = false;
                         }
-                        protocolsManager.ReleaseProtocolLock();
+                        }
+                        finally
+                        {
+                            protocolsManager.ReleaseProtocolLock();
+                        }
                         Logger.Instance.LogMessage(this, "Register : " + regId.ToString() + " Register Data : " + registerData.ToString(), DateTime.Now);
                     }
                     else
@@ -639,7 +650,7 @@ namespace TeSysTUtilities
                 object[] serviceValues = null;
                 ushort noOfRegs = 16;
                 if (protocolsManager.LockProtocol())
-                { serviceValues = protocolsManager.ExecuteCommunicationService(this._ReadServiceId, new object[] { msConnectionId, _ProgBlockStartReg, noOfRegs, miTimeOut }); }
+                { try { serviceValues = protocolsManager.ExecuteCommunicationService(this._ReadServiceId, new object[] { msConnectionId, _ProgBlockStartReg, noOfRegs, miTimeOut }); } finally { protocolsManager.ReleaseProtocolLock(); } }
                 else
                 { 
                     retVal = null;
@@ -688,6 +699,8 @@ namespace TeSysTUtilities
                 {
                     // The multiple-write service is treated as successful when it returns any
                     // non-empty reply.
+                    try
+                    {
                     object[] serviceValues = protocolsManager.ExecuteCommunicationService(this._WriteMultipleServiceId, new object[] { msConnectionId, _WindowTypeReg, writeData, miTimeOut });
 
                     // A null or empty reply marks the block as failed. The lock is released in
@@ -696,7 +709,11 @@ namespace TeSysTUtilities
                     {
                         retVal = false;
                     }
-                    protocolsManager.ReleaseProtocolLock();
+                    }
+                    finally
+                    {
+                        protocolsManager.ReleaseProtocolLock();
+                    }
                 }
                 else
                 {
@@ -729,13 +746,19 @@ namespace TeSysTUtilities
                 {
                     // This writes the same block layout, starting at the window type register, as
                     // WriteProgramBlock.
+                    try
+                    {
                     object[] serviceValues = protocolsManager.ExecuteCommunicationService(this._WriteMultipleServiceId, new object[] { msConnectionId, _WindowTypeReg, writeData, miTimeOut });
 
                     if ((serviceValues == null) || (serviceValues.Length == 0))
                     {
                         retVal = false;
                     }
-                    protocolsManager.ReleaseProtocolLock();
+                    }
+                    finally
+                    {
+                        protocolsManager.ReleaseProtocolLock();
+                    }
                 }
                 else
                 {
@@ -767,13 +790,19 @@ namespace TeSysTUtilities
                 {
                     // This uses the same multiple-write block as WriteProgramBlock, starting at
                     // the window type register. The caller chooses the content.
+                    try
+                    {
                     object[] serviceValues = protocolsManager.ExecuteCommunicationService(this._WriteMultipleServiceId, new object[] { msConnectionId, _WindowTypeReg, writeData, miTimeOut });
 
                     if ((serviceValues == null) || (serviceValues.Length == 0))
                     {
                         retVal = false;
                     }
-                    protocolsManager.ReleaseProtocolLock();
+                    }
+                    finally
+                    {
+                        protocolsManager.ReleaseProtocolLock();
+                    }
                 }
                 else
                 {

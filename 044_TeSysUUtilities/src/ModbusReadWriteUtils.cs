@@ -141,10 +141,6 @@ namespace TeSysUUtilities
                         // example "01C8" gives 456.
                         registerData = Convert.ToUInt16(references[1].ToString(), 16);
                     }
-
-                    // The lock is released only on this path. If the service call or the hex parse
-                    // throws, the catch returns false without releasing the lock.
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -154,6 +150,13 @@ namespace TeSysUUtilities
             catch (Exception ex)
             {
                 returnValue = false;
+            }
+            finally
+            {
+                if (isProtocolLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
 
             return returnValue;
@@ -184,8 +187,6 @@ namespace TeSysUUtilities
                         {
                             returnValue = false;
                         }
-
-                        protocolsManager.ReleaseProtocolLock();
                     }
                     else
                     {
@@ -196,6 +197,13 @@ namespace TeSysUUtilities
             catch (Exception ex)
             {
                 returnValue = false;
+            }
+            finally
+            {
+                if (isProtocolLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
 
             return returnValue;
@@ -636,8 +644,6 @@ namespace TeSysUUtilities
                     {
                         returnValue = false;
                     }
-
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -647,6 +653,13 @@ namespace TeSysUUtilities
             catch (Exception ex)
             {
                 returnValue = false;
+            }
+            finally
+            {
+                if (isProtocolLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
 
             return returnValue;
@@ -680,8 +693,6 @@ namespace TeSysUUtilities
                     {
                         returnValue = false;
                     }
-
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -691,6 +702,13 @@ namespace TeSysUUtilities
             catch (Exception ex)
             {
                 returnValue = false;
+            }
+            finally
+            {
+                if (isProtocolLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
 
             return returnValue;
@@ -725,8 +743,6 @@ namespace TeSysUUtilities
                     {
                         returnValue = false;
                     }
-
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -736,6 +752,13 @@ namespace TeSysUUtilities
             catch (Exception ex)
             {
                 returnValue = false;
+            }
+            finally
+            {
+                if (isProtocolLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
 
             return returnValue;

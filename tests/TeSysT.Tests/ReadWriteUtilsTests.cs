@@ -73,5 +73,24 @@ namespace TeSysT.Tests
                 kernel.PrepareToRelease();
             }
         }
+
+        /// <summary>
+        /// A program block read gives the protocol back: a release of the protocol asked for afterwards is granted.
+        /// </summary>
+        [Fact]
+        public void AProgramBlockReadLeavesTheProtocolFreeToRelease()
+        {
+            IReadWriteUtils utils = new ModbusReadWriteUtils(port);
+            try
+            {
+                Assert.True(utils.ConnectToDevice());
+                Assert.NotNull(utils.ReadProgramBlock());
+                Assert.True(port.RequestToReleaseProtocol());
+            }
+            finally
+            {
+                kernel.PrepareToRelease();
+            }
+        }
     }
 }
