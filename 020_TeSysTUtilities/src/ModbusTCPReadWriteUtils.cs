@@ -134,13 +134,15 @@ namespace TeSysTUtilities
         private bool ReadRegisterInternal(string regId, ref ushort registerData)
         {
             bool status = true;
+            bool isLocked = false;
             registerData = 0;
             try
             {
                 Object[] result = null;
                 //for reading individual register - always 1
                 ushort registers = 1;
-                if (protocolsManager.LockProtocol())
+                isLocked = protocolsManager.LockProtocol();
+                if (isLocked)
                 {
                     //TCP/IP
                     result = protocolsManager.ExecuteCommunicationService(_ReadServiceId, new object[] { msConnectionId, regId, registers, miTimeOut });
@@ -155,9 +157,6 @@ namespace TeSysTUtilities
                         // Parsed as base 16, so a reply of "00C8" gives 200.
                         registerData = Convert.ToUInt16(result[1].ToString(), 16);
                     }
-                    // Reached only when no exception occurs; an exception from the service or the
-                    // parse skips the release.
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -167,6 +166,14 @@ namespace TeSysTUtilities
             catch (Exception)
             {
                 status = false;
+            }
+            finally
+            {
+                // Released in finally, so an exception from the service or the parse still frees it.
+                if (isLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
             return status;
         }
@@ -186,10 +193,12 @@ namespace TeSysTUtilities
         /// </summary>
         private bool WriteRegisterInternal(string regId, ushort registerData)
         {
+            bool isLocked = false;
             try
             {
                 bool Status = true;
-                if (protocolsManager.LockProtocol())
+                isLocked = protocolsManager.LockProtocol();
+                if (isLocked)
                 {
                     // The value is sent as four uppercase hex digits, so 200 goes out as "00C8".
                     Object[] result = protocolsManager.ExecuteCommunicationService(_WriteServiceId, new object[] { msConnectionId, regId, registerData.ToString("X4"), miTimeOut });
@@ -197,7 +206,6 @@ namespace TeSysTUtilities
                     {
                         Status = false;
                     }
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -208,6 +216,13 @@ namespace TeSysTUtilities
             catch (Exception)
             {
                 return false;
+            }
+            finally
+            {
+                if (isLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
         }
 
@@ -627,11 +642,13 @@ namespace TeSysTUtilities
         public override UInt16[] ReadProgramBlock()
         {
             UInt16[] Result = null;
+            bool IsLocked = false;
             try
             {
                 Object[] result = null;
                 ushort registedrSize = 16;
-                if (protocolsManager.LockProtocol())
+                IsLocked = protocolsManager.LockProtocol();
+                if (IsLocked)
                 {
                     result = protocolsManager.ExecuteCommunicationService(_ReadServiceId, new Object[] { msConnectionId, _ProgBlockStartReg, registedrSize, miTimeOut });
                 }
@@ -657,6 +674,13 @@ namespace TeSysTUtilities
             {
                 Result = null;
             }
+            finally
+            {
+                if (IsLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
+            }
             return Result;
         }
 
@@ -666,6 +690,7 @@ namespace TeSysTUtilities
         public override bool WriteProgramBlock(ushort[] codes)
         {
             bool Result = true;
+            bool IsLocked = false;
             try
             {
                 //Convert ushort array to string list
@@ -677,7 +702,8 @@ namespace TeSysTUtilities
                     hexCodes.Add(codes[i].ToString());
                 }
 
-                if (protocolsManager.LockProtocol())
+                IsLocked = protocolsManager.LockProtocol();
+                if (IsLocked)
                 {
                     Object[] result = protocolsManager.ExecuteCommunicationService(_WriteMultipleServiceId, new Object[] { msConnectionId, _WindowTypeReg, hexCodes, miTimeOut });
                     // Any non-empty reply counts as success.
@@ -685,7 +711,6 @@ namespace TeSysTUtilities
                     {
                         Result = false;
                     }
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -695,6 +720,13 @@ namespace TeSysTUtilities
             catch (Exception)
             {
                 Result = false;
+            }
+            finally
+            {
+                if (IsLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
             return Result;
         }
@@ -705,6 +737,7 @@ namespace TeSysTUtilities
         public override bool TransferToFrame(ushort[] data)
         {
             bool Result = true;
+            bool IsLocked = false;
             try
             {
                 //Convert ushort array to string list
@@ -714,14 +747,14 @@ namespace TeSysTUtilities
                     values.Add(data[i].ToString());
                 }
 
-                if (protocolsManager.LockProtocol())
+                IsLocked = protocolsManager.LockProtocol();
+                if (IsLocked)
                 {
                     Object[] result = protocolsManager.ExecuteCommunicationService(_WriteMultipleServiceId, new Object[] { msConnectionId, _WindowTypeReg, values, miTimeOut });
                     if ((result == null) || (result.Length == 0))
                     {
                         Result = false;
                     }
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -731,6 +764,13 @@ namespace TeSysTUtilities
             catch (Exception)
             {
                 Result = false;
+            }
+            finally
+            {
+                if (IsLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
             return Result;
         }
@@ -742,6 +782,7 @@ namespace TeSysTUtilities
         public override bool ReleaseToken(ushort[] data)
         {
             bool Result = true;
+            bool IsLocked = false;
             try
             {
                 //Convert ushort array to string list
@@ -751,14 +792,14 @@ namespace TeSysTUtilities
                     values.Add(data[i].ToString());
                 }
 
-                if (protocolsManager.LockProtocol())
+                IsLocked = protocolsManager.LockProtocol();
+                if (IsLocked)
                 {
                     Object[] result = protocolsManager.ExecuteCommunicationService(_WriteMultipleServiceId, new Object[] { msConnectionId, _WindowTypeReg, values, miTimeOut });
                     if ((result == null) || (result.Length == 0))
                     {
                         Result = false;
                     }
-                    protocolsManager.ReleaseProtocolLock();
                 }
                 else
                 {
@@ -768,6 +809,13 @@ namespace TeSysTUtilities
             catch (Exception)
             {
                 Result = false;
+            }
+            finally
+            {
+                if (IsLocked)
+                {
+                    protocolsManager.ReleaseProtocolLock();
+                }
             }
             return Result;
         }
