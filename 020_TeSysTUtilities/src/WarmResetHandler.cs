@@ -149,9 +149,13 @@ namespace TeSysTUtilities
             // BackgroundWorker throws InvalidOperationException if this is called while a previous
             // run is still busy, so calls must not overlap.
             this.devicePowerCycleThread.RunWorkerAsync();
-            // Blocks the calling thread until the completion handler sets the event, so the method
-            // returns only after polling has ended with success or cancellation.
-            this.autoResetEvent.WaitOne();
+            // Waits on the calling thread, pumping window messages so the completion handler can
+            // run, until it sets the event; the method returns only after polling has ended with
+            // success or cancellation.
+            while (!this.autoResetEvent.WaitOne(100))
+            {
+                Application.DoEvents();
+            }
 
             return this.waitForDeviceToGoLiveReturnValue;
         }
