@@ -118,6 +118,28 @@ namespace Localization.Tests
         }
 
         [Fact]
+        public void AnEmptyTranslationLeavesTheHelpDatabaseText()
+        {
+            string helpFile = Path.Combine(dtmDir, "help.ps3db");
+            File.WriteAllText(helpFile, ProductDataBaseAccess.WritePropertiesToXML(new Dictionary<string, string>
+            {
+                { @"Demo\Languages\1036\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>" },
+            }));
+            string project = Path.Combine(dtmDir, "Motor.slp");
+            File.WriteAllText(project,
+                "<document><source class=\"TTextSource\" name=\".\\help.ps3db.4slp\">" +
+                "<row id=\"HelpProviders/HelpItem/FileItem/@displayedName_Manual\"><native>Manual</native><lang id=\"fr\"></lang></row>" +
+                "</source></document>");
+
+            new PS3DBReaderWriter(null, dtmDir).GeneratPS3DBFileFromSlp(project);
+
+            using (XmlReader reader = XmlReader.Create(helpFile))
+            {
+                Assert.Contains("displayedName=\"Manual\"", ProductDataBaseAccess.RetrievePropertiesAndValuesFromXmlReader(reader)[@"Demo\Languages\1036\Help"]);
+            }
+        }
+
+        [Fact]
         public void ScanOfAGeneratedProjectRunsTheBuilder()
         {
             string project = Path.Combine(dtmDir, "Motor.slp");

@@ -236,7 +236,10 @@ namespace Localization.Tools.PS3DB
                             string va = id.Replace("HelpProviders/HelpItem/FileItem/@displayedName_", "");
                             if (va == node2.Attributes["id"].Value)
                             {
-                                node2.Attributes["displayedName"].Value = oldValue;
+                                if (oldValue != "")
+                                {
+                                    node2.Attributes["displayedName"].Value = oldValue;
+                                }
                                 break;
                             }
                         }
