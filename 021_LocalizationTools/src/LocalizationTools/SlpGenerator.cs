@@ -296,15 +296,12 @@ namespace LocalizationTools
 		}
 
 		/// <summary>
-		/// Unescapes the tool's markers; "##" is handled last so an escaped "#" does not start a
-		/// new sequence.
+		/// Unescapes the tool's markers in one pass from left to right, so an escaped "#" ("##")
+		/// does not start a new sequence: "##n" gives "#n".
 		/// </summary>
 		public static string ConvertSisulizerString(ref string text)
 		{
-			text = text.Replace("#n", retourChariot);
-			text = text.Replace("#c#l", retourChariot);
-			text = text.Replace("#t", tabulation);
-			text = text.Replace("##", "#");
+			text = System.Text.RegularExpressions.Regex.Replace(text, "##|#n|#c#l|#t", m => m.Value == "##" ? "#" : (m.Value == "#t" ? tabulation : retourChariot));
 			return text;
 		}
 	}

@@ -99,16 +99,44 @@ namespace Localization.Tools.src
 
             if (!line.Contains("not_Def_"))
             {
-                // Decoding runs in the same order as encoding, so "##" becomes "#" before "#n" is
-                // looked at. For example "##n" decodes to "#n", where a literal "#" followed by
-                // "n" was meant.
-                foreach (SpecialCar car in listSpecCarSisulizer)
-                {
-                    line = line.Replace(car.Encode, car.Origine);
-                }
+                // Decoding scans the text once from left to right, so "##" becomes "#" and the
+                // following character is not looked at again. For example "##n" decodes to "#n".
+                line = DecodeSisulizer(line);
             }
 
             return line;
+        }
+
+        private static string DecodeSisulizer(string line)
+        {
+            System.Text.StringBuilder result = new System.Text.StringBuilder(line.Length);
+            int i = 0;
+            while (i < line.Length)
+            {
+                SpecialCar match = null;
+                foreach (SpecialCar car in listSpecCarSisulizer)
+                {
+                    if (line.Length - i >= car.Encode.Length
+                        && string.CompareOrdinal(line, i, car.Encode, 0, car.Encode.Length) == 0)
+                    {
+                        match = car;
+                        break;
+                    }
+                }
+
+                if (match != null)
+                {
+                    result.Append(match.Origine);
+                    i += match.Encode.Length;
+                }
+                else
+                {
+                    result.Append(line[i]);
+                    i++;
+                }
+            }
+
+            return result.ToString();
         }
     }
 
