@@ -185,7 +185,7 @@ namespace Localization.Tools.src.Sisulizer
                 if (!listTranslation.ContainsKeys(attributeId, lcid))
                     listTranslation.Add(attributeId, lcid, translatedString);
             }
-            else if (attributeId.Contains("CFG#{moduleId}Functions|"))
+            else if (attributeId.Contains("CFG#DriveV1Functions|") || attributeId.Contains("CFG#{moduleId}Functions|"))
             {
                 // Keys are cut to start at the functions configuration segment, so the same
                 // function text is shared across models.
