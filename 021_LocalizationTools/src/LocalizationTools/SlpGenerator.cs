@@ -265,8 +265,10 @@ namespace LocalizationTools
 			ushort characteristics = myReader.ReadUInt16();  // 2  20;044h  05ch
 
 			// 96 bytes into the optional header is where the data directories start in the 32-bit
-			// layout.
-			ushort offset = System.Convert.ToUInt16(System.Convert.ToUInt16(myStream.Position) + 96);
+			// layout, 112 bytes in the 64-bit (PE32+) layout.
+			long optionalHeaderStart = myStream.Position;
+			ushort optionalMagic = myReader.ReadUInt16();
+			ushort offset = System.Convert.ToUInt16(System.Convert.ToUInt16(optionalHeaderStart) + (optionalMagic == 0x20b ? 112 : 96));
 
 
 			// Determine position of data directories.  They are the last 124 bytes in the header.
