@@ -240,9 +240,11 @@ namespace TeSysUProtection
 
             bool returnStatus = false;
 
-            // The protocol lock covers the whole exchange; if the service call throws,
-            // ReleaseProtocolLock is not reached.
+            // The protocol lock covers the whole exchange and is released even if the service
+            // call throws.
             systemBrick.ProtocolsManager.LockProtocol();
+            try
+            {
             // The password goes out most significant byte first, for example 1234 (0x04D2) is sent
             // as 0x04, 0xD2.
             byte msb = GetMostSignificantByte(Password);
@@ -267,7 +269,11 @@ namespace TeSysUProtection
                     returnStatus = (bool)results[0];
                 }
             }
-            systemBrick.ProtocolsManager.ReleaseProtocolLock();
+            }
+            finally
+            {
+                systemBrick.ProtocolsManager.ReleaseProtocolLock();
+            }
 
 
             return returnStatus;
@@ -387,6 +393,8 @@ namespace TeSysUProtection
             systemBrick.ProtocolsManager.LockProtocol();
 
        
+            try
+            {
             results = systemBrick.ProtocolsManager.ExecuteCommunicationService(
                        _ReadObjectCommunicationServiceId,
                        this._CODParameterAddress,
@@ -396,7 +404,11 @@ namespace TeSysUProtection
                        _PortId,
                        _ReadPassActionId);
 
-            systemBrick.ProtocolsManager.ReleaseProtocolLock();
+            }
+            finally
+            {
+                systemBrick.ProtocolsManager.ReleaseProtocolLock();
+            }
 
             return results;
 
