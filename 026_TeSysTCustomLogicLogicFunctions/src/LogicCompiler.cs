@@ -109,6 +109,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 			hasErrors = true;
 			//clear previous errors if any
 			errorList.Clear();
+			logicPrimitives.Clear();
 			//empty statement list
 			if(logicStatements==null||logicStatements.Count==0)
 			{
