@@ -343,11 +343,14 @@ namespace TeSysTCustomLogic.LogicFunctions
         {
             LogicStatement statement;
             LogicStatementList statementList = new LogicStatementList();
-            // RichTextBox.LoadFile with only a path expects RTF content, so a plain .txt file may
-            // fail to load through this call. Each line of the box becomes one statement, blank
+            // RichTextBox.LoadFile with only a path expects RTF content, so a .txt file is loaded
+            // as plain text instead. Each line of the box becomes one statement, blank
             // lines included.
             System.Windows.Forms.RichTextBox richTextBoxRtf = new System.Windows.Forms.RichTextBox();
-            richTextBoxRtf.LoadFile(fileName);
+            if (string.Equals(Path.GetExtension(fileName).Trim(), ".txt", StringComparison.OrdinalIgnoreCase))
+                richTextBoxRtf.LoadFile(fileName, RichTextBoxStreamType.PlainText);
+            else
+                richTextBoxRtf.LoadFile(fileName);
             string[] statements = richTextBoxRtf.Lines;
 
             foreach (string str in statements)

@@ -68,6 +68,19 @@ namespace CustomLogic.Tests
         }
 
         [Fact]
+        public void PlainTextLogicFileIsOpenedAsItsStatements()
+        {
+            string path = Path.Combine(NewFolder(), "Pump.txt");
+            File.WriteAllText(path, "LOGIC_ID 300\nLOAD_BIT 457 3 //start input\nSET_BIT 704 1\n");
+
+            UiThread.Run(() =>
+            {
+                Assert.Equal(new[] { "LOGIC_ID 300", "LOAD_BIT 457 3", "SET_BIT 704 1" },
+                    LogicHelper.LoadLogicFileFromFile(path).Cast<LogicStatement>().Select(s => s.CodeSection.Trim()));
+            });
+        }
+
+        [Fact]
         public void PCodeOfACompileIsReadBackAsTheSameProgram()
         {
             LogicCompiler compiler = Compile("LOGIC_ID 300", "LOAD_BIT 457 3", "NOP", "SET_BIT 704 1");
