@@ -228,8 +228,8 @@ namespace TeSysTCustomLogic.LogicFunctions
             numericUpDownArgs1.TextAlign = HorizontalAlignment.Center;
             numericUpDownArgs1.Width = m_colArgumentWidth - 2; ;
             numericUpDownArgs1.Cursor = Cursors.Arrow;
-            // The value is committed to the cell only on LostFocus, using the row and column last
-            // recorded by MouseDown.
+            // The value is committed to the cell only on LostFocus, using the row and column
+            // recorded in the control's Tag by Edit.
             numericUpDownArgs1.LostFocus += new EventHandler(DomainupDownArgs_LostFocus);
             argument1.TextBox.Controls.Add(numericUpDownArgs1);
             gridTableStyle.GridColumnStyles.Add(argument1);
@@ -580,9 +580,8 @@ namespace TeSysTCustomLogic.LogicFunctions
                 }
                 else if (numArgs == 1)
                 {
-                    // Throws if the cell holds a non-string value, such as a decimal written by
-                    // the up-down handler.
-                    if (((string)this[m_currentRow, 1]) == "NA")
+                    // Null cells, such as those of a zero-argument row, count as "NA".
+                    if (IsUnsetArgument(this[m_currentRow, 1]))
                         this[m_currentRow, 1] = schema.Arguments[0].Minimum;
 
                     this[m_currentRow, 2] = "NA";
@@ -590,23 +589,23 @@ namespace TeSysTCustomLogic.LogicFunctions
                 }
                 else if (numArgs == 2)
                 {
-                    if (((string)this[m_currentRow, 1]) == "NA")
+                    if (IsUnsetArgument(this[m_currentRow, 1]))
                         this[m_currentRow, 1] = schema.Arguments[0].Minimum;
 
-                    if (((string)this[m_currentRow, 2]) == "NA")
+                    if (IsUnsetArgument(this[m_currentRow, 2]))
                         this[m_currentRow, 2] = schema.Arguments[1].Minimum;
 
                     this[m_currentRow, 3] = "NA";
                 }
                 else
                 {
-                    if (((string)this[m_currentRow, 1]) == "NA")
+                    if (IsUnsetArgument(this[m_currentRow, 1]))
                         this[m_currentRow, 1] = schema.Arguments[0].Minimum;
 
-                    if (((string)this[m_currentRow, 2]) == "NA")
+                    if (IsUnsetArgument(this[m_currentRow, 2]))
                         this[m_currentRow, 2] = schema.Arguments[1].Minimum;
 
-                    if (((string)this[m_currentRow, 3]) == "NA")
+                    if (IsUnsetArgument(this[m_currentRow, 3]))
                         this[m_currentRow, 3] = schema.Arguments[2].Minimum;
                 }
 
@@ -614,6 +613,11 @@ namespace TeSysTCustomLogic.LogicFunctions
                 LogicDataTable.AcceptChanges();
                 m_bSettingCellVal = false;
             }
+        }
+
+        private static bool IsUnsetArgument(object value)
+        {
+            return value == null || value == DBNull.Value || value.ToString() == "NA";
         }
 
         /// <summary>
@@ -701,8 +705,8 @@ namespace TeSysTCustomLogic.LogicFunctions
         }
 
         /// <summary>
-        /// Writes the up-down value to the cell last clicked, which may not be the cell whose
-        /// control lost focus if the user clicked somewhere else.
+        /// Writes the up-down value to the cell the control was last opened on, as recorded in
+        /// its Tag by Edit.
         /// </summary>
         private void DomainupDownArgs_LostFocus(object sender, System.EventArgs e)
         {
@@ -710,7 +714,8 @@ namespace TeSysTCustomLogic.LogicFunctions
             {
                 NumericUpDown domainUpDown = sender as NumericUpDown;
 
-                this[m_currentRow , m_currentColumn] = domainUpDown.Value;
+                Point editedCell = (Point)domainUpDown.Tag;
+                this[editedCell.Y, editedCell.X] = domainUpDown.Value;
             }
 
             catch (Exception ex)
@@ -809,6 +814,7 @@ namespace TeSysTCustomLogic.LogicFunctions
                 if (TextBox.Controls[0].GetType() == typeof(System.Windows.Forms.NumericUpDown))
                 {                                                        
                     System.Windows.Forms.NumericUpDown numericupdown = (System.Windows.Forms.NumericUpDown)TextBox.Controls[0];
+                    numericupdown.Tag = new Point(columnIndex, rowNum);
 
                     if (schema != null)
                     {
