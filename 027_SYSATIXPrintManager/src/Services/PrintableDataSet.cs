@@ -368,10 +368,10 @@ namespace SYSATIX.PrintManager.Services
 
             set
             {
-                // Setting the parent, even to null, marks the set as linked, since AddChild links
-                // the child right after this assignment.
+                // Setting the parent marks the set as linked only when it has a root, since
+                // AddChild links the child right after this assignment.
                 parent = value;
-                isLinkedToParent = true;
+                isLinkedToParent = (null != RootPrintableDataElement);
             }
         }
 
@@ -451,7 +451,10 @@ namespace SYSATIX.PrintManager.Services
 
                         for( int index = 0; index < count; index++ )
                         {
-                            UnlinkPrintableDataElementsFromChild( index );
+                            if( true == childsDatas[index].PrintableDatasLinked )
+                            {
+                                UnlinkPrintableDataElementsFromChild( index );
+                            }
                         }
                     }
                 } 
