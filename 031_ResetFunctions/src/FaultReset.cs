@@ -81,6 +81,8 @@ namespace ResetFunctions
                     return false;
                 }
                 readWriteUtils.ConnectToDevice();
+                try
+                {
                 UInt16 command = 0;
                 // command starts at 0. If the read leaves it untouched, the write sends only the
                 // reset bit.
@@ -111,12 +113,15 @@ namespace ResetFunctions
                                        "REPORT_COMMANDNOK", Thread.CurrentThread.CurrentUICulture));
                     systemDevice.FunctionManager.DisplayMessageDialogBox(msgConf, msgList); 
                 }
-                // Disconnect is reached only on the normal path. If anything from ConnectToDevice
-                // onward throws, the catch skips it and the connection is left open.
-                readWriteUtils.DisconnectFromDevice();
                 // Returns true even when the write failed. The failure is reported only through
                 // the warning dialog, not through the return value.
                 return true;
+                }
+                finally
+                {
+                    // Disconnect runs whether the steps after ConnectToDevice complete or throw.
+                    readWriteUtils.DisconnectFromDevice();
+                }
             }
 
             catch (Exception)
