@@ -196,7 +196,7 @@ namespace Zallanex.FunctionBlock.Libraries
             }
             else
             {
-                temp = FunctionBlockHelper.LoadFromConstant(0, tempRegisters[0]);
+                temp = FunctionBlockHelper.LoadFromConstant(0, tempUnderflow);
             }
             code.AddRange(temp);
 
