@@ -197,24 +197,24 @@ namespace Zallanex.FunctionBlock.Libraries
             #region if something on the Xmsb
             // A wired X(h) is copied into the high result register, and a wired Z(h) takes that
             // register's place.
+            #region binding Zmsb address
+            // Z(h) is picked whenever it is wired; otherwise the result stays in scratch
+            // register 1.
+            if (outputMsb.Connections.Count >= 1)
+            {
+                tempMSB = ((FunctionBlockConnection)outputMsb.Connections[0]).RegisterAddress;
+            }
+            #endregion
             if (dividendMsb.Connections.Count != 0)
             {
                 // binding of the connection
                 fbc = (FunctionBlockConnection)dividendMsb.Connections[0];
-                #region binding Zmsb address
-                // Z(h) is picked only when X(h) is wired; otherwise the result stays in scratch
-                // register 1.
-                if (outputMsb.Connections.Count >= 1)
-                {
-                    tempMSB = ((FunctionBlockConnection)outputMsb.Connections[0]).RegisterAddress;
-                }
-                #endregion
                 // loading
                 temp = FunctionBlockHelper.LoadFromRegister(fbc.RegisterAddress, tempMSB);
             }
             else
             {
-                temp = FunctionBlockHelper.LoadFromConstant(0, tempRegisters[0]);
+                temp = FunctionBlockHelper.LoadFromConstant(0, tempMSB);
             }
             code.AddRange(temp);
 
@@ -223,22 +223,22 @@ namespace Zallanex.FunctionBlock.Libraries
             #region if something on the Xlsb
             // Likewise, a wired X(l) is copied into the low result register, which is Z(l)'s
             // register when Z(l) is wired.
+            #region binding Zlsb address
+            if (outputLsb.Connections.Count >= 1)
+            {
+                tempLSB = ((FunctionBlockConnection)outputLsb.Connections[0]).RegisterAddress;
+            }
+            #endregion
             if (dividendLsb.Connections.Count != 0)
             {
                 // binding of the connection
                 fbc = (FunctionBlockConnection)dividendLsb.Connections[0];
-                #region binding Zlsb address
-                if (outputLsb.Connections.Count >= 1)
-                {
-                    tempLSB = ((FunctionBlockConnection)outputLsb.Connections[0]).RegisterAddress;
-                }
-                #endregion
                 // loading
                 temp = FunctionBlockHelper.LoadFromRegister(fbc.RegisterAddress, tempLSB);
             }
             else
             {
-                temp = FunctionBlockHelper.LoadFromConstant(0, tempRegisters[0]);
+                temp = FunctionBlockHelper.LoadFromConstant(0, tempLSB);
             }
             code.AddRange(temp);
             #endregion

@@ -53,5 +53,30 @@ namespace CustomLogic.Tests
                 opened.Dispose();
             });
         }
+
+        /// <summary>Wires each (connector, register, bit) given to the block, and returns its code as statements.</summary>
+        private static string[] Code(FunctionBlockDiagram diagram, FunctionBlockUIBase block, params ushort[][] wires)
+        {
+            foreach (ushort[] wire in wires)
+                block.Connectors[wire[0]].Connections.Add(new FunctionBlockConnection(diagram) { RegisterAddress = wire[1], BitPosition = wire[2] });
+            block.AllocateTempRegisters(Enumerable.Range(200, block.RequiredTempRegisters).Select(r => (ushort)r).ToArray());
+            return block.GetCode().Cast<LogicPrimitive>().Select(p => new LogicStatement(p.ToString()).CodeSection).ToArray();
+        }
+
+        [Fact]
+        public void DivisionWithItsDividendUnwiredGivesItsResultToTheWiredOutputs()
+        {
+            UiThread.Run(() =>
+            {
+                var diagram = new FunctionBlockDiagram();
+                var division = (ComputeDivFB)diagram.GetShapeInstance("BF9CFFCD-F33F-43bc-8742-75C739AEA841");
+                // Y, Z(h) and Z(l) wired; X(h) and X(l) not.
+                string[] code = Code(diagram, division, new ushort[] { 2, 160, 0 }, new ushort[] { 3, 161, 0 }, new ushort[] { 4, 162, 0 });
+                // Zero goes into the registers of Z(h) and Z(l), and the division leaves its result there.
+                Assert.Equal(new[] { "ON_SET_TMP_REG  161 0", "ON_SET_TMP_REG  162 0" }, code.Where(s => s.StartsWith("ON_SET_TMP_REG")));
+                Assert.Equal("ON_DIV  161 162 150", code.Last());
+                diagram.Dispose();
+            });
+        }
     }
 }
