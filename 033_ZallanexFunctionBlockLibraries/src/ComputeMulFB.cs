@@ -156,12 +156,12 @@ namespace Zallanex.FunctionBlock.Libraries
                 // A wired output writes straight into its connection's register, and an unwired
                 // one falls back to a scratch register. Only the first connection is used, and
                 // only when there is exactly one.
-                if (outputY.Connections.Count == 1)
-                    resultHigh = (outputY.Connections[0] as FunctionBlockConnection).RegisterAddress;
+                if (outputX.Connections.Count == 1)
+                    resultHigh = (outputX.Connections[0] as FunctionBlockConnection).RegisterAddress;
 
                 ushort resultLow = tempRegisters[1];
-                if (outputX.Connections.Count == 1)
-                    resultLow = (outputX.Connections[0] as FunctionBlockConnection).RegisterAddress;
+                if (outputY.Connections.Count == 1)
+                    resultLow = (outputY.Connections[0] as FunctionBlockConnection).RegisterAddress;
 
                 // An unwired input is treated as the constant 0, so the list is still complete and
                 // the product comes out as 0.
