@@ -133,7 +133,7 @@ namespace Zallanex.FunctionBlock.Libraries
 
         /// <summary>
         /// Returns only two steps; value is loaded as the constant bit and then stored with
-        /// SET_NOT_TMP_BIT on 150/3, and statusBit is not used.
+        /// SET_NOT_TMP_BIT on bit statusBit of register 150.
         /// </summary>
         public static LogicPrimitiveList InitializeStatus(UInt16 statusBit, UInt16 value)
         {
@@ -148,7 +148,7 @@ namespace Zallanex.FunctionBlock.Libraries
             step = new LogicPrimitive();
             step.Schema = LogicHelper.LogicPrimitiveSchemas["SET_NOT_TMP_BIT"];
             step.Arguments[0] = 150;
-            step.Arguments[1] = 3;
+            step.Arguments[1] = statusBit;
             list.Add(step);
 
             return list;
