@@ -205,6 +205,11 @@ namespace Zallanex.FunctionBlock.Libraries
                 }
             }
 
+            if (c.Count == 0)
+            {
+                return l;
+            }
+
             // The accumulated bit is written once to every connection on the output; an unwired
             // output emits nothing.
             foreach (Connection cnn in output.Connections)

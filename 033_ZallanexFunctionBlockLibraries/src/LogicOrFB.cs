@@ -234,6 +234,11 @@ namespace Zallanex.FunctionBlock.Libraries
                 }
             }
 
+            if (inputConnections.Count == 0)
+            {
+                return fbCode;
+            }
+
             // The result bit is written to every connection on the output, one SET_TMP_BIT each;
             // with the output unconnected, nothing is written.
             foreach (Connection connection1 in outputConnector.Connections)
