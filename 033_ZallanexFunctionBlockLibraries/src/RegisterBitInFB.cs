@@ -97,8 +97,6 @@ namespace Zallanex.FunctionBlock.Libraries
         protected override void SetPropertyBagValue(object sender, PropertySpecEventArgs e)
         {
             base.SetPropertyBagValue(sender, e);
-            // Any property other than "Register Address" is treated as the bit position, so a new
-            // property added to the bag would fall into that branch and be cast to ushort.
             if (e.Property.Name == "Register Address")
             {
                 ushort t = (ushort)e.Value;
@@ -107,7 +105,7 @@ namespace Zallanex.FunctionBlock.Libraries
                     this.registerAddress = t;
                     this.Invalidate();
                 }
-            }else
+            }else if (e.Property.Name == "Bit Position")
             {
                 this.bitTemp = (ushort)e.Value;
                 if(this.bitTemp<0 || this.bitTemp > 15)

@@ -105,7 +105,7 @@ namespace Zallanex.FunctionBlock.Libraries
                     this.Invalidate();
                 }
             }
-            else
+            else if (e.Property.Name == "Bit Position")
             {
                 this.bitTemp = (ushort)e.Value;
                 if (this.bitTemp < 0 || this.bitTemp > 15)

@@ -105,7 +105,7 @@ namespace Zallanex.FunctionBlock.Libraries
                     this.Invalidate();
                 }
             }
-            else
+            else if (e.Property.Name == "Bit Position")
             {
                 bitTemp = (UInt16)e.Value;
                 if (bitTemp < 0 || bitTemp > 15)

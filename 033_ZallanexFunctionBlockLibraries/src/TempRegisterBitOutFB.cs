@@ -137,10 +137,8 @@ namespace Zallanex.FunctionBlock.Libraries
                     Invalidate();
                 }
             }
-            else
+            else if (e.Property.Name == "Bit Position")
             {
-                // Every property that is not Register Address is treated as the bit position, so
-                // any further property added later must get its own branch first.
                 bitTemp = (ushort)e.Value;
                 if (bitTemp < 0 || bitTemp > 15)
                 {
