@@ -85,15 +85,12 @@ namespace Zallanex.FunctionBlock.Libraries
         /// <param name="e"></param>
         protected override void SetPropertyBagValue(object sender, PropertySpecEventArgs e)
         {
-            // The cast to bool runs before the property name is checked. Any other property
-            // handled here would have to carry a bool value or this cast throws.
             base.SetPropertyBagValue(sender, e);
-
-            bool value = (bool)e.Value;
 
             //Handle our property(s)
             if (e.Property.Name == "Constant Value")
             {
+                bool value = (bool)e.Value;
                 //Only invalidate if there is a change
                 if (constValue != value)
                 {

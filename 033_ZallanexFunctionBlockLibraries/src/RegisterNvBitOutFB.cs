@@ -109,9 +109,8 @@ namespace Zallanex.FunctionBlock.Libraries
                     this.Invalidate();
                 }
             }
-            else
+            else if (e.Property.Name == "Bit Position")
             {
-                // Any property other than "Register Address" is taken as the bit position.
                 this.bitTemp = (ushort)e.Value;
                 if (this.bitTemp < 0 || this.bitTemp > 15)
                 {
