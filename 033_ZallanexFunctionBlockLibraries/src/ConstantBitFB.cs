@@ -151,6 +151,7 @@ namespace Zallanex.FunctionBlock.Libraries
             Font font = new Font("Tahoma", 24, FontStyle.Bold);
             int intValue = constValue == true ? 1 : 0;
             g.DrawString(intValue.ToString(), font, Brushes.Green, Rectangle.X + 28, Rectangle.Y + 28);
+            font.Dispose();
 
         }
         /// <summary>

@@ -154,6 +154,7 @@ namespace Zallanex.FunctionBlock.Libraries
             Brush br = Brushes.Green;
 
                 g.DrawString(this.constValue.ToString(), font, br, Rectangle.X + 28, Rectangle.Y + 36);
+                font.Dispose();
 
             
 

@@ -251,6 +251,7 @@ namespace Zallanex.FunctionBlock.Libraries
 
             g.DrawString(this.counterValue.ToString(), font,
                   Brushes.Green, this.Rectangle.X + printStart, this.Rectangle.Y + 50);
+            font.Dispose();
         }
 		/// <summary>
 		/// Returns a thumbnail.

@@ -252,6 +252,7 @@ namespace Zallanex.FunctionBlock.Libraries
             }
 
             g.DrawString(wire, font, Brushes.Black, (Rectangle.X + 28), (Rectangle.Y + Rectangle.Height / 2 + 4));
+            font.Dispose();
         }
 
         #endregion

@@ -181,6 +181,7 @@ namespace Zallanex.FunctionBlock.Libraries
             // within the block.
             g.DrawString(this.registerAddress.ToString() + "." + this.bitPosition.ToString(), font, Brushes.Green, Rectangle.X + 32, Rectangle.Y + 25);
             g.DrawString("Non Volatile", font, Brushes.Gray, Rectangle.X + 14, Rectangle.Y + Rectangle.Height - 14);
+            font.Dispose();
         }
 
         public override Bitmap GetThumbnail()

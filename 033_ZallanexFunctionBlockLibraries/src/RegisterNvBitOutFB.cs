@@ -179,6 +179,7 @@ namespace Zallanex.FunctionBlock.Libraries
             g.DrawString("Write", font, Brushes.Black, Rectangle.X + 28, Rectangle.Y + Rectangle.Height / 2 + 4);
             g.DrawString(this.registerAddress.ToString() + "." + this.bitPosition.ToString(), font, Brushes.Green, Rectangle.X + 32, Rectangle.Y + 25);
             g.DrawString("Non Volatile", font, Brushes.Gray, Rectangle.X + 14, Rectangle.Y + Rectangle.Height - 14);
+            font.Dispose();
         }
 
         public override Bitmap GetThumbnail()

@@ -125,6 +125,7 @@ namespace Zallanex.FunctionBlock.Libraries
             g.DrawString("Write", f, Brushes.Black, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height / 2 + 4);
             g.DrawString(this.registerAddress.ToString(), f, Brushes.Green, this.Rectangle.X + 32, this.Rectangle.Y + 25);
             g.DrawString("Non Volatile", f, Brushes.Gray, this.Rectangle.X + 14, this.Rectangle.Y + this.Rectangle.Height - 14);
+            f.Dispose();
         }
 
         public override System.Drawing.Bitmap GetThumbnail()

@@ -114,12 +114,14 @@ namespace Zallanex.FunctionBlock.Libraries
             if (!this.IsVisible) return;
             base.Paint(g);
             // The arrow bitmap is loaded from an embedded resource on every paint.
-            Bitmap rigBitmap = new Bitmap(this.GetType(), "Resources.ArrowRight.png");
-            g.DrawImage(rigBitmap, this.Rectangle.X + this.Rectangle.Width - 25, this.Rectangle.Y + this.Rectangle.Height / 2);
-            Font f = new Font("Tahoma", 8, FontStyle.Bold);
-            g.DrawString("Read", f, Brushes.Black, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height / 2 + 4);
-            g.DrawString(this.registerAddress.ToString(), f, Brushes.Green, this.Rectangle.X + 28, this.Rectangle.Y + 25);
-            g.DrawString("LTMR", f, Brushes.Gray, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height - 14);
+            using (Bitmap rigBitmap = new Bitmap(this.GetType(), "Resources.ArrowRight.png"))
+                g.DrawImage(rigBitmap, this.Rectangle.X + this.Rectangle.Width - 25, this.Rectangle.Y + this.Rectangle.Height / 2);
+            using (Font f = new Font("Tahoma", 8, FontStyle.Bold))
+            {
+                g.DrawString("Read", f, Brushes.Black, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height / 2 + 4);
+                g.DrawString(this.registerAddress.ToString(), f, Brushes.Green, this.Rectangle.X + 28, this.Rectangle.Y + 25);
+                g.DrawString("LTMR", f, Brushes.Gray, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height - 14);
+            }
 
         }
 

@@ -164,6 +164,7 @@ namespace Zallanex.FunctionBlock.Libraries
             // Shown as register.bit, for example 12.3 for bit 3 of register 12.
             g.DrawString(this.registerAddress.ToString() + "." + this.bitPosition.ToString(), f, Brushes.Green, this.Rectangle.X + 32, this.Rectangle.Y + 25);
             g.DrawString("Temporary", f, Brushes.Gray, this.Rectangle.X + 16, this.Rectangle.Y + this.Rectangle.Height - 14);
+            f.Dispose();
 
         }
 

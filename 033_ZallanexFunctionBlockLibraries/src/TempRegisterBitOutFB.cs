@@ -208,6 +208,7 @@ namespace Zallanex.FunctionBlock.Libraries
             // Shown as address.bit, for example register 12 bit 3 draws as "12.3".
             g.DrawString(registerAddress.ToString() + "." + bitPosition.ToString(), printFont, Brushes.Green, Rectangle.X + 32, Rectangle.Y + 25);
             g.DrawString("Temporary", printFont, Brushes.Gray, Rectangle.X + 16, Rectangle.Y + Rectangle.Height - 14);
+            printFont.Dispose();
         }
 
         public override Bitmap GetThumbnail()

@@ -149,6 +149,7 @@ namespace Zallanex.FunctionBlock.Libraries
             g.DrawString("Write", printFont, Brushes.Black, Rectangle.X + 28, Rectangle.Y + Rectangle.Height / 2.0F + 4);
             g.DrawString(registerAddress.ToString(), printFont, Brushes.Green, Rectangle.X + 32, Rectangle.Y + 25);
             g.DrawString("Temporary", printFont, Brushes.Gray, Rectangle.X + 16, Rectangle.Y + Rectangle.Height - 14);
+            printFont.Dispose();
         }
 
         public override Bitmap GetThumbnail()

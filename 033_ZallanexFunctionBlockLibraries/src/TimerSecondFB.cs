@@ -124,8 +124,10 @@ namespace Zallanex.FunctionBlock.Libraries
             //Pinta las conexiones y la caja
             base.Paint(g);
 
-            g.DrawImage(new Bitmap(GetType(), "Resources.207.bmp"), Rectangle.X + 30, Rectangle.Y + 35);
-            g.DrawImage(new Bitmap(GetType(), "Resources.Timer.png"), (int)(Rectangle.X + 5), (int)(Rectangle.Y + 5));
+            using (Bitmap bitmap = new Bitmap(GetType(), "Resources.207.bmp"))
+                g.DrawImage(bitmap, Rectangle.X + 30, Rectangle.Y + 35);
+            using (Bitmap bitmap = new Bitmap(GetType(), "Resources.Timer.png"))
+                g.DrawImage(bitmap, (int)(Rectangle.X + 5), (int)(Rectangle.Y + 5));
         }
 
         public override Bitmap GetThumbnail()

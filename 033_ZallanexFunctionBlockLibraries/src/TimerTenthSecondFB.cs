@@ -94,8 +94,10 @@ namespace Zallanex.FunctionBlock.Libraries
             base.Paint(g);
 
             // The bitmaps are loaded from resources embedded with this type, and on every paint.
-            g.DrawImage((Image)new Bitmap(this.GetType(), "Resources.207.bmp"), this.Rectangle.X + 30, this.Rectangle.Y + 35);
-            g.DrawImage((Image)new Bitmap(this.GetType(), "Resources.Timer.png"), (int)(this.Rectangle.X + 5), (int)(this.Rectangle.Y + 5));
+            using (Bitmap bitmap = new Bitmap(this.GetType(), "Resources.207.bmp"))
+                g.DrawImage(bitmap, this.Rectangle.X + 30, this.Rectangle.Y + 35);
+            using (Bitmap bitmap = new Bitmap(this.GetType(), "Resources.Timer.png"))
+                g.DrawImage(bitmap, (int)(this.Rectangle.X + 5), (int)(this.Rectangle.Y + 5));
         }
 
         //return a thumbnail for the form toolbox
