@@ -118,12 +118,14 @@ namespace Zallanex.FunctionBlock.Libraries
                 return;
             base.Paint(g);
 
-            Bitmap rigBitmap = new Bitmap(this.GetType(), "Resources.ArrowRight.png");
-            g.DrawImage(rigBitmap, this.Rectangle.X + 4, this.Rectangle.Y + this.Rectangle.Height / 2);
-            Font f = new Font("Tahoma", 8, FontStyle.Bold);
-            g.DrawString("Write", f, Brushes.Black, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height / 2 + 4);
-            g.DrawString(this.registerAddress.ToString(), f, Brushes.Green, this.Rectangle.X + 28, this.Rectangle.Y + 25);
-            g.DrawString("LTMR", f, Brushes.Gray, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height - 14);
+            using (Bitmap rigBitmap = new Bitmap(this.GetType(), "Resources.ArrowRight.png"))
+                g.DrawImage(rigBitmap, this.Rectangle.X + 4, this.Rectangle.Y + this.Rectangle.Height / 2);
+            using (Font f = new Font("Tahoma", 8, FontStyle.Bold))
+            {
+                g.DrawString("Write", f, Brushes.Black, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height / 2 + 4);
+                g.DrawString(this.registerAddress.ToString(), f, Brushes.Green, this.Rectangle.X + 28, this.Rectangle.Y + 25);
+                g.DrawString("LTMR", f, Brushes.Gray, this.Rectangle.X + 28, this.Rectangle.Y + this.Rectangle.Height - 14);
+            }
         }
 
         public override System.Drawing.Bitmap GetThumbnail()
