@@ -49,10 +49,10 @@ namespace Zallanex.FunctionBlock.Libraries
             timing.BelongsTo = this;
             this.Connectors.Add(timing);
 
-            // GetCode indexes tempRegisters 0 and 1, so two registers must be requested here as in
-            // Init.
-            requiredTempRegisters = 2;
-            tempRegisters = new ushort[2];
+            // GetCode indexes tempRegisters 0, 1 and 2, so three registers must be requested here as
+            // in Init.
+            requiredTempRegisters = 3;
+            tempRegisters = new ushort[3];
             base.Init();
         }
 
@@ -81,8 +81,8 @@ namespace Zallanex.FunctionBlock.Libraries
             timing = new FunctionBlockConnector(this, ConnectorType.Out, DataType.BOOL, "Timing");
             this.Connectors.Add(timing);
 
-            requiredTempRegisters = 2;
-            tempRegisters = new ushort[2];
+            requiredTempRegisters = 3;
+            tempRegisters = new ushort[3];
             base.Init();
         }
 
@@ -137,11 +137,11 @@ namespace Zallanex.FunctionBlock.Libraries
             }
             else
             {
-                // With no time input wired, a zero preset is loaded into tempRegisters[1], the
-                // same register that holds the enable bit set above, and that register is then
-                // passed as the preset.
-                logic.AddRange(FunctionBlockHelper.LoadFromConstant(0, tempRegisters[1]));
-                registerTimer = tempRegisters[1];
+                // With no time input wired, a zero preset is loaded into tempRegisters[2], kept
+                // apart from the register that holds the enable bit set above, and that register
+                // is then passed as the preset.
+                logic.AddRange(FunctionBlockHelper.LoadFromConstant(0, tempRegisters[2]));
+                registerTimer = tempRegisters[2];
             }
 
             logicTemp = new LogicPrimitive();

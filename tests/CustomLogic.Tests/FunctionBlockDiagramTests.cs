@@ -78,5 +78,21 @@ namespace CustomLogic.Tests
                 diagram.Dispose();
             });
         }
+
+        [Fact]
+        public void TimerWithItsTimeUnwiredKeepsItsEnableBit()
+        {
+            UiThread.Run(() =>
+            {
+                var diagram = new FunctionBlockDiagram();
+                var timer = (TimerTenthSecondFB)diagram.GetShapeInstance("7FC28309-53A0-4a17-80D0-00AA481425AC");
+                // Enable and Timed wired; Time not.
+                string[] code = Code(diagram, timer, new ushort[] { 1, 70, 2 }, new ushort[] { 2, 71, 0 });
+                // The enable bit goes to bit 0 of the timer's control register; the zero preset goes to a register of its own.
+                Assert.Equal(new[] { "LOAD_TMP_BIT  70 2", "SET_TMP_BIT  201 0", "LOAD_K_BIT  1", "SET_NOT_TMP_BIT  150 3", "LOAD_TMP_REG  0",
+                    "ON_SET_TMP_REG  202 0", "TIMER_TENTHS  202 200 201", "LOAD_TMP_BIT  201 1", "SET_TMP_BIT  71 0" }, code);
+                diagram.Dispose();
+            });
+        }
     }
 }
