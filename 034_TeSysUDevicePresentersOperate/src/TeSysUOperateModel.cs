@@ -37,6 +37,7 @@ namespace TeSysUDevicePresenters.Operate
         private IGroup currentSettingsParametersGroup;
         private IGroup currentMonitoringParametersGroup;
         private bool isSynchronizing;
+        private bool synchronizedStateIsNo;
         IAttribute synchronizedAttribute;
         private SystemDeviceBrick systemDevice;
         private IAttribute editingMode;
@@ -109,7 +110,7 @@ namespace TeSysUDevicePresenters.Operate
                 }
                 else if (id.StartsWith("InputOutputTerminal_"))
                 {
-                    this.UpdateOnIOParameterValueChange(id);
+                    this.UpdateOnIOParameterValueChange(id.EndsWith("_Analog") ? id.Substring(0, id.Length - "_Analog".Length) : id);
                 }
             }
         }
@@ -496,7 +497,7 @@ namespace TeSysUDevicePresenters.Operate
 
                     // This only ever sets the flag; clearing it is left to
                     // OnSynchronizedAttributeValueChanged receiving "NO".
-                    if (status.Equals(STATUS_ONLINE))
+                    if (status.Equals(STATUS_ONLINE) && !this.synchronizedStateIsNo)
                     { 
                         isSynchronizing = true;
                     }
@@ -714,10 +715,12 @@ namespace TeSysUDevicePresenters.Operate
             if (attribute.AsString().Equals("NO"))
             {
                 this.isSynchronizing = false;
+                this.synchronizedStateIsNo = true;
             }
             else if (attribute.AsString().Equals("YES"))
             {
                 this.isSynchronizing = true;
+                this.synchronizedStateIsNo = false;
             }
 
             // Every terminal is redrawn, because its active state depends on the synchronizing
