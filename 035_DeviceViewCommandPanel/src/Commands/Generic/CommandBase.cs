@@ -311,10 +311,10 @@ namespace DeviceView.CommandPanel.Commands.Generic
 		}
 
 		/// <summary>
-		/// This destructor release all the commands resources, then releases the own
+		/// This method releases all the commands resources, then releases the own
 		/// resources.
 		/// </summary>
-		~CommandBase()
+		private void ReleaseRegistrations()
 		{
 			// Releases commands resources.
 			Release();
