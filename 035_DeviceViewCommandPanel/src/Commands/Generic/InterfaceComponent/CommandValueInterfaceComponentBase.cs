@@ -541,13 +541,12 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                         // SetValue ignores a sender equal to this.
                         if (valueAttribute != null)
                         {
+                            // Cleared before the reset, so the reset does not see an attached
+                            // attribute.
+                            valueAttribute = null;
                             if (UpdateValueFromNoAttributeAllowed)
                             { SetValue(this.InternalSenderTool, this.ValueTypeDefaultValue); }
                         }
-
-                        // Cleared last, after the reset, so the reset does not see an attached
-                        // attribute.
-                        valueAttribute = null;
                     }
                 }
             }
@@ -763,7 +762,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                     minimumValueAttribute.ValueChanged += new IAttributeValueChangedHandler(MinimumValueAttributeValueChanged);
 
                     try
-                    { SetMinimumValue(minimumValueAttribute, (CommandValueType)minimumValueAttribute.AsObject(), true); }
+                    { SetMinimumValue(minimumValueAttribute, ReadValueFromAttribute(minimumValueAttribute), true); }
                     catch (InvalidCastException ex)
                     {
                         System.Diagnostics.Debug.Fail(String.Format(CultureInfo.InvariantCulture, _ErrorMsgCanNotConvertValueFromAttribute, GetType().FullName, _FunctionNameMinimumValueAttribute, minimumValueAttribute.Path, typeof(CommandValueType)));
@@ -777,11 +776,11 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                 {
                     if (minimumValueAttribute != null)
                     {
+                        minimumValueAttribute = null;
                         // Detaching resets the minimum to ValueTypeDefaultValue. This can trigger
                         // the range clamp.
                         SetMinimumValue(this.InternalSenderTool, this.ValueTypeDefaultValue);
                     }
-                    minimumValueAttribute = null;
                 }
             }
         }
@@ -839,7 +838,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
             if (sender != this)
             {
                 try
-                { SetMinimumValue(sender, (CommandValueType)attribute.AsObject(), true); }
+                { SetMinimumValue(sender, ReadValueFromAttribute(attribute), true); }
                 catch (InvalidCastException ex)
                 {
                     System.Diagnostics.Debug.Fail(String.Format(CultureInfo.InvariantCulture, _ErrorMsgCanNotConvertValueFromAttribute, GetType().FullName, _FunctionNameMinimumValueAttributeValueChanged, minimumValueAttribute.Path, typeof(CommandValueType)));
@@ -923,7 +922,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                     maximumValueAttribute.ValueChanged += new IAttributeValueChangedHandler(MaximumValueAttributeValueChanged);
 
                     try
-                    { SetMaximumValue(maximumValueAttribute, (CommandValueType)maximumValueAttribute.AsObject(), true); }
+                    { SetMaximumValue(maximumValueAttribute, ReadValueFromAttribute(maximumValueAttribute), true); }
                     catch (InvalidCastException ex)
                     {
                         System.Diagnostics.Debug.Fail(String.Format(CultureInfo.InvariantCulture, _ErrorMsgCanNotConvertValueFromAttribute, GetType().FullName, _FunctionNameMaximumValueAttribute, maximumValueAttribute.Path, typeof(CommandValueType)));
@@ -937,11 +936,11 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                 {
                     if (maximumValueAttribute != null)
                     {
+                        maximumValueAttribute = null;
                         // Detaching resets the maximum to ValueTypeDefaultValue. This can trigger
                         // the range clamp.
                         SetMaximumValue(this.InternalSenderTool, this.ValueTypeDefaultValue);
                     }
-                    maximumValueAttribute = null;
                 }
             }
         }
@@ -1001,7 +1000,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
             if (sender != this)
             {
                 try
-                { SetMaximumValue(sender, (CommandValueType)attribute.AsObject(), true); }
+                { SetMaximumValue(sender, ReadValueFromAttribute(attribute), true); }
                 catch (InvalidCastException ex)
                 {
                     System.Diagnostics.Debug.Fail(String.Format(CultureInfo.InvariantCulture, _ErrorMsgCanNotConvertValueFromAttribute, GetType().FullName, _FunctionNameMaximumValueAttributeValueChanged, maximumValueAttribute.Path, typeof(CommandValueType)));
@@ -1162,10 +1161,10 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                 {
                     if (displayedValueAttribute != null)
                     {
+                        displayedValueAttribute = null;
                         // Detaching clears the text to an empty string rather than null.
                         SetDisplayedValue(this.InternalSenderTool, String.Empty);
                     }
-                    displayedValueAttribute = null;
                 }
             }
         }
@@ -1309,9 +1308,9 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                 {
                     if (displayedMinimumValueAttribute != null)
                     {
+                        displayedMinimumValueAttribute = null;
                         SetDisplayedMinimumValue(this.InternalSenderTool, String.Empty);
                     }
-                    displayedMinimumValueAttribute = null;
                 }
             }
         }
@@ -1447,9 +1446,9 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                 {
                     if (displayedMaximumValueAttribute != null)
                     {
+                        displayedMaximumValueAttribute = null;
                         SetDisplayedMaximumValue(this.InternalSenderTool, String.Empty);
                     }
-                    displayedMaximumValueAttribute = null;
                 }
             }
         }
@@ -1582,9 +1581,9 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                 {
                     if (valueLabelAttribute != null)
                     {
+                        valueLabelAttribute = null;
                         SetValueLabel(this.InternalSenderTool, String.Empty);
                     }
-                    valueLabelAttribute = null;
                 }
             }
         }
@@ -1715,9 +1714,9 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                 {
                     if (minimumValueLabelAttribute != null)
                     {
+                        minimumValueLabelAttribute = null;
                         SetMinimumValueLabel(this.InternalSenderTool, String.Empty);
                     }
-                    minimumValueLabelAttribute = null;
                 }
             }
         }
@@ -1844,9 +1843,9 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
                 {
                     if (maximumValueLabelAttribute != null)
                     {
+                        maximumValueLabelAttribute = null;
                         SetMaximumValueLabel(this.InternalSenderTool, String.Empty);
                     }
-                    maximumValueLabelAttribute = null;
                 }
             }
         }
