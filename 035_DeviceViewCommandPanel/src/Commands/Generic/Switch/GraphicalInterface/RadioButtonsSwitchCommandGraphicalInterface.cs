@@ -124,6 +124,8 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch.GraphicalInterface
                 if (FirstStateRadioButton.Checked)
                 {
                     // User activated the first state.
+                    // The buttons sit in separate panels, so the other one is unchecked here.
+                    SecondStateRadioButton.Checked = false;
                     if (FirstStateEntered != null)
                     {
                         // OriginalSender is the caller of ActivateFirstState while that call runs,
@@ -154,6 +156,8 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch.GraphicalInterface
                 if (SecondStateRadioButton.Checked)
                 {
                     // User activated the second state.
+                    // The buttons sit in separate panels, so the other one is unchecked here.
+                    FirstStateRadioButton.Checked = false;
                     if (SecondStateEntered != null)
                     {
                         SecondStateEntered(OriginalSender, true);
