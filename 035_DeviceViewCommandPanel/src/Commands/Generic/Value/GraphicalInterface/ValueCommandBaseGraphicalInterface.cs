@@ -409,7 +409,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Value.GraphicalInterface
             }
             else
             {
-                if (!this.GetDisplayedValue().Equals(newValue))
+                if ((sender == this.DisplayedValueControl) || !this.GetDisplayedValue().Equals(newValue))
                 {
                     this.valueIsSetting = true;
 
@@ -568,7 +568,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Value.GraphicalInterface
 
                 if ((value >= this.ValueScrollBarControl.Minimum) && (value <= this.ValueScrollBarControl.Maximum))
                 {
-                    this.ValueScrollBarControl.Enabled = true;
+                    this.ValueScrollBarControl.Enabled = this.displayedValueIsEnabled;
                     this.ValueScrollBarControl.Value = value;
                 }
                 else
@@ -616,7 +616,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Value.GraphicalInterface
 
                 if ((value >= this.DisplayedValueScrollBarControl.Minimum) && (value <= this.DisplayedValueScrollBarControl.Maximum))
                 {
-                    this.DisplayedValueScrollBarControl.Enabled = true;
+                    this.DisplayedValueScrollBarControl.Enabled = this.displayedValueIsEnabled;
                     this.DisplayedValueScrollBarControl.Value = value;
                 }
                 else
@@ -740,8 +740,8 @@ namespace DeviceView.CommandPanel.Commands.Generic.Value.GraphicalInterface
             }
             else
             {
-                // The scroll bars follow this flag, but a later position update re-enables a bar
-                // whose value is in range.
+                // The scroll bars follow this flag, and a later position update keeps a bar
+                // disabled while the flag is cleared.
                 this.displayedValueIsEnabled = enabled;
 
                 this.DisplayedValueControl.Enabled = this.displayedValueIsEnabled;
