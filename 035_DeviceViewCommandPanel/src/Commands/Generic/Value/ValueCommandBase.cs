@@ -1346,7 +1346,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Value
             {
                 // a modification to the value of the tab has no effect 
                 // if the state is to be hided and the app is not
-                base.Enabled = value; //Enabled will not be lock if parent is not visible
+                base.Visible = value; //Visible will not be lock if parent is not visible
                 if (ValueCommandInterfaceComponent != null)
                 {
                     ValueCommandInterfaceComponent.SetVisible(this, Visible);
