@@ -191,13 +191,12 @@ namespace DeviceView.CommandPanel.Commands.Standard.RunStop {
 
 
         /// <summary>
-        /// Forces a stop whenever the command is currently disabled, before the new value is
-        /// applied; this checks the old state, not the new value, so enabling a disabled switch
-        /// also stops it first.
+        /// Forces a stop whenever the command is being disabled, before the new value is
+        /// applied; this checks the new value, so enabling a disabled switch does not stop it.
         /// </summary>
         public override bool Enabled {
             set {
-                if(!this.Enabled) {
+                if(!value) {
                     this.ActivateSecondState(this.InternalSenderTool, true);
                 }
 
