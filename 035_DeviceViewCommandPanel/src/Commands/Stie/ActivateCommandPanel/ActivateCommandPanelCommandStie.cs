@@ -93,7 +93,7 @@ namespace DeviceView.CommandPanel.Commands.Stie.ActivateCommandPanel
         }
         public void NotifyForceRunState(bool activated)
         {
-            IsUpdatingFromCommandPanel = false;
+            IsUpdatingFromCommandPanel = true;
             forceRunIsActivated = activated;
             UpdateInterfaceFromSafetyData();
             IsUpdatingFromCommandPanel = false;
