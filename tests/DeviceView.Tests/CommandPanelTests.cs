@@ -113,6 +113,21 @@ namespace DeviceView.Tests
             });
         }
 
+        /// <summary>An active panel that is disabled is no longer active, and its active state says so.</summary>
+        [Fact]
+        public void AnActivePanelThatIsDisabledIsDeactivated()
+        {
+            OnResetButton(button =>
+            {
+                Set("Panel|ATB#active", "true");
+                var panel = (CommandPanelBase)button.FindForm().Controls[0];
+                Assert.True(panel.IsActive);
+                panel.Enabled = false;
+                Assert.False(panel.IsActive);
+                Assert.Equal("False", Value("Panel|ATB#active"));
+            });
+        }
+
         /// <summary>
         /// A pressed reset's command component left to its finalizer, off the UI thread, once its window is gone: the
         /// finalizer does not call the button (its Invoke throws here, the window gone; in the program it ended in a

@@ -1016,6 +1016,12 @@ namespace DeviceView.CommandPanel.Panels.Generic
                 // panel.
                 this.RegisteredCommands.Clear();
                 this.commandsOrder.Clear();
+                this.TitleAttribute = null;
+                this.EnabledAllowedAttribute = null;
+                this.VisibleAttribute = null;
+                this.ActiveStateAttribute = null;
+                this.ActivationAllowedAttribute = null;
+                this.FirstActivationDangerTextFilePathAttribute = null;
                 this.IsReleased = true;
             }
             else
@@ -1673,8 +1679,8 @@ namespace DeviceView.CommandPanel.Panels.Generic
             // update graphical enabled sate
             this.UpdateEnabledInterface();
 
-            // if is trying to enable and is not allowed to
-            if (!this.EnabledCommandPanelAllowed)
+            // if is disabled or is not allowed to be enabled
+            if ((!enabled) || (!this.EnabledCommandPanelAllowed))
             {
                 // if active
                 if (this.IsActive)
@@ -1765,6 +1771,8 @@ namespace DeviceView.CommandPanel.Panels.Generic
         /// </summary>
         protected override void OnVisibleChanged(EventArgs eventArguments)
         {
+            base.OnVisibleChanged(eventArguments);
+
             this.UpdateVisibleInterface();
 
             this.UpdateVisibleAttribute();

@@ -893,6 +893,9 @@ namespace DeviceView.CommandPanel.Panels.Generic
 					}
 				}
 
+				this.TitleAttribute = null;
+				this.EnabledAttribute = null;
+				this.VisibleAttribute = null;
 				this.IsReleased = true;
 			}
 			else

@@ -406,6 +406,18 @@ namespace DeviceView.CommandPanel.Panels.Stie
             }
         }
  
+        /// <summary>
+        /// The safety attributes are detached with the base ones, so a released panel no longer
+        /// follows them.
+        /// </summary>
+        public override void Release()
+        {
+            base.Release();
+            LocalStopAttribute = null;
+            ForceRunAttribute = null;
+            ForcedLocalAttribute = null;
+        }
+
         private void LocalStopAttributeValueChanged(object sender, IAttribute attribute)
         {
             // If message not send by myself
