@@ -400,6 +400,7 @@ namespace DeviceView.CommandPanel.Panels.Generic
 					// Already initialized panels are still added and subscribed here; only their
 					// initialization and configuration are skipped.
 					this.commandPanels.Add(commandPanel);
+					this.commandPanelDescriptors[commandPanelId] = commandPanelDescripor;
 					commandPanel.ActivatedChanged += CommandPanelActivatedChangeHandler;
 					// Every child starts disabled whatever its own configuration says.
 					commandPanel.Enabled = false;
