@@ -218,9 +218,23 @@ namespace DeviceView.CommandPanel.Panels.Generic
                 }
                 else
                 {
-                    // Refresh redraws the entries, which re-reads ToString and shows the new
-                    // title.
-                    listBox.Refresh();
+                    // Re-adding the entries re-reads ToString and shows the new title, re-sorted
+                    // when the list is sorted; the selected entry is selected again after the sort.
+                    if (listBox.Sorted)
+                    {
+                        object selectedItem = listBox.SelectedItem;
+                        listBox.Sorted = false;
+                        listBox.Sorted = true;
+                        listBox.SelectedItem = selectedItem;
+                    }
+                    else
+                    {
+                        int index = listBox.Items.IndexOf(this);
+                        if (index >= 0)
+                        {
+                            listBox.Items[index] = this;
+                        }
+                    }
                 }
             }
 
