@@ -225,11 +225,12 @@ namespace GUILibraryInterfaces.BaseClassContainer
                 PanelContainer control = (PanelContainer)this.Controls[0];
                 if (control != null)
                 {
-                    // Only the first child's DestroyLayout runs. base.Unload is not called, so
-                    // IsUnloaded stays false and this container's linker is not unloaded.
+                    // Only the first child's DestroyLayout runs: the child is its own screen's
+                    // panel, which unloads it. base.Unload then unloads this container itself.
                     control.DestroyLayout();
                 }
             }
+            base.Unload();
         }
 
         #endregion
