@@ -139,7 +139,16 @@ namespace GUILibraryInterfaces.DialogBox
 			{
 				result = DialogBoxResult.Help;
 			}
-			this.ButtonClickedEvent(sender, (int)result);
+			RaiseButtonClicked(sender, (int)result);
+		}
+
+		private void RaiseButtonClicked(object sender, int result)
+		{
+			CommandBarActionHandler handler = this.ButtonClickedEvent;
+			if (handler != null)
+			{
+				handler(sender, result);
+			}
 		}
 
 		/// <summary>
@@ -150,15 +159,15 @@ namespace GUILibraryInterfaces.DialogBox
 		{
 			if ((e.KeyCode == System.Windows.Forms.Keys.Return) || (e.KeyCode == System.Windows.Forms.Keys.Return))
             {
-				this.ButtonClickedEvent(sender, (int)DialogBoxResult.YesOrOK);
+				RaiseButtonClicked(sender, (int)DialogBoxResult.YesOrOK);
 			}
 			if (e.KeyCode == System.Windows.Forms.Keys.Escape)
             {
-				this.ButtonClickedEvent(sender, (int)DialogBoxResult.CancelOrNo);
+				RaiseButtonClicked(sender, (int)DialogBoxResult.CancelOrNo);
 			}
 			if (e.KeyCode == System.Windows.Forms.Keys.F1)
             {
-				this.ButtonClickedEvent(sender, (int)DialogBoxResult.Help);
+				RaiseButtonClicked(sender, (int)DialogBoxResult.Help);
 			}
 		}
 	}
