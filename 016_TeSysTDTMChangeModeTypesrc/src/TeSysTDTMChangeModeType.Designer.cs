@@ -44,7 +44,8 @@ namespace TeSysTDTMChangeModeType.src
 			((object[])this.Result)[0] = result;
 
 
-			return result;
+			// Either mode closes the dialog; the chosen mode is the result.
+			return true;
 		}
 
 		#region Component Designer generated code

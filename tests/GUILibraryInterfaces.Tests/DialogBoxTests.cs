@@ -41,5 +41,31 @@ namespace GUILibraryInterfaces.Tests
                 Assert.Equal(1, owner.UnloadRequests);
             });
         }
+
+        private class RefusingDialog : PSDialogBoxStandard
+        {
+            protected override bool ValidateDialog()
+            {
+                return false;
+            }
+        }
+
+        /// <summary>OK on a dialog whose input does not validate keeps it open.</summary>
+        [Fact]
+        public void OkKeepsTheDialogOpenWhileItsInputDoesNotValidate()
+        {
+            UiThread.Run(() =>
+            {
+                using (var dialog = new RefusingDialog())
+                {
+                    var owner = new Owner();
+                    dialog.PanelContainerOwner = owner;
+                    dialog.BuildLayout(string.Empty);
+
+                    dialog.CommandBar.buttonOK.PerformClick();
+                    Assert.Equal(0, owner.UnloadRequests);
+                }
+            });
+        }
     }
 }

@@ -66,9 +66,8 @@ namespace GUILibraryInterfaces.DialogBox
 			switch (result)
 			{
 				case (int)DialogBoxResult.YesOrOK:
-					closeDialog = true;
-					// Yes/OK closes the dialog whatever ValidateDialog returns.
-					this.ValidateDialog();
+					// Yes/OK closes the dialog only when ValidateDialog returns true.
+					closeDialog = this.ValidateDialog();
 					break;
 				case (int)DialogBoxResult.CancelOrNo:
 					closeDialog = true;
