@@ -124,7 +124,7 @@ namespace ClearingFunctions
         protected override bool ExecuteFunction()
         {
             // Early exits return false directly and leave the field set to true. Only an exception
-            // sets it to false.
+            // or a missing synchronization sets it to false.
             m_bResult = true;
 
             try
@@ -160,7 +160,7 @@ namespace ClearingFunctions
 
                 bool IsDTMSynchronized = false;
                 // The command is sent only when the Synchronized state reads "YES". Otherwise the
-                // method ends without any message and still returns true.
+                // method ends without any message and returns false.
                 if (((global::ParametersManager.Valorizations.Attributes.Attribute)synchroAttribute).AsString() == SYNCHRONIZED_VALUE)
                 {
                     IsDTMSynchronized = true;
@@ -170,10 +170,13 @@ namespace ClearingFunctions
                 // Send the ClearAll 
                 if (IsDTMSynchronized && this.commandSender != null)
                 {
-                    // The result of SendCommand is ignored, so ResetDummyParam runs even if the
-                    // user declines or the write fails.
-                    this.commandSender.SendCommand(ServiceCommand.ClearAll, Resources.ResourceManager.GetString(@"ASK_CLEARALL", Thread.CurrentThread.CurrentUICulture));
-                    ResetDummyParam();
+                    // ResetDummyParam runs only when SendCommand reports success.
+                    if (this.commandSender.SendCommand(ServiceCommand.ClearAll, Resources.ResourceManager.GetString(@"ASK_CLEARALL", Thread.CurrentThread.CurrentUICulture)))
+                        ResetDummyParam();
+                }
+                else
+                {
+                    this.m_bResult = false;
                 }
             }
             catch (Exception)
