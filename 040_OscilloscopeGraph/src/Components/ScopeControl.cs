@@ -456,7 +456,9 @@ namespace Oscilloscope.Graph.Components
             SetGraphControlProperties(graphControl.GraphControl);
             graphControlsList.Add(channelInfo.Id, graphControl);
 
+            graphControl.Visible = channelInfo.Visible;
             graphHolder.Controls.Add(graphControl);
+            BindChannelInfoToGraph(graphControl.GraphControl, channelInfo);
 
             channelInfo.Selected = true;
 
@@ -1304,7 +1306,7 @@ namespace Oscilloscope.Graph.Components
                                 if (defaultGraph.GraphControl.PrimaryXAxis.ZoomFactor != 1)
                                 {
 
-                                    int scrollBarSum = defaultGraph.GraphControl.PrimaryXAxis.ScrollBar.Value - ConverToInt32(scrollBarValue);
+                                    int scrollBarSum = Math.Max(0, defaultGraph.GraphControl.PrimaryXAxis.ScrollBar.Value - ConverToInt32(scrollBarValue));
                                     if (defaultGraph.GraphControl.PrimaryXAxis.ScrollBar.LargeChange + scrollBarSum > defaultGraph.GraphControl.PrimaryXAxis.ScrollBar.Maximum)
                                     {
                                         scrollBarSum = defaultGraph.GraphControl.PrimaryXAxis.ScrollBar.Maximum - defaultGraph.GraphControl.PrimaryXAxis.ScrollBar.LargeChange;
@@ -1330,7 +1332,7 @@ namespace Oscilloscope.Graph.Components
                                 {
                                     if (defaultGraph.GraphControl.PrimaryYAxis.ZoomFactor != 1)
                                     {
-                                        int scrollBarSum = defaultGraph.GraphControl.PrimaryYAxis.ScrollBar.Value - ConverToInt32(scrollBarValue);
+                                        int scrollBarSum = Math.Max(0, defaultGraph.GraphControl.PrimaryYAxis.ScrollBar.Value - ConverToInt32(scrollBarValue));
                                         if (defaultGraph.GraphControl.PrimaryYAxis.ScrollBar.LargeChange + scrollBarSum > defaultGraph.GraphControl.PrimaryYAxis.ScrollBar.Maximum)
                                         {
                                             scrollBarSum = defaultGraph.GraphControl.PrimaryYAxis.ScrollBar.Maximum - defaultGraph.GraphControl.PrimaryYAxis.ScrollBar.LargeChange;
@@ -1786,7 +1788,7 @@ namespace Oscilloscope.Graph.Components
         public void SaveTraceImage(string fileName, ImageFormat imgFormat)
         {
             // In multiview the per-channel images are stacked top to bottom into one bitmap.
-            if (AllowMultiview)
+            if (AllowMultiview && graphControlsList.Count > 0)
             {
                 List<Bitmap> bitmapList = new List<Bitmap>();
                 foreach (KeyValuePair<string, GraphControlContainer> pair in graphControlsList)
@@ -2253,7 +2255,7 @@ namespace Oscilloscope.Graph.Components
             }
             Enable("Legend", channels.Count > 0);
             // Update Legends
-            LegendsVisible = showLegends && (Channels.Count > 0);
+            LegendsVisible = showLegends;
             UpdateLegends();
             // GridLines
             UpdateGridLines();
