@@ -265,9 +265,10 @@ namespace Oscilloscope.Graph.Data
             double maxX, minX, maxY, minY;
             var array1 = new double[data.Keys.Count];
             var array2 = new double[data.Keys.Count];
+            data.Keys.CopyTo(array1, 0);
+            data.Values.CopyTo(array2, 0);
 
-            // The seeds come from freshly created arrays, so they are always 0 and 0 always lies
-            // inside the computed range.
+            // The seeds are the first key and first value, so the range covers only the data.
             maxX = minX = array1[0];
             maxY = minY = array2[0];
 
@@ -287,7 +288,7 @@ namespace Oscilloscope.Graph.Data
             }
 
             // Padding is fixed: X by 500 each side, Y by 10 below and 40 above; for Y 2..7 that
-            // gives -10..47.
+            // gives -8..47.
             xMin = minX - 500;
             xMax = maxX + 500;
 
