@@ -433,9 +433,8 @@ namespace Oscilloscope.Graph.Data
                             " series.Points.Count=" + series.Points.Count +
                             " nbPoints=" + nbPoints);
 
-            // Removes every point from index Count - nbPoints down to 0, i.e. all but the last
-            // nbPoints - 1 points.
-            for (int i = series.Points.Count - nbPoints; i >= 0; i--)
+            // Removes the first nbPoints points, or every point when fewer remain.
+            for (int i = Math.Min(nbPoints, series.Points.Count) - 1; i >= 0; i--)
                 series.Points.RemoveAt(i);
 
 
