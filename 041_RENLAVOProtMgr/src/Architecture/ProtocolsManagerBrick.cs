@@ -413,12 +413,12 @@ namespace RENLAVO.ProtMgr.Architecture
             else
             {
                 physicalProtocolId = physicalProtocolId.ToLower();
-                // An unknown id leaves retVal false, yet the lookups below still run and throw
-                // KeyNotFoundException.
-                if (physicalProtocols.ContainsKey(physicalProtocolId))
+                // An unknown id returns false at once, before any lookup or flag change.
+                if (!physicalProtocols.ContainsKey(physicalProtocolId))
                 {
-                    retVal = true;
+                    return retVal;
                 }
+                retVal = true;
                 Debug.Assert(protocolsChains.ContainsKey(physicalProtocolId));
 
                 // A new selection clears a pending release request, so LockProtocol succeeds
