@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Groups;
@@ -215,13 +216,12 @@ namespace ScopeGUI.Architecture
           // the duration. Two rate-named children therefore leave the duration at 0.
           if (element.Id.Contains(this._Rate))
           {
-            // double.Parse follows the current culture, so a decimal separator that differs from
-            // that culture can throw or misread the value.
-            rate = double.Parse(((IAttribute)element.GetAttribute(this._Value)).AsString());
+            // Values are parsed with the invariant culture, so a dot is the decimal separator.
+            rate = double.Parse(((IAttribute)element.GetAttribute(this._Value)).AsString(), CultureInfo.InvariantCulture);
           }
           else
           {
-            duration = double.Parse(((IAttribute)element.GetAttribute(this._Value)).AsString());
+            duration = double.Parse(((IAttribute)element.GetAttribute(this._Value)).AsString(), CultureInfo.InvariantCulture);
           }
         }
         this.supportedRateDurationCompatibilities.Add(new Rdc(rate, duration));
