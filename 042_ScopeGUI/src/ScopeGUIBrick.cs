@@ -139,6 +139,10 @@ namespace ScopeGUI
     {
       this.scopeController = null;
       this.scopeParameterService = null;
+      if (this.deviceParameterService != null)
+      {
+        this.deviceParameterService.OnChanged -= deviceParameterService_OnChanged;
+      }
       this.deviceParameterService = null;
       this.devicesTreeParametersManagerPort = null;
       this.serviceManager = null;

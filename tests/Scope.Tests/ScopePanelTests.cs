@@ -209,6 +209,31 @@ namespace Scope.Tests
             kernel.PrepareToRelease();
         }
 
+        /// <summary>
+        /// A device and the module under it leave the scope's devices tree and come back (a topology applied again).
+        /// </summary>
+        [Fact]
+        public void ADeviceRemovedWithItsSubDeviceComesBackWithIt()
+        {
+            ScopeGUIBrick scope = StartScope();
+            var system = (ScopeGUI.tools.TreeElement)scope.devicesTreeParametersManagerPort;
+            object parameters = system.GetChild("Device").Element;
+            var module = new ScopeGUI.tools.TreeElement();
+            module.SetElement("Module", parameters);
+            ((ScopeGUI.tools.TreeElement)system.GetChild("Device")).AddChild("Module", module);
+            system.RemoveChild("Device");
+
+            var device = new ScopeGUI.tools.TreeElement();
+            device.SetElement("Device", parameters);
+            system.AddChild("Device", device);
+            module = new ScopeGUI.tools.TreeElement();
+            module.SetElement("Module", parameters);
+            device.AddChild("Module", module);
+
+            Assert.Equal("Module", scope.ServicesManager.GetService<IDeviceParameterService>().RootDeviceModel.DeviceModels.Single().DeviceModels.Single().Id);
+            kernel.PrepareToRelease();
+        }
+
         [Fact]
         public void ExportedCaptureImportsBackAsATraceOfTheSameSamples()
         {

@@ -268,6 +268,7 @@ namespace ScopeGUI.Architecture
                 var subDev = devMod.GetSubDeviceById(childId);
                 if (subDev != null)
                 {
+                    RemoveSubDevicesModels(subDev);
                     subDev.Parent.DeviceModels.Remove(subDev);
                     m_deviceParameterTree.Remove(subDev.Id);
                     reloadDeviceModel = true;
@@ -375,11 +376,13 @@ namespace ScopeGUI.Architecture
         /// <param name="parent">The parent tree element</param>
         private void DeviceTree_OnAllChildsRemoved(ITreeElement parent)
         {
+            var removed = false;
             foreach (var devMod in m_deviceModels)
             {
                 if (String.Equals(devMod.Id, parent.Id))
                 {
                     RemoveSubDevicesModels(devMod);
+                    removed = true;
                     break;
                 }
                 else
@@ -388,8 +391,19 @@ namespace ScopeGUI.Architecture
                     if (subDev != null)
                     {
                         RemoveSubDevicesModels(subDev);
+                        removed = true;
                         break;
                     }
+                }
+            }
+
+            if (removed)
+            {
+                UpdateCapabilities();
+
+                if (OnChanged != null)
+                {
+                    OnChanged(this);
                 }
             }
         }
@@ -401,6 +415,7 @@ namespace ScopeGUI.Architecture
             {
                 RemoveSubDevicesModels(devMod);
                 m_deviceParameterTree.Remove(devMod.Id);
+                servicesManager.GetService<IScopeConfiguration>().RemovedFromUsedDevices(devMod.DeviceName);
             }
             parentDevModel.DeviceModels.Clear();
         }
