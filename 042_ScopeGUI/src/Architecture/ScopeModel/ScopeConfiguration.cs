@@ -570,8 +570,13 @@ namespace ScopeGUI.Architecture.ScopeModel
 
             XmlReaderSettings settings = kernel.FilesManager.BuildXmlReaderSettings(scopeConfigurationFileSchemaPath,
                                                                                     state.ValidationEventHandler);
-            // The reader is created with the schema settings, so validation errors are reported
-            // through state.ValidationEventHandler while the file is being read.
+            settings.ValidationType = ValidationType.Schema;
+            // The whole file is read once with schema validation before any content is loaded, so
+            // state.IsValid already tells of every error when the trace is read.
+            using (XmlReader validationReader = XmlReader.Create(fileName, settings))
+            {
+                while (validationReader.Read()) { }
+            }
             using (XmlReader reader = XmlReader.Create(fileName, settings))
             {
                 if (state.IsValid)
@@ -703,9 +708,10 @@ namespace ScopeGUI.Architecture.ScopeModel
                 {
                     string pat = match.Groups["X"].Value;
                     string pat2 = match.Groups["Y"].Value;
-                    // Only X has commas turned into dots before the invariant-culture parse. A Y
+                    // X and Y have commas turned into dots before the invariant-culture parse. A Y
                     // that fails to parse drops the whole point.
                     pat = pat.Replace(',', '.');
+                    pat2 = pat2.Replace(',', '.');
                     bool correctX = Double.TryParse(pat, NumberStyles.Any, CultureInfo.InvariantCulture, out xValue);
                     bool correctY = Double.TryParse(pat2, NumberStyles.Any, CultureInfo.InvariantCulture, out yValue);
                     if (correctX && correctY)
