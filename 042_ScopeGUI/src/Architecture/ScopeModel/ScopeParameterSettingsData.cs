@@ -268,6 +268,18 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
         }
 
+        private int GetModelIndex(string deviceName, string path)
+        {
+            for (int j = 0; j < this.modelParameterDeviceNamesList.Count; j++)
+            {
+                if (this.modelParameterDeviceNamesList.GetItem(j) == deviceName && this.modelParamList.GetItem(j) == path)
+                {
+                    return j;
+                }
+            }
+            return -1;
+        }
+
         private SettingParameterInfo GetSettingsParameterFromDevice(IDeviceModel iDeviceModel, string pmPath)
         {
             ScopeSettings scopeSettings = (this.scopeType == ScopeType.SlowScope) ? iDeviceModel.SlowScopeSettings : iDeviceModel.FastScopeSettings;
@@ -329,11 +341,11 @@ namespace ScopeGUI.Architecture.ScopeModel
             {
                 if (tmp.DeviceName.Equals(parameterInfo.DeviceName) & tmp.Path.Equals(parameterInfo.Path))
                 {
-                    // Remove drops the first equal string, which can be another entry's name or
-                    // path when they repeat, unlike RemoveAt(index).
-                    this.modelParameterDeviceNamesList.Remove(parameterInfo.DeviceName);
-                    this.modelParamList.Remove(parameterInfo.Path);
-                    this.modelParametersValues.RemoveAt(index);
+                    // The model entry is located by device name and path together.
+                    int modelIndex = GetModelIndex(tmp.DeviceName, tmp.Path);
+                    this.modelParameterDeviceNamesList.RemoveAt(modelIndex);
+                    this.modelParamList.RemoveAt(modelIndex);
+                    this.modelParametersValues.RemoveAt(modelIndex);
                     // Removes by the object passed in, which matches the found entry only if it is
                     // that same instance or equal to it.
                     parameterList.Remove(parameterInfo);
@@ -355,24 +367,25 @@ namespace ScopeGUI.Architecture.ScopeModel
                 if (tmp.DeviceName.Equals(oldParameterInfo.DeviceName) & tmp.Path.Equals(oldParameterInfo.Path))
                 {
                     // found, replace it.
+                    int modelIndex = GetModelIndex(tmp.DeviceName, tmp.Path);
                     if (oldParameterInfo.DeviceName == newParameterInfo.DeviceName && oldParameterInfo.Path == newParameterInfo.Path)
                     {
-                        this.modelParametersValues.SetItem(index, newParameterInfo.DisplayValue);
+                        this.modelParametersValues.SetItem(modelIndex, newParameterInfo.DisplayValue);
                     }
                     else
                     {
-                        this.modelParameterDeviceNamesList.Remove(oldParameterInfo.DeviceName);
-                        this.modelParamList.Remove(oldParameterInfo.Path);
-                        this.modelParametersValues.RemoveAt(index);
+                        this.modelParameterDeviceNamesList.RemoveAt(modelIndex);
+                        this.modelParamList.RemoveAt(modelIndex);
+                        this.modelParametersValues.RemoveAt(modelIndex);
 
-                        this.modelParameterDeviceNamesList.Insert(index, newParameterInfo.DeviceName);
-                        this.modelParamList.Insert(index, newParameterInfo.Path);
-                        this.modelParametersValues.Insert(index, newParameterInfo.DisplayValue);
+                        this.modelParameterDeviceNamesList.Insert(modelIndex, newParameterInfo.DeviceName);
+                        this.modelParamList.Insert(modelIndex, newParameterInfo.Path);
+                        this.modelParametersValues.Insert(modelIndex, newParameterInfo.DisplayValue);
                     }
 
-                    // parameterValue is not updated here, so ParameterValue still returns the old
-                    // value.
+                    // parameterValue is updated together with the parameter.
                     parameterList[index] = newParameterInfo;
+                    parameterValue[index] = newParameterInfo.DisplayValue;
                     return true;
                 }
                 index++;
@@ -414,8 +427,9 @@ namespace ScopeGUI.Architecture.ScopeModel
                     // The local copy keeps UserValue but the model stores DisplayValue.
                     parameterValue[index] = parameterInfo.UserValue.ToString();
                     //We update the model in order to represent changed
-                    this.modelParametersValues.RemoveAt(index);
-                    this.modelParametersValues.Insert(index, parameterInfo.DisplayValue);
+                    int modelIndex = GetModelIndex(parameter.DeviceName, parameter.Path);
+                    this.modelParametersValues.RemoveAt(modelIndex);
+                    this.modelParametersValues.Insert(modelIndex, parameterInfo.DisplayValue);
                     return;
                 }
                 index++;
