@@ -335,7 +335,7 @@ namespace ScopeGUI.Architecture.ScopeModel {
 						get {
 								// Default used when ConfigDescription is not
 								// "description$frequency".
-								double samplingRate = 100000 / 1.0;
+								double samplingRate = 100000 / 1000000.0;//Converse from Hz to MHz
 								//Samplig is in the form || Description || Frequency
 								string[] descriptionCompose = ConfigDescription.Split( '$' );
 								// Example: "Run$2000000" gives 2000000 Hz, divided to 2 MHz; if
