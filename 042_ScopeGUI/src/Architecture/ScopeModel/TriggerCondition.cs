@@ -279,8 +279,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                     if (string.IsNullOrEmpty(this.parameterPath))
                     {
                         // Setting an empty path clears the stored values, type, selection, device
-                        // name and link, but not the in-memory fields, so the getters keep
-                        // returning the old values.
+                        // name and link, together with the matching in-memory fields.
                         this.ClearData();
                     }
                 }
@@ -588,6 +587,13 @@ namespace ScopeGUI.Architecture.ScopeModel
             this.modelParameterDeviceName.Value = string.Empty;
             this.modelParameterPath.Value = string.Empty;
             this.modelCondition.Value = string.Empty;
+            this.value2 = string.Empty;
+            this.value1 = string.Empty;
+            this.type = null;
+            this.enabled = false;
+            this.parameterDeviceName = string.Empty;
+            this.parameterPath = string.Empty;
+            this.linkType = null;
         }
 
         /// <summary>
@@ -599,11 +605,25 @@ namespace ScopeGUI.Architecture.ScopeModel
         {
             var deviceParameterService = servicesManager.GetService<IDeviceParameterService>();
 
-            // This replaces the built copy with the device-model instance, and can set it to null
+            // This rebuilds the copy from the device-model instance, and can set it to null
             // when the path or device is empty or not found.
-            this.triggerParameter = deviceParameterService.RootDeviceModel.GetParameterInfoFromDeviceModel<TriggerParameterInfo>(scopeType,
+            var trigParameterinfo = deviceParameterService.RootDeviceModel.GetParameterInfoFromDeviceModel<TriggerParameterInfo>(scopeType,
                                                                                                                   this.parameterDeviceName,
                                                                                                                   this.parameterPath);
+            this.triggerParameter = trigParameterinfo == null
+                                        ? null
+                                        : new TriggerParameterInfo(trigParameterinfo.Id,
+                                                                   trigParameterinfo.Parameter,
+                                                                   trigParameterinfo.ScopeMapping)
+                                              {
+                                                  Type = this.type,
+                                                  HighLevel = this.value1,
+                                                  LowLevel = this.value2,
+                                                  Enabled = this.enabled,
+                                                  DeviceName = trigParameterinfo.DeviceName,
+                                                  Tooltip = trigParameterinfo.Tooltip,
+                                                  ConditionLinkWithNext = this.linkType
+                                              };
         }
 
         #endregion
