@@ -327,15 +327,21 @@ namespace ScopeGUI.Architecture.ScopeModel
                     this.conditions[i].Value2 = this.conditions[i + 1].Value2;
                     this.conditions[i].ParameterDeviceName = this.conditions[i + 1].ParameterDeviceName;
                     this.conditions[i].ParameterId = this.conditions[i + 1].ParameterId;
+                    this.conditions[i].LinkType = this.conditions[i + 1].LinkType;
                     // The cached parameter is moved too, so the getter of the shifted slot
                     // refreshes the same object.
                     this.conditions[i].TriggerParameter = this.conditions[i + 1].TriggerParameter;
                 }
             }
 
-            // The last slot is always emptied, even when nothing matched. An empty list would
-            // throw here.
+            // The last slot is emptied only when a match was found, including a match in the last
+            // slot. An empty list would throw here.
             var listCount = this.conditions.Count - 1;
+            if (!flagfound && !(string.Equals(this.conditions[listCount].ParameterPath, parameterInfo.Path) && string.Equals(this.conditions[listCount].ParameterDeviceName, parameterInfo.DeviceName)))
+            {
+                return false;
+            }
+
             // The stored attributes of the last slot are cleared through this empty-path setter.
             this.conditions[listCount].ParameterPath = string.Empty;
             this.conditions[listCount].Enabled = false;
