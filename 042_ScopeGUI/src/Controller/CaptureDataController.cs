@@ -156,7 +156,7 @@ namespace ScopeGUI.Controller
 				{
 					foreach( TreeNode configNode in dataCaptureNode.Nodes )
 					{
-						if( configNode.Nodes.Count == 0 )
+						if( configNode.Nodes.Count == 0 && configNode.Tag == null )
 						{
 							if( !removelist.ContainsKey( configNode ) )
 							{
