@@ -222,7 +222,7 @@ namespace ScopeGUI.Controller
         /// <summary>
         /// Removal is postponed until all walking is done, because removing from a
         /// TreeNodeCollection while iterating it with foreach would throw. Only nodes on the third
-        /// level are checked.
+        /// level that hold no parameter are checked.
         /// </summary>
         private static void RemoveEmtyConfigNode(TreeNode rootNode)
         {
@@ -238,7 +238,7 @@ namespace ScopeGUI.Controller
                     foreach (TreeNode parameterTreeNode in configTreeNode.Nodes)
                     {
                         // If node has no child node, add the couple node,parent into the list of nodes to be removed
-                        if (parameterTreeNode.Nodes.Count == 0)
+                        if (parameterTreeNode.Nodes.Count == 0 && parameterTreeNode.Tag == null)
                         {
                             if (!treeNodeToRemoveDictionary.ContainsKey(parameterTreeNode))
                             {
@@ -367,6 +367,13 @@ namespace ScopeGUI.Controller
                     iScopeConfiguration.ChannelLinkList[i].ActiveTrace = 1;
                     iScopeConfiguration.ChannelLinkList[i].AddTraceData(1, newParameterInfo, iScopeConfiguration.GetFreeTrace(), iScopeConfiguration);
 
+                    if (iScopeConfiguration.Acquisition.KeepTrace)
+                    {
+                        iScopeConfiguration.ChannelLinkList[i].AddTraceData(2, iScopeConfiguration.GetFreeTrace(), iScopeConfiguration);
+                        iScopeConfiguration.ChannelLinkList[i].AddTraceData(3, iScopeConfiguration.GetFreeTrace(), iScopeConfiguration);
+                        iScopeConfiguration.ChannelLinkList[i].AddTraceData(4, iScopeConfiguration.GetFreeTrace(), iScopeConfiguration);
+                    }
+
                     traceController.View.AddChannel(iScopeConfiguration.ChannelLinkList[i]);
                     ConfigureScopeService();
                     return true;
@@ -404,9 +411,18 @@ namespace ScopeGUI.Controller
                     traceController.View.RemoveChannel(iScopeConfiguration.ChannelLinkList[i]);
 
                     iScopeConfiguration.ChannelLinkList[i].ActiveTrace = 0;
-                    // Only the trace in slot 0 is returned to the free pool here.
-                    if(iScopeConfiguration.ChannelLinkList[i].Traces[0] != null)
-                        iScopeConfiguration.SetFreeTraceByName(iScopeConfiguration.ChannelLinkList[i].Traces[0].TraceId);
+                    // The trace in slot 0 is returned to the free pool here, and the keep-trace slots
+                    // too while KeepTrace is on; otherwise they hold traces already freed, which
+                    // another channel may have taken since.
+                    int slotCount = iScopeConfiguration.Acquisition.KeepTrace ? iScopeConfiguration.ChannelLinkList[i].Traces.Count : 1;
+                    for (int slot = 0; slot < slotCount; slot++)
+                    {
+                        TraceData traceData = iScopeConfiguration.ChannelLinkList[i].Traces[slot];
+                        if (traceData != null)
+                        {
+                            iScopeConfiguration.SetFreeTraceByName(traceData.TraceId);
+                        }
+                    }
 
                     ConfigureScopeService();
                     return true;
