@@ -105,6 +105,31 @@ namespace Scope.Tests
         }
 
         [Fact]
+        public void AConfigurationSavedWithAnEmptyFirstChannelOpensWithItsChannelInTheSameSlot()
+        {
+            ScopeGUIBrick scope = StartScope();
+            string file = Path.Combine(filesManager.BinFolderAbsolutePath, "EmptyFirst.ps3sconfig");
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var channels = panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter;
+                ChannelParameterInfo current = DeviceParameter<ChannelParameterInfo>(scope, "Current");
+                ChannelParameterInfo voltage = DeviceParameter<ChannelParameterInfo>(scope, "Voltage");
+                Assert.True(channels.AddParameter(current));
+                Assert.True(channels.AddParameter(voltage));
+                channels.RemoveParameter(current);
+
+                Assert.True(scope.Controller.SaveConfig(file, true));
+                Assert.True(scope.Controller.OpenConfig(file, true));
+                Assert.Equal(new[] { null, voltage.Path },
+                             scope.ScopeConfiguration.ActiveScope.Channels.Take(2).Select(c => c.ChannelParamInfo?.Path));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void AnOpenedConfigurationShowsItsTriggersConditionInTheTriggerWidget()
         {
             ScopeGUIBrick scope = StartScope();

@@ -462,10 +462,10 @@ namespace ScopeGUI.Controller
                         fdtScopeDevicesList.Add(value);
                     }
 
-                    // The same DtmId attribute is split on commas, and every part must appear in
+                    // The file's UsedDevices attribute is split on commas, and every part must appear in
                     // the comma-separated UsedDevices list. For example, a file value "A" passes
                     // against UsedDevices "A,B".
-                    string[] fileScopeDevices = configNode["DtmId"].Attributes["value"].Value.ToString().Split(new char[] { ',' });
+                    string[] fileScopeDevices = configNode["UsedDevices"].Attributes["value"].Value.ToString().Split(new char[] { ',' });
                     bool isDeviceMatching = true;
 
                     foreach (string value in fileScopeDevices)
@@ -1014,6 +1014,7 @@ namespace ScopeGUI.Controller
                 else
                 {
                     list[i].ChannelParamInfo = null;
+                    i++;
                 }
             }
         }
