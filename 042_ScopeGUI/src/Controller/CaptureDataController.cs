@@ -76,9 +76,9 @@ namespace ScopeGUI.Controller
 			// capture node, CFG picks or creates a group, PRM adds the leaf.
 			foreach( CaptureDataParameterInfo item in iDeviceModel.ActiveScopeSettings.DataCapture.CaptureDataParameters )
 			{
-				// If a PRM segment comes before any CFG segment, the leaf goes into this detached
-				// node and never appears in the tree.
-				TreeNode finalAttributeNode = new TreeNode();
+				// If a PRM segment comes before any CFG segment, the leaf goes into the capture
+				// node itself.
+				TreeNode finalAttributeNode = dataCaptureNode;
 				string[] dataPath = item.Path.Split( SPLITTER );
 				foreach( string path in dataPath )
 				{

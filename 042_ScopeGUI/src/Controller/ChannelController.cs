@@ -144,11 +144,11 @@ namespace ScopeGUI.Controller
 
             foreach (ChannelParameterInfo channelParameterInfo in iDeviceModel.ActiveScopeSettings.Channels.ChannelParameters)
             {
-                TreeNode node = new TreeNode();
+                TreeNode node = configTreeNode;
 
                 // The path is split on '|'. Keys are handled in order, so a PRM key is added to
                 // the config node made by the most recent CFG key. If a PRM key comes before any
-                // CFG key, it goes into a throwaway node.
+                // CFG key, it goes into the group node.
                 string[] keys = channelParameterInfo.Path.Split(SPLITTER);
                 foreach (string key in keys)
                 {

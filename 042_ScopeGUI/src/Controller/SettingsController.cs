@@ -80,7 +80,7 @@ namespace ScopeGUI.Controller
 
             foreach (ParameterInfo item in iDeviceModel.ActiveScopeSettings.ConfigurableParameters)
             {
-                TreeNode configNode = new TreeNode();
+                TreeNode configNode = deviceParamNode;
                 // For example, "MDL#Pump|CFG#Gain|PRM#x" becomes a device node "Pump" with a
                 // config node "Gain", and the parameter sits under "Gain".
                 string[] paramPath = item.Path.Split(Splitter);
@@ -149,9 +149,9 @@ namespace ScopeGUI.Controller
         }
 
         /// <summary>
-        /// Looks exactly three levels below the root and removes leaf nodes found there. Nodes are
-        /// collected first and removed afterwards, because removing from a TreeNodeCollection while
-        /// a foreach runs over it throws.
+        /// Looks exactly three levels below the root and removes leaf nodes found there that hold
+        /// no parameter. Nodes are collected first and removed afterwards, because removing from a
+        /// TreeNodeCollection while a foreach runs over it throws.
         /// </summary>
         private void RemoveEmtyConfigNode(TreeNode rootNode)
         {
@@ -163,7 +163,7 @@ namespace ScopeGUI.Controller
                 {
                     foreach (TreeNode subConfigNode in configNode.Nodes)
                     {
-                        if (subConfigNode.Nodes.Count == 0)
+                        if (subConfigNode.Nodes.Count == 0 && subConfigNode.Tag == null)
                         {
                             // A node can appear only once in a collection, so this check only
                             // guards the Add against a duplicate key.

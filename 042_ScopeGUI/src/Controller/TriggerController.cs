@@ -82,7 +82,7 @@ namespace ScopeGUI.Controller
                     tripram.HighLevel = item.DisplayValue;
                     tripram.LowLevel = item.DisplayValue;
                 }
-                TreeNode configNode = new TreeNode();
+                TreeNode configNode = deviceParamNode;
                 string[] paramPath = item.Path.Split(SPLITTER);
 
                 foreach (string path in paramPath)
