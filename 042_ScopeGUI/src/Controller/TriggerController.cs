@@ -148,7 +148,7 @@ namespace ScopeGUI.Controller
                 {
                     foreach (TreeNode subConfigNode in configNode.Nodes)
                     {
-                        if (subConfigNode.Nodes.Count == 0)
+                        if (subConfigNode.Nodes.Count == 0 && !(subConfigNode.Tag is ParameterInfo))
                         {
                             if (!treeNodeList.ContainsKey(subConfigNode))
                             {
@@ -318,14 +318,15 @@ namespace ScopeGUI.Controller
         }
 
         /// <summary>
-        /// The foreach casts every entry to TriggerParameterInfo, so any other type throws
-        /// InvalidCastException here. Contains keeps each instance only once when models share it.
+        /// Entries that are not TriggerParameterInfo are skipped. Contains keeps each instance only
+        /// once when models share it.
         /// </summary>
         private void LoadTriggerParameter(IDeviceModel deviceModel, List<TriggerParameterInfo> list)
         {
-            foreach (TriggerParameterInfo item in deviceModel.ActiveScopeSettings.Triggers.TriggerParameters)
+            foreach (ParameterInfo entry in deviceModel.ActiveScopeSettings.Triggers.TriggerParameters)
             {
-                if (!list.Contains(item))
+                TriggerParameterInfo item = entry as TriggerParameterInfo;
+                if (item != null && !list.Contains(item))
                 {
                     list.Add(item);
                 }
