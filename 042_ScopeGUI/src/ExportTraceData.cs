@@ -204,7 +204,7 @@ namespace ScopeGUI
 					objWriteText.WriteLine("----------------------------------------");
 					foreach (KeyValuePair<double, double> pair in data.RealData)
 					{
-						// Unlike the XML writer, the numbers here and in the CSV and text files
+						// Unlike the XML and CSV writers, the numbers here and in the text files
 						// use the current culture.
 						objWriteText.Write(pair.Key);
 						objWriteText.Write("                              ");
@@ -261,11 +261,11 @@ namespace ScopeGUI
 						commaOperator + string.Format(Resources.Export_Value, data.AxisLabelY));
 					foreach (KeyValuePair<double, double> pair in data.RealData)
 					{
-						objWriteText.Write(pair.Key);
+						objWriteText.Write(pair.Key.ToString((IFormatProvider)CultureInfo.InvariantCulture));
 						objWriteText.Write(commaOperator);
-						// Under a culture that uses ',' as the decimal separator, values would
+						// Invariant culture keeps '.' as the decimal separator, so values do not
 						// split into extra CSV columns.
-						objWriteText.WriteLine(pair.Value);
+						objWriteText.WriteLine(pair.Value.ToString((IFormatProvider)CultureInfo.InvariantCulture));
 					}
 					objWriteText.WriteLine("  ");
 					paramIndex++;
