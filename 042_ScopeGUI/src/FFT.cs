@@ -50,15 +50,17 @@ namespace ScopeGUI
                 i++;
             }
             int start = fftSetting.StartingPoint;
-            // Any positive start is reset to 0, as is one past the end. Only zero or negative
-            // values pass through.
-            if (start >= iInSize || 0 < start)
+            // A negative start is reset to 0, as is one past the end. Only starts inside the data
+            // pass through.
+            if (start >= iInSize || start < 0)
             {
                 start = 0;
             }
-            // The data size is iInSize - start, but psd always reads from index 0. The rectangular
+            // psd reads the iInSize - start values that follow the starting point. The rectangular
             // window is always used.
-            int errorCode = psd(dInput, dSampleRateInSecond, iInSize - start, WindowType.WINDOW_CARBOX, iOutSize, dftData, frq, m_logarithm);
+            var dData = new double[iInSize - start];
+            Array.Copy(dInput, start, dData, 0, iInSize - start);
+            int errorCode = psd(dData, dSampleRateInSecond, iInSize - start, WindowType.WINDOW_CARBOX, iOutSize, dftData, frq, m_logarithm);
             nData = iOutSize / 2;
             maxX = 0;
             maxY = 0;
@@ -126,11 +128,10 @@ namespace ScopeGUI
                 tSxy += i * pdft_data[i];
                 tSyy += pdft_data[i];
             }
-            // Because of the / then *, this expression leaves tSxx unchanged. It does not become a
-            // mean.
-            tSxx = tSxx / n_DataSize * n_DataSize;
+            // With x = i/n, tSxx becomes the sum of x*x and tSxy the sum of x*y.
+            tSxx = tSxx / n_DataSize / n_DataSize;
             tSxy /= n_DataSize;
-            tmp1 = n_DataSize - 0.5;
+            tmp1 = (n_DataSize - 1) / 2.0;
             mm = n_DataSize;
             det = tSxx * mm - tmp1 * tmp1;
             a1 = mm / det;
@@ -143,8 +144,7 @@ namespace ScopeGUI
             xmean = slope;
             for (i = 0; i < n_DataSize; i++)
             {
-                // The slope is divided by n_DataSize here, so the removed line is scaled against
-                // the fit.
+                // The line is fitted against i/n, so the slope is divided by n_DataSize here.
                 pdft_data[i] = pdft_data[i] - xmean * (double)i / n_DataSize - ymean;
             }
             // LDn is log2 of the FFT size. For example, 1024 gives 10.
@@ -260,10 +260,9 @@ namespace ScopeGUI
                 }
                 else
                 {
-                    // In dB mode the logarithm is taken before the division by num_fft*Win_Coef,
-                    // so the normalisation scales the dB value instead of the power. A zero bin
-                    // gives negative infinity.
-                    pdft_FFTData[i] = 10 * Math.Log10(pdft_FFTData[i]) / (num_fft * Win_Coef);
+                    // In dB mode the power is divided by num_fft*Win_Coef before the logarithm
+                    // is taken. A zero bin gives negative infinity.
+                    pdft_FFTData[i] = 10 * Math.Log10(pdft_FFTData[i] / (num_fft * Win_Coef));
                 }
             }
 
@@ -340,7 +339,7 @@ namespace ScopeGUI
             while (i < n - 1)
             {
                 n2 = n >> 1;
-                while (((j ^= n2) & n2) != 0) n2 >>= 1;
+                while (((j ^= n2) & n2) == 0) n2 >>= 1;
                 // Swapping only when j > i exchanges each pair once.
                 if (j > i)
                 {

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -6,6 +7,7 @@ using CommonDomain.Tests;
 using CommonTools.IO;
 using ScopeGUI;
 using ScopeGUI.Architecture;
+using ScopeGUI.Architecture.ScopeModel;
 using Xunit;
 
 namespace Scope.Tests
@@ -74,6 +76,22 @@ namespace Scope.Tests
                 state.ChangeFromString(this, expected.ToString());
                 Assert.Equal(expected, scope.ScopeConfiguration.Acquisition.ScopeStateCurrent);
             }
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void TheSpectrumOfASineShowsItsPeakAtTheSineFrequency()
+        {
+            Assert.True(Initialize("kernel.config"), string.Join("\n", technoLayer.Events));
+            ScopeGUIBrick scope = kernel.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+            TraceData trace = scope.ScopeConfiguration.GetFreeTrace();
+            // 500 us between samples; 7 periods in the 128 samples of the transform give 109.375 Hz.
+            trace.ConfigDescription = "10$500";
+            trace.RealData = Enumerable.Range(0, 128).ToDictionary(i => (double)i, i => Math.Sin(2 * Math.PI * 7 * i / 128));
+
+            trace.TraceDisplayType = TraceDisplayType.FFT;
+
+            Assert.Equal(109.375, trace.Data.OrderByDescending(p => p.Value).First().Key, 6);
             kernel.PrepareToRelease();
         }
 
