@@ -12,6 +12,7 @@ namespace ScopeGUI
         private readonly XmlDocument xmlDocument;
         private readonly string xmlSchemaFile;
         private bool isInValid;
+        private bool schemaAdded;
         private Collection<ValidationEventArgs> validationErrors;
 
         public SchemaValidator(XmlDocument xmlDocument, string xmlSchemaFile)
@@ -38,13 +39,18 @@ namespace ScopeGUI
             schemaSet.Add(null, xmlSchemaFile);
             ValidationEventHandler handler = ValidationHandler;
 
-            // isInValid is never reset, so after one failure every later call also returns true.
+            // isInValid is reset so each call reports only its own result.
+            isInValid = false;
             if (validationErrors != null)
             {
                 validationErrors.Clear();
             }
-            // The schema set is added again on each call.
-            xmlDocument.Schemas.Add(schemaSet);
+            // The schema set is added only on the first call.
+            if (!schemaAdded)
+            {
+                xmlDocument.Schemas.Add(schemaSet);
+                schemaAdded = true;
+            }
             xmlDocument.Validate(handler);
             Thread.Sleep(100);
             return isInValid;
