@@ -414,35 +414,40 @@ namespace ScopeGUI.Services
 			if( !m_isInWriteEditModeValueOfEditionAttribute )
 			{
 				m_isInWriteEditModeValueOfEditionAttribute = true;
-				if( ExecuteInternalService != null )
+				try
 				{
-					object[] parameters;
-					try
+					if( ExecuteInternalService != null )
 					{
-						parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
-						                                     new object[] { PMServicesType.WriteEditModeValueToAttribute, editAttrib, newValue, this } );
-					}
-					catch
-					{
-						parameters = null;
-					}
+						object[] parameters;
+						try
+						{
+							parameters = ExecuteInternalService( PARAMETERS_MANAGER_SERVICES_ID,
+							                                     new object[] { PMServicesType.WriteEditModeValueToAttribute, editAttrib, newValue, this } );
+						}
+						catch
+						{
+							parameters = null;
+						}
 
-					if( ( parameters != null ) && ( parameters.Length > 0 ) )
+						if( ( parameters != null ) && ( parameters.Length > 0 ) )
+						{
+							// Unchecked cast; a non-bool result throws here and the exception reaches
+							// the caller.
+							retVal = (bool)parameters[ 0 ];
+						}
+					}
+					else
 					{
-						// Unchecked cast; a non-bool result throws here and the guard flag stays
-						// set, blocking all later writes.
-						retVal = (bool)parameters[ 0 ];
+						// Without the service the attribute is changed directly from its displayed
+						// string.
+						retVal = editAttrib.ChangeFromDisplayedString( this, newValue );
 					}
 				}
-				else
+				finally
 				{
-					// Without the service the attribute is changed directly from its displayed
-					// string.
-					retVal = editAttrib.ChangeFromDisplayedString( this, newValue );
+					// Cleared on every path, including when an exception is thrown.
+					m_isInWriteEditModeValueOfEditionAttribute = false;
 				}
-				// Cleared only on the normal path; an exception from ChangeFromDisplayedString
-				// leaves it set.
-				m_isInWriteEditModeValueOfEditionAttribute = false;
 			}
 			return retVal;
 		}
