@@ -22,8 +22,8 @@ namespace RENLAVO.CANProt
         /// </summary>
         public override bool Equals(object obj)
         {
-            CANConnectionParams cANConnectionParams = (CANConnectionParams)obj;
-            return cANConnectionParams.nodeID == this.nodeID;
+            CANConnectionParams cANConnectionParams = obj as CANConnectionParams;
+            return cANConnectionParams != null && cANConnectionParams.nodeID == this.nodeID;
         }
 
         public override int GetHashCode()

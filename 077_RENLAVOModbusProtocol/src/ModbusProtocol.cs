@@ -587,10 +587,9 @@ namespace RENLAVO.ModbusProtocol
         /// <returns> True if the Modbus addresses are equal.</returns>
         public override bool Equals(object obj)
         {
-            // The cast throws InvalidCastException for other types, and null gives a
-            // NullReferenceException.
-            MBConnectionParams param = (MBConnectionParams)obj;
-            return (param.mbAddress.Equals(this.mbAddress));
+            // Null and other types are not equal.
+            MBConnectionParams param = obj as MBConnectionParams;
+            return (param != null && param.mbAddress.Equals(this.mbAddress));
         }
 
         /// <summary>
