@@ -73,27 +73,28 @@ namespace CommandFunctions
                 readWriteUtils.ConnectToDevice();
                 if (state == ConfigState.Enter)
                 {
-                    readWriteUtils.ReadConfigRegister(ref cfgIDMode);
+                    // A failed read writes nothing, so the register's other bits are kept.
+                    bool readOk = readWriteUtils.ReadConfigRegister(ref cfgIDMode);
                     // Bit 0 of the configuration register marks configuration mode; it is written
                     // only when clear, so entering twice makes a single write.
-                    if (!RegisterUtilities.GetBitState(cfgIDMode, 0))
+                    if (readOk && !RegisterUtilities.GetBitState(cfgIDMode, 0))
                     {
                         cfgIDMode = RegisterUtilities.SetBitValue(cfgIDMode, 0, true);
                         result = readWriteUtils.WriteConfigRegister(cfgIDMode);
                     }
                     else
                     {
-                        result = true;
+                        result = readOk;
                     }
                 }
                 else if (state == ConfigState.Exit)
                 {
-                    // Reset before the read so a failed read writes a cleared register rather than
-                    // a stale value.
-                    cfgIDMode = 0;
-                    readWriteUtils.ReadConfigRegister(ref cfgIDMode);
-                    cfgIDMode = RegisterUtilities.SetBitValue(cfgIDMode, 0, false);
-                    result = readWriteUtils.WriteConfigRegister(cfgIDMode);
+                    // A failed read writes nothing, so the register's other bits are kept.
+                    if (readWriteUtils.ReadConfigRegister(ref cfgIDMode))
+                    {
+                        cfgIDMode = RegisterUtilities.SetBitValue(cfgIDMode, 0, false);
+                        result = readWriteUtils.WriteConfigRegister(cfgIDMode);
+                    }
                     // The device goes through a warm reset on leaving configuration mode; services
                     // resume only after it is live again.
                     warmResetHandler.WaitForDeviceToGoLive();

@@ -218,7 +218,12 @@ namespace TeSysUUtilities
                 if (IsMultiFunctionCtrlUnit())
                 {
                     ushort configControlUnitRegisterData = 0;   
-                    ReadConfigRegister(ref  configControlUnitRegisterData);
+                    if (!ReadConfigRegister(ref  configControlUnitRegisterData))
+                    {
+                        MessageBox.Show(Resources.ResourceManager.GetString("REPORT_KEYPADNOK", System.Threading.Thread.CurrentThread.CurrentUICulture),
+                                        Resources.ResourceManager.GetString("REPORT_NOK", System.Threading.Thread.CurrentThread.CurrentUICulture), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        throw new Exception();
+                    }
                     bool hmiKeypadLockState = RegisterUtilities.GetBitState(configControlUnitRegisterData, 0);
 
                     // Bit 0 of the config register is the keypad lock; it is written only when
@@ -305,10 +310,9 @@ namespace TeSysUUtilities
                 if (ReadConfigRegister(ref configControlUnitRegisterData))
                 {
 				configControlUnitRegisterData = RegisterUtilities.SetBitValue(configControlUnitRegisterData, 0, false);
+                    // Written only when the read succeeded.
+                    WriteConfigRegister (configControlUnitRegisterData);
                 }
-                // Written even when the read failed, in which case the whole config word is
-                // written as 0.
-                WriteConfigRegister (configControlUnitRegisterData);
             }
             DisconnectFromDevice();
         }

@@ -1120,9 +1120,11 @@ namespace TeSysTCustomLogic
                     // After the transfer the Logic ID is written with the value "540", then bit 0
                     // of the config register is cleared again.
                     readWriteUtils.WriteRegister(LogicID, defaultValue);
-                    readWriteUtils.ReadConfigRegister(ref cfgRegister);
-                    cfgRegister = RegisterUtilities.SetBitValue(cfgRegister, 0, false);
-                    readWriteUtils.WriteConfigRegister(cfgRegister);
+                    if (readWriteUtils.ReadConfigRegister(ref cfgRegister))
+                    {
+                        cfgRegister = RegisterUtilities.SetBitValue(cfgRegister, 0, false);
+                        readWriteUtils.WriteConfigRegister(cfgRegister);
+                    }
                     readWriteUtils.DisconnectFromDevice();
 
                     System.Windows.Forms.MessageBox.Show("Download to Device Completed!");

@@ -134,13 +134,14 @@ namespace ClearingFunctions
             if (command != ServiceCommand.ClearStatistics)
             {
                 ushort controlConfig = 0;
-                readWriteUtils.ReadConfigRegister(ref controlConfig);
+                // A failed read writes nothing, so the register's other bits are kept.
+                bool isRead = readWriteUtils.ReadConfigRegister(ref controlConfig);
 
                 bool isOn = RegisterUtilities.GetBitState(controlConfig, 0);
 
                 // The register is written only when the bit is clear, so a bit that is already set
                 // costs no extra write.
-                if (!isOn)
+                if (isRead && !isOn)
                 {
                     controlConfig = RegisterUtilities.SetBitValue(controlConfig, 0, true);
                     readWriteUtils.WriteConfigRegister(controlConfig);
@@ -177,9 +178,11 @@ namespace ClearingFunctions
             if (command != ServiceCommand.ClearStatistics)
             {
                 ushort controlConfig = 0;
-                readWriteUtils.ReadConfigRegister(ref controlConfig);
-                controlConfig = RegisterUtilities.SetBitValue(controlConfig, 0, false);
-                readWriteUtils.WriteConfigRegister(controlConfig);
+                if (readWriteUtils.ReadConfigRegister(ref controlConfig))
+                {
+                    controlConfig = RegisterUtilities.SetBitValue(controlConfig, 0, false);
+                    readWriteUtils.WriteConfigRegister(controlConfig);
+                }
             }
             readWriteUtils.DisconnectFromDevice();
             return true;
