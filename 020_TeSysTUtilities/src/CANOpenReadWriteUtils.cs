@@ -92,7 +92,7 @@ namespace TeSysTUtilities
         private readonly string _MagelisReg2Index = "200C";
         private readonly string _MagelisReg2SubIndex = "03";
 
-        private readonly string _FaultRegIndex = "2008";
+        private readonly string _FaultRegIndex = "8200";
         private readonly string _FaultRegSubIndex = "05";
 
         private readonly string _ResetModeRegIndex = "8198";

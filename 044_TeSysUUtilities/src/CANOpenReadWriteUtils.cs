@@ -78,10 +78,9 @@ namespace TeSysUUtilities
         readonly string _ResetModeRegIndex = "8198";
         readonly string _ResetModeRegSubIndex = "3";
         /// <summary>
-        /// This index is given in a different form from the others (four digits near 2000 rather
-        /// than 81xx), so it is not in the same index range as its neighbours.
+        /// This index is given in the same decimal form as the others (0x2008 is 8200).
         /// </summary>
-        readonly string _FaultRegIndex = "2008";
+        readonly string _FaultRegIndex = "8200";
         readonly string _FaultRegSubIndex = "05";
         readonly string _NetworkFirmwareVersionRegIndex = "8192";
         readonly string _NetworkFirmwareVersionRegSubIndex = "63";
