@@ -135,8 +135,8 @@ namespace TeSysUUtilities
             {
                 if (textWriter != null)
                 {
-                    // sender must not be null here or ToString throws on the pool thread.
-                    textWriter.WriteLine(SENDER + " : " + sender.ToString());
+                    // A null sender is written as an empty string.
+                    textWriter.WriteLine(SENDER + " : " + Convert.ToString(sender));
                     textWriter.WriteLine(MESSAAGE + " : " + message);
                     textWriter.WriteLine(TIME + " : " + timeStamp.ToLongTimeString());
                     textWriter.WriteLine("------------------------------------------------------------------------------------------");
@@ -163,9 +163,8 @@ namespace TeSysUUtilities
             {
                 foreach (XmlNode currentXmlNode in configFileAppSettings)
                 {
-                    // Every child of appSettings must carry a key attribute, otherwise the indexer
-                    // yields null and this line throws.
-                    if(currentXmlNode.Attributes["key"].Value.Equals(IS_LOG_ENABLE))
+                    // Children of appSettings without a key attribute, such as comments, are skipped.
+                    if(currentXmlNode.Attributes != null && currentXmlNode.Attributes["key"] != null && currentXmlNode.Attributes["key"].Value.Equals(IS_LOG_ENABLE))
                     {
                         isLogEnable = Boolean.Parse(currentXmlNode.Attributes["value"].Value.ToString());
                         break;
