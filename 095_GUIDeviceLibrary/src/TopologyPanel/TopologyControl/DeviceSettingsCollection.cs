@@ -34,9 +34,8 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
 
             this.OnSettingsGroupAdded();
 
-            // Returns the new count, not the index IList.Add is meant to return: one past the
-            // stored position.
-            return this.settingsGroup2List.Count;
+            // Returns the index of the stored position, as IList.Add is meant to return.
+            return this.settingsGroup2List.Count - 1;
         }
 
         public void Clear()
