@@ -139,8 +139,10 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
         /// </summary>
         private void OnTextChanged(object sender, EventArgs e)
         {
-            // Remove white spacet from begin / end of name.
-            deviceNameValue.Text = deviceNameValue.Text.Trim();
+            // Remove white spacet from begin of name.
+            string trimmedName = deviceNameValue.Text.TrimStart();
+            if (trimmedName != deviceNameValue.Text)
+                deviceNameValue.Text = trimmedName;
             // Notify Topology Panel manager.
             OnTopologySettingsModified(null, null);
         }
@@ -266,9 +268,9 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
 
 
         /// <summary>
-        /// The first call only sets controlBuilt and returns; every later call rebuilds visibility,
-        /// enabled state and setting group rows. Because nothing clears controlBuilt, each rebuild
-        /// appends the group boxes again in new rows below RowCount.
+        /// controlBuilt never becomes true, so every call rebuilds visibility, enabled state and
+        /// setting group rows. Group boxes already in the layout are skipped, so each one is added
+        /// in a new row below RowCount only once.
         /// </summary>
         private void BuildTopologyDialog()
         {
@@ -298,7 +300,7 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
                     Control settingGroupControl = settGroup.GroupBoxControl;
 
                     // One columns layout display.
-                    if (this.settingGroupLayoutMode == ESettingsGroupLayoutMode.Nested)
+                    if (this.settingGroupLayoutMode == ESettingsGroupLayoutMode.Nested && !this.topologyLayout.Controls.Contains(settingGroupControl))
                     {
                         this.topologyLayout.Controls.Add(settingGroupControl, 0, rowNb++);
                         // An absolute row height fixes each row to the group box's current height,
