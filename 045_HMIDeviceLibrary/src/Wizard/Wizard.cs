@@ -86,6 +86,12 @@ namespace HMIDeviceLibrary.Wizard
             // The context is stored before any page is registered, because AddPage and AddPages
             // both pass wizardContext to the pages.
             UIMessagesLibrary.CommonObjects.Wizard wizard = this._presenter.GetPages();
+            if (wizard == null)
+            {
+                this.SetEnableWizardButtons(WizardButtons.Finish);
+                return;
+            }
+
             this.wizardContext = wizard.Context;
             foreach (UIMessagesLibrary.CommonObjects.WizardPage page in wizard.Pages)
             {
@@ -529,7 +535,7 @@ namespace HMIDeviceLibrary.Wizard
                 }
             }
 
-            if (previousPage != null)
+            if (previousPage != null && previousPage != this._activePage)
             {
                 previousPage.Visible = false;
             }
