@@ -162,9 +162,12 @@ namespace Simulator
             // Désabonnement à l'évènement
             ( ( Kernel )kernel ).ArchitectureUpdated -= new Action( OnArchitectureUpdated );
 
-            // Dereferences guiManagerFunctionalPort without a null check, so the GUI manager port
-            // must have been found during Initializing.
-            UnLoadSimPanel();
+            // UnLoadSimPanel dereferences guiManagerFunctionalPort, so it only runs when the GUI
+            // manager port was found during Initializing.
+            if( guiManagerFunctionalPort != null )
+            {
+                UnLoadSimPanel();
+            }
 
             parametersManagerPorts.Clear();
             // After this the list is null; any scan triggered later would throw, which is why the
@@ -485,7 +488,10 @@ namespace Simulator
             UpdateParametersManagerPorts();
 
             // Prevert le TabsPanel that parameters port has changed
-            guiManagerFunctionalPort.SetFunctionalProperty( panelId, "ParametersManagerPortsHasChanged", true );
+            if( guiManagerFunctionalPort != null )
+            {
+                guiManagerFunctionalPort.SetFunctionalProperty( panelId, "ParametersManagerPortsHasChanged", true );
+            }
 
             // Tells Start that the list is already up to date.
             bUpdateParametersManagerPorts = false;

@@ -126,5 +126,19 @@ namespace Simulator.Tests
             Assert.DoesNotContain(other.technoLayer.Events, e => e.StartsWith("KI_ErrorOccured"));
             other.kernel.PrepareToRelease();
         }
+
+        /// <summary>
+        /// Without a GUI manager the simulator has no panel to update or remove, and the
+        /// architecture still updates and stops.
+        /// </summary>
+        [Fact]
+        public void WithoutGuiManagerTheArchitectureUpdatesAndStops()
+        {
+            kernel.PrepareToRelease();
+            var other = new Kernel();
+            Assert.True(other.Initialize(technoLayer, technoLayer, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\SimTest\\NoGui.kernel.config")), string.Join("\n", technoLayer.Events));
+            other.NotifyArchitectureUpdated();
+            other.PrepareToRelease();
+        }
     }
 }
