@@ -580,8 +580,8 @@ namespace DeviceView
                 // Add 'statusBarPanelContainer' in the cell [_StatusBarPanelcolumnIndex,_StatusBarPanelRowIndex].
                 mainTableLayoutPanel.Controls.Add(statusBarPanelContainer, _StatusBarPanelcolumnIndex, _StatusBarPanelRowIndex);
 
-                // Add 'topologyPanelContainer' in the cell [_StatusBarPanelcolumnIndex,_ToolBarsPanelRowIndex].
-                mainTableLayoutPanel.Controls.Add(topologyPanelContainer, _StatusBarPanelcolumnIndex, _ToolBarsPanelRowIndex);
+                // Keep 'topologyPanelContainer' directly in this panel, outside the hidden main table.
+                this.Controls.Add(topologyPanelContainer);
 
                 // initialize subpanels members
                 InitializeSubPanelsData();
