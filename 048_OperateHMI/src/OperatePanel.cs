@@ -266,6 +266,7 @@ namespace Operate.HMI
 
         private void Initialize()
         {
+            this.ClearParameterControls();
             this.hmiPresenter.SendPerformActionRequest("Initialize", null);
             object result = this.hmiPresenter.SendGetInfoRequest("UserIsObserver");
             // The assignment inside the condition stores the observer flag; a non-bool result
@@ -913,6 +914,41 @@ namespace Operate.HMI
         private void UnlinkAllControls()
         {
             this.hmiPresenter.SendPerformActionRequestAsync("UnlinkAllParameterNotifications", null);
+        }
+
+        private void ClearParameterControls()
+        {
+            while (this.flowLayoutPanelSettings.Controls.Count > 0)
+            {
+                Control control = this.flowLayoutPanelSettings.Controls[0];
+                SettingParameterControl settingControl = control as SettingParameterControl;
+                if (settingControl != null)
+                {
+                    settingControl.Validated -= this.OnSettingControl_Validated;
+                    settingControl.GotFocus -= this.OnSettingControl_GotFocus;
+                    settingControl.Enter -= this.OnSettingControl_Enter;
+                    settingControl.ControlRemoved -= this.OnSettingControl_Removed;
+                    settingControl.NumericNotValidatedChanged -= this.OnSettingControl_NumericNotValidatedChanged;
+                    settingControl.NumericIncremented -= this.OnSettingControl_NumericIncremented;
+                    settingControl.NumericDecremented -= this.OnSettingControl_NumericDecremented;
+                }
+
+                this.flowLayoutPanelSettings.Controls.RemoveAt(0);
+                control.Dispose();
+            }
+
+            while (this.flowLayoutPanelMonitoring.Controls.Count > 0)
+            {
+                Control control = this.flowLayoutPanelMonitoring.Controls[0];
+                MonitoringParameterControl monitoringControl = control as MonitoringParameterControl;
+                if (monitoringControl != null)
+                {
+                    monitoringControl.ControlRemoved -= this.OnMonitoringControl_Removed;
+                }
+
+                this.flowLayoutPanelMonitoring.Controls.RemoveAt(0);
+                control.Dispose();
+            }
         }
 
         /// <summary>

@@ -62,5 +62,38 @@ namespace Operate.Tests
                 kernel.PrepareToRelease();
             }
         }
+
+        /// <summary>The tab built again after its layout was destroyed shows each parameter once.</summary>
+        [Fact]
+        public void TheTabBuiltAgainShowsEachParameterOnce()
+        {
+            var kernel = OperateModelTests.Start();
+            try
+            {
+                var business = OperateModelTests.Presenter(kernel, "TeSysTDevicePresenters.Operate.dll", "TeSysTDevicePresenters.Operate.TeSysTOperateBusinessPresenter");
+                UiThread.Run(() =>
+                {
+                    var panel = new OperatePanel();
+                    panel.SetKernel(kernel);
+                    var hmi = (OperateHMIPresenter)panel.CreateHMIPresenter("OperatePanel");
+                    hmi.sendUIRequestHandler += (sender, requests, callback) => new Sent { Responses = requests.Select(business.TreatCurrentRequest).ToArray() };
+                    hmi.waitUIResponseHandler += (sender, sent) => ((Sent)sent).Responses;
+                    business.BusinessEventOccured += hmi.SetMessagesFromExternal;
+                    panel.BuildLayout("");
+                    panel.DestroyLayout();
+                    panel.BuildLayout("");
+
+                    Assert.Single(panel.Controls.Find("Setting_FLC", true));
+                    Assert.Single(panel.Controls.Find("Monitoring_Load", true));
+                    business.BusinessEventOccured -= hmi.SetMessagesFromExternal;
+                    panel.Dispose();
+                });
+                business.ReleasePresenter();
+            }
+            finally
+            {
+                kernel.PrepareToRelease();
+            }
+        }
     }
 }
