@@ -243,6 +243,10 @@ namespace TeSysTCustomPanel
 								{
 									bHideNode = false;
 								}
+								else
+								{
+									bHideNode = true;
+								}
 
 							}
 						}
