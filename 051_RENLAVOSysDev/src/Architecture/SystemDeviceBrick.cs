@@ -3241,8 +3241,8 @@ namespace RENLAVO.SysDev.Architecture
             // Update all sub devices.
             foreach (IDeviceBrick subDevice in SubDevices.Values)
             {
-                // Each sub-device tree is walked recursively, and its result is combined with |=.
-                isAllPortConnected |= UpdateDeviceServices(subDevice, protocolId);
+                // Each sub-device tree is walked recursively, and its result is combined with &=.
+                isAllPortConnected &= UpdateDeviceServices(subDevice, protocolId);
             }
 
             return isAllPortConnected;
@@ -3255,7 +3255,7 @@ namespace RENLAVO.SysDev.Architecture
             // Update sub devices
             foreach (IDeviceBrick subDevice in device.SubDevices.Values)
             {
-                allPortConnected |= UpdateDeviceServices(subDevice, protocolId);
+                allPortConnected &= UpdateDeviceServices(subDevice, protocolId);
             }
 
             return allPortConnected;

@@ -254,7 +254,7 @@ namespace RENLAVO.SysDev.DeviceServices
 
         /// <summary>
         /// Null or empty clears the services and returns true. An unknown protocol still clears
-        /// them and returns false.
+        /// them and returns false, unless the device names no protocol at all.
         /// </summary>
         public bool UpdateDeviceServices(string protocolId)
         {
@@ -273,6 +273,11 @@ namespace RENLAVO.SysDev.DeviceServices
                     this.RegisterServices(this.currentServices);
 
                     result = true;
+                }
+                else
+                {
+                    // A device whose services name no protocol at all has no port to connect.
+                    result = (this.protocolServicesAssemblies.Count == 0);
                 }
             }
             else
