@@ -77,6 +77,8 @@ namespace RENLAVO.SysDev.Device
                 }
                 else if (m_tableSetting != null)
                 {
+                    nSortResult = 0;
+
                     foreach (ColumnSetting columnSetting in m_tableSetting.ColumnSettings)
                     {
                         if (columnSetting.Hidden)
@@ -100,9 +102,10 @@ namespace RENLAVO.SysDev.Device
 
                         // When a column shows a style element that is a sub-property of its edit
                         // attribute, rows are compared on that sub-property. The cast requires
-                        // both attributes to be IExtendedAttribute, and it throws if either one is
-                        // null.
-                        if (!string.IsNullOrEmpty(columnSetting.StyleElementName) &&
+                        // both attributes to be IExtendedAttribute, and the step is skipped if
+                        // either one is null.
+                        if (attribX != null && attribY != null &&
+                            !string.IsNullOrEmpty(columnSetting.StyleElementName) &&
                             columnSetting.ColumnDisplayType == ColumnSetting.eColumnDisplayType.Bitmap_XOR_Text &&
                             columnSetting.StyleType == StyleDefinitionSetting.eStyleType.BmpStyle &&
                             columnSetting.StyleElementType == eElementType.Property)
@@ -701,6 +704,9 @@ namespace RENLAVO.SysDev.Device
                 }
             }
                          
+            if (String.IsNullOrEmpty(hideAttribute))
+                return true;
+
             foreach (IParameter subParam in parameters)
             {
                 if (hideElementType == eElementType.Attribute && !String.IsNullOrEmpty(hideAttribute))
@@ -709,9 +715,10 @@ namespace RENLAVO.SysDev.Device
                 }
                 else if (hideElementType == eElementType.Property && !String.IsNullOrEmpty(hideAttribute) && !String.IsNullOrEmpty(hideAttributeSub))
                 {
-                    // The cast throws when a parameter lacks the edit attribute that the column
-                    // names.
-                    hideInPrintDataAttribute = ((IExtendedAttribute)subParam.GetAttribute(hideAttributeSub)).GetProperty(hideAttribute);
+                    // A parameter that lacks the edit attribute that the column names has no
+                    // hide attribute.
+                    IExtendedAttribute hideEditAttribute = (IExtendedAttribute)subParam.GetAttribute(hideAttributeSub);
+                    hideInPrintDataAttribute = (hideEditAttribute != null) ? hideEditAttribute.GetProperty(hideAttribute) : null;
                 }
 
                 if (hideInPrintDataAttribute != null)
@@ -974,10 +981,12 @@ namespace RENLAVO.SysDev.Device
                 m_tableSetting = new PSGridSetting();
                 m_tableSetting.LoadConfiguration(parametersManagerSystemConfiguration_SystemDeviceModel);
 
-                // m_filterSettings is assigned only when a sixth argument is passed. Otherwise it
-                // keeps whatever a previous call on this instance left in it.
+                // m_filterSettings is taken from the sixth argument when one is passed. Otherwise
+                // it is cleared.
                 if (arguments.Length > 5)
                     m_filterSettings  = (Dictionary<string, string>) arguments[5];
+                else
+                    m_filterSettings = null;
 
                 if (m_tableSetting != null)
                 {
