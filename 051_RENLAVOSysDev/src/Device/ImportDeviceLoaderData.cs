@@ -28,7 +28,7 @@ namespace RENLAVO.SysDev.Device {
 
 		const string _DeviceNode = "Device";
 		const string _DeviceNodeAttribute_DeviceSlot = "DeviceSlot";
-		const string _DeviceNodeAttribute_DeviceID = "DeviceId";
+		const string _DeviceNodeAttribute_DeviceID = "DeviceID";
 
 		const string _DeviceCompatibilityData = "DeviceCompatibilityData";
 
@@ -73,22 +73,28 @@ namespace RENLAVO.SysDev.Device {
 			while (reader.Read()) {
 				if (reader.IsStartElement()){
 
-					if (reader.Name == _DeviceNode && !reader.IsEmptyElement){
+					// The subtree's own Device element, at depth 0, is this device; only nested ones
+					// are sub-devices.
+					if (reader.Name == _DeviceNode && !reader.IsEmptyElement && reader.Depth > 0){
 
 						RENLAVO.SysDev.Architecture.IDeviceBrick subDevice = findDeviceToConfigure(reader);
+						XmlReader subtreeReader = reader.ReadSubtree();
 
 						if (subDevice != null) {
 							// ReadSubtree limits the sub-device to its own Device element. Because
 							// of &&, once a result is false the remaining sub-devices are not
 							// called.
-							importResult = importResult && CallImportDeviceLoaderDataOnSubDevice(subDevice, reader.ReadSubtree());
+							importResult = importResult && CallImportDeviceLoaderDataOnSubDevice(subDevice, subtreeReader);
 						}
+						// Closing the subtree reader leaves the reader on the Device end element, so
+						// nested slots are not applied to this device.
+						subtreeReader.Close();
 
 					}
 					else if (reader.Name == _DeviceConfigurationSlot && !reader.IsEmptyElement){
 						// Each non-empty ConfigurationSlot element is handed to the overridable
 						// configuration step.
-						importResult = GetDataAndConfigureDevice(reader);
+						importResult = GetDataAndConfigureDevice(reader) && importResult;
 					}
 				}
 			}
@@ -219,7 +225,7 @@ namespace RENLAVO.SysDev.Device {
 
 			foreach (var deviceElement in deviceBrick.SubDevices.Values) {
 
-				object[] invokeSyncResult = deviceElement.ExecuteSynchronousDeviceService(_ServiceId, new object[]{});
+				object[] invokeSyncResult = deviceElement.ExecuteSynchronousDeviceService(_ServiceId, new object[]{writer, versionKey});
 
 				// Because of &&, once a result is false the remaining sub-devices are not asked to
 				// export.
