@@ -96,6 +96,20 @@ namespace DeviceServices.Tests
             Assert.Equal("300", device.ParametersManager.GetAttribute(SPEED).AsString());
         }
 
+        [Fact]
+        public void CommentsInAServicesFileAreSkipped()
+        {
+            XmlDocument services = new XmlDocument();
+            services.LoadXml("<DeviceServices><Protocol id=\"" + MODBUS_SL + "\"><!-- Modbus SL -->"
+                + "<Service serviceId=\"UploadDevice\" assemblyPath=\"RENLAVO.DefaultServicesModbus.dll\" /></Protocol>"
+                + "<NotProtocol><!-- none --></NotProtocol></DeviceServices>");
+            DeviceServicesManager commentedServices = new DeviceServicesManager(kernel, device);
+            commentedServices.LoadDeviceServicesDefinition(services.DocumentElement, device.DeviceId);
+
+            Assert.True(commentedServices.UpdateDeviceServices(MODBUS_SL));
+            Assert.True(device.SynchronousServiceExists("UploadDevice"));
+        }
+
         private class Launcher : IAsynchronousServiceLauncher
         {
             public readonly ManualResetEvent Finished = new ManualResetEvent(false);

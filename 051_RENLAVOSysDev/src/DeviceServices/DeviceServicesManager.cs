@@ -199,6 +199,8 @@ namespace RENLAVO.SysDev.DeviceServices
             Dictionary<string, string> serviceAssemblyList = new Dictionary<string, string>();
             foreach (XmlNode service in protocolServices.ChildNodes)
             {
+                if (service.NodeType != XmlNodeType.Element)
+                    continue;
                 serviceId = service.Attributes["serviceId"].Value;
                 serviceAssemblyPath = service.Attributes["assemblyPath"].Value;
                 serviceAssemblyPath = kernel.GetFullAbsoluteBinPath(serviceAssemblyPath);
@@ -222,6 +224,8 @@ namespace RENLAVO.SysDev.DeviceServices
 
             foreach (XmlNode service in notProtocols.ChildNodes)
             {
+                if (service.NodeType != XmlNodeType.Element)
+                    continue;
                 serviceId = service.Attributes["serviceId"].Value;
                 serviceAssemblyPath = service.Attributes["assemblyPath"].Value;
 
