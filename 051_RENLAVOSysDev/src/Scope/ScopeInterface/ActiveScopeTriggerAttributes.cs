@@ -97,10 +97,11 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
 
                                             // Conditions are named "Condition1" to "Condition10".
                                             // Gaps are allowed: a missing condition is skipped,
-                                            // and its slot is left as it was.
+                                            // and its slot is set to null.
                                             for (int conditionCount = 0; conditionCount < 10; conditionCount++)
                                             {
                                                 IParameter condition = startTriggerConfig.GetParameter("Condition" + (conditionCount + 1));
+                                                startTriggerConditionsAttrs[conditionCount] = null;
                                                 if (condition != null)
                                                 {
                                                     // Only the start trigger's first condition can make
@@ -156,6 +157,7 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
                                             for (int conditionCount = 0; conditionCount < 10; conditionCount++)
                                             {
                                                 IParameter condition = stopTriggerConfig.GetParameter("Condition" + (conditionCount + 1));
+                                                stopTriggerConditionsAttrs[conditionCount] = null;
                                                 if (condition != null)
                                                 {
                                                     stopTriggerConditionsAttrs[conditionCount] = new TriggerConditionAttributes();
