@@ -105,8 +105,8 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
                     mappedDisplayedValueAttr = deviceScopeAttributeMappingConfig.GetAttribute("MappedDisplayedValue") as StringAttribute;
                     mappedEditValueAttr = deviceScopeAttributeMappingConfig.GetAttribute("MappedEditValue") as StringAttribute;
                     mappedShortLabelAttr = deviceScopeAttributeMappingConfig.GetAttribute("MappedShortLabel") as StringAttribute;
-                    mappedMaximumValueAttr = deviceScopeAttributeMappingConfig.GetAttribute("MappedDisplayedMaxValue") as StringAttribute;
-                    mappedDisplayedMaxValueAttr = deviceScopeAttributeMappingConfig.GetAttribute("MappedMaximumValue") as StringAttribute;
+                    mappedMaximumValueAttr = deviceScopeAttributeMappingConfig.GetAttribute("MappedMaximumValue") as StringAttribute;
+                    mappedDisplayedMaxValueAttr = deviceScopeAttributeMappingConfig.GetAttribute("MappedDisplayedMaxValue") as StringAttribute;
                     mappedDisplayedMinValueAttr = deviceScopeAttributeMappingConfig.GetAttribute("MappedDisplayedMinValue") as StringAttribute;
                     // All nine attributes are required together; one missing or mistyped entry
                     // fails the whole mapping, even though the other fields stay assigned.
