@@ -684,6 +684,7 @@ namespace RENLAVO.SysDev.Scope.System
             Debug.Assert(triggerConditions != null);
             bool triggerActivated = false;
             string linkWithNextCondition = null;
+            bool firstSelectedFound = false;
 
             for (int iTriggerCondition = 0; iTriggerCondition < triggerConditions.Length; iTriggerCondition++)
             {
@@ -692,11 +693,10 @@ namespace RENLAVO.SysDev.Scope.System
 
                 if (triggerCondition.SelectedAttr.Value)
                 {
-                    // Only a selected condition at index 0 seeds the value. If index 0 is
-                    // unselected, later selected conditions find a null link and leave the value
-                    // false.
-                    if (iTriggerCondition == 0)        // first conditionis simple: it just takes the trigger state as is
+                    // The first selected condition, at whatever index, seeds the value.
+                    if (!firstSelectedFound)        // first conditionis simple: it just takes the trigger state as is
                     {
+                        firstSelectedFound = true;
                         triggerActivated = triggerCondition.TriggeredAttr.Value;
                     }
                     else
