@@ -58,9 +58,8 @@ namespace RENLAVO.SysDev.System
                 && dataItemReader.Name.Equals(DataItemElement)
                 && dataItemReader.AttributeCount > 0)
             {
-                // The id attribute is looked up in the FDT data types namespace, so an unqualified
-                // id attribute is not seen and nothing is read.
-                string itemId = dataItemReader.GetAttribute(IdAttribute, _NS_FDT_DATATYPES_SCHEMA);
+                // The id attribute is looked up unqualified first, then in the FDT data types namespace.
+                string itemId = dataItemReader.GetAttribute(IdAttribute) ?? dataItemReader.GetAttribute(IdAttribute, _NS_FDT_DATATYPES_SCHEMA);
                 Trace.Write("IDtmSingleInstanceDataAccess:Write: CommunicationProtocolId :SetDataItem() itemID: " + itemId);
                 if (!string.IsNullOrEmpty(itemId))
                 {
