@@ -46,8 +46,8 @@ namespace RENLAVO.SysDev.System
         private bool connectionLost;
         private IAttribute connectedAtt;
         /// <summary>
-        /// Cleared in BeforeRun when the command panel in use is not the normal one; never set back
-        /// to true in this class.
+        /// Set in BeforeRun on each run and cleared there when the command panel in use is not the
+        /// normal one.
         /// </summary>
         private bool launchCommand = true;
         private const string CONNECT_ACTION = "ConnectToDevice";
@@ -109,6 +109,7 @@ namespace RENLAVO.SysDev.System
         {
             IAttribute selectedCP = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#CommandPanelUses|ATB#Name");
 
+            launchCommand = true;
             // we don't want the Command Service in bootloader mode
             if (selectedCP.AsString() != "CommandPanel")
                 launchCommand = false;
@@ -271,7 +272,7 @@ namespace RENLAVO.SysDev.System
             }
 
             // The No state is only reset when the synchronised mode attribute exists.
-            if (!res && dtmSynchronizedModeAtt != null)
+            if (!beforeResult && dtmSynchronizedModeAtt != null)
             {
                 synchronizedAtt.ChangeFrom(this, (uint)SynchronizedState.No);
                 global::System.Diagnostics.Debug.WriteLine("Alex::Before setting NOTSYNCHRONIZED for DTMSynchronizedMode");
@@ -325,6 +326,7 @@ namespace RENLAVO.SysDev.System
                 monitoringFinished = false;
                 commandFinished = false;
                 checkForDrivePresenceFinished = false;
+                scopeSynchroFinished = false;
 
                 bool ln1 = systemDevice.ExecuteAsynchronousDeviceService(STATES_SYNCHRO_SERVICE_ID, this, new object[] { synchroFrequency });
 
