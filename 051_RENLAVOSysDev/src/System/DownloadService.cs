@@ -56,7 +56,11 @@ namespace RENLAVO.SysDev.System
             // The protocol stays locked until the asynchronous download reports completion and
             // NotifyAsynchronousServiceExecutionFinished releases it.
             systemDevice.protocolsManager.LockProtocol();
-            systemDevice.ExecuteAsynchronousDeviceService("DownloadServiceAsync", this, this.invokeId);
+            // A download that does not start never notifies its end, so the lock is released here.
+            if (!systemDevice.ExecuteAsynchronousDeviceService("DownloadServiceAsync", this, this.invokeId))
+            {
+                systemDevice.protocolsManager.ReleaseProtocolLock();
+            }
 
             // success only means the download was started, not that it finished.
             return new object[] { success };
