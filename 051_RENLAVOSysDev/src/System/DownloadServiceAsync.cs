@@ -125,7 +125,7 @@ namespace RENLAVO.SysDev.System
                             {
                                 // On success the finish notification comes later from the
                                 // DownloadSystem callback rather than from this method.
-                                LaunchDownload();
+                                topologyMatches = LaunchDownload();
                             }
                         }
                     }
