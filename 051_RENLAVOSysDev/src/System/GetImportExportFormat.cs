@@ -109,11 +109,14 @@ namespace RENLAVO.SysDev.System
                 XmlDocument docInnerXml = new XmlDocument();
                 docInnerXml.XmlResolver = null;
                 // Re-parses the root's children as a document of its own, which needs exactly one
-                // child element or LoadXml throws.
-                docInnerXml.InnerXml = doc.DocumentElement.InnerXml;
+                // child element or LoadXml throws; the Conversion and PS2 import formats skip it.
+                if (refFormatId != CONVERSION_FORMAT && refFormatId != PS2_IMPORT_FORMAT)
+                {
+                    docInnerXml.InnerXml = doc.DocumentElement.InnerXml;
+                }
                 // The loader format is recognised either by its formatId or by the namespace of
                 // the first inner element.
-                if (refFormatId == MULTILOADER_FORMAT || docInnerXml.DocumentElement.NamespaceURI.StartsWith("http://schemas.vendor.example/ML/configuration/"))
+                if (refFormatId == MULTILOADER_FORMAT || (docInnerXml.DocumentElement != null && docInnerXml.DocumentElement.NamespaceURI.StartsWith("http://schemas.vendor.example/ML/configuration/")))
                 {
                     formatId = MULTILOADER_FORMAT;
                 }
