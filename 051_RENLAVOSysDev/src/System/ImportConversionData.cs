@@ -417,6 +417,8 @@ namespace RENLAVO.SysDev.System
             //empty the variable initially.
             this.storedData = null;
             this.guidTargetApplicationType = Guid.Empty;
+            this.topologyModelList = new List<DeviceSavedPMStructure>();
+            this.deviceModelList = new List<DeviceSavedPMStructure>();
 
             try
             {
