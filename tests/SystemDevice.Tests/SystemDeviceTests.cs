@@ -152,6 +152,27 @@ namespace SystemDevice.Tests
         }
 
         [Fact]
+        public void ALoaderFileGivesEachSubDeviceItsOwnSlotIdAndConfigurations()
+        {
+            RENLAVO.SysDev.System.ImportLoaderData import = new RENLAVO.SysDev.System.ImportLoaderData(null);
+            System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader(
+                "<n1:SystemConfigurationFile xmlns:n1=\"http://schemas.vendor.example/ML/configuration/1.0\">"
+                + "<n1:Device DeviceID=\"Base\" DeviceSlot=\"0\">"
+                + "<n1:Device DeviceID=\"Module\" DeviceSlot=\"1\"><n1:ConfigurationSlot ConfigurationSlotID=\"M\" /></n1:Device>"
+                + "<n1:ConfigurationSlot ConfigurationSlotID=\"B\" />"
+                + "</n1:Device></n1:SystemConfigurationFile>"));
+
+            RENLAVO.SysDev.System.DeviceStructure device = import.GetConfigDataFromLoaderFile(reader, import.GetLoaderConfigFileVersion(reader));
+
+            Assert.Equal("Base", device.DeviceID);
+            Assert.Equal("B", Assert.Single(device.Configuration).ConfigName);
+            RENLAVO.SysDev.System.DeviceStructure subDevice = Assert.Single(device.SubDevices);
+            Assert.Equal("Module", subDevice.DeviceID);
+            Assert.Equal("1", subDevice.Slot);
+            Assert.Equal("M", Assert.Single(subDevice.Configuration).ConfigName);
+        }
+
+        [Fact]
         public void TheFunctionIdOfADeviceScreenAnswersItsView()
         {
             Start();

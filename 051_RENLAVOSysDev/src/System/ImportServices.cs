@@ -167,10 +167,11 @@ namespace RENLAVO.SysDev.System
                         case _DeviceNode:
                             if (isDevice)
                             {
-                                // The recursive call reads to the end of the reader, so every
-                                // element after this one goes to the sub-device, not back to the
-                                // parent.
-                                ds.SubDevices.Add(ParseDeviceNode(reader, version));
+                                // The recursive call reads only this element's subtree, so the
+                                // elements after it go back to the parent.
+                                XmlReader subReader = reader.ReadSubtree();
+                                ds.SubDevices.Add(ParseDeviceNode(subReader, version));
+                                subReader.Close();
                             }
                             else
                             {
