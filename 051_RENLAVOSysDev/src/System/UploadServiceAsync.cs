@@ -112,9 +112,9 @@ namespace RENLAVO.SysDev.System
 
                 if (success)
                 {
-                    LaunchUpload();
+                    success = LaunchUpload();
                 }
-                else
+                if (!success)
                 {
                     NotifyAsynchronousServiceExecutionFinished(String.Empty,null, new Object[]{false});
                 }
