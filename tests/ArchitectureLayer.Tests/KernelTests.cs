@@ -78,6 +78,21 @@ namespace ArchitectureLayer.Tests
             kernel.PrepareToRelease();
         }
 
+        [Fact]
+        public void SavedDataLoadsAfterANewerOneWasRefused()
+        {
+            Kernel kernel = Start("data\\Test\\kernel.config", true);
+            Count(kernel);
+            Count(kernel);
+            string savedData = kernel.GetDataToSave();
+            Count(kernel);
+            Assert.False(kernel.SetDataToLoad("<SavedData name=\"Test\" version=\"9.0.0.0\" compatibiltyVersion=\"9.0.0.0\" />"));
+
+            Assert.True(kernel.SetDataToLoad(savedData));
+            Assert.Equal("3", Count(kernel));
+            kernel.PrepareToRelease();
+        }
+
         /// <summary>
         /// A loop whose step throws ends as interrupted: its launcher is told, it no longer runs, and a stop (a
         /// disconnect's) returns instead of waiting for ever.

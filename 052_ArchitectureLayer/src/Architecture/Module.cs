@@ -461,6 +461,7 @@ namespace ArchitectureLayer.Architecture
 		protected override void OnLoadData(XmlElement moduleSavedData)
 		{
 			DateTime mdebut = DateTime.Now;
+			this.errorMessageReceived = null;
 			// module clone needs to check identifier first
 			if (moduleSavedData == null || !moduleSavedData.Name.Equals(_MODULEDATA_ELEMENT_NAME))
 			{
@@ -531,8 +532,8 @@ namespace ArchitectureLayer.Architecture
 					this.loadedBricks[brickId].LoadData(brickData);
 				}
 				// Once any error message has been received through NotifyErrorMessage, the
-				// remaining brick data is skipped; the flag is never reset here, so one error
-				// stops dispatch on every later load as well.
+				// remaining brick data is skipped; the flag is cleared at the start of each
+				// load, so an earlier error does not stop later loads.
 				if (this.errorMessageReceived != null)
 				{
 					break;

@@ -87,6 +87,7 @@ namespace ArchitectureLayer.Architecture
 
         private Dictionary<IArchitectureElement, List<IArchitectureElement>> initializationDependencies = new Dictionary<IArchitectureElement, List<IArchitectureElement>>();
         private List<IArchitectureElement> orderedArchitectureElementsToInitialize = new List<IArchitectureElement>();
+        private List<IArchitectureElement> elementsBeingInserted = new List<IArchitectureElement>();
 
         /// <summary>
         /// This is the constructor which shoud be called
@@ -234,6 +235,7 @@ namespace ArchitectureLayer.Architecture
             // The list is rebuilt from scratch on every topology load, so elements that were
             // loaded earlier are ordered again along with new ones.
             orderedArchitectureElementsToInitialize.Clear();
+            elementsBeingInserted.Clear();
             // PrepareToInitialize runs before the walk, so elements can register their
             // dependencies with RegisterInitializationDependencies first. Only elements that
             // registered are keys, and only they are ordered.
@@ -272,11 +274,12 @@ namespace ArchitectureLayer.Architecture
             else
             {
                 IArchitectureElement maxIndexElement = null;
+                elementsBeingInserted.Add(element);
                 foreach (IArchitectureElement dependency in dependencies)
                 {
-                    // Only a cycle that leads back to the walk's starting element is caught here;
-                    // a cycle not through originalElement keeps recursing.
-                    if (originalElement == dependency)
+                    // A dependency that is the walk's starting element, or one still being
+                    // inserted further up the current walk, closes a cycle.
+                    if (originalElement == dependency || elementsBeingInserted.Contains(dependency))
                     {
                         throw new Exception(_EXCEPTION_CIRCULAR_DEPENDENCY.Replace("%1", originalElement.FullId));
                     }
@@ -296,6 +299,7 @@ namespace ArchitectureLayer.Architecture
                         maxIndexElement = dependency;
                     }
                 }
+                elementsBeingInserted.Remove(element);
 
                 int indexOfDependencyStartingPoint = -1;
                 if (maxIndexElement != null)
@@ -447,6 +451,7 @@ namespace ArchitectureLayer.Architecture
         public bool LoadModulesData(XmlDocument modulesData)
         {
             bool bLoadingSucceded = false;
+            errorMessageReceived = null;
             XmlElement dataElement = modulesData.DocumentElement;
 
             if (dataElement == null)
@@ -550,8 +555,8 @@ namespace ArchitectureLayer.Architecture
 
                     // errorMessageReceived is set by NotifyErrorMessage, which a module's LoadData
                     // may call. Once it is set, loading stops and PostLoadData is skipped for
-                    // every module. It is never cleared here, so an earlier error also stops later
-                    // loads.
+                    // every module. It is cleared at the start of each load, so an earlier error
+                    // does not stop later loads.
                     if (errorMessageReceived != null)
                     {
                         bLoadingSucceded = false;
@@ -1025,15 +1030,15 @@ namespace ArchitectureLayer.Architecture
 
             foreach (IArchitectureElement module in modulesToStart.Values)
             {
-                // The cast assumes every loaded element is a Module. The loop stops at the first
-                // module already started, and the modules after it are not started.
+                // The cast assumes every loaded element is a Module. Modules already started
+                // are skipped, and the modules after them are still started.
                 if (!((Module)module).IsStarted)
                 {
                     module.Start();
                 }
                 else
                 {
-                    break;
+                    continue;
                 }
             }
         }
