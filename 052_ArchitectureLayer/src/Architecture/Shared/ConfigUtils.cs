@@ -53,11 +53,15 @@ namespace ArchitectureLayer.Architecture.Shared
                 {
                     if (foundNode.HasChildNodes)
                     {
-                        // Only grandchildren are read: the setting elements under a settings
-                        // group, or add elements nested one level deeper. Add elements directly in
-                        // appSettings have no children and are skipped.
+                        // Add elements directly in the section are read, as are grandchildren: the
+                        // setting elements under a settings group, or add elements nested one
+                        // level deeper.
                         foreach (XmlNode aNode in foundNode.ChildNodes)
                         {
+                            if (String.Compare(aNode.Name, "add", true) == 0 && aNode.Attributes != null && aNode.Attributes.Count > 1)
+                            {
+                                assemblySetting.Add(aNode.Attributes[0].Value, aNode.Attributes[1].Value);
+                            }
                             if (aNode.HasChildNodes)
                             {
                                 foreach (XmlNode childNode in aNode.ChildNodes)
