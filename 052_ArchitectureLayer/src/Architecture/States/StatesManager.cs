@@ -249,8 +249,9 @@ namespace ArchitectureLayer.Architecture.States {
 
             // While a transition is in progress a function must be allowed by both it and the
             // current state.
-            if (activeTransition != null) {
-                functionCanBeLaunched = activeTransition.AllowedFunctions.Contains(functionToLaunch);            
+            Transition currentTransition = activeTransition;
+            if (currentTransition != null) {
+                functionCanBeLaunched = currentTransition.AllowedFunctions.Contains(functionToLaunch);            
             }
             
             // Throws if no state is active, for example after Release or between a state going off
