@@ -82,16 +82,20 @@ namespace ArchitectureLayer.HMI
         /// <returns>If the screen can be released immediatly, returns true. Otherwise returns false.</returns>
         public bool Releasing()
         {
-            bool canBeReleased = CanRelease();
+            bool canBeReleased;
+            lock (this)
+            {
+                canBeReleased = CanRelease();
+                if (!canBeReleased)
+                {
+                    // The release is deferred. DecreaseLocks performs it when the last lock is
+                    // released.
+                    releaseIsRequired = true;
+                }
+            }
             if (canBeReleased)
             {
                 Release();
-            }
-            else
-            {
-                // The release is deferred. DecreaseLocks performs it when the last lock is
-                // released.
-                releaseIsRequired = true;
             }
             return canBeReleased;
         }
@@ -100,9 +104,11 @@ namespace ArchitectureLayer.HMI
         /// </summary>
         protected void IncreaseLocks()
         {
-            // The increment is not done under a lock, so concurrent callers can lose counts
-            // despite volatile.
-            locksCount++;
+            // The increment is done under a lock so that concurrent callers cannot lose counts.
+            lock (this)
+            {
+                locksCount++;
+            }
         }
         /// <summary>
         /// Call this method in order to indicate that an active action (or a process) is finished and that this TU can be destroyed if needed.
@@ -111,21 +117,28 @@ namespace ArchitectureLayer.HMI
         {
             // The count stays at zero on unbalanced calls. Reaching zero with a pending request
             // releases the screen and tells the container.
-            if (locksCount != 0)
+            bool mustRelease = false;
+            IScreenContainer container = null;
+            lock (this)
             {
-                locksCount--;
-            }
-            if (locksCount == 0)
-            {
-                if (releaseIsRequired)
+                if (locksCount != 0)
                 {
-                    Release();
-                    // screenContainer is read before Release clears it. After Release it is null,
-                    // so OnReadyToRelease is never reached here.
-                    if (screenContainer != null)
-                    {
-                        screenContainer.OnReadyToRelease();
-                    }
+                    locksCount--;
+                }
+                if (locksCount == 0 && releaseIsRequired)
+                {
+                    releaseIsRequired = false;
+                    container = screenContainer;
+                    mustRelease = true;
+                }
+            }
+            if (mustRelease)
+            {
+                Release();
+                // screenContainer is read before Release clears it.
+                if (container != null)
+                {
+                    container.OnReadyToRelease();
                 }
             }
         }
