@@ -100,13 +100,12 @@ namespace ArchitectureLayer.HMI
             {
                 if (releaseIsRequired)
                 {
-                    // The result of the closing check is ignored here. Because screenContainer is
-                    // nulled only by a successful Release, OnReadyToRelease is sent only when the
-                    // close was refused.
-                    Release();
-                    if (screenContainer != null)
+                    // The container is kept before Release clears it, so OnReadyToRelease is
+                    // sent once the close has succeeded.
+                    IScreenContainer container = screenContainer;
+                    if (Release() && container != null)
                     {
-                        screenContainer.OnReadyToRelease();
+                        container.OnReadyToRelease();
                     }
                 }
             }
