@@ -301,8 +301,11 @@ namespace ArchitectureLayer.Informations
             // Raised by every registered Information. The domain notice goes to local subscribers,
             // and the public notice goes out only when the id has a subscription count of at least
             // 1.
-            NotifyDomainInformationChanged(kernel.DomainId, infoId, newValue);
-            NotifyPublicInformationChanged(infoId, newValue);
+            lock (this)
+            {
+                NotifyDomainInformationChanged(kernel.DomainId, infoId, newValue);
+                NotifyPublicInformationChanged(infoId, newValue);
+            }
         }
         #endregion
 
@@ -335,9 +338,8 @@ namespace ArchitectureLayer.Informations
         public string GetInformationList()
         {
             string descriptor = null;
-            // This method locks syncObject while the other members lock this, so it does not
-            // exclude them.
-            lock (syncObject)
+            // This method locks this, like the other members, so it excludes them.
+            lock (this)
             {
                 if (currentTKData != null)
                 {
@@ -503,12 +505,14 @@ namespace ArchitectureLayer.Informations
                 else
                 {
                     notificationBlocksCount++;
-                    // Every nested block takes a fresh snapshot of workingData. Changes made in
-                    // earlier nested levels are therefore folded into the baseline and never
-                    // reported when the block ends.
-                    notificationsAreBlocked = true;
-                    BackupData();
-                    currentTKData = backupData;
+                    // Only the outermost block takes a snapshot of workingData, so changes made
+                    // in nested levels are still reported when the last block ends.
+                    if (notificationBlocksCount == 1)
+                    {
+                        notificationsAreBlocked = true;
+                        BackupData();
+                        currentTKData = backupData;
+                    }
                 }
             }
         }
