@@ -84,9 +84,9 @@ namespace ArchitectureLayer.Services
 			Debug.Assert(id != null);
 
 
-			// True unless both stop and pause are already signalled, so a service with only one of
-			// them set still runs.
-			if (!StopRequired() || !PauseRequired())
+			// A service with a stop signalled does not run. One with only a pause signalled
+			// runs, so that a loop reports the pause and waits for Continue.
+			if (!StopRequired())
 			{
 				isRunning = true;
 				OnRun(arguments);
