@@ -102,6 +102,10 @@ namespace ArchitectureLayer.Services
 		{
 			lock(this)
 			{
+				if(serviceFinished)
+				{
+					return;
+				}
 				finished.Set();
 				serviceFinished = true;
 			}
@@ -126,6 +130,7 @@ namespace ArchitectureLayer.Services
 				// Interrupt sets interrupted, so the finally block skips Finished and no
 				// notification is sent.
 				interrupted = true;
+				finished.Set();
 			}
 			catch(ThreadAbortException)
 			{
