@@ -95,18 +95,26 @@ namespace ArchitectureLayer.Services
         /// </summary>
         public void Release()
         {
-            // Locks this instance, while the start, stop and pause paths lock
-            // runningAsynchronousServices. So Release does not exclude a concurrent Start.
+            // Locks this instance. The running table is read and cleared under
+            // runningAsynchronousServices, the lock the start, stop and pause paths take.
             lock (this)
             {
                 // Every background service still running is force-stopped before its entry is
                 // cleared.
-                foreach (AsynchronousServiceThread serv in runningAsynchronousServices.Values)
+                List<AsynchronousServiceThread> servicesToStop;
+                lock (runningAsynchronousServices)
+                {
+                    servicesToStop = runningAsynchronousServices.Values;
+                }
+                foreach (AsynchronousServiceThread serv in servicesToStop)
                 {
                     Debug.WriteLine("ServicesManager:Release AsyncServiceThread still running during release, stop forced :" + serv.ServiceId);
                     serv.Stop();
                 }
-                runningAsynchronousServices.Clear();
+                lock (runningAsynchronousServices)
+                {
+                    runningAsynchronousServices.Clear();
+                }
                   
                 // After this, RegisterAsynchronousService and any path that reads
                 // kernel.StatesManager throw, and external calls fall back to the "not supported"
@@ -162,9 +170,9 @@ namespace ArchitectureLayer.Services
 
             Debug.Assert(attrAlreadyPresent != null, "The service is not a default : '" + allreadyPresent.Id + "'.");
 
-            // When the existing type has no attribute, attrAlreadyPresent is null here, and this
-            // call throws.
-            if (!attrAlreadyPresent.CanBeOverriden())
+            // When the existing type has no attribute, attrAlreadyPresent is null here, and the
+            // overridability check is skipped.
+            if (attrAlreadyPresent != null && !attrAlreadyPresent.CanBeOverriden())
             {
                 Debug.Fail("A service is trying to override a not overridable service : '" + allreadyPresent.Id + "' - '" + newService.Id + "'");
             }
@@ -843,9 +851,8 @@ namespace ArchitectureLayer.Services
                         // remove the service from the list of running services.
                         lock (runningAsynchronousServices)
                         {
-                            // Removal is by id only, so it clears the entry whichever owner it was
-                            // added under.
-                            runningAsynchronousServices.RemoveAllFromFirstKey(serviceId);
+                            // Removal is by id and owner, so entries of other owners stay.
+                            runningAsynchronousServices.Remove(serviceId, ((AsynchronousService)serviceToLaunch).Owner);
                         }
                     }
                 }
@@ -856,7 +863,7 @@ namespace ArchitectureLayer.Services
                     // failure.
                     lock (runningAsynchronousServices)
                     {
-                        runningAsynchronousServices.RemoveAllFromFirstKey(serviceId);
+                        runningAsynchronousServices.Remove(serviceId, ((AsynchronousService)serviceToLaunch).Owner);
                     }
                     //The cancellation of the service need to be transmitting
                     //to the services in charg
@@ -866,7 +873,7 @@ namespace ArchitectureLayer.Services
                 {
                     lock (runningAsynchronousServices)
                     {
-                        runningAsynchronousServices.RemoveAllFromFirstKey(serviceId);
+                        runningAsynchronousServices.Remove(serviceId, ((AsynchronousService)serviceToLaunch).Owner);
                     }
                 }
             }
