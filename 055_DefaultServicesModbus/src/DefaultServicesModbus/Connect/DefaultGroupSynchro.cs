@@ -246,7 +246,7 @@ namespace DefaultServicesModbus.Connect
 		public bool UpdateNextParameter( string connectionId)
 		{
 			bool upToDate = false;
-			bool globalRes = true;
+			bool globalRes = currentEnumerator != null;
 			if( currentEnumerator != null)
 			{
 				IParameter currentParam = currentEnumerator.Current;
