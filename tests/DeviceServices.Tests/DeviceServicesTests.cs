@@ -153,6 +153,17 @@ namespace DeviceServices.Tests
         }
 
         [Fact]
+        public void DownloadDeviceWritesAnUnsignedValueAboveTheSignedMaximum()
+        {
+            device.UpdateDeviceServices(port.GetWorkingPhysicalProtocol());
+            device.ParametersManager.GetAttribute(ENERGY).ChangeFromString(this, "3000000000");
+
+            Assert.Equal(new object[] { true }, device.ExecuteSynchronousDeviceService("DownloadDevice"));
+
+            Assert.Equal(new ushort[] { 0xB2D0, 0x5E00 }, new ushort[] { fake.Registers[4], fake.Registers[5] });
+        }
+
+        [Fact]
         public void OverCANopenTheParametersAreSetAndGotByIndexAndSubIndex()
         {
             device.UpdateDeviceServices(CANOPEN);

@@ -71,7 +71,7 @@ namespace RENLAVO.DefaultServicesModbus.Common
 			return WriteOneAttribute( protocolManager, toWriteInDevice, address,connectionId, config);
 		}
 		/// <summary>
-		/// The value is parsed as an int. 32-bit types become 8 hex digits (two registers) and all
+		/// The value is parsed as a long. 32-bit types become 8 hex digits (two registers) and all
 		/// others 4 hex digits (one register). For example 300 gives "0000012C" as a 32-bit value
 		/// and "012C" otherwise.
 		/// </summary>
@@ -81,17 +81,17 @@ namespace RENLAVO.DefaultServicesModbus.Common
 
 		IDataType dataType = toWriteInDevice.DataType;
 		bool globalRes = true;
-		int valueToWrite = int.Parse( toWriteInDevice.AsObject().ToString());
+		long valueToWrite = long.Parse( toWriteInDevice.AsObject().ToString());
 
 		string hexValue= null;
 		if ( dataType.GetType() ==  typeof(UInt32Type)
 			|| dataType.GetType() == typeof(Int32Type))
 		{
-			hexValue = valueToWrite.ToString("X8");
+			hexValue = (valueToWrite & 0xFFFFFFFF).ToString("X8");
 		}
 		else
 		{
-			hexValue = valueToWrite.ToString("X4");
+			hexValue = (valueToWrite & 0xFFFF).ToString("X4");
 		}
 		
 		string actuateTable=null;
