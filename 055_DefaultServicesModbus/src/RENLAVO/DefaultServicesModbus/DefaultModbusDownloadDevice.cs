@@ -146,7 +146,6 @@ namespace RENLAVO.DefaultServicesModbus
 			IAttribute toWriteInDevice = param.GetAttribute( "Value");
 			Debug.Assert( toWriteInDevice != null);
 
-			int valueToWrite = int.Parse( toWriteInDevice.AsObject().ToString());
 			globalRes = WriteOneAttribute( protocolsManager, toWriteInDevice, add, this.connectionId);
 			return globalRes;
 		}

@@ -71,9 +71,9 @@ namespace RENLAVO.DefaultServicesModbus.Common
 			return WriteOneAttribute( protocolManager, toWriteInDevice, address,connectionId, config);
 		}
 		/// <summary>
-		/// The value is parsed as a long. 32-bit types become 8 hex digits (two registers) and all
-		/// others 4 hex digits (one register). For example 300 gives "0000012C" as a 32-bit value
-		/// and "012C" otherwise.
+		/// The value is parsed as a long; one that is not a whole number is not written and gives
+		/// false. 32-bit types become 8 hex digits (two registers) and all others 4 hex digits (one
+		/// register). For example 300 gives "0000012C" as a 32-bit value and "012C" otherwise.
 		/// </summary>
 		private bool WriteOneAttribute( IProtocolsManagerPort protocolManager, IAttribute toWriteInDevice, ushort address,string connectionId, TransferConfig config)
 		{
@@ -81,7 +81,11 @@ namespace RENLAVO.DefaultServicesModbus.Common
 
 		IDataType dataType = toWriteInDevice.DataType;
 		bool globalRes = true;
-		long valueToWrite = long.Parse( toWriteInDevice.AsObject().ToString());
+		long valueToWrite;
+		if( !long.TryParse( toWriteInDevice.AsObject().ToString(), out valueToWrite))
+		{
+			return false;
+		}
 
 		string hexValue= null;
 		if ( dataType.GetType() ==  typeof(UInt32Type)
