@@ -90,15 +90,15 @@ namespace TeSysUCANOpenDeviceServices.Common
 
             if (readWriteUtils is CANOpenReadWriteUtils)
             {
-                // A missing address attribute makes bRes false, but the register access below is
-                // still attempted with address 0.
+                // A missing address attribute makes bRes false, and the register access below is
+                // then skipped.
                 bRes &= giveCOAdressFromParameter(param, ref index, ref subIndex);
             }
             else if (readWriteUtils is ModbusReadWriteUtils)
             {
                 bRes &= GetModbusAddressForParameter(param, ref addr);
             }
-            if (readWriteUtils != null)
+            if (readWriteUtils != null && bRes)
             {
                 if (readWriteUtils is ModbusReadWriteUtils)
                 {
@@ -256,7 +256,7 @@ namespace TeSysUCANOpenDeviceServices.Common
             ushort value = BitConverter.ToUInt16(valueAtt.AsBytes(), 0);
 
 
-            if (readWriteUtils != null)
+            if (readWriteUtils != null && bRes)
             {
                 if (readWriteUtils is ModbusReadWriteUtils)
                 {
