@@ -68,9 +68,9 @@ namespace TeSysUCANOpenDeviceServices.Common
         /// <returns>Result of the execution</returns>
         protected override object[] DoExecute(params object[] arguments)
         {
-            bool bSuccess = true;
-            // If the connection fails, nothing is transferred and the result is still true.
-            if(communicationTools.Connect())
+            bool bSuccess = communicationTools.Connect();
+            // If the connection fails, nothing is transferred and the result is false.
+            if(bSuccess)
             {
                 try
                 {
