@@ -146,6 +146,9 @@ namespace TeSysUCANOpenDeviceServices.WriteSynchronizedParameter
                     case "R/Woff":
                         bRes = true;
                         break;
+                    default:
+                        bRes = false;
+                        break;
                 }
             }
             return bRes;

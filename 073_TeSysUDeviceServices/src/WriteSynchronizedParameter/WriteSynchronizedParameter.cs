@@ -241,7 +241,9 @@ namespace TeSysUDeviceServices.WriteSynchronizedParameter
                     case "R/Woff":
                         ok = true;
                         break;
-
+                    default:
+                        ok = false;
+                        break;
                 }
 
             }
