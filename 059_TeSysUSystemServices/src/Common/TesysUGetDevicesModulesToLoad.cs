@@ -96,9 +96,8 @@ namespace TesysUSystemServices.Common
             this.BeforeExecute();
         }
         /// <summary>
-        /// Sets the control unit and add-on IsStandardMode attributes from the environment before
-        /// the base evaluation runs. The base mode attribute is checked for presence but never
-        /// written here.
+        /// Sets the base, control unit and add-on IsStandardMode attributes from the environment
+        /// before the base evaluation runs.
         /// </summary>
         public override bool BeforeExecute()
         {
@@ -126,6 +125,7 @@ namespace TesysUSystemServices.Common
                     // use.
                     if (PS2ConfigurationRecovery.PS2ImportSetTopology.IsPs2File)
                     {
+                        baseStandardModeAttribute.ChangeFrom(this, EXPERT_MODE);
                         cuStandardModeAttribute.ChangeFrom(this, EXPERT_MODE);
                         addonModuleStandardModeAttribute.ChangeFrom(this, EXPERT_MODE);
                     }
@@ -136,11 +136,13 @@ namespace TesysUSystemServices.Common
                         // mode.
                         if (fdtToolName.AsString() == "SoMachine" || isPS3Fdt == true)
                         {
+                            baseStandardModeAttribute.ChangeFrom(this, EXPERT_MODE);
                             cuStandardModeAttribute.ChangeFrom(this, EXPERT_MODE);
                             addonModuleStandardModeAttribute.ChangeFrom(this, EXPERT_MODE);
                         }
                         else
                         {
+                            baseStandardModeAttribute.ChangeFrom(this, STANDARD_MODE);
                             cuStandardModeAttribute.ChangeFrom(this, STANDARD_MODE);
                             addonModuleStandardModeAttribute.ChangeFrom(this, STANDARD_MODE);
                         }
