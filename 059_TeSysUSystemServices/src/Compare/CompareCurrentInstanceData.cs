@@ -312,10 +312,10 @@ namespace TeSysUSystemServices.Compare
                                                     attribIsDifferentFromValue.ChangeFrom(this, false);
                                                 }
                                             }
-                                            // The display value is converted once more, with the
-                                            // display string as input, before it is stored in
-                                            // CompareValue.
-                                            comparedValue = GetDisplayModeValueFromRawValue(comparedValue, firstTopologyAttribute);
+                                            // The display value is formatted again from the
+                                            // attribute, undoing the zero folding above, before it
+                                            // is stored in CompareValue.
+                                            comparedValue = GetDisplayModeValueFromRawValue(string.Empty, firstTopologyAttribute);
                                         }
                                         comparedValueAttribute.ChangeFrom(this, comparedValue);
                                     }
@@ -378,11 +378,10 @@ namespace TeSysUSystemServices.Compare
                              if (!moveParameterIdValue.Equals(CONFIGURATION_MODE_PARAMETERID))
                              {
                                  IParameter destinationParameter = leftConfiguration.GetParameter(moveParameterIdValue);
-                                 // The parameter is dereferenced here before its null check
-                                 // further down, so every id in the XML must exist in the selected
-                                 // configuration.
+                                 // An id that is missing from the selected configuration gives no
+                                 // hidden property, so that parameter is skipped.
                                  IAttribute hiddenProperty
-                              = destinationParameter.GetAttribute(ATTRIBUTE_VALUE).GetProperty(PROPERTY_HIDDEN);
+                              = destinationParameter == null ? null : destinationParameter.GetAttribute(ATTRIBUTE_VALUE).GetProperty(PROPERTY_HIDDEN);
                                  if (hiddenProperty != null && hiddenProperty.AsBoolean() != true)
                                  {
                                      if (secondDTMControllerDevice != null)
