@@ -54,8 +54,8 @@ namespace TesysUSystemServices.PS2ConfigurationRecovery
             set;
         }
         /// <summary>
-        /// Only direct children of the first Topology element are read; a missing child leaves the
-        /// value from an earlier import in place.
+        /// Only direct children of the first Topology element are read; a missing child leaves that
+        /// value null.
         /// </summary>
         public static void InitPS3TopologyInfo(string ps2ImportedData)
         {
@@ -64,6 +64,11 @@ namespace TesysUSystemServices.PS2ConfigurationRecovery
             // Throws NullReferenceException if there is no Topology element, and LoadXml throws on
             // malformed text; DoExecute catches both and reports failure.
             System.Xml.XmlNodeList nodeList = xmlDocument.SelectSingleNode("//Topology").ChildNodes;
+            PS3TopologyInfo.BaseReference = null;
+            PS3TopologyInfo.ControlUnitReference = null;
+            PS3TopologyInfo.ControlUnitVersion = null;
+            PS3TopologyInfo.ModelReference = null;
+            PS3TopologyInfo.ModelVersion = null;
             foreach (System.Xml.XmlNode node in nodeList)
             {
                 if (node.Name == BASE)
