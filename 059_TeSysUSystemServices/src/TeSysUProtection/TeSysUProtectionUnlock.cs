@@ -106,9 +106,9 @@ namespace TeSysUProtection
             // Protocol operations go through the root device, so a sub-device still uses the
             // connection of its system device.
             systemDevice = (DeviceBrick)GetRootDevice(deviceBrick);
-            // This cast throws InvalidCastException if the owner is not a SystemDeviceBrick, so
-            // the service can only be created on a system device.
-            SystemDeviceBrick systemDeviceBrick = (SystemDeviceBrick)serviceOwner;
+            // The function manager is taken from the root system device, so the service can also
+            // be created on a sub-device.
+            SystemDeviceBrick systemDeviceBrick = (SystemDeviceBrick)systemDevice;
             functionManager = systemDeviceBrick.Kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(TESYSU_FM_USRFUNCTIONS_PATH);
 
 
@@ -170,8 +170,9 @@ namespace TeSysUProtection
 
                     object[] arrayResult = (object[])results[0];
 
-                    // When the result is null, status keeps its value from the previous pass, and
-                    // on the first pass null does not equal OK, so the loop ends.
+                    // When the result is null, status is cleared, and null does not equal OK, so
+                    // the loop ends.
+                    status = null;
                     if (arrayResult != null)
                     {
                         varPassword = (string)arrayResult[1];
@@ -208,9 +209,9 @@ namespace TeSysUProtection
             }
 
 
-            // Returns false only when a password was asked for and the final code is 0; no prompt
-            // at all counts as success.
-            if (((isPasswordSent == true) && (UCOD != 0)) || (isPasswordSent == false))
+            // Returns false only when a password was asked for and the final code is still 1; no
+            // prompt at all counts as success.
+            if (((isPasswordSent == true) && (UCOD != 1)) || (isPasswordSent == false))
             {
                 returnValue = true;
             }
@@ -234,12 +235,16 @@ namespace TeSysUProtection
             object[] result = null;
 
             result = systemDevice.ProtocolsManager.ExecuteCommunicationService(_ReadObjectCommunicationServiceId, (uint)_CODParameterAddress, _NbObject, _TotalObjectsSize, _DestinationAddress, _PortId, ACTION_ID);
+            bool success = false;
             if (result != null && result.Length == 2)
             {
-                bool success = (bool)result[0];
+                success = (bool)result[0];
             }
-            // Runs even when the read did not return two elements, so a null result or a short
-            // array throws here.
+            // A failed read, a null result or a short array is reported as a read error.
+            if (!success)
+            {
+                throw new InvalidOperationException(string.Format(_ErrorMsgCanNotReadToDevice, SERVICE_ID, ACTION_ID));
+            }
             byte[] InTwoBytePassword = (byte[])result[1];
             //convert the received byte array into value
             password = (ushort)ConvertToInt(InTwoBytePassword);
