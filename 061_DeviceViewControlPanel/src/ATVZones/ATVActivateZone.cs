@@ -293,6 +293,7 @@ namespace DeviceView.ControlPanel.ATVZones
             else
             {
                 _SetButtonPressedState(connectButton, false);
+                leverCommutator.Checked = false;
             }
         }
 
