@@ -57,11 +57,12 @@ namespace DeviceView.ControlPanel.ATVZones
         /// </summary>
         public override void DestroyLayout()
         {
-            isConnected.stateChanged -= NotifyConnectedStateChanged;
-            connect.commandChanged -= NotifyWriteConnectCommandSuccess;
-            disconnect.commandChanged -= NotifyWriteDisonnectCommandSuccess;
-            isRunning.stateChanged -= NotifyMotorRunningStateChanged;
-            activateIsAllowed.stateChanged -= NotifyActivateAllowedStateChanged;
+            // A path that did not resolve at registration leaves a null field and nothing to remove.
+            if (isConnected != null) isConnected.stateChanged -= NotifyConnectedStateChanged;
+            if (connect != null) connect.commandChanged -= NotifyWriteConnectCommandSuccess;
+            if (disconnect != null) disconnect.commandChanged -= NotifyWriteDisonnectCommandSuccess;
+            if (isRunning != null) isRunning.stateChanged -= NotifyMotorRunningStateChanged;
+            if (activateIsAllowed != null) activateIsAllowed.stateChanged -= NotifyActivateAllowedStateChanged;
 
             base.DestroyLayout();
         }

@@ -81,12 +81,16 @@ namespace DeviceView.ControlPanel.ATVZones
 
         public override void DestroyLayout()
         {
-            isConnected.stateChanged -= NotifyConnectedStateChanged;
-            // The states and the command are only subscribed when their path resolves; if any path
-            // returned null at registration, these unsubscriptions dereference a null field.
-            isInFault.stateChanged -= NotifyIsInFaultStateChanged;
-            autotune.commandChanged -= NotifyWriteAutotuneCommandSuccess;
-            autotuneAllowed.stateChanged -= NotifyAllowedStateChanged;
+            if (isConnected != null)
+                isConnected.stateChanged -= NotifyConnectedStateChanged;
+            // The states and the command are only subscribed when their path resolves; a path
+            // that returned null at registration leaves nothing to unsubscribe.
+            if (isInFault != null)
+                isInFault.stateChanged -= NotifyIsInFaultStateChanged;
+            if (autotune != null)
+                autotune.commandChanged -= NotifyWriteAutotuneCommandSuccess;
+            if (autotuneAllowed != null)
+                autotuneAllowed.stateChanged -= NotifyAllowedStateChanged;
             base.DestroyLayout();
         }
 

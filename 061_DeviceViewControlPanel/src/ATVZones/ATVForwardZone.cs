@@ -54,13 +54,13 @@ namespace DeviceView.ControlPanel.ATVZones
         public override void DestroyLayout()
         {
             // These handlers must match the ones added in StatesPathToRegister and
-            // CommandsPathToRegister. If a path failed to resolve, its field is null and the -=
-            // throws here. Unlike ATVResetZone, this override never calls base.DestroyLayout.
-            this.isForwarding.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyForwardingStateChanged);
-            this.isConnected.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyConnectedStateChanged);
-            this.forward.commandChanged -= new ZoneCommandValueChangedHandler(this.NotifyWriteForwardCommandSuccess);
-            this.reverse.commandChanged -= new ZoneCommandValueChangedHandler(this.NotifyWriteReverseCommandSuccess);
-            this.forwardAllowed.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyForwardAllowedStateChanged);
+            // CommandsPathToRegister; a path that did not resolve leaves a null field and nothing
+            // to remove. Unlike ATVResetZone, this override never calls base.DestroyLayout.
+            if (this.isForwarding != null) this.isForwarding.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyForwardingStateChanged);
+            if (this.isConnected != null) this.isConnected.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyConnectedStateChanged);
+            if (this.forward != null) this.forward.commandChanged -= new ZoneCommandValueChangedHandler(this.NotifyWriteForwardCommandSuccess);
+            if (this.reverse != null) this.reverse.commandChanged -= new ZoneCommandValueChangedHandler(this.NotifyWriteReverseCommandSuccess);
+            if (this.forwardAllowed != null) this.forwardAllowed.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyForwardAllowedStateChanged);
         }
 
         #region commands variables

@@ -51,12 +51,11 @@ namespace DeviceView.ControlPanel.ATVZones
         /// </summary>
         public override void DestroyLayout()
         {
-            // If any path failed to resolve, its field is null and the -= throws before
-            // base.DestroyLayout runs.
-            this.isConnected.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyConnectedStateChanged);
-            this.isInFault.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyIsInFaultStateChanged);
-            this.reset.commandChanged -= new ZoneCommandValueChangedHandler(this.NotifyWriteResetCommandSuccess);
-            this.resetAllowed.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyAllowedStateChanged);
+            // A path that did not resolve leaves a null field and nothing to remove.
+            if (this.isConnected != null) this.isConnected.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyConnectedStateChanged);
+            if (this.isInFault != null) this.isInFault.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyIsInFaultStateChanged);
+            if (this.reset != null) this.reset.commandChanged -= new ZoneCommandValueChangedHandler(this.NotifyWriteResetCommandSuccess);
+            if (this.resetAllowed != null) this.resetAllowed.stateChanged -= new ZoneStateValueChangedHandler(this.NotifyAllowedStateChanged);
             base.DestroyLayout();
         }
 

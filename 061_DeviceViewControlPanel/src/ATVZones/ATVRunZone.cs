@@ -121,16 +121,16 @@ namespace DeviceView.ControlPanel.ATVZones
 		#region Override Zone methods
 		public override void DestroyLayout()
 		{
-			// Assumes StatesPathToRegister and CommandsPathToRegister found every path; a state or
-			// command left null there makes these unsubscriptions throw.
-			isRuning.stateChanged -= NotifyRuningStateChanged;
-			isConnected.stateChanged -= NotifyConnectedStateChanged;
-			Run.commandChanged -= NotifyWriteRunCommandSuccess;
-			Stop.commandChanged -= NotifyWriteStopCommandSuccess;
-			runCommandEnabled.stateChanged -= NotifyRunEnabledRuningStateChanged;
-			runAllowed.stateChanged -= NotifyRunAllowedStateChanged;
-			isInFault.stateChanged -= NotifyIsInFaultStateChanged;
-			localStopped.stateChanged -= NotifyLocalStoppedChanged;
+			// A state or command that StatesPathToRegister or CommandsPathToRegister did not find
+			// is left null and has nothing to unsubscribe.
+			if(isRuning != null) isRuning.stateChanged -= NotifyRuningStateChanged;
+			if(isConnected != null) isConnected.stateChanged -= NotifyConnectedStateChanged;
+			if(Run != null) Run.commandChanged -= NotifyWriteRunCommandSuccess;
+			if(Stop != null) Stop.commandChanged -= NotifyWriteStopCommandSuccess;
+			if(runCommandEnabled != null) runCommandEnabled.stateChanged -= NotifyRunEnabledRuningStateChanged;
+			if(runAllowed != null) runAllowed.stateChanged -= NotifyRunAllowedStateChanged;
+			if(isInFault != null) isInFault.stateChanged -= NotifyIsInFaultStateChanged;
+			if(localStopped != null) localStopped.stateChanged -= NotifyLocalStoppedChanged;
 		}
 
 		public override void Initialize()
