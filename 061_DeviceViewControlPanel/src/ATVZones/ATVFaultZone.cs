@@ -24,15 +24,14 @@ namespace DeviceView.ControlPanel.ATVZones
         }
 
         /// <summary>
-        /// Unlike the autotune zone this does not call base.DestroyLayout, and the handler attached
-        /// to mainFaultLabel is not removed here.
+        /// Unlike the autotune zone this does not call base.DestroyLayout.
         /// </summary>
         public override void DestroyLayout()
         {
-            // Both fields are dereferenced without a null check, so this assumes both paths
-            // resolved during registration.
-            faultLabel.stateChanged -= NotifyCurrentFaultStateChanged;
-            isInFault.stateChanged -= NotifyIsInFaultStateChanged;
+            // Only the paths that resolved during registration have a handler to remove.
+            if (faultLabel != null) faultLabel.stateChanged -= NotifyCurrentFaultStateChanged;
+            if (mainFaultLabel != null) mainFaultLabel.stateChanged -= NotifyCurrentFaultStateChanged;
+            if (isInFault != null) isInFault.stateChanged -= NotifyIsInFaultStateChanged;
         }
 
         #endregion
@@ -102,9 +101,9 @@ namespace DeviceView.ControlPanel.ATVZones
                 return;
             }
             // Text is "<main> : <current>"; a null value concatenates as empty, e.g. main
-            // "Overcurrent" and current null gives "Overcurrent : ". Both fields must be non-null,
-            // since either state's change triggers this.
-            this.textLabel.Text = this.mainFaultLabel.value + " : " + this.faultLabel.value;
+            // "Overcurrent" and current null gives "Overcurrent : ". An unresolved field is treated
+            // as a null value, since either state's change triggers this.
+            this.textLabel.Text = (this.mainFaultLabel != null ? this.mainFaultLabel.value : null) + " : " + (this.faultLabel != null ? this.faultLabel.value : null);
         }
 
         public void NotifyIsInFaultStateChanged(object sender)
