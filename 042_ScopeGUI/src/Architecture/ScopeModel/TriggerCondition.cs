@@ -556,22 +556,29 @@ namespace ScopeGUI.Architecture.ScopeModel
                 //High, Low, Ouverture, condition de liaison
                 if (trigParameterinfo != null)
                 {
-                    // A new object is built, not the device-model instance, so the levels and link
-                    // set here do not change the shared device model.
-                    this.triggerParameter = new TriggerParameterInfo(trigParameterinfo.Id,
-                                                                   trigParameterinfo.Parameter,
-                                                                   trigParameterinfo.ScopeMapping)
-                                                                       {
-                                                                           Type = this.type,
-                                                                           HighLevel = this.value1,
-                                                                           LowLevel = this.value2,
-                                                                           Enabled = this.enabled,
-                                                                           DeviceName = trigParameterinfo.DeviceName,
-                                                                           Tooltip = trigParameterinfo.Tooltip,
-                                                                           ConditionLinkWithNext = this.linkType
-                                                                       };
+                    this.triggerParameter = CopyWithThisCondition(trigParameterinfo);
                 }
             }
+        }
+
+        /// <summary>
+        /// A new object is built, not the device-model instance, so the levels and link set here do
+        /// not change the shared device model.
+        /// </summary>
+        private TriggerParameterInfo CopyWithThisCondition(TriggerParameterInfo trigParameterinfo)
+        {
+            return new TriggerParameterInfo(trigParameterinfo.Id,
+                                            trigParameterinfo.Parameter,
+                                            trigParameterinfo.ScopeMapping)
+                       {
+                           Type = this.type,
+                           HighLevel = this.value1,
+                           LowLevel = this.value2,
+                           Enabled = this.enabled,
+                           DeviceName = trigParameterinfo.DeviceName,
+                           Tooltip = trigParameterinfo.Tooltip,
+                           ConditionLinkWithNext = this.linkType
+                       };
         }
 
         /// <summary>
@@ -610,20 +617,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             var trigParameterinfo = deviceParameterService.RootDeviceModel.GetParameterInfoFromDeviceModel<TriggerParameterInfo>(scopeType,
                                                                                                                   this.parameterDeviceName,
                                                                                                                   this.parameterPath);
-            this.triggerParameter = trigParameterinfo == null
-                                        ? null
-                                        : new TriggerParameterInfo(trigParameterinfo.Id,
-                                                                   trigParameterinfo.Parameter,
-                                                                   trigParameterinfo.ScopeMapping)
-                                              {
-                                                  Type = this.type,
-                                                  HighLevel = this.value1,
-                                                  LowLevel = this.value2,
-                                                  Enabled = this.enabled,
-                                                  DeviceName = trigParameterinfo.DeviceName,
-                                                  Tooltip = trigParameterinfo.Tooltip,
-                                                  ConditionLinkWithNext = this.linkType
-                                              };
+            this.triggerParameter = trigParameterinfo == null ? null : CopyWithThisCondition(trigParameterinfo);
         }
 
         #endregion
