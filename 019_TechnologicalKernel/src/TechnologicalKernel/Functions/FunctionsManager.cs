@@ -433,10 +433,6 @@ namespace TechnologicalKernel.Functions
                 CoreManager._ThrowError((int)FunctionsManagerErrors.UnsupportedEvent, "Unknow event : " + eventId.ToString()); 
             }
         }
-        /// <summary>
-        /// Only the thread of the most recent StartApplication is kept.
-        /// </summary>
-        Thread currentThreadApplication;
         bool notificationInProgess = false;
 
         /// <summary>
@@ -447,8 +443,8 @@ namespace TechnologicalKernel.Functions
         {
             
                 object[] parms = new object[]{ invokeId, functionCall, windowTitle};
-                currentThreadApplication = new Thread(new ParameterizedThreadStart(StartApplicationAsync));
-                currentThreadApplication.Start(parms);
+                Thread applicationThread = new Thread(new ParameterizedThreadStart(StartApplicationAsync));
+                applicationThread.Start(parms);
 
             return true;
         }
