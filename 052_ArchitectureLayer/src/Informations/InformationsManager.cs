@@ -83,11 +83,6 @@ namespace ArchitectureLayer.Informations
         /// </summary>
         private volatile int notificationBlocksCount = 0;
 
-        /// <summary>
-        /// An object only used to control the thread concurrent accesses to the informations tables.
-        /// </summary>
-        private Object syncObject = new Object();
-
 
         public InformationsManager(IKernel kernelInstance, IRemoteInformationProvider externalInformationProvider)
         {
