@@ -1107,10 +1107,6 @@ namespace HMIManager.Manager
                                 CultureInfo culture = CultureInfo.GetCultureInfo(cultureId);
                                 this.ChangeUICulture(culture);
                                 break;
-                            case "UIDtmAsyncResponseEvent":
-                                if (eventTriggered is OnAsyncActionEvent)
-                                    this.OnEventAsyncExecuteActionFinished((OnAsyncActionEvent)eventTriggered);
-                                break;
                             default:
                                 break;
                         }
