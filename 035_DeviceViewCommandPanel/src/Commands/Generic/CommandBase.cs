@@ -310,28 +310,6 @@ namespace DeviceView.CommandPanel.Commands.Generic
 			ConfigurationXmlReader = RootXmlReader;
 		}
 
-		/// <summary>
-		/// This method releases all the commands resources, then releases the own
-		/// resources.
-		/// </summary>
-		private void ReleaseRegistrations()
-		{
-			// Releases commands resources.
-			Release();
-
-			// Releases registrations.
-			InternalSenderTool.UnregisterInternalSender();
-
-			// Clears the registrations.
-			UnregisterCommandToolCustomers();
-			// At this point the tool customers and interface components have already been released
-			// by Release(). Clearing the lists drops the remaining references.
-			interfaceComponents.Clear();
-
-			// Unregistrations of events.
-			CommandRequestStateDataComponent.ValueChanged-=CommandRequestStateChangedHandler;
-			CustomDataXmlReader.RootRead-=LoadCustomConfiguration;
-		}
 
 		#endregion
 
