@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using ArchitectureLayer;
 using ExtGUILibrary.Tests;
 using KernelInterfaces.Techno;
 using Operate.HMI;
@@ -26,8 +27,8 @@ namespace Operate.Tests
             public bool IsCompleted => true;
         }
 
-        [Fact]
-        public void TheTabShowsTheValuesAndWritesASetting()
+        /// <summary>Builds the tab over the TeSysT business presenter on a UI thread, runs the check, then releases all.</summary>
+        private static void OnTab(Action<OperatePanel, Kernel> check)
         {
             var kernel = OperateModelTests.Start();
             try
@@ -42,16 +43,7 @@ namespace Operate.Tests
                     hmi.waitUIResponseHandler += (sender, sent) => ((Sent)sent).Responses;
                     business.BusinessEventOccured += hmi.SetMessagesFromExternal;
                     panel.BuildLayout("");
-
-                    var setting = (SettingParameterControl)panel.Controls.Find("Setting_FLC", true).Single();
-                    var monitoring = (MonitoringParameterControl)panel.Controls.Find("Monitoring_Load", true).Single();
-                    Assert.Equal(new object[] { "Full load current", "12", "80" }, new[] { setting.LongLabel, setting.Value, monitoring.Value });
-
-                    setting.Value = "15";
-                    typeof(Control).GetMethod("OnValidated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(setting, new object[] { new KeyEventArgs(Keys.Return) });
-
-                    Assert.Equal("15", kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#FLC|ATB#Value").AsString());
-                    Assert.Equal("15", setting.Value);
+                    check(panel, kernel);
                     business.BusinessEventOccured -= hmi.SetMessagesFromExternal;
                     panel.Dispose();
                 });
@@ -63,37 +55,35 @@ namespace Operate.Tests
             }
         }
 
+        [Fact]
+        public void TheTabShowsTheValuesAndWritesASetting()
+        {
+            OnTab((panel, kernel) =>
+            {
+                var setting = (SettingParameterControl)panel.Controls.Find("Setting_FLC", true).Single();
+                var monitoring = (MonitoringParameterControl)panel.Controls.Find("Monitoring_Load", true).Single();
+                Assert.Equal(new object[] { "Full load current", "12", "80" }, new[] { setting.LongLabel, setting.Value, monitoring.Value });
+
+                setting.Value = "15";
+                typeof(Control).GetMethod("OnValidated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(setting, new object[] { new KeyEventArgs(Keys.Return) });
+
+                Assert.Equal("15", kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#FLC|ATB#Value").AsString());
+                Assert.Equal("15", setting.Value);
+            });
+        }
+
         /// <summary>The tab built again after its layout was destroyed shows each parameter once.</summary>
         [Fact]
         public void TheTabBuiltAgainShowsEachParameterOnce()
         {
-            var kernel = OperateModelTests.Start();
-            try
+            OnTab((panel, kernel) =>
             {
-                var business = OperateModelTests.Presenter(kernel, "TeSysTDevicePresenters.Operate.dll", "TeSysTDevicePresenters.Operate.TeSysTOperateBusinessPresenter");
-                UiThread.Run(() =>
-                {
-                    var panel = new OperatePanel();
-                    panel.SetKernel(kernel);
-                    var hmi = (OperateHMIPresenter)panel.CreateHMIPresenter("OperatePanel");
-                    hmi.sendUIRequestHandler += (sender, requests, callback) => new Sent { Responses = requests.Select(business.TreatCurrentRequest).ToArray() };
-                    hmi.waitUIResponseHandler += (sender, sent) => ((Sent)sent).Responses;
-                    business.BusinessEventOccured += hmi.SetMessagesFromExternal;
-                    panel.BuildLayout("");
-                    panel.DestroyLayout();
-                    panel.BuildLayout("");
+                panel.DestroyLayout();
+                panel.BuildLayout("");
 
-                    Assert.Single(panel.Controls.Find("Setting_FLC", true));
-                    Assert.Single(panel.Controls.Find("Monitoring_Load", true));
-                    business.BusinessEventOccured -= hmi.SetMessagesFromExternal;
-                    panel.Dispose();
-                });
-                business.ReleasePresenter();
-            }
-            finally
-            {
-                kernel.PrepareToRelease();
-            }
+                Assert.Single(panel.Controls.Find("Setting_FLC", true));
+                Assert.Single(panel.Controls.Find("Monitoring_Load", true));
+            });
         }
     }
 }
