@@ -92,51 +92,45 @@ namespace Localization.Tests
             Assert.Equal("Vitesse", set.SelectSingleNode("Constant/@value").Value);
         }
 
-        [Fact]
-        public void ATranslationIsWrittenBackIntoTheHelpDatabase()
+        /// <summary>
+        /// Writes a help database with the Manual item in each language given, writes back a translation project
+        /// whose French text for it is the one given, and reads the database again.
+        /// </summary>
+        private Dictionary<string, string> HelpAfterTheFrenchTranslation(string french, params string[] languages)
         {
             string helpFile = Path.Combine(dtmDir, "help.ps3db");
-            File.WriteAllText(helpFile, ProductDataBaseAccess.WritePropertiesToXML(new Dictionary<string, string>
+            Dictionary<string, string> help = new Dictionary<string, string>();
+            foreach (string language in languages)
             {
-                { @"Demo\Languages\1033\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>" },
-                { @"Demo\Languages\1036\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>" },
-            }));
+                help.Add(@"Demo\Languages\" + language + @"\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>");
+            }
+            File.WriteAllText(helpFile, ProductDataBaseAccess.WritePropertiesToXML(help));
             string project = Path.Combine(dtmDir, "Motor.slp");
             File.WriteAllText(project,
                 "<document><source class=\"TTextSource\" name=\".\\help.ps3db.4slp\">" +
-                "<row id=\"HelpProviders/HelpItem/FileItem/@displayedName_Manual\"><native>Manual</native><lang id=\"fr\">Manuel</lang></row>" +
+                "<row id=\"HelpProviders/HelpItem/FileItem/@displayedName_Manual\"><native>Manual</native><lang id=\"fr\">" + french + "</lang></row>" +
                 "</source></document>");
 
             new PS3DBReaderWriter(null, dtmDir).GeneratPS3DBFileFromSlp(project);
 
             using (XmlReader reader = XmlReader.Create(helpFile))
             {
-                Dictionary<string, string> help = ProductDataBaseAccess.RetrievePropertiesAndValuesFromXmlReader(reader);
-                Assert.Contains("displayedName=\"Manuel\"", help[@"Demo\Languages\1036\Help"]);
-                Assert.Contains("displayedName=\"Manual\"", help[@"Demo\Languages\1033\Help"]);
+                return ProductDataBaseAccess.RetrievePropertiesAndValuesFromXmlReader(reader);
             }
+        }
+
+        [Fact]
+        public void ATranslationIsWrittenBackIntoTheHelpDatabase()
+        {
+            Dictionary<string, string> help = HelpAfterTheFrenchTranslation("Manuel", "1033", "1036");
+            Assert.Contains("displayedName=\"Manuel\"", help[@"Demo\Languages\1036\Help"]);
+            Assert.Contains("displayedName=\"Manual\"", help[@"Demo\Languages\1033\Help"]);
         }
 
         [Fact]
         public void AnEmptyTranslationLeavesTheHelpDatabaseText()
         {
-            string helpFile = Path.Combine(dtmDir, "help.ps3db");
-            File.WriteAllText(helpFile, ProductDataBaseAccess.WritePropertiesToXML(new Dictionary<string, string>
-            {
-                { @"Demo\Languages\1036\Help", "<HelpProviders><HelpItem><FileItem id=\"Manual\" displayedName=\"Manual\" /></HelpItem></HelpProviders>" },
-            }));
-            string project = Path.Combine(dtmDir, "Motor.slp");
-            File.WriteAllText(project,
-                "<document><source class=\"TTextSource\" name=\".\\help.ps3db.4slp\">" +
-                "<row id=\"HelpProviders/HelpItem/FileItem/@displayedName_Manual\"><native>Manual</native><lang id=\"fr\"></lang></row>" +
-                "</source></document>");
-
-            new PS3DBReaderWriter(null, dtmDir).GeneratPS3DBFileFromSlp(project);
-
-            using (XmlReader reader = XmlReader.Create(helpFile))
-            {
-                Assert.Contains("displayedName=\"Manual\"", ProductDataBaseAccess.RetrievePropertiesAndValuesFromXmlReader(reader)[@"Demo\Languages\1036\Help"]);
-            }
+            Assert.Contains("displayedName=\"Manual\"", HelpAfterTheFrenchTranslation("", "1036")[@"Demo\Languages\1036\Help"]);
         }
 
         [Fact]
