@@ -262,20 +262,20 @@ namespace DeviceView.ControlPanel.Architecture
        
 
         /// <summary>
-        /// Raised by the monitor for either panel state. Both fields are dereferenced, so both
-        /// attributes must exist once this handler can run.
+        /// Raised by the monitor for either panel state. A state whose attribute is missing counts
+        /// as neither unsynchronized nor in local forcing.
         /// </summary>
         public void NotifyStopAllCommandPanel(object sender)
         {
             // The local forcing warning is shown on every change notification while forcing is
             // true, not only when forcing starts.
-            if (isInLocalForcing.value == Boolean.TrueString)
+            if (isInLocalForcing != null && isInLocalForcing.value == Boolean.TrueString)
             {
                 DisplaySafetyDialogBox displayDialog = new DisplaySafetyDialogBox();
                 displayDialog.DisplayLocalForcingScreen(kernel);
             }
             // Any unsafe condition disables the panel and resets every zone to its initial state.
-            if (isSynchronized.value == "NO" || isInLocalForcing.value == Boolean.TrueString)
+            if ((isSynchronized != null && isSynchronized.value == "NO") || (isInLocalForcing != null && isInLocalForcing.value == Boolean.TrueString))
             {
                 this.Enabled = false;
                 foreach (ZoneBase baseZone in zones)
@@ -288,7 +288,7 @@ namespace DeviceView.ControlPanel.Architecture
                 
                 // Re-enabling needs an explicit "YES" and a user level other than ML9; any other
                 // value leaves Enabled unchanged.
-                if ( isSynchronized.value == "YES" && kernel.UserLevel != KernelInterfaces.Architecture.UserLevel.ML9)
+                if ( isSynchronized != null && isSynchronized.value == "YES" && kernel.UserLevel != KernelInterfaces.Architecture.UserLevel.ML9)
                 {
                   this.Enabled = true;  
                 }
