@@ -102,9 +102,10 @@ namespace FBEditor
                 {
                     FunctionBlockConnection link = connection as FunctionBlockConnection;
                     FunctionBlockConnector connector = connection.From as FunctionBlockConnector;
+                    if (connector == null)
+                        continue;
                    
-                    // The cast result is used without a null check, so a connection whose From is
-                    // not a FunctionBlockConnector throws here.
+                    // A connection whose From is not a FunctionBlockConnector is skipped above.
                     if (connector.DataType == DataType.Boolean)
                     {
                         // Every link leaving one connector is the same signal, so all of them
@@ -316,7 +317,8 @@ namespace FBEditor
             foreach (Connection connection in site.Abstract.Connections)
             {
                 FunctionBlockConnector connector = connection.From as FunctionBlockConnector;
-                connector.RegisterAlloted = false;
+                if (connector != null)
+                    connector.RegisterAlloted = false;
             }
 
             foreach (Connection connection in site.Abstract.Connections)
