@@ -33,7 +33,7 @@ namespace FBEditor
             // 
             // PropertyWindow
             // 
-            this.AutoScaleBaseSize = new System.Drawing.Size(5, 300);
+            this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.ClientSize = new System.Drawing.Size(274, 300);
             this.Controls.Add(this.propertyGrid1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
