@@ -345,7 +345,7 @@ namespace CommonDomain.WizardManager.HMI
 
         private void OnWizardBuildLayout()
         {
-            if (this.WizardPageCollection != null)
+            if (this.WizardPageCollection != null && this.iParams != null)
             {
                 // Repeats the initial selection after BuildLayout, then lets the controller
                 // initialise the user data for that page.
