@@ -426,7 +426,7 @@ namespace DtmLocalization
             if (e.KeyCode == Keys.Enter)
             {
                 if (MessageBox.Show("Do you want to add a new profil ?", "New profil", MessageBoxButtons.YesNo) == DialogResult.Yes)
-                    AddProfil(cbProfilDrive.SelectedText);
+                    AddProfil(cbProfilDrive.Text);
             }
         }
 
@@ -501,7 +501,7 @@ namespace DtmLocalization
 
         private void backFileOperation_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((bool)e.Result)
+            if (e.Error == null && (bool)e.Result)
             {
                 resultMess.Add("=>  Terminé");
                 resultMess.Add("");
