@@ -298,6 +298,8 @@ namespace TeSysUDeviceServices.Common
         {
             IList<IParameter> sortedParamsToSynchro = GetListSortByMemAddress(paramsToSynchro);
             List<IParameter> sortedContinousList = null;
+            collectionOfContinousList.Clear();
+            nonContinousList.Clear();
             int occurance = 0;
             // This starts equal to the first address, so the first parameter always opens a new
             // block through the equal-address branch.
@@ -738,9 +740,9 @@ namespace TeSysUDeviceServices.Common
 
                 Disconnect();
             }
-            // This expects SubscribeToConnexionStatus to have found the status attribute. A device
-            // without a parent leaves connectionAtt null.
-            if (connectionAtt.AsString() != STATUS_ONLINE && connectionId != null)
+            // A device without a parent, or without the status attribute, leaves connectionAtt
+            // null; then only the refresh service disconnects.
+            if (connectionAtt != null && connectionAtt.AsString() != STATUS_ONLINE && connectionId != null)
             {
                 Disconnect();
             }
@@ -854,6 +856,10 @@ namespace TeSysUDeviceServices.Common
             if (deviceToSynchronize.ParentDevice == null)
             {
                 return;
+            }
+            if (connectionAtt != null)
+            {
+                connectionAtt.ValueChanged -= OnConnectionStatusChanged;
             }
             connectionAtt = deviceToSynchronize.ParentDevice.ExtraDataParametersManager.GetAttribute(CONNECTION_STATUS_ATTRIBUT_PATH);
             if (connectionAtt != null)
