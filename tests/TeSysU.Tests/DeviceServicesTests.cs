@@ -72,5 +72,26 @@ namespace TeSysU.Tests
 
             Assert.Equal(new ushort[] { 0x012C, 0x0001, 0x86A0 }, new ushort[] { fake.Registers[3], fake.Registers[4], fake.Registers[5] });
         }
+
+        [Fact]
+        public void ADownloadToADeviceThatDoesNotAnswerFails()
+        {
+            fake.Silent = true;
+
+            Assert.Equal(new object[] { false }, device.ExecuteSynchronousDeviceService("DownloadDevice"));
+        }
+
+        [Fact]
+        public void ADownloadFailsWhenTheDeviceStopsAnsweringAfterTheFirstWrite()
+        {
+            IParametersManagerPort pm = device.ParametersManager;
+            pm.GetAttribute(SPEED).ChangeFromString(this, "300");
+            pm.GetAttribute(ENERGY).ChangeFromString(this, "100000");
+            fake.Written = (first, count) => fake.Silent = true;
+
+            Assert.Equal(new object[] { false }, device.ExecuteSynchronousDeviceService("DownloadDevice"));
+
+            Assert.Equal(0, fake.Registers[4]);
+        }
     }
 }

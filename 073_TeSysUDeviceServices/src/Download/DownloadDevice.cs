@@ -114,7 +114,7 @@ namespace TeSysUDeviceServices.Download
 		protected override object [] DoExecute(params object[] arguments)
 		{
             this.ReadTransferConfig(this.kernel);
-            // Stays true when no connection is made, so a failed connect still reports success.
+            // Reported as false when no connection is made.
             bool bDownload = true;
 
             this.Connect();
@@ -145,7 +145,7 @@ namespace TeSysUDeviceServices.Download
 
                 Disconnect();
             }
-            return new object[1] { bDownload };
+            return new object[1] { bDownload && this.connectionId != null };
 		}
 		/// <summary>
 		/// Connects to the device.
@@ -217,9 +217,8 @@ namespace TeSysUDeviceServices.Download
 			{
 				bDownload &= LaunchDownload(subGroup);
 			}
-			// Always true after the loops, so failed writes collected in bDownload do not stop the
-			// download.
-			return true;
+			// Failed writes collected in bDownload stop the download.
+			return bDownload;
 			
 		}
 

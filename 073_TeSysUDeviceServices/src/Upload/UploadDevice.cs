@@ -164,7 +164,7 @@ namespace TeSysUDeviceServices.Upload
                 this.editingMode.ChangeFrom(this, false);
             }
 
-            // A null id means Connect got no result, so nothing is read and the result stays true.
+            // A null id means Connect got no result, so nothing is read and false is returned.
             if (this.connectionId != null)
             {
                 IParametersManagerPort pm = this.deviceToUpload.ParametersManager;
@@ -205,7 +205,7 @@ namespace TeSysUDeviceServices.Upload
                 this.editingMode.ChangeFrom(this, true);
             }
 
-            return new object[] { result };
+            return new object[] { result && this.connectionId != null };
         }
 
         /// <summary>

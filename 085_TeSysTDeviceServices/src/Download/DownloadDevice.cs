@@ -73,8 +73,8 @@ namespace TeSysTDeviceServices.Download
         {
             this.ReadTransferConfig(kernel);
 
-            bool result = true;
             this.Connect();
+            bool result = this.connectionId != null;
             if (this.connectionId != null)
             {
                 IList<IModel> models = this.deviceToDownload.ParametersManager.GetModels();

@@ -67,8 +67,8 @@ namespace TeSysTDeviceServices.Upload
         {
             this.ReadTransferConfig(kernel);
 
-            bool result = true;
             this.Connect();
+            bool result = this.connectionId != null;
 
             if (TeSysTSystemServices.Common.TeSysTParametersManagerServices.s_deviceBrick != null)
             {
