@@ -74,6 +74,20 @@ namespace TeSysU.Tests
         }
 
         [Fact]
+        public void AnUploadThatCannotTakeTheProtocolKeepsTheValues()
+        {
+            fake.Registers[3] = 0x012C;
+            IParametersManagerPort pm = device.ParametersManager;
+            pm.GetAttribute(SPEED).ChangeFromString(this, "250");
+            Assert.True(device.ProtocolsManager.RequestToReleaseProtocol());
+
+            object[] result = device.ExecuteSynchronousDeviceService("UploadDevice");
+
+            Assert.Equal("250", pm.GetAttribute(SPEED).AsString());
+            Assert.Equal(new object[] { false }, result);
+        }
+
+        [Fact]
         public void ADownloadToADeviceThatDoesNotAnswerFails()
         {
             fake.Silent = true;

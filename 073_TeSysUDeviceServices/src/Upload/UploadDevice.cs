@@ -183,8 +183,13 @@ namespace TeSysUDeviceServices.Upload
                         {
                             // disconnect.
                             this.Disconnect();
-                            
-                            // This early return skips the step that turns editing mode back on.
+
+                            // Editing mode is turned back on before this early return.
+                            if (this.editingMode != null)
+                            {
+                                this.editingMode.ChangeFrom(this, true);
+                            }
+
                             return new object[] { false };
                         }
 
@@ -294,9 +299,9 @@ namespace TeSysUDeviceServices.Upload
                 // Subgroups are walked depth first after the group's own parameters.
                 result &= this.LaunchUpload(group);
             }
-            // Per-parameter failures are gathered in result but not returned; only a time-out
-            // yields false.
-            return true;
+            // Per-parameter failures and time-outs in subgroups are gathered in result and
+            // returned.
+            return result;
         }
 
         /// <summary>
@@ -326,10 +331,10 @@ namespace TeSysUDeviceServices.Upload
             }
 
             // read
-            string value = string.Empty;
+            string value = null;
             
-            // If the lock is not obtained, value stays empty, not null, and the parameter is
-            // written as "0".
+            // If the lock is not obtained, value stays null and the parameter keeps its previous
+            // value.
             if (this.protocolsManager.LockProtocol())
             {
                 // The lock is released only if the read returns; an exception leaves the protocol
