@@ -92,16 +92,22 @@ namespace TeSysTCANOpenDeviceServices.WriteSynchronizedParameter
 
             if (communicationTools.Connect())
             {
-                if (param.GetAttribute(STRUCT_NAME_ATTRIBUTE)!= null) // it's a structure parameter
+                try
                 {
-                    success = WriteStructParam(param);
+                    if (param.GetAttribute(STRUCT_NAME_ATTRIBUTE)!= null) // it's a structure parameter
+                    {
+                        success = WriteStructParam(param);
+                    }
+                    else // it's a simple parameter
+                    {
+                        success = communicationTools.DownloadOneParameter(param);
+                    }
                 }
-                else // it's a simple parameter
+                finally
                 {
-                    success = communicationTools.DownloadOneParameter(param);
+                    // Clean communication method
+                    communicationTools.Disconnect();
                 }
-                // Clean communication method
-                communicationTools.Disconnect();
             }
             
             return new object[] { success};

@@ -112,11 +112,17 @@ namespace TeSysUCANOpenDeviceServices.WriteSynchronizedParameter
             // The connection is opened and closed around this single write.
             if (communicationTools.Connect())
             {
-                if (CanWriteParam(param.GetAttribute(REGACCESS_ATT)))
+                try
                 {
-                    bRes = communicationTools.DownloadOneParameter(param);
+                    if (CanWriteParam(param.GetAttribute(REGACCESS_ATT)))
+                    {
+                        bRes = communicationTools.DownloadOneParameter(param);
+                    }
                 }
-                communicationTools.Disconnect();
+                finally
+                {
+                    communicationTools.Disconnect();
+                }
             }
 
             return new object[1] { bRes };

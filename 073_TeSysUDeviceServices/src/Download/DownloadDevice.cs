@@ -244,9 +244,15 @@ namespace TeSysUDeviceServices.Download
 			//Lock protocol
 			if (this.protocolsManager.LockProtocol())
             {
-				bDownload = this.WriteOneAttribute(protocolsManager, value, addressNum, connectionId);
-				//Unlock protocol
-				this.protocolsManager.ReleaseProtocolLock();
+				try
+				{
+					bDownload = this.WriteOneAttribute(protocolsManager, value, addressNum, connectionId);
+				}
+				finally
+				{
+					//Unlock protocol
+					this.protocolsManager.ReleaseProtocolLock();
+				}
             }
 			return bDownload;
 		}

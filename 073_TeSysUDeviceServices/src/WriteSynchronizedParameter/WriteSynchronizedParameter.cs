@@ -152,30 +152,41 @@ namespace TeSysUDeviceServices.WriteSynchronizedParameter
                 // one; false is returned and no disconnect is made.
                 if (connectionId != null)
                 {
-                    if (CanWriteParam(param.GetAttribute(REGACCESS_ATT)))
+                    try
                     {
-                        IAttribute mbAdressAtt = param.GetAttribute(MODBUS_ADRESS);
-                        string address = mbAdressAtt.AsString();
-                        // mbAddress must be a decimal string within 0..65535, or Parse throws
-                        // inside the lock while the connection is still open.
-                        ushort addressNum = ushort.Parse(address, CultureInfo.InvariantCulture);
+                        if (CanWriteParam(param.GetAttribute(REGACCESS_ATT)))
+                        {
+                            IAttribute mbAdressAtt = param.GetAttribute(MODBUS_ADRESS);
+                            string address = mbAdressAtt.AsString();
+                            // mbAddress must be a decimal string within 0..65535, or Parse throws;
+                            // the finally below still disconnects.
+                            ushort addressNum = ushort.Parse(address, CultureInfo.InvariantCulture);
 
-                        IAttribute value = param.GetAttribute("Value");
+                            IAttribute value = param.GetAttribute("Value");
 
                         
 
-                        // The protocol lock is held only around the single write; if it cannot be
-                        // taken the write is skipped and false is returned.
-                        if (protocolManager.LockProtocol())
-                        {
-                            bSend = this.WriteOneAttribute(protocolManager, value, addressNum, connectionId);
-
-                            protocolManager.ReleaseProtocolLock();
+                            // The protocol lock is held only around the single write; if it cannot be
+                            // taken the write is skipped and false is returned.
+                            if (protocolManager.LockProtocol())
+                            {
+                                try
+                                {
+                                    bSend = this.WriteOneAttribute(protocolManager, value, addressNum, connectionId);
+                                }
+                                finally
+                                {
+                                    protocolManager.ReleaseProtocolLock();
+                                }
+                            }
                         }
                     }
-                    // Disconnect runs whether or not the write happened, but only when a
-                    // connection was opened.
-                    Disconnect();
+                    finally
+                    {
+                        // Disconnect runs whether or not the write happened, but only when a
+                        // connection was opened.
+                        Disconnect();
+                    }
 
                 }
                 return new object[1] { bSend };

@@ -244,13 +244,18 @@ namespace TeSysTDeviceServices.WriteSynchronizedParameter
                     if (this.protocolManager.LockProtocol())
                     {
 
-                        // Only the second write's outcome is kept as the result, so a failure of
-                        // the first write does not show up.
-                        result = this.WriteOneAttribute(this.protocolManager, bitrateIntegerPartAtt, 3100, this.connectionId);
+                        try
+                        {
+                            // Only the second write's outcome is kept as the result, so a failure of
+                            // the first write does not show up.
+                            result = this.WriteOneAttribute(this.protocolManager, bitrateIntegerPartAtt, 3100, this.connectionId);
 
-                        result = this.WriteOneAttribute(this.protocolManager, bitrateFractionPartAtt, 3101, this.connectionId);
-
-                        this.protocolManager.ReleaseProtocolLock();
+                            result = this.WriteOneAttribute(this.protocolManager, bitrateFractionPartAtt, 3101, this.connectionId);
+                        }
+                        finally
+                        {
+                            this.protocolManager.ReleaseProtocolLock();
+                        }
                     }
 
                 }
@@ -274,11 +279,16 @@ namespace TeSysTDeviceServices.WriteSynchronizedParameter
                     if (this.protocolManager.LockProtocol())
                     {
 
-                        result = this.WriteOneAttribute(this.protocolManager, timeIntegerPartAtt, 3096, this.connectionId);
+                        try
+                        {
+                            result = this.WriteOneAttribute(this.protocolManager, timeIntegerPartAtt, 3096, this.connectionId);
 
-                        result = this.WriteOneAttribute(this.protocolManager, bitrateFractionPartAtt, 3097, this.connectionId);
-
-                        this.protocolManager.ReleaseProtocolLock();
+                            result = this.WriteOneAttribute(this.protocolManager, bitrateFractionPartAtt, 3097, this.connectionId);
+                        }
+                        finally
+                        {
+                            this.protocolManager.ReleaseProtocolLock();
+                        }
                     }
                 }
                 //Standard write
@@ -288,9 +298,14 @@ namespace TeSysTDeviceServices.WriteSynchronizedParameter
                     
                     if (this.protocolManager.LockProtocol())
                     {
-                        result = this.WriteOneAttribute(this.protocolManager, attribute, regAddr, this.connectionId);
-                        
-                        this.protocolManager.ReleaseProtocolLock();
+                        try
+                        {
+                            result = this.WriteOneAttribute(this.protocolManager, attribute, regAddr, this.connectionId);
+                        }
+                        finally
+                        {
+                            this.protocolManager.ReleaseProtocolLock();
+                        }
                         // On a standard-write failure the user sees a modal box, which blocks the
                         // calling thread. Mnemonic "00540" gets an operating-mode message instead
                         // of the generic one.
