@@ -157,12 +157,13 @@ namespace CommonDomain.LanguagesManager
                         {
                             if (isStarted)
                             {
-                                // isLoaded stays false here, so ApplyTranslations may load the
+                                // isLoaded is set here, so ApplyTranslations does not load the
                                 // same file again later once the model is present.
                                 if (!dependenciesFilesByLangByProviderByModel[currentLang][sender.PMId][loadedModel.Id].isLoaded)
                                 {
                                     string fileName = dependenciesFilesByLangByProviderByModel[currentLang][sender.PMId][loadedModel.Id].fileName;
                                     dependenciesEngine.LoadDependenciesFile(fileName, true);
+                                    dependenciesFilesByLangByProviderByModel[currentLang][sender.PMId][loadedModel.Id].isLoaded = true;
                                     Debug.WriteLine("LanguageManager:ApplyTranslations :" + fileName + " loaded after model loading ");
                                 }
                             }
@@ -495,6 +496,10 @@ namespace CommonDomain.LanguagesManager
             }
             // The map is rebuilt from the live bricks so that providers no longer present can be
             // detected below.
+            foreach (IParametersManagerPort mappedPort in parameterManagerPortMap.Values)
+            {
+                mappedPort.ModelLoaded -= OnModelLoaded;
+            }
             parameterManagerPortMap.Clear();
             RefreshParameterManagerPortMap();
 
