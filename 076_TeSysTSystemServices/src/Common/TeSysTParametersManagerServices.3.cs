@@ -36,9 +36,9 @@ namespace TeSysTSystemServices.Common {
                     string[] disableEnableFunction = { "SelfTest" };
                     string[] enableDisableFunction = { "ClearAll", "ClearStatistics", "ClearProtectionSettings", "ClearNWPortSettings" };
                     string[] disableEnableRun = { "Run2" };
-                    // On a fault, SelfTest is disabled here, but the running check below always
-                    // sets it again, so SelfTest ends up enabled exactly when the motor is
-                    // running.
+                    // On a fault, SelfTest is disabled here, and the running check below also
+                    // disables it while the motor is running, so SelfTest is enabled only when
+                    // the motor is stopped without a fault.
                     if (RegisterUtilities.GetBitState(registerValue, SYSTEM_FAULT_BIT)) {
                         systemDevice.FunctionManager.DisableFunctions(disableEnableFunction);
                         systemDevice.FunctionManager.EnableFunctions(enableDisableFunction);
@@ -49,7 +49,7 @@ namespace TeSysTSystemServices.Common {
                     // This block must stay after the fault block: its Enable/Disable calls decide
                     // the final SelfTest state.
                     if (RegisterUtilities.GetBitState(registerValue, MOTOR_RUNNING_BIT)) {
-                        systemDevice.FunctionManager.EnableFunctions(disableEnableFunction);
+                        systemDevice.FunctionManager.DisableFunctions(disableEnableFunction);
 
                         // Run2 is changed only when the motor runs and parameter 540 exists with a
                         // non-null value; otherwise Run2 keeps whatever state it already had.
@@ -65,8 +65,8 @@ namespace TeSysTSystemServices.Common {
                             }
                         }
 
-                    } else {
-                        systemDevice.FunctionManager.DisableFunctions(disableEnableFunction);
+                    } else if (!RegisterUtilities.GetBitState(registerValue, SYSTEM_FAULT_BIT)) {
+                        systemDevice.FunctionManager.EnableFunctions(disableEnableFunction);
                     }
 
                     // This must stay after the fault block, which enables the Clear functions: the

@@ -353,9 +353,8 @@ namespace TeSysTSystemServices.Upload
         }
 
         /// <summary>
-        /// Sets menus from operating state register 00455. The MOTORRUNNING block runs after the
-        /// FAULTDETECTED block, so SelfTest ends up enabled only while the motor is running,
-        /// whatever the fault bit. Reset and download functions are disabled while the motor runs.
+        /// Sets menus from operating state register 00455. SelfTest is enabled only while the
+        /// motor is stopped without a fault. Reset and download functions are disabled while the motor runs.
         /// A null attribute leaves the menus unchanged. A cast failure is swallowed, since the
         /// unboxing cast needs a boxed UInt16.
         /// </summary>
@@ -392,11 +391,6 @@ namespace TeSysTSystemServices.Upload
                     }
 
                     if (RegisterUtilities.GetBitState(opmodValue, MOTORRUNNING))
-                    {
-                        // Enable SelfTest function
-                        systemDevice.FunctionManager.EnableFunctions(lstFctNameSelfTest);
-                    }
-                    else
                     {
                         //disable SelfTest function
                         systemDevice.FunctionManager.DisableFunctions(lstFctNameSelfTest);
