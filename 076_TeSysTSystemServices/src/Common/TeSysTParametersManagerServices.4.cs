@@ -300,15 +300,14 @@ namespace TeSysTSystemServices.Common
 
                             else if (structurename == IPADDRESS_STRUCTNAME)
                             {
-                                // The address text needs at least 2 × structcounter dotted fields.
-                                // With fewer fields, indexing ipSuffixes throws
-                                // IndexOutOfRangeException, which is not caught here.
+                                // The address text should hold 2 × structcounter dotted fields.
+                                // A missing field is treated as 0.
                                 String[] ipSuffixes = totalValue.Split(new Char[] { '.' });
                                 byte ipsuffix = 0, ipsuffix1 = 0;
                                 // A field that is not a byte (0..255) parses to 0 instead of
                                 // failing.
-                                byte.TryParse(ipSuffixes[lowindex], out ipsuffix);
-                                byte.TryParse(ipSuffixes[highindex], out ipsuffix1);
+                                byte.TryParse(lowindex < ipSuffixes.Length ? ipSuffixes[lowindex] : null, out ipsuffix);
+                                byte.TryParse(highindex < ipSuffixes.Length ? ipSuffixes[highindex] : null, out ipsuffix1);
 
                                 if (parameterValueAttribute != null)
                                     parameterValueAttribute.ChangeFrom(this, RegisterUtilities.GetWord(ipsuffix, ipsuffix1));
