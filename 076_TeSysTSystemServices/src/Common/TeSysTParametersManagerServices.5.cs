@@ -485,13 +485,13 @@ namespace TeSysTSystemServices.Common
                         {
                             // Copies only the parameter that raised the event. The other proxy
                             // keeps its value even though both real values were read.
-                            attribute652Dummy.ChangeFrom(this, value652.ToString());
+                            attribute652Dummy.ChangeFrom(this, value652.ToString(CultureInfo.InvariantCulture));
                             Thread.Sleep(100);
                         }
 
                         if (relatedParameter.Id.Equals(PARAMID_00653))
                         {
-                            attribute653Dummy.ChangeFrom(this, value653.ToString());
+                            attribute653Dummy.ChangeFrom(this, value653.ToString(CultureInfo.InvariantCulture));
                             Thread.Sleep(100);
                         }
                     }
@@ -525,7 +525,7 @@ namespace TeSysTSystemServices.Common
                         // changed.
                         if (undefinedValueFor652 == UNDEFINEDVALUE.NONE && relatedParameter.Id.Equals(PARAMID_00652Dummy))
                         {
-                            attribute652.ChangeFromString(this, value652.ToString());
+                            attribute652.ChangeFromString(this, value652.ToString(CultureInfo.InvariantCulture));
                             Thread.Sleep(100);
                         }
 
@@ -534,7 +534,7 @@ namespace TeSysTSystemServices.Common
                         float value653 = float.Parse(attribute653Dummy.AsString(), CultureInfo.InvariantCulture);
                         if (undefinedValueFor653 == UNDEFINEDVALUE.NONE && relatedParameter.Id.Equals(PARAMID_00653Dummy))
                         {
-                            attribute653.ChangeFromString(this, value653.ToString());
+                            attribute653.ChangeFromString(this, value653.ToString(CultureInfo.InvariantCulture));
                             Thread.Sleep(100);
                         }
 
