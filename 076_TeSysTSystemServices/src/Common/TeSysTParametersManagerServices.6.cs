@@ -44,7 +44,7 @@ namespace TeSysTSystemServices.Common
                         ParametersManager.Valorizations.Attributes.IAttribute param_653_attVal = param_653.GetAttribute(VALUE_ATTRIBUTE);
                         ParametersManager.Valorizations.Attributes.IAttribute param_652_attMin = param_652.GetAttribute("MinValue");
                         ParametersManager.Valorizations.Attributes.IExtendedAttribute param_652_attMax = param_652.GetAttribute("MaxValue");
-                        ParametersManager.Valorizations.Attributes.IAttribute param_653_attFactory = param_653.GetAttribute(FACTORYVALUE_ATTRIBUTE);
+                        ParametersManager.Valorizations.Attributes.IAttribute param_653_attFactory = param_652.GetAttribute(FACTORYVALUE_ATTRIBUTE);
                         ParametersManager.Valorizations.Attributes.IAttribute param_653_attMin = param_653.GetAttribute("MinValue");
                         ParametersManager.Valorizations.Attributes.IAttribute param_653_attMax = param_653.GetAttribute("MaxValue");
                         ParametersManager.Valorizations.Attributes.IAttribute param_653_attFactoryValue = param_653.GetAttribute(FACTORYVALUE_ATTRIBUTE);
@@ -59,11 +59,10 @@ namespace TeSysTSystemServices.Common
                         param_652_MaxAttValue = float.Parse(param_652_attMax.AsString(), System.Globalization.CultureInfo.InvariantCulture);
                         param_653_MinAttValue = float.Parse(param_653_attMin.AsString(), System.Globalization.CultureInfo.InvariantCulture);
                         float temp_param_653MaxAttValue = float.Parse(param_653_attMax.AsString(), System.Globalization.CultureInfo.InvariantCulture);
-                        // The factory values are parsed with InstalledUICulture rather than
-                        // InvariantCulture. On a machine whose culture uses a decimal comma, a
-                        // value like "1.5" is read differently here than in the lines above.
-                        float param_652_dummy_attRatioValue = float.Parse(param_653_attFactory.AsString(), System.Globalization.CultureInfo.InstalledUICulture);
-                        param_653_dummy_attRatioValue = float.Parse(param_653_attFactoryValue.AsString(), System.Globalization.CultureInfo.InstalledUICulture);
+                        // The factory values are parsed with InvariantCulture, the same as the
+                        // lines above, so a value like "1.5" is read the same way on any machine.
+                        float param_652_dummy_attRatioValue = float.Parse(param_653_attFactory.AsString(), System.Globalization.CultureInfo.InvariantCulture);
+                        param_653_dummy_attRatioValue = float.Parse(param_653_attFactoryValue.AsString(), System.Globalization.CultureInfo.InvariantCulture);
 
                         //Store the temp value of min and Max Factory value
                         float tempMinFacVal = param_652_MinAttValue;
@@ -89,7 +88,7 @@ namespace TeSysTSystemServices.Common
                                 Thread.Sleep(20);
                             }
                         }
-                        param_652_dummy.GetAttribute(FACTORYVALUE_ATTRIBUTE).ChangeFrom(this, tempRatioFacVal.ToString());
+                        param_652_dummy.GetAttribute(FACTORYVALUE_ATTRIBUTE).ChangeFrom(this, tempRatioFacVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         if (float.Parse(param_652_dummy.GetAttribute("MinValue").AsString()) == float.Parse("0"))
                         {
@@ -104,7 +103,7 @@ namespace TeSysTSystemServices.Common
                                 Thread.Sleep(20);
                             }
                         }
-                        param_652_dummy.GetAttribute("MinValue").ChangeFrom(this, tempMinFacVal.ToString());
+                        param_652_dummy.GetAttribute("MinValue").ChangeFrom(this, tempMinFacVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         // The maximum uses 5000 and 6000 as placeholders instead of 0 and 1. If
                         // the current maximum is exactly 6000, no placeholder is written and no
@@ -123,7 +122,7 @@ namespace TeSysTSystemServices.Common
                             }
                         }
 
-                        param_652_dummy.GetAttribute("MaxValue").ChangeFrom(this, tempMaxFacVal.ToString());
+                        param_652_dummy.GetAttribute("MaxValue").ChangeFrom(this, tempMaxFacVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         // The dummy's visible value follows parameter 652's value, not its factory
                         // value.
@@ -150,7 +149,7 @@ namespace TeSysTSystemServices.Common
                         // NONE marks the next write as the real value. Moving this line after the
                         // ChangeFrom would make the real value look like a placeholder.
                         undefinedValueFor652 = UNDEFINEDVALUE.NONE;
-                        param_652_dummy.GetAttribute(VALUE_ATTRIBUTE).ChangeFrom(this, temp_param_652_dummy_attValue.ToString());
+                        param_652_dummy.GetAttribute(VALUE_ATTRIBUTE).ChangeFrom(this, temp_param_652_dummy_attValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         // This pause separates the 652 sequence from the 653 sequence.
                         Thread.Sleep(20);
@@ -174,7 +173,7 @@ namespace TeSysTSystemServices.Common
                                 Thread.Sleep(20);
                             }
                         }
-                        param_653_dummy.GetAttribute(FACTORYVALUE_ATTRIBUTE).ChangeFrom(this, tempRatioFacVal_653.ToString());
+                        param_653_dummy.GetAttribute(FACTORYVALUE_ATTRIBUTE).ChangeFrom(this, tempRatioFacVal_653.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         if (float.Parse(param_653_dummy.GetAttribute("MinValue").AsString()) == float.Parse("0"))
                         {
@@ -192,7 +191,7 @@ namespace TeSysTSystemServices.Common
                         }
                         // The minimum is written with ChangeFromString here, whereas the 652 dummy
                         // uses ChangeFrom.
-                        param_653_dummy.GetAttribute("MinValue").ChangeFromString(this, tempMinFacVal_653.ToString());
+                        param_653_dummy.GetAttribute("MinValue").ChangeFromString(this, tempMinFacVal_653.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         if (float.Parse(param_653_dummy.GetAttribute("MaxValue").AsString()) == float.Parse("5000"))
                         {
@@ -208,7 +207,7 @@ namespace TeSysTSystemServices.Common
                             }
                         }
 
-                        param_653_dummy.GetAttribute("MaxValue").ChangeFromString(this, tempMaxFacVal_653.ToString());
+                        param_653_dummy.GetAttribute("MaxValue").ChangeFromString(this, tempMaxFacVal_653.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         float temp_param_653_dummy_attValue = param_653_AttValue;
 
@@ -228,7 +227,7 @@ namespace TeSysTSystemServices.Common
                             }
                         }
                         undefinedValueFor653 = UNDEFINEDVALUE.NONE;
-                        param_653_dummy.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, temp_param_653_dummy_attValue.ToString());
+                        param_653_dummy.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, temp_param_653_dummy_attValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
                         Thread.Sleep(20);
                     }
                 }
