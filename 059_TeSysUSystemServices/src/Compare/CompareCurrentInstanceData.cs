@@ -259,19 +259,18 @@ namespace TeSysUSystemServices.Compare
                             IParameter destinationParameter = leftConfiguration.GetParameter(moveParameterIdValue);
                             if (secondDTMControllerDevice != null)
                             {
-                                // This chain assumes every id in the XML exists in conf1 of the
-                                // other controller's DeviceParameters model, since no intermediate
-                                // result is checked before the next call.
+                                // An id that is missing from conf1 of the other controller's
+                                // DeviceParameters model, or has no Value, gives null here.
                                 IAttribute firstTopologyAttribute
                                 = secondDTMControllerDevice.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS)
                                 .GetConfiguration(CONFIGURATION_CONF1)
                                 .GetParameter(moveParameterIdValue)
-                                .GetAttribute(ATTRIBUTE_VALUE);
+                                ?.GetAttribute(ATTRIBUTE_VALUE);
                                 IAttribute hiddenProperty
                            = secondDTMControllerDevice.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS)
                                 .GetConfiguration(CONFIGURATION_CONF1)
                                 .GetParameter(moveParameterIdValue)
-                        .GetAttribute(ATTRIBUTE_VALUE).GetProperty(PROPERTY_HIDDEN);
+                        ?.GetAttribute(ATTRIBUTE_VALUE)?.GetProperty(PROPERTY_HIDDEN);
                                 if (hiddenProperty != null && firstTopologyAttribute != null && destinationParameter != null)
                                 {
                                     IAttribute originalValueAttribute
@@ -390,7 +389,7 @@ namespace TeSysUSystemServices.Compare
                                      = secondDTMControllerDevice.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS)
                                      .GetConfiguration(CONFIGURATION_CONF1)
                                      .GetParameter(moveParameterIdValue)
-                                     .GetAttribute(ATTRIBUTE_VALUE);
+                                     ?.GetAttribute(ATTRIBUTE_VALUE);
                                               if (destinationParameter != null && destinationGroupParameters.Contains(destinationParameter))
                                              {
                                                  IAttribute originalValueAttribute

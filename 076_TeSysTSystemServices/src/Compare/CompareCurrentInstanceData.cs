@@ -395,8 +395,9 @@ namespace TeSysTSystemServices.Compare
                             {
                                 // Check if the second product(controllerDevice) have attribut Hidden equal to false.
                                 // test pass if attribut exist and if the attribut is !="false"     
-                                ParametersManager.Valorizations.Attributes.IAttribute secondDTMProductValue = controllerDevice.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS).GetConfiguration(CONFIGURATION_CONF1).GetParameter(idParameter).GetAttribute(ATTRIBUTE_VALUE);
-                                ParametersManager.Valorizations.Attributes.IAttribute secondDTMProductHidden = controllerDevice.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS).GetConfiguration(CONFIGURATION_CONF1).GetParameter(idParameter).GetAttribute(ATTRIBUTE_VALUE).GetProperty(PROPERTY_HIDDEN);
+                                ParametersManager.Valorizations.Parameters.IParameter secondDTMParameter = controllerDevice.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS).GetConfiguration(CONFIGURATION_CONF1).GetParameter(idParameter);
+                                ParametersManager.Valorizations.Attributes.IExtendedAttribute secondDTMProductValue = secondDTMParameter != null ? secondDTMParameter.GetAttribute(ATTRIBUTE_VALUE) : null;
+                                ParametersManager.Valorizations.Attributes.IAttribute secondDTMProductHidden = secondDTMProductValue != null ? secondDTMProductValue.GetProperty(PROPERTY_HIDDEN) : null;
 
                                 // A parameter is compared only when the other project has both the
                                 // value and its Hidden property, and this project has the
@@ -538,7 +539,8 @@ namespace TeSysTSystemServices.Compare
                                         if (hidden != null && !hidden.AsBoolean() && controllerDevice != null)
                                         {
                                             // getting the second product ValueAttribut
-                                            ParametersManager.Valorizations.Attributes.IAttribute controllerValue = controllerDevice.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS).GetConfiguration(CONFIGURATION_CONF1).GetParameter(idParameter).GetAttribute(ATTRIBUTE_VALUE);
+                                            ParametersManager.Valorizations.Parameters.IParameter controllerParameter = controllerDevice.ParametersManager.GetModel(MODEL_DEVICE_PARAMETERS).GetConfiguration(CONFIGURATION_CONF1).GetParameter(idParameter);
+                                            ParametersManager.Valorizations.Attributes.IAttribute controllerValue = controllerParameter != null ? controllerParameter.GetAttribute(ATTRIBUTE_VALUE) : null;
                                             if (parameter != null && parameters.Contains(parameter))
                                             {
                                                 ParametersManager.Valorizations.Attributes.IAttribute editAttribute = parameter.GetAttribute(ATTRIBUTE_VALUE);
