@@ -126,8 +126,8 @@ namespace TeSysTSystemServices.Compare
             // This is used to identify all the topological parameters which
             // should be considered before comparing the DTM
             referenceDTMControllerReferenceName = UpdateTopologyInfo(PATH_Temp_CONTROLLER_IDENTIFICATION + ATTRIBUTE_CONTROLLER_REFERENCE);
-            // The topology values are read before the null check below, so a null systemDevice
-            // fails inside UpdateTopologyInfo first.
+            // The topology values are read before the null check below; a null systemDevice
+            // yields null topology values.
             referenceDTMControllerVersionValue = UpdateTopologyInfo(PATH_Temp_CONTROLLER_IDENTIFICATION + ATTRIBUTE_CONTROLLER_VERSION);
 
             referenceDTMExpansionReferenceName = UpdateTopologyInfo(PATH_Temp_EXPANSION_IDENTIFICATION + ATTRIBUTE_EXPANSION_REFERENCE);
@@ -184,7 +184,7 @@ namespace TeSysTSystemServices.Compare
         private string UpdateTopologyInfo(string topologyDevicePath)
         {
             string referenceDTMCommercialValue = null;
-            IAttribute comReferenceAttribute = systemDevice.ParametersManager.GetAttribute(topologyDevicePath);
+            IAttribute comReferenceAttribute = systemDevice?.ParametersManager.GetAttribute(topologyDevicePath);
             if (comReferenceAttribute != null)
             {
                 referenceDTMCommercialValue = comReferenceAttribute.AsString();
