@@ -161,7 +161,7 @@ namespace TeSysTSystemServices.ControlParametersServices
             if (!string.IsNullOrEmpty(devicenamestr))
             {
                 // Split('=')[1] assumes the value itself contains no '='.
-                devicenamestr = devicenamestr.Substring(devicenamestr.IndexOf("value")).Split('=')[1];
+                devicenamestr = devicenamestr.Substring(devicenamestr.IndexOf("value", StringComparison.OrdinalIgnoreCase)).Split('=')[1];
                 if (devicenamestr.Contains("'"))
                 {
                     // The length argument is LastIndexOf - 1, which equals the span between the

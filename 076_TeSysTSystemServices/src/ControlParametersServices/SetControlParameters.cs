@@ -150,7 +150,7 @@ namespace TeSysTSystemServices.ControlParametersServices
 
             if (!string.IsNullOrEmpty(deviceNameString))
             {
-                deviceNameString = deviceNameString.Substring(deviceNameString.IndexOf("value")).Split('=')[1];
+                deviceNameString = deviceNameString.Substring(deviceNameString.IndexOf("value", StringComparison.OrdinalIgnoreCase)).Split('=')[1];
 
                 if (deviceNameString.Contains("'"))
                 {
