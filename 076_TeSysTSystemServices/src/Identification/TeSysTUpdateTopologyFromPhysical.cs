@@ -224,7 +224,7 @@ namespace TeSysTSystemServices.Identification
             {
                 curBitmapFileName = "LTMRCO";
             }
-            else if (controllerReference.Contains("MBD") || controllerReference.Contains("CFM"))
+            else if (controllerReference.Contains("MBD") || controllerReference.Contains("MFM"))
             {
                 curBitmapFileName = "LTMRMB";
             }
