@@ -468,10 +468,13 @@ namespace RENLAVO.ModbusProtocol
             bool flag = false;
             XmlReader privateResponseReader = Reading.CreateXmlReader(ps3Response, true, true, true, new string[0]);
             // Skips declarations and whitespace up to the first element. A response with no
-            // element makes Read run past the end.
+            // element is not treated as an exception.
             do
             {
-                privateResponseReader.Read();
+                if (!privateResponseReader.Read())
+                {
+                    return flag;
+                }
             }
             while (privateResponseReader.NodeType != XmlNodeType.Element);
             if (privateResponseReader.Name == "MBErrorResponse")
