@@ -118,7 +118,7 @@ namespace RENLAVO.ModbusProtocol.Requests.UMAS
 					{
 						errorCode = (ushort)dlPacketResult[1];
 					}
-				} while(!lastPacketReached & badCheckSum);
+				} while((!lastPacketReached | loopStop) & badCheckSum);
 				#endregion
 
 				// 3- Send the DownloadEndRequestRequest to end the dowloading
