@@ -145,12 +145,12 @@ namespace RENLAVO.CANProt
         }
 
          /// <summary>
-         /// Shifts by only 8 bits, so the operands overlap when the second exceeds 0xFF: (1, 0x100)
-         /// gives 0x200.
+         /// The first value fills the high 16 bits and the second the low 16 bits: (1, 0x100)
+         /// gives 0x10100.
          /// </summary>
          public static int _GetWord(ushort firstUShort, ushort secondUShort)
          {
-            return firstUShort << 8 | secondUShort;
+            return firstUShort << 16 | secondUShort;
          }
 
         /// <summary>

@@ -222,18 +222,18 @@ namespace RENLAVO.ModbusProtocol
 
         public static Int32 _GetWord(UInt16 firstUShort, UInt16 secondUShort)
         {
-            // The shift is by 8, not 16, so the two values overlap when firstUShort is 0x100 or
-            // more. Example: (1, 2) gives 0x102.
-            return (Int32)(firstUShort << 8 | secondUShort);
+            // firstUShort fills the high 16 bits and secondUShort the low 16 bits. Example: (1, 2)
+            // gives 0x10002.
+            return (Int32)(firstUShort << 16 | secondUShort);
         }
 
         public static char[] _CutCharArray(char[] charArray, int d1min, int d1max)
         {
-            // Returns an array of d1max-d1min+1 elements but copies only d1max-d1min of them, so
-            // the last slot stays '\0'.
+            // Returns an array of d1max-d1min+1 elements, copied from the inclusive range
+            // d1min..d1max.
             if ((d1max - d1min + 1) <= 0) return null;
             char[] tmpCharArray = new char[d1max - d1min + 1];
-            for (int i = 0; i < d1max - d1min; i++) tmpCharArray[i] = charArray[d1min + i];
+            for (int i = 0; i <= d1max - d1min; i++) tmpCharArray[i] = charArray[d1min + i];
             return tmpCharArray;
         }
 
