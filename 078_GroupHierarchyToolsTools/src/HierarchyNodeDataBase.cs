@@ -254,7 +254,8 @@ namespace GroupHierarchyTools.Tools
                         }
                     }
                 }
-                else if( (this.selectedChilds.Count > 0) &&
+                else if( (selectedState == true) &&
+                         (this.selectedChilds.Count > 0) &&
                          (this.IsSelected == false)         )
                 {
                     this.ChangeSelectedState(true, changedNode);

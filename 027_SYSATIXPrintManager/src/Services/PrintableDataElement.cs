@@ -393,7 +393,7 @@ namespace SYSATIX.PrintManager.Services
                             parent.ElementSelectedStateChanged(this, isSelected);
                         }
                     }
-                    else if (selectedChilds.Count > 0 && !isSelected)
+                    else if (selectedState && selectedChilds.Count > 0 && !isSelected)
                     {
                         ChangeSelectedState(true, changedElement);
                         if (parent != null)
