@@ -41,9 +41,9 @@ namespace ModelViewerControl.Dialog
                 else
                     updateCellValueDelegate = null;
 
-                // Runs even when the grid is null, so assigning null throws here after the
-                // delegate has been cleared.
-                foreColor = dataGrid.DefaultCellStyle.ForeColor;
+                // Only read when a grid is attached; a null grid keeps the previous colour.
+                if (dataGrid != null)
+                    foreColor = dataGrid.DefaultCellStyle.ForeColor;
             }
         }
 
@@ -158,7 +158,7 @@ namespace ModelViewerControl.Dialog
             var cell = dataGrid.Rows[eventDatas.RowIndex].Cells[eventDatas.ColumnIndex];
             // When there is no cache or it has no columns, the cell is treated as empty and
             // locked.
-            if (attributes != null && (eventDatas.ColumnIndex != 0 || attributes.GetLength(1) != 0))
+            if (attributes != null && attributes.GetLength(1) != 0)
             {
                 var attribute = attributes[eventDatas.RowIndex, eventDatas.ColumnIndex];
                 if (attribute == null)
