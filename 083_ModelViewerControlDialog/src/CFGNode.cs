@@ -39,7 +39,11 @@ namespace ModelViewerControl.Dialog
             var configAttributes = configuration.GetAttributes();
             if (configAttributes != null)
                 foreach (var attribute in configAttributes)
-                    attrs.Add(attribute.Key, attribute.Value);
+                    if (!attrs.ContainsKey(attribute.Key))
+                        attrs.Add(attribute.Key, attribute.Value);
+                    else
+                        Debug.WriteLine("CFGNode:BuildChildNodes config attribute:" + attribute.Key +
+                                        " is defined several times for the configuration:" + configuration.Path);
 
             // Throws if a configuration Id is already present, for example when this method is
             // called twice without Clear.
