@@ -236,6 +236,15 @@ namespace DeviceView.TabsPanel.MonitoringPanel
                 CurrentSelectedPanel.DestroyLayout();
             }
 
+            foreach (Control child in displayPanel.Controls)
+            {
+                IPanelContainer childPanel = child as IPanelContainer;
+                if (childPanel != null && childPanel != CurrentSelectedPanel)
+                {
+                    childPanel.DestroyLayout();
+                }
+            }
+
             displayPanel.Controls.Clear();
 
             if (panelToDisplay != null)

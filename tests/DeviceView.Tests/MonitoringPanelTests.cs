@@ -65,6 +65,34 @@ namespace DeviceView.Tests
         }
 
         [Fact]
+        public void RefreshedTabBuildsAHiddenPanelOnceWhenItIsShownAgain()
+        {
+            IParametersManagerPort pm = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#MainModule#PM").parameterManagerPort;
+            UiThread.Run(() =>
+            {
+                var panels = new Panels(() => new LaidOutPanel());
+                var monitoring = new MonitoringPanel();
+                monitoring.SetGUITool(panels);
+                monitoring.SetPropertyValue("KERNEL", kernel);
+                monitoring.BuildLayout("");
+                monitoring.SetPropertyValue("REGISTER_CLIENT", new object[] { "Dev", pm, pm });
+                var tree = monitoring.TreeViewList.Single();
+                tree.SelectedNode = tree.Nodes[0];
+                tree.SelectedNode = tree.Nodes[1];
+
+                // The tab shown again refreshes the current panel; the hidden one comes back later.
+                monitoring.SetPropertyValue("UPDATE_CURRENT_SELECTED_PANEL", null);
+                tree.SelectedNode = tree.Nodes[0];
+                Assert.Equal(1, ((LaidOutPanel)panels.Made["MotorPanel"]).Layouts);
+                Assert.Equal(1, ((LaidOutPanel)panels.Made["DrivePanel"]).Layouts);
+                monitoring.DestroyLayout();
+                monitoring.Dispose();
+                panels.Unload();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void DeviceFamilyMonitoringTabExpandsTheGridOfASelectedNode()
         {
             IParametersManagerPort pm = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#MainModule#PM").parameterManagerPort;
@@ -91,6 +119,14 @@ namespace DeviceView.Tests
     internal class ShownPanel : FunctionalPanel
     {
         public ShownPanel() { SetPropertyValue("COLORS", null); }
+    }
+
+    /// <summary>A shown panel that counts its layouts built and not yet destroyed.</summary>
+    internal class LaidOutPanel : ShownPanel
+    {
+        public int Layouts;
+        public override void BuildLayout(string context) { base.BuildLayout(context); Layouts++; }
+        public override void DestroyLayout() { base.DestroyLayout(); Layouts--; }
     }
 
     /// <summary>Hands each panel id one panel, as the screen host does.</summary>
