@@ -185,10 +185,13 @@ namespace TeSysTDeviceServices.Common
             // subscription below are still set up.
             if (this.connectionId == null) { bresult = false; }
 
-            // The blocks are built once per execution and added to the existing collections. Only
-            // a full refresh clears the block collection in EndExecute.
+            // The blocks are rebuilt from empty collections on each execution.
             if(isOptimizedSynchronize)
+            {
+                collectionOfContinousList.Clear();
+                nonContinousList.Clear();
                 progressUpdateCount = OrganizeList(1);
+            }
 
             // The progress attributes are looked up only for a full refresh. DoExecute and
             // EndExecute use them only in that mode.
@@ -498,6 +501,13 @@ namespace TeSysTDeviceServices.Common
 
                 attribute = param.GetAttribute("Value");
 
+                // 32-bit values span two registers, so they are read on their own.
+                if (null != attribute && (attribute.DataType.GetType() == typeof(ParametersManager.Descriptors.DataTypes.UInt32Type) || attribute.DataType.GetType() == typeof(ParametersManager.Descriptors.DataTypes.Int32Type)))
+                {
+                    this.ReadOneParameter(param);
+                    continue;
+                }
+
                 // Values are matched to parameters by position, so the list must hold consecutive
                 // addresses in ascending order with one register each.
                 if (null != attribute  && values.Count > 0 && !(Equals(attribute.AsString(), StringType)))
@@ -756,9 +766,15 @@ namespace TeSysTDeviceServices.Common
                 // value.
                 if (protocolsManager.LockProtocol())
                 {
-                    val = CommonSyncMBService.ReadAsHexString(protocolsManager, connectionId, mbAddress,
-                                                               blockSize, transferConfiguration.littleEndian, transferConfiguration.blockSize);
-                    protocolsManager.ReleaseProtocolLock();
+                    try
+                    {
+                        val = CommonSyncMBService.ReadAsHexString(protocolsManager, connectionId, mbAddress,
+                                                                   blockSize, transferConfiguration.littleEndian, transferConfiguration.blockSize);
+                    }
+                    finally
+                    {
+                        protocolsManager.ReleaseProtocolLock();
+                    }
                 }
 
                 if (null != val)
@@ -796,6 +812,7 @@ namespace TeSysTDeviceServices.Common
             this.connectionAtt = this.deviceToSynchronize.ParentDevice.ExtraDataParametersManager.GetAttribute(CONNECTION_STATUS_ATTRIBUT_PATH);
             if (null != this.connectionAtt)
             {
+                this.connectionAtt.ValueChanged -= this.OnConnectionStatusChanged;
                 this.connectionAtt.ValueChanged += this.OnConnectionStatusChanged;
             }
         }
