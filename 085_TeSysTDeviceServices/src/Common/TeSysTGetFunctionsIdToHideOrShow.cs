@@ -128,16 +128,18 @@ namespace TeSysTDeviceServices.Common
                                 
                             }
                             // The device is opened here only to read its channel register, and it
-                            // is closed again on the success path.
+                            // is closed again afterwards.
                             IReadWriteUtils readWriteUtils = TeSysTUtilities.ReadWriteUtilsInstantiator.CreateRelInstance((SystemDeviceBrick)brickSystemDevice);
                             if (readWriteUtils != null)
                             {
                                 // Any exception is swallowed, so a failed connection just leaves
                                 // the working-context list without the channel extras;
-                                // DisconnectFromDevice is skipped when an exception is thrown.
+                                // once connected, the device is also disconnected when an exception is thrown.
+                                bool connected = false;
                                 try
                                 {
                                     readWriteUtils.ConnectToDevice();
+                                    connected = true;
                                     ushort channelNumber = 0;
 
                                     // If the register read fails, neither Command nor
@@ -180,9 +182,14 @@ namespace TeSysTDeviceServices.Common
                                         }
                                     }
                                     readWriteUtils.DisconnectFromDevice();
+                                    connected = false;
                                 }
                                 catch (Exception)
                                 {
+                                    if (connected)
+                                    {
+                                        try { readWriteUtils.DisconnectFromDevice(); } catch (Exception) { }
+                                    }
                                 }
                             }
                         }
