@@ -123,6 +123,24 @@ namespace TeSysT.Tests
             Assert.Equal(50, host.Device.Registers[621]);
         }
 
+        /// <summary>
+        /// A setting that the device refuses (its register lies past the device's map) makes 085's download report
+        /// failure, not success.
+        /// </summary>
+        [Fact]
+        public void DownloadReportsASettingTheDeviceRefused()
+        {
+            new TeSysTSystemServices.Common.TeSysTParametersManagerServices(system);
+            foreach (SynchronousService service in Utilities._GetClassTypeInstancesFromAssembly<SynchronousService>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeSysTDeviceServices.dll"), new object[] { controller }))
+            {
+                if (service.Id == "UploadDevice" || service.Id == "DownloadDevice") kernel.ServicesManager.RegisterSynchronousService(service);
+            }
+            Assert.True((bool)controller.ExecuteSynchronousDeviceService("UploadDevice", null)[0]);
+            Assert.True(controller.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#00621|ATB#mbAddress").ChangeFromString(this, "1400"));
+
+            Assert.False((bool)controller.ExecuteSynchronousDeviceService("DownloadDevice", null)[0]);
+        }
+
         private void Synchronized()
         {
             Assert.True(system.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value").ChangeFromString(this, "YES"));

@@ -46,8 +46,8 @@ namespace TeSysTDeviceServices.Download
         private const string UNDEFINED_VALUE_CAN = "MXNDEFCO0_UNDEF";
         private const string UNDEFINED_VALUE_PRO = "MXNDEFPB_UNDEF";
         /// <summary>
-        /// Keys are long labels, so two undefined parameters with the same label make Add throw
-        /// during the scan.
+        /// Keys are long labels; addresses of undefined parameters sharing a label are joined
+        /// in one entry during the scan.
         /// </summary>
         private Dictionary<string, string> undefinedValueParamList;
 
@@ -183,7 +183,7 @@ namespace TeSysTDeviceServices.Download
                 result &= this.LaunchDownload(subgroup);
             }
 
-            return true;
+            return result;
         }
         private void GetParamListWithUndefinedValues(IGroup rootGroup)
         {
@@ -209,7 +209,14 @@ namespace TeSysTDeviceServices.Download
                 // exactly.
                 if (value.Equals(UNDEFINED_VALUE_CAN) || value.Equals(UNDEFINED_VALUE_PRO))
                 {
-                    this.undefinedValueParamList.Add(longLabel, modbusAdress);
+                    if (this.undefinedValueParamList.ContainsKey(longLabel))
+                    {
+                        this.undefinedValueParamList[longLabel] += ", " + modbusAdress;
+                    }
+                    else
+                    {
+                        this.undefinedValueParamList.Add(longLabel, modbusAdress);
+                    }
                 }
             }
 
