@@ -92,6 +92,10 @@ namespace TeSysTDeviceServices.Upload
                         if (!launchUpload)
                         {
                             this.Disconnect();
+                            if (this.editingMode != null)
+                            {
+                                this.editingMode.ChangeFrom(this, true);
+                            }
                             return new object[] { false };
                         }
                         result &= launchUpload;
@@ -101,9 +105,11 @@ namespace TeSysTDeviceServices.Upload
                 this.Disconnect();
             }
 
-            // This line dereferences editingMode even when s_deviceBrick was null. It is also
-            // skipped on the early return after a timeout, which leaves editing off.
-            this.editingMode.ChangeFrom(this, true);
+            // Editing is turned back on here, and also on the early return after a timeout.
+            if (this.editingMode != null)
+            {
+                this.editingMode.ChangeFrom(this, true);
+            }
             
             return new object[] { result };
         }
