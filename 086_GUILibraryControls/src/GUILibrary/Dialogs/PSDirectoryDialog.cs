@@ -63,7 +63,10 @@ namespace GUILibrary.Dialogs
                 {
                     case Keys.Return:
                         {
-                            okButton_Click(this, EventArgs.Empty);
+                            if (okButton.Enabled)
+                            {
+                                okButton_Click(this, EventArgs.Empty);
+                            }
                             break;
                         }
                     case Keys.Escape:
