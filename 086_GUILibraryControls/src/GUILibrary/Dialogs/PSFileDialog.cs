@@ -69,7 +69,7 @@ namespace GUILibrary.Dialogs
                             // Return runs OK only once per BuildLayout, because processingOkButton
                             // is cleared only there. The exception is after the user answered No
                             // to replacing a file, which reopens it. Clicking OK directly does not
-                            // touch these flags.
+                            // touch processingOkButton.
                             if ((!processingOkButton) || processingNoButton)
                             {
                                 processingOkButton = true;
@@ -280,8 +280,8 @@ namespace GUILibrary.Dialogs
             }
 
             // In Save mode an existing file needs confirmation, and No is the default button. Once
-            // No has been given, processingNoButton stays set and later attempts on an existing
-            // file return without a prompt until a failed path check clears it.
+            // No has been given, processingNoButton stays set so a repeated call from the same
+            // key press returns without a prompt, until OK, a double-click or a failed path check clears it.
             if (pathCheck 
 				&& fileDialogSettings.FileDialogId == "SaveFileDialog" 
 				&& File.Exists(filename))
@@ -335,7 +335,15 @@ namespace GUILibrary.Dialogs
         protected virtual bool CheckIfFilenamePathIsValid(string filenamePath)
         {
             bool status;
-            string filename = Path.GetFileName(filenamePath);
+            string filename;
+            try
+            {
+                filename = Path.GetFileName(filenamePath);
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
 
             // iterate through all invalid characters and replace with nothing
             foreach (char invalidChar in Path.GetInvalidFileNameChars())
@@ -409,6 +417,7 @@ namespace GUILibrary.Dialogs
 
         protected virtual void shellView_DoubleClick(object sender, System.EventArgs e)
         {
+            processingNoButton = false;
             OnFileSelected(shellView.SelectedItems[0].FileSystemPath);
         }
 
@@ -424,13 +433,25 @@ namespace GUILibrary.Dialogs
         /// <param name="e"></param>
         protected virtual void fileNameCombo_FilenameEntered(object sender, System.EventArgs e)
         {
-            // The typed text is joined to the current folder with a backslash, for example C:\Docs
-            // + a.txt gives C:\Docs\a.txt. Unlike FormatFilenamePath, no extension is added.
-            OnFileSelected(CurrentFolder.FileSystemPath + @"\" + fileNameCombo.Text);
+            // Relative typed text is joined to the current folder with a backslash, for example C:\Docs
+            // + a.txt gives C:\Docs\a.txt, and a rooted path is kept. Unlike FormatFilenamePath, no extension is added.
+            string typedPath = CurrentFolder.FileSystemPath + @"\" + fileNameCombo.Text;
+            try
+            {
+                if (Path.IsPathRooted(fileNameCombo.Text))
+                {
+                    typedPath = fileNameCombo.Text;
+                }
+            }
+            catch (ArgumentException)
+            {
+            }
+            OnFileSelected(typedPath);
         }
 
         protected virtual void OkButton_Click(object sender, System.EventArgs e)
         {
+                processingNoButton = false;
                 // When NavigateSelectedFolder returns true, OK only changes the folder and selects
                 // nothing.
                 if (!this.shellView.NavigateSelectedFolder())
@@ -498,6 +519,7 @@ namespace GUILibrary.Dialogs
             catch
             {
                 path = CurrentFolder.FileSystemPath + @"\" + filename;
+                return path;
             }
             //Create new filename if it has not an extension.
             if (!Path.HasExtension(path)
