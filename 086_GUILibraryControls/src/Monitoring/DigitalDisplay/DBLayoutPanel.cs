@@ -21,6 +21,7 @@ namespace GUILibrary.Controls.Monitoring.DigitalDisplay
 			// ResizeRedraw repaints the whole panel on resize.
 			SetStyle( ControlStyles.AllPaintingInWmPaint , true);
 			SetStyle( ControlStyles.UserPaint , true);
+			SetStyle( ControlStyles.OptimizedDoubleBuffer , true);
 			SetStyle( ControlStyles.ResizeRedraw , true);
 		}
 		protected override void OnPaint( PaintEventArgs pe )
