@@ -344,9 +344,8 @@ namespace GUILibrary.Controls.Monitoring.DigitalDisplay.Strategy
             // Middle bar as a hexagon, pointed at both ends, centred between the upper and lower
             // halves.
             var Point1 = new PointF(segmentSpaceWidth, ((2 * segmentVerticalWidth) + segmentSpaceWidth) / 2f);
-            // The X here is thickness minus gap rather than gap plus thickness; for thickness 5
-            // and gap 4 it is 1, so the left point goes to the left of Point1.
-            var Point2 = new PointF(segmentThickness - segmentSpaceWidth, Point1.Y - (segmentThickness / 2f));
+            // The X here is gap plus thickness, so the left corners lie to the right of Point1.
+            var Point2 = new PointF(segmentSpaceWidth + segmentThickness, Point1.Y - (segmentThickness / 2f));
             var Point6 = new PointF(segmentSpaceWidth + segmentHorizontalWidth, Point1.Y);
             var Point3 = new PointF(Point6.X - (segmentThickness / 2f), Point2.Y);
             var Point4 = new PointF(Point3.X, Point3.Y + segmentThickness);
