@@ -452,6 +452,7 @@ namespace GUILibrary.Controls.Monitoring
         /// <param name="e">The standard resize event args.</param>
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             // reset drawing and refresh
             this.drawGaugeBackground = true;
             this.Refresh();
@@ -464,6 +465,7 @@ namespace GUILibrary.Controls.Monitoring
         /// <param name="e">The standard size changed event args.</param>
         protected override void OnSizeChanged(EventArgs e)
         {
+            base.OnSizeChanged(e);
             // reset drawing and refresh
             this.drawGaugeBackground = true;
             this.Refresh();
@@ -1256,8 +1258,7 @@ namespace GUILibrary.Controls.Monitoring
                     break;
 
                 case _PSUNIT_CAPTION_PROPERTY_NAME:
-                    this.CaptionIndex = (byte) 0;
-                    value = this.CaptionText;
+                    value = this.captionTextsArray[1];
                     break;
             }
 

@@ -173,8 +173,8 @@ namespace GUILibrary.Controls.Monitoring
         /// <param name="e">e</param>
         protected override void OnResize( EventArgs e )
         {
-            // Forces an immediate repaint at the new size; base.OnResize is not called, so Resize
-            // subscribers are not raised from here.
+            // Raises Resize through the base, then forces an immediate repaint at the new size.
+            base.OnResize( e );
             Refresh( );
         }
 
