@@ -56,6 +56,29 @@ namespace GUILibrary.Tests
             });
         }
 
+        [Fact]
+        public void ValueWithAsManyDigitsAsTheDisplayAndAPointIsShown()
+        {
+            UiThread.Run(() =>
+            {
+                var form = new Form { Size = new Size(260, 140) };
+                var display = new PSDigitalDisplay { Size = new Size(200, 80) };
+                form.Controls.Add(display);
+                form.Show();
+                display.Value = "123.45";
+
+                Drawer[] drawers = PaintedDrawers(display);
+
+                Assert.IsType<DigitOneDrawer>(drawers[1]);
+                Assert.IsType<DigitTwoDrawer>(drawers[3]);
+                Assert.IsType<DigitThreeDrawer>(drawers[5]);
+                Assert.IsType<DecimalPointDrawer>(drawers[6]);
+                Assert.IsType<DigitFourDrawer>(drawers[7]);
+                Assert.IsType<DigitFiveDrawer>(drawers[9]);
+                form.Dispose();
+            });
+        }
+
         private static int LitPixels(Bitmap bitmap)
         {
             int lit = 0;

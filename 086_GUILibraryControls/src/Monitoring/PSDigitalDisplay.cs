@@ -244,12 +244,11 @@ namespace GUILibrary.Controls.Monitoring
         protected virtual void PaintNestedZone()
         {
             string valueFormatted = value;
-            int nbI = value.Length;
+            int nbI = value.Replace(".", string.Empty).Length;
 
 
-            // The length counts every character, including '.' and '-'. With 5 digits, "123.45"
-            // has length 6 and shows the error pattern even though it has only five numeric
-            // characters.
+            // The length counts every character except '.', which is drawn in a separator slot.
+            // With 5 digits, "123.45" counts as five characters and is displayed.
             if (nbI > this.nbDigit)
             {
                 // Overflow case: every digit column shows "E" and the inner separators are
