@@ -59,7 +59,7 @@ namespace GUILibrary.Controls.Monitoring
         
         /// <summary>
         /// Tested as Off versus anything else in OnPaint, so any value other than Off paints with
-        /// the ON gradient angle.
+        /// the ON gradient colours and angle.
         /// </summary>
         private LedLogicalValue logicalValue =  LedLogicalValue.Off;
         /// <summary>
@@ -193,8 +193,9 @@ namespace GUILibrary.Controls.Monitoring
             // truncated, and 100 gives 255.
             int _opacity = ( (Opacity* 255) / 100 );
                                     
-            // A new bitmap sized to the control is allocated on every paint and assigned over the
-            // previous one without disposing it.
+            // A new bitmap sized to the control is allocated on every paint, after the
+            // previous one is disposed.
+            if ( ledBitmap != null ) ledBitmap.Dispose();
             ledBitmap = new Bitmap( Width, Height , pe.Graphics);
 
             using ( Graphics gx = Graphics.FromImage( ledBitmap ) )
@@ -220,8 +221,8 @@ namespace GUILibrary.Controls.Monitoring
                 {
                     // Draw the led filling
                     c = Color.FromArgb( _opacity , ledOffModeGradientColor1);                    
-                    // Both branches build the brush from the OFF colors; only the gradient angle
-                    // differs between Off and On.
+                    // The Off branch builds the brush from the OFF colors, the On branch from
+                    // the ON colors, each with its own gradient angle.
                     Color dark = Color.FromArgb( _opacity , ledOffModeGradientColor2);
 
                     if ( LogicalValue == LedLogicalValue.Off )
@@ -233,7 +234,7 @@ namespace GUILibrary.Controls.Monitoring
                     }
                     else
                     {
-                        using( linearGradientBrush = new LinearGradientBrush( rt, c, dark, ledOnModeGradientAngle ) )
+                        using( linearGradientBrush = new LinearGradientBrush( rt, Color.FromArgb( _opacity , ledOnModeGradientColor1), Color.FromArgb( _opacity , ledOnModeGradientColor2), ledOnModeGradientAngle ) )
                         {
                             gx.FillEllipse( linearGradientBrush, rt);
                         }

@@ -1,0 +1,33 @@
+using System.Drawing;
+using System.Windows.Forms;
+using GUILibrary.Controls.Monitoring;
+using ExtGUILibrary.Tests;
+using Xunit;
+
+namespace GUILibrary.Tests
+{
+    /// <summary>
+    /// What the widgets bound to attributes show, and what they keep, for a value the model pushes
+    /// or the user picks.
+    /// </summary>
+    public class BoundWidgetTests
+    {
+        [Fact]
+        public void LedSwitchedOnIsPaintedInItsOnColours()
+        {
+            UiThread.Run(() =>
+            {
+                var led = new PSLed();
+                led.SetPropertyValue("PSLogicalValue", 1);
+                using (var bitmap = new Bitmap(led.Width, led.Height))
+                {
+                    led.DrawToBitmap(bitmap, new Rectangle(0, 0, led.Width, led.Height));
+                    Color middle = bitmap.GetPixel(led.Center.X, led.Center.Y);
+                    // The default On gradient runs from white to green, the Off one to red.
+                    Assert.True(middle.G > middle.R, middle.ToString());
+                }
+                led.Dispose();
+            });
+        }
+    }
+}
