@@ -229,6 +229,7 @@ namespace GUILibrary.Controls.Monitoring
         {
           // The whole range is at or below zero, so the bar grows leftward from the right edge.
           x = innRect.Width;
+          greatBarLength = (int)((value - maxValue) * innRect.Width / (maxValue - minValue));
         }
         else if (minValue >= 0 && maxValue > 0)
         {
@@ -304,6 +305,7 @@ namespace GUILibrary.Controls.Monitoring
           // The whole range is at or below zero, so zero sits at the top and the bar hangs down
           // from it.
           y = 0;
+          longBarLength = (int)((value - maxValue) * innRect.Height / (maxValue - minValue));
         }
         else if (minValue >= 0 && maxValue > 0)
         {
@@ -313,10 +315,9 @@ namespace GUILibrary.Controls.Monitoring
         }
         else
         {
-          // Zero inside the range: y is measured from the top using -minValue. The scale numbers
-          // go from maxValue at the top down to minValue, so readers of this position should check
-          // it against that direction.
-          y = (int)(-minValue * innRect.Height / (maxValue - minValue));
+          // Zero inside the range: y is measured from the top using maxValue, because the scale
+          // numbers go from maxValue at the top down to minValue.
+          y = (int)(maxValue * innRect.Height / (maxValue - minValue));
           longBarLength = (int)((value) * innRect.Height / (maxValue - minValue));
         }
         
