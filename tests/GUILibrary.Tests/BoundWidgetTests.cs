@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using GUILibrary.Controls.Monitoring;
+using GUILibrary.Controls.Syncfusion;
 using ExtGUILibrary.Tests;
 using Xunit;
 
@@ -27,6 +28,23 @@ namespace GUILibrary.Tests
                     Assert.True(middle.G > middle.R, middle.ToString());
                 }
                 led.Dispose();
+            });
+        }
+
+        [Fact]
+        public void ButtonBoundByAnAttributeShowsTheLabelTheModelPushes()
+        {
+            UiThread.Run(() =>
+            {
+                var form = new Form();
+                var button = new PSButton();
+                button.PSLabel.AttributeName = "MDL#M|CFG#C|PRM#P|ATB#Label";
+                form.Controls.Add(button);
+                form.Show();
+
+                button.SetPropertyValue("PSLabel", "Start");
+                Assert.Equal("Start", button.Text);
+                form.Dispose();
             });
         }
     }

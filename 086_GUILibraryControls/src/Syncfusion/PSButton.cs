@@ -171,7 +171,7 @@ namespace GUILibrary.Controls.Syncfusion
             // check if the value was updated before the handle was created
             if (textUpdated)
             {
-                (this as Control).Text = this._Text; // set it now
+                base.Text = this._Text; // set it now
             }
             
             // The NOT operation was already applied when this value was stored, so it is used as
@@ -388,7 +388,7 @@ namespace GUILibrary.Controls.Syncfusion
                 switch (propertyName)
                 {
                     case _PSLABEL_PROPERTY_NAME:
-                        (this as Control).Text = (string)propertyValue;
+                        base.Text = (string)propertyValue;
                         break;
                     case _PSTOOLTIP_PROPERTY_NAME:  
                         this.toolTip.SetToolTip(this, (string)propertyValue);
