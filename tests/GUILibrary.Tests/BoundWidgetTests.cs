@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GUILibrary.Controls.Monitoring;
 using GUILibrary.Controls.Syncfusion;
+using GUILibrary.Controls.WindowsForms;
 using ExtGUILibrary.Tests;
 using Xunit;
 
@@ -13,6 +14,11 @@ namespace GUILibrary.Tests
     /// </summary>
     public class BoundWidgetTests
     {
+        private class Combo : PSComboBoxAdv
+        {
+            public void Validate() { OnValidating(new System.ComponentModel.CancelEventArgs()); }
+        }
+
         [Fact]
         public void LedSwitchedOnIsPaintedInItsOnColours()
         {
@@ -28,6 +34,24 @@ namespace GUILibrary.Tests
                     Assert.True(middle.G > middle.R, middle.ToString());
                 }
                 led.Dispose();
+            });
+        }
+
+        [Fact]
+        public void ComboKeepsTheObjectItemTheUserSelected()
+        {
+            UiThread.Run(() =>
+            {
+                var form = new Form();
+                var combo = new Combo();
+                form.Controls.Add(combo);
+                form.Show();
+                combo.Items.AddRange(new object[] { 10, 20, 30 });
+                combo.SelectedIndex = 2;
+
+                combo.Validate();
+                Assert.Equal(30, combo.SelectedItem);
+                form.Dispose();
             });
         }
 

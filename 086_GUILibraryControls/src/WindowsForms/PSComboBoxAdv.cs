@@ -76,7 +76,7 @@ namespace GUILibrary.Controls.WindowsForms
             base.OnValidating(e);
             if (!String.IsNullOrEmpty(Text))
             {
-                if(!Items.Contains(Text))
+                if(!Items.Contains(Text) && (SelectedIndex < 0 || GetItemText(SelectedItem) != Text))
                 {
                     if (Items.Count > 0)
                     {
