@@ -36,5 +36,32 @@ namespace GUILibrary.Tests
                 box.Dispose();
             });
         }
+
+        [Fact]
+        public void BoxMadeInCodeKeepsATypedValueInsideItsInt16Range()
+        {
+            UiThread.Run(() =>
+            {
+                var box = new Box();
+
+                box.Validate("123");
+                Assert.Equal("123", box.Text);
+                Assert.Equal((short)123, box.GetPropertyValue("PSText"));
+                box.Dispose();
+            });
+        }
+
+        [Fact]
+        public void DoubleValidatedInExponentNotationIsReadBack()
+        {
+            UiThread.Run(() =>
+            {
+                var box = new Box { NumericType = NumericDataTypes.Double };
+
+                box.Validate("100000000000000000000");
+                Assert.Equal(1e20, box.GetPropertyValue("PSText"));
+                box.Dispose();
+            });
+        }
     }
 }

@@ -26,9 +26,11 @@ namespace GUILibrary.Controls.WindowsForms
         public PSNumericTextBox()
         {
             Text = "0";
-            // Assigns the field directly, so the PSText attribute type and the min/max range stay
-            // unset until NumericType is assigned through the property.
+            // Assigns the field directly, so the PSText attribute type stays unset until
+            // NumericType is assigned through the property.
             numericType = NumericDataTypes.Int16;
+            minValue = new decimal(Int16.MinValue);
+            maxValue = new decimal(Int16.MaxValue);
             Refresh();
         }   
         
@@ -277,8 +279,8 @@ namespace GUILibrary.Controls.WindowsForms
                         obj = UInt32.Parse(this.Text);
                         break;
                     case NumericDataTypes.Double:
-                        // Double is returned as a decimal here, not as a double.
-                        obj = decimal.Parse(this.Text);
+                        // Double is returned as a double, so exponent notation parses.
+                        obj = double.Parse(this.Text);
                         break;
                 }
             }
