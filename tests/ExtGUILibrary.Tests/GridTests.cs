@@ -41,12 +41,15 @@ namespace ExtGUILibrary.Tests
             }
         }
 
-        private ExtPSGridGrouping CreateGrid()
+        private ExtPSGridGrouping CreateGrid(string gridModelId = "GridPM", bool withKernel = true)
         {
             var grid = new ExtPSGridGrouping { Size = new System.Drawing.Size(600, 300) };
             grid.CreateControl();
-            grid.SetKernel(kernel);
-            Assert.True(grid.SetConfigurationPM(port, "GridPM"));
+            if (withKernel)
+            {
+                grid.SetKernel(kernel);
+            }
+            Assert.True(grid.SetConfigurationPM(port, gridModelId));
             Assert.True(grid.SetDataSourcePM(port, "Motor"));
             Assert.True(grid.SelectDisplayedData("Main"));
             return grid;
@@ -142,6 +145,51 @@ namespace ExtGUILibrary.Tests
                 port.GetAttribute("MDL#Motor|CFG#Main|PRM#Delay|ATB#Value").ChangeFromString(null, "30");
                 Assert.Equal(new[] { "2000", "12", "30" }, Shown(grid, "Value"));
                 grid.Dispose();
+            });
+        }
+
+        [Fact]
+        public void SuspendedEditingKeepsCellsClosedAndResumeOpensThemAgain()
+        {
+            UiThread.Run(() =>
+            {
+                ExtPSGridGrouping grid = CreateGrid();
+                int[] cell = FindCell(grid, SPEED, "Value");
+                GridTableControl table = grid.TableControl;
+
+                grid.SuspendEditing();
+                Assert.True(table.CurrentCell.MoveTo(cell[0], cell[1]));
+                table.CurrentCell.BeginEdit();
+                Assert.False(table.CurrentCell.IsEditing);
+
+                grid.ResumeEditing();
+                table.CurrentCell.BeginEdit();
+                Assert.True(table.CurrentCell.IsEditing);
+                table.CurrentCell.CancelEdit();
+                grid.Dispose();
+            });
+        }
+
+        [Fact]
+        public void UpDownStepWithoutAServiceKeepsTheDecimalPointUnderAGermanCulture()
+        {
+            UiThread.Run(() =>
+            {
+                ExtPSGridGrouping grid = CreateGrid(withKernel: false);
+                int[] cell = FindCell(grid, SPEED, "Value");
+                var conversion = (ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels.ICellConversion)grid.TableControl.Model[cell[0], cell[1]].Tag;
+                System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                try
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                    Assert.Equal("3.5", conversion.GetEditModeIncrementedValueOfEditionAttribute("2.5"));
+                    Assert.Equal("1.5", conversion.GetEditModeDecrementedValueOfEditionAttribute("2.5"));
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                    grid.Dispose();
+                }
             });
         }
 

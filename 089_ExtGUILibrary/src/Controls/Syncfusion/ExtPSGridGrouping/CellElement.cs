@@ -261,14 +261,14 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 
         /// <summary>
         /// The parameter argument is ignored. Both read-only sources are read again, and the
-        /// current state is passed as old, so they can only add read-only here (the requested value
-        /// is false).
+        /// current state is passed as old, with the column setting as the requested value, so a
+        /// read-only column keeps the cell read-only.
         /// </summary>
         private void m_readOnlyAttrib_ValueChanged(object sender, IAttribute attribute)
         {
             lock (this)
             {
-                ParseAndChangeReadOnlyState(IsReadOnly, false);
+                ParseAndChangeReadOnlyState(IsReadOnly, IsColumnReadOnly);
             }
             
 
@@ -395,8 +395,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                     m_editAttribValue = value;
                 }
                 // m_editAttrib is not checked for null here. Cells built without an edit attribute
-                // rely on the edit state never being entered, because CSValid may be set only
-                // through the display attribute.
+                // rely on the edit state never being entered, which SetEditedStateInternal refuses
+                // for them.
                 if (!WriteEditModeValueOfEditionAttribute(value))
                 {
                     lock (m_editAttribSyncObject)
@@ -812,7 +812,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 
         /// <summary>
         /// Without a service, a numeric step of plus one is applied. For example "2.5" gives "3.5".
-        /// Text that does not parse, such as "2,5" in some cultures, returns the attribute's
+        /// Text that does not parse, such as "2,5", returns the attribute's
         /// current displayed value.
         /// </summary>
         public string GetEditModeIncrementedValueOfEditionAttribute(string oldValue)
@@ -836,10 +836,9 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             else
             {
                 double retNumVal = 0;
-                if (Double.TryParse(oldValue, out retNumVal))
+                if (Double.TryParse(oldValue, NumberStyles.Float, CultureInfo.InvariantCulture, out retNumVal))
                 {
-                    // Parsing uses the current culture, but formatting uses the invariant culture.
-                    // Under a comma-decimal culture, "2,5" gives "3.5".
+                    // Parsing and formatting both use the invariant culture.
                     retVal = (retNumVal + 1).ToString(CultureInfo.InvariantCulture);
                 }
             }
@@ -867,7 +866,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             else
             {
                 double retNumVal = 0;
-                if (Double.TryParse(oldValue, out retNumVal))
+                if (Double.TryParse(oldValue, NumberStyles.Float, CultureInfo.InvariantCulture, out retNumVal))
                 {
                     retVal = (retNumVal - 1).ToString(CultureInfo.InvariantCulture) ;
                 }
@@ -1018,9 +1017,10 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 CellStates oldState = m_state;
                 CellStates newState = m_state ^ CellStates.CSEdited;
 
-                // A read-only or invalid cell refuses to enter edit mode without asking the Before
-                // handlers. Leaving edit mode still proceeds, because of the check below.
-                if (IsReadOnly || !IsValid)
+                // A read-only or invalid cell, or one without an edit attribute, refuses to enter
+                // edit mode without asking the Before handlers. Leaving edit mode still proceeds,
+                // because of the check below.
+                if (IsReadOnly || !IsValid || m_editAttrib == null)
                 {
                     cancel = true;
                 }
@@ -1090,19 +1090,16 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
         /// <summary>
         /// Read-only is the OR of the requested value with every parseable source, so a source
         /// reading true keeps the cell read-only whatever is requested. If no source parses,
-        /// nothing changes, even when a new value was requested.
+        /// the requested value applies alone.
         /// </summary>
         private void ParseAndChangeReadOnlyState(bool isReadOnlyOld, bool isReadOnlyNew)
         {
-            bool bfound = false;
-
             if (m_readOnlyAttribute != null)
             {
                 bool newvalue = false;
                 if (ParseBoolFromString(m_readOnlyAttribute.AsString(), out newvalue))
                 {
                     isReadOnlyNew |= newvalue;
-                    bfound = true;
                 }
             }
             if (m_readOnlyProperty != null)
@@ -1111,16 +1108,11 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 if (ParseBoolFromString(m_readOnlyProperty.AsString(), out newvalue))
                 {
                     isReadOnlyNew |= newvalue;
-                    bfound = true;
                 }
             }
             // With neither a read-only attribute nor property, or when neither parses, the
-            // requested value is dropped here, so SetReadOnlyState then returns the unchanged
-            // state.
-            if (bfound)
-            {
-                ChangeReadOnlyState(isReadOnlyOld, isReadOnlyNew);
-            }         
+            // requested value applies alone.
+            ChangeReadOnlyState(isReadOnlyOld, isReadOnlyNew);
         }
 
         /// <summary>
