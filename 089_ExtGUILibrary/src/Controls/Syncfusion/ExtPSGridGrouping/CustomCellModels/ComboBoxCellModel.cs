@@ -72,7 +72,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
         protected override void OnInitialize(int rowIndex, int colIndex)
         {
             // Cells whose tag does not implement ICellConversion keep their own choice list and
-            // the previous m_cell.
+            // have no m_cell.
+            m_cell = null;
             if (this.Grid.Model[rowIndex, colIndex].Tag is ICellConversion)
             {
                 m_cell = (ICellConversion)this.Grid.Model[rowIndex, colIndex].Tag;
@@ -107,8 +108,11 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
             base.OnBeginEdit();
 
             // Update the text
-            this.ControlText = m_cell.GetEditModeValueOfEditionAttribute() + " ";
-            this.ControlText = this.ControlText.Substring(0, this.ControlText.Length - 1);
+            if (m_cell != null)
+            {
+                this.ControlText = m_cell.GetEditModeValueOfEditionAttribute() + " ";
+                this.ControlText = this.ControlText.Substring(0, this.ControlText.Length - 1);
+            }
         }
     }
 
