@@ -155,6 +155,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
 
                         g.FillPolygon(brush, points);
                         g.DrawPolygon(pen, points);
+                        brush.Dispose();
+                        pen.Dispose();
                     }
 
                     // Stored only for the hovered column, so clicks are tested against the icon of
@@ -268,9 +270,9 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
                 {
                     m_listBox.Items.Clear();
                     DataTable dataTable = m_cellModel.FilterHeaderSetting.ParentDataTable;
-                    // Visible columns are indexed from 0 while grid columns start at 1, hence the
-                    // minus one.
-                    m_CurrentColumnName = gridTableControl.TableDescriptor.VisibleColumns[e.ColIndex - 1].Name;
+                    // The column is taken from the clicked cell's style, so indent columns are
+                    // accounted for.
+                    m_CurrentColumnName = gridTableControl.Model[e.RowIndex, e.ColIndex].TableCellIdentity.Column.Name;
 
                     SizeF stringSize = g.MeasureString("<...>", m_listBox.Font);
                     m_listBox.Items.Add("<...>");
@@ -288,6 +290,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
                     }
                     else
                     {
+                        List<string> addedStrings = new List<string>();
                         foreach (DataRow eachRow in dataTable.Rows)
                         {
                             string cellString = null;
@@ -298,8 +301,9 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
                             // Empty values and duplicates by text are skipped, and the raw cell
                             // object is stored so the filter compares against the original value
                             // type.
-                            if (!String.IsNullOrEmpty(cellString) && !m_listBox.Items.Contains(cellString))
+                            if (!String.IsNullOrEmpty(cellString) && !addedStrings.Contains(cellString))
                             {
+                                addedStrings.Add(cellString);
                                 SizeF size = g.MeasureString(cellString, m_listBox.Font);
                                 if (stringSize.Width < size.Width)
                                 {
