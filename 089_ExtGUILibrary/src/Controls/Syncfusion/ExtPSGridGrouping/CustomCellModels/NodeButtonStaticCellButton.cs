@@ -141,11 +141,11 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
                 // shift.
                 if (!(bIsPushed) | bDisabled)
                 {
-                    DrawingUtils.DrawImage(g, m_ButtonImage, Bounds.X + pToCenter.X, Bounds.Y + pToCenter.Y,Bounds.Width-pToCenter.X,Bounds.Height-pToCenter.Y);
+                    DrawingUtils.DrawImage(g, m_ButtonImage, Bounds.X + pToCenter.X, Bounds.Y + pToCenter.Y, m_ButtonImage.Width, m_ButtonImage.Height);
                 }
                 else
                 {
-                    DrawingUtils.DrawImage(g, m_ButtonImage, Bounds.X + pToCenter.X + ptOffset.X, Bounds.Y + pToCenter.Y + ptOffset.Y, Bounds.Width-pToCenter.X, Bounds.Height-pToCenter.Y);
+                    DrawingUtils.DrawImage(g, m_ButtonImage, Bounds.X + pToCenter.X + ptOffset.X, Bounds.Y + pToCenter.Y + ptOffset.Y, m_ButtonImage.Width, m_ButtonImage.Height);
                 }
             }
             else
