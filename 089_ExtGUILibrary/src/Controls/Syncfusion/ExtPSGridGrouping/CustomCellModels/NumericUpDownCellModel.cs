@@ -86,10 +86,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
             Grid.InternalInvalidate(m_upArrowButton.Bounds);
             Grid.InternalInvalidate(m_downArrowButton.Bounds);
 
-            if (this.Grid.Model[rowIndex, colIndex].Tag is ICellConversion)
-            {
-                m_cell = (ICellConversion)this.Grid.Model[rowIndex, colIndex].Tag;
-            }
+            m_cell = this.Grid.Model[rowIndex, colIndex].Tag as ICellConversion;
         }
 
         /// <summary>
@@ -110,6 +107,9 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
         protected override void OnBeginEdit()
         {
             base.OnBeginEdit();
+
+            if (m_cell == null)
+                return;
 
             // Update the text
             this.ControlText = m_cell.GetEditModeValueOfEditionAttribute() + " ";
@@ -170,7 +170,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
 
             string str0 = TextBoxText;
 
-            if (!IsReadOnly())
+            if (!IsReadOnly() && m_cell != null)
             {
                 string str1 = m_cell.GetEditModeValueOfEditionAttribute();
 
