@@ -34,11 +34,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
             base.OnInitialize(rowIndex, colIndex);
 
             // The cell is cached only when the Tag holds an ICellConversion; otherwise the field
-            // keeps whatever an earlier cell left in it, or null.
-            if (Grid.Model[rowIndex, colIndex].Tag is ICellConversion)
-            {
-                m_cell = (ICellConversion)Grid.Model[rowIndex, colIndex].Tag;
-            }
+            // is set to null.
+            m_cell = Grid.Model[rowIndex, colIndex].Tag as ICellConversion;
         }
 
 
@@ -51,11 +48,14 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
         protected override void OnBeginEdit()
         {
             base.OnBeginEdit();
-            // Depends on OnInitialize having stored a cell; if none was stored this line throws.
+            // The value is set only when OnInitialize stored a cell.
             // Appending a space and cutting it off again leaves the value unchanged, so "12"
             // becomes "12 " and then "12" again.
-            ControlText = m_cell.GetEditModeValueOfEditionAttribute() + " ";
-            ControlText = ControlText.Substring(0, ControlText.Length - 1);
+            if (m_cell != null)
+            {
+                ControlText = m_cell.GetEditModeValueOfEditionAttribute() + " ";
+                ControlText = ControlText.Substring(0, ControlText.Length - 1);
+            }
         }
     }
 }
