@@ -53,8 +53,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.Dictionaries
         public new bool ContainsKey(string key)
         {
             string defaultKey;
-            return base.ContainsKey(key) ||
-                   this.ContainsDefaultKey(key, out defaultKey);
+            return this.ContainsDefaultKey(key, out defaultKey) ||
+                   (key != null && base.ContainsKey(key));
         }
         #endregion
 
