@@ -193,6 +193,25 @@ namespace ExtGUILibrary.Tests
             });
         }
 
+        /// <summary>
+        /// A hierarchized grid that hides its empty nodes, in a configuration that names no optimized root.
+        /// </summary>
+        [Fact]
+        public void HierarchizedGridHidingEmptyNodesWithoutAnOptimizedRootShowsItsDataSet()
+        {
+            string gridModel = File.ReadAllText(Path.Combine(new FilesManager("ExtGUILibrary.Tests").BinFolderAbsolutePath, "data", "GridTest", "Grid.PM.xml"));
+            port.LoadModelFromResource(gridModel.Replace("GridPM", "HidingGridPM")
+                .Replace("<Attributes>", "<Attributes>\n    <Attribute id=\"HideNodeWithNoChild\" dataTypeId=\"String\" defaultValue=\"false\" />")
+                .Replace("<Attribute attributeId=\"GridMode\" defaultValue=\"Flat\" />", "<Attribute attributeId=\"GridMode\" defaultValue=\"Hierarchized\" />\n      <Attribute attributeId=\"HideNodeWithNoChild\" defaultValue=\"true\" />"), null);
+            UiThread.Run(() =>
+            {
+                ExtPSGridGrouping grid = CreateGrid("HidingGridPM");
+
+                Assert.Equal("Main", Assert.Single(grid.Table.Records).GetValue("ExtPSGridGrouping_Name"));
+                grid.Dispose();
+            });
+        }
+
         [Fact]
         public void SearchSelectsTheMatchingCellsInTurn()
         {

@@ -1273,9 +1273,10 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             {
                 lock (this)
                 {
-                    // The node's own path is rebuilt with the group path format, and its direct
+                    // The node's own path is rebuilt with the path format of its kind, and its direct
                     // children are removed.
-                    string id = HierarchyLevelList._GetGroupAbsolutePath(node.Id, node.Parent.Path);
+                    string id = (node is IConfiguration) ? HierarchyLevelList._GetConfigAbsolutePath(node.Id, node.Parent.Path)
+                                                         : HierarchyLevelList._GetGroupAbsolutePath(node.Id, node.Parent.Path);
 
                     ClearNode(id);
                     UpdateGrid(id);
@@ -3035,7 +3036,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 
                         if (hideNodeWithNoChild == true)
                         {
-                            HideNodeWithNoChild(m_dataSourcePM.GetGroup(m_gridSetting.OptimizedRootDataSourceId));                            
+                            HideRootNodesWithNoChild();                            
                         }
                     }
                 }
@@ -3237,7 +3238,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 
                 if (hideNodeWithNoChild && searchDataRow)
                 {
-                    HideNodeWithNoChild(m_dataSourcePM.GetGroup(m_gridSetting.OptimizedRootDataSourceId));
+                    HideRootNodesWithNoChild();
                 }
             }
         }
@@ -3938,6 +3939,24 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 
 
         #region Hide Node With No Child --------------------------------------
+
+        /// <summary>
+        /// Starts from the optimized root, a group or a configuration, or from every root group
+        /// and configuration of the model when no optimized root is set.
+        /// </summary>
+        private void HideRootNodesWithNoChild()
+        {
+            string rootId = m_gridSetting.OptimizedRootDataSourceId;
+            if (!string.IsNullOrEmpty(rootId))
+            {
+                HideNodeWithNoChild((IElement)m_dataSourcePM.GetGroup(rootId) ?? m_dataSourcePM.GetConfiguration(rootId));
+                return;
+            }
+            foreach (IGroup group in m_dataSourcePM.GetRootGroups())
+                HideNodeWithNoChild(group);
+            foreach (IConfiguration configuration in m_dataSourcePM.GetRootConfigurations())
+                HideNodeWithNoChild(configuration);
+        }
 
         //hide node if it does not have any children which displayed
         private void HideNodeWithNoChild(IElement node)
