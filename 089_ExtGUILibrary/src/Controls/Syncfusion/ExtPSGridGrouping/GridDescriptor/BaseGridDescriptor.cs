@@ -148,6 +148,10 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridDescriptor
             // Sum the fixed and the proportional default widths
             for (int i = 0; i < m_gridSetting.ColumnSettings.Count; ++i)
             {
+                if (m_gridSetting.ColumnSettings[i].Hidden == true)
+                {
+                    continue;
+                }
                 if (m_gridSetting.ColumnSettings[i].IsFixedSize)
                 {
                     iFixed += m_gridSetting.ColumnSettings[i].DefaultWidth;
@@ -212,15 +216,18 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridDescriptor
                 {
                     // Taking the hidden column's default out of iFixed or iAbsolute redistributes
                     // its space on the next pass.
-                    if (visibleColumns[0].IsFixedSize == true)
+                    if (columnsIdToHide.Contains(visibleColumns[0].Id) == false)
                     {
-                        iFixed -= visibleColumns[0].DefaultWidth;
+                        if (visibleColumns[0].IsFixedSize == true)
+                        {
+                            iFixed -= visibleColumns[0].DefaultWidth;
+                        }
+                        else
+                        {
+                            iAbsolute -= visibleColumns[0].DefaultWidth;
+                        }
+                        columnsIdToHide.Add(visibleColumns[0].Id);
                     }
-                    else
-                    {
-                        iAbsolute -= visibleColumns[0].DefaultWidth;
-                    }
-                    columnsIdToHide.Add(visibleColumns[0].Id);
                     visibleColumns.RemoveAt(0);
                 }
                 else
