@@ -24,6 +24,7 @@ namespace ExtGUILibrary.Panels.FlatGridPanel
         private GUILibraryInterfaces.DataObjects.FlatGridModel.FlatGridSetting _gridSettings;
         private FlatGridHmiPresenter _hmiPresenter;
         private RENLAVO.FM.Architecture.FunctionsManagerBrick _functionManager;
+        private readonly Dictionary<string, Image> _imageCache = new Dictionary<string, Image>();
 
         public FlatGridPanel()
         {
@@ -319,16 +320,27 @@ namespace ExtGUILibrary.Panels.FlatGridPanel
                     if (e.Value.ToString() == "False")
                     {
                         if (!String.IsNullOrEmpty(imgColSetting.StatusFalseImgPath) && File.Exists(imgColSetting.StatusFalseImgPath))
-                            e.Value = Image.FromFile(imgColSetting.StatusFalseImgPath);
+                            e.Value = GetCachedImage(imgColSetting.StatusFalseImgPath);
                     }
                     else
                     {
                         if (!String.IsNullOrEmpty(imgColSetting.StatusTrueImgPath) && File.Exists(imgColSetting.StatusTrueImgPath))
-                            e.Value = Image.FromFile(imgColSetting.StatusTrueImgPath);
+                            e.Value = GetCachedImage(imgColSetting.StatusTrueImgPath);
                     }
                 }
 
             }
+        }
+
+        private Image GetCachedImage(string path)
+        {
+            Image img;
+            if (!_imageCache.TryGetValue(path, out img))
+            {
+                img = Image.FromFile(path);
+                _imageCache[path] = img;
+            }
+            return img;
         }
 
         private void FlatGridDataError(object sender, DataGridViewDataErrorEventArgs e)
@@ -651,7 +663,10 @@ namespace ExtGUILibrary.Panels.FlatGridPanel
                 // Drag coordinates are in screen space and are converted to grid client
                 // coordinates before hit-testing.
                 Point p = dataGridView1.PointToClient(new Point(e.X, e.Y));
-                DataGridViewRow destRow = dataGridView1.Rows[dataGridView1.HitTest(p.X, p.Y).RowIndex];
+                int rowIndex = dataGridView1.HitTest(p.X, p.Y).RowIndex;
+                if (rowIndex < 0)
+                    return;
+                DataGridViewRow destRow = dataGridView1.Rows[rowIndex];
 
                 DragDrop(sender, e, destRow);
             }
@@ -688,6 +703,12 @@ namespace ExtGUILibrary.Panels.FlatGridPanel
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                foreach (Image img in _imageCache.Values)
+                    img.Dispose();
+                _imageCache.Clear();
             }
             base.Dispose(disposing);
         }
