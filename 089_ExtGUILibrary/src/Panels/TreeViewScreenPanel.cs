@@ -476,6 +476,43 @@ namespace ExtGUILibrary.Panels
 			
 			return result;
 		}
+
+		private string GetRepresentationModeForNode (TreeNodeAdv node)
+		{
+			string structureId = (string) node.Tag;
+			Dictionary<string, bool> availabilities = new Dictionary<string, bool> ();
+
+			foreach (string reprModeId in representationModes)
+			{
+				availabilities[reprModeId] = false;
+			}
+
+			foreach (string clientOwnId in clientOwnerIds)
+			{
+				if (treeViewScreenPanelConfigs.ContainsKey (clientOwnId) && treeViewScreenPanelConfigs[clientOwnId].NodesRepresentationAvailabilities.ContainsKey (structureId))
+				{
+					foreach (string repId in treeViewScreenPanelConfigs[clientOwnId].NodesRepresentationAvailabilities[structureId])
+					{
+						availabilities[repId] = true;
+					}
+				}
+			}
+
+			if ((currentRepresentationModeId != null) && availabilities[currentRepresentationModeId])
+			{
+				return currentRepresentationModeId;
+			}
+
+			foreach (string reprModeId in availabilities.Keys)
+			{
+				if (availabilities[reprModeId])
+				{
+					return reprModeId;
+				}
+			}
+
+			return null;
+		}
 		#endregion
 
 		#region Updating Methods
@@ -698,9 +735,12 @@ namespace ExtGUILibrary.Panels
 				IList<string> reprs = representationClientOwners[clientOwnId];
 				foreach (string reprId in reprs)
 				{
-					// Removing a mode can leave currentRepresentationModeId pointing to a mode
-					// that no longer exists; UpdateRepresentationsModesAvailabilities would then
-					// throw KeyNotFoundException on the availability lookup.
+					// Removing the current mode also clears currentRepresentationModeId, so
+					// UpdateRepresentationsModesAvailabilities never looks up a removed mode.
+					if (reprId == currentRepresentationModeId)
+					{
+						currentRepresentationModeId = null;
+					}
 					representationModes.Remove (reprId);
 					representationModeAvailabilities.Remove (reprId);
 
@@ -911,8 +951,9 @@ namespace ExtGUILibrary.Panels
 							else
 							{
 								// Unregistrations are queued under a separate ".UNREGISTER_CLIENT"
-								// key, so one owner can have both a pending register and a pending
-								// unregister at the same time.
+								// key; a pending register of the same owner is dropped, as it was
+								// requested before this unregister.
+								newRegisteredUnRegisteredClientOwners.Remove (clientOwnId + "." + "REGISTER_CLIENT");
 								string getOnlyClientId = clientOwnId + "." + "UNREGISTER_CLIENT";
 								if (newRegisteredUnRegisteredClientOwners.ContainsKey (getOnlyClientId))
 								{
@@ -1093,9 +1134,9 @@ namespace ExtGUILibrary.Panels
 
                         // select the currently selected node to enable node selection
                         SelectCurrentTabTreeNode();
-                        // Scanning for linking runs after the node reselection, so
-                        // UpdateRepresentationsModesAvailabilities can already see this owner's
-                        // representation settings when nodes are registered with the linker.
+                        // Scanning for linking runs after the node reselection, so this owner's
+                        // representation settings can already be seen when nodes are registered
+                        // with the linker.
                         scanTreeViewNodesForLinking (clientOwnId, panelConfig, configModel);
 
 						result = true;
@@ -1465,8 +1506,8 @@ namespace ExtGUILibrary.Panels
                 string  eltName     = configEltName.AsString();
 
                 // The link is resolved with the mode that would be chosen if this node were
-                // selected, and resolving it also raises the mode events.
-                string  representationId    = UpdateRepresentationsModesAvailabilities (treeview, subNode);
+                // selected, without changing the shared availabilities or raising the mode events.
+                string  representationId    = GetRepresentationModeForNode (subNode);
 
                 if (representationId != null)
                 {
