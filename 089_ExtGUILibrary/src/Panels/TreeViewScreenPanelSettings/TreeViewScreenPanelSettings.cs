@@ -799,7 +799,7 @@ namespace ExtGUILibrary.Panels.TreeViewScreenPanelSettings
               else
               {
                 IList<IParameter> stylesParameters = stylesConfig.GetParameters();
-                foreach (IParameter styleParameter in stylesParameters)
+                foreach (IParameter styleParameter in stylesParameters ?? new List<IParameter>())
                 {
                   StyleDefinitionSetting styleSetting = new StyleDefinitionSetting(styleParameter);
                   // A later style with the same Id replaces the earlier one, including one from
@@ -825,7 +825,7 @@ namespace ExtGUILibrary.Panels.TreeViewScreenPanelSettings
               else
               {
                 IList<IParameter> stylesApplicationsParameters = stylesApplicationsConfig.GetParameters();
-                foreach (IParameter stylesApplicationParameter in stylesApplicationsParameters)
+                foreach (IParameter stylesApplicationParameter in stylesApplicationsParameters ?? new List<IParameter>())
                 {
                   // Definitions are loaded first because each application receives this tab's
                   // definition dictionary. Loading applications before the styles would hand them
