@@ -57,12 +57,14 @@ namespace TeSysUSystemServices.Connect
 
         public override object[] AfterRun(bool interupted, params object[] arguments)
         {
-            // Ends the service on every sub-device, including those where it was never
-            // initialized. Unlike BeforeRun, this does not check for a null SubDevices.
+            // Ends the service on every sub-device that offers it.
+            if (this.systemDevice.SubDevices == null)
+                return new object[] { };
             foreach (IDeviceBrick subDevice in this.systemDevice.SubDevices.Values)
             {
                 currentDevice = subDevice;
-                currentDevice.EndSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID);
+                if (currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
+                    currentDevice.EndSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID);
             }
             return new object[] { };
         }
@@ -80,6 +82,8 @@ namespace TeSysUSystemServices.Connect
             foreach (IDeviceBrick subDevice in this.systemDevice.SubDevices.Values)
             {
                 currentDevice = subDevice;
+                if (!currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
+                    continue;
                 object[] results = currentDevice.ExecuteSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, null);
                 if (null != results && results.Length == 1)
                 {

@@ -54,12 +54,14 @@ namespace TeSysTCANOpenSystemServices.Connect
 
         public override object[] AfterRun(bool interupted, params object[] arguments)
         {
-            // Ends the sub-service on every sub-device, including those where it was never
-            // initialised.
+            // Ends the sub-service on every sub-device that offers it.
+            if (systemDevice.SubDevices == null)
+                return new object[] { };
             foreach (IDeviceBrick device in systemDevice.SubDevices.Values)
             {
                 currentDevice = device;
-                currentDevice.EndSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID);
+                if (currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
+                    currentDevice.EndSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID);
             }
 
             return new object[] { };
@@ -70,6 +72,8 @@ namespace TeSysTCANOpenSystemServices.Connect
             foreach (IDeviceBrick device in systemDevice.SubDevices.Values)
             {
                 currentDevice = device;
+                if (!currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
+                    continue;
                 object[] result = currentDevice.ExecuteSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, null);
                 // The returned flag is read but never acted on, so a failed refresh on one device
                 // does not stop the others.

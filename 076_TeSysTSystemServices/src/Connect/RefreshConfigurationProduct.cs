@@ -101,12 +101,14 @@ namespace TeSysTSystemServices.Connect
             bool interupted,
             params object[] arguments)
         {
-            // Ends the refresh service on every sub-device, even those for which it was never
-            // initialised.
+            // Ends the refresh service on every sub-device that offers it.
+            if (this.systemDevice.SubDevices == null)
+                return new object[0];
             foreach (IDeviceBrick subDevice in this.systemDevice.SubDevices.Values)
             {
                 this.currentDevice = subDevice;
-                this.currentDevice.EndSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID);
+                if (this.currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
+                    this.currentDevice.EndSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID);
             }
             return new object[0];
         } // AfterRun
@@ -128,6 +130,8 @@ namespace TeSysTSystemServices.Connect
             foreach (IDeviceBrick subDevice in this.systemDevice.SubDevices.Values)
             {
                 this.currentDevice = subDevice;
+                if (!this.currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
+                    continue;
 
                 object[] results = this.currentDevice.ExecuteSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, null);
                 // Convert.ToBoolean with the invariant culture also accepts the strings "True" and

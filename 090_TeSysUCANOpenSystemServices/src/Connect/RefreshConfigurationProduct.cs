@@ -48,14 +48,17 @@ namespace TeSysUCANOpenSystemServices.Connect
         }
 
         /// <summary>
-        /// Ends the refresh on every sub-device and returns an empty result array.
+        /// Ends the refresh on every sub-device that offers it and returns an empty result array.
         /// </summary>
         public override object[] AfterRun(bool interupted, params object[] arguments)
         {
+            if (systemDevice.SubDevices == null)
+                return new object[] { };
             foreach (IDeviceBrick dev in systemDevice.SubDevices.Values)
             {
                 currentDevice = dev;
-                currentDevice.EndSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, new object[] { });
+                if (currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
+                    currentDevice.EndSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, new object[] { });
             }
 
             return new object[] { };
@@ -70,6 +73,8 @@ namespace TeSysUCANOpenSystemServices.Connect
             foreach (IDeviceBrick dev in systemDevice.SubDevices.Values)
             {
                 currentDevice = dev;
+                if (!currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
+                    continue;
 
                 object res = currentDevice.ExecuteSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, null);
 
