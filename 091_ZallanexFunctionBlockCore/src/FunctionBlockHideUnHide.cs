@@ -174,8 +174,9 @@ namespace Zallanex.FunctionBlock.Core
 
                 }
             }
-            // When the block is hidden, each reroute link is detached from the far-end connector,
-            // so the held shapes no longer show links through this block.
+            // When the block is hidden, each reroute link is detached from the far-end connector
+            // and the site, and the reroute connectors are removed, so the held shapes no longer
+            // show links through this block.
             if (!IsVisible)
             {
                 foreach (Connector c in Connectors)
@@ -183,6 +184,7 @@ namespace Zallanex.FunctionBlock.Core
                     foreach (Connection conn in c.Connections)
                     {
 
+                        Abstract.Site.Connections.Remove(conn);
                         if (c.AllowMultipleConnections)
                         {
                             conn.To.Connections.Remove(conn);
@@ -196,6 +198,7 @@ namespace Zallanex.FunctionBlock.Core
 
                     }
                 }
+                Connectors.Clear();
             }
             // Selection follows this block's visibility, so the held shapes are selected only
             // while the block is visible.
@@ -316,11 +319,12 @@ namespace Zallanex.FunctionBlock.Core
               in_con++;
             }
             info.AddValue("Connectors", in_con);
+            if (controlList != null)
             foreach (Entity e in controlList)
             {
                 // Adds the UID of every held shape to the existing list without clearing it first.
-                // controlList must already be built at this point, which means IsVisibleChanged
-                // has already run.
+                // controlList is built once IsVisibleChanged has run; before that the list is
+                // saved as it is.
                 UIDList.Add(e.UID);
             }
             info.AddValue("ControlCollection", UIDList);

@@ -54,6 +54,67 @@ namespace CustomLogic.Tests
             });
         }
 
+        [Fact]
+        public void DiagramWithAHiddenBlockIsOpenedAndSavedAgain()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".Gef");
+            UiThread.Run(() =>
+            {
+                var diagram = new FunctionBlockDiagram();
+                var not = (LogicNotFB)diagram.GetShapeInstance("D134B9D5-AADF-4817-8778-1F15182B10AB");
+                var hidden = (FunctionBlockHideUnHide)diagram.GetShapeInstance("{56F3EB1C-4039-4673-8372-EF44813AD3B3}");
+                diagram.Shapes.Add(not);
+                diagram.Shapes.Add(hidden);
+                hidden.UIDList.Add(not.UID);
+                // As the editor's hidden blocks window does: the hidden block is shown, and holds the NOT block.
+                diagram.HiddenControl = hidden;
+                Assert.True(diagram.SaveAs(path));
+
+                // Opened, its visibility not switched since, and saved again.
+                var opened = new FunctionBlockDiagram();
+                opened.Open(path);
+                Assert.True(opened.SaveAs(path));
+                var again = new FunctionBlockDiagram();
+                again.Open(path);
+                Assert.Contains(not.UID, again.Shapes.OfType<FunctionBlockHideUnHide>().Single().UIDList.Cast<System.Guid>());
+                diagram.Dispose();
+                opened.Dispose();
+                again.Dispose();
+            });
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void HiddenBlockShownTwiceReroutesTheLinkOnce()
+        {
+            UiThread.Run(() =>
+            {
+                var diagram = new FunctionBlockDiagram();
+                var constant = (ConstantBitFB)diagram.GetShapeInstance("80376F9D-1D46-4adc-8BC8-317777F16507");
+                var not = (LogicNotFB)diagram.GetShapeInstance("D134B9D5-AADF-4817-8778-1F15182B10AB");
+                var hidden = (FunctionBlockHideUnHide)diagram.GetShapeInstance("{56F3EB1C-4039-4673-8372-EF44813AD3B3}");
+                diagram.Shapes.Add(constant);
+                diagram.Shapes.Add(not);
+                Connector output = constant.Connectors[0], input = not.Connectors[0];
+                var wire = new FunctionBlockConnection(diagram) { From = output, To = input };
+                diagram.Connections.Add(wire);
+                output.Connections.Add(wire);
+                input.Connections.Add(wire);
+                diagram.Shapes.Add(hidden);
+                hidden.UIDList.Add(not.UID);
+
+                // Shown, hidden and shown again: the NOT block's link goes through the hidden block once.
+                diagram.HiddenControl = hidden;
+                diagram.HiddenControl = hidden;
+                diagram.HiddenControl = hidden;
+
+                Assert.Equal(2, diagram.Connections.Count);
+                Assert.Equal(2, output.Connections.Count);
+                Assert.Single(hidden.Connectors);
+                diagram.Dispose();
+            });
+        }
+
         /// <summary>Wires each (connector, register, bit) given to the block, and returns its code as statements.</summary>
         private static string[] Code(FunctionBlockDiagram diagram, FunctionBlockUIBase block, params ushort[][] wires)
         {
