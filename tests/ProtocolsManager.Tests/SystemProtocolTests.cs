@@ -58,6 +58,17 @@ namespace ProtocolsManager.Tests
             kernel.PrepareToRelease();
         }
 
+        [Fact]
+        public void BoardAnsweringTheSecondAddressRequestIsConnected()
+        {
+            Ioc.UnansweredAddressRequests = 1;
+
+            Assert.Equal(new object[] { true, IocDevice.ADDRESS }, port.Connect());
+            Assert.True((bool)ReadObject()[0]);
+            Assert.Equal(new object[] { true, null }, port.Disconnect());
+            kernel.PrepareToRelease();
+        }
+
         /// <summary>
         /// A board behind the slave: it answers each private 0x42 frame with the answer it holds
         /// from the frames before (or an empty frame), echoing the sequence number it received.
@@ -68,6 +79,10 @@ namespace ProtocolsManager.Tests
             private readonly List<byte[]> frames = new List<byte[]>();
             private readonly Queue<byte[]> answers = new Queue<byte[]>();
             private byte sequence;
+            /// <summary>
+            /// How many address requests the board leaves unanswered before it answers.
+            /// </summary>
+            public int UnansweredAddressRequests;
 
             /// <summary>
             /// The private frames received so far; the polling thread keeps adding to them.
@@ -94,6 +109,7 @@ namespace ProtocolsManager.Tests
                 byte[] data = null;
                 if (request[2] == 0x3F)
                 {
+                    if (request[8] == 0x01 && UnansweredAddressRequests-- > 0) return;
                     data = request[8] == 0x01 ? new byte[] { 0x02, ADDRESS, 0, 0, 0 } : new byte[] { (byte)(request[8] == 0x05 ? 0x06 : request[8]) };
                 }
                 else if (request[2] == 0x06)

@@ -84,8 +84,8 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
                     /*	send it */
 					do
 					{
-						// commandTimeout is not reset between attempts, so a timed-out attempt
-						// makes every later attempt skip waiting.
+						// commandTimeout restarts at zero so each attempt gets its full wait.
+						commandTimeout = 0;
 						attempts++;
 						connectionResult =req.Execute(arguments);
 						// Must be called right after Execute, since it clears the flag.
@@ -111,8 +111,8 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
                                 false,
                                 "Error: Connection time out."
                             };
-							// Failure is reported on every failed attempt, not once per Execute.
-							systemProtol.OnConnectionFailed();
+							// Failure is reported once, on the last attempt, so a retry keeps its claim.
+							if (attempts > 3) systemProtol.OnConnectionFailed();
                             
                         }
                         else
@@ -142,7 +142,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
                                 };
                                 // Reports a timeout message even though the failure was a bad
                                 // reply.
-                                systemProtol.OnConnectionFailed();
+                                if (attempts > 3) systemProtol.OnConnectionFailed();
                             }
                         }
 						}
