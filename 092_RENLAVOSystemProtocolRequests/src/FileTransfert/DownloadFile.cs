@@ -163,7 +163,7 @@ namespace RENLAVO.SystemProtocol.Requests.FileTransfert
                         }
                     }
                 }
-                while (!lastPacketReached && success);
+                while ((!lastPacketReached || !lastPacket) && success);
                 object[] endResults = null;
                 if (success)
                 {
