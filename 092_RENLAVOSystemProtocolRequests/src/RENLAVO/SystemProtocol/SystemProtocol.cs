@@ -233,12 +233,13 @@ namespace RENLAVO.SystemProtocol
             lock (this)
             {
                 // Only the last holder is allowed to disconnect. The count is decremented in
-                // either case.
+                // either case, unless it is already zero.
                 if (openedConnections > 1)
                 {
                     retVal = false;
                 }
-                openedConnections--;
+                if (openedConnections != 0)
+                    openedConnections--;
             }
             return retVal;
         }
