@@ -96,6 +96,7 @@ namespace CommonTools.IO
         public FilesManager(string appId)
         {
             this.dataFolderAbsolutePath = ApplicationInformation.GetAppInformation(_DEFAULT_VENDOR_NAME, appId, _APP_DATA_KEY);
+            this.fileTempFolderAbsolutePath = ApplicationInformation.GetAppInformation(_DEFAULT_VENDOR_NAME, appId, _APP_TEMP_KEY);
             Initialize(appId);
         }
         /// <summary>
@@ -258,6 +259,7 @@ namespace CommonTools.IO
                     // stops the read.
                     xmlReaderSettings.ValidationEventHandler += new ValidationEventHandler(readerSettings_ValidationEventHandler);
                 }
+                xmlReaderSettings.ValidationType = ValidationType.Schema;
                 xmlReaderSettings.CloseInput = true;
             }
             return xmlReaderSettings;
@@ -326,14 +328,14 @@ namespace CommonTools.IO
 
                 foreach (ZipEntry e in zippedFile)
                 {
-                    // This is a substring test on the entry's ToString text, so "x" also matches
-                    // "x2/a.xml" and "y/x/b.xml".
-                    if (!e.IsDirectory && e.ToString().Contains(formatedDataPath))
+                    // This is a prefix test on the entry's ToString text, so "x" does not match
+                    // "x2/a.xml" or "y/x/b.xml".
+                    if (!e.IsDirectory && e.ToString().StartsWith("ZipEntry::" + formatedDataPath + "/", StringComparison.Ordinal))
                     {
                         // This relies on the entry's ToString format "ZipEntry::" followed by the
                         // name. For example, with dataFolderPath C:\App\data\x, the entry x/a.xml
-                        // maps to C:\App\data\x\a.xml. Entries that do not start with the
-                        // formatted prefix are returned in the ToString form.
+                        // maps to C:\App\data\x\a.xml. Only entries that start with the
+                        // formatted prefix reach this point.
                         string filePath = e.ToString().Replace("ZipEntry::" + formatedDataPath + "/", dataFolderPath + "\\");
                         datafiles.Add(filePath);
                     }
@@ -831,9 +833,14 @@ namespace CommonTools.IO
                 memoryStream.Position = 0;
                 using (GZipStream gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress))
                 {
-                    // A single Read call fills the buffer only as far as the stream returns data
-                    // in one pass.
-                    gZipStream.Read(buffer, 0, buffer.Length);
+                    // Reads repeatedly, because a single Read call may return fewer bytes than
+                    // requested.
+                    int totalRead = 0;
+                    int read;
+                    while (totalRead < buffer.Length && (read = gZipStream.Read(buffer, totalRead, buffer.Length - totalRead)) > 0)
+                    {
+                        totalRead += read;
+                    }
                 }
                 return Encoding.UTF8.GetString(buffer);
             }
