@@ -59,6 +59,7 @@ namespace TeSysUFactorySettings
         {
             const string UPLOAD_DEVICE_SERVICE_ID = "UploadDevice";
             object[] objTmp;
+            tranferSuceeded = true;
             foreach (IDeviceBrick lDeviceBrick in systemDevice.SubDevices.Values)
             {
                 // Sub-devices without an "UploadDevice" service are skipped and do not affect the
