@@ -51,14 +51,14 @@ namespace TeSysUFactorySettings
 
         public override bool BeforeRun(params object[] arguments)
         {
-            // Cleared first so the result of an earlier run does not carry over if no read/write
-            // helper is available.
+            // Cleared first so the result of an earlier run does not carry over.
             mbLaunchTransfer = false;
             IReadWriteUtils lReadWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDevice);
             if (lReadWriteUtils == null)
             {
                 // Returning true lets the run go ahead even without a helper. The permission check
                 // is simply skipped.
+                mbLaunchTransfer = true;
                 return true;
             }
             mbLaunchTransfer = lReadWriteUtils.CanLaunchDownload(systemDevice);
@@ -69,6 +69,11 @@ namespace TeSysUFactorySettings
         {
             const string DOWNLOAD_DEVICE_SERVICE_ID = "DownloadDevice";
             object[] objTmp;
+            tranferSuceeded = mbLaunchTransfer;
+            if (!mbLaunchTransfer)
+            {
+                return false;
+            }
             foreach (IDeviceBrick lDeviceBrick in systemDevice.SubDevices.Values)
             {
                 // Sub-devices without a "DownloadDevice" service are skipped and do not affect the
