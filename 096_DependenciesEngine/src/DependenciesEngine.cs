@@ -370,10 +370,13 @@ namespace DependenciesEngine
 		
 		public void UnloadAllDependencies()
 		{
-			// The lists and the index are cleared, but attribute event subscriptions are left in
-			// place.
+			// Attribute event subscriptions are removed, then the lists and the index are cleared.
 			lock(this)
 			{
+				foreach (IAttribute attribute in this.impactedDependencies.Keys)
+				{
+					attribute.ValueChanged -= this.OnAttributeChanged;
+				}
 				this.modifiedAttributes.Clear();
 				this.impactedDependencies.Clear();
 				this.dependencies.Clear();
@@ -382,6 +385,10 @@ namespace DependenciesEngine
 
 		protected override void DoRelease()
 		{
+			foreach (IAttribute attribute in this.impactedDependencies.Keys)
+			{
+				attribute.ValueChanged -= this.OnAttributeChanged;
+			}
 			this.dependencies.Clear();
 			this.modifiedAttributes.Clear();
 			this.impactedDependencies.Clear();
@@ -451,11 +458,11 @@ namespace DependenciesEngine
 		
 		private void EvaluateDependenciesFrom(IAttribute attribute)
 		{
-			// The attribute is pushed even when the engine is paused, and the stack is only
-			// drained on a later evaluation.
-			this.modifiedAttributes.Push(attribute);
+			// The attribute is pushed only when the engine is active. While paused, its
+			// dependencies are queued for Resume instead.
 			if (isActive)
 			{
+				this.modifiedAttributes.Push(attribute);
 				// Do not create new stack frame if we're already inside the evaluation loop
 				if (!this.evaluating)
 					this.EvaluateDependenciesFromAttribute();
@@ -480,12 +487,18 @@ namespace DependenciesEngine
 			// Attribute changes raised by this dependency's actions are only stacked, then drained
 			// here before the next dependency runs.
 			this.evaluating = true;
-			toEvaluate.CheckAndExecute();
-			while (this.modifiedAttributes.Count != 0)
+			try
 			{
-				this.EvaluateDependenciesFromAttribute();
+				toEvaluate.CheckAndExecute();
+				while (this.modifiedAttributes.Count != 0)
+				{
+					this.EvaluateDependenciesFromAttribute();
+				}
 			}
-			this.evaluating = false;
+			finally
+			{
+				this.evaluating = false;
+			}
 		}
 
 		private void EvaluateDependenciesFromAttribute()

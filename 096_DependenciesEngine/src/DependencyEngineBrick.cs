@@ -34,7 +34,7 @@ namespace DependenciesEngine
 
 		protected override void Releasing()
 		{
-			// Only the rules and indexes are cleared. Attribute event handlers stay attached.
+			// The rules and indexes are cleared and the attribute event handlers detached.
 			this.dependenciesEngine.UnloadAllDependencies();
 		}
 

@@ -142,5 +142,35 @@ namespace ParametersManager.Tests
             Assert.Equal("Auto", Value(CONTROL));
             kernel.PrepareToRelease();
         }
+
+        [Fact]
+        public void ChangeAfterTheRulesAreUnloadedReachesNoRule()
+        {
+            DependencyEngineBrick brick = kernel.ElementsProvider.GetElements<DependencyEngineBrick>()[0];
+            IDependenciesEngine engine = brick.dependenciesEngine;
+            engine.RegisterAttributeProvider(port);
+            engine.LoadDependencies(port.PMId, kernel.GetFullAbsoluteDataPath(null, "data\\DependenciesEngine\\Example.Dependencies.xml"), true, null);
+
+            brick.dependenciesEngine.UnloadAllDependencies();
+            port.GetAttribute("MDL#Example|CFG#Main|PRM#Running|ATB#Enabled").ChangeFromString(null, "True");
+
+            Assert.Equal("0", Value("MDL#Example|CFG#Main|PRM#Limit|ATB#Value"));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void RestartAfterAPausedChangeOfAnUnloadedGroupGoesThrough()
+        {
+            DependencyEngineBrick brick = kernel.ElementsProvider.GetElements<DependencyEngineBrick>()[0];
+            IDependenciesEngine engine = brick.dependenciesEngine;
+            engine.RegisterAttributeProvider(port);
+            engine.LoadDependencies(port.PMId, kernel.GetFullAbsoluteDataPath(null, "data\\DependenciesEngine\\Example.Dependencies.xml"), true, null);
+
+            brick.Stop();
+            port.GetAttribute("MDL#Example|CFG#Main|PRM#Running|ATB#Enabled").ChangeFromString(null, "True");
+            engine.UnloadDependenciesFromGroup("Example");
+            brick.Start();
+            kernel.PrepareToRelease();
+        }
     }
 }
