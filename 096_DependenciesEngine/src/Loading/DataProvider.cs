@@ -157,7 +157,7 @@ namespace DependenciesEngine.Loading
                 // creates a group only when none does.
                 foreach (OperationSignature oporSignature in oneOperationprovider.Keys)
                 {
-                    if (signature.SupportsSignature(oporSignature))
+                    if (oporSignature.SupportsSignature(signature))
                     {
                         operationProviders = oneOperationprovider[oporSignature];
                         break;
