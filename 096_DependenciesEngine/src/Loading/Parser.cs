@@ -247,6 +247,7 @@ namespace DependenciesEngine.Loading
 
             // read the first operation node
             inputReader.Read();  
+            inputReader.MoveToContent();
             
             ConditionPattern resultCondition;
             
