@@ -129,9 +129,10 @@ namespace GUIManager.Common
 
             if (this.panelsByIdsMap.ContainsKey(panelId))
             {
-                // Removes only from the flat map; the owner map keeps the entry, so the owner
-                // lookup overload still finds it.
+                // Removes from the flat map and from the owner map that holds the entry.
                 this.panelsByIdsMap.Remove(panelId);
+                foreach (Dictionary<string, PanelData> ownerPanels in this.panelsByIdsMapByUIOwner.Values)
+                    ownerPanels.Remove(panelId);
                 isOK = true;
             }
 
