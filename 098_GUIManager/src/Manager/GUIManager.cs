@@ -333,9 +333,10 @@ namespace GUIManager.Manager
         {
             if (eventMessages != null)
             {
-                // BeginInvoke on a multicast delegate throws when more than one handler is
-                // attached, and throws if none is attached.
-                DtmEventOccured.BeginInvoke(eventMessages, null, null);
+                // Each attached handler is started by its own asynchronous call; throws if none
+                // is attached.
+                foreach (DtmEventOccuredEventHandler handler in DtmEventOccured.GetInvocationList())
+                    handler.BeginInvoke(eventMessages, null, null);
             }
         }
 
@@ -344,7 +345,10 @@ namespace GUIManager.Manager
             if (eventMessages != null)
             {
                 if (asynchronousCall)
-                    DtmEventOccured.BeginInvoke(eventMessages, null, null);
+                {
+                    foreach (DtmEventOccuredEventHandler handler in DtmEventOccured.GetInvocationList())
+                        handler.BeginInvoke(eventMessages, null, null);
+                }
                 else
                     DtmEventOccured.Invoke(eventMessages);
             }
