@@ -156,6 +156,7 @@ namespace TesysUFunctionTools.src
         private void OnWaitDialog()
         {
             this.modalParam.CloseDialogBox.WaitOne();
+            this.modalParam.CloseDialogBox.Set();
             this.CanBeClosed = true;
             this.CloseDialogBox();
         }
