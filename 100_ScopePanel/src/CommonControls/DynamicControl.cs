@@ -135,7 +135,7 @@ namespace ScopePanel.CommonControls
         }
 
         /// <summary>
-        /// Takes a display-form string, converts it to raw and then to edit form, and ignores an
+        /// Takes an edit-form string, converts it to raw and then to edit form, and ignores an
         /// empty string. An out-of-range result falls back to the previous edit value; if that is
         /// also out of range, it falls back to the attribute's current value.
         /// </summary>
@@ -148,7 +148,7 @@ namespace ScopePanel.CommonControls
                 lock (m_editAttribSyncObject)
                 {
                     string edition_old = m_editAttribValue;
-                    string m_RawValue_new = parameterManagerService.GetRawValueFromDisplayModeValue(m_displayAttrib, value);
+                    string m_RawValue_new = parameterManagerService.GetRawValueFromEditModeValue(m_editAttrib, value);
                     string edition_new = parameterManagerService.GetEditModeValueFromRawValue(m_editAttrib, String.Empty, m_RawValue_new);
                     m_editAttribValue = edition_new;
                     try
@@ -164,7 +164,7 @@ namespace ScopePanel.CommonControls
                                 Editing = true;
                                 if (bParameterSynchonized)
                                 {
-                                    parameterManagerService.WriteEditModeValueOfEditionAttribute(m_editAttrib, edition_new);
+                                    parameterManagerService.WriteEditModeValueOfEditionAttribute(m_editAttrib, m_editAttribValue);
                                 }
                                 Editing = false;
                                 m_RawValue = parameterManagerService.GetRawValueFromEditModeValue(m_editAttrib, m_editAttribValue);
