@@ -61,8 +61,8 @@ namespace ScopePanel.CommonControls
             }
 
             // Every code from 32 to 126 goes into alphaList except the ones kept in numericList,
-            // 96 to 105, and the five listed below. ProcessCmdKey swallows everything in
-            // alphaList.
+            // 96 to 105, and the five listed below. ProcessCmdKey swallows these codes unless
+            // Ctrl or Alt is held or the key is a function key.
             for (int i = 32; i < 127; i++)
             {
                 if (numericList.Contains(new IntPtr(i)))
@@ -307,15 +307,19 @@ namespace ScopePanel.CommonControls
 
         /// <summary>
         /// Returning true swallows the key before any block sees it. The codes collected in
-        /// alphaList and numericList are blocked at this level.
+        /// alphaList and numericList are blocked at this level when pressed without Ctrl or Alt
+        /// and when they are not function keys.
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            if (alphaList.Contains(msg.WParam))
+            Keys keyCode = keyData & Keys.KeyCode;
+            bool plainKey = (keyData & (Keys.Control | Keys.Alt)) == Keys.None
+                && !(keyCode >= Keys.F1 && keyCode <= Keys.F24);
+            if (plainKey && alphaList.Contains(msg.WParam))
             {
                 return true;
             }
-            if (numericList.Contains(msg.WParam))
+            if (plainKey && numericList.Contains(msg.WParam))
             {
                 return true;
             }
