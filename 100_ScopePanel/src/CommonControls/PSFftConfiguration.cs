@@ -34,8 +34,8 @@ namespace ScopePanel.CommonControls
         {
             this.InitializeComponent();
             this.SetLanguage();
-            // Subscribed once here and removed in Unload, so a dialog that is unloaded and shown
-            // again does not handle button clicks twice.
+            // Subscribed here, renewed in BuildLayout and removed in Unload, so a dialog that is
+            // unloaded and shown again still handles button clicks, and only once.
             this.commandBar.ButtonClickedEvent += new GUILibraryInterfaces.DialogBox.CommandBar.CommandBarActionHandler(this.OnButtonClicked);
         }
 
@@ -58,6 +58,8 @@ namespace ScopePanel.CommonControls
         public override void BuildLayout(string context)
         {
             base.BuildLayout(context);
+            this.commandBar.ButtonClickedEvent -= new GUILibraryInterfaces.DialogBox.CommandBar.CommandBarActionHandler(this.OnButtonClicked);
+            this.commandBar.ButtonClickedEvent += new GUILibraryInterfaces.DialogBox.CommandBar.CommandBarActionHandler(this.OnButtonClicked);
 
             // Without user data there is nothing to load, so the controls keep their designer
             // defaults.

@@ -52,6 +52,16 @@ namespace ScopePanel.CommonControls
             commandBar.ButtonClickedEvent -= OnButtonClicked;
             base.Unload();
         }
+
+        /// <summary>
+        /// Renews the button handler that Unload removes, so a dialog shown again still closes.
+        /// </summary>
+        public override void BuildLayout(string context)
+        {
+            base.BuildLayout(context);
+            commandBar.ButtonClickedEvent -= OnButtonClicked;
+            commandBar.ButtonClickedEvent += OnButtonClicked;
+        }
         #endregion
 
         #region Derived Public Methods
