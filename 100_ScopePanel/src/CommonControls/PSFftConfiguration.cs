@@ -83,9 +83,9 @@ namespace ScopePanel.CommonControls
             {
                 return;
             }
-            // A first argument that is not an FftSettings falls back to starting point 0, 128
-            // points and linear mode; an empty array throws here.
-            this.fftSettings = userData[0] as FftSettings ?? new FftSettings (0, 128, FftDisplayMode.Linear);
+            // A missing first argument or one that is not an FftSettings falls back to starting
+            // point 0, 128 points and linear mode.
+            this.fftSettings = (userData.Length > 0 ? userData[0] as FftSettings : null) ?? new FftSettings (0, 128, FftDisplayMode.Linear);
         }
 
         #endregion

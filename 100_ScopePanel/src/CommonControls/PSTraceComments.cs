@@ -79,7 +79,7 @@ namespace ScopePanel.CommonControls
                 return;
             }
             // A missing, non-string or empty first element clears the comment box.
-            string text = userData[0] as string;
+            string text = userData.Length > 0 ? userData[0] as string : null;
             if(!string.IsNullOrEmpty(text))
                 Comment = text;
             else
