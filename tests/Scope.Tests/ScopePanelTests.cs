@@ -129,6 +129,36 @@ namespace Scope.Tests
             kernel.PrepareToRelease();
         }
 
+        /// <summary>
+        /// After a configuration is opened again (its rows made anew), unchecking both channels leaves the last one enabled.
+        /// </summary>
+        [Fact]
+        public void AfterAConfigurationOpenedAgainTheLastEnabledChannelStaysEnabled()
+        {
+            ScopeGUIBrick scope = StartScope();
+            string file = Path.Combine(filesManager.BinFolderAbsolutePath, "Enabled.ps3sconfig");
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var channels = panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter;
+                Assert.True(channels.AddParameter(DeviceParameter<ChannelParameterInfo>(scope, "Current")));
+                Assert.True(channels.AddParameter(DeviceParameter<ChannelParameterInfo>(scope, "Voltage")));
+                Assert.True(scope.Controller.SaveConfig(file, true));
+                Assert.True(scope.Controller.OpenConfig(file, true));
+                Assert.True(scope.Controller.OpenConfig(file, true));
+
+                var rows = panel.Controls.Find("ChannelRowControl", true).Cast<ScopePanel.Widgets.Channels.ChannelRowControl>().ToArray();
+                Assert.Equal(2, rows.Length);
+                rows[1].ChannelEnabled = false;
+                rows[0].ChannelEnabled = false;
+                Assert.Equal(new[] { true, false },
+                             scope.ScopeConfiguration.ActiveScope.Channels.Where(c => c.ChannelParamInfo != null).Select(c => c.ChannelParamInfo.ChannelEnabled));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
         [Fact]
         public void AnOpenedConfigurationShowsItsTriggersConditionInTheTriggerWidget()
         {

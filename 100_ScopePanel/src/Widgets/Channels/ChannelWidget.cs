@@ -924,6 +924,7 @@ namespace ScopePanel.Widgets.Channels
                     }
 
                     this.flpWorkspace.Controls.Remove(channelRow);
+                    this.channelRowControls.Remove(channelRow);
                     channelRow.Dispose();
 
                     this.ChangeControlSelection(index);
@@ -1188,6 +1189,7 @@ namespace ScopePanel.Widgets.Channels
                 if (this.flpWorkspace.Controls[index] is ChannelRowControl row)
                 {
                     this.flpWorkspace.Controls.Remove(row);
+                    this.channelRowControls.Remove(row);
                     row.Dispose();
                     this.channelCount--;
                 }
@@ -1267,6 +1269,7 @@ namespace ScopePanel.Widgets.Channels
                         this.colorManager.SetColorAsUnUsed(channelRow.ChannelColor);
 
                         this.flpWorkspace.Controls.Remove(channelRow);
+                        this.channelRowControls.Remove(channelRow);
                         channelRow.Dispose();
 
                         this.ChangeControlSelection(index);
