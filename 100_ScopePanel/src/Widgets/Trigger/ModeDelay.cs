@@ -78,6 +78,7 @@ namespace ScopePanel.Widgets.Trigger
                 cmbMode.DataSource = new List<EnumDataObject>(supportedModes);
                 cmbMode.DisplayMember = "Label";
                 cmbMode.ValueMember = "Id";
+                selectedTriggerMode = cmbMode.SelectedItem as EnumDataObject;
                 this.Refresh();
             }
         }
