@@ -154,15 +154,21 @@ namespace ParametersManager.Descriptors.Configurations
         {
             lock (this)
             {
-                // Own parameters come first and template parameters are appended after them, so a
-                // parameter id present in both appears twice in the returned list.
+                // Own parameters come first and template parameters are appended after them, except
+                // those hidden by an own parameter with the same id.
                 List<IParameterDescriptor> list = new List<IParameterDescriptor>(this.parameters.Values);
                 // The template is walked recursively, so a chain of templates is flattened into
                 // one list; a template cycle would recurse without end.
                 if (this.template != null)
                 {
                     IList<IParameterDescriptor> fromTemplate = this.template.GetParameterDescriptors();
-                    list.AddRange(fromTemplate);
+                    foreach (IParameterDescriptor templateParameter in fromTemplate)
+                    {
+                        if (!this.parameters.ContainsKey(templateParameter))
+                        {
+                            list.Add(templateParameter);
+                        }
+                    }
                 }
                 return list;
             }
@@ -311,13 +317,19 @@ namespace ParametersManager.Descriptors.Configurations
                         linksToAttribute.Add(parameterDescriptor.Key, (IDictionary<string, string>)attributesDescriptor);
                     }
                 }
-                // Template links are added first and a parameter already present is skipped whole,
-                // so for a parameter linked in both places only the template's links are returned,
-                // even for local ids the template lacks.
+                // Template links are added first; for a parameter linked in both places, local links
+                // are merged in only for local ids the template lacks.
                 foreach (KeyValuePair<string, Dictionary<string, string>> parameterDescriptor in this.parametersLinksToAttribute)
                 {
                     if (linksToAttribute.ContainsKey(parameterDescriptor.Key))
                     {
+                        foreach (KeyValuePair<string, string> attributeDescriptor in parameterDescriptor.Value)
+                        {
+                            if (!linksToAttribute[parameterDescriptor.Key].ContainsKey(attributeDescriptor.Key))
+                            {
+                                linksToAttribute[parameterDescriptor.Key].Add(attributeDescriptor.Key, attributeDescriptor.Value);
+                            }
+                        }
                         continue;
                     }
                     Dictionary<string, string> attributesDescriptor = new Dictionary<string, string>();
