@@ -82,9 +82,9 @@ namespace ParametersManager.Descriptors.DataTypes
 		public override bool CanParse(string value)
 		{
 			double tmp;
-			// This check uses the current culture, so whether a decimal separator such as "1,5" is
-			// accepted depends on the machine.
-			return double.TryParse(value, out tmp);
+			// This check uses the same culture and number style as ParseStringValue, so it gives
+			// the same answer on every machine.
+			return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out tmp);
 		}
 
 		/// <summary>
@@ -110,8 +110,8 @@ namespace ParametersManager.Descriptors.DataTypes
 		{
 			double parsedValue;
 			// This uses the invariant culture, so "1.5" is read the same way on every machine.
-			// NumberStyles.Any also allows thousands separators and currency signs.
-			bool result = double.TryParse(valueToParse, NumberStyles.Any, CultureInfo.InvariantCulture, out parsedValue);
+			// NumberStyles.Float does not allow thousands separators or currency signs.
+			bool result = double.TryParse(valueToParse, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedValue);
 			 
 			if (!result)
 			{
