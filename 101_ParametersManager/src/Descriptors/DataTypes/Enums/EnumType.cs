@@ -346,6 +346,10 @@ namespace ParametersManager.Descriptors.DataTypes.Enums
 
 			foreach (XmlNode itemNode in dataTypeElement.ChildNodes)
 			{
+				if (itemNode.NodeType != XmlNodeType.Element)
+				{
+					continue;
+				}
 				Debug.Assert(itemNode.Name == "Enum");
 				
 				string code = itemNode.Attributes["id"].Value;
