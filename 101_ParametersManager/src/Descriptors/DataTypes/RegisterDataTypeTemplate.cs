@@ -43,8 +43,10 @@ namespace ParametersManager.Descriptors.DataTypes
 				foreach (XmlNode childNode in dataTypeElement.ChildNodes)
 				{
 					// A non-element child such as a comment or whitespace gives null here, and
-					// reading its Name then throws.
+					// is skipped.
 					XmlElement childElement = childNode as XmlElement;
+					if (childElement == null)
+						continue;
 
 					switch (childElement.Name)
 					{
@@ -73,6 +75,8 @@ namespace ParametersManager.Descriptors.DataTypes
 							foreach (XmlNode childOfChildNode in childElement.ChildNodes)
 							{
 								XmlElement childOfChildElement = childOfChildNode as XmlElement;
+								if (childOfChildElement == null)
+									continue;
 
 								string bitIdOfField = childOfChildElement.GetAttribute(RegisterDataTypeTemplateConstants._XML_BITID_ATTRIBUTE_NAME);
 								field._bitsIdList.Add(bitIdOfField);
