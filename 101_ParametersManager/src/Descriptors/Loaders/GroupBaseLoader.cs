@@ -279,16 +279,15 @@ namespace ParametersManager.Descriptors.Loaders
 												var modelDescriptorId = Context.ModelDescriptor.Id;
 												var internalModelId = internalModelPathPrefix + modelDescriptorId;
 												// Example: owner "A" and model "M" give "MDL#M" and
-												// "A|MDL#M"; a path "A|MDL#M.p1" becomes "p1" after
+												// "A|MDL#M"; a path "A|MDL#M|CFG#c|PRM#p" becomes "CFG#c|PRM#p" after
 												// removal and the leading separator is dropped.
 												var architectureModelId = parameterManagerOwnerArchitectureOwnerId + global::Tools.DotNetHelper.Constants.CharacterConstants._CHARACTER_VERTICAL_LINE + internalModelId;
 
-												if (path.StartsWith(architectureModelId)
-													|| path.StartsWith(internalModelId))
+												if (path.StartsWith(architectureModelId + global::Tools.DotNetHelper.Constants.CharacterConstants._CHARACTER_VERTICAL_LINE)
+													|| path.StartsWith(internalModelId + global::Tools.DotNetHelper.Constants.CharacterConstants._CHARACTER_VERTICAL_LINE))
 												{
-													// Substring(1) assumes one separator character
-													// follows the model id; a path equal to the id alone
-													// throws.
+													// Substring(1) drops the separator character that
+													// follows the model id.
 													path = path.Replace(architectureModelId, string.Empty).Replace(internalModelId, string.Empty).Substring(1);
 
 													groupDescriptor.AddParameterDescriptor(parameterId, path);
