@@ -85,8 +85,8 @@ namespace ParametersManager.Descriptors.Loaders
         /// </summary>
         public IAttributeDatasSetter AttributeDatasSetter
         {
-            // Write-only. Default value and range are skipped while it is null, but external link
-            // data and link creation call it without checking for null.
+            // Write-only. Default value, range, external link data and link creation are skipped
+            // while it is null.
             set
             {
                 lock (lockObject)
@@ -287,7 +287,7 @@ namespace ParametersManager.Descriptors.Loaders
                                             }
                                             // Only Public and Remote produce link data, so None
                                             // adds nothing.
-                                            if (externalLinkData != null)
+                                            if ((externalLinkData != null) && (attributeDatasSetter != null))
                                             {
                                                 attributeDatasSetter.SetAttributeExternalLinkData(itemId, externalLinkData);
                                             }
@@ -307,7 +307,7 @@ namespace ParametersManager.Descriptors.Loaders
                                 String path = attributeLinkLoader.ReadPath(xmlReader);
 
                                 // A link needs both an id and a path; otherwise it is dropped.
-                                if ((!String.IsNullOrEmpty(id)) && (!String.IsNullOrEmpty(path)))
+                                if ((!String.IsNullOrEmpty(id)) && (!String.IsNullOrEmpty(path)) && (attributeDatasSetter != null))
                                 {
                                     // mise à jour du lien
                                     attributeDatasSetter.SetParameterLinkToAttribute(id, path);
