@@ -79,6 +79,55 @@ namespace ParametersManager.Tests
         }
 
         [Fact]
+        public void ForbiddenValueGivenAsAnotherIntegerTypeLeavesTheRange()
+        {
+            IAttribute speed = port.GetAttribute(SPEED);
+            speed.Range.AddForbiddenValue(1000);
+
+            Assert.False(speed.ChangeFromString(null, "1000"));
+            Assert.True(speed.ChangeFromString(null, "999"));
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void IntegerBeyondTheAttributeTypeIsRefusedNotWrapped()
+        {
+            Attribute int16 = new Int16Type().InstantiateAttribute("Value", false, "0");
+            Attribute int32 = new Int32Type().InstantiateAttribute("Value", false, "0");
+            int16.UpdateRange(new Int16Type().GetRange());
+            int32.UpdateRange(new Int32Type().GetRange());
+
+            Assert.False(int16.ChangeFrom(null, 40000));
+            Assert.False(int32.ChangeFrom(null, 3000000000L));
+            Assert.Equal("0", int16.AsString());
+            Assert.Equal("0", int32.AsString());
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void DoubleValueGoesThroughItsHexText()
+        {
+            IAttribute source = new DoubleType().InstantiateAttribute("Value", false, "1.5");
+            IAttribute target = new DoubleType().InstantiateAttribute("Value", false, "0");
+
+            Assert.True(target.ChangeFromHexString(null, source.AsHexString()));
+            Assert.Equal("1.5", target.AsString());
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void CircularQueueTextWithoutIncrementOrItemsKeepsTheItems()
+        {
+            IAttribute queue = new CircularQueueOfDoubleType().InstantiateAttribute("Trace", false, "");
+
+            Assert.True(queue.ChangeFromString(null, "[20;500]{1§2}"));
+            Assert.StartsWith("[20;500;", queue.AsString());
+            Assert.False(queue.ChangeFromString(null, "[20;500]"));
+            Assert.EndsWith("{1§2}", queue.AsString());
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void SavedDataLoadsBackZippedAndPlain()
         {
             port.GetAttribute(SPEED).ChangeFromString(null, "2500");

@@ -197,7 +197,6 @@ namespace ParametersManager.Valorizations.Attributes
                 CircularQueueData circularQueueData = new CircularQueueData();
 
                 circularQueueData.IsValid = false;
-                circularQueueData.IsValid = true;
 
                 // For a validity test Items stays null, so callers must not read Items from that
                 // result.
@@ -251,12 +250,17 @@ namespace ParametersManager.Valorizations.Attributes
                         n2 = n3 + 1;
 
                         n3 = allocationParameters.IndexOf(CircularQueueStringFormatData.CircularQueueAllocationParametersItemsSeparator, n2);
+                        if (n3 == -1)
+                            n3 = allocationParameters.Length;
                         description = allocationParameters.Substring(n2, n3 - n2);
                         int.TryParse(description, out maxAllocationSize);
                         n2 = n3 + 1;
 
-                        description = allocationParameters.Substring(n2, allocationParameters.Length - n2);
-                        int.TryParse(description, out circularQueueReallocationIncrement);
+                        if (n2 <= allocationParameters.Length)
+                        {
+                            description = allocationParameters.Substring(n2, allocationParameters.Length - n2);
+                            int.TryParse(description, out circularQueueReallocationIncrement);
+                        }
                     }
                 }
                 circularQueueData.MaxAllocationSize = maxAllocationSize;
@@ -741,21 +745,23 @@ namespace ParametersManager.Valorizations.Attributes
         protected void internalArrayReallocation(int newAllocationSize)
         {
             object[] newInternalArray = new object[newAllocationSize];
-            int n = 0, n2 = this.Count;
+            int n = 0, n2 = this.Count, newNextElementToRead = _CIRCULARQUEUE_NOT_SPECIFIED_SIZE;
             while (this.Count > 0)
             {
-                // The read cursor is moved to the new slot of the item it pointed at. The check
-                // runs before Dequeue, because Dequeue advances the cursor when it equals the
-                // head.
-                if (this.FirstElementToDequeue == this.NextElementToRead)
+                // The read cursor is moved to the new slot of the item it pointed at. The new slot
+                // is kept aside and set after the copy, because Dequeue advances the cursor when
+                // it equals the head.
+                if ((newNextElementToRead == _CIRCULARQUEUE_NOT_SPECIFIED_SIZE) && (this.FirstElementToDequeue == this.NextElementToRead))
                 {
-                    this.NextElementToRead = n;
+                    newNextElementToRead = n;
                 }
 
                 newInternalArray[n] = this.Dequeue();
                 ++n;
             }
 
+            if (newNextElementToRead != _CIRCULARQUEUE_NOT_SPECIFIED_SIZE)
+                this.NextElementToRead = newNextElementToRead;
             this.InternalValue = newInternalArray;
             this.ActualAllocationSize = newAllocationSize;
             // Dequeue lowered Count to zero during the copy, so the saved count is restored here.
