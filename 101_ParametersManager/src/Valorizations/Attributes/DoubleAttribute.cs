@@ -72,7 +72,7 @@ namespace ParametersManager.Valorizations.Attributes {
 
       public override string AsHexString() {
          // The "x" specifier only applies to integral types.
-         return string.Format(CultureInfo.InvariantCulture, DoubleAttributeConstants.StringHexadecimalFormat, InternalValue);
+         return string.Format(CultureInfo.InvariantCulture, DoubleAttributeConstants.StringHexadecimalFormat, BitConverter.DoubleToInt64Bits(InternalValue));
       }
 
       public override string AsString() {
@@ -114,7 +114,7 @@ namespace ParametersManager.Valorizations.Attributes {
       protected override bool FromHexString(object sender, string value) {
          bool result = false;
          try {
-            double newValue = Convert.ToDouble(value);
+            double newValue = BitConverter.Int64BitsToDouble(long.Parse(value, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
             ChangeValue(sender, newValue);
             result = true;
          } catch {
