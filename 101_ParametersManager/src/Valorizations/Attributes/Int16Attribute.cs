@@ -90,9 +90,9 @@ namespace ParametersManager.Valorizations.Attributes
             Boolean retVal = true;
             try
             {
-                // The cast is unchecked: a value outside Int16 wraps, e.g. 40000 becomes -25536,
+                // The cast is checked: a value outside Int16 throws and yields false,
                 // before the range check.
-                Int16 int16Value = (Int16)Convert.ToInt32(value, CultureInfo.InvariantCulture);
+                Int16 int16Value = checked((Int16)Convert.ToInt32(value, CultureInfo.InvariantCulture));
                 if (RangeCheckRequired && Range != null)retVal = Range.IsInRange(int16Value);
                 if (retVal)
                 {
