@@ -90,9 +90,9 @@ namespace ParametersManager.Valorizations.Attributes
             Boolean retVal = true;
             try
             {
-                // The cast is unchecked: values beyond Int32 wrap before the range check, while
-                // non-integer or out-of-Int64 input is caught and gives false.
-                Int32 checkedValue = (Int32)(Convert.ToInt64(value, CultureInfo.InvariantCulture));
+                // The cast is checked: values beyond Int32, non-integer or out-of-Int64
+                // input is caught and gives false.
+                Int32 checkedValue = checked((Int32)(Convert.ToInt64(value, CultureInfo.InvariantCulture)));
                 if (RangeCheckRequired && Range != null) retVal = Range.IsInRange(checkedValue);
                 if (retVal)
                 {
