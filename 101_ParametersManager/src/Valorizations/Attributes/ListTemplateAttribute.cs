@@ -239,7 +239,7 @@ namespace ParametersManager.Valorizations.Attributes {
         NotifyValueChanged(sender);
       }
 
-      return true;
+      return ok;
     }
 
     protected virtual bool IsInRange(ListItemType listItem) {
