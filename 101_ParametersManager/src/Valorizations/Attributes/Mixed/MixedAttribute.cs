@@ -381,9 +381,9 @@ namespace ParametersManager.Valorizations.Attributes.Mixed
             else
             {
                 newCode = enumAttribute.AsString();
-                // Keeps the numeric attribute in step with the selected code so its number is what
-                // the code stands for.
-                result = numericAttribute.ChangeFrom(sender, enumAttribute.AsObject());
+                // Keeps the numeric attribute in step with the selected code, when the number the
+                // code stands for is within the numeric range.
+                numericAttribute.ChangeFrom(sender, enumAttribute.AsObject());
             }
             if (result)
             {
