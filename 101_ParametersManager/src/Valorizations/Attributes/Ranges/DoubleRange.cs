@@ -66,8 +66,8 @@ namespace ParametersManager.Valorizations.Attributes.Ranges
         }
 
         /// <summary>
-        /// Subtracting double.Epsilon leaves any normal-magnitude value unchanged; for example 1.0
-        /// - Epsilon == 1.0. A non-double box throws and gives 0.
+        /// Returns the adjacent representable double below the value. A non-double box throws
+        /// and gives 0.
         /// </summary>
         protected override IComparable GetPreviousValue(object value)
         {
@@ -75,7 +75,7 @@ namespace ParametersManager.Valorizations.Attributes.Ranges
 
             try
             {
-                d = (double)((double)value - double.Epsilon);
+                d = StepDouble((double)value, -1);
             }
             catch
             {
@@ -91,7 +91,7 @@ namespace ParametersManager.Valorizations.Attributes.Ranges
 
             try
             {
-                d = (double)((double)value + double.Epsilon);
+                d = StepDouble((double)value, 1);
             }
             catch
             {
@@ -100,6 +100,21 @@ namespace ParametersManager.Valorizations.Attributes.Ranges
 
             return d;
 
+        }
+
+        private static double StepDouble(double d, int direction)
+        {
+            if (double.IsNaN(d) || double.IsInfinity(d))
+            {
+                return d;
+            }
+            if (d == 0)
+            {
+                return direction > 0 ? double.Epsilon : -double.Epsilon;
+            }
+            long bits = BitConverter.DoubleToInt64Bits(d);
+            bits += ((d > 0) == (direction > 0)) ? 1 : -1;
+            return BitConverter.Int64BitsToDouble(bits);
         }
     }
 }
