@@ -8,10 +8,12 @@ using DependenciesEngine;
 using KernelInterfaces.Techno;
 using ModelViewerControl.Dialog;
 using ParametersManager.Architecture;
+using ParametersManager.Descriptors.DataTypes;
 using ParametersManager.Services;
 using ParametersManager.Valorizations.Attributes;
 using CommonDomain.Tests;
 using Xunit;
+using Attribute = ParametersManager.Valorizations.Attributes.Attribute;
 
 namespace ParametersManager.Tests
 {

@@ -160,6 +160,7 @@ namespace ParametersManager.Valorizations.Attributes.Ranges
         public virtual IValueRange[] Split(Object value)
         {
             IValueRange[] range;
+            value = ConvertToRangeType(value);
             
             if (0 == this.MINValue.CompareTo(value))
             {
