@@ -82,7 +82,9 @@ namespace ParametersManager.Valorizations.Attributes
             internalValue = attributeFactory.InstantiateAttribute(myId,false, registerInitialValue);
             // Runs before the change handler is attached, so syncing the bits at construction
             // raises no register change notification.
+            IsInternalValueUpdating = true;
             UpdateBitsValuesFromInternalValue();
+            IsInternalValueUpdating = false;
             internalValue.ValueChanged += new IAttributeValueChangedHandler(internalValue_ValueChanged);
             // Walks up the parent chain to the first IParameter; when none is found nothing is
             // flagged.
