@@ -218,14 +218,16 @@ namespace ParametersManager.Valorizations.Groups
             bool result = false;
             if (parameter != null)
             {
-                if (!Parameters.ContainsKey(parameterId))
+                lock (parameters)
                 {
-                    Parameters.Add(parameterId, parameter);
-                    if (OnParameterAdded != null)
-                        OnParameterAdded(this, parameter);
-
-                    result = true;
+                    if (!Parameters.ContainsKey(parameterId))
+                    {
+                        Parameters.Add(parameterId, parameter);
+                        result = true;
+                    }
                 }
+                if (result && OnParameterAdded != null)
+                    OnParameterAdded(this, parameter);
             }
 
             return result;
@@ -243,16 +245,16 @@ namespace ParametersManager.Valorizations.Groups
             IParameter parameter = null;
             if (!string.IsNullOrEmpty(parameterId))
             {
-                if (Parameters.ContainsKey(parameterId))
+                lock (parameters)
                 {
-                    parameter = Parameters[parameterId];
-                    result = Parameters.Remove(parameterId);
-                    if (result)
+                    if (Parameters.ContainsKey(parameterId))
                     {
-                        if (this.OnParameterRemoved != null)
-                            OnParameterRemoved(this, parameter);
+                        parameter = Parameters[parameterId];
+                        result = Parameters.Remove(parameterId);
                     }
                 }
+                if (result && this.OnParameterRemoved != null)
+                    OnParameterRemoved(this, parameter);
             }
             return result;
         }
