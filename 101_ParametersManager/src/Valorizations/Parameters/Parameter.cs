@@ -156,9 +156,12 @@ namespace ParametersManager.Valorizations.Parameters
 
                     foreach (KeyValuePair<string, IExtendedAttribute> linkedAttribute in linkedAttributes)
                     {
-                        // Add throws when a linked id equals an own attribute id, since both end
-                        // up in the same dictionary.
-                        retour.Add(linkedAttribute.Key, linkedAttribute.Value);
+                        // Own attributes win over linked attributes with the same local id, since
+                        // both end up in the same dictionary.
+                        if (!retour.ContainsKey(linkedAttribute.Key))
+                        {
+                            retour.Add(linkedAttribute.Key, linkedAttribute.Value);
+                        }
                     }
                 }
             }
