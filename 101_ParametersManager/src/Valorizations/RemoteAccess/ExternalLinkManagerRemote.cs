@@ -156,6 +156,7 @@ namespace ParametersManager.Valorizations.RemoteAccess
 
                 // Release everything.
                 ReleaseLink();
+                linkInformationSubscriber.SlaveAttribute = null;
 
                 isBuild=false;
             }
@@ -220,10 +221,8 @@ namespace ParametersManager.Valorizations.RemoteAccess
                     linkInformationSubscriber
                 );
 
-                // The slave attribute is cleared whenever the link drops, even on a remote removal
-                // while still built. A later relink through BuildLink then dereferences this null
-                // attribute, which only Build sets again.
-                linkInformationSubscriber.SlaveAttribute = null;
+                // The slave attribute is kept while still built, so a later relink through
+                // BuildLink can push values into it again; Release clears it.
 
                 // Clearing the flag lets a later InformationsAdded event for the same path rebuild
                 // the link.
@@ -239,58 +238,61 @@ namespace ParametersManager.Valorizations.RemoteAccess
         /// <param name="eventArguments">Information more details about event.</param>
         void DomainChangeDelegate(object sender, DomainChangedBaseEventArgs eventArguments)
         {
-            // This handler runs from the provider's event and takes no lock of its own, so it
-            // touches isLinked and the subscriber outside the lock held by the other members.
-            if (eventArguments != null)
+            // This handler runs from the provider's event and takes the same lock as the other
+            // members before touching isLinked and the subscriber.
+            lock (this)
             {
-                // Events for other domains are ignored; DomainId must not be null or Equals
-                // throws.
-                bool domainnChanged = eventArguments.DomainId.Equals(linkData.DomainId);
-
-                if (domainnChanged)
+                if (eventArguments != null)
                 {
-                    switch (eventArguments.Type)
+                    // Events for other domains are ignored; DomainId must not be null or Equals
+                    // throws.
+                    bool domainnChanged = eventArguments.DomainId.Equals(linkData.DomainId);
+
+                    if (domainnChanged)
                     {
-                        case DomainChangedBaseEventArgs.ChangeType.InformationsAdded:
-                            {
-                                if (!isLinked)
+                        switch (eventArguments.Type)
+                        {
+                            case DomainChangedBaseEventArgs.ChangeType.InformationsAdded:
                                 {
-                                    // Only a list that holds the exact remote path triggers a
-                                    // relink; unrelated information added to the same domain is
-                                    // ignored.
-                                    bool linkChanged = eventArguments.Informations.Contains(linkData.RemotePath);
-                                    if (linkChanged)
+                                    if (!isLinked)
                                     {
-                                        BuildLink();
+                                        // Only a list that holds the exact remote path triggers a
+                                        // relink; unrelated information added to the same domain is
+                                        // ignored.
+                                        bool linkChanged = eventArguments.Informations.Contains(linkData.RemotePath);
+                                        if (linkChanged)
+                                        {
+                                            BuildLink();
+                                        }
                                     }
                                 }
-                            }
-                            break;
-                            // Removal of any other information in the domain leaves the link in
-                            // place.
-                            case DomainChangedBaseEventArgs.ChangeType.InformationsRemoved:
-                            {
-                                if (isLinked)
+                                break;
+                                // Removal of any other information in the domain leaves the link in
+                                // place.
+                                case DomainChangedBaseEventArgs.ChangeType.InformationsRemoved:
                                 {
-                                    bool linkChanged = eventArguments.Informations.Contains(linkData.RemotePath);
-                                    if (linkChanged)
+                                    if (isLinked)
+                                    {
+                                        bool linkChanged = eventArguments.Informations.Contains(linkData.RemotePath);
+                                        if (linkChanged)
+                                        {
+                                            ReleaseLink();
+                                        }
+                                    }
+                                }
+                                break;
+                                // A removed domain drops the link without checking the information
+                                // list. DomainAdded is not handled here; the link comes back only
+                                // through InformationsAdded.
+                                case DomainChangedBaseEventArgs.ChangeType.DomainRemoved:
+                                {
+                                    if (isLinked)
                                     {
                                         ReleaseLink();
                                     }
                                 }
-                            }
-                            break;
-                            // A removed domain drops the link without checking the information
-                            // list. DomainAdded is not handled here; the link comes back only
-                            // through InformationsAdded.
-                            case DomainChangedBaseEventArgs.ChangeType.DomainRemoved:
-                            {
-                                if (isLinked)
-                                {
-                                    ReleaseLink();
-                                }
-                            }
-                            break;
+                                break;
+                        }
                     }
                 }
             }
