@@ -694,11 +694,11 @@ namespace Communication
                         if (CheckResponse(response))
                         {
                             Logger.Debug("LTMCURead: Response is proper and CRC success");
-                            // Adds to rather than copies the reply, so resValue should start
-                            // zeroed. It must be at least as long as the reply, CRC included.
+                            // Copies the reply into resValue, which must be at least as long
+                            // as the reply, CRC included.
                             for (int i = 0; i < response.Length; i++)
                             {
-                                resValue[i] += response[i];
+                                resValue[i] = response[i];
                             }
                             Logger.Info("LTMCURead: 1st Attempt Read Function code " + funCode + " successful");
                             status = true;
@@ -717,7 +717,7 @@ namespace Communication
                                    Logger.Debug("LTMCURead: Response is proper and CRC success");
                                    for (int i = 0; i < response.Length; i++)
                                    {
-                                       resValue[i] += response[i];
+                                       resValue[i] = response[i];
                                    }
                                    Logger.Info("2nd Attempt: Function code " + funCode + " successful");
                                    status = true;
@@ -736,7 +736,7 @@ namespace Communication
                                             Logger.Debug("LTMCURead: Response is proper and CRC success");
                                             for (int i = 0; i < response.Length; i++)
                                             {
-                                                resValue[i] += response[i];
+                                                resValue[i] = response[i];
                                             }
                                             Logger.Info("LTMCURead: 3rd Attempt Read Function code " + funCode + " successful");
                                             status = true;
