@@ -45,6 +45,15 @@ namespace ParametersManager.Tests
             return port.GetAttribute(path).AsString();
         }
 
+        /// <summary>The dependencies engine brick, with the example rules loaded for the port.</summary>
+        private DependencyEngineBrick EngineWithTheExampleRules()
+        {
+            DependencyEngineBrick brick = kernel.ElementsProvider.GetElements<DependencyEngineBrick>()[0];
+            brick.dependenciesEngine.RegisterAttributeProvider(port);
+            brick.dependenciesEngine.LoadDependencies(port.PMId, kernel.GetFullAbsoluteDataPath(null, "data\\DependenciesEngine\\Example.Dependencies.xml"), true, null);
+            return brick;
+        }
+
         [Fact]
         public void ModelLoadsAndItsValuesAreReadAndWrittenThroughThePort()
         {
@@ -181,9 +190,7 @@ namespace ParametersManager.Tests
         [Fact]
         public void DependencyRuleFiresWhenTheWatchedAttributeChanges()
         {
-            IDependenciesEngine engine = kernel.ElementsProvider.GetElements<DependencyEngineBrick>()[0].dependenciesEngine;
-            engine.RegisterAttributeProvider(port);
-            engine.LoadDependencies(port.PMId, kernel.GetFullAbsoluteDataPath(null, "data\\DependenciesEngine\\Example.Dependencies.xml"), true, null);
+            EngineWithTheExampleRules();
             Assert.True(technoLayer.Events.Count == 0, string.Join("\n", technoLayer.Events));
             Assert.Equal("0", Value("MDL#Example|CFG#Main|PRM#Limit|ATB#Value"));
 
@@ -197,10 +204,7 @@ namespace ParametersManager.Tests
         [Fact]
         public void ChangeAfterTheRulesAreUnloadedReachesNoRule()
         {
-            DependencyEngineBrick brick = kernel.ElementsProvider.GetElements<DependencyEngineBrick>()[0];
-            IDependenciesEngine engine = brick.dependenciesEngine;
-            engine.RegisterAttributeProvider(port);
-            engine.LoadDependencies(port.PMId, kernel.GetFullAbsoluteDataPath(null, "data\\DependenciesEngine\\Example.Dependencies.xml"), true, null);
+            DependencyEngineBrick brick = EngineWithTheExampleRules();
 
             brick.dependenciesEngine.UnloadAllDependencies();
             port.GetAttribute("MDL#Example|CFG#Main|PRM#Running|ATB#Enabled").ChangeFromString(null, "True");
@@ -212,14 +216,11 @@ namespace ParametersManager.Tests
         [Fact]
         public void RestartAfterAPausedChangeOfAnUnloadedGroupGoesThrough()
         {
-            DependencyEngineBrick brick = kernel.ElementsProvider.GetElements<DependencyEngineBrick>()[0];
-            IDependenciesEngine engine = brick.dependenciesEngine;
-            engine.RegisterAttributeProvider(port);
-            engine.LoadDependencies(port.PMId, kernel.GetFullAbsoluteDataPath(null, "data\\DependenciesEngine\\Example.Dependencies.xml"), true, null);
+            DependencyEngineBrick brick = EngineWithTheExampleRules();
 
             brick.Stop();
             port.GetAttribute("MDL#Example|CFG#Main|PRM#Running|ATB#Enabled").ChangeFromString(null, "True");
-            engine.UnloadDependenciesFromGroup("Example");
+            brick.dependenciesEngine.UnloadDependenciesFromGroup("Example");
             brick.Start();
             kernel.PrepareToRelease();
         }
