@@ -105,13 +105,7 @@ namespace TeSysT.Tests
             const string SETTING = "MDL#DeviceParameters|CFG#conf1|PRM#00620|ATB#Value";
             host.Device.Registers[620] = 123;
             host.Device.Registers[621] = 50;
-            // The system device that the device services read, as the system device's services manager makes it.
-            new TeSysTSystemServices.Common.TeSysTParametersManagerServices(system);
-            // 085's services, made from their assembly for the controller as its device services manager makes them.
-            foreach (SynchronousService service in Utilities._GetClassTypeInstancesFromAssembly<SynchronousService>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeSysTDeviceServices.dll"), new object[] { controller }))
-            {
-                if (service.Id == "UploadDevice" || service.Id == "DownloadDevice") kernel.ServicesManager.RegisterSynchronousService(service);
-            }
+            RegisterTheTransferServices();
 
             Assert.True((bool)controller.ExecuteSynchronousDeviceService("UploadDevice", null)[0]);
             Assert.Equal("123", controller.ParametersManager.GetAttribute(SETTING).AsString());
@@ -130,15 +124,23 @@ namespace TeSysT.Tests
         [Fact]
         public void DownloadReportsASettingTheDeviceRefused()
         {
-            new TeSysTSystemServices.Common.TeSysTParametersManagerServices(system);
-            foreach (SynchronousService service in Utilities._GetClassTypeInstancesFromAssembly<SynchronousService>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeSysTDeviceServices.dll"), new object[] { controller }))
-            {
-                if (service.Id == "UploadDevice" || service.Id == "DownloadDevice") kernel.ServicesManager.RegisterSynchronousService(service);
-            }
+            RegisterTheTransferServices();
             Assert.True((bool)controller.ExecuteSynchronousDeviceService("UploadDevice", null)[0]);
             Assert.True(controller.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#00621|ATB#mbAddress").ChangeFromString(this, "1400"));
 
             Assert.False((bool)controller.ExecuteSynchronousDeviceService("DownloadDevice", null)[0]);
+        }
+
+        /// <summary>085's upload and download, made for the controller as its device services manager makes them.</summary>
+        private void RegisterTheTransferServices()
+        {
+            // The system device that the device services read, as the system device's services manager makes it.
+            new TeSysTSystemServices.Common.TeSysTParametersManagerServices(system);
+            // 085's services, made from their assembly for the controller.
+            foreach (SynchronousService service in Utilities._GetClassTypeInstancesFromAssembly<SynchronousService>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeSysTDeviceServices.dll"), new object[] { controller }))
+            {
+                if (service.Id == "UploadDevice" || service.Id == "DownloadDevice") kernel.ServicesManager.RegisterSynchronousService(service);
+            }
         }
 
         private void Synchronized()
