@@ -414,52 +414,7 @@ namespace ExtGUILibrary.Panels
 
 			if ((node != null) && (treeView != null))
 			{
-				string structureId = (string) node.Tag;
-
-				// Every mode is reset to unavailable first, so only the modes that some registered
-				// owner maps to this structure node end up available.
-				foreach (string reprModeId in representationModes)
-				{
-					representationModeAvailabilities[reprModeId] = false;
-				}
-
-				// process the forward map representations -> structure node ids
-				foreach (string clientOwnId in clientOwnerIds)
-				{
-					if (treeViewScreenPanelConfigs.ContainsKey (clientOwnId))
-					{
-						TreeViewScreenPanelSetting config = treeViewScreenPanelConfigs[ clientOwnId ];
-
-						if (config.NodesRepresentationAvailabilities.ContainsKey (structureId))
-						{
-							IList<string> reprModesIds = config.NodesRepresentationAvailabilities[structureId];
-
-							foreach (string repId in reprModesIds)
-							{
-								representationModeAvailabilities[repId] = true;
-							}
-						}
-					}
-				}
-
-				// The current mode is kept when it is still available; otherwise the first
-				// available mode in dictionary order is chosen, and the result is null when no
-				// mode is available or the node or tree view is null.
-				if ((CurrentRepresentationModeId != null) && (representationModeAvailabilities[CurrentRepresentationModeId]))
-				{
-					result = CurrentRepresentationModeId;
-				}
-				else
-				{
-					foreach (string reprModeId in representationModeAvailabilities.Keys)
-					{
-						if (representationModeAvailabilities[reprModeId])
-						{
-							result = reprModeId;
-							break;
-						}
-					}
-				}
+				result = GetRepresentationModeForNode (node, representationModeAvailabilities);
 			}
 
 			// Both events are raised even when node or treeView is null; in that case the
@@ -477,41 +432,61 @@ namespace ExtGUILibrary.Panels
 			return result;
 		}
 
-		private string GetRepresentationModeForNode (TreeNodeAdv node)
+		/// <summary>
+		/// Marks in availabilities the modes that some registered owner maps to the node's structure
+		/// node, and returns the mode that selecting the node would show.
+		/// </summary>
+		private string GetRepresentationModeForNode (TreeNodeAdv node, Dictionary<string, bool> availabilities)
 		{
+			string result = null;
 			string structureId = (string) node.Tag;
-			Dictionary<string, bool> availabilities = new Dictionary<string, bool> ();
 
+			// Every mode is reset to unavailable first, so only the modes that some registered
+			// owner maps to this structure node end up available.
 			foreach (string reprModeId in representationModes)
 			{
 				availabilities[reprModeId] = false;
 			}
 
+			// process the forward map representations -> structure node ids
 			foreach (string clientOwnId in clientOwnerIds)
 			{
-				if (treeViewScreenPanelConfigs.ContainsKey (clientOwnId) && treeViewScreenPanelConfigs[clientOwnId].NodesRepresentationAvailabilities.ContainsKey (structureId))
+				if (treeViewScreenPanelConfigs.ContainsKey (clientOwnId))
 				{
-					foreach (string repId in treeViewScreenPanelConfigs[clientOwnId].NodesRepresentationAvailabilities[structureId])
+					TreeViewScreenPanelSetting config = treeViewScreenPanelConfigs[ clientOwnId ];
+
+					if (config.NodesRepresentationAvailabilities.ContainsKey (structureId))
 					{
-						availabilities[repId] = true;
+						IList<string> reprModesIds = config.NodesRepresentationAvailabilities[structureId];
+
+						foreach (string repId in reprModesIds)
+						{
+							availabilities[repId] = true;
+						}
 					}
 				}
 			}
 
-			if ((currentRepresentationModeId != null) && availabilities[currentRepresentationModeId])
+			// The current mode is kept when it is still available; otherwise the first
+			// available mode in dictionary order is chosen, and the result is null when no
+			// mode is available.
+			if ((CurrentRepresentationModeId != null) && (availabilities[CurrentRepresentationModeId]))
 			{
-				return currentRepresentationModeId;
+				result = CurrentRepresentationModeId;
 			}
-
-			foreach (string reprModeId in availabilities.Keys)
+			else
 			{
-				if (availabilities[reprModeId])
+				foreach (string reprModeId in availabilities.Keys)
 				{
-					return reprModeId;
+					if (availabilities[reprModeId])
+					{
+						result = reprModeId;
+						break;
+					}
 				}
 			}
 
-			return null;
+			return result;
 		}
 		#endregion
 
@@ -1507,7 +1482,7 @@ namespace ExtGUILibrary.Panels
 
                 // The link is resolved with the mode that would be chosen if this node were
                 // selected, without changing the shared availabilities or raising the mode events.
-                string  representationId    = GetRepresentationModeForNode (subNode);
+                string  representationId    = GetRepresentationModeForNode (subNode, new Dictionary<string, bool> ());
 
                 if (representationId != null)
                 {
