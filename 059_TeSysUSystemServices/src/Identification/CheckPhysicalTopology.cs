@@ -250,8 +250,7 @@ namespace TeSysUSystemServices.Identification
             int msbyte = inTwoBytePassword[0];
             int lsbyte = inTwoBytePassword[1];
             msbyte = msbyte << 8;
-            int result = msbyte + lsbyte;
-            return result;
+            return msbyte + lsbyte;
 
         }
         /// <summary>
@@ -349,15 +348,13 @@ namespace TeSysUSystemServices.Identification
         public static byte GetLeastSignificantByte(uint code)
         {
             // Keeps bits 0 to 7; for example, 0x1234 gives 0x34.
-            byte b = (byte)(code & 0xFF);
-            return b;
+            return (byte)(code & 0xFF);
         }
 
         public static byte GetMostSignificantByte(uint code)
         {
             // Keeps bits 8 to 15; for example, 0x1234 gives 0x12.
-            byte b = (byte)((code >> 8) & 0xFF);
-            return b;
+            return (byte)((code >> 8) & 0xFF);
         }
 
 

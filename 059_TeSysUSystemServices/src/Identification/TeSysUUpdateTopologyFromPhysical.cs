@@ -170,8 +170,6 @@ namespace TeSysUSystemServices.Identification
 		/// </summary>
 		private string FormatVersionToString(ushort productVersionCoupled)
 		{
-			string productVersion;
-
 			byte res = GetMostSignificantByte(productVersionCoupled);
 			byte res2 = GetLeastSignificantByte(productVersionCoupled);
 
@@ -184,9 +182,7 @@ namespace TeSysUSystemServices.Identification
 
 			// The first nibble follows "V", the second follows the dot, and the last two follow
 			// "IE".
-			productVersion = "V" + V.ToString("X") + "." + R.ToString("X") + "IE" + A.ToString("X") + Z.ToString("X");
-
-			return productVersion;
+			return "V" + V.ToString("X") + "." + R.ToString("X") + "IE" + A.ToString("X") + Z.ToString("X");
 		}
 
 		/// <summary>
@@ -194,8 +190,7 @@ namespace TeSysUSystemServices.Identification
 		/// </summary>
 		public static byte GetLeastSignificantByte(uint code)
 		{
-			byte bv = (byte)(code & 0xFF);
-			return bv;
+			return (byte)(code & 0xFF);
 		}
 
 		/// <summary>
@@ -203,12 +198,8 @@ namespace TeSysUSystemServices.Identification
 		/// </summary>
 		public static byte GetMostSignificantByte(uint code)
 		{
-			byte sig;
 			// Only bits 8 to 15 are kept, so for a uint above 0xFFFF the higher bytes are dropped.
-			byte ib = (byte)(code >> 8);
-			sig = (byte)(ib & 0xFF);
-
-			return sig;
+			return (byte)((byte)(code >> 8) & 0xFF);
 		}
 
 		private ushort[] ByteToShort(byte[] bytesArray)
@@ -226,8 +217,7 @@ namespace TeSysUSystemServices.Identification
 		protected static ushort GetWord(byte firstByte, byte secondByte)
 		{
 			// Big-endian: the first byte is the high byte, so 0x12 and 0x34 give 0x1234.
-			ushort value = (ushort)(firstByte << 8 | secondByte);
-			return value;
+			return (ushort)(firstByte << 8 | secondByte);
 		}
 		#endregion
 	}

@@ -200,15 +200,13 @@ namespace TeSysUProtection
 
         private byte GetLeastSignificantByte(UInt16 code)
         {
-            byte lsb = (byte)((ushort)code & 0xFF);
-            return lsb;
+            return (byte)(code & 0xFF);
         }
 
         private byte GetMostSignificantByte(UInt16 code)
         {
-            byte tmp_msb = (byte)((ushort)code >> 8);
-            byte msb = (byte)((ushort)tmp_msb & 0xFF);
-            return msb;
+            byte tmp_msb = (byte)(code >> 8);
+            return (byte)((ushort)tmp_msb & 0xFF);
         }
 
         /// <summary>

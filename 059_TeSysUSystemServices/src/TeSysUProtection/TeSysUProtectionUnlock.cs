@@ -334,15 +334,12 @@ namespace TeSysUProtection
 
         private byte GetLeastSignificantByte(ushort code)
         { 
-            byte LSB = (byte)(code & 0XFF);
-            return LSB;
+            return (byte)(code & 0XFF);
         }
 
         private byte GetMostSignificantByte(ushort code)
         {
-            int temporaryVar = code >> 8;
-            byte MSB = (byte)(temporaryVar & 0XFF);
-            return MSB;
+            return (byte)((code >> 8) & 0XFF);
         }
 
         /// <summary>
