@@ -170,15 +170,15 @@ namespace TeSysUSystemServices.Identification
 		/// </summary>
 		private string FormatVersionToString(ushort productVersionCoupled)
 		{
-			byte res = GetMostSignificantByte(productVersionCoupled);
-			byte res2 = GetLeastSignificantByte(productVersionCoupled);
+			byte highByte = GetMostSignificantByte(productVersionCoupled);
+			byte lowByte = GetLeastSignificantByte(productVersionCoupled);
 
 			// Computation of  V03.02IE04
 
-			byte V = (byte)(res >> 4 & 0x0F);		// V_
-			byte R = (byte)(res& 0x0F);				// _R
-			byte A = (byte)(res2 >> 4 & 0x0F);		// _V
-			byte Z = (byte)(res2 & 0x0F);			// _Z
+			byte V = (byte)(highByte >> 4 & 0x0F);		// V_
+			byte R = (byte)(highByte& 0x0F);				// _R
+			byte A = (byte)(lowByte >> 4 & 0x0F);		// _V
+			byte Z = (byte)(lowByte & 0x0F);			// _Z
 
 			// The first nibble follows "V", the second follows the dot, and the last two follow
 			// "IE".
