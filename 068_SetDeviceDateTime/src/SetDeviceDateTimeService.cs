@@ -110,19 +110,19 @@ namespace SetDeviceDateTime
                                     TU_tmp = ushort.Parse(tmp.Substring(0, 1));
                             }
                             ushort value;
-                            IReadWriteUtils readWriteTareUtils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDeviceBrick);
+                            IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDeviceBrick);
                             // Without a read/write helper nothing is connected or written and the
                             // result is false.
-                            if (readWriteTareUtils == null)
+                            if (readWriteUtils == null)
                                 return false;
-                            readWriteTareUtils.ConnectToDevice();
-                            readWriteTareUtils.ReadDateRegister1(ref regValue);
+                            readWriteUtils.ConnectToDevice();
+                            readWriteUtils.ReadDateRegister1(ref regValue);
                             // Seconds go into the high byte of register 1: tens in nibble 3, units
                             // in nibble 2. Nibbles 1 and 0 keep the values just read from the
                             // device. For example, 47 s gives tens 4 and units 7.
                             value = RegisterUtilities.SetNibble(RegisterUtilities.SetNibble(regValue, TZ_tmp, 3), TU_tmp, 2);
                             if(value <= 65535) 
-                                m_bResult = readWriteTareUtils.WriteDateRegister1( value );
+                                m_bResult = readWriteUtils.WriteDateRegister1( value );
 
                             tmp = dtdevice.Minute.ToString(); // registre 2
                             if (tmp.Trim().Length == 2)
@@ -135,7 +135,7 @@ namespace SetDeviceDateTime
                                 TZ_tmp = 0;
                                 TU_tmp = ushort.Parse(tmp.Substring(0, 1));
                             }
-                            readWriteTareUtils.ReadDateRegister2(ref regValue);
+                            readWriteUtils.ReadDateRegister2(ref regValue);
                             // Minutes go into the low byte of register 2 (tens in nibble 1, units
                             // in nibble 0), keeping the high byte read from the device. The hours
                             // below are then layered onto this intermediate value, so one write
@@ -157,7 +157,7 @@ namespace SetDeviceDateTime
                             // 09:35 gives nibbles 0, 9, 3, 5 from nibble 3 down to nibble 0.
                             value = RegisterUtilities.SetNibble(RegisterUtilities.SetNibble(midValue, TZ_tmp, 3), TU_tmp, 2);
                             if (value <= 65535)
-                                m_bResult &= readWriteTareUtils.WriteDateRegister2(value);
+                                m_bResult &= readWriteUtils.WriteDateRegister2(value);
 
                             tmp = dt.Day.ToString();
                             if (tmp.Trim().Length == 2)
@@ -170,7 +170,7 @@ namespace SetDeviceDateTime
                                 TZ_tmp = 0;
                                 TU_tmp = ushort.Parse(tmp.Substring(0, 1));
                             }
-                            readWriteTareUtils.ReadDateRegister3(ref regValue);
+                            readWriteUtils.ReadDateRegister3(ref regValue);
                             // Day goes into the low byte of register 3, in the same layout as the
                             // minutes.
                             ushort midValue2 = RegisterUtilities.SetNibble(RegisterUtilities.SetNibble(regValue, TZ_tmp, 1), TU_tmp, 0);
@@ -190,7 +190,7 @@ namespace SetDeviceDateTime
                             // 11 gives nibbles 1, 1, 0, 7.
                             value = RegisterUtilities.SetNibble(RegisterUtilities.SetNibble(midValue2, TZ_tmp, 3), TU_tmp, 2);
                             if (value <= 65535)
-                                m_bResult &= readWriteTareUtils.WriteDateRegister3( value);
+                                m_bResult &= readWriteUtils.WriteDateRegister3( value);
 
                             // The year must have four digits: thousands go in nibble 3, hundreds
                             // in nibble 2, tens in nibble 1 and units in nibble 0, and all four
@@ -200,12 +200,12 @@ namespace SetDeviceDateTime
                             TU_tmp = ushort.Parse(tmp.Substring(1, 1));
                             TH_tmp = ushort.Parse(tmp.Substring(2, 1));
                             TC_tmp = ushort.Parse(tmp.Substring(3, 1));
-                            readWriteTareUtils.ReadDateRegister4(ref regValue);
+                            readWriteUtils.ReadDateRegister4(ref regValue);
                             value = RegisterUtilities.SetNibble(RegisterUtilities.SetNibble(RegisterUtilities.SetNibble(RegisterUtilities.SetNibble(regValue, TZ_tmp, 3), TU_tmp, 2), TH_tmp, 1), TC_tmp, 0);
 
                             if (value <= 65535)
-                                m_bResult &= readWriteTareUtils.WriteDateRegister4(value);
-                            readWriteTareUtils.DisconnectFromDevice();
+                                m_bResult &= readWriteUtils.WriteDateRegister4(value);
+                            readWriteUtils.DisconnectFromDevice();
 
                             // The confirmation dialog appears only when all writes succeeded. A
                             // failed write returns false with no message.
