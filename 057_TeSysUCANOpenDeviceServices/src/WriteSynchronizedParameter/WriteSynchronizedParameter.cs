@@ -55,24 +55,24 @@ namespace TeSysUCANOpenDeviceServices.WriteSynchronizedParameter
             toUploadDownload = new Dictionary<string,IParameter>();
 
             device = serviceOwner;
-            IList<IModel> d = device.ParametersManager.GetModels();
+            IList<IModel> models = device.ParametersManager.GetModels();
             IGroup group;
-            foreach (IModel model in d)
+            foreach (IModel model in models)
             {
                 group = model.GetGroup("ModbusSL_DownloadDevice");
                 if (group != null)
                 {
-                    foreach (IParameter v in group.GetParameters())
+                    foreach (IParameter parameter in group.GetParameters())
                     {
-                        toUploadDownload.Add(v.Id, v);
+                        toUploadDownload.Add(parameter.Id, parameter);
                     }
                     // Only one level of subgroups is indexed. Parameters nested deeper are not
                     // found by the prefix lookup.
                     foreach(IGroup g in group.GetSubgroups())
                     {
-                        foreach (IParameter v in g.GetParameters())
+                        foreach (IParameter parameter in g.GetParameters())
                         {
-                            toUploadDownload.Add(v.Id, v);
+                            toUploadDownload.Add(parameter.Id, parameter);
                         }
                     }
                 }
