@@ -223,15 +223,15 @@ namespace TeSysUDeviceServices.Common
         /// <param name="groupIdToSynchronize">le groupe à synchroniser</param>
         protected bool AddGroupForSynchronization(String groupIdToSynchronize)
         {
-            bool b = true;
-            IParametersManagerPort params1 = deviceToSynchronize.ParametersManager;
-            IList<IModel> models = params1.GetModels();
+            bool success = true;
+            IParametersManagerPort parametersManager = deviceToSynchronize.ParametersManager;
+            IList<IModel> models = parametersManager.GetModels();
             foreach (ParametersManager.Valorizations.Model.IModel model in models)
             {
                 IGroup group = model.GetGroup(groupIdToSynchronize);
                 if (group != null)
                 {
-                    b &= AddGroupParams(group);
+                    success &= AddGroupParams(group);
                 }
             }
             // The chunk size never exceeds the parameter count. For example, 12 parameters with a
@@ -241,7 +241,7 @@ namespace TeSysUDeviceServices.Common
             {
                 mchunkSize = this.paramsToSynchro.Count;
             }
-            return b;
+            return success;
         }
 
         public override bool BeforeExecute()
@@ -634,8 +634,8 @@ namespace TeSysUDeviceServices.Common
                             // carry on with the next block.
                             if (refreshString == REFRESH_CONFIG_SERVICE_ID)
                             {
-                                bool b1 = Convert.ToBoolean(returnValues[0], CultureInfo.InvariantCulture);
-                                if (!b1)
+                                bool blockUpdated = Convert.ToBoolean(returnValues[0], CultureInfo.InvariantCulture);
+                                if (!blockUpdated)
                                 {
                                     return returnValues;
                                 }
