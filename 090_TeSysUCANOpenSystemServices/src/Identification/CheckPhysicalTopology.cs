@@ -220,8 +220,7 @@ namespace TeSysUCANOpenSystemServices.Identification
             int port2int = inTwoBytePassword[1];
 
             port1int = port1int << 8;
-            int data = port1int + port2int;
-            return data;
+            return port1int + port2int;
         }
 
         private void ReadPhysicalBaseReference(IReadWriteUtils readWriteUtils)
@@ -342,8 +341,7 @@ namespace TeSysUCANOpenSystemServices.Identification
         /// </summary>
         public static byte GetLeastSignificantByte(uint code)
         {
-            byte leastSignificantByte = (byte)(code & 0x000000FF);
-            return leastSignificantByte;
+            return (byte)(code & 0x000000FF);
         }
 
         /// <summary>
@@ -351,10 +349,7 @@ namespace TeSysUCANOpenSystemServices.Identification
         /// </summary>
         public static byte GetMostSignificantByte(uint code)
         {
-            byte mostSignificantByte;
-            byte temp = (byte)(code >> 8);
-            mostSignificantByte = (byte)(temp & 0xFF);
-            return mostSignificantByte;
+            return (byte)((byte)(code >> 8) & 0xFF);
         }
 
 

@@ -168,8 +168,7 @@ namespace TeSysUCANOpenSystemServices.Identification
             int port2int = inTwoBytePassword[1];
 
             port1int = port1int << 8;
-            int data = port1int + port2int;
-            return data;
+            return port1int + port2int;
         }
 
         /// <summary>
@@ -187,7 +186,6 @@ namespace TeSysUCANOpenSystemServices.Identification
         /// </summary>
         private string FormatVersionToString(ushort productVersionCoupled)
         {
-            string ProductVersion;
             byte actualVersion = GetMostSignificantByte(productVersionCoupled);
             byte actualSubVersion = GetLeastSignificantByte(productVersionCoupled);
 
@@ -196,9 +194,7 @@ namespace TeSysUCANOpenSystemServices.Identification
             byte actualSub1 = (byte)((actualSubVersion >> 4) & 0x0F);
             byte actualSub2 = (byte)(actualSubVersion & 0x0F);
 
-            ProductVersion = "V" + actual1.ToString("X") + "." + actual2.ToString("X") + "IE" + actualSub1.ToString("X") + actualSub2.ToString("X");
-
-            return ProductVersion;
+            return "V" + actual1.ToString("X") + "." + actual2.ToString("X") + "IE" + actualSub1.ToString("X") + actualSub2.ToString("X");
         }
 
         #region BITWISE OPERATIONS
@@ -207,8 +203,7 @@ namespace TeSysUCANOpenSystemServices.Identification
         /// </summary>
         public static byte GetLeastSignificantByte(uint code)
         {
-            byte leastSignificantByte = (byte)(code & 0x000000FF);
-            return leastSignificantByte;
+            return (byte)(code & 0x000000FF);
         }
 
 
@@ -218,10 +213,7 @@ namespace TeSysUCANOpenSystemServices.Identification
         /// </summary>
         public static byte GetMostSignificantByte(uint code)
         {
-            byte mostSignificantByte;
-            byte temp = (byte)(code >> 8);
-            mostSignificantByte = (byte)(temp & 0xFF);
-            return mostSignificantByte;
+            return (byte)((byte)(code >> 8) & 0xFF);
         }
 
         /// <summary>

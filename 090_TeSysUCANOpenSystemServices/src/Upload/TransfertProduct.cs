@@ -145,11 +145,9 @@ namespace TeSysUCANOpenSystemServices.Upload
             {
                 if (dev.SynchronousServiceExists(msDeviceServiceId))
                 {
-                    object res = dev.ExecuteSynchronousDeviceService(msDeviceServiceId, null);
-
                     // Each device service is expected to return an object array with a bool at
                     // index 0.
-                    Object[] reslt = (Object[])res;
+                    Object[] reslt = (Object[])dev.ExecuteSynchronousDeviceService(msDeviceServiceId, null);
                     tranferSuceeded = (bool)reslt[0];
                 }
             }
