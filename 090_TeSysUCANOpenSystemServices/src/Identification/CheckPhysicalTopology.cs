@@ -216,11 +216,11 @@ namespace TeSysUCANOpenSystemServices.Identification
         /// </summary>
         public int ConvertToInt(byte[] inTwoBytePassword)
         {
-            int port1int = inTwoBytePassword[0];
-            int port2int = inTwoBytePassword[1];
+            int highByte = inTwoBytePassword[0];
+            int lowByte = inTwoBytePassword[1];
 
-            port1int = port1int << 8;
-            return port1int + port2int;
+            highByte = highByte << 8;
+            return highByte + lowByte;
         }
 
         private void ReadPhysicalBaseReference(IReadWriteUtils readWriteUtils)
