@@ -324,12 +324,10 @@ namespace TeSysUProtection
         /// <returns></returns>
         public int ConvertToInt(byte[] inTwoBytePassword)
         {
-            int convertedInt;
             int mostSignifinByte = inTwoBytePassword[0];
             int leastSignifByte = inTwoBytePassword[1];
             mostSignifinByte <<= 8;
-            convertedInt = mostSignifinByte + leastSignifByte;
-            return convertedInt;
+            return mostSignifinByte + leastSignifByte;
         }
 
         private byte GetLeastSignificantByte(ushort code)

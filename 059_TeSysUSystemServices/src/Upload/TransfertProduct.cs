@@ -362,8 +362,7 @@ namespace TesysUSystemServices.Upload
             {
                 if (device.SynchronousServiceExists(this.driveDeviceServiceId))
                 {
-                    object result = device.ExecuteSynchronousDeviceService(this.driveDeviceServiceId, null);
-                    object[] tabres = (object[])result;
+                    object[] tabres = (object[])device.ExecuteSynchronousDeviceService(this.driveDeviceServiceId, null);
                     // The sub-device service must return an object[] whose first item is a bool,
                     // or the casts throw.
                     tranferSuceeded = (bool)tabres[0];
@@ -412,8 +411,7 @@ namespace TesysUSystemServices.Upload
             // Executes the device service only for the device which support it
             if (device.SynchronousServiceExists("TeSysUProtectionUnlock"))
             {
-                object tmp = device.ExecuteSynchronousDeviceService("TeSysUProtectionUnlock", null);
-                result = (object[])tmp;
+                result = (object[])device.ExecuteSynchronousDeviceService("TeSysUProtectionUnlock", null);
             }
             foreach (IDeviceBrick d in device.SubDevices.Values)
             {
@@ -444,12 +442,10 @@ namespace TesysUSystemServices.Upload
         {
             // Big-endian: byte 0 is the high byte. Example: {0x12, 0x34} gives 0x1234 = 4660.
             // Needs at least two bytes.
-            int retInt;
             int i1 = inTwoBytePassword[0];
             int i2 = inTwoBytePassword[1];
             i1 = i1 << 8;
-            retInt = i1 + i2;
-            return retInt;
+            return i1 + i2;
         }
 
         private delegate object[] ExecuteSynchronousDeviceServiceDelegate(string serviceId, params object[] arguments);
