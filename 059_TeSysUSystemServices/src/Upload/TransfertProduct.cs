@@ -413,9 +413,9 @@ namespace TesysUSystemServices.Upload
             {
                 result = (object[])device.ExecuteSynchronousDeviceService("TeSysUProtectionUnlock", null);
             }
-            foreach (IDeviceBrick d in device.SubDevices.Values)
+            foreach (IDeviceBrick subDevice in device.SubDevices.Values)
             {
-                result = ProtectionUnlock(d);
+                result = ProtectionUnlock(subDevice);
                 break;
             }
             return result;
@@ -429,8 +429,8 @@ namespace TesysUSystemServices.Upload
             // Executes the device service on all devices and sub-devices recursively
             if (device.SynchronousServiceExists("TeSysUProtectionRelock"))
                 device.ExecuteSynchronousDeviceService("TeSysUProtectionRelock", null);
-            foreach (IDeviceBrick d in device.SubDevices.Values)
-                ProtectionRelock(d);
+            foreach (IDeviceBrick subDevice in device.SubDevices.Values)
+                ProtectionRelock(subDevice);
         }
 
         /// <summary>
@@ -442,10 +442,10 @@ namespace TesysUSystemServices.Upload
         {
             // Big-endian: byte 0 is the high byte. Example: {0x12, 0x34} gives 0x1234 = 4660.
             // Needs at least two bytes.
-            int i1 = inTwoBytePassword[0];
-            int i2 = inTwoBytePassword[1];
-            i1 = i1 << 8;
-            return i1 + i2;
+            int highByte = inTwoBytePassword[0];
+            int lowByte = inTwoBytePassword[1];
+            highByte = highByte << 8;
+            return highByte + lowByte;
         }
 
         private delegate object[] ExecuteSynchronousDeviceServiceDelegate(string serviceId, params object[] arguments);
