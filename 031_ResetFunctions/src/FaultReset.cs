@@ -58,11 +58,11 @@ namespace ResetFunctions
             try
             {
                 MsgConf msgConf = new MsgConf(MsgIco.Question, MsgStyle.YesNo,
-                           MsgBt.Yes, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                           MsgBt.Yes, TeSysUResources.Properties.Resources.ResourceManager.GetString(
                            "MENUID_RESETFAULT", Thread.CurrentThread.CurrentUICulture));
 
                 List<string> msgList = new List<string>();
-                msgList.Add((string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                msgList.Add(TeSysUResources.Properties.Resources.ResourceManager.GetString(
                                    "ASK_RESETFAULT", Thread.CurrentThread.CurrentUICulture));
 
 
@@ -94,22 +94,22 @@ namespace ResetFunctions
                 if (readWriteUtils.WriteFaultResetRegister(command))
                 {
                     msgConf = new MsgConf(MsgIco.Information, MsgStyle.Ok,
-                               MsgBt.Ok, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                               MsgBt.Ok, TeSysUResources.Properties.Resources.ResourceManager.GetString(
                                "MENUID_RESETFAULT", Thread.CurrentThread.CurrentUICulture));
 
                     msgList = new List<string>();
-                    msgList.Add((string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                    msgList.Add(TeSysUResources.Properties.Resources.ResourceManager.GetString(
                                        "REPORT_COMMANDOK", Thread.CurrentThread.CurrentUICulture));
                     systemDevice.FunctionManager.DisplayMessageDialogBox(msgConf, msgList); 
                 }
                 else
                 {
                     msgConf = new MsgConf(MsgIco.Warning, MsgStyle.Ok,
-                          MsgBt.Ok, (string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                          MsgBt.Ok, TeSysUResources.Properties.Resources.ResourceManager.GetString(
                           "MENUID_RESETFAULT", Thread.CurrentThread.CurrentUICulture));
 
                     msgList = new List<string>();
-                    msgList.Add((string)TeSysUResources.Properties.Resources.ResourceManager.GetString(
+                    msgList.Add(TeSysUResources.Properties.Resources.ResourceManager.GetString(
                                        "REPORT_COMMANDNOK", Thread.CurrentThread.CurrentUICulture));
                     systemDevice.FunctionManager.DisplayMessageDialogBox(msgConf, msgList); 
                 }
