@@ -53,10 +53,10 @@ namespace TeSysUSystemServices.Connect
             // the whole upload.
             connectionStatus.ChangeFrom(this, CONNECTING_STATE);
 
-            ParametersManagerBrick manager = (ParametersManagerBrick)(this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH));
+            ParametersManagerBrick manager = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
             // A true flag means the device is new, so there is nothing on it to upload and the
             // upload is skipped.
-            bool newDevice = (bool)(manager.parameterManagerPort.GetAttribute(ISPS3FDT_ATTRIBUTE_PATH).AsBoolean());
+            bool newDevice = manager.parameterManagerPort.GetAttribute(ISPS3FDT_ATTRIBUTE_PATH).AsBoolean();
             if(newDevice == false)
                 this.LaunchUpload(systemDevice);
 

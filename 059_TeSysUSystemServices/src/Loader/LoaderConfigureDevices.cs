@@ -40,7 +40,7 @@ namespace TesysUSystemServices.Loader
             base("LoaderConfigureDevices", (IServiceOwner) serviceOwner)
         {
             // The owner must be a SystemDeviceBrick, or this cast throws.
-            systemDevice = (SystemDeviceBrick)(object)serviceOwner;
+            systemDevice = (SystemDeviceBrick)serviceOwner;
         }
 
         /// <summary>
