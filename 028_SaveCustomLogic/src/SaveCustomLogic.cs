@@ -47,7 +47,7 @@ namespace SaveCustomLogic
                 // Any exception from the lookup, the cast or the property call is caught below and
                 // reported as false instead of propagating, so a missing system device brick or
                 // GUI manager fails the run quietly.
-                SystemDeviceBrick brick = (SystemDeviceBrick)(deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH));
+                SystemDeviceBrick brick = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
                 brick.guiManager.SetFunctionalProperty("CustomLogicPanel", "SaveFile", 1);
             }
             catch (Exception)
