@@ -37,8 +37,7 @@ namespace CloseCustomLogic
                     {
                         // Any exception from the lookup, the cast or the panel call is caught
                         // below and reported as a false result rather than thrown to the caller.
-                        var systemDeviceElement = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
-                        SystemDeviceBrick systemDeviceBrick = (SystemDeviceBrick)systemDeviceElement;
+                        SystemDeviceBrick systemDeviceBrick = deviceBrick.Kernel.ElementsProvider.GetElement<SystemDeviceBrick>(SYSTEMDEVICE_PATH);
 
                         systemDeviceBrick.guiManager.SetFunctionalProperty("CustomLogicPanel", "CloseFile", 1);
 
