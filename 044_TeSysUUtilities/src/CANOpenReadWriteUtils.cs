@@ -1141,11 +1141,7 @@ namespace TeSysUUtilities
         /// <returns>The lower eight bits of the code.</returns>
         public static byte GetLeastSignificantByte(uint code)
         {
-            byte ls_byte;
-            
-            ls_byte = (byte)(((uint)code) & 0xFF);
-
-            return ls_byte;
+            return (byte)(code & 0xFF);
         }
 
         /// <summary>
@@ -1155,14 +1151,10 @@ namespace TeSysUUtilities
         /// <returns>The bits eight to fifteen of the code.</returns>
         public static byte GetMostSignificantByte(uint code)
         {
-            byte ms_byte;
-            
             // The cast to byte after the shift already leaves bits 8 to 15; the mask that follows
             // does not change the value.
-            byte temp = (byte)(((uint)code >> 8));
-            ms_byte = (byte)(((uint)temp) & 0xFF);
-
-            return ms_byte;
+            byte temp = (byte)(code >> 8);
+            return (byte)(((uint)temp) & 0xFF);
         }
 
         #endregion

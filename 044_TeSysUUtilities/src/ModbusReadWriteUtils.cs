@@ -964,9 +964,7 @@ namespace TeSysUUtilities
         public static byte GetLeastSignificantByte(uint code)
         {
             // Example: 0x4C55 gives 0x55.
-            byte returnValue = (byte)(code & 0xff);
-           
-            return returnValue;
+            return (byte)(code & 0xff);
         }
         /// <summary>
         /// Get the most significant byte
@@ -975,12 +973,9 @@ namespace TeSysUUtilities
         /// <returns>The most significant byte</returns>
         public static byte GetMostSignificantByte(uint code)
         {
-            byte returnValue;
-            
              // Example: 0x4C55 gives 0x4C. Bits above 16 are dropped by the byte cast.
              byte shiftValue = (byte)(code >> 8);
-            returnValue = (byte)(shiftValue & 0xff);
-            return returnValue;
+            return (byte)(shiftValue & 0xff);
         }
 
         /// <summary>

@@ -70,8 +70,7 @@ namespace TeSysUUtilities
             ushort mask = (ushort)~((ushort)(15 * Math.Pow(16, (double)nibblePosition)));
             originalValue &= mask;
             // Shift binds tighter than |, so value is moved into place before being combined.
-            ushort newValue = (ushort)(originalValue | value << (nibblePosition * 4));
-            return newValue;        
+            return (ushort)(originalValue | value << (nibblePosition * 4));
         }
 
         /// <summary>

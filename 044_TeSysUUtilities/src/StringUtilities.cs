@@ -72,8 +72,7 @@ namespace TeSysUUtilities
                 LSB = (byte)valueChars[1];
             // Only the low 8 bits of each char are kept; 'A','B' gives 0x4142, and a high byte of
             // 0x80 or more makes the result negative.
-            short result = (short)(MSB * 256 + LSB);
-            return result;
+            return (short)(MSB * 256 + LSB);
         }
 
         /// <summary>
