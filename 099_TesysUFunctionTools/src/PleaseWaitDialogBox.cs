@@ -192,8 +192,7 @@ namespace TesysUFunctionTools.src
                 {
                     // The data is wrapped again as { false, userData }. From the manager, this
                     // gives { false, { false, ModalParam } }.
-                    object[] parameters = new object[] { false, userData };
-                    userData = parameters;
+                    userData = new object[] { false, userData };
 
                     object[] objRes = brick.DisplayComplexDialogBoxNoBorder(PLEASE_WAIT_DIALOG_BOX_ID, userData);
                     if (objRes != null && objRes.Length > 0)
