@@ -136,8 +136,7 @@ namespace TeSysUSystemServices.DataToPrint
 				this.m_topologyConfig = (ParametersManager.Valorizations.Configurations.IConfiguration)arguments[0];
 				this.m_title = (string)arguments[1];
 				returnedXmlString = this.GetXmlDataTable();
-				object[] results = { returnedXmlString };
-				return results;
+				return new object[] { returnedXmlString };
 			}
 			else
 				return base.DoExecute(arguments);
