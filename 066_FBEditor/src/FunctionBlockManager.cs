@@ -478,18 +478,17 @@ namespace FBEditor
         public void AllocateCellNumber(FunctionBlockUIBase fb)
         {
 
-            FunctionBlockUIBase temp = (FunctionBlockUIBase)fb;
             ushort row = 0;
             ushort col = 0;
             // Grid cells are 80 units square and numbered from 1. For example, a block at (170,
             // 90) gets Row 2, Col 3. The row is left at 0 when X is 0, and the column when Y is 0,
             // so blocks on the top or left edge fall into row or column 1.
-            if (temp.Location.X != 0)
-                row = (ushort)(temp.Location.Y / 80);
-            if (temp.Location.Y != 0)
-                col = (ushort)(temp.Location.X / 80);
-            temp.Row = (ushort)(row + 1);
-            temp.Col = (ushort)(col + 1);
+            if (fb.Location.X != 0)
+                row = (ushort)(fb.Location.Y / 80);
+            if (fb.Location.Y != 0)
+                col = (ushort)(fb.Location.X / 80);
+            fb.Row = (ushort)(row + 1);
+            fb.Col = (ushort)(col + 1);
             
         }
         #region Event Handlers
