@@ -76,9 +76,7 @@ namespace TeSysUCANOpenSystemServices.Connect
                 if (!currentDevice.SynchronousServiceExists(SUB_REFRESH_CONFIGURATION_SERVICE_ID))
                     continue;
 
-                object res = currentDevice.ExecuteSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, null);
-
-                Object[] reslt = (Object[])res;
+                Object[] reslt = (Object[])currentDevice.ExecuteSynchronousDeviceService(SUB_REFRESH_CONFIGURATION_SERVICE_ID, null);
                 if ((reslt != null) && (reslt.Length == 1))
                 {
                     bool returnVal = (bool)reslt[0];
