@@ -282,7 +282,7 @@ namespace ParametersManager.Architecture
 
                 // Descriptors are dropped only for models that allow it; after this,
                 // GetModelDescriptor returns null for those ids.
-                if (((Model)mod.Value).DescriptorReleaseEnabled)
+                if (mod.Value.DescriptorReleaseEnabled)
                 {
                     if (modelDescriptors.ContainsKey(mod.Key)) modelDescriptors.Remove(mod.Key);
                     mod.Value.ReleaseDescriptor();
@@ -653,7 +653,7 @@ namespace ParametersManager.Architecture
             foreach (KeyValuePair<string, Model> mod in models)
             {
 
-                if (((Model)mod.Value).DescriptorReleaseEnabled)
+                if (mod.Value.DescriptorReleaseEnabled)
                 {
                     if (modelDescriptors.ContainsKey(mod.Key)) modelDescriptors.Remove(mod.Key);
                     mod.Value.ReleaseDescriptor();
@@ -730,7 +730,7 @@ namespace ParametersManager.Architecture
             {
                 // When the model allows it, the descriptor is released after data loading and the
                 // type list update, because both still need it.
-                Model model=models.ContainsKey(modelDescriptor.Id) ? (Model)models[modelDescriptor.Id] : null;
+                Model model=models.ContainsKey(modelDescriptor.Id) ? models[modelDescriptor.Id] : null;
                 if ((model != null) && (model.DescriptorReleaseEnabled))
                 {
                     model.ReleaseDescriptor();
@@ -790,7 +790,7 @@ namespace ParametersManager.Architecture
                 totalDuration += duration;
                 System.Diagnostics.Debug.WriteLine("ParametersManager:LoadModelFromResource ;" + modelDescriptor.Id + "; Duration ;" + duration.TotalSeconds.ToString());
                 System.Diagnostics.Debug.WriteLine("ParametersManager:LoadModelFromResource ;" + modelDescriptor.Id + "; TotalDuration ;" + totalDuration.TotalSeconds.ToString());
-                Model model = models.ContainsKey(modelDescriptor.Id) ? (Model)models[modelDescriptor.Id] : null;
+                Model model = models.ContainsKey(modelDescriptor.Id) ? models[modelDescriptor.Id] : null;
                 if ((model != null) && (model.DescriptorReleaseEnabled))
                 {                    
                     model.ReleaseDescriptor();

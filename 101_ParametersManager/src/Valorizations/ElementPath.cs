@@ -178,7 +178,7 @@ namespace ParametersManager.Valorizations
 
             // maxIndex is the last valid index, so the separator is skipped after the last node;
             // with zero nodes it is -1 and the loop does not run.
-            int maxIndex = (int) nodes.Length;
+            int maxIndex = nodes.Length;
             --maxIndex;
             for ( int i = 0; i <= maxIndex ; ++i )
             {

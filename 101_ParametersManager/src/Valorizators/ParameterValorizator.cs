@@ -87,7 +87,7 @@ namespace ParametersManager.Valorizators
                         {
                             // A non-static attribute is always valorized again, on the existing
                             // instance when the parameter already holds one.
-                            attribute = attributeValorizator.Valorize((Valorizations.Attributes.Attribute)existingAttribute, extendedAttributeDescriptor, attributeDescriptorAndDataTypeEntry.Value);
+                            attribute = attributeValorizator.Valorize(existingAttribute, extendedAttributeDescriptor, attributeDescriptorAndDataTypeEntry.Value);
                         }
                         else
                         {
@@ -98,7 +98,7 @@ namespace ParametersManager.Valorizators
                             parameterDescriptor.OwnerOfStaticAttributes = parameter;
                             if (parameterDescriptor.OwnerOfStaticAttributes.GetAttribute(extendedAttributeDescriptor.Id) == null)
                             {
-                                attribute = attributeValorizator.Valorize((Valorizations.Attributes.Attribute)existingAttribute, extendedAttributeDescriptor, attributeDescriptorAndDataTypeEntry.Value);
+                                attribute = attributeValorizator.Valorize(existingAttribute, extendedAttributeDescriptor, attributeDescriptorAndDataTypeEntry.Value);
                             }
                             else
                             {

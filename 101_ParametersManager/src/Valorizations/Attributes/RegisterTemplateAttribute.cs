@@ -358,7 +358,7 @@ namespace ParametersManager.Valorizations.Attributes
                 case "FIELD":
                     if (FieldsByIdDico.ContainsKey(childId))
                     {
-                        ((Attribute)FieldsByIdDico[childId]._value).Parent = this.Parent;
+                        FieldsByIdDico[childId]._value.Parent = this.Parent;
                         el = FieldsByIdDico[childId]._value;
                     }
                     break;

@@ -73,7 +73,7 @@ namespace ParametersManager.Valorizations.Attributes.Ranges
 
             try
             {
-                u = (UInt32)((UInt32)value - 1);
+                u = (UInt32)value - 1;
             }
             catch
             {
@@ -92,7 +92,7 @@ namespace ParametersManager.Valorizations.Attributes.Ranges
 
             try
             {
-                u = (UInt32)((UInt32)value + 1);
+                u = (UInt32)value + 1;
             }
             catch
             {
