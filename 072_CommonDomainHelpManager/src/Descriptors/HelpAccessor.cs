@@ -40,10 +40,10 @@ namespace CommonDomain.HelpManager.Descriptors
                 {
                     IHelpAttributes iHelpAttributes = new HelpAttributes();
                     //Populate the attribute into the Help Attributes.
-                    iHelpAttributes.HelpContext = ((IAttribute)iParameter.GetAttribute(Constants._HELPCONTEXT_ATTRIBUTE_ID)).AsString();
+                    iHelpAttributes.HelpContext = iParameter.GetAttribute(Constants._HELPCONTEXT_ATTRIBUTE_ID).AsString();
                     // The attribute value goes through its string form, so both a number and a
                     // numeric string such as "2" give 2.
-                    iHelpAttributes.NavigationType = Convert.ToUInt32(((IAttribute)iParameter.GetAttribute(Constants._NAVIGATION_TYPE_ATTRIBUTE_ID)).AsObject().ToString());
+                    iHelpAttributes.NavigationType = Convert.ToUInt32(iParameter.GetAttribute(Constants._NAVIGATION_TYPE_ATTRIBUTE_ID).AsObject().ToString());
                     //Add the parameter ID  and HelpAttribute which is filled with Helpcontext and Navigationtype.
                     iHelpParameters.HelpParamterCollection.Add(iParameter.Id, iHelpAttributes);
                 }
