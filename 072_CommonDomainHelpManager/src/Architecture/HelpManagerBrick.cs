@@ -109,12 +109,12 @@ namespace CommonDomain.HelpManager.Architecture
                 // The language must be set before both the sub-device lookup and the id rewrite,
                 // because both use it.
                 objHelpAccessor.SetCurrentLanguage(GetCurrentLanguageSet());
-                string deviceId = objHelpAccessor.ChangeSubDeviceIdByLanguage(displayID);
+                string deviceId = objHelpAccessor.GetSubDeviceId(displayID);
                 // OwnerID doubles as the root device id in the menu tree.
                 ILocalizedInfo info = objHelpAccessor.GetSubDeviceHelpPath(OwnerID, deviceId);
                 // Help context keys carry the language as their third part, so the id is rewritten
                 // to the current language before the lookup.
-                displayID = objHelpAccessor.ChangeSubDeviceIdByLanguage1(displayID);
+                displayID = objHelpAccessor.ChangeIdToCurrentLanguage(displayID);
 
                 if (info != null)
                 {

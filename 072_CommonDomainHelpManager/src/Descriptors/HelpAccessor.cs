@@ -78,7 +78,7 @@ namespace CommonDomain.HelpManager.Descriptors
         /// Returns the text before the first "::". Split always yields at least one element, so an
         /// id without "::" comes back unchanged. For example, "Sub::Topic::1031" gives "Sub".
         /// </summary>
-        public string ChangeSubDeviceIdByLanguage(string controlId)
+        public string GetSubDeviceId(string controlId)
         {
             string id = controlId;
             string[] deviceSplit = controlId.Split(new string[] { Constants._HHID_SPLITTER }, StringSplitOptions.None);
@@ -92,7 +92,7 @@ namespace CommonDomain.HelpManager.Descriptors
         /// Only three-part ids are rewritten. With the current language "1036", "Sub::Topic::1033"
         /// becomes "Sub::Topic::1036"; other ids are returned as given.
         /// </summary>
-        public string ChangeSubDeviceIdByLanguage1(string controlId)
+        public string ChangeIdToCurrentLanguage(string controlId)
         {
             string id = controlId;
             string[] deviceSplit = controlId.Split(new string[] { Constants._HHID_SPLITTER }, StringSplitOptions.None);
