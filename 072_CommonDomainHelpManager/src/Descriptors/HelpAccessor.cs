@@ -137,27 +137,27 @@ namespace CommonDomain.HelpManager.Descriptors
                 }
                 IDeviceNode deviceNode = new DeviceNode();
                 deviceNode.ID = deviceList.Item(0).Attributes[Constants._MENU_ELEMENT_ID].Value;
-                foreach (XmlNode device1 in deviceList.Item(0).ChildNodes)
+                foreach (XmlNode deviceChild in deviceList.Item(0).ChildNodes)
                 {
-                    if (device1.Name == Constants._MENU_ELEMENT_LOCALIZEDINFO)
+                    if (deviceChild.Name == Constants._MENU_ELEMENT_LOCALIZEDINFO)
                     {
                         //This is the localized info not belonging to sub device. This is for all devices
                         ILocalizedInfo info = new LocalizedInfo();
-                        info.DisplayName = device1.Attributes[Constants._MENU_ELEMENT_DISPLAYNAME].Value;
-                        info.MimeType = device1.Attributes[Constants._MENU_ELEMENT_MIMETYPE].Value;
-                        info.Path = device1.Attributes[Constants._MENU_ELEMENT_PATH].Value;
-                        info.LanguageCode = device1.Attributes[Constants._MENU_ELEMENT_LANGUAGECODE].Value;
+                        info.DisplayName = deviceChild.Attributes[Constants._MENU_ELEMENT_DISPLAYNAME].Value;
+                        info.MimeType = deviceChild.Attributes[Constants._MENU_ELEMENT_MIMETYPE].Value;
+                        info.Path = deviceChild.Attributes[Constants._MENU_ELEMENT_PATH].Value;
+                        info.LanguageCode = deviceChild.Attributes[Constants._MENU_ELEMENT_LANGUAGECODE].Value;
                         // Keys are lower-cased, so lookups must use the lower-case language
                         // string.
-                        deviceNode.LanguageCollection.Add(device1.Attributes[Constants._MENU_ELEMENT_LANGUAGECODE].Value.ToLower(), info);
+                        deviceNode.LanguageCollection.Add(deviceChild.Attributes[Constants._MENU_ELEMENT_LANGUAGECODE].Value.ToLower(), info);
                     }
-                    else if (device1.Name == Constants._MENU_ELEMENT_DEVICE)
+                    else if (deviceChild.Name == Constants._MENU_ELEMENT_DEVICE)
                     {
                         //This is a sub device
                         IDeviceNode subNode = new DeviceNode();
-                        subNode.ID = device1.Attributes[Constants._MENU_ELEMENT_ID].Value;
+                        subNode.ID = deviceChild.Attributes[Constants._MENU_ELEMENT_ID].Value;
 
-                        foreach (XmlNode subDevice in device1.ChildNodes)
+                        foreach (XmlNode subDevice in deviceChild.ChildNodes)
                         {
                             if (subDevice.Name == Constants._MENU_ELEMENT_LOCALIZEDINFO)
                             {
