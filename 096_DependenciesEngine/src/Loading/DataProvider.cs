@@ -155,11 +155,11 @@ namespace DependenciesEngine.Loading
                 // Signatures are grouped by compatibility, not strict equality: a new signature
                 // joins the first existing group whose key SupportsSignature accepts it, and
                 // creates a group only when none does.
-                foreach (OperationSignature oporSignature in oneOperationprovider.Keys)
+                foreach (OperationSignature existingSignature in oneOperationprovider.Keys)
                 {
-                    if (oporSignature.SupportsSignature(signature))
+                    if (existingSignature.SupportsSignature(signature))
                     {
-                        operationProviders = oneOperationprovider[oporSignature];
+                        operationProviders = oneOperationprovider[existingSignature];
                         break;
                     }
                 }
