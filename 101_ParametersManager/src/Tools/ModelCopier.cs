@@ -96,8 +96,8 @@ namespace ParametersManager.Tools
             string elementName = elementId;
 
             // process the keyword :
-            bool tmpStr = elementName.EndsWith("_" + SourceKeyword);
-            if (tmpStr)
+            bool hasSourceKeyword = elementName.EndsWith("_" + SourceKeyword);
+            if (hasSourceKeyword)
             {
                 // Start of the "_" before the keyword: for "Speed_A", 7 - 1 - 1 = 5.
                 int keywordStartIndex = elementName.Length - SourceKeyword.Length - "_".Length;

@@ -306,8 +306,8 @@ namespace ParametersManager.Valorizations.Attributes
         {
             string hexVal = AsHexString();
             hexVal = "0000" + hexVal;
-            string hexVal2 = hexVal.Substring(hexVal.Length - 4, 4);
-            UInt16 val = UInt16.Parse(hexVal2, System.Globalization.NumberStyles.HexNumber);
+            string lastFourHexDigits = hexVal.Substring(hexVal.Length - 4, 4);
+            UInt16 val = UInt16.Parse(lastFourHexDigits, System.Globalization.NumberStyles.HexNumber);
             byte[] b = new byte[2];
             b[0] = (byte)((val & 0xff00)>>8);
             b[1] = (byte)(val & 0xff);

@@ -234,31 +234,31 @@ namespace ParametersManager.Valorizations.Attributes
                             (secondIndexOf - firstIndexOf - CircularQueueStringFormatData.CircularQueueAllocationParametersStart.Length));
 
                     string description;
-                    int n2 = 0, n3 = allocationParameters.IndexOf(CircularQueueStringFormatData.CircularQueueAllocationParametersItemsSeparator, n2);
+                    int fieldStart = 0, separatorIndex = allocationParameters.IndexOf(CircularQueueStringFormatData.CircularQueueAllocationParametersItemsSeparator, fieldStart);
                     // A block without a separator holds the maximum size only. With separators the
                     // order is min;max;increment; for example "[20;500;50]" gives min 20, max 500
                     // and increment 50. A field that fails to parse becomes 0, and a field not
                     // given stays -1.
-                    if (n3 == -1)
+                    if (separatorIndex == -1)
                     {
                         int.TryParse(allocationParameters, out maxAllocationSize);
                     }
                     else
                     {
-                        description = allocationParameters.Substring(n2, n3 - n2);
+                        description = allocationParameters.Substring(fieldStart, separatorIndex - fieldStart);
                         int.TryParse(description, out minAllocationSize);
-                        n2 = n3 + 1;
+                        fieldStart = separatorIndex + 1;
 
-                        n3 = allocationParameters.IndexOf(CircularQueueStringFormatData.CircularQueueAllocationParametersItemsSeparator, n2);
-                        if (n3 == -1)
-                            n3 = allocationParameters.Length;
-                        description = allocationParameters.Substring(n2, n3 - n2);
+                        separatorIndex = allocationParameters.IndexOf(CircularQueueStringFormatData.CircularQueueAllocationParametersItemsSeparator, fieldStart);
+                        if (separatorIndex == -1)
+                            separatorIndex = allocationParameters.Length;
+                        description = allocationParameters.Substring(fieldStart, separatorIndex - fieldStart);
                         int.TryParse(description, out maxAllocationSize);
-                        n2 = n3 + 1;
+                        fieldStart = separatorIndex + 1;
 
-                        if (n2 <= allocationParameters.Length)
+                        if (fieldStart <= allocationParameters.Length)
                         {
-                            description = allocationParameters.Substring(n2, allocationParameters.Length - n2);
+                            description = allocationParameters.Substring(fieldStart, allocationParameters.Length - fieldStart);
                             int.TryParse(description, out circularQueueReallocationIncrement);
                         }
                     }
@@ -745,7 +745,7 @@ namespace ParametersManager.Valorizations.Attributes
         protected void internalArrayReallocation(int newAllocationSize)
         {
             object[] newInternalArray = new object[newAllocationSize];
-            int n = 0, n2 = this.Count, newNextElementToRead = _CIRCULARQUEUE_NOT_SPECIFIED_SIZE;
+            int n = 0, savedCount = this.Count, newNextElementToRead = _CIRCULARQUEUE_NOT_SPECIFIED_SIZE;
             while (this.Count > 0)
             {
                 // The read cursor is moved to the new slot of the item it pointed at. The new slot
@@ -765,7 +765,7 @@ namespace ParametersManager.Valorizations.Attributes
             this.InternalValue = newInternalArray;
             this.ActualAllocationSize = newAllocationSize;
             // Dequeue lowered Count to zero during the copy, so the saved count is restored here.
-            this.Count = n2;
+            this.Count = savedCount;
             this.FirstElementToDequeue = 0;
             // The tail is the last copied slot. It is -1 when nothing was copied, so the next
             // Enqueue writes slot 0.

@@ -195,8 +195,8 @@ namespace ParametersManager.Valorizations.Attributes
                 // listed id, are copied.
                 Byte[] regValues = GetFiedlValueInByteArray(field);
                 BitArray registerBits = new BitArray(regValues);
-                Int32 temp = field._bitsIdList.Count;
-                for (Int32 indexOfBit = 0; indexOfBit < temp 
+                Int32 bitsCount = field._bitsIdList.Count;
+                for (Int32 indexOfBit = 0; indexOfBit < bitsCount 
                     && indexOfBit < registerBits.Count; indexOfBit++){
                     String bitId = field._bitsIdList[indexOfBit];
                     BitsByIdDico[bitId]._boolAttribute.Parent = this.Parent;

@@ -47,31 +47,31 @@ namespace ParametersManager.Valorizations.Attributes.Mixed
 
             numericDataType = mixedDataType.NumericDataType;
 
-            StringBuilder tmpId = new StringBuilder();
-            tmpId.Append("inner_");
-            tmpId.Append(myId);
+            StringBuilder numericAttributeId = new StringBuilder();
+            numericAttributeId.Append("inner_");
+            numericAttributeId.Append(myId);
             // The inner numeric attribute starts at the numeric type's default and full range, so
             // a code can be mapped to its number and plain numbers can be range-checked on their
             // own.
-            numericAttribute = numericDataType.InstantiateAttribute(tmpId.ToString(), false, numericDataType.GetDefaultValue());
+            numericAttribute = numericDataType.InstantiateAttribute(numericAttributeId.ToString(), false, numericDataType.GetDefaultValue());
             numericAttribute.UpdateRange(numericDataType.GetRange());
 
-            StringBuilder tmpId2 = new StringBuilder();
-            tmpId2.Append("For_");
-            tmpId2.Append(myId);
-            tmpId2.Append(".CreateValueRange_Purpose");
+            StringBuilder createValueRangeAttributeId = new StringBuilder();
+            createValueRangeAttributeId.Append("For_");
+            createValueRangeAttributeId.Append(myId);
+            createValueRangeAttributeId.Append(".CreateValueRange_Purpose");
             // This attribute is only a parser: UpdateRange hands it a bracketed bound pair and
             // reads back the NumericRange it builds, so it never holds a real value.
-            createValueRangeAttribute = numericDataType.InstantiateAttribute(tmpId2.ToString(), false, numericDataType.GetDefaultValue());
+            createValueRangeAttribute = numericDataType.InstantiateAttribute(createValueRangeAttributeId.ToString(), false, numericDataType.GetDefaultValue());
 
             enumDataType = mixedDataType.EnumDataType;
             
-            StringBuilder tmpId3 = new StringBuilder();
-            tmpId3.Append("enum_");
-            tmpId3.Append(myId);
+            StringBuilder enumAttributeId = new StringBuilder();
+            enumAttributeId.Append("enum_");
+            enumAttributeId.Append(myId);
             // The cast holds because the enum data type of a mixed type instantiates EnumAttribute
             // of the same base type; a different subclass would throw here.
-            enumAttribute = (EnumAttribute<BaseType>)enumDataType.InstantiateAttribute(tmpId3.ToString(), false, enumDataType.GetDefaultValue());
+            enumAttribute = (EnumAttribute<BaseType>)enumDataType.InstantiateAttribute(enumAttributeId.ToString(), false, enumDataType.GetDefaultValue());
             enumAttribute.UpdateRange(enumDataType.GetRange());
 
             // Subscribes so a change of displayed text for the current code is reported as a value
