@@ -79,9 +79,9 @@ namespace Localization.Tools.PM
             grabber.FileExclusion = new Predicate<string>(FileExclusion.excludeFile);
             try
             {
-                foreach (string str in grabber.grabFiles())
+                foreach (string modelFile in grabber.grabFiles())
                 {
-                    loader.loadModel(str);
+                    loader.loadModel(modelFile);
                 }
             }
             catch (Exception exception)
@@ -115,7 +115,7 @@ namespace Localization.Tools.PM
 
         public void handleModel(IModel model_p, string fileName_p)
         {
-            string str = this.extractModuleName(fileName_p);
+            string moduleName = this.extractModuleName(fileName_p);
             // Makes the path relative as ".\..." so it matches the normalised configuration keys.
             List<string> listOfProvider = CfgFile.pmProviderMap.GetListOfProvider(fileName_p.Replace(this.dtmRootDir, "."));
             if (listOfProvider.Count == 0)
@@ -127,9 +127,9 @@ namespace Localization.Tools.PM
                 string moduleId = this.retrieveAttModuleId(fileName_p.Replace(this.dtmRootDir, "."));
                 // The model is extracted once per provider, so one label can appear in several CSV
                 // rows that differ only by provider.
-                foreach (string str3 in listOfProvider)
+                foreach (string provider in listOfProvider)
                 {
-                    string[] paramData = new string[] { str, str3, moduleId };
+                    string[] paramData = new string[] { moduleName, provider, moduleId };
                     LocalizationTools.AttributesExtractor extractor = new LocalizationTools.AttributesExtractor(ConsoleLog.INSTANCE, paramData);
                     extractor.setAttributeFilter(this);
                     extractor.setParamFilter(this);
@@ -138,8 +138,8 @@ namespace Localization.Tools.PM
                     {
                         CSVElement item = new CSVElement();
                         item.FileName = fileName_p;
-                        item.Module = str;
-                        item.Provider = str3;
+                        item.Module = moduleName;
+                        item.Provider = provider;
                         item.Path = data.Id;
                         item.Default = data.OrgValue;
                         item.Comment = data.Comment;

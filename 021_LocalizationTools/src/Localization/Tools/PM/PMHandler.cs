@@ -75,16 +75,16 @@ namespace Localization.Tools.PM
             // each file once more for this.
             collection = collection.FindAll(new Predicate<string>(this.fileDocument));
             this.logger.Log("Found " + collection.Count + " model files");
-            foreach (string str in collection)
+            foreach (string modelFile in collection)
             {
-                this.logger.Log("Handling file " + str);
+                this.logger.Log("Handling file " + modelFile);
                 try
                 {
                     XmlDocument document = new XmlDocument();
                     document.XmlResolver = null;
-                    document.Load(str);
-                    XmlNodeList list2 = document.SelectNodes("//Model");
-                    foreach (XmlNode node in list2)
+                    document.Load(modelFile);
+                    XmlNodeList modelNodes = document.SelectNodes("//Model");
+                    foreach (XmlNode node in modelNodes)
                     {
                         this.parametersManagerPort.LoadModelFromResource(node.OuterXml, null);
                     }
@@ -100,9 +100,9 @@ namespace Localization.Tools.PM
                 IList<IModel> models = this.parametersManagerPort.GetModels();
                 if (models.Count == 0)
                 {
-                    throw new Exception("File " + str + " contains " + models.Count + " model(s).");
+                    throw new Exception("File " + modelFile + " contains " + models.Count + " model(s).");
                 }
-                LocalizationTools.AttributesExtractor extractor = new LocalizationTools.AttributesExtractor(this.logger, str);
+                LocalizationTools.AttributesExtractor extractor = new LocalizationTools.AttributesExtractor(this.logger, modelFile);
                 extractor.setParamFilter(this.paramFilter);
                 extractor.setGroupFilter(this.groupFilter);
                 extractor.setAttributeFilter(this.attFilter);
@@ -110,28 +110,28 @@ namespace Localization.Tools.PM
                 {
                     extractor.extractAttributesFromModel(model);
                 }
-                List<StringData> list4 = new List<StringData>();
-                list4.AddRange(extractor.stringDatas);
-                list4.AddRange(this.extractEnumAndMixedFromFile(str));
+                List<StringData> fileStringDatas = new List<StringData>();
+                fileStringDatas.AddRange(extractor.stringDatas);
+                fileStringDatas.AddRange(this.extractEnumAndMixedFromFile(modelFile));
                 // The logged count leaves out enum and mixed entries, even though they are
                 // written.
                 this.logger.Log("File has " + extractor.stringDatas.Count + " localizable data");
-                if (list4.Count > 0)
+                if (fileStringDatas.Count > 0)
                 {
                     // The output sits next to the source, for example "m.xml" gives "m.xml.4slp";
                     // an existing file is overwritten.
-                    string item = str + ".4slp";
+                    string item = modelFile + ".4slp";
                     Stream streamName = new FileStream(item, FileMode.Create);
                     StringExporter exporter = new StringExporter(streamName);
-                    exporter.exportData(list4);
+                    exporter.exportData(fileStringDatas);
                     streamName.Flush();
                     streamName.Close();
                     list.Add(item);
                     this.logger.Log("Saved under " + item);
                 }
-                foreach (IModel model2 in models)
+                foreach (IModel loadedModel in models)
                 {
-                    this.parametersManagerPort.UnloadModel(model2.Id);
+                    this.parametersManagerPort.UnloadModel(loadedModel.Id);
                 }
             }
             return list;
@@ -148,18 +148,18 @@ namespace Localization.Tools.PM
             document.XmlResolver = null;
             document.Load(fileName);
             // The file must have a Model with an id, or Value is read on null.
-            string str = document.SelectSingleNode("//Model/@id").Value;
+            string modelId = document.SelectSingleNode("//Model/@id").Value;
             StringData item = null;
-            XmlNodeList list2 = document.SelectNodes("/Model/DataTypes/*[(name()='EnumDataType' or name()='MixedDataType') and not (@category='Drive')]");
-            foreach (XmlNode node in list2)
+            XmlNodeList dataTypeNodes = document.SelectNodes("/Model/DataTypes/*[(name()='EnumDataType' or name()='MixedDataType') and not (@category='Drive')]");
+            foreach (XmlNode node in dataTypeNodes)
             {
-                string str2 = node.Attributes["id"].Value;
-                foreach (XmlNode node2 in node.SelectNodes("Enum"))
+                string typeId = node.Attributes["id"].Value;
+                foreach (XmlNode enumNode in node.SelectNodes("Enum"))
                 {
-                    string str3 = node2.Attributes["id"].Value;
-                    string orgValue = str3;
-                    string id = string.Format("MDL#{0}|TYP#{1}|ATB#{2}", str, str2, str3 + "_Label");
-                    string comment = string.Format("Type {0} enum value {1}", str2, str3);
+                    string enumValueId = enumNode.Attributes["id"].Value;
+                    string orgValue = enumValueId;
+                    string id = string.Format("MDL#{0}|TYP#{1}|ATB#{2}", modelId, typeId, enumValueId + "_Label");
+                    string comment = string.Format("Type {0} enum value {1}", typeId, enumValueId);
                     item = new StringData {
                         Id = id,
                         OrgValue = orgValue,
