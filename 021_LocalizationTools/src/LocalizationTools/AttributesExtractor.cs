@@ -103,11 +103,11 @@ namespace LocalizationTools
 			new List<IConfiguration>(config_p.GetSubConfigurations()).ForEach(this.addLocalizableAttributesFromConfig);
 			
 			
-			Dictionary<string, ParametersManager.Valorizations.Attributes.IExtendedAttribute> attributes2 = config_p.GetAttributes();
-			if (attributes2 != null)
+			Dictionary<string, ParametersManager.Valorizations.Attributes.IExtendedAttribute> configAttributes = config_p.GetAttributes();
+			if (configAttributes != null)
 			{
 
-				new List<ParametersManager.Valorizations.Attributes.IExtendedAttribute>(attributes2.Values).ForEach(this.addLocalizableAttribute);
+				new List<ParametersManager.Valorizations.Attributes.IExtendedAttribute>(configAttributes.Values).ForEach(this.addLocalizableAttribute);
 			}
 				// Parameters are always visited here; only the parameter filter can drop them.
 				new List<ParametersManager.Valorizations.Parameters.IParameter>(config_p.GetParameters()).ForEach(this.addLocalizableAttributesFromParameter);
@@ -124,9 +124,9 @@ namespace LocalizationTools
 				
 				new List<IGroup>(group_p.GetSubgroups()).ForEach(this.addLocalizableAttributesFromGroup);
 
-				Dictionary<string, ParametersManager.Valorizations.Attributes.IExtendedAttribute> attributes2 = group_p.GetAttributes();
-				if (attributes2 != null)
-				new List<ParametersManager.Valorizations.Attributes.IExtendedAttribute>(attributes2.Values).ForEach(this.addLocalizableAttribute);
+				Dictionary<string, ParametersManager.Valorizations.Attributes.IExtendedAttribute> groupAttributes = group_p.GetAttributes();
+				if (groupAttributes != null)
+				new List<ParametersManager.Valorizations.Attributes.IExtendedAttribute>(groupAttributes.Values).ForEach(this.addLocalizableAttribute);
 
 			}
 		}
@@ -146,9 +146,9 @@ namespace LocalizationTools
 			if (paramFilter == null || paramFilter.accepts(param_p, customData))
 			{
 
-				Dictionary<string, ParametersManager.Valorizations.Attributes.IExtendedAttribute> attributes2 = param_p.GetAttributes();
-				if (attributes2 != null)
-					new List<ParametersManager.Valorizations.Attributes.IExtendedAttribute>(attributes2.Values).ForEach(this.addLocalizableAttribute);
+				Dictionary<string, ParametersManager.Valorizations.Attributes.IExtendedAttribute> parameterAttributes = param_p.GetAttributes();
+				if (parameterAttributes != null)
+					new List<ParametersManager.Valorizations.Attributes.IExtendedAttribute>(parameterAttributes.Values).ForEach(this.addLocalizableAttribute);
 			}
 		}
 

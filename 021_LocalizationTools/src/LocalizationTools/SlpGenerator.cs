@@ -173,13 +173,13 @@ namespace LocalizationTools
 
 			foreach (string s in files4slp)  // pour tout les fichers à ajouter,on récupère le chemin relatif et on l'ajoute en tant que noeud 
 			{
-                string path1 = s.Replace(dataDir_p, ".");
-				XmlElement xe = XmlUtils.generateElement(doc_p, "source", null, new string[] {"class", "TTextSource","name",path1,"original","en"});
+                string relativePath = s.Replace(dataDir_p, ".");
+				XmlElement xe = XmlUtils.generateElement(doc_p, "source", null, new string[] {"class", "TTextSource","name",relativePath,"original","en"});
 				xe.AppendChild(XmlUtils.textSourceDefinition(doc_p));
                 // LastChild must be the document element, so the file must not end with a comment
                 // or other trailing node.
                 doc_p.LastChild.AppendChild(xe);
-                StatTrad.AddFileAdded(path1);
+                StatTrad.AddFileAdded(relativePath);
 			}
 
 			// Mise à jour des AssemblySource

@@ -149,11 +149,11 @@ namespace Localization.Tools
     {
         private List<Provider> providers = new List<Provider>();
 
-        public void Add(string s1, string s2)
+        public void Add(string filename, string providerName)
         {
             Provider provider = new Provider();
-            provider.filename = s1;
-            provider.provider = s2;
+            provider.filename = filename;
+            provider.provider = providerName;
             this.providers.Add(provider);
         }
 

@@ -202,18 +202,18 @@ namespace Localization.Tools.PS3DB
                 int lCID = pair.Key.LCID;
                 string oldValue = pair.Value;
                 SlpGenerator.ConvertSisulizerString(ref oldValue);
-                foreach (KeyValuePair<string, string> pair2 in properties)
+                foreach (KeyValuePair<string, string> propertyEntry in properties)
                 {
                     bool flag = false;
                     char[] separator = new char[] { '\\' };
                     // The key must contain "Languages\" followed by a numeric LCID; otherwise
                     // Substring or int.Parse throws.
-                    string str2 = pair2.Key.Substring(pair2.Key.LastIndexOf(@"Languages\")).Split(separator)[1];
-                    if (lCID.ToString() == str2)
+                    string propertyLcid = propertyEntry.Key.Substring(propertyEntry.Key.LastIndexOf(@"Languages\")).Split(separator)[1];
+                    if (lCID.ToString() == propertyLcid)
                     {
                         flag = true;
                     }
-                    else if (lCID == new CultureInfo(int.Parse(str2)).Parent.LCID)
+                    else if (lCID == new CultureInfo(int.Parse(propertyLcid)).Parent.LCID)
                     {
                         flag = true;
                     }
@@ -227,23 +227,23 @@ namespace Localization.Tools.PS3DB
                         newChild.Encoding = "UTF-8";
                         XmlElement documentElement = document.DocumentElement;
                         document.InsertBefore(newChild, documentElement);
-                        document.LoadXml(pair2.Value);
+                        document.LoadXml(propertyEntry.Value);
                         XmlNodeList list = document.SelectNodes("HelpProviders/HelpItem/FileItem");
-                        foreach (XmlNode node2 in list)
+                        foreach (XmlNode fileItemNode in list)
                         {
                             // Removes the prefix built in ToStringDatas, leaving the raw FileItem
                             // id.
-                            string va = id.Replace("HelpProviders/HelpItem/FileItem/@displayedName_", "");
-                            if (va == node2.Attributes["id"].Value)
+                            string fileItemId = id.Replace("HelpProviders/HelpItem/FileItem/@displayedName_", "");
+                            if (fileItemId == fileItemNode.Attributes["id"].Value)
                             {
                                 if (oldValue != "")
                                 {
-                                    node2.Attributes["displayedName"].Value = oldValue;
+                                    fileItemNode.Attributes["displayedName"].Value = oldValue;
                                 }
                                 break;
                             }
                         }
-                        properties[pair2.Key] = document.InnerXml;
+                        properties[propertyEntry.Key] = document.InnerXml;
                         if (oldValue == "")
                         {
                             StatTrad.AddLabelNotTranslateSisulizer(id, lCID.ToString());

@@ -96,9 +96,9 @@ namespace Localization.Tools.src.Sisulizer
                 }
             }
 
-            foreach (var tmp in DriveDictionary.LangName2LCID)
+            foreach (var languageEntry in DriveDictionary.LangName2LCID)
             {
-                string lang = tmp.Key;
+                string lang = languageEntry.Key;
                 // The loop stops (it does not skip) at "ch", so untranslated rows are counted only
                 // for languages enumerated before it. This relies on the dictionary's enumeration
                 // order.
@@ -157,13 +157,13 @@ namespace Localization.Tools.src.Sisulizer
         public void addTranslation(string moduleName, string attProvider, string attModuleId, int lcid, string attributeId, string translatedString)
         {
             string key;
-            int tmp = attributeId.IndexOf("|CFG#");
-            int tmp1 = attributeId.IndexOf("|PRM#");
-            if (tmp != -1 && tmp1 != -1)
+            int index = attributeId.IndexOf("|CFG#");
+            int prmIndex = attributeId.IndexOf("|PRM#");
+            if (index != -1 && prmIndex != -1)
             {
                 // Removes the span from "|CFG#" up to "|PRM#". For example
                 // "MDL#M|CFG#C|PRM#P|ATB#L" becomes "MDL#M|PRM#P|ATB#L".
-                key = attributeId.Substring(0, tmp) + attributeId.Substring(tmp1, attributeId.Length - tmp1);
+                key = attributeId.Substring(0, index) + attributeId.Substring(prmIndex, attributeId.Length - prmIndex);
                 if (!listTranslation.ContainsKeys(key, lcid))
                     listTranslation.Add(key, lcid, translatedString);
             }
@@ -171,10 +171,10 @@ namespace Localization.Tools.src.Sisulizer
             {
                 // Type ids are stored only when they contain "_Label", keyed by the text before
                 // it; other TYP# ids are dropped.
-                tmp = attributeId.IndexOf("_Label");
-                if (tmp != -1)
+                index = attributeId.IndexOf("_Label");
+                if (index != -1)
                 {
-                    key = attributeId.Substring(0, tmp);
+                    key = attributeId.Substring(0, index);
                     if (!listTranslation.ContainsKeys(key, lcid))
                         listTranslation.Add(key, lcid, translatedString);
                 }
@@ -189,19 +189,19 @@ namespace Localization.Tools.src.Sisulizer
             {
                 // Keys are cut to start at the functions configuration segment, so the same
                 // function text is shared across models.
-                tmp = attributeId.IndexOf("CFG#DriveV1Functions|");
-                if (tmp != -1)
+                index = attributeId.IndexOf("CFG#DriveV1Functions|");
+                if (index != -1)
                 {
-                    key = attributeId.Substring(tmp, attributeId.Length - tmp);
+                    key = attributeId.Substring(index, attributeId.Length - index);
                     if (!listTranslation.ContainsKeys(key, lcid))
                         listTranslation.Add(key, lcid, translatedString);
                 }
                 else
                 {
-                    tmp = attributeId.IndexOf("CFG#{moduleId}Functions|");
-                    if (tmp != -1)
+                    index = attributeId.IndexOf("CFG#{moduleId}Functions|");
+                    if (index != -1)
                     {
-                        key = attributeId.Substring(tmp, attributeId.Length - tmp);
+                        key = attributeId.Substring(index, attributeId.Length - index);
                         if (!listTranslation.ContainsKeys(key, lcid))
                             listTranslation.Add(key, lcid, translatedString);
                     }
@@ -215,20 +215,20 @@ namespace Localization.Tools.src.Sisulizer
             else if (attributeId.Contains("GRP#FaultDataSources|"))
             {
                 // LastIndexOf keeps the innermost FaultDataSources group path as the key.
-                tmp = attributeId.LastIndexOf("GRP#FaultDataSources");
-                if (tmp != -1)
+                index = attributeId.LastIndexOf("GRP#FaultDataSources");
+                if (index != -1)
                 {
-                    key = attributeId.Substring(tmp, attributeId.Length - tmp);
+                    key = attributeId.Substring(index, attributeId.Length - index);
                     if (!listTranslation.ContainsKeys(key, lcid))
                         listTranslation.Add(key, lcid, translatedString);
                 }
             }
             else if (attributeId.Contains("WidgetLabel"))
             {
-                tmp = attributeId.LastIndexOf("GRP#");
-                if (tmp != -1)
+                index = attributeId.LastIndexOf("GRP#");
+                if (index != -1)
                 {
-                    key = attributeId.Substring(tmp, attributeId.Length - tmp);
+                    key = attributeId.Substring(index, attributeId.Length - index);
                     if (!listTranslation.ContainsKeys(key, lcid))
                         listTranslation.Add(key, lcid, translatedString);
                 }
