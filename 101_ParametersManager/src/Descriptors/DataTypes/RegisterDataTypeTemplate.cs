@@ -100,8 +100,7 @@ namespace ParametersManager.Descriptors.DataTypes
 			lock (this)
 			{
 				BaseType result;
-				bool parseResult = TryParse(value, out result);
-				return parseResult;
+				return TryParse(value, out result);
 			}
 		}
 

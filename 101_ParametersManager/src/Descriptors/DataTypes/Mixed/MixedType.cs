@@ -148,8 +148,7 @@ namespace ParametersManager.Descriptors.DataTypes.Mixed
 
 		public override IAttribute GetInnerAttribute(string attributeId)
 		{
-			IAttribute retVal = enumDataType.GetInnerAttribute(attributeId);
-			return retVal;
+			return enumDataType.GetInnerAttribute(attributeId);
 		}
 
 		public override IDataType GetInternalType()

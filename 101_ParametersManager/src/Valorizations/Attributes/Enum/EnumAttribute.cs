@@ -56,8 +56,7 @@ namespace ParametersManager.Valorizations.Attributes.Enum
         {
             // Converts through Int32 first so values of any numeric type are accepted; the cast to
             // short then truncates without a range check.
-            short result = (short)(System.Convert.ToInt32(value, CultureInfo.InvariantCulture));
-            return result;
+            return (short)(System.Convert.ToInt32(value, CultureInfo.InvariantCulture));
         }
         #endregion Constructor
     }
@@ -79,8 +78,7 @@ namespace ParametersManager.Valorizations.Attributes.Enum
         protected override int ConvertFromObject(object value)
         {
             // Converts through Int64 and truncates to int without a range check.
-            int result = (int)(System.Convert.ToInt64(value, CultureInfo.InvariantCulture));
-            return result;
+            return (int)(System.Convert.ToInt64(value, CultureInfo.InvariantCulture));
         }
         #endregion Constructor
     }
@@ -103,8 +101,7 @@ namespace ParametersManager.Valorizations.Attributes.Enum
         {
             // Converts through UInt64 and truncates to uint; negative input makes the conversion
             // throw.
-            uint result = (uint)(System.Convert.ToUInt64(value, CultureInfo.InvariantCulture));
-            return result;
+            return (uint)(System.Convert.ToUInt64(value, CultureInfo.InvariantCulture));
         }
         #endregion Constructor
     }
@@ -196,8 +193,7 @@ namespace ParametersManager.Valorizations.Attributes.Enum
         /// <returns>The displayed value</returns>
         public override string AsDisplayedValue()
         {
-            string result = enumType.GetDisplayedValue(currentCode);
-            return result;
+            return enumType.GetDisplayedValue(currentCode);
         }
 
         /// <summary>
@@ -413,8 +409,7 @@ namespace ParametersManager.Valorizations.Attributes.Enum
 
         protected override ushort ConvertFromObject(object value)
         {
-            ushort result = (ushort)(System.Convert.ToUInt32(value, CultureInfo.InvariantCulture));
-            return result;
+            return (ushort)(System.Convert.ToUInt32(value, CultureInfo.InvariantCulture));
         }
         #endregion Constructor
     }
