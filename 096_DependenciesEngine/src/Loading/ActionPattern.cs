@@ -18,9 +18,7 @@ namespace DependenciesEngine.Loading
 		/// </summary>
 		public Runtime.Action BuildNew(Dictionary<string, IAttribute> attributesArgs)
 		{
-			Runtime.Action action = new Action(internalOperation.BuildNew(attributesArgs));
-
-			return action;
+			return new Action(internalOperation.BuildNew(attributesArgs));
 		}
 	}
 }

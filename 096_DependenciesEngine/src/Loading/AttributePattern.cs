@@ -35,9 +35,7 @@ namespace DependenciesEngine.Loading
 			}
 			
 			IAttribute attribute = attributesArgs[this.argPatternName];
-			Runtime.AttributeOperation operation = new Runtime.AttributeOperation(attribute);
-			
-			return operation;
+			return new Runtime.AttributeOperation(attribute);
 		}
 
 		#endregion

@@ -130,9 +130,7 @@ namespace DependenciesEngine.Loading
 
             // Parse dependecies
             dependenciesBuffer.ReadToFollowing("Applications");
-            IDictionary<string, List<Dependency>> applications = ParseApplication(dependenciesBuffer.ReadSubtree(), patterns, groupId);
-
-            return applications;
+            return ParseApplication(dependenciesBuffer.ReadSubtree(), patterns, groupId);
         }
 
         private IDictionary<string, DependencyPattern> ParseDefinitions(XmlReader inputReader)
@@ -499,8 +497,7 @@ namespace DependenciesEngine.Loading
                 }
             }
 
-            Dependency result = pattern.BuildNew(arguments, groupId);
-            return result;
+            return pattern.BuildNew(arguments, groupId);
         }
 
         private String GetDefaultProviderId() 
@@ -543,9 +540,7 @@ namespace DependenciesEngine.Loading
                 throw new XmlException("Unable to parse the condition.");
             }
 
-            Condition result = new Condition(operation);
-
-            return result;
+            return new Condition(operation);
         }
         private Runtime.Action ParseAction(XmlReader reader)
         {
@@ -632,9 +627,7 @@ namespace DependenciesEngine.Loading
             string attributePath = reader.GetAttribute(XML_PATH_ATT);
 
             IAttribute attribute = provider.GetAttribute(providerId, attributePath);
-            IOperationNode result = new AttributeOperation(attribute);
-
-            return result;
+            return new AttributeOperation(attribute);
         }
         private IOperationNode ParseConstant(XmlReader reader)
         {
@@ -647,9 +640,7 @@ namespace DependenciesEngine.Loading
             string val = reader.GetAttribute(XML_CONSTANT_VALUE_ATT);
 
             IAttribute attribute = provider.GetConstant(type, val);
-            IOperationNode result = new AttributeOperation(attribute);
-
-            return result;
+            return new AttributeOperation(attribute);
             #endregion
         }
     }
