@@ -189,8 +189,7 @@ namespace CommonDomain.HelpManager.Descriptors
         internal ILocalizedInfo GetDeviceHelpPath(string DeviceId)
         {
             IDeviceNode deviceNode = this.DeviceNodeList[DeviceId];
-            ILocalizedInfo DeviceLocalizedInfo = deviceNode.LanguageCollection[this.currentLanguage];
-            return DeviceLocalizedInfo;
+            return deviceNode.LanguageCollection[this.currentLanguage];
         }
 
         /// <summary>
