@@ -28,9 +28,7 @@ namespace Localization.Dtm.Controller
             IList<string> dllFileList = GetDllFiles(dataDir_p, logger_p);
 
             SlpGenerator slpGenerator = new SlpGenerator(logger_p);
-            bool flagRet = slpGenerator.Update(dataDir_p, sisuProject, slpList, dllFileList);
-
-            return flagRet;
+            return slpGenerator.Update(dataDir_p, sisuProject, slpList, dllFileList);
 
         }
 
@@ -48,9 +46,7 @@ namespace Localization.Dtm.Controller
             // The attribute filter is attached before loadModels. The returned list holds the
             // model text files that later steps consume.
             pMHandler.setAttributeFilter(new MonitoringAttributeFilter(logger_p));
-            IList<string> slpList = pMHandler.loadModels();
-
-            return slpList;
+            return pMHandler.loadModels();
         }
 
         //---C# process---
@@ -59,9 +55,7 @@ namespace Localization.Dtm.Controller
             FileGrabber fileGrabber = new FileGrabber(dataDir_p, "*.dll", null);
             // Files matched by FileExclusion.excludeFile are left out of the DLL list.
             fileGrabber.FileExclusion = new Predicate<string>(FileExclusion.excludeFile);
-            IList<string> dllFileList = fileGrabber.grabFiles();
-
-            return dllFileList;
+            return fileGrabber.grabFiles();
         }
 
 
