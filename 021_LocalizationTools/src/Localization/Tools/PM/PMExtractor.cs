@@ -47,8 +47,7 @@ namespace Localization.Tools.PM
             }
             IAttribute attribute = att_p.GetProperty("IsLocalizable");
             // attribute is reused to hold the Category property inside the expression.
-            bool flag = ((attribute != null) && attribute.AsBoolean()) && !"Drive".Equals((attribute = att_p.GetProperty("Category")) != null ? attribute.AsString() : null);
-            return flag;
+            return ((attribute != null) && attribute.AsBoolean()) && !"Drive".Equals((attribute = att_p.GetProperty("Category")) != null ? attribute.AsString() : null);
         }
 
         public bool accepts(IParameter param_p, object customData_p)
@@ -68,8 +67,7 @@ namespace Localization.Tools.PM
         {
             List<string> list = new List<string>(folderName.Split(new string[] { @"\" }, StringSplitOptions.None));
             int index = list.IndexOf("data");
-            string str = list[index + 1];
-            return str;
+            return list[index + 1];
         }
 
         private void extractDicoDriveStrings()
