@@ -502,7 +502,7 @@ namespace ParametersManager.Valorizations.Attributes
         /// <summary>
         /// The starting array of 10 slots matches the default ActualAllocationSize.
         /// </summary>
-        private object[] internalValue = new object[10];
+        private object[] internalValue = new object[_CIRCULARQUEUE_DEFAULT_MIN_ARRAYSIZE];
         
         // Size Parameters
         private int maxAllocationSize;
@@ -896,7 +896,7 @@ namespace ParametersManager.Valorizations.Attributes
                 this.Count = 0;
                 this.FirstElementToDequeue = 0;
                 this.NextElementToRead = 0;
-                this.LastElementEnqueued = -1;
+                this.LastElementEnqueued = _CIRCULARQUEUE_NOT_SPECIFIED_SIZE;
                 this.ResetReadIndex(); /// to resync NextElementToRead, FirstElementToDequeue & HaveNextElementToRead
         }
 

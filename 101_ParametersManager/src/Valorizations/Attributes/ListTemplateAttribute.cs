@@ -117,7 +117,7 @@ namespace ParametersManager.Valorizations.Attributes {
     /// </summary>
     public override int IndexOfAsString(string value, int startIndex) {
       // Returns -1 when the string cannot be converted to an item.
-      int result = -1;
+      int result = _ReturnCodeItemNotFound;
       ListConverter.ConvertStringToItemResult convResult = MyListConverter.ConvertStringToItem(value);
       if (convResult.IsValid) {
         result = InternalValue.IndexOf(convResult.Item, startIndex);
