@@ -18,7 +18,7 @@ namespace ParametersManager.Operations.BinaryLogic
 		public override IAttribute Execute(params IAttribute[] operands)
 		{
 			if ((operands.Length != TwoArguments) || (operands[FirstArrayElement] == null) || (operands[SecundArrayElement] == null)) throw new OperandsNotValidException();
-			bool result = operands[0].AsBoolean() && operands[1].AsBoolean();
+			bool result = operands[FirstArrayElement].AsBoolean() && operands[SecundArrayElement].AsBoolean();
 			return BooleanTypeFactory._BooleanType.InstantiateAttribute(_Name + OperationResultSeparator + result, true, result.ToString());
 		}
 	}

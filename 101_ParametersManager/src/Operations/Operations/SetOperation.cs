@@ -66,10 +66,10 @@ namespace ParametersManager.Operations.Operations {
         /// target is constant, or no signature accepts the pair of types.
         /// </summary>
         public override IAttribute Execute(params IAttribute[] operands) {
-            if (operands.Length != 2) throw new OperandsNotValidException();
+            if (operands.Length != TwoArguments) throw new OperandsNotValidException();
 
-            IAttribute firstOperand = operands[0];
-            IAttribute secondOperand = operands[1];
+            IAttribute firstOperand = operands[FirstArrayElement];
+            IAttribute secondOperand = operands[SecundArrayElement];
 
             if ((firstOperand == null) || (secondOperand == null)) throw new OperandsNotValidException();
 
