@@ -49,7 +49,7 @@ namespace Localization.Dtm.src
 
             if (flag)
             {
-                flag = (object)param_p.GetAttribute(MB_ADDRESS_ATTRIBUTE) == null;
+                flag = param_p.GetAttribute(MB_ADDRESS_ATTRIBUTE) == null;
             }
 
             return flag;
