@@ -78,17 +78,17 @@ namespace Localization.Tools.PS3DB
                     {
                         if (node.ParentNode.Attributes["name"].Value.Contains("help" + xmlFile))
                         {
-                            string str2 = node.Attributes["id"].Value;
-                            XmlNodeList list2 = node.SelectNodes("lang");
-                            if (list2 == null)
+                            string rowId = node.Attributes["id"].Value;
+                            XmlNodeList langNodes = node.SelectNodes("lang");
+                            if (langNodes == null)
                             {
                                 // A row with no lang nodes ends the whole loop, not just this row.
                                 break;
                             }
                             Dictionary<CultureInfo, string> translatedValues = new Dictionary<CultureInfo, string>();
-                            foreach (XmlNode node2 in list2)
+                            foreach (XmlNode langNode in langNodes)
                             {
-                                string name = node2.Attributes["id"].Value;
+                                string name = langNode.Attributes["id"].Value;
                                 if (name == "zh")
                                 {
                                     // Maps "zh" to "zh-Hans" so that CultureInfo gets a specific
@@ -96,9 +96,9 @@ namespace Localization.Tools.PS3DB
                                     name = "zh-Hans";
                                 }
                                 CultureInfo info = new CultureInfo(name);
-                                translatedValues.Add(info, node2.InnerText);
+                                translatedValues.Add(info, langNode.InnerText);
                             }
-                            this.TranslatedValuesToHelpPS3DB(str2, translatedValues);
+                            this.TranslatedValuesToHelpPS3DB(rowId, translatedValues);
                         }
                     }
                 }
@@ -285,16 +285,16 @@ namespace Localization.Tools.PS3DB
         private IList<StringData> ToStringDatas(XmlDocument document, string path, string attribute, string description)
         {
             IList<StringData> list = new List<StringData>();
-            XmlNodeList list2 = document.SelectNodes(path);
-            foreach (XmlNode node in list2)
+            XmlNodeList matchingNodes = document.SelectNodes(path);
+            foreach (XmlNode node in matchingNodes)
             {
-                string str = node.Attributes[attribute].Value;
-                string str2 = node.Attributes["id"].Value;
+                string attributeValue = node.Attributes[attribute].Value;
+                string nodeId = node.Attributes["id"].Value;
                 list.Add(new StringData
                 {
-                    Id = path + "/@" + attribute + "_" + str2,
-                    OrgValue = str,
-                    Comment = description + " " + str2
+                    Id = path + "/@" + attribute + "_" + nodeId,
+                    OrgValue = attributeValue,
+                    Comment = description + " " + nodeId
                 });
             }
             return list;
