@@ -11,7 +11,7 @@ namespace Oscilloscope.Graph.Data
     /// Chart series model over a dictionary keyed by X, so each X value holds at most one point and
     /// duplicates are ignored.
     /// </summary>
-    public class TraceDataModel1 : IChartSeriesModel
+    public class TraceDataModel : IChartSeriesModel
     {
         private Dictionary<double, double> data = new Dictionary<double, double>();
         private double xMax = 100;
@@ -21,11 +21,11 @@ namespace Oscilloscope.Graph.Data
         Stopwatch sp = new Stopwatch();
         Stopwatch watch = new Stopwatch();
 
-        public TraceDataModel1()
+        public TraceDataModel()
         {
         }
 
-        public TraceDataModel1(Dictionary<double, double> data)
+        public TraceDataModel(Dictionary<double, double> data)
         {
             this.data = data;
         }
