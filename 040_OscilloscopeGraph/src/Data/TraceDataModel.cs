@@ -18,7 +18,7 @@ namespace Oscilloscope.Graph.Data
         private double xMin;
         private double yMax = 100;
         private double yMin;
-        Stopwatch sp = new Stopwatch();
+        Stopwatch getYWatch = new Stopwatch();
         Stopwatch watch = new Stopwatch();
 
         public TraceDataModel()
@@ -100,7 +100,7 @@ namespace Oscilloscope.Graph.Data
             Debug.WriteLine("GetY(" + xIndex + ") ");
             double[] yPoint = new double[1]; // one serie only. therefore we retrun a single Y
            
-            sp.Start();
+            getYWatch.Start();
             int i = 0;
             foreach (var dataPoint in this.data)
             {
@@ -111,9 +111,9 @@ namespace Oscilloscope.Graph.Data
                 }
                 i++;
             }
-            sp.Stop();
-            Debug.WriteLine(sp.ElapsedMilliseconds);
-            sp.Reset();
+            getYWatch.Stop();
+            Debug.WriteLine(getYWatch.ElapsedMilliseconds);
+            getYWatch.Reset();
             return yPoint;
         }
 
@@ -263,14 +263,14 @@ namespace Oscilloscope.Graph.Data
             }
 
             double maxX, minX, maxY, minY;
-            var array1 = new double[data.Keys.Count];
-            var array2 = new double[data.Keys.Count];
-            data.Keys.CopyTo(array1, 0);
-            data.Values.CopyTo(array2, 0);
+            var keys = new double[data.Keys.Count];
+            var values = new double[data.Keys.Count];
+            data.Keys.CopyTo(keys, 0);
+            data.Values.CopyTo(values, 0);
 
             // The seeds are the first key and first value, so the range covers only the data.
-            maxX = minX = array1[0];
-            maxY = minY = array2[0];
+            maxX = minX = keys[0];
+            maxY = minY = values[0];
 
             foreach (var point in this.data)
             {
