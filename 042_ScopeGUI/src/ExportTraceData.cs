@@ -294,11 +294,11 @@ namespace ScopeGUI
 				worksheet.Range[4, 1].Text = Resources.Export_XL_ComputerName;
 				worksheet.Range[4, 2].Text = Environment.MachineName;
 				worksheet.Range[6, 1].Text = Resources.Export_TraceData;
-				// Each trace takes a pair of columns (num for x, num2 for y), and the next trace
+				// Each trace takes a pair of columns (xColumn for x, yColumn for y), and the next trace
 				// starts three columns to the right, which leaves one blank column between traces.
-				int num = 1;
-				int num2 = 2;
-				int num3 = 1;
+				int xColumn = 1;
+				int yColumn = 2;
+				int traceCount = 1;
 				foreach (TraceData data in list)
 				{
 					if (data.Type == TraceType.Free)
@@ -309,28 +309,28 @@ namespace ScopeGUI
 					{
 						continue;
 					}
-					worksheet.Range[8, num].Text = Resources.Export_XL_Parameter;
-					worksheet.Range[8, num2].Text = GetParameterName(data);
-					worksheet.Range[9, num].Text = Resources.Export_XL_Comment;
-					worksheet.Range[9, num2].Text = data.Comments;
-					worksheet.Range[10, num].Text = string.Format(Resources.Export_Time, data.AxisLabelX);
+					worksheet.Range[8, xColumn].Text = Resources.Export_XL_Parameter;
+					worksheet.Range[8, yColumn].Text = GetParameterName(data);
+					worksheet.Range[9, xColumn].Text = Resources.Export_XL_Comment;
+					worksheet.Range[9, yColumn].Text = data.Comments;
+					worksheet.Range[10, xColumn].Text = string.Format(Resources.Export_Time, data.AxisLabelX);
 					// An empty Y label selects a different resource format.
-					worksheet.Range[10, num2].Text = string.IsNullOrEmpty(data.AxisLabelY) ? 
+					worksheet.Range[10, yColumn].Text = string.IsNullOrEmpty(data.AxisLabelY) ? 
 						string.Format(Resources.Export_Value1, data.AxisLabelY) :
 						string.Format(Resources.Export_Value, data.AxisLabelY);
 					// The sample rows start at row 11, below the header rows 8 to 10, for every
 					// trace.
-					int num4 = 11;
+					int row = 11;
 					// This counter is incremented but never read.
-					num3++;
+					traceCount++;
 					foreach (KeyValuePair<double, double> pair in data.RealData)
 					{
-						worksheet.Range[num4, num].Text = pair.Key.ToString();
-						worksheet.Range[num4, num2].Text = pair.Value.ToString();
-						num4++;
+						worksheet.Range[row, xColumn].Text = pair.Key.ToString();
+						worksheet.Range[row, yColumn].Text = pair.Value.ToString();
+						row++;
 					}
-					num += 3;
-					num2 += 3;
+					xColumn += 3;
+					yColumn += 3;
 				}
 				worksheet.Range[1, 1].AutofitColumns();
 				// These two calls autofit only the columns of the two single cells given, not the
