@@ -491,7 +491,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         /// </summary>
         /// <param name="fileName">Name of the file to insert the trace.</param>
         /// <returns></returns>
-        private bool ImportTrace1(string fileName)
+        private bool ImportTraceFromDocument(string fileName)
         {
             Environment.CurrentDirectory = System.Windows.Forms.Application.StartupPath;
             if (String.IsNullOrEmpty(fileName))
@@ -612,7 +612,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 int index = ImportTrace();
                 if (index != -1)
                 {
-                    LoadTrace1(reader.ReadSubtree(), index);
+                    LoadTraceData(reader.ReadSubtree(), index);
                 }
                 else
                 {
@@ -627,7 +627,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         /// </summary>
         /// <param name="reader">Xml Reader</param>
         /// <param name="index">Specific Index for data load</param>
-        private void LoadTrace1(XmlReader reader, int index)
+        private void LoadTraceData(XmlReader reader, int index)
         {
             // Elements are matched by name, in any order, and unknown elements are ignored. A
             // missing element leaves that slot's previous value in place. TraceImported fires
