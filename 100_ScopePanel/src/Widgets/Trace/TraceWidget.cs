@@ -534,11 +534,11 @@ namespace ScopePanel.Widgets.Trace
             }
             else if (scopeConfiguration.ActiveScopeType == ScopeType.SlowScope)
             {
-                UpdateTrace1(traceId, data);
+                UpdateSlowScopeTrace(traceId, data);
             }
         }
 
-        public void UpdateTrace1(string traceId, Dictionary<double, double> data)
+        public void UpdateSlowScopeTrace(string traceId, Dictionary<double, double> data)
         {
             scopeControl.UpdateTrace(traceId, data);
             scopeControl.UpdateLegends();
