@@ -126,7 +126,7 @@ namespace ScopeGUI.Controller
             TreeNode deviceParameterNode = new TreeNode();
             // This builds the tree in three levels, [Device][Config][Parameter], as
             // RemoveEmtyConfigNode expects.
-            LoadDataCaptureparameter2(iDeviceParameterService.RootDeviceModel, deviceParameterNode);
+            LoadChannelParameters(iDeviceParameterService.RootDeviceModel, deviceParameterNode);
             // remove nodes with no parameter registered
             RemoveEmtyConfigNode(deviceParameterNode);
             return deviceParameterNode;
@@ -137,7 +137,7 @@ namespace ScopeGUI.Controller
         /// under that group, and parameter nodes go under the config they follow. Sub-devices
         /// become child nodes and are built the same way.
         /// </summary>
-        private static void LoadDataCaptureparameter2(IDeviceModel iDeviceModel, TreeNode parent)
+        private static void LoadChannelParameters(IDeviceModel iDeviceModel, TreeNode parent)
         {
             parent.Text = iDeviceModel.DeviceLabel;
             TreeNode configTreeNode = new TreeNode();
@@ -199,7 +199,7 @@ namespace ScopeGUI.Controller
                 TreeNode node = new TreeNode(iDeviceModelSub.DeviceLabel);
                 parent.Nodes.Add(node);
 
-                LoadDataCaptureparameter2(iDeviceModelSub, node);
+                LoadChannelParameters(iDeviceModelSub, node);
             }
         }
 

@@ -62,7 +62,7 @@ namespace ScopeGUI.Controller
         private TreeNode GetParameterListFromDevice()
         {
             TreeNode parameterTreeNode = new TreeNode();
-            LoadDataCaptureparameter(iDeviceParameterService.RootDeviceModel, parameterTreeNode);
+            LoadSettingsParameters(iDeviceParameterService.RootDeviceModel, parameterTreeNode);
             RemoveEmtyConfigNode(parameterTreeNode);
             return parameterTreeNode;
         }
@@ -72,7 +72,7 @@ namespace ScopeGUI.Controller
         /// got children. Each sub-model always gets its own node, even when it ends up with no
         /// parameters.
         /// </summary>
-        private void LoadDataCaptureparameter(IDeviceModel iDeviceModel, TreeNode parent)
+        private void LoadSettingsParameters(IDeviceModel iDeviceModel, TreeNode parent)
         {
             parent.Text = iDeviceModel.DeviceLabel;
 
@@ -126,7 +126,7 @@ namespace ScopeGUI.Controller
             {
                 TreeNode subModelNode = new TreeNode(iDeviceSubModel.DeviceLabel);
                 parent.Nodes.Add(subModelNode);
-                LoadDataCaptureparameter(iDeviceSubModel, subModelNode);
+                LoadSettingsParameters(iDeviceSubModel, subModelNode);
             }
         }
 
