@@ -189,7 +189,7 @@ namespace ScopePanel.Widgets.Trace
                 {
                     displayType = value;
                     scopeControl.DisplayType = displayType;
-                    //Task#2094: Update FFT(Max Trace) tool button
+                    //Update FFT(Max Trace) tool button
                     if ((displayType != TraceDisplayType.FFT) && Toolbar.SwitchFftChecked)
                     {
                         Toolbar.SwitchFftChecked = false;
@@ -1195,7 +1195,6 @@ namespace ScopePanel.Widgets.Trace
             set
             {
                 forceTriggerSupported = value;
-                //Task#2922 - ForceTriggerVisibility
                 SetForceTriggerVisible(value);  
             }
         }
