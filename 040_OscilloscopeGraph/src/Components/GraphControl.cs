@@ -97,7 +97,7 @@ namespace Oscilloscope.Graph.Components
             m_toolTipTimer = new Timer {Interval = 1000};
             m_toolTipTimer.Tick += ToolTipTick;
             m_toolTipTimer_Stop = new Timer {Interval = 5000};
-            m_toolTipTimer_Stop.Tick += ToolTipTick1;
+            m_toolTipTimer_Stop.Tick += ToolTipStopTick;
 
             // InitializeComponent has already created the container; the check only guards the
             // case where it did not.
@@ -214,7 +214,7 @@ namespace Oscilloscope.Graph.Components
             }
             if (m_toolTipTimer_Stop != null)
             {
-                m_toolTipTimer_Stop.Tick -= ToolTipTick1;
+                m_toolTipTimer_Stop.Tick -= ToolTipStopTick;
                 m_toolTipTimer_Stop.Dispose();
                 m_toolTipTimer_Stop = null;
             }
@@ -232,39 +232,39 @@ namespace Oscilloscope.Graph.Components
             // The hit test uses the current cursor position rather than the point that started the
             // timer, so the tooltip only appears if the cursor is still over a series after the
             // delay.
-            var g = ChartRegions.HitTest(PointToClient(MousePosition));
+            var region = ChartRegions.HitTest(PointToClient(MousePosition));
             // A held mouse button suppresses the tooltip so it does not appear during drags or
             // tool modes.
-            if (g != null && MouseButtons == MouseButtons.None && g.Type == ChartRegionType.Series)
+            if (region != null && MouseButtons == MouseButtons.None && region.Type == ChartRegionType.Series)
             {
                 // The cursor is converted to a chart value and back to a point, then read against
                 // the series' own Y axis, because each unit has a separate vertical axis and the
                 // chart area value alone would use the primary Y axis.
-                var cp = ChartArea.GetValueByPoint(PointToClient(MousePosition));
-                var ps = ChartArea.GetPointByValue(cp);
-                var series = Series[g.SeriesIndex];
-                var y = series.YAxis.GetRealValue(ps);
+                var cursorValue = ChartArea.GetValueByPoint(PointToClient(MousePosition));
+                var cursorPoint = ChartArea.GetPointByValue(cursorValue);
+                var series = Series[region.SeriesIndex];
+                var y = series.YAxis.GetRealValue(cursorPoint);
                 var yUnit = series.YAxisLabel;
                 var xUnit = series.XAxisLabel;
-                var s = series.Text;
+                var seriesText = series.Text;
                 string text;
 
-                var yRound = Series[g.SeriesIndex].YAxis.RoundingPlaces;
-                var xRound = Series[g.SeriesIndex].XAxis.RoundingPlaces;
+                var yRound = Series[region.SeriesIndex].YAxis.RoundingPlaces;
+                var xRound = Series[region.SeriesIndex].XAxis.RoundingPlaces;
                 // An X axis labelled "ms" is shown as a time span in the largest fitting unit; any
                 // other X unit is rounded to the axis precision and printed with its label.
                 if ("ms".Equals(xUnit))
                 {
-                    text = string.Format(Resources.TOOLTIP_FORMAT, s, GetFormatedLabel(cp.X), Math.Round(y, yRound) + " " + yUnit);
+                    text = string.Format(Resources.TOOLTIP_FORMAT, seriesText, GetFormatedLabel(cursorValue.X), Math.Round(y, yRound) + " " + yUnit);
                 }
                 else
                 {
-                    text = string.Format(Resources.TOOLTIP_FORMAT, s, Math.Round(cp.X, xRound) + " " + xUnit, Math.Round(y, yRound) + " " + yUnit);
+                    text = string.Format(Resources.TOOLTIP_FORMAT, seriesText, Math.Round(cursorValue.X, xRound) + " " + xUnit, Math.Round(y, yRound) + " " + yUnit);
                 }
-                var lo = MousePosition;
-                lo.Offset(10, 10);
+                var popupLocation = MousePosition;
+                popupLocation.Offset(10, 10);
                 m_toolTip.Text = text;
-                m_toolTip.ShowPopup(lo);
+                m_toolTip.ShowPopup(popupLocation);
 
                 // Once shown, the stop timer closes the popup after 5000 ms and the show timer is
                 // halted so the popup is not rebuilt on every tick.
@@ -280,7 +280,7 @@ namespace Oscilloscope.Graph.Components
             }
         }
 
-        private void ToolTipTick1(object sender, EventArgs e)
+        private void ToolTipStopTick(object sender, EventArgs e)
         {
             if (m_toolTip_Visible)
             {
