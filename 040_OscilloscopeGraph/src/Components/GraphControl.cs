@@ -296,7 +296,7 @@ namespace Oscilloscope.Graph.Components
             var label = string.Empty;
             // The cast to long happens before the multiply, so the fractional part of the
             // millisecond value is dropped; 1 ms is 10000 ticks, so 1500.7 becomes 15000000 ticks.
-            var span = new TimeSpan((long)value * 10000);
+            var span = new TimeSpan((long)value * TimeSpan.TicksPerMillisecond);
 
             // Bands are chosen by magnitude in milliseconds: under 1000 shows ms to three places,
             // under 120000 (two minutes) shows seconds, under 7.2E+06 (two hours) shows minutes,
