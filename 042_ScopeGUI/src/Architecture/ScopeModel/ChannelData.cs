@@ -199,10 +199,9 @@ namespace ScopeGUI.Architecture.ScopeModel
                 iScopeConfiguration.ActiveScope.Sampling.Duration,
                 iScopeConfiguration.ActiveScope.Sampling.Rate);
 
-            string tmp = string.Format
+            Debug.WriteLine(string.Format
                 ("Scope::ChannelData::AddTraceData(int {0}, ChannelParameterDeviceName {1}, ChannelParameterInfo {2}, TraceData {3})",
-                 index, channelParameterInfo.DeviceName, channelParameterInfo.Path, traceData.ParameterPath);
-            Debug.WriteLine(tmp);
+                 index, channelParameterInfo.DeviceName, channelParameterInfo.Path, traceData.ParameterPath));
 
             // Converts the 1-based slot number to the list position; the log line above prints the
             // 1-based value.
@@ -268,10 +267,9 @@ namespace ScopeGUI.Architecture.ScopeModel
                     iScopeConfiguration.ActiveScope.Sampling.Duration,
                     iScopeConfiguration.ActiveScope.Sampling.Rate);
 
-            string tmp = string.Format
+            Debug.WriteLine(string.Format
                 ("Scope::ChannelData::AddTraceData(int {0}, ChannelParameterDeviceName {1}, ChannelParameterInfo {2}, TraceData {3})",
-                 index, channelParamInfo.DeviceName, channelParamInfo.Path, traceData.ParameterPath);
-            Debug.WriteLine(tmp);
+                 index, channelParamInfo.DeviceName, channelParamInfo.Path, traceData.ParameterPath));
 
             index--;
 
