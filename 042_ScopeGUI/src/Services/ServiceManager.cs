@@ -26,8 +26,7 @@ namespace ScopeGUI.Services
 				// nothing is registered.
 				return default( T );
 			}
-			T instance = (T)services[ typeof( T ).Name ];
-			return instance;
+			return (T)services[ typeof( T ).Name ];
 		}
 
 		/// <summary>
