@@ -484,8 +484,7 @@ namespace Oscilloscope.Graph.Components
         /// <returns>Image of trace</returns>
         public Image ExportImage(ImageFormat imageFormat)
         {
-            Image image = new Bitmap(string.Empty);
-            return image;
+            return new Bitmap(string.Empty);
         }
 
         /// <summary>
@@ -2417,9 +2416,7 @@ namespace Oscilloscope.Graph.Components
                 xMin = XAxisMin;
             }
 
-            MinMaxInfo xAxisRange = SetNiceRange(new DoubleRange(xMin, xMax));
-
-            return xAxisRange;
+            return SetNiceRange(new DoubleRange(xMin, xMax));
         }
 
         double m_desiredIntervals = 10;
@@ -2541,8 +2538,7 @@ namespace Oscilloscope.Graph.Components
             xMax = this.XAxisMax;
             xMin = this.XAxisMin;
 
-            MinMaxInfo xAxisRange = SetNiceRange(new DoubleRange(xMin, xMax));
-            return xAxisRange;
+            return SetNiceRange(new DoubleRange(xMin, xMax));
         }
 
         /// <summary>
