@@ -145,8 +145,7 @@ namespace ScopePanel.CommonControls
         {
             get
             {
-                FftDisplayMode displayMode = (FftDisplayMode)this.cmbDisplayMode.SelectedIndex;
-                return displayMode;
+                return (FftDisplayMode)this.cmbDisplayMode.SelectedIndex;
             }
 
             set
