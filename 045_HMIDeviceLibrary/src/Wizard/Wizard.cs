@@ -561,8 +561,7 @@ namespace HMIDeviceLibrary.Wizard
             }
 
             WizardPage newPage = this._pages[newPageNumber];
-            WizardPageEventArgs e = new WizardPageEventArgs { NewPage = newPage.PagePanelId, Cancel = false };
-            return e;
+            return new WizardPageEventArgs { NewPage = newPage.PagePanelId, Cancel = false };
         }
 
         private void PostChangePage(WizardPageEventArgs e)
