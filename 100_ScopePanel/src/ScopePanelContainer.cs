@@ -896,7 +896,7 @@ namespace ScopePanel
             if(visibleWidgetsCount != 0)
             {
                 // Integer division drops the remainder, for example 601 / 3 = 200.
-                int widgetHeight = (int)scopeSplitContainer.Panel1.Height / visibleWidgetsCount;
+                int widgetHeight = scopeSplitContainer.Panel1.Height / visibleWidgetsCount;
                 foreach (Control control in scopeSplitContainer.Panel1.Controls)
                 {
                     if (control is WidgetBase)
