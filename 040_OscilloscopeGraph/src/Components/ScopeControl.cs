@@ -823,8 +823,8 @@ namespace Oscilloscope.Graph.Components
         /// Updates the x-axis and y-axis of the data
         /// </summary>
         /// <param name="traceId">identifier of the trace to be updated</param>
-        /// <param name="data1">list of float x and y axis pair</param>
-        public void UpdateTrace(string traceId, Dictionary<double, double> data1)
+        /// <param name="data">list of float x and y axis pair</param>
+        public void UpdateTrace(string traceId, Dictionary<double, double> data)
         {
           // When a trace reaches the right edge of the axis, the x window scrolls forward by half
           // a window. Example: window 2000 with range 0..2000 and trace XMax 2000 gives a new
@@ -839,7 +839,7 @@ namespace Oscilloscope.Graph.Components
                     {
                         if (trace.Value.Id.Equals(traceId))
                         {
-                            trace.Value.AddTracePoints(data1);
+                            trace.Value.AddTracePoints(data);
 
                             // Read after the points are added so the newest x value is used.
                             double traceXmax = pair.Value.Traces[traceId].XMax;
@@ -898,7 +898,7 @@ namespace Oscilloscope.Graph.Components
                             {
                             GraphControl graphControl = graphControlsList[pair.Value.Traces[traceId].ParentChannelId].GraphControl;
 
-                            trace.Value.AddTracePoints(data1);
+                            trace.Value.AddTracePoints(data);
 
                             double traceXmax = pair.Value.Traces[traceId].XMax;
 
