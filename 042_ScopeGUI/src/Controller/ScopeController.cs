@@ -1196,21 +1196,21 @@ namespace ScopeGUI.Controller
             {
                 // The dialog returns its result as a nested array: element 0 is the clicked
                 // button's text, and element 1 is the edited FftSettings.
-                object[] obectArr = paramList[0] as object[];
+                object[] dialogValues = paramList[0] as object[];
 
-                if (obectArr != null && obectArr.Length != 0)
+                if (dialogValues != null && dialogValues.Length != 0)
                 {
-                    string clickedButton = (string)(obectArr)[0];
+                    string clickedButton = (string)(dialogValues)[0];
 
                     if (clickedButton.Equals("OK"))
                     {
                         // This is a reference comparison unless FftSettings overloads ==. When the
                         // dialog returns the same object, nothing is recomputed.
-                        if (scopeConfiguration.FftSetting == (FftSettings)(obectArr)[1])
+                        if (scopeConfiguration.FftSetting == (FftSettings)(dialogValues)[1])
                         {
                             return;
                         }
-                        scopeConfiguration.FftSetting = (FftSettings)(obectArr)[1];
+                        scopeConfiguration.FftSetting = (FftSettings)(dialogValues)[1];
 
                         // Traces are recomputed only while the FFT display is active. Otherwise
                         // the new settings take effect on the next switch to FFT.
