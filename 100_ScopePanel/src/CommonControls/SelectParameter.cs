@@ -91,9 +91,9 @@ namespace ScopePanel.CommonControls
             {
                 // The first element is the status string "OK" or "Cancel"; the list follows only
                 // with "OK".
-                string params1 = result[0] as string;
+                string status = result[0] as string;
 
-                if (params1.Equals("OK"))
+                if (status.Equals("OK"))
                 {
                     // SelectedNodes changes only on OK; a cancel leaves the earlier value in
                     // place.
