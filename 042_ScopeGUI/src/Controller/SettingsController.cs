@@ -131,19 +131,19 @@ namespace ScopeGUI.Controller
         }
 
         /// <summary>
-        /// Returns the child of deviceParameterNode whose text equals p, creating and appending it
+        /// Returns the child of deviceParameterNode whose text equals configName, creating and appending it
         /// if none exists. The match is an exact, case-sensitive comparison.
         /// </summary>
-        private TreeNode AddConfig(TreeNode deviceParameterNode, string p)
+        private TreeNode AddConfig(TreeNode deviceParameterNode, string configName)
         {
             foreach (TreeNode subConfigNode in deviceParameterNode.Nodes)
             {
-                if (subConfigNode.Text.Equals(p))
+                if (subConfigNode.Text.Equals(configName))
                 {
                     return subConfigNode;
                 }
             }
-            TreeNode configNode = new TreeNode(p);
+            TreeNode configNode = new TreeNode(configName);
             deviceParameterNode.Nodes.Add(configNode);
             return configNode;
         }
