@@ -882,7 +882,7 @@ namespace ScopeGUI.Controller
         /// Fills one trigger condition from its XML node. The node name is the condition Id, and an
         /// Id the trigger does not have makes the whole file invalid.
         /// </summary>
-        private void AddCondition(string triggerId, XmlNode trigger1, ScopeGUI.Architecture.ScopeModel.TriggerData trigger, ScopeType scopeType)
+        private void AddCondition(string triggerId, XmlNode conditionNode, ScopeGUI.Architecture.ScopeModel.TriggerData trigger, ScopeType scopeType)
         {
             TriggerCondition triggerCondition = GetTriggerCondition(triggerId, trigger);
 
@@ -891,7 +891,7 @@ namespace ScopeGUI.Controller
                 throw new InvalidScopeConfigFileException();
             }
 
-            foreach (XmlNode node in trigger1)
+            foreach (XmlNode node in conditionNode)
             {
                 switch (node.Name)
                 {
