@@ -1123,14 +1123,14 @@ namespace ScopePanel.Widgets.Trigger
         /// Only Standard asks for confirmation, and only OK lets the switch go ahead. Expert is
         /// always allowed. Any other view returns false.
         /// </summary>
-        private bool SwitchTriggerView(TriggerType temp1)
+        private bool SwitchTriggerView(TriggerType triggerView)
         {
             bool retVal = false;
-            if (temp1 == TriggerType.Expert)
+            if (triggerView == TriggerType.Expert)
             {
                 retVal = true;
             }
-            else if (temp1 == TriggerType.Standard)
+            else if (triggerView == TriggerType.Standard)
             {
                 List<string> msgTxt = new List<string>();
 
