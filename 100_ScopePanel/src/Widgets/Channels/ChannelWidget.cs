@@ -1224,14 +1224,14 @@ namespace ScopePanel.Widgets.Channels
                         }
                         else
                         {
-                            var val = result[0] as object[];
-                            if (val == null) return true;
-                            if (val.Length > 0)
+                            var dialogValues = result[0] as object[];
+                            if (dialogValues == null) return true;
+                            if (dialogValues.Length > 0)
                             {
-                                var ret = val[0] as String;
-                                if (ret.Equals("OK"))
+                                var status = dialogValues[0] as String;
+                                if (status.Equals("OK"))
                                 {
-                                    var comment = val[1] as String;
+                                    var comment = dialogValues[1] as String;
                                     trace.Comments = comment;
                                 }
                             }
