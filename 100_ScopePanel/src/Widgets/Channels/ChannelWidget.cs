@@ -1231,8 +1231,7 @@ namespace ScopePanel.Widgets.Channels
                                 var status = dialogValues[0] as String;
                                 if (status.Equals("OK"))
                                 {
-                                    var comment = dialogValues[1] as String;
-                                    trace.Comments = comment;
+                                    trace.Comments = dialogValues[1] as String;
                                 }
                             }
                         }
