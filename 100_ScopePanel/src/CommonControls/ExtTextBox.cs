@@ -236,13 +236,13 @@ namespace ScopePanel.CommonControls
 
 
             txtBlock = (TextBox)sender;
-            int i;
-            int j = txtBlock.SelectionStart;
+            int digit;
+            int caretPosition = txtBlock.SelectionStart;
 
             // Backspace passes the filter above, but it does not parse as a digit, so it is
             // swallowed here.
-            bool b = int.TryParse(e.KeyChar.ToString(), out i);
-            if (!b)
+            bool isDigit = int.TryParse(e.KeyChar.ToString(), out digit);
+            if (!isDigit)
             {
                 e.Handled = true;
             }
@@ -251,14 +251,14 @@ namespace ScopePanel.CommonControls
                 StringBuilder sb = new StringBuilder();
                 // When the caret is past the fourth digit, the key goes into the first digit of
                 // the next visible block. In the last block, the key is dropped.
-                if (j == 4)
+                if (caretPosition == 4)
                 {
                     if (TxtIndex < BlockLength - 1)
                     {
                         TxtIndex++;
                     }
                     else return;
-                    j = 0;
+                    caretPosition = 0;
                 }
 
                 char[] inputValues = { '0', '0', '0', '0' };
@@ -266,7 +266,7 @@ namespace ScopePanel.CommonControls
                 // A block shortened to "0" by Block_Leave is padded back to four digits with
                 // trailing zeros.
                 if (currentValues.Length <= 4) Array.Copy(currentValues, inputValues, currentValues.Length);
-                inputValues[j] = e.KeyChar;
+                inputValues[caretPosition] = e.KeyChar;
 
                 foreach (char c in inputValues)
                 {
@@ -276,7 +276,7 @@ namespace ScopePanel.CommonControls
                 // The block is full again after this write, so MaxLength 4 stops the TextBox from
                 // also inserting the typed character.
                 SortedTextList[TxtIndex].Text = sb.ToString();
-                SortedTextList[TxtIndex].SelectionStart = j + 1;
+                SortedTextList[TxtIndex].SelectionStart = caretPosition + 1;
                 SortedTextList[TxtIndex].Focus();
             }
         }
