@@ -1662,10 +1662,10 @@ namespace Oscilloscope.Graph.Components
                 {
                     foreach (KeyValuePair<string, GraphControlContainer> pair in graphControlsList)
                     {
-                        GraphControl gpapgControl = pair.Value.GraphControl;
-                        if (gpapgControl != null)
+                        GraphControl graphControl = pair.Value.GraphControl;
+                        if (graphControl != null)
                         {
-                            ActivateZoomButton(gpapgControl.PrimaryXAxis, gpapgControl.PrimaryYAxis);
+                            ActivateZoomButton(graphControl.PrimaryXAxis, graphControl.PrimaryYAxis);
                             break;
                         }
                     }
