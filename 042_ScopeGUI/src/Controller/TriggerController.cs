@@ -76,11 +76,11 @@ namespace ScopeGUI.Controller
             {
                 // Non-trigger entries are still listed. Only TriggerParameterInfo items get both
                 // levels seeded from the current display value.
-                TriggerParameterInfo tripram = item as TriggerParameterInfo;
-                if (tripram != null)
+                TriggerParameterInfo triggerParameter = item as TriggerParameterInfo;
+                if (triggerParameter != null)
                 {
-                    tripram.HighLevel = item.DisplayValue;
-                    tripram.LowLevel = item.DisplayValue;
+                    triggerParameter.HighLevel = item.DisplayValue;
+                    triggerParameter.LowLevel = item.DisplayValue;
                 }
                 TreeNode configNode = deviceParamNode;
                 string[] paramPath = item.Path.Split(SPLITTER);
