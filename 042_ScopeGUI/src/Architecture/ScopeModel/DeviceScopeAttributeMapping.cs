@@ -31,8 +31,8 @@ namespace ScopeGUI.Architecture.ScopeModel
                 StringAttribute displayValue = scopeConfiguration.GetAttribute("MappedDisplayedValue") as StringAttribute;
                 StringAttribute longLabel = scopeConfiguration.GetAttribute("MappedLongLabel") as StringAttribute;
                 StringAttribute shortLabel = scopeConfiguration.GetAttribute("MappedShortLabel") as StringAttribute;
-                StringAttribute pColor1 = scopeConfiguration.GetAttribute("MappedParameterCaption_Item1") as StringAttribute;
-                StringAttribute pColor2 = scopeConfiguration.GetAttribute("MappedParameterCaption_Item2") as StringAttribute;
+                StringAttribute caption1 = scopeConfiguration.GetAttribute("MappedParameterCaption_Item1") as StringAttribute;
+                StringAttribute caption2 = scopeConfiguration.GetAttribute("MappedParameterCaption_Item2") as StringAttribute;
 
                 Debug.Assert(maxValue != null);
                 Debug.Assert(minValue != null);
@@ -40,8 +40,8 @@ namespace ScopeGUI.Architecture.ScopeModel
                 Debug.Assert(editValue != null);
                 Debug.Assert(longLabel != null);
                 Debug.Assert(shortLabel != null);
-                Debug.Assert(pColor1 != null);
-                Debug.Assert(pColor2 != null);
+                Debug.Assert(caption1 != null);
+                Debug.Assert(caption2 != null);
 
                 this.MaximumValue = maxValue.Value;
                 this.MinimumValue = minValue.Value;
@@ -51,7 +51,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 this.ShortLabel = shortLabel.Value;
                 this.LongLabel = longLabel.Value;
                 // Always two entries, the first and second caption items, in that order.
-                this.ParameterCaption = new string[] { pColor1.Value, pColor2.Value };
+                this.ParameterCaption = new string[] { caption1.Value, caption2.Value };
             }
         }
 
