@@ -545,23 +545,23 @@ namespace ScopeGUI.Architecture
                     scopeCapabilities.PersistTraceData = scopeSettings.PersistTraceData;
                     scopeCapabilities.MaxSupportedChannels = Math.Min(scopeCapabilities.MaxSupportedChannels, scopeSettings.Channels.MaxChannels);
 
-                    List<RateDuration> mergedList = CalculateObjectListIntersection<RateDuration>(scopeCapabilities.SupportedDurations, scopeSettings.Channels.SupportedDurations);
+                    List<RateDuration> mergedDurations = CalculateObjectListIntersection<RateDuration>(scopeCapabilities.SupportedDurations, scopeSettings.Channels.SupportedDurations);
                     scopeCapabilities.SupportedDurations.Clear();
-                    scopeCapabilities.SupportedDurations.AddRange(mergedList);
+                    scopeCapabilities.SupportedDurations.AddRange(mergedDurations);
 
-                    List<Preset> mergedList2 = CalculateObjectListIntersection<Preset>(scopeCapabilities.SupportedPresetRates, scopeSettings.Channels.SupportedPresets);
+                    List<Preset> mergedPresetRates = CalculateObjectListIntersection<Preset>(scopeCapabilities.SupportedPresetRates, scopeSettings.Channels.SupportedPresets);
                     scopeCapabilities.SupportedPresetRates.Clear();
-                    scopeCapabilities.SupportedPresetRates.AddRange(mergedList2);
+                    scopeCapabilities.SupportedPresetRates.AddRange(mergedPresetRates);
 
-                    List<Rdc> mergedList3 = CalculateObjectListIntersection<Rdc>(scopeCapabilities.SupportedRdc, scopeSettings.Channels.SupportedRateDurationCompatibilities);
+                    List<Rdc> mergedRdc = CalculateObjectListIntersection<Rdc>(scopeCapabilities.SupportedRdc, scopeSettings.Channels.SupportedRateDurationCompatibilities);
                     scopeCapabilities.SupportedRdc.Clear();
-                    scopeCapabilities.SupportedRdc.AddRange(mergedList3);
+                    scopeCapabilities.SupportedRdc.AddRange(mergedRdc);
 
-                    List<RateDuration> mergedList4 = CalculateObjectListIntersection<RateDuration>(scopeCapabilities.SupportedRates,
+                    List<RateDuration> mergedRates = CalculateObjectListIntersection<RateDuration>(scopeCapabilities.SupportedRates,
                                                                                     scopeSettings.Channels.SupportedRates);
 
                     scopeCapabilities.SupportedRates.Clear();
-                    scopeCapabilities.SupportedRates.AddRange(mergedList4);
+                    scopeCapabilities.SupportedRates.AddRange(mergedRates);
 
                     scopeCapabilities.MaxSupportedSettings += scopeSettings.ConfigurableParameters.Count;
 
@@ -574,25 +574,25 @@ namespace ScopeGUI.Architecture
                     scopeCapabilities.ForceTriggerSupported = scopeCapabilities.ForceTriggerSupported || scopeSettings.Triggers.IsForceTriggerSupported;
                     scopeCapabilities.TriggerDisableSupported = scopeCapabilities.TriggerDisableSupported || scopeSettings.Triggers.IsTriggerDisableSupported;
 
-                    List<EnumDataObject> mergedList5 = CalculateObjectListIntersection<EnumDataObject>(scopeCapabilities.SupportedTriggerConditions, scopeSettings.Triggers.SupportedConditions);
+                    List<EnumDataObject> mergedTriggerConditions = CalculateObjectListIntersection<EnumDataObject>(scopeCapabilities.SupportedTriggerConditions, scopeSettings.Triggers.SupportedConditions);
                     scopeCapabilities.SupportedTriggerConditions.Clear();
-                    scopeCapabilities.SupportedTriggerConditions.AddRange(mergedList5);
+                    scopeCapabilities.SupportedTriggerConditions.AddRange(mergedTriggerConditions);
 
-                    List<RateDuration> mergedList6 = CalculateObjectListIntersection<RateDuration>(scopeCapabilities.SupportedTriggerDelays, scopeSettings.Triggers.SupportedDelays);
+                    List<RateDuration> mergedTriggerDelays = CalculateObjectListIntersection<RateDuration>(scopeCapabilities.SupportedTriggerDelays, scopeSettings.Triggers.SupportedDelays);
                     scopeCapabilities.SupportedTriggerDelays.Clear();
-                    scopeCapabilities.SupportedTriggerDelays.AddRange(mergedList6);
+                    scopeCapabilities.SupportedTriggerDelays.AddRange(mergedTriggerDelays);
 
-                    List<RateDuration> mergedList7 = CalculateObjectListIntersection<RateDuration>(scopeCapabilities.SupportedTriggerFilters, scopeSettings.Triggers.SupportedFilters);
+                    List<RateDuration> mergedTriggerFilters = CalculateObjectListIntersection<RateDuration>(scopeCapabilities.SupportedTriggerFilters, scopeSettings.Triggers.SupportedFilters);
                     scopeCapabilities.SupportedTriggerFilters.Clear();
-                    scopeCapabilities.SupportedTriggerFilters.AddRange(mergedList7);
+                    scopeCapabilities.SupportedTriggerFilters.AddRange(mergedTriggerFilters);
 
-                    List<EnumDataObject> mergedList8 = CalculateObjectListIntersection<EnumDataObject>(scopeCapabilities.SupportedTriggerModes, scopeSettings.Triggers.SupportedModes);
+                    List<EnumDataObject> mergedTriggerModes = CalculateObjectListIntersection<EnumDataObject>(scopeCapabilities.SupportedTriggerModes, scopeSettings.Triggers.SupportedModes);
                     scopeCapabilities.SupportedTriggerModes.Clear();
-                    scopeCapabilities.SupportedTriggerModes.AddRange(mergedList8);
+                    scopeCapabilities.SupportedTriggerModes.AddRange(mergedTriggerModes);
 
-                    List<EnumDataObject> mergedList9 = CalculateObjectListIntersection<EnumDataObject>(scopeCapabilities.SupportedTriggerTypes, scopeSettings.Triggers.SupportedTypes);
+                    List<EnumDataObject> mergedTriggerTypes = CalculateObjectListIntersection<EnumDataObject>(scopeCapabilities.SupportedTriggerTypes, scopeSettings.Triggers.SupportedTypes);
                     scopeCapabilities.SupportedTriggerTypes.Clear();
-                    scopeCapabilities.SupportedTriggerTypes.AddRange(mergedList9);
+                    scopeCapabilities.SupportedTriggerTypes.AddRange(mergedTriggerTypes);
                 }
             }
         }
