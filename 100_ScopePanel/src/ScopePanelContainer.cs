@@ -1503,7 +1503,7 @@ namespace ScopePanel
                 FileDialogSettings fileSettings = (FileDialogSettings)resultFileDialog[1];
                 ImageFormat imgFormat = null;
 
-                ImageFormat imgFormat2 = null;
+                ImageFormat extensionFormat = null;
                 string extension = Path.GetExtension(fileSettings.SelectedFile);
                 bool invalidExtn = false;
                 // A recognised typed extension, .bmp, .jpeg or .png in any case, decides the
@@ -1512,15 +1512,15 @@ namespace ScopePanel
                 {
                     if (extension.Equals(".bmp", StringComparison.CurrentCultureIgnoreCase))
                     {
-                        imgFormat2 = ImageFormat.Bmp;
+                        extensionFormat = ImageFormat.Bmp;
                     }
                     else if (extension.Equals(".jpeg", StringComparison.CurrentCultureIgnoreCase))
                     {
-                        imgFormat2 = ImageFormat.Jpeg;
+                        extensionFormat = ImageFormat.Jpeg;
                     }
                     else if (extension.Equals(".png", StringComparison.CurrentCultureIgnoreCase))
                     {
-                        imgFormat2 = ImageFormat.Png;
+                        extensionFormat = ImageFormat.Png;
                     }
                     else
                     {
@@ -1543,13 +1543,13 @@ namespace ScopePanel
                 }
                 if (!invalidExtn)
                 {
-                    if (imgFormat2 == imgFormat || extension.Equals(String.Empty))
+                    if (extensionFormat == imgFormat || extension.Equals(String.Empty))
                     {
                         CopyTraceImage(fileSettings.SelectedFile, imgFormat);
                     }
                     else
                     {
-                        CopyTraceImage(fileSettings.SelectedFile, imgFormat2);
+                        CopyTraceImage(fileSettings.SelectedFile, extensionFormat);
                     }
                 }
             }
