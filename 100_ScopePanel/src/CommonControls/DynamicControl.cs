@@ -148,8 +148,8 @@ namespace ScopePanel.CommonControls
                 lock (m_editAttribSyncObject)
                 {
                     string edition_old = m_editAttribValue;
-                    string m_RawValue_new = parameterManagerService.GetRawValueFromEditModeValue(m_editAttrib, value);
-                    string edition_new = parameterManagerService.GetEditModeValueFromRawValue(m_editAttrib, String.Empty, m_RawValue_new);
+                    string newRawValue = parameterManagerService.GetRawValueFromEditModeValue(m_editAttrib, value);
+                    string edition_new = parameterManagerService.GetEditModeValueFromRawValue(m_editAttrib, String.Empty, newRawValue);
                     m_editAttribValue = edition_new;
                     try
                     {
@@ -372,8 +372,8 @@ namespace ScopePanel.CommonControls
         {
             if (editing)
             {
-                string m_RawValue_new = parameterManagerService.GetRawValueFromDisplayModeValue(m_displayAttrib, childControl.Text);
-                string edition_new = parameterManagerService.GetEditModeValueFromRawValue(m_editAttrib, m_editAttribValue, m_RawValue_new);
+                string newRawValue = parameterManagerService.GetRawValueFromDisplayModeValue(m_displayAttrib, childControl.Text);
+                string edition_new = parameterManagerService.GetEditModeValueFromRawValue(m_editAttrib, m_editAttribValue, newRawValue);
                 EditValue = edition_new;
                 childControl.Text = DisplayValue;
                 InvokeValueChanged(EventArgs.Empty);
