@@ -54,10 +54,10 @@ namespace ScopePanel.CommonControls
                 this.numericList.Add(new IntPtr(i));
             }
 
-            List<int> nums1 = new List<int>();
+            List<int> numPadKeyCodes = new List<int>();
             for (int i = 96; i < 106; i++)
             {
-                nums1.Add(i);
+                numPadKeyCodes.Add(i);
             }
 
             // Every code from 32 to 126 goes into alphaList except the ones kept in numericList,
@@ -69,7 +69,7 @@ namespace ScopePanel.CommonControls
                 {
                     continue;
                 }
-                if (nums1.Contains(i))
+                if (numPadKeyCodes.Contains(i))
                 {
                     continue;
                 }
@@ -181,10 +181,10 @@ namespace ScopePanel.CommonControls
                 this.numericList.Add(new IntPtr(i));
             }
 
-            List<int> nums1 = new List<int>();
+            List<int> numPadKeyCodes = new List<int>();
             for (int i = 96; i < 106; i++)
             {
-                nums1.Add(i);
+                numPadKeyCodes.Add(i);
             }
 
             for (int i = 32; i < 127; i++)
@@ -193,7 +193,7 @@ namespace ScopePanel.CommonControls
                 {
                     continue;
                 }
-                if (nums1.Contains(i))
+                if (numPadKeyCodes.Contains(i))
                 {
                     continue;
                 }
