@@ -298,7 +298,7 @@ namespace ScopeGUI.Architecture
         /// <param name="childId">Id of the added child</param>
         private void DeviceTree_OnChildAdded(ITreeElement parent, string childId)
         {
-            var deviceChangedTEST = false;
+            var deviceChanged = false;
 
             var added = parent.GetChild(childId);
 
@@ -328,8 +328,8 @@ namespace ScopeGUI.Architecture
             {
                 if (deviceParameters != null)
                 {
-                    var deviceSupportsScopeTEST = deviceParameters.GetElement(scopeSupportedAttributePath) as IExtendedAttribute;
-                    if (deviceSupportsScopeTEST != null)
+                    var scopeSupportedAttribute = deviceParameters.GetElement(scopeSupportedAttributePath) as IExtendedAttribute;
+                    if (scopeSupportedAttribute != null)
                     {
                         IDeviceModel deviceModel = new DeviceModel
 						(
@@ -351,12 +351,12 @@ namespace ScopeGUI.Architecture
                         m_deviceParameterTree.Add(added.Id, deviceParameters);
 
 
-                        deviceChangedTEST = true;
+                        deviceChanged = true;
                     }
                 }
             }
 
-            if (deviceChangedTEST == true)
+            if (deviceChanged == true)
             {
                 UpdateCapabilities();
 
