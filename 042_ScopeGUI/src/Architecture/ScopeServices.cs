@@ -294,9 +294,9 @@ namespace ScopeGUI.Architecture
 				                                      Properties.Resources.Message_Title_Info);
 						// The order matters here: the service name comes first and the message
 						// second, which matches the placeholders the dialog fills in.
-						List<string> liststrOverload = new List<string> { functionFailed, message};
+						List<string> messageTexts = new List<string> { functionFailed, message};
 									
-						DialogService.DisplayMessageDialogBox( MsgConf, kernel, liststrOverload);
+						DialogService.DisplayMessageDialogBox( MsgConf, kernel, messageTexts);
 					}
 				} else if(enumAttribute.AsString() == HMI_SERVICE_STATE_PREPARE_TO_EXECUTE_SERVICE) {
 					// The service id is compared ignoring case, so a model that stores
