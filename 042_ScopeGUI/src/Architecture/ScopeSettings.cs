@@ -190,11 +190,11 @@ namespace ScopeGUI.Architecture
                 PersistTraceData = persistAttribute.AsBoolean();
 
             // Slow scope reads the slow parameter group; any other scope type reads the fast one.
-            var mainGrpRBR =
+            var settingsParameterGroup =
                 scopeType == ScopeType.SlowScope
                     ? scopeSettings.GetSubgroup(_GrpSlowSettingsParameter)
                     : scopeSettings.GetSubgroup(_GrpFastSettingsParameter);
-            foreach (var param in mainGrpRBR.GetParameters())
+            foreach (var param in settingsParameterGroup.GetParameters())
             {
                 var paramSpecInfo = new SettingParameterInfo(param.Id, param, scopeMapping);
                 // Parameters are appended, not replaced, so calling LoadFromModel twice on one
