@@ -320,18 +320,18 @@ namespace ScopeGUI.Architecture.ScopeModel
         /// </summary>
         public void RemoveKeepTraceData()
         {
-            int tmp = 1;
+            int slotNumber = 1;
             foreach (TraceData traceData in this.traceList)
             {
                 if (traceData != null)
                 {
-                    // tmp counts slots 1-based so it can be compared with ActiveTrace.
-                    if (tmp != this.ActiveTrace)
+                    // slotNumber counts slots 1-based so it can be compared with ActiveTrace.
+                    if (slotNumber != this.ActiveTrace)
                     {
                         traceData.Type = TraceType.Free;
                     }
                 }
-                tmp++;
+                slotNumber++;
             }
 
             TraceData temp;
