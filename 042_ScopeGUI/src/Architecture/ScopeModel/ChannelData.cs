@@ -334,7 +334,6 @@ namespace ScopeGUI.Architecture.ScopeModel
                 slotNumber++;
             }
 
-            TraceData temp;
             TraceData firstTrace = this.traceList[0];
             TraceData untouchedTrace = null;
 
@@ -350,8 +349,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 case 2:
                     {
                         untouchedTrace = this.traceList[1];
-                        temp = untouchedTrace;
-                        this.traceList[0] = temp;
+                        this.traceList[0] = untouchedTrace;
                         this.traceList[1] = firstTrace;
 
                         this.modelTrace1.Value = this.modelTrace2.Value;
@@ -360,8 +358,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 case 3:
                     {
                         untouchedTrace = this.traceList[2];
-                        temp = untouchedTrace;
-                        this.traceList[0] = temp;
+                        this.traceList[0] = untouchedTrace;
                         this.traceList[2] = firstTrace;
 
                         this.modelTrace1.Value = this.modelTrace3.Value;
@@ -370,8 +367,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 case 4:
                     {
                         untouchedTrace = this.traceList[3];
-                        temp = untouchedTrace;
-                        this.traceList[0] = temp;
+                        this.traceList[0] = untouchedTrace;
                         this.traceList[3] = firstTrace;
 
                         this.modelTrace1.Value = this.modelTrace4.Value;
