@@ -1044,28 +1044,28 @@ namespace ScopePanel.Widgets.Trigger
 
             EnumDataObject enumDataObject = cmbTriggerView.SelectedItem as EnumDataObject;
 
-            TriggerType temp;
+            TriggerType triggerView;
 
             // A combo filled from the TriggerType values has no EnumDataObject items, so the
             // displayed text is parsed. Either string must name a TriggerType member, or
             // Enum.Parse throws.
             if(enumDataObject == null)
             {
-                temp = (TriggerType)Enum.Parse(typeof(TriggerType), cmbTriggerView.Text);
+                triggerView = (TriggerType)Enum.Parse(typeof(TriggerType), cmbTriggerView.Text);
             }
             else
             {
-                temp = (TriggerType)Enum.Parse(typeof(TriggerType), enumDataObject.Id);
+                triggerView = (TriggerType)Enum.Parse(typeof(TriggerType), enumDataObject.Id);
             }      
           
             // Leaving Expert while consoles exist needs the user's confirmation. Controls.Find
             // matches control names, so this relies on the consoles being named "TriggerControl"
             // and "StartStopTrigger".
-            if (temp != TriggerType.Expert &&
+            if (triggerView != TriggerType.Expert &&
                 (Controls.Find("TriggerControl", true).Length != 0 ||
                  Controls.Find("StartStopTrigger", true).Length != 0))
             {
-                if (!SwitchTriggerView(temp))
+                if (!SwitchTriggerView(triggerView))
                 {
                     // On cancel the combo goes back to index 1, which is "Expert" in the designer
                     // item list. triggerViewSelectedIndex is kept in step with it.
@@ -1078,8 +1078,8 @@ namespace ScopePanel.Widgets.Trigger
             // The presenter is told the new view before SelectedTriggerType rebuilds the mode
             // list. The consoles are then rebuilt from the configuration.
             ClearHMI(false);
-            presenter.SetTriggerView(temp);
-            SelectedTriggerType = temp;
+            presenter.SetTriggerView(triggerView);
+            SelectedTriggerType = triggerView;
 
             if (scopeConfiguration.ActiveScope.Triggers.ActiveTrigger.Mode == null)
             {
@@ -1246,7 +1246,7 @@ namespace ScopePanel.Widgets.Trigger
         /// </summary>
         private List<EnumDataObject> GetSupportedTriggerTypes()
         {
-            List<EnumDataObject> temp = new List<EnumDataObject>();
+            List<EnumDataObject> triggerTypes = new List<EnumDataObject>();
             // Standard offers only edge types. Expert adds window and binary types. Any other view
             // gets an empty list.
             if (selectedTriggerType == TriggerType.Standard)
@@ -1257,7 +1257,7 @@ namespace ScopePanel.Widgets.Trigger
                         enumDataObj.Id.Equals("FallingEdge") |
                         enumDataObj.Id.Equals("FallingGrowingEdge"))
                     {
-                        temp.Add(enumDataObj);
+                        triggerTypes.Add(enumDataObj);
                     }
                 }
             }
@@ -1273,11 +1273,11 @@ namespace ScopePanel.Widgets.Trigger
                         enumDataObj.Id.Equals("BinaryAnd") |
                         enumDataObj.Id.Equals("BinaryOr"))
                     {
-                        temp.Add(enumDataObj);
+                        triggerTypes.Add(enumDataObj);
                     }
                 }
             }
-            return temp;
+            return triggerTypes;
         }
         #region Selection management of trigger control consoles
 
