@@ -2371,7 +2371,7 @@ namespace Oscilloscope.Graph.Components
               xMax = XAxisMax;
               xMin = XAxisMin;
             }
-            MinMaxInfo xAxisRange = new MinMaxInfo(xMin, xMax, (xMax - xMin) / 10);
+            MinMaxInfo xAxisRange = new MinMaxInfo(xMin, xMax, (xMax - xMin) / VISIBLE_GRID);
             Debug.WriteLine("Scope::ScopeControl::GetXAxisRange xAxisRange Max=" + xAxisRange.Max + " Min=" + xAxisRange.Min);
             return xAxisRange;
         }
