@@ -36,7 +36,7 @@ namespace SYSATIX.PrintManager.Services
         /// </summary>
         /// <param name="serviceOwner"></param>
         public SelectPrintableData(IArchitectureElement serviceOwner)
-            : base(SelectPrintableData._ServiceId, (IServiceOwner)serviceOwner)
+            : base(SelectPrintableData._ServiceId, serviceOwner)
         {
         }
 
