@@ -14,7 +14,7 @@ namespace DeviceView.CommandPanel.Services
         public const string _ServiceId = "CommandAsynchronousService";
 
         public CommandAsynchronousService(IArchitectureElement serviceOwner) :
-            base(_ServiceId, (IServiceOwner)serviceOwner)
+            base(_ServiceId, serviceOwner)
         {
         }
 

@@ -946,7 +946,7 @@ namespace DeviceView.CommandPanel.Panels.Generic
 			set
 			{
 				this.configurationXmlReader = value;
-				((CustomNodeReader.StaticReaderProvider)this.rootXmlReaderProvider).SetReader(this.configurationXmlReader);
+				this.rootXmlReaderProvider.SetReader(this.configurationXmlReader);
 			}
 		}
 

@@ -46,9 +46,9 @@ namespace DeviceView.CommandPanel.Commands.Generic.Value.GraphicalInterface
 
             try
             {
-                // This cast is int to int, so it never overflows and the catch block is never
+                // The value is an int already, so it never overflows and the catch block is never
                 // reached; the value is passed through as is.
-                value = (int)integerValue;
+                value = integerValue;
             }
             catch (OverflowException exception)
             {
