@@ -283,7 +283,7 @@ namespace DeviceViewSynchronizationStatusPanel
                 // until OnSynchronizationChanged switches state and reads it then.
                 if (isSynchronized == true)
                 {
-                    SetText((string)attribute.AsString());
+                    SetText(attribute.AsString());
                 }
             }
         }
@@ -305,7 +305,7 @@ namespace DeviceViewSynchronizationStatusPanel
                 // not synchronized.
                 if (isSynchronized == false)
                 {
-                    SetText((string)attribute.AsString());
+                    SetText(attribute.AsString());
                 }
             }
         }      
@@ -357,7 +357,7 @@ namespace DeviceViewSynchronizationStatusPanel
             SetBitmap(bmp);
             if(labelAttr!=null)
             {
-                SetText((string)labelAttr.AsString());
+                SetText(labelAttr.AsString());
             }
 
 
@@ -379,7 +379,7 @@ namespace DeviceViewSynchronizationStatusPanel
             if (attribute!=null)
             {
 
-                String bitmapPath = (String)attribute.AsString();
+                String bitmapPath = attribute.AsString();
 
                 // An empty path hides the right area by giving it zero width.
                 if (String.IsNullOrEmpty(bitmapPath))
