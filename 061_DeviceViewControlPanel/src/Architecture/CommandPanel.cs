@@ -234,7 +234,7 @@ namespace DeviceView.ControlPanel.Architecture
             List<State> states = new List<State>();
 
             //Synchronized
-            IAttribute ResourceSynchronized = (IAttribute)((DeviceBrick)this.systemDevice).extraDataParametersManager.GetElement("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value");
+            IAttribute ResourceSynchronized = (IAttribute)this.systemDevice.extraDataParametersManager.GetElement("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#Synchronized|ATB#value");
             if (ResourceSynchronized != null)
             {
                 // The state id is the id of the parameter that owns the attribute, so states on
@@ -247,7 +247,7 @@ namespace DeviceView.ControlPanel.Architecture
             }
 
             //In LocalForcing
-            IAttribute ResourceLocalForcing = (IAttribute)((DeviceBrick)this.systemDevice).extraDataParametersManager.GetElement("MDL#Environment|CFG#ATVCommandState|PRM#State_LocalForcingActive|ATB#command.state");
+            IAttribute ResourceLocalForcing = (IAttribute)this.systemDevice.extraDataParametersManager.GetElement("MDL#Environment|CFG#ATVCommandState|PRM#State_LocalForcingActive|ATB#command.state");
             if (ResourceLocalForcing != null)
             {
                 string commandId = ResourceLocalForcing.Parent.Id;

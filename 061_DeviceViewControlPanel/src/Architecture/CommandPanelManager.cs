@@ -75,7 +75,7 @@ namespace DeviceView.ControlPanel.Architecture
 
             // Marks the command panel as the user of the applicative states, when that attribute
             // exists.
-            IAttribute UseCommandPanelAttribute = (IAttribute)this.SystemExtraDataPM.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#CommandPanelUses|ATB#Name");
+            IAttribute UseCommandPanelAttribute = this.SystemExtraDataPM.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#CommandPanelUses|ATB#Name");
             if (UseCommandPanelAttribute != null)
             {
                 UseCommandPanelAttribute.ChangeFromString(this, "ControlPanel");
@@ -90,7 +90,7 @@ namespace DeviceView.ControlPanel.Architecture
         // One Method Release called explicitly
         public void Release()
         {
-            ((DeviceBrick)this.SystemDevice).StopAsynchronousDeviceService(SERVICE_ID);
+            this.SystemDevice.StopAsynchronousDeviceService(SERVICE_ID);
             this.commandManagerEvents.stateChanged -= notifyStateChanged;
             this.commandManagerEvents.commandChanged -= notifyCommandChanged;
         }

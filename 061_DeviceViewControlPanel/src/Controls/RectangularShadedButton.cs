@@ -44,7 +44,7 @@ namespace DeviceView.ControlPanel.Controls {
         private void SetSunkenAppearance() {
             // Pressed and Normal are kept mutually exclusive. Every change sets one flag and
             // clears the other.
-            this.State |= ((ButtonAdvState)ButtonAdvState.Pressed);
+            this.State |= ButtonAdvState.Pressed;
             this.State &= (~(ButtonAdvState.Normal));
             this.BorderStyleAdv = ButtonAdvBorderStyle.InsetX;
         }
@@ -54,7 +54,7 @@ namespace DeviceView.ControlPanel.Controls {
         /// </summary>
         private void SetOutAppearance() {
             this.State &= (~(ButtonAdvState.Pressed));
-            this.State |= ((ButtonAdvState)ButtonAdvState.Normal);
+            this.State |= ButtonAdvState.Normal;
             this.BorderStyleAdv = ButtonAdvBorderStyle.OutsetFlat;
         }
 
