@@ -148,7 +148,7 @@ namespace DeviceView.TabsPanel.MonitoringPanel
                 // other cross-thread calls here, which use BeginInvoke and return at once.
                 this.Invoke(new MethodInvoker(delegate()
                 {
-                    ((PanelContainer)this).SetPropertyValue(propertyName, propertyValue);
+                    this.SetPropertyValue(propertyName, propertyValue);
                 }));
                 return;
             }
@@ -310,7 +310,7 @@ namespace DeviceView.TabsPanel.MonitoringPanel
                     displayPanel.Controls.Add(panelAsControl);
                 }
 
-                ((IWidgetControl)panelToDisplay).SetPropertyValue(SHOW_DYNAMIC_PANEL, true);
+                panelToDisplay.SetPropertyValue(SHOW_DYNAMIC_PANEL, true);
 
                 panelAsControl.Dock = DockStyle.Fill;
                 panelAsControl.Visible = true;
@@ -334,7 +334,7 @@ namespace DeviceView.TabsPanel.MonitoringPanel
                 panelAsControl.Visible = false;
                 panelAsControl.Dock = DockStyle.None;
 
-                ((IWidgetControl)panelToHide).SetPropertyValue(SHOW_DYNAMIC_PANEL, false);
+                panelToHide.SetPropertyValue(SHOW_DYNAMIC_PANEL, false);
             }
         }
 
