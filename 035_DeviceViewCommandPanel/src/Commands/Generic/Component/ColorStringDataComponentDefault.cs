@@ -384,9 +384,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Component
         {
             // The attribute is turned into text with ToString, so a null attribute value throws
             // NullReferenceException here before any parsing starts.
-            Color value = ConvertValueFromString(attributeValue.ToString());
-
-            return value;
+            return ConvertValueFromString(attributeValue.ToString());
         }
 
         /// <summary>
@@ -403,9 +401,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Component
         {
             // Attributes always receive the string form, never a Color object, so reading and
             // writing go through the same "A;R;G;B" text.
-            string attributeValueString = ConvertValueToString(value);
-            
-            return attributeValueString;
+            return ConvertValueToString(value);
         }
         #endregion
     }

@@ -679,9 +679,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Component
         protected virtual DataType ReadValueFromAttribute(IAttribute attribute) 
         {
             object attributeValue = GetAttributeValue(attribute);
-            DataType value = ConvertValueFromAttributeValue(attributeValue);
-
-            return value;
+            return ConvertValueFromAttributeValue(attributeValue);
         }
 
         /// <summary>

@@ -664,9 +664,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.InterfaceComponent
         {
             object attributeValue = attribute.AsObject();
 
-            CommandValueType localValue = ConvertValueFromAttributeValue(attributeValue);
-
-            return localValue;
+            return ConvertValueFromAttributeValue(attributeValue);
         }
 
         /// <summary>

@@ -334,9 +334,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Trigger.GraphicalInterface
 		public virtual bool TriggerIsActivated()
 			{
 			// The activated state is the same Pressed flag test that the Click handler uses.
-			bool isActivated = (TriggerButton.State & ButtonAdvState.Pressed) == ButtonAdvState.Pressed;
-
-			return isActivated;
+			return (TriggerButton.State & ButtonAdvState.Pressed) == ButtonAdvState.Pressed;
 			}
 
 		/// <summary>
