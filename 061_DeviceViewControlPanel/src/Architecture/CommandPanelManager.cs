@@ -196,8 +196,7 @@ namespace DeviceView.ControlPanel.Architecture
         {
             this.Kernel.ServicesManager.SynchronousServiceRegistered(serviceId);
             object[] arguments = new object[] { };
-            object[] ret = this.Kernel.ServicesManager.ExecuteInternalService(serviceId, arguments);
-            return ret;
+            return this.Kernel.ServicesManager.ExecuteInternalService(serviceId, arguments);
         }
 
         /// <summary>
