@@ -231,7 +231,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
 
                 this.activatingFirstState = true;
 
-                bool activateCweStates = (this.firstStateActivated != activate) && (this.FirstStateEnabled || sender == this || sender == this.FirstStateCommandInterfaceComponent) && ((CommandRequestState == 0 || this.restoringPreviousCommandState) || (!UseCommandRequest));
+                bool activateCweStates = (this.firstStateActivated != activate) && (this.FirstStateEnabled || sender == this || sender == this.FirstStateCommandInterfaceComponent) && ((CommandRequestState == _CommandRequestStateNull || this.restoringPreviousCommandState) || (!UseCommandRequest));
                 if (activateCweStates)
                 {
                     this.firstStateActivated = activate;
@@ -280,7 +280,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
                     // Changes made internally or during a restore do not.
                     if ((sender != this) && (!this.restoringPreviousCommandState) && UseCommandRequest)
                     {
-                        CommandRequestState = 1;
+                        CommandRequestState = _CommandRequestStatePending;
                     }
                 }
 
@@ -468,7 +468,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
 
                 this.activatingSecondState = true;
 
-                bool activateCweStates = (this.secondStateActivated != activate) && (this.SecondStateEnabled || sender == this || sender == this.SecondStateCommandInterfaceComponent) && ((CommandRequestState == 0 || this.restoringPreviousCommandState) || (!UseCommandRequest));
+                bool activateCweStates = (this.secondStateActivated != activate) && (this.SecondStateEnabled || sender == this || sender == this.SecondStateCommandInterfaceComponent) && ((CommandRequestState == _CommandRequestStateNull || this.restoringPreviousCommandState) || (!UseCommandRequest));
                 if (activateCweStates)
                 {
                     this.secondStateActivated = activate;
@@ -508,7 +508,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
 
                     if ((sender != this) && (!this.restoringPreviousCommandState) && UseCommandRequest)
                     {
-                        CommandRequestState = 1;
+                        CommandRequestState = _CommandRequestStatePending;
                     }
                 }
 
@@ -834,21 +834,21 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
             {
                 switch (requestState)
                 {
-                    case 1:     // Waiting for reply
+                    case _CommandRequestStatePending:     // Waiting for reply
                         FirstStateInternalEnabled = false;
                         SecondStateInternalEnabled = false;
                         break;
-                    case 2:     // Acknowledgement
+                    case _CommandRequestStateExecuted:     // Acknowledgement
                         SetPreviousStates();
-                        CommandRequestState = 0;
+                        CommandRequestState = _CommandRequestStateNull;
                         break;
-                    case 0:     // Inactive
+                    case _CommandRequestStateNull:     // Inactive
                         FirstStateInternalEnabled = true;
                         SecondStateInternalEnabled = true;
                         break;
-                    case -1:    // Cancelled
+                    case _CommandRequestStateError:    // Cancelled
                         RestorePreviousStates();
-                        CommandRequestState = 0;
+                        CommandRequestState = _CommandRequestStateNull;
                         break;
                 }
 

@@ -128,7 +128,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Trigger
 			// or requests are unused.
 			bool triggerStateChanging= (triggerActivated != activate) &&
 				(TriggerEnabled || sender == this || sender == TriggerCommandInterfaceComponent) &&
-				((CommandRequestState == 0 || restoringPreviousCommandState) || !UseCommandRequest);
+				((CommandRequestState == (int)CommandRequestStates.None || restoringPreviousCommandState) || !UseCommandRequest);
 			if (triggerStateChanging)
 			{
 				// Without command requests the snapshot is taken before every change; with
@@ -168,7 +168,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Trigger
 				{
 					if (((triggerActivated) || (CommandMode == CommandModes.UserRelease)) && UseCommandRequest)
 					{
-						CommandRequestState= 1;
+						CommandRequestState= (int)CommandRequestStates.Request;
 					}
 				}
 			}
