@@ -231,8 +231,8 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
 
                 this.activatingFirstState = true;
 
-                bool activateCweStates = (this.firstStateActivated != activate) && (this.FirstStateEnabled || sender == this || sender == this.FirstStateCommandInterfaceComponent) && ((CommandRequestState == _CommandRequestStateNull || this.restoringPreviousCommandState) || (!UseCommandRequest));
-                if (activateCweStates)
+                bool firstStateChanging = (this.firstStateActivated != activate) && (this.FirstStateEnabled || sender == this || sender == this.FirstStateCommandInterfaceComponent) && ((CommandRequestState == _CommandRequestStateNull || this.restoringPreviousCommandState) || (!UseCommandRequest));
+                if (firstStateChanging)
                 {
                     this.firstStateActivated = activate;
 
@@ -269,7 +269,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
                     }
                 }
 
-                if (activateCweStates)
+                if (firstStateChanging)
                 {
                     if (this.FirstStateChanged != null)
                     {
@@ -468,8 +468,8 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
 
                 this.activatingSecondState = true;
 
-                bool activateCweStates = (this.secondStateActivated != activate) && (this.SecondStateEnabled || sender == this || sender == this.SecondStateCommandInterfaceComponent) && ((CommandRequestState == _CommandRequestStateNull || this.restoringPreviousCommandState) || (!UseCommandRequest));
-                if (activateCweStates)
+                bool secondStateChanging = (this.secondStateActivated != activate) && (this.SecondStateEnabled || sender == this || sender == this.SecondStateCommandInterfaceComponent) && ((CommandRequestState == _CommandRequestStateNull || this.restoringPreviousCommandState) || (!UseCommandRequest));
+                if (secondStateChanging)
                 {
                     this.secondStateActivated = activate;
 
@@ -499,7 +499,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Switch
                     }
                 }
 
-                if (activateCweStates)
+                if (secondStateChanging)
                 {
                     if (this.SecondStateChanged != null)
                     {
