@@ -1096,10 +1096,10 @@ namespace DeviceView.CommandPanel.Panels.Generic
             this.tableLayoutPanel.SuspendLayout();
             foreach (ICommand command in this.RegisteredCommands.Values)
             {
-                Control bi = command.Control;
-                if (bi != null)
+                Control commandControl = command.Control;
+                if (commandControl != null)
                 {
-                    this.tableLayoutPanel.Controls.Add(bi);
+                    this.tableLayoutPanel.Controls.Add(commandControl);
                 }
                 else
                 {
