@@ -129,7 +129,7 @@ namespace DeviceView.TabsPanel.MonitoringPanel.SubPanels
                 object[] result = null;
                 try
                 {
-                    result = m_ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[]{(ParametersManager.Services.PMServicesType)9,
+                    result = m_ExecuteInternalService(PARAMETERS_MANAGER_SERVICES_ID, new object[]{ParametersManager.Services.PMServicesType.GetEditModeValueFromRawValue,
                     registerdInfo.RelatedAttribute,
                     newValue.ToString()});
                 }
