@@ -144,7 +144,7 @@ namespace DeviceView.CommandPanel.Commands.Generic.Component
 
                 // With fewer than four parts, for example "255;0;0", no component is parsed and
                 // Color.Empty is returned.
-                if (splittedValueString.Length == 4)
+                if (splittedValueString.Length == _ColorComponentsCount)
                 {
                     int colorAlphaComponent;
                     string colorAlphaComponentString = splittedValueString[(int) ColorComponentIds.Alpha];
