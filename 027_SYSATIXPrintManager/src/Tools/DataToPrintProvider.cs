@@ -135,8 +135,8 @@ namespace SYSATIX.PrintManager.Tools
             xmlWriterSettings.ConformanceLevel = ConformanceLevel.Fragment;
             XmlWriter datasToPrint = XmlWriter.Create(dataToPrint, xmlWriterSettings);
 
-            String tempStr;
-            GetDataToPrintFunction tempProvider;
+            String providedDataToPrint;
+            GetDataToPrintFunction provider;
             bool hasProvider;
             int dataCount = dataIds.Count;
             // Output order follows the dictionary's enumeration order, not the tree order of the
@@ -145,15 +145,15 @@ namespace SYSATIX.PrintManager.Tools
             {
                 // Lookup is by ProviderId, which PrintableData sets to its own Id when no provider
                 // id was given.
-                hasProvider = datasToPrintProviders.TryGetValue(printableData.ProviderId, out tempProvider);
+                hasProvider = datasToPrintProviders.TryGetValue(printableData.ProviderId, out provider);
                 if (hasProvider)
                 {
-                    tempStr = tempProvider(printableData.Title, printableData.DataSourceId, printableData.RepresentationId, printableData.GetFiltersForPrint());
+                    providedDataToPrint = provider(printableData.Title, printableData.DataSourceId, printableData.RepresentationId, printableData.GetFiltersForPrint());
 
                     datasToPrint.WriteStartElement(_GetDataToPrintReturnXmlDataToPrintElementName);
                     // Provider output is inserted verbatim, unescaped and unchecked, so a provider
                     // must return well-formed XML or the whole fragment becomes malformed.
-                    datasToPrint.WriteRaw(tempStr);
+                    datasToPrint.WriteRaw(providedDataToPrint);
                     datasToPrint.WriteEndElement();
                 }
                 else
