@@ -714,7 +714,7 @@ namespace DeviceView.TabsPanel
 		}
 
 	
-		void AddTabPagesToTabControl1()
+		void AddTabPagesToTabControlInOwnerOrder()
 		{
 			tabControl.SuspendLayout();
 
