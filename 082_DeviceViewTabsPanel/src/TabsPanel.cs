@@ -1329,9 +1329,9 @@ namespace DeviceView.TabsPanel
 			return supported;
 		}
 
-		public override void SetKernel(IKernel kernel1)
+		public override void SetKernel(IKernel newKernel)
 		{
-			base.SetKernel(kernel1);
+			base.SetKernel(newKernel);
 
 			// Shares its one-time setup with the kernel property path. kernelSet keeps services
 			// from being registered twice when SetKernel is called again.
