@@ -556,8 +556,8 @@ namespace DeviceView.CommandPanel.Commands.Generic.TextDisplay
         {
             TextProviderComponents.Remove(textProvider);
 
-            bool noProvider = TextProviderComponents.Contains(textProvider);
-            if(!noProvider)
+            bool stillListed = TextProviderComponents.Contains(textProvider);
+            if(!stillListed)
             {
                 textProvider.ValueChanged -= TextProviderValueChangedHandler;
             }
