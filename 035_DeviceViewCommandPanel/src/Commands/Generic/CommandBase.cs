@@ -926,8 +926,8 @@ namespace DeviceView.CommandPanel.Commands.Generic
 			{
 				// Color.Empty means no colour has been set. The displayed colour is then left as
 				// it is, not cleared.
-				bool changed = !color.Equals(Color.Empty);
-				if (changed)
+				bool colorDefined = !color.Equals(Color.Empty);
+				if (colorDefined)
 				{
 					// Checks params.
 					if(this.GraphicalInterface!=null)
@@ -956,8 +956,8 @@ namespace DeviceView.CommandPanel.Commands.Generic
 			if(CommandInterfaceComponent.TitleInterfaceUpdateAllowed)
 			{
 				// Color.Empty leaves the displayed foreground colour unchanged.
-				bool changed = !color.Equals(Color.Empty);
-				if (changed)
+				bool colorDefined = !color.Equals(Color.Empty);
+				if (colorDefined)
 				{
 					// Checks params.
 					if(this.GraphicalInterface!=null)
