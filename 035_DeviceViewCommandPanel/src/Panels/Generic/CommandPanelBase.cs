@@ -485,8 +485,8 @@ namespace DeviceView.CommandPanel.Panels.Generic
             {
                 // Assigning the same string again raises no TitleChanged event and does not write
                 // back to the title attribute.
-                bool defined = (this.Title == value);
-                if (!defined)
+                bool unchanged = (this.Title == value);
+                if (!unchanged)
                 {
                     this.title = value;
                     this.OnTitleChanged(new EventArgs());
@@ -624,8 +624,8 @@ namespace DeviceView.CommandPanel.Panels.Generic
             }
             private set
             {
-                bool defined = !(this.ActivateCommandPanelAllowed == value);
-                if (defined)
+                bool changed = !(this.ActivateCommandPanelAllowed == value);
+                if (changed)
                 {
                     this.activateCommandPanelAllowed = value;
                     this.OnActivationAllowedChanged();
@@ -644,8 +644,8 @@ namespace DeviceView.CommandPanel.Panels.Generic
             }
             private set
             {
-                bool defined = !(this.EnabledCommandPanelAllowed == value);
-                if (defined)
+                bool changed = !(this.EnabledCommandPanelAllowed == value);
+                if (changed)
                 {
                     this.enabledCommandPanelAllowed = value;
                     this.OnEnabledAllowedChanged();
