@@ -193,14 +193,12 @@ namespace RENLAVO.ParametersList.Panel
                 btnRepresMode.Click += new System.EventHandler(this.ButtonRepresentationMode_OnClick);
             }
 
-            KeyValuePair<ToolStripButton, string> ctrlAtt1 = new KeyValuePair<ToolStripButton, string>(btnRepresMode, _TOOLTIP_PROPERTY_NAME);
-            attributesControlsDictionary.Add(labelAttr, ctrlAtt1);
+            attributesControlsDictionary.Add(labelAttr, new KeyValuePair<ToolStripButton, string>(btnRepresMode, _TOOLTIP_PROPERTY_NAME));
             labelAttr.ValueChanged += new IAttributeValueChangedHandler(OnAttributeChanged);
             // Applies the current value right away; the handler fires only on later changes.
             OnAttributeChanged(this, labelAttr);
 
-            KeyValuePair<ToolStripButton, string> ctrlAtt2 = new KeyValuePair<ToolStripButton, string>(btnRepresMode, _BITMAP_PROPERTY_NAME);
-            attributesControlsDictionary.Add(iconAttr, ctrlAtt2);
+            attributesControlsDictionary.Add(iconAttr, new KeyValuePair<ToolStripButton, string>(btnRepresMode, _BITMAP_PROPERTY_NAME));
             iconAttr.ValueChanged += new IAttributeValueChangedHandler(OnAttributeChanged);
             OnAttributeChanged(this, iconAttr);
 
