@@ -216,7 +216,7 @@ namespace CustomPanel
             toolPanel.Controls.Add(representationModePanel);
             representationModePanel.BringToFront();
 
-            ((ContainerControl)this).Controls[0].Controls[1].Controls.Add(toolPanel);
+            this.Controls[0].Controls[1].Controls.Add(toolPanel);
 
         }
         /// <summary>

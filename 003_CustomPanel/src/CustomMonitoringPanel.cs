@@ -240,7 +240,7 @@ namespace CustomPanel
             this.toolPanel.TabIndex = 0;
             toolPanel.Controls.Add(searchPanel);
 
-            ((ContainerControl)this).Controls[0].Controls.Add(toolPanel);
+            this.Controls[0].Controls.Add(toolPanel);
         }
 
         /// <summary>
