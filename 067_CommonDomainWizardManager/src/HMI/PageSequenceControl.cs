@@ -126,14 +126,14 @@ namespace CommonDomain.WizardManager.HMI
                 // cleared on non-current steps.
                 aPictBox.Height = WizardRes.uparrowblack.Height;
                 aPictBox.SizeMode = PictureBoxSizeMode.CenterImage;
-                aPictBox.Anchor = (AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+                aPictBox.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
                 aFlowPanel.Controls.Add(aPictBox);
 
                 aLabel = new Label();
                 aLabel.Name = _CTRL_SUBLABEL_NAME;
                 aLabel.AutoSize = true;
                 aLabel.TextAlign = ContentAlignment.MiddleCenter;
-                aLabel.Anchor = (AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+                aLabel.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
                 aFlowPanel.Controls.Add(aLabel);
 
                 // On ajoute la flèche grise

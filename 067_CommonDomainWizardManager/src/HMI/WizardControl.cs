@@ -57,9 +57,9 @@ namespace CommonDomain.WizardManager.HMI
         {
             get
             {
-                object[] userData = new object[((object[])Result).Length - 1];
-                if (((object[])Result).Length > 1)
-                    Array.Copy((Array)(object[])Result, 1, (Array)userData, 0, ((object[])Result).Length - 1);
+                object[] userData = new object[Result.Length - 1];
+                if (Result.Length > 1)
+                    Array.Copy(Result, 1, userData, 0, Result.Length - 1);
                 return userData;
             }
         }
@@ -320,10 +320,10 @@ namespace CommonDomain.WizardManager.HMI
                 keyValuePair.Value.Dock = DockStyle.Fill;
                 WizardControlPage wppage = new WizardControlPage();
                 wppage.Controls.Add(keyValuePair.Value);
-                wppage.Name = (string)keyValuePair.Key;
+                wppage.Name = keyValuePair.Key;
                 // Every screen name must have an entry in the page parameter collection.
                 iWizardAttributes = this.iParams.WizardPageParamterCollection[wppage.Name];
-                wizardSequenceCollection.Add(keyValuePair.Key, (string)iWizardAttributes.SequenceLabel);
+                wizardSequenceCollection.Add(keyValuePair.Key, iWizardAttributes.SequenceLabel);
                 wppage.BackVisible = iWizardAttributes.BackButton;
                 wppage.NextVisible = iWizardAttributes.NextButton;
                 wppage.CancelVisible = iWizardAttributes.CancelButton;
@@ -372,7 +372,7 @@ namespace CommonDomain.WizardManager.HMI
             control.BorderStyle = BorderStyle.None;
             if (value == null)
             {
-                if (control.Image == null) control.Image = (Image)Resources.WizardRes.WizardTemp;
+                if (control.Image == null) control.Image = Resources.WizardRes.WizardTemp;
             }
             else
                 control.Image = value;
@@ -419,7 +419,7 @@ namespace CommonDomain.WizardManager.HMI
             {
                 if (((PictureBox)this.syncFusionWizardControl.BannerPanel.Controls[pictureBox1.Name]).Image == null)
                     ((PictureBox)this.syncFusionWizardControl.BannerPanel.Controls[pictureBox1.Name]).Image
-                        = (Image)Resources.WizardRes.WizardTemp;
+                        = Resources.WizardRes.WizardTemp;
             }
 
             // Help is enabled only when both the global help path and the page's help keyword are
@@ -438,8 +438,8 @@ namespace CommonDomain.WizardManager.HMI
         {
             IWizardAttributes iWizardPageParameters = this.iParams.WizardPageParamterCollection[PageId];
 
-            this.psLabelTitle.Text = (string)iWizardPageParameters.Title;
-            this.psLabelDescription.Text = (string)iWizardPageParameters.Description;
+            this.psLabelTitle.Text = iWizardPageParameters.Title;
+            this.psLabelDescription.Text = iWizardPageParameters.Description;
             this.SetWizardIcon(iWizardPageParameters.PageBitmap);
         }
 
@@ -524,7 +524,7 @@ namespace CommonDomain.WizardManager.HMI
         {
             if (this.syncFusionWizardControl.SelectedPage == null) return;
             this.SetUserData(this.objWizardController.OnAfterAction(ACTIONTYPE.Cancel, this.syncFusionWizardControl.SelectedPage.Name, this.UserData));
-            ((object[])Result)[0] = 0;
+            Result[0] = 0;
             this.CloseDialogBox();
         }
 
@@ -532,7 +532,7 @@ namespace CommonDomain.WizardManager.HMI
         {
             if (this.syncFusionWizardControl.SelectedPage == null) return;
             this.SetUserData(this.objWizardController.OnAfterAction(ACTIONTYPE.Finish, this.syncFusionWizardControl.SelectedPage.Name, this.UserData));
-            ((object[])Result)[0] = 1;
+            Result[0] = 1;
             this.CloseDialogBox();
         }
 
