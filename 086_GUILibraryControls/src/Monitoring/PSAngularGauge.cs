@@ -747,7 +747,7 @@ namespace GUILibrary.Controls.Monitoring
 
                 // compute scale line start value
                 double scaleLineValue = (double)majorScaleNum * this.scaleLinesMajorStepValue;
-                double scaleLineValueAbsolute = (double)this.minValue + scaleLineValue;
+                double scaleLineValueAbsolute = this.minValue + scaleLineValue;
 
                 // compute angle of scale line
                 scaleLineAngle = (float)this.baseArcStart;
@@ -798,7 +798,7 @@ namespace GUILibrary.Controls.Monitoring
                     // The gap is divided into count + 1 steps: 50 / (9 + 1) = 5 with the defaults,
                     // giving minor lines at +5, +10, ..., +45 from each major line. A count of 0
                     // draws no minor lines.
-                    double minorStepValue = (double)this.scaleLinesMajorStepValue / (double)(this.scaleLinesMinorNumberOf + 1);
+                    double minorStepValue = this.scaleLinesMajorStepValue / (double)(this.scaleLinesMinorNumberOf + 1);
                     for (byte minorScaleNum = 1; minorScaleNum <= this.scaleLinesMinorNumberOf; ++minorScaleNum)
                     {
                         // difference in value from beginning of major scale portion
@@ -898,7 +898,7 @@ namespace GUILibrary.Controls.Monitoring
                     // "F2". In auto mode the computed format is written back into
                     // scaleNumbersFormat, so the ScaleNumbersFormat getter returns the last
                     // computed one.
-                    long absMaxValue = (long)System.Math.Max(Math.Abs((long)this.minValue), Math.Abs((long)this.maxValue));
+                    long absMaxValue = System.Math.Max(Math.Abs((long)this.minValue), Math.Abs((long)this.maxValue));
                     int numIntDigits = 0;
                     if (0 < absMaxValue)
                     {

@@ -229,12 +229,12 @@ namespace GUILibrary.Controls.Monitoring
             StringDrawer strDrawer = (StringDrawer)this.GetDrawerObject("str");            
             
             zone = (DrawingZone)globalZone.GetControlFromPosition(0, 0);
-            zone.DrawerObject = (Drawer)strDrawer;
+            zone.DrawerObject = strDrawer;
 
             strDrawer = (StringDrawer)this.GetDrawerObject("str");
             strDrawer.StringValue = captionUnit;
             zone = (DrawingZone)globalZone.GetControlFromPosition(0, 2);
-            zone.DrawerObject = (Drawer)strDrawer;
+            zone.DrawerObject = strDrawer;
         }
 
         /// <summary>

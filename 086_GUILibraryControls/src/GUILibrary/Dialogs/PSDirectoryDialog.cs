@@ -81,14 +81,14 @@ namespace GUILibrary.Dialogs
 
         protected virtual void okButton_Click(object sender, System.EventArgs e)
         {
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
+            Result[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
             fileDialogSettings.SelectedFolder = CurrentFolder.FileSystemPath;
             CloseDialogBox();
         }
 
         protected virtual void cancelButton_Click(object sender, System.EventArgs e)
         {
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
+            Result[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             CloseDialogBox();
         }
 
@@ -132,9 +132,9 @@ namespace GUILibrary.Dialogs
             // anything else so that closing without OK reports cancel.
             shellTreeView1.Enabled = true;
             //Set default dialog result to BUTTON_DIALOG_CANCEL
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
+            Result[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             //Get the file dialog settings objet. 
-            fileDialogSettings = (FileDialogSettings)((object[])Result)[FILE_DIALOG_SETTINGS_INDEX];
+            fileDialogSettings = (FileDialogSettings)Result[FILE_DIALOG_SETTINGS_INDEX];
 
             // A null or empty caller directory keeps the remembered folder.
             if (!string.IsNullOrEmpty(fileDialogSettings.InitialDirectory))

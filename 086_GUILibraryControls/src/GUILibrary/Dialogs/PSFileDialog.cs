@@ -187,9 +187,9 @@ namespace GUILibrary.Dialogs
             // Clearing the text fires TextChanged, which disables OK until a name is set.
             fileNameCombo.Text = string.Empty;
             //Set default dialog result to BUTTON_DIALOG_CANCEL
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
+            Result[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             //Get the file dialog settings objet. 
-            fileDialogSettings = (FileDialogSettings)((object[])Result)[FILE_DIALOG_SETTINGS_INDEX];
+            fileDialogSettings = (FileDialogSettings)Result[FILE_DIALOG_SETTINGS_INDEX];
 
             this.MultiSelect = fileDialogSettings.MultiSelect;
             this.InitialFileName = fileDialogSettings.InitialFileName;
@@ -319,7 +319,7 @@ namespace GUILibrary.Dialogs
             
             if (pathCheck)
             {
-                ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
+                Result[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
                 fileDialogSettings.SelectedFile = filename;
                 fileDialogSettings.FilterIndex = filterCombo.SelectedIndex;
                 fileDialogSettings.SelectedFolder = CurrentFolder.FileSystemPath;
@@ -393,7 +393,7 @@ namespace GUILibrary.Dialogs
         /// <param name="files"></param>
         protected virtual void OnFilesSelected(string[] files)
         {            
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
+            Result[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.YesOrOK;
             // Multiple files skip the existence and overwrite checks. They are stored in
             // SelectedFiles, not SelectedFile.
             fileDialogSettings.SelectedFiles = files;
@@ -535,7 +535,7 @@ namespace GUILibrary.Dialogs
 
         protected virtual void CancelButton_Click(object sender, System.EventArgs e)
         {
-            ((object[])Result)[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
+            Result[BUTTON_DIALOG_CLICKED_INDEX] = DialogBoxResult.CancelOrNo;
             CloseDialogBox();            
         }
 
@@ -547,7 +547,7 @@ namespace GUILibrary.Dialogs
 			// The flag is set before closing so events raised during the close do not reach
 			// OnFileSelected. The settings are written back to slot 1 for the caller.
 			closingDialog = true;
-            ((object[])Result)[FILE_DIALOG_SETTINGS_INDEX] = fileDialogSettings;
+            Result[FILE_DIALOG_SETTINGS_INDEX] = fileDialogSettings;
             CloseDialogBox();
         }
 
