@@ -30,7 +30,7 @@ namespace ExtGUILibrary.Common
                 throw new ExtGUILibraryException(
                     "ElementType::Parse()",
                     "The '%1' attribute cannot be parsed! (%2)",
-                    ((ParametersManager.Valorizations.IElement)element).Path,
+                    element.Path,
                     ex.Message);
             }
 

@@ -61,7 +61,7 @@ namespace ExtGUILibrary.Common
             Dictionary<string, StyleDefinitionSetting> styleDefSettingDict)
         {
             // The Id is read before parsing, and CompareTo matches on it case-insensitively.
-            m_strId = ((ParametersManager.Valorizations.IElement)styleApplicationParam).Id;
+            m_strId = styleApplicationParam.Id;
 
             try
             {

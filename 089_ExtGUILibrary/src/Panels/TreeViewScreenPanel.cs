@@ -788,7 +788,7 @@ namespace ExtGUILibrary.Panels
 
 				if ((treeViewScreenPanelConfigs.ContainsKey (clientOwnId)))
 				{
-					TreeViewScreenPanelSetting treeViewScreenPanelConfig = (TreeViewScreenPanelSetting) (treeViewScreenPanelConfigs[clientOwnId]);
+					TreeViewScreenPanelSetting treeViewScreenPanelConfig = treeViewScreenPanelConfigs[clientOwnId];
 					if (treeViewScreenPanelConfig.FilterSettings.ContainsKey (linkId))
 					{
 						List<FilterSetting> filterSettings = null;
@@ -1073,7 +1073,7 @@ namespace ExtGUILibrary.Panels
             {
                 foreach (IPanelContainer panel in list)
                 {
-                   ((GUILibraryInterfaces.Architecture.IUICulture)panel).ChangeUICulture(newCulture);
+                   panel.ChangeUICulture(newCulture);
                 }
             }
 
@@ -1166,7 +1166,7 @@ namespace ExtGUILibrary.Panels
                 string tabId = treeViewTabsControl.SelectedTab.Name;
                 if (treeViewTabs.ContainsKey(tabId))
                 {
-                    ExtPSTreeView trView = (ExtPSTreeView)treeViewTabs[tabId].Value;
+                    ExtPSTreeView trView = treeViewTabs[tabId].Value;
                     if (trView.SelectedNode != null)
                     {
                         // this trick is used so that TreeView_OnNodeSelected is called even
@@ -1262,7 +1262,7 @@ namespace ExtGUILibrary.Panels
 						GUILibraryInterfaces.FunctionalPanel.FunctionalPanel panel = (GUILibraryInterfaces.FunctionalPanel.FunctionalPanel)result;
 
 						// This throws when the link's owner has no data port stored.
-						IParametersManagerPort dataSourcePort = (IParametersManagerPort) (dataSourcePMPorts[link.ClientOwnerId]);
+						IParametersManagerPort dataSourcePort = dataSourcePMPorts[link.ClientOwnerId];
 						KeyValuePair<IParametersManagerPort, string> dataSourcePortWithModelID = new KeyValuePair<IParametersManagerPort, string> (dataSourcePort, "DeviceParameters");
 						bool bNeedToUpdatePanel = false;
 

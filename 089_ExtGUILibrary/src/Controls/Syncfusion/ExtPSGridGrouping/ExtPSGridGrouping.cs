@@ -655,11 +655,11 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                     {
                         // Borders are drawn on the first and last visible columns of the leaf
                         // table only, which frames each nested parameter table.
-                        if (((GridCellCancelEventArgs)e.Inner).ColIndex == 1)
+                        if (e.Inner.ColIndex == 1)
                         {
                             e.Inner.Style.Borders.Left = m_gridSetting.GridBorder;
                         }
-                        else if (((GridCellCancelEventArgs)e.Inner).ColIndex == e.TableControl.TableDescriptor.VisibleColumns.Count)
+                        else if (e.Inner.ColIndex == e.TableControl.TableDescriptor.VisibleColumns.Count)
                         {
                             e.Inner.Style.Borders.Right = m_gridSetting.GridBorder;
                         }
@@ -672,7 +672,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
         {
             if (e.Inner.Button is NodeButtonStaticCellButton)
             {
-                Element displayElement = e.TableControl.Table.DisplayElements[((GridCellCancelEventArgs)e.Inner).RowIndex];
+                Element displayElement = e.TableControl.Table.DisplayElements[e.Inner.RowIndex];
                 if ((e.TableControl.TableDescriptor.Name == "ExtPSGridGrouping_NodeTable") && Element.IsRecord(displayElement))
                 {
                     Record record = Element.GetRecord(displayElement);
@@ -761,7 +761,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             if (e.Inner.MouseEventArgs.Button == MouseButtons.Left ||
                 e.Inner.MouseEventArgs.Button == MouseButtons.Right)
             {
-                CellElement cellElt = m_flatTable.GetCell(e.TableControl, ((GridCellCancelEventArgs)e.Inner).RowIndex, ((GridCellCancelEventArgs)e.Inner).ColIndex);
+                CellElement cellElt = m_flatTable.GetCell(e.TableControl, e.Inner.RowIndex, e.Inner.ColIndex);
                 if (cellElt != null)
                 {
                     // Focus is moved to the grid when an invalid cell is clicked.
@@ -777,8 +777,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                     {
                         lock (this)
                         {
-                            m_flatTable.SelectCell(new SelectedCellIdentity(e.TableControl, ((GridCellCancelEventArgs)e.Inner).RowIndex,
-                                ((GridCellCancelEventArgs)e.Inner).ColIndex, cellElt), keys, m_gridSetting.MultiSelection);
+                            m_flatTable.SelectCell(new SelectedCellIdentity(e.TableControl, e.Inner.RowIndex,
+                                e.Inner.ColIndex, cellElt), keys, m_gridSetting.MultiSelection);
                         }
                     }
                 }
@@ -2551,7 +2551,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             {
                 if (record.HasNestedTables == false)
                 {
-                    string id = ((object[])record.PrimaryKeys)[0].ToString();
+                    string id = record.PrimaryKeys[0].ToString();
 
                     if (m_leafTable.ContainsRow(id))
                     {
@@ -2592,7 +2592,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 if (record.PrimaryKeys.Length > 0) // exclude empty node (happens when fill table filter is enabled)
                 {
                     // Is subelement of the group
-                    bool isSubElement = HierarchyLevelList._IsSubElementOf(recordId, ((object[])record.PrimaryKeys)[0].ToString());
+                    bool isSubElement = HierarchyLevelList._IsSubElementOf(recordId, record.PrimaryKeys[0].ToString());
                     if (isSubElement)
                     {
                         if (! record.IsExpanded)
@@ -2634,7 +2634,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                 {
                     if (record.IsExpanded)
                     {
-                        expandedRecords.Add(((object[])record.PrimaryKeys)[0].ToString());
+                        expandedRecords.Add(record.PrimaryKeys[0].ToString());
                     }
 
                     // Look for another nested sub element
@@ -2661,7 +2661,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
             {
                 if (record.PrimaryKeys.Length > 0)
                 {
-                    if (recordsToExpand.Contains(((object[])record.PrimaryKeys)[0].ToString()))
+                    if (recordsToExpand.Contains(record.PrimaryKeys[0].ToString()))
                     {
                         record.IsExpanded = true;
                     }
@@ -2850,10 +2850,10 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                         this.DataSource = m_rootTable.InnerTable;
 
                         // Create the data sources
-                        this.Engine.SourceListSet.Add("ExtPSGridGrouping_NodeTable", (IListSource)m_nodeTable.InnerTable);
+                        this.Engine.SourceListSet.Add("ExtPSGridGrouping_NodeTable", m_nodeTable.InnerTable);
                         // The leaf relation is given the flat table, which holds only the leaf
                         // rows under the current root.
-                        this.Engine.SourceListSet.Add("ExtPSGridGrouping_LeafTable", (IListSource)m_flatTable.InnerTable);
+                        this.Engine.SourceListSet.Add("ExtPSGridGrouping_LeafTable", m_flatTable.InnerTable);
 
                         // Create grid descriptor
                         m_gridDescriptor = new PSGridDescriptor(this, m_gridSetting, m_hierarchyLevelList);
@@ -2962,8 +2962,8 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
                         this.DataSource = m_rootTable.InnerTable;
 
                         // Create the data sources
-                        this.Engine.SourceListSet.Add("ExtPSGridGrouping_NodeTable", (IListSource)m_nodeTable.InnerTable);
-                        this.Engine.SourceListSet.Add("ExtPSGridGrouping_LeafTable", (IListSource)m_flatTable.InnerTable);
+                        this.Engine.SourceListSet.Add("ExtPSGridGrouping_NodeTable", m_nodeTable.InnerTable);
+                        this.Engine.SourceListSet.Add("ExtPSGridGrouping_LeafTable", m_flatTable.InnerTable);
                         
                         // Define whether or not the expand/collapse button has to be displayed
                         hasGroupBars = false;
@@ -3498,7 +3498,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 
                 // Determine the indentation level
                 Record record = Element.GetRecord(style.TableCellIdentity.DisplayElement);
-                string id = ((object[])record.PrimaryKeys)[0].ToString();
+                string id = record.PrimaryKeys[0].ToString();
 
                 // Is group node with only subgroup
                 bool parameterLess = false;

@@ -541,7 +541,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSTreeView
                         // Every control in m_treeViewNodeControls has a data node, because both
                         // are added together in CreateAndUpdateNode, so this lookup does not
                         // throw.
-                        TreeViewStructureNode tvsNode = (TreeViewStructureNode) m_dataNodes[treeNode];
+                        TreeViewStructureNode tvsNode = m_dataNodes[treeNode];
                         tvsNode.SetStyleApplication(styleApplication, pmPort, modelId);
                     }
                 }

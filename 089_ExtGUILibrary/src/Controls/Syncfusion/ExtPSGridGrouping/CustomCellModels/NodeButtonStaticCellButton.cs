@@ -193,7 +193,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
                             StringFormat format = new StringFormat();
                             bool bIsRighToLeft = false;
 
-                            if ((((Control)Grid).RightToLeft == RightToLeft.Inherit && Grid.IsRightToLeft())
+                            if ((Grid.RightToLeft == RightToLeft.Inherit && Grid.IsRightToLeft())
                                 || (style.RightToLeft == RightToLeft.Yes))
                             {
                                 bIsRighToLeft = true;

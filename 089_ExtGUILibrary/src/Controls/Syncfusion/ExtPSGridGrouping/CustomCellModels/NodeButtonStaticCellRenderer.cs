@@ -33,7 +33,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
             // Indent counts in cell heights, not pixels: an indent of 2 in a 20 pixel high cell
             // moves the button 40 pixels.
             int iIndent = info.Indent * innerBounds.Height;
-            if ((((Control)Grid).RightToLeft == RightToLeft.Inherit && Grid.IsRightToLeft())
+            if ((Grid.RightToLeft == RightToLeft.Inherit && Grid.IsRightToLeft())
                 || (style.RightToLeft == RightToLeft.Yes))
             {
                 bIsLeft = true;
