@@ -140,7 +140,7 @@ namespace GUIDeviceLibrary.AlarmGroup
                     pathBuilder.Append("#");
                     pathBuilder.Append(parameterKVP.Key);
                     triggerAttribute.ValueChanged += OnTrigger_ValueChanged;
-                    triggerAttributes.Add(pathBuilder.ToString(), (IExtendedAttribute)triggerAttribute);
+                    triggerAttributes.Add(pathBuilder.ToString(), triggerAttribute);
                 }
             }
 

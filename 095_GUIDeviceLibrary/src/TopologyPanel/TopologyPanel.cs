@@ -246,7 +246,7 @@ namespace GUIDeviceLibrary.TopologyPanel
             // index throws.
             this.RequestToUnload();
 
-            ((object[])this.Result)[0] = new object[] { DialogBoxResult.YesOrOK };
+            this.Result[0] = new object[] { DialogBoxResult.YesOrOK };
         }
 
         protected virtual void ClickingButtonOK()
@@ -258,7 +258,7 @@ namespace GUIDeviceLibrary.TopologyPanel
         {
             this.RequestToUnload();
 
-            ((object[])this.Result)[0] = new object[] { DialogBoxResult.CancelOrNo };
+            this.Result[0] = new object[] { DialogBoxResult.CancelOrNo };
         }
 
         protected virtual void ClickingButtonCancel()
@@ -485,17 +485,17 @@ namespace GUIDeviceLibrary.TopologyPanel
             switch (this.dialogBoxStyle)
             {
                 case DialogBoxStyle.OkHelp:
-                    this.psButtonOK.Left = (((Control)this).Width - (this.psButtonOK.Width + this.psButtonHelp.Width)) / 2;
+                    this.psButtonOK.Left = (this.Width - (this.psButtonOK.Width + this.psButtonHelp.Width)) / 2;
                     this.psButtonHelp.Left = this.psButtonOK.Right + this.spaceInterButtons;
                     break;
                 case DialogBoxStyle.Ok:
-                    this.psButtonOK.Left = (((Control)this).Width - this.psButtonOK.Width) / 2;
+                    this.psButtonOK.Left = (this.Width - this.psButtonOK.Width) / 2;
                     break;
                 case DialogBoxStyle.OkCancelHelp:
                     // Example: width 300, three 75-wide buttons, spacing 6 gives (300 - 225 + 6) /
                     // 2 = 40, with Cancel at 121 and Help at 202. Only one gap is added, so the
                     // row of 237 does not sit exactly centred.
-                    this.psButtonOK.Left = (((Control)this).Width - (this.psButtonOK.Width +
+                    this.psButtonOK.Left = (this.Width - (this.psButtonOK.Width +
                                 this.psButtonCancel.Width + this.psButtonHelp.Width) + this.spaceInterButtons) / 2;
                     this.psButtonCancel.Left = this.psButtonOK.Right + this.spaceInterButtons;
                     this.psButtonHelp.Left = this.psButtonCancel.Right + this.spaceInterButtons;
@@ -503,7 +503,7 @@ namespace GUIDeviceLibrary.TopologyPanel
                     break;
                 case DialogBoxStyle.OkCancel:
                     // No spacing is counted here, so the pair sits 3 pixels right of centre.
-                    this.psButtonOK.Left = (((Control)this).Width - (this.psButtonOK.Width + this.psButtonCancel.Width)) / 2;                
+                    this.psButtonOK.Left = (this.Width - (this.psButtonOK.Width + this.psButtonCancel.Width)) / 2;                
                     this.psButtonCancel.Left = this.psButtonOK.Right + this.spaceInterButtons;                    
                     this.psButtonCancel.Top = this.psButtonOK.Top;
                     break;

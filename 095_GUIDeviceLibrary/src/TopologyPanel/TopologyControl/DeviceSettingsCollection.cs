@@ -148,7 +148,7 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
 
         public IEnumerator GetEnumerator()
         {
-            return (IEnumerator)settingsGroup2List.GetEnumerator();
+            return settingsGroup2List.GetEnumerator();
         }
 
         #endregion
