@@ -1431,7 +1431,7 @@ namespace GUIManager.Architecture
             if (panelsCollection.GetPanelIdsList().ContainsKey(panelId))
             {
                 /// Get reference over Panel Data.
-                PanelData panelData = (PanelData)panelsCollection.GetPanelIdsList()[panelId];
+                PanelData panelData = panelsCollection.GetPanelIdsList()[panelId];
 
                 /// Set the Panel enable/disable state.
                 this.ApplyPanelEnabledState(panelData, enable);

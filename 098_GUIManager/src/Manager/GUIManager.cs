@@ -610,7 +610,7 @@ namespace GUIManager.Manager
             Debug.Assert(dialogPresenter != null);
             // DialogResult must be an object array and the panel's presenter a dialog presenter,
             // or this throws.
-            dialogPresenter.SetDialogResult((object[])request.DialogResult);
+            dialogPresenter.SetDialogResult(request.DialogResult);
 
 
             SetDialogResultRsp response = new SetDialogResultRsp(request.PanelId);
