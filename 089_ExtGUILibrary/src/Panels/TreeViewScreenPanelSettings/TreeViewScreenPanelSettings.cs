@@ -49,9 +49,9 @@ namespace ExtGUILibrary.Panels.TreeViewScreenPanelSettings
       // drop repeated filters for a link.
       if (obj != null && obj is FilterSetting)
       {
-        FilterSetting csBufferredObject = (FilterSetting)obj;
-        if (csBufferredObject.LinkId == LinkId && csBufferredObject.FilterAttributeId == FilterAttributeId
-            && csBufferredObject.FilterValue == FilterValue)
+        FilterSetting otherFilter = (FilterSetting)obj;
+        if (otherFilter.LinkId == LinkId && otherFilter.FilterAttributeId == FilterAttributeId
+            && otherFilter.FilterValue == FilterValue)
         {
           bIsObjEqual = true;
         }

@@ -3449,14 +3449,14 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
         /// </summary>
         private void ClearNode(string nodeId)
         {
-            RowDescriptorCollection col = m_nodeTable.SelectRowFromParentId(nodeId);
-            foreach (RowDescriptor desc in col)
+            RowDescriptorCollection nodeRows = m_nodeTable.SelectRowFromParentId(nodeId);
+            foreach (RowDescriptor desc in nodeRows)
             {
                 m_nodeTable.RemoveRow(desc.Id);
             }
 
-            RowDescriptorCollection col2 = m_leafTable.SelectRowFromParentId(nodeId);
-            foreach (RowDescriptor desc in col2)
+            RowDescriptorCollection leafRows = m_leafTable.SelectRowFromParentId(nodeId);
+            foreach (RowDescriptor desc in leafRows)
             {
                 m_leafTable.RemoveRow(desc.Id);
             }

@@ -24,20 +24,20 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 		{
 			// For a parameter path the level is taken one step up, marking the level that holds
 			// the parameter rather than the parameter's own depth.
-			int num = this.GetRelativeLevelFromPath(strLevelPath);
+			int level = this.GetRelativeLevelFromPath(strLevelPath);
 			if (isParameter)
 			{
-				num--;
+				level--;
 			}
 			// Grows the list with false entries so the index exists; a shallower path never
 			// shrinks it.
-			while (this.Count <= num)
+			while (this.Count <= level)
 			{
 				this.Add(false);
 			}
 			if (isParameter)
 			{
-				base[num] = true;
+				base[level] = true;
 			}
 		}
 		/// <summary>

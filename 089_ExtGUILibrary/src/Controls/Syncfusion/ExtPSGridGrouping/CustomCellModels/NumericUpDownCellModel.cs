@@ -168,42 +168,42 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
             // NumericUpDown cell type will always change edit mode to continuous.
             CurrentCell.BeginEdit();
 
-            string str0 = TextBoxText;
+            string boxText = TextBoxText;
 
             if (!IsReadOnly() && m_cell != null)
             {
-                string str1 = m_cell.GetEditModeValueOfEditionAttribute();
+                string newText = m_cell.GetEditModeValueOfEditionAttribute();
 
                 // An empty box starts from the conversion's edit-mode value.
-                if (GridUtil.IsEmpty(str0))
-                    str0 = str1;
+                if (GridUtil.IsEmpty(boxText))
+                    boxText = newText;
 
                 try
                 {
                     if (button == 0)
                     {
-                        string incrValue = m_cell.GetEditModeIncrementedValueOfEditionAttribute(str0);
+                        string incrValue = m_cell.GetEditModeIncrementedValueOfEditionAttribute(boxText);
 
                         // A null result from the conversion leaves the text unchanged.
                         if (incrValue != null)
                         {
-                            str1 = incrValue;
+                            newText = incrValue;
                         }
                         else
                         {
-                            str1 = str0;
+                            newText = boxText;
                         }
                     }
                     else
                     {
-                        string decValue = m_cell.GetEditModeDecrementedValueOfEditionAttribute(str0);
+                        string decValue = m_cell.GetEditModeDecrementedValueOfEditionAttribute(boxText);
                         if (decValue != null)
                         {
-                            str1 = decValue;
+                            newText = decValue;
                         }
                         else
                         {
-                            str1 = str0;
+                            newText = boxText;
                         }
                     }
                 }
@@ -217,7 +217,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.CustomCellModels
                         throw;
                 }
 
-                TextBoxText = str1;
+                TextBoxText = newText;
             }
 
             base.OnButtonClicked(rowIndex, colIndex, button);

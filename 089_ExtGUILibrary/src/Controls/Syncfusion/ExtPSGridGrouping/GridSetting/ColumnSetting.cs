@@ -350,15 +350,15 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 		/// </summary>
 		public void CalculateDefaultWidth(int itemTextWidth, int columnLabelWidth)
 		{
-			int num = 0;
-			int num2 = 0;
+			int labelMargin = 0;
+			int filterButtonWidth = 0;
 			if (this.m_bAllowFilter)
 			{
-				num2 = 16;
+				filterButtonWidth = 16;
 			}
 			if (!string.IsNullOrEmpty(this.m_strLabel))
 			{
-				num = 16;
+				labelMargin = 16;
 			}
 			if (this.m_bFixedWidth)
 			{
@@ -377,7 +377,7 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 			{
 				this.m_iDefaultWidth = Math.Max(this.m_iDefaultWidth, itemTextWidth);
 			}
-			this.m_iDefaultWidth = Math.Max(this.m_iDefaultWidth, columnLabelWidth + num + num2);
+			this.m_iDefaultWidth = Math.Max(this.m_iDefaultWidth, columnLabelWidth + labelMargin + filterButtonWidth);
 		}
 		public string Id
 		{
