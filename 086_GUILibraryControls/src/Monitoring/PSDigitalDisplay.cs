@@ -244,12 +244,12 @@ namespace GUILibrary.Controls.Monitoring
         protected virtual void PaintNestedZone()
         {
             string valueFormatted = value;
-            int nbI = value.Replace(".", string.Empty).Length;
+            int characterCount = value.Replace(".", string.Empty).Length;
 
 
             // The length counts every character except '.', which is drawn in a separator slot.
             // With 5 digits, "123.45" counts as five characters and is displayed.
-            if (nbI > this.nbDigit)
+            if (characterCount > this.nbDigit)
             {
                 // Overflow case: every digit column shows "E" and the inner separators are
                 // blanked. Columns 0 and ColumnCount - 1 are not assigned here.

@@ -114,13 +114,13 @@ namespace GUILibrary.Controls.WindowsForms
                     // the items clears the selection.
                     if (propertyValue != null)
                     {
-                        int flag = Items.IndexOf(propertyValue);
-                        if (flag < 0)
+                        int itemIndex = Items.IndexOf(propertyValue);
+                        if (itemIndex < 0)
                         {
                             SelectedIndex = -1;
                             break;
                         }
-                        SelectedIndex = flag;
+                        SelectedIndex = itemIndex;
                     }
                     break;
             }

@@ -208,13 +208,13 @@ namespace GUILibrary.Controls.WindowsForms
         {
             decimal value;
             double doubleValue;
-            bool flag;            
+            bool parsed;            
             if (this.numericType != NumericDataTypes.Double)
             {
                 // Every type except Double parses as decimal, so "70000" for Int16 clamps to 32767
                 // and "-5" for UInt16 clamps to 0.
-                flag = decimal.TryParse(this.Text, out value);
-                if (flag)
+                parsed = decimal.TryParse(this.Text, out value);
+                if (parsed)
                 {
                     // Keeps the parsed value first, so a value inside the range passes through
                     // unchanged.
@@ -230,8 +230,8 @@ namespace GUILibrary.Controls.WindowsForms
             {
                 // The Double branch compares against double's own limits instead of minValue and
                 // maxValue.
-                flag = double.TryParse(this.Text, out doubleValue);
-                if (flag)
+                parsed = double.TryParse(this.Text, out doubleValue);
+                if (parsed)
                 {
                     this.value = doubleValue;
                     if (doubleValue < double.MinValue)
@@ -241,7 +241,7 @@ namespace GUILibrary.Controls.WindowsForms
                 }
                     
             }
-            if (!flag)
+            if (!parsed)
             {
                 this.value = 0; 
             }
