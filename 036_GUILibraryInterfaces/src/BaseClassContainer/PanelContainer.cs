@@ -15,7 +15,7 @@ using System.Drawing.Drawing2D;
 using GUILibraryInterfaces.Common;
 using GUILibraryInterfaces.LinkerWidgetToPM;
 using Linker;
-using GNC = System.Diagnostics.CodeAnalysis.SuppressMessageAttribute;
+using System.Diagnostics.CodeAnalysis;
 using GUILibraryInterfaces.Architecture;
 using GUILibraryInterfaces.UIPresenter;
 using ArchitectureLayer.Architecture;
@@ -430,7 +430,7 @@ namespace GUILibraryInterfaces.BaseClassContainer
         /// Transmit a message windows
         /// </summary>
         /// <param name="m"></param>
-        [GNC("Microsoft.Security", "CA2121:StaticConstructorsShouldBePrivate"), GNC("Microsoft.Security", "CA2122:DoNotIndirectlyExposeMethodsWithLinkDemands")]
+        [SuppressMessage("Microsoft.Security", "CA2121:StaticConstructorsShouldBePrivate"), SuppressMessage("Microsoft.Security", "CA2122:DoNotIndirectlyExposeMethodsWithLinkDemands")]
         protected override void WndProc(ref Message m)
         {
             // CancelEventArgs can be cancelled to stop the help processing
@@ -687,7 +687,7 @@ namespace GUILibraryInterfaces.BaseClassContainer
         /// Use to generate multi-language designer code
         /// Don't move function to maintain filter for property editor meaning to avoid warning, data type checking and editors to use
         /// </remarks>
-        [GNC("Microsoft.Naming", "CA1721:PropertyNamesShouldNotMatchGetMethods")]
+        [SuppressMessage("Microsoft.Naming", "CA1721:PropertyNamesShouldNotMatchGetMethods")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         [Description("the unique identifier from the refenced panel to display")]
         [Browsable(true)]
@@ -702,7 +702,7 @@ namespace GUILibraryInterfaces.BaseClassContainer
         /// <summary>
         /// Set backcolor
         /// </summary>
-        [GNC("Microsoft.Naming", "CA1721:PropertyNamesShouldNotMatchGetMethods")]
+        [SuppressMessage("Microsoft.Naming", "CA1721:PropertyNamesShouldNotMatchGetMethods")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         [Description("the unique identifier from the refenced panel to display")]
         [Browsable(true)]
@@ -715,7 +715,7 @@ namespace GUILibraryInterfaces.BaseClassContainer
         /// <summary>
         /// Set visible property
         /// </summary>
-        [GNC("Microsoft.Naming", "CA1721:PropertyNamesShouldNotMatchGetMethods")]
+        [SuppressMessage("Microsoft.Naming", "CA1721:PropertyNamesShouldNotMatchGetMethods")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         [Description("the unique identifier from the refenced panel to display")]
         [Browsable(true)]
