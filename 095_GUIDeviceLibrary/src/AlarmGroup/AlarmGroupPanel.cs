@@ -107,7 +107,7 @@ namespace GUIDeviceLibrary.AlarmGroup
                 // hide the WarningStatus parameter
                 this.Grid.HideRow(WARNING_STATUS_PARAMETER);
 
-                // #1525 - disable any sorting on the grid
+                // disable any sorting on the grid
                 this.Grid.TableOptions.AllowSortColumns = false;
             }
 
