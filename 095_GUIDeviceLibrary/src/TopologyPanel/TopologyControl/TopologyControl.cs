@@ -526,7 +526,7 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
             this.Refresh(); 
         }
 
-        #region LDrinkingInterface
+        #region Linking Interface
         /// <summary>
         /// Used as the link key. Being a struct, two instances with the same widget and property
         /// name compare equal, so unregistering with a freshly built value matches the key that was
