@@ -524,7 +524,7 @@ namespace CommonDomain.WizardManager.HMI
         {
             if (this.syncFusionWizardControl.SelectedPage == null) return;
             this.SetUserData(this.objWizardController.OnAfterAction(ACTIONTYPE.Cancel, this.syncFusionWizardControl.SelectedPage.Name, this.UserData));
-            Result[0] = 0;
+            Result[BUTTON_DIALOG_CLICKED_INDEX] = 0;
             this.CloseDialogBox();
         }
 
@@ -532,7 +532,7 @@ namespace CommonDomain.WizardManager.HMI
         {
             if (this.syncFusionWizardControl.SelectedPage == null) return;
             this.SetUserData(this.objWizardController.OnAfterAction(ACTIONTYPE.Finish, this.syncFusionWizardControl.SelectedPage.Name, this.UserData));
-            Result[0] = 1;
+            Result[BUTTON_DIALOG_CLICKED_INDEX] = 1;
             this.CloseDialogBox();
         }
 
