@@ -224,7 +224,7 @@ namespace CommonDomain.WizardManager.HMI
 
             Dictionary<string, string> screens = this.GetWizardScreens();
             // 797 is the designer width of the wizard, so the dialog is never narrower than that.
-            int maxPanelWidth = 797;
+            int maxPanelWidth = Constants._WIZARD_BANNERS_MINIMUM_WIDTH;
             int maxPanelHeight = 0;
 
             Dictionary<string, FunctionalPanel> wizardScreenCollection = new Dictionary<string, FunctionalPanel>();
@@ -259,7 +259,7 @@ namespace CommonDomain.WizardManager.HMI
             // page container (600 − 463), which covers the banner and the button row. For example,
             // a tallest page minimum of 500 gives 637 when the dialog is shorter.
             maxPanelWidth = Math.Max(this.Size.Width, maxPanelWidth);
-            maxPanelHeight = Math.Max(this.Size.Height, maxPanelHeight + 137);
+            maxPanelHeight = Math.Max(this.Size.Height, maxPanelHeight + Constants._WIZARD_BANNERS_TOTAL_HEIGHT);
             this.Size = new Size(maxPanelWidth, maxPanelHeight);
         }
 
