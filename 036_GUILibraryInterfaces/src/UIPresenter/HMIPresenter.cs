@@ -120,9 +120,7 @@ namespace GUILibraryInterfaces.UIPresenter
                     {
                         continue;
                     }
-                    var val = s.Remove(0, 5);
-
-                    return val;
+                    return s.Remove(0, 5);
                 }
             }
             return "";
