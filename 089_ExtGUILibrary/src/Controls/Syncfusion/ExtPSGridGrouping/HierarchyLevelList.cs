@@ -46,18 +46,15 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 		/// </summary>
 		public static string _GetParameterAbsolutePath(string strParamId, string strParentPath)
 		{
-			string result = strParentPath + "|PRM#" + strParamId;
-			return result;
+			return strParentPath + "|PRM#" + strParamId;
 		}
 		public static string _GetConfigAbsolutePath(string strConfigId, string strParentPath)
 		{
-			string result = strParentPath + "|CFG#" + strConfigId;
-			return result;
+			return strParentPath + "|CFG#" + strConfigId;
 		}
 		public static string _GetGroupAbsolutePath(string strGroupId, string strParentPath)
 		{
-			string result = strParentPath + "|GRP#" + strGroupId;
-			return result;
+			return strParentPath + "|GRP#" + strGroupId;
 		}
 		/// <summary>
 		/// Prefix match alone would treat "A|GRP#1" as a parent of "A|GRP#10"; requiring '|' right
