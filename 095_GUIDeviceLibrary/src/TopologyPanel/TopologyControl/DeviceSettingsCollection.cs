@@ -272,9 +272,7 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
         public override PropertyDescriptorCollection GetProperties(
            ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
-            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(value, attributes);
-
-            return props;
+            return TypeDescriptor.GetProperties(value, attributes);
         }
 
         public override bool CanConvertFrom
@@ -326,9 +324,7 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
         public override PropertyDescriptorCollection GetProperties(
            ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
-            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(value, attributes);
-
-            return props;
+            return TypeDescriptor.GetProperties(value, attributes);
         }
     }
 
@@ -363,9 +359,7 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
         public override PropertyDescriptorCollection GetProperties(
            ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
-            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(value, attributes);
-
-            return props;
+            return TypeDescriptor.GetProperties(value, attributes);
         }
     }
 }
