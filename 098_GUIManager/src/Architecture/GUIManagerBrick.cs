@@ -792,9 +792,7 @@ namespace GUIManager.Architecture
         [Obsolete]
         public string GetDialogBoxTitle(string panelId)
         {
-            string title = string.Empty;
-
-            return title;
+            return string.Empty;
         }
 
         /// <summary>

@@ -287,9 +287,7 @@ namespace GUIManager.Manager
             IBusinessPresenter presenter = this.RetreivePresenter(request.PanelId);
 
             // Throws if the panel id is unknown, since presenter is then null.
-            UiResponseMessage result = presenter.TreatCurrentRequest(request);
-
-            return result;
+            return presenter.TreatCurrentRequest(request);
         }
 
       
@@ -613,9 +611,7 @@ namespace GUIManager.Manager
             dialogPresenter.SetDialogResult(request.DialogResult);
 
 
-            SetDialogResultRsp response = new SetDialogResultRsp(request.PanelId);
-
-            return response;
+            return new SetDialogResultRsp(request.PanelId);
         }
 
         #endregion

@@ -91,9 +91,7 @@ namespace GUIManager.UIMessenger
             Debug.WriteLine("EndSendMessages ... " + asyncResult);
             // The cast assumes the executor returns the response array produced by
             // TreatUiRequestMessages.
-            UiResponseMessage[] result = (UiResponseMessage[])this.uiMessagesExecutor.EndExecute(asyncResult);
-            
-            return result;
+            return (UiResponseMessage[])this.uiMessagesExecutor.EndExecute(asyncResult);
         }
 
         #endregion
