@@ -375,13 +375,11 @@ namespace GUIDeviceLibrary.TopologyPanel.TopologyControl
             // Dont look at selected item of the settings when creation are on way.
             if (this.currentTopologyMode == TopologyEditionMode.Creation)
             {
-                bool topologyNameValidate =  true  ;
-                validate = topologyNameValidate; 
+                validate = true;
             }
             else
             {
-                bool topologyNameValidate =  true ;
-                validate = topologyNameValidate ;
+                validate = true;
             }
 
             if (this.topologyAsChangedHandler != null)
