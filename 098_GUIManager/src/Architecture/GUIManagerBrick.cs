@@ -1544,8 +1544,7 @@ namespace GUIManager.Architecture
                     // value is applied right away, so the state is correct before any change
                     // occurs.
                     loShowHelpAttribute.ValueChanged += new IAttributeValueChangedHandler(attribute_ValueChanged);
-                    bool lbValue = loShowHelpAttribute.AsBoolean();
-                    guiManager.SetShowHelp(lbValue);
+                    guiManager.SetShowHelp(loShowHelpAttribute.AsBoolean());
                 }
             }
         }
@@ -1559,8 +1558,7 @@ namespace GUIManager.Architecture
         {
             // The attribute's new value drives the help display directly, without comparing it to
             // the previous state.
-            bool lbValue = attribute.AsBoolean();
-            guiManager.SetShowHelp(lbValue);
+            guiManager.SetShowHelp(attribute.AsBoolean());
         }
 
         /// <summary>
