@@ -94,12 +94,12 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 			}
 			// A ColNumber or AutoHideOrder that is not a number or is outside the short range
 			// leaves 0.
-			IAttribute attribute = columnParam.GetAttribute("ColNumber");
-			if (attribute != null)
+			IAttribute colNumberAttribute = columnParam.GetAttribute("ColNumber");
+			if (colNumberAttribute != null)
 			{
 				try
 				{
-					this.m_iColumnNumber = short.Parse(attribute.AsString(), CultureInfo.InvariantCulture);
+					this.m_iColumnNumber = short.Parse(colNumberAttribute.AsString(), CultureInfo.InvariantCulture);
 				}
 				catch (FormatException)
 				{
@@ -108,14 +108,14 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 				{
 				}
 			}
-			IAttribute attribute2 = columnParam.GetAttribute("AlwaysVisible");
-			if (attribute2 != null)
+			IAttribute alwaysVisibleAttribute = columnParam.GetAttribute("AlwaysVisible");
+			if (alwaysVisibleAttribute != null)
 			{
 				try
 				{
 					// bool.Parse accepts only "True" or "False" ignoring case and surrounding
 					// spaces; anything else keeps the default.
-					this.m_bAlwaysVisible = bool.Parse(attribute2.AsString());
+					this.m_bAlwaysVisible = bool.Parse(alwaysVisibleAttribute.AsString());
 				}
 				catch (FormatException)
 				{
@@ -124,12 +124,12 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 				{
 				}
 			}
-			IAttribute attribute3 = columnParam.GetAttribute("Resizeable");
-			if (attribute3 != null)
+			IAttribute resizeableAttribute = columnParam.GetAttribute("Resizeable");
+			if (resizeableAttribute != null)
 			{
 				try
 				{
-					this.m_bResizeable = bool.Parse(attribute3.AsString());
+					this.m_bResizeable = bool.Parse(resizeableAttribute.AsString());
 				}
 				catch (FormatException)
 				{
@@ -138,12 +138,12 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 				{
 				}
 			}
-			IAttribute attribute4 = columnParam.GetAttribute("Moveable");
-			if (attribute4 != null)
+			IAttribute moveableAttribute = columnParam.GetAttribute("Moveable");
+			if (moveableAttribute != null)
 			{
 				try
 				{
-					this.m_bMoveable = bool.Parse(attribute4.AsString());
+					this.m_bMoveable = bool.Parse(moveableAttribute.AsString());
 				}
 				catch (FormatException)
 				{
@@ -152,12 +152,12 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 				{
 				}
 			}
-			IAttribute attribute5 = columnParam.GetAttribute("AutoHideOrder");
-			if (attribute5 != null)
+			IAttribute autoHideOrderAttribute = columnParam.GetAttribute("AutoHideOrder");
+			if (autoHideOrderAttribute != null)
 			{
 				try
 				{
-					this.m_iAutoHideOrder = short.Parse(attribute5.AsString(), CultureInfo.InvariantCulture);
+					this.m_iAutoHideOrder = short.Parse(autoHideOrderAttribute.AsString(), CultureInfo.InvariantCulture);
 				}
 				catch (FormatException)
 				{
@@ -166,12 +166,12 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 				{
 				}
 			}
-			IAttribute attribute6 = columnParam.GetAttribute("AllowFilter");
-			if (attribute6 != null)
+			IAttribute allowFilterAttribute = columnParam.GetAttribute("AllowFilter");
+			if (allowFilterAttribute != null)
 			{
 				try
 				{
-					this.m_bAllowFilter = bool.Parse(attribute6.AsString());
+					this.m_bAllowFilter = bool.Parse(allowFilterAttribute.AsString());
 				}
 				catch (FormatException)
 				{
@@ -180,12 +180,12 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 				{
 				}
 			}
-			IAttribute attribute7 = columnParam.GetAttribute("AllowSort");
-			if (attribute7 != null)
+			IAttribute allowSortAttribute = columnParam.GetAttribute("AllowSort");
+			if (allowSortAttribute != null)
 			{
 				try
 				{
-					this.m_bAllowSort = bool.Parse(attribute7.AsString());
+					this.m_bAllowSort = bool.Parse(allowSortAttribute.AsString());
 				}
 				catch (FormatException)
 				{
@@ -194,74 +194,74 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 				{
 				}
 			}
-			IAttribute attribute8 = columnParam.GetAttribute("EditParamAttributeName");
-			if (attribute8 != null)
+			IAttribute editParamNameAttribute = columnParam.GetAttribute("EditParamAttributeName");
+			if (editParamNameAttribute != null)
 			{
-				this.m_strEditParamAttribName = attribute8.AsString();
+				this.m_strEditParamAttribName = editParamNameAttribute.AsString();
 			}
-			IAttribute attribute9 = columnParam.GetAttribute("DisplayParamAttributeName");
-			if (attribute9 != null)
+			IAttribute displayParamNameAttribute = columnParam.GetAttribute("DisplayParamAttributeName");
+			if (displayParamNameAttribute != null)
 			{
-				this.m_strDisplayParamAttribName = attribute9.AsString();
+				this.m_strDisplayParamAttribName = displayParamNameAttribute.AsString();
 			}
-			IAttribute attribute10 = columnParam.GetAttribute("DependentParamAttributeName");
-			if (attribute10 != null)
+			IAttribute dependentParamNameAttribute = columnParam.GetAttribute("DependentParamAttributeName");
+			if (dependentParamNameAttribute != null)
 			{
-				this.m_strDependentParamAttribName = attribute10.AsString();
+				this.m_strDependentParamAttribName = dependentParamNameAttribute.AsString();
 			}
-			IExtendedAttribute attribute11 = columnParam.GetAttribute("StyleElementType");
-			if (attribute11 != null)
+			IExtendedAttribute styleElementTypeAttribute = columnParam.GetAttribute("StyleElementType");
+			if (styleElementTypeAttribute != null)
 			{
-				this.m_eStyleElementType = ElementType.Parse(attribute11);
+				this.m_eStyleElementType = ElementType.Parse(styleElementTypeAttribute);
 			}
-			IAttribute attribute12 = columnParam.GetAttribute("StyleElementName");
-			if (attribute12 != null)
+			IAttribute styleElementNameAttribute = columnParam.GetAttribute("StyleElementName");
+			if (styleElementNameAttribute != null)
 			{
-				this.m_strStyleElementName = attribute12.AsString();
+				this.m_strStyleElementName = styleElementNameAttribute.AsString();
 			}
 			else
 			{
 				// "StylePropertyName" is the fallback name, used only when "StyleElementName" is
 				// missing.
-				attribute12 = columnParam.GetAttribute("StylePropertyName");
-				if (attribute12 != null)
+				styleElementNameAttribute = columnParam.GetAttribute("StylePropertyName");
+				if (styleElementNameAttribute != null)
 				{
-					this.m_strStyleElementName = attribute12.AsString();
+					this.m_strStyleElementName = styleElementNameAttribute.AsString();
 				}
 			}
-			IAttribute attribute13 = columnParam.GetAttribute("ReadOnlyPropertyName");
-			if (attribute13 != null)
+			IAttribute readOnlyPropertyNameAttribute = columnParam.GetAttribute("ReadOnlyPropertyName");
+			if (readOnlyPropertyNameAttribute != null)
 			{
-				this.m_strReadOnlyPropertyName = attribute13.AsString();
+				this.m_strReadOnlyPropertyName = readOnlyPropertyNameAttribute.AsString();
 			}
-			IAttribute attribute14 = columnParam.GetAttribute("ReadOnlyAttributeName");
-			if (attribute14 != null)
+			IAttribute readOnlyAttributeNameAttribute = columnParam.GetAttribute("ReadOnlyAttributeName");
+			if (readOnlyAttributeNameAttribute != null)
 			{
-				this.m_strReadOnlyAttributeName = attribute14.AsString();
+				this.m_strReadOnlyAttributeName = readOnlyAttributeNameAttribute.AsString();
 			}
-			IExtendedAttribute attribute15 = columnParam.GetAttribute("HideRowElementType");
-			if (attribute15 != null)
+			IExtendedAttribute hideRowElementTypeAttribute = columnParam.GetAttribute("HideRowElementType");
+			if (hideRowElementTypeAttribute != null)
 			{
-				this.m_eHideRowElementType = ElementType.Parse(attribute15);
+				this.m_eHideRowElementType = ElementType.Parse(hideRowElementTypeAttribute);
 			}
-			IAttribute attribute16 = columnParam.GetAttribute("HideRowElementName");
-			if (attribute16 != null)
+			IAttribute hideRowElementNameAttribute = columnParam.GetAttribute("HideRowElementName");
+			if (hideRowElementNameAttribute != null)
 			{
-				this.m_strHideRowElementName = attribute16.AsString();
+				this.m_strHideRowElementName = hideRowElementNameAttribute.AsString();
 			}
-			IAttribute attribute17 = columnParam.GetAttribute("HideRowElementValue");
-			if (attribute17 != null)
+			IAttribute hideRowElementValueAttribute = columnParam.GetAttribute("HideRowElementValue");
+			if (hideRowElementValueAttribute != null)
 			{
-				this.m_strHideRowElementValue = attribute17.AsString();
+				this.m_strHideRowElementValue = hideRowElementValueAttribute.AsString();
 			}
-			IAttribute attribute18 = columnParam.GetAttribute("ColumnDisplayType");
-			if (attribute18 != null)
+			IAttribute columnDisplayTypeAttribute = columnParam.GetAttribute("ColumnDisplayType");
+			if (columnDisplayTypeAttribute != null)
 			{
 				try
 				{
 					// An unknown or empty display type keeps Bitmap_XOR_Text; the bare catch also
 					// swallows a null string.
-					this.m_eColumnDisplayType = (ColumnSetting.eColumnDisplayType)Enum.Parse(typeof(ColumnSetting.eColumnDisplayType), attribute18.AsString());
+					this.m_eColumnDisplayType = (ColumnSetting.eColumnDisplayType)Enum.Parse(typeof(ColumnSetting.eColumnDisplayType), columnDisplayTypeAttribute.AsString());
 				}
 				catch
 				{
@@ -278,10 +278,10 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping.GridSetting
 			{
 				this.m_bAllowSort = false;
 			}
-			IAttribute attribute19 = columnParam.GetAttribute("Searchable");
-			if (attribute19 != null)
+			IAttribute searchableAttribute = columnParam.GetAttribute("Searchable");
+			if (searchableAttribute != null)
 			{
-				this.Searchable = attribute19.AsBoolean();
+				this.Searchable = searchableAttribute.AsBoolean();
 			}
 			else
 			{
