@@ -153,7 +153,7 @@ namespace ModelViewerControl.Dialog
         /// <param name="eventDatas">Cell Event datas.</param>
         public void GetValue(DataGridViewCellValueEventArgs eventDatas)
         {
-            var opennableCell = false;
+            var lockCell = false;
             var cellText = "";
             var cell = dataGrid.Rows[eventDatas.RowIndex].Cells[eventDatas.ColumnIndex];
             // When there is no cache or it has no columns, the cell is treated as empty and
@@ -163,7 +163,7 @@ namespace ModelViewerControl.Dialog
                 var attribute = attributes[eventDatas.RowIndex, eventDatas.ColumnIndex];
                 if (attribute == null)
                 {
-                    opennableCell = true;
+                    lockCell = true;
                 }
                 else
                 {
@@ -172,10 +172,10 @@ namespace ModelViewerControl.Dialog
             }
             else
             {
-                opennableCell = true;
+                lockCell = true;
             }
 
-            if (opennableCell)
+            if (lockCell)
             {
                 //Change this cell background to gray and make it read-only.
                 if (!cell.ReadOnly)
