@@ -25,8 +25,8 @@ namespace GUILibrary.Controls.WindowsForms
             // Hooks the Validating event to the handler method of the same name that subclasses
             // override, so the numeric box also clamps on focus loss.
             Validating += new System.ComponentModel.CancelEventHandler(OnValidating);
-            int num = 0;
-            propertiesList.Add(_PSTEXT_PROPERTY_NAME, new PropertyModel(num++));
+            int index = 0;
+            propertiesList.Add(_PSTEXT_PROPERTY_NAME, new PropertyModel(index++));
             propertiesList[_PSTEXT_PROPERTY_NAME].AttributeType = "String";
         }
 
