@@ -96,11 +96,11 @@ namespace ExtGUILibrary.Controls.Syncfusion.ExtPSGridGrouping
 		/// </summary>
 		public int GetRelativeLevelFromPath(string strLevelPath)
 		{
-			int num = strLevelPath.Split(new string[]
+			int segmentCount = strLevelPath.Split(new string[]
 			{
 				"|"
 			}, StringSplitOptions.RemoveEmptyEntries).Length;
-			return num - this.m_rootLevel;
+			return segmentCount - this.m_rootLevel;
 		}
 	}
 }
