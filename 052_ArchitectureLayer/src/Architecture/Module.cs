@@ -377,13 +377,13 @@ namespace ArchitectureLayer.Architecture
 				this.brickConsumedPorts[architectureElementId] = new Dictionary<string, TargetPortInformation>();
 			}
 
-			Dictionary<string, TargetPortInformation> argh = this.brickConsumedPorts[architectureElementId];
+			Dictionary<string, TargetPortInformation> elementConsumedPorts = this.brickConsumedPorts[architectureElementId];
 			// A second registration of the same port id is ignored, so the first declared type
 			// wins.
-			if (!argh.ContainsKey(consumedPortId))
+			if (!elementConsumedPorts.ContainsKey(consumedPortId))
 			{
 				TargetPortInformation TargetPortInformation = new TargetPortInformation(architectureElementId, consumedPortId, consumedportType);
-				argh.Add(consumedPortId, TargetPortInformation);
+				elementConsumedPorts.Add(consumedPortId, TargetPortInformation);
 			}
 		}
 		public void RegisterProvidedPort(string architectureElementId, string providedPortId, IFunctionalPort providedPort)
@@ -394,12 +394,12 @@ namespace ArchitectureLayer.Architecture
 				this.brickProvidedPorts[architectureElementId] = new Dictionary<string, IFunctionalPort>();
 			}
 
-			Dictionary<string, IFunctionalPort> argh = this.brickProvidedPorts[architectureElementId];
+			Dictionary<string, IFunctionalPort> elementProvidedPorts = this.brickProvidedPorts[architectureElementId];
 			// As with consumed ports, the first port registered under an id is kept and later ones
 			// are dropped.
-			if (!argh.ContainsKey(providedPortId))
+			if (!elementProvidedPorts.ContainsKey(providedPortId))
 			{
-				argh.Add(providedPortId, providedPort);
+				elementProvidedPorts.Add(providedPortId, providedPort);
 			}
 		}
 		public void UnregisterConsumedPorts(string architectureElementId)
