@@ -268,9 +268,9 @@ namespace TechnologicalKernel.Communication
         {
             // Ask the kernel whether it accepts the protocol. The answer comes back in the
             // "accepted" attribute of SetCurrentProtocolRet.
-            string crABuffer = fdtDtmDataConvertor.FromFdtDtmToPS3((Enum)CommunicationFormatId.SetSupportedProtocolsArgs, protocolId);
-            string crRBuffer = SendInternalService("SetCurrentProtocol", crABuffer);
-            XmlReader reader = TechnologicalKernel.Shared.CommonTools.CreateXmlReader(filesManager, crRBuffer);
+            string argsBuffer = fdtDtmDataConvertor.FromFdtDtmToPS3((Enum)CommunicationFormatId.SetSupportedProtocolsArgs, protocolId);
+            string retBuffer = SendInternalService("SetCurrentProtocol", argsBuffer);
+            XmlReader reader = TechnologicalKernel.Shared.CommonTools.CreateXmlReader(filesManager, retBuffer);
             reader.ReadToFollowing("SetCurrentProtocolRet");
             string protocolSupported = reader.GetAttribute("accepted");
             Trace.Write("IDtmSingleInstanceDataAccess:: Communication Manager protocolSupported : " + protocolSupported);
@@ -288,9 +288,9 @@ namespace TechnologicalKernel.Communication
             // the result is false.
             if (activeProtocol != null)
             {
-                string crABuffer = fdtDtmDataConvertor.FromFdtDtmToPS3((Enum)CommunicationFormatId.PrepareToReleaseCurrentProtocolArgs);
-                string crRBuffer = servicesProvider.ExecuteInternalService("PrepareToReleaseCurrentProtocol", crABuffer);
-                XmlReader reader = TechnologicalKernel.Shared.CommonTools.CreateXmlReader(filesManager, crRBuffer);
+                string argsBuffer = fdtDtmDataConvertor.FromFdtDtmToPS3((Enum)CommunicationFormatId.PrepareToReleaseCurrentProtocolArgs);
+                string retBuffer = servicesProvider.ExecuteInternalService("PrepareToReleaseCurrentProtocol", argsBuffer);
+                XmlReader reader = TechnologicalKernel.Shared.CommonTools.CreateXmlReader(filesManager, retBuffer);
                 Reading.ReadToMandatoryElement(reader, "PrepareToReleaseCurrentProtocolRet");
                 string sReady = reader.GetAttribute("ready");
                 bool.TryParse(sReady, out result);
@@ -303,10 +303,10 @@ namespace TechnologicalKernel.Communication
             bool result = false;
             if (activeProtocol != null)
             {
-                string crABuffer = fdtDtmDataConvertor.FromFdtDtmToPS3((Enum)CommunicationFormatId.ReleaseCurrentProtocolArgs);
-                string crRBuffer = SendInternalService("ReleaseCurrentProtocol", crABuffer);
+                string argsBuffer = fdtDtmDataConvertor.FromFdtDtmToPS3((Enum)CommunicationFormatId.ReleaseCurrentProtocolArgs);
+                string retBuffer = SendInternalService("ReleaseCurrentProtocol", argsBuffer);
 
-                XmlReader reader = TechnologicalKernel.Shared.CommonTools.CreateXmlReader(filesManager, crRBuffer);
+                XmlReader reader = TechnologicalKernel.Shared.CommonTools.CreateXmlReader(filesManager, retBuffer);
                 while (reader.Read())
                 {
                     if (reader.Name == "ReleaseCurrentProtocolRet")
@@ -337,11 +337,11 @@ namespace TechnologicalKernel.Communication
             protocolId = protocolId.ToLower();
 
             args.Add(protocolId);
-            string crABuffer = fdtDtmDataConvertor.FromFdtDtmToPS3(args, (Enum)CommunicationFormatId.GetSupportedDevicesArgs);
-            string crRBuffer = SendInternalService("GetSupporteddevices", crABuffer);
+            string argsBuffer = fdtDtmDataConvertor.FromFdtDtmToPS3(args, (Enum)CommunicationFormatId.GetSupportedDevicesArgs);
+            string retBuffer = SendInternalService("GetSupporteddevices", argsBuffer);
             args = new List<string>();
             args.Add(protocolId);
-            args.Add(crRBuffer);
+            args.Add(retBuffer);
             string sResult = fdtDtmDataConvertor.FromPS3ToFdtDtm(args, (Enum)CommunicationFormatId.SupportedDevices);
             return sResult;
         }
@@ -369,11 +369,11 @@ namespace TechnologicalKernel.Communication
 
                 IList<string> ParameterList = new List<string>();
                 ParameterList.Add(invokeId);
-                string crABuffer = fdtDtmDataConvertor.FromFdtDtmToPS3(ParameterList, (Enum)CommunicationFormatId.UploadRequest);
-                string crRBuffer = servicesProvider.ExecuteInternalService("Upload", crABuffer);
+                string argsBuffer = fdtDtmDataConvertor.FromFdtDtmToPS3(ParameterList, (Enum)CommunicationFormatId.UploadRequest);
+                string retBuffer = servicesProvider.ExecuteInternalService("Upload", argsBuffer);
                 #endregion
                 
-                started = CheckIfUploadOrDownloadRequestNoError(crRBuffer, "UploadRet");
+                started = CheckIfUploadOrDownloadRequestNoError(retBuffer, "UploadRet");
                 if (!started)
                 {
                     dtmWrapper.uploading = false;
@@ -393,12 +393,12 @@ namespace TechnologicalKernel.Communication
 
             IList<string> ParameterList = new List<string>();
             ParameterList.Add(invokeId);
-            string crABuffer = fdtDtmDataConvertor.FromFdtDtmToPS3(ParameterList, (Enum)CommunicationFormatId.DownloadRequest);
-            string crRBuffer = servicesProvider.ExecuteInternalService("Download", crABuffer);
+            string argsBuffer = fdtDtmDataConvertor.FromFdtDtmToPS3(ParameterList, (Enum)CommunicationFormatId.DownloadRequest);
+            string retBuffer = servicesProvider.ExecuteInternalService("Download", argsBuffer);
 
             #endregion
 
-            started = CheckIfUploadOrDownloadRequestNoError(crRBuffer, "DownloadRet");
+            started = CheckIfUploadOrDownloadRequestNoError(retBuffer, "DownloadRet");
             
             return started;
         }
@@ -442,7 +442,7 @@ namespace TechnologicalKernel.Communication
 
         public void AppendNeededConnectionInfo(XmlWriter writer, string dtmName)
         {
-            string psBuffer3 = SendInternalService("GetUserConnectionInfo", null);
+            string userConnectionInfo = SendInternalService("GetUserConnectionInfo", null);
 
             CommunicationDataConvertor dataConvertor = (CommunicationDataConvertor)fdtDtmDataConvertor;
             string newName = servicesProvider.ExecuteInternalService("GetDtmTag", "");
@@ -451,7 +451,7 @@ namespace TechnologicalKernel.Communication
             {
                 dtmName = newName;
             }
-            dataConvertor.AppendNeededConnectionInfo(writer, dtmName, psBuffer3);
+            dataConvertor.AppendNeededConnectionInfo(writer, dtmName, userConnectionInfo);
         }
 
         public bool SetParameters(string fdtBuffer)
@@ -617,9 +617,9 @@ namespace TechnologicalKernel.Communication
         public string OnlineCompare()
         {
             // The kernel's compare result is converted to the host format as the only argument.
-            string crABuffer = servicesProvider.ExecuteInternalService("OnlineCompare", "");
+            string argsBuffer = servicesProvider.ExecuteInternalService("OnlineCompare", "");
             IList<String> parameterList = new List<String>();
-            parameterList.Add(crABuffer);
+            parameterList.Add(argsBuffer);
             string replyString = fdtDtmDataConvertor.FromPS3ToFdtDtm(parameterList, (Enum)CommunicationFormatId.CompareOnline);
             return replyString;
         }
