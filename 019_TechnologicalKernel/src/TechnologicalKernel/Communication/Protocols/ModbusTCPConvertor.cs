@@ -378,8 +378,8 @@ namespace TechnologicalKernel.Communication.Protocols
 		{
 			// An empty string, not an exception, signals that no ConnectResponse was found.
 			// Callers must test for it.
-			bool auquOk = fdtComResponse.ReadToFollowing("ConnectResponse");
-			if (auquOk == false)
+			bool connectResponseFound = fdtComResponse.ReadToFollowing("ConnectResponse");
+			if (connectResponseFound == false)
 			{
 				return "";
 			}
