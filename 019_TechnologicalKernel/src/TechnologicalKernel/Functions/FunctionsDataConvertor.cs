@@ -330,7 +330,7 @@ namespace TechnologicalKernel.Functions
         /// </summary>
         private string FromPS3ToFdtFunction(IList<string> inputData)
         {
-            KeyValuePair<string, string> napaceFdt = new KeyValuePair<string, string>(NS_FDT_PREFIX, _NS_FDT_DATATYPES_SCHEMA);
+            KeyValuePair<string, string> fdtNamespace = new KeyValuePair<string, string>(NS_FDT_PREFIX, _NS_FDT_DATATYPES_SCHEMA);
             KeyValuePair<string, string> namespaceFragment = new KeyValuePair<string, string>(NS_APPLICATION_ID_PREFIX, NS_APPLICATION_ID_NAMESPACE);
             string result = null;
 
@@ -348,7 +348,7 @@ namespace TechnologicalKernel.Functions
                 StringBuilder outputBuffer = new StringBuilder();
                 XmlWriter outputwriter = Writing.CreateXmlWriter(true, outputBuffer);
 
-                Writing.StartBuffer(outputwriter, "FDT", NS_FUNCTION_NAMESPACE, napaceFdt, namespaceFragment);
+                Writing.StartBuffer(outputwriter, "FDT", NS_FUNCTION_NAMESPACE, fdtNamespace, namespaceFragment);
                 // defaultFunctionId has to be copied while the reader is still positioned on
                 // ProvidedFunctions, before the loop moves the reader away.
                 Writing.CopyAnAttributeIfExists(reader, outputwriter, "defaultFunctionId", "defaultFunctionId");
@@ -613,18 +613,18 @@ namespace TechnologicalKernel.Functions
             }
             else
             {
-                StringBuilder setSystemGuiLabelArgsBuffer = new StringBuilder();
+                StringBuilder outputBuffer = new StringBuilder();
 
-                bool retop = bool.Parse(inputData[0]);
+                bool success = bool.Parse(inputData[0]);
 
-                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, outputBuffer);
                 inputwriter.WriteStartElement("OpenScreenInEmbbeddedWindowRet");
-                inputwriter.WriteAttributeString("success", retop.ToString());
+                inputwriter.WriteAttributeString("success", success.ToString());
                 inputwriter.WriteEndElement();
 
                 inputwriter.Close();
 
-                result = setSystemGuiLabelArgsBuffer.ToString();
+                result = outputBuffer.ToString();
 
             }
             return result;
@@ -640,17 +640,17 @@ namespace TechnologicalKernel.Functions
             }
             else
             {
-                StringBuilder setSystemGuiLabelArgsBuffer = new StringBuilder();
-                bool retop = bool.Parse(inputData[0]);
+                StringBuilder outputBuffer = new StringBuilder();
+                bool success = bool.Parse(inputData[0]);
 
-                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, outputBuffer);
                 inputwriter.WriteStartElement("OpenScreenInModalWindowRet");
-                inputwriter.WriteAttributeString("success", retop.ToString());
+                inputwriter.WriteAttributeString("success", success.ToString());
                 inputwriter.WriteEndElement();
 
                 inputwriter.Close();
 
-                result = setSystemGuiLabelArgsBuffer.ToString();
+                result = outputBuffer.ToString();
             }
             return result;
         }
@@ -734,9 +734,9 @@ namespace TechnologicalKernel.Functions
             }
             else
             {
-                StringBuilder setSystemGuiLabelArgsBuffer = new StringBuilder();
+                StringBuilder outputBuffer = new StringBuilder();
 
-                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, outputBuffer);
                 inputwriter.WriteStartElement("GetFunctionsArgs");
 
                 XmlReader rd = CommonTools.CreateXmlReader(inputData[0], true, true, true);
@@ -754,7 +754,7 @@ namespace TechnologicalKernel.Functions
 
                 inputwriter.Close();
 
-                result = setSystemGuiLabelArgsBuffer.ToString();
+                result = outputBuffer.ToString();
             }
 
             return result;
@@ -774,9 +774,9 @@ namespace TechnologicalKernel.Functions
             }
             else
             {
-                StringBuilder setSystemGuiLabelArgsBuffer = new StringBuilder();
+                StringBuilder outputBuffer = new StringBuilder();
 
-                XmlWriter inputwriter = Writing.CreateXmlWriter(true, setSystemGuiLabelArgsBuffer);
+                XmlWriter inputwriter = Writing.CreateXmlWriter(true, outputBuffer);
                 inputwriter.WriteStartElement("EnablePrivateDialogArgs");
                 inputwriter.WriteAttributeString("enabled", inputData[0]);
 
@@ -784,7 +784,7 @@ namespace TechnologicalKernel.Functions
 
                 inputwriter.Close();
 
-                result = setSystemGuiLabelArgsBuffer.ToString();
+                result = outputBuffer.ToString();
 
             }
 
