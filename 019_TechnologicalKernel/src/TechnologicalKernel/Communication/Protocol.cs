@@ -73,7 +73,7 @@ namespace TechnologicalKernel.Communication
         protected string systemTag;
 
 
-        protected readonly CommunicationManager c;
+        protected readonly CommunicationManager communicationManager;
 
         /// <summary>
         /// Used to be able to abord the call waiting.
@@ -124,7 +124,7 @@ namespace TechnologicalKernel.Communication
         public Protocol(CommunicationDataConvertor convertor, IMessageExecutor akMessenger,
             string systemTag, CommunicationManager communicationManager)
         {
-            c = communicationManager;
+            this.communicationManager = communicationManager;
             this.convertor = convertor;
             this.systemTag = systemTag;
             this.messagesExecutor = akMessenger;
@@ -145,7 +145,7 @@ namespace TechnologicalKernel.Communication
            
 
             // The path points to a file, not a folder.
-            string uiPartsFolder = Path.Combine(c.FilesManager.DataFolderAbsolutePath, "./protocols/" +ConnectionInfoFile);
+            string uiPartsFolder = Path.Combine(communicationManager.FilesManager.DataFolderAbsolutePath, "./protocols/" +ConnectionInfoFile);
             if (File.Exists(uiPartsFolder))
             {
                 XmlReader inputReader = Reading.CreateXmlReaderFromFile(uiPartsFolder, true, true);
@@ -386,7 +386,7 @@ namespace TechnologicalKernel.Communication
             string request = convertor.FromPS3ToFdtDtm(CommunicationFormatId.ConnectRequest, connectionArgs);
             int retryNumber = GetConnectRetryNumber(connectionArgs);
             int timeOut = GetConnectTimeOut(connectionArgs);
-            c.OnConnecting();
+            communicationManager.OnConnecting();
             string protocolId = GetProtocolId();
 
             RequestResult currentResult;
@@ -412,16 +412,16 @@ namespace TechnologicalKernel.Communication
             {
                 // A successful connect clears the timeout state, so transactions run again.
                 timeOutOccured = false;
-                c.OnConnectSucceed();
+                communicationManager.OnConnectSucceed();
             }
             else
             {
                 // currentResponse has already been cleared by WaitForResponse at this point, so
                 // null is passed.
-                c.OnConnectFailed(currentResponse);
+                communicationManager.OnConnectFailed(currentResponse);
                 if (currentResult.timeOutOrRefused)
                 {
-                    c.servicesProvider.ExecuteInternalService("NotifyCommunicationTimeout", currentResult.errorDesc);// We are informed of a communication timeout for devic ehealth supervision.
+                    communicationManager.servicesProvider.ExecuteInternalService("NotifyCommunicationTimeout", currentResult.errorDesc);// We are informed of a communication timeout for devic ehealth supervision.
                 
                 }
 
@@ -436,7 +436,7 @@ namespace TechnologicalKernel.Communication
             RequestResult currentResult;
             int retryNumber = GetDisonnectRetryNumber(disconnectionArgs);
             int timeOut = GetDisconnectTimeOut(disconnectionArgs);
-            c.OnDisconnecting();
+            communicationManager.OnDisconnecting();
             // After a timeout the link is taken to be down, so only one disconnect attempt is
             // made.
             if (timeOutOccured)
@@ -459,15 +459,15 @@ namespace TechnologicalKernel.Communication
             
             if (currentResult.success)
             {
-                c.OnDisconnectSucceed();
+                communicationManager.OnDisconnectSucceed();
             }
             else
             {
                 
-                c.OnDisconnectFailed(currentResponse);
+                communicationManager.OnDisconnectFailed(currentResponse);
                 if (currentResult.timeOutOrRefused)
                 {
-                    c.servicesProvider.ExecuteInternalService("NotifyCommunicationTimeout", currentResult.errorDesc);// We are informed of a communication timeout for device helath supervision.
+                    communicationManager.servicesProvider.ExecuteInternalService("NotifyCommunicationTimeout", currentResult.errorDesc);// We are informed of a communication timeout for device helath supervision.
                 }
             }
             return currentResult.result;
@@ -507,9 +507,9 @@ namespace TechnologicalKernel.Communication
                 if (currentResult.timeOutOrRefused)
                 {
                     timeOutOccured = true;
-                    c.OnDisconnecting();
-                    c.OnDisconnectSucceed();
-                    c.servicesProvider.ExecuteInternalService("NotifyCommunicationTimeout", currentResult.errorDesc);// We are informed of a communication timeout for device health supervision.
+                    communicationManager.OnDisconnecting();
+                    communicationManager.OnDisconnectSucceed();
+                    communicationManager.servicesProvider.ExecuteInternalService("NotifyCommunicationTimeout", currentResult.errorDesc);// We are informed of a communication timeout for device health supervision.
                 }
             }
             else
@@ -544,7 +544,7 @@ namespace TechnologicalKernel.Communication
         public virtual void SetParameters(System.Xml.XmlReader fdtDtmParameter)
         {
             string convertedParameters = protocolConvertor.ToPs3ConnectionInfo(fdtDtmParameter);
-            c.SendInternalService("SetUserConnectionInfo", convertedParameters);
+            communicationManager.SendInternalService("SetUserConnectionInfo", convertedParameters);
         }
 
         /// <summary>
@@ -557,8 +557,8 @@ namespace TechnologicalKernel.Communication
             connectionAborted.Set();
 
             string paramPs3 = convertor.FromFdtDtmToPS3(CommunicationFormatId.OnAbortedConnection, communicationReference);
-            c.servicesProvider.ExecuteInternalService("OnConnectionAborted", paramPs3);
-            c.OnAbortCalled();
+            communicationManager.servicesProvider.ExecuteInternalService("OnConnectionAborted", paramPs3);
+            communicationManager.OnAbortCalled();
         }
 
         /// <summary>

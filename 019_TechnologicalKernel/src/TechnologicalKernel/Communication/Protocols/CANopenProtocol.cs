@@ -59,7 +59,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
         protected override IProtocolConvertor InstanciateConvertor()
         {
-            return new CANopenConvertor(this, c.FilesManager, systemTag);
+            return new CANopenConvertor(this, communicationManager.FilesManager, systemTag);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace TechnologicalKernel.Communication.Protocols
         {
             if (currentEds == null && edsFilePath != null)
             {
-                currentEds = new EDSParser.EDSParser().Parse(edsFilePath, c.FilesManager);
+                currentEds = new EDSParser.EDSParser().Parse(edsFilePath, communicationManager.FilesManager);
             }
             return currentEds;
         }

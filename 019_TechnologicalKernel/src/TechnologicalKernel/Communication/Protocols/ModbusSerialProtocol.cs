@@ -38,7 +38,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
         protected override IProtocolConvertor InstanciateConvertor()
         {
-            return new ModbusSerialConvertor(this, c.FilesManager, systemTag);
+            return new ModbusSerialConvertor(this, communicationManager.FilesManager, systemTag);
         }
 
         /// <summary>

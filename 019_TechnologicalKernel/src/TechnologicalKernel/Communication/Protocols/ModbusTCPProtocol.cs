@@ -38,7 +38,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
         protected override IProtocolConvertor InstanciateConvertor()
         {
-            return new ModbusTCPConvertor(this, c.FilesManager, systemTag, c);
+            return new ModbusTCPConvertor(this, communicationManager.FilesManager, systemTag, communicationManager);
         }
 
         /// <summary>
