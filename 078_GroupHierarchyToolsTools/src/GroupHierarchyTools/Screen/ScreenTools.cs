@@ -254,11 +254,11 @@ namespace GroupHierarchyTools.Screen
                 TreeNode hierarchyTreeNode = eventDatas.Node;
                 // Every node in a tree hooked by InitializeTreeView must carry node data in Tag,
                 // or this cast fails.
-                HierarchyTreeViewNodeData ntad = (HierarchyTreeViewNodeData) hierarchyTreeNode.Tag;
+                HierarchyTreeViewNodeData nodeData = (HierarchyTreeViewNodeData) hierarchyTreeNode.Tag;
 
                 // Goes through the IsSelected setter, which propagates the state down to the
                 // children and up to the parents. Their check boxes then follow.
-                ntad.IsSelected = hierarchyTreeNode.Checked;
+                nodeData.IsSelected = hierarchyTreeNode.Checked;
             }
         }
 
