@@ -437,13 +437,13 @@ namespace ArchitectureLayer.Services
         /// </summary>
         public bool SynchronousServiceRegistered(string serviceId)
         {
-            int s = 0;
+            int ownersCount = 0;
             bool result = false;
             if (registeredSynchronousServices.ContainsFirstKey(serviceId))
             {
-                s = registeredSynchronousServices.Count(serviceId);
+                ownersCount = registeredSynchronousServices.Count(serviceId);
             }
-            if (s == 1)
+            if (ownersCount == 1)
             {
                 result = true;
             }
