@@ -156,7 +156,7 @@ namespace Simulator
 
         public override void BeforeRelease()
         {
-            // Unload simulator functions from memory (BUG INTERNE #922390)
+            // Unload simulator functions from memory
             UnLoadSimPanelData();
 
             // Désabonnement à l'évènement
