@@ -68,7 +68,7 @@ namespace UIMessagesLibrary.UISpecificMessages
         /// </summary>
         protected override void UnbuildSerializedSpecificData(SerializationInfo info, StreamingContext context)
         {
-            FlatGridSettings = (object)info.GetValue("FlatGridSettings", typeof(object));
+            FlatGridSettings = info.GetValue("FlatGridSettings", typeof(object));
         }
     }
 }

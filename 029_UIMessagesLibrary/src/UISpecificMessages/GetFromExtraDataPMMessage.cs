@@ -87,7 +87,7 @@ namespace UIMessagesLibrary.UISpecificMessages
         /// </summary>
         protected override void UnbuildSerializedSpecificData(SerializationInfo info, StreamingContext context)
         {
-            AttributeValue = (object)info.GetValue("AttributeValue", typeof(object));
+            AttributeValue = info.GetValue("AttributeValue", typeof(object));
         }
     }
 }

@@ -52,7 +52,7 @@ namespace UIMessagesLibrary.UISpecificMessages
         protected override void UnbuildSerializedSpecificData(SerializationInfo info, StreamingContext context)
         {
             HmiEvent = info.GetString("HmiEvent");
-            Value = (object)info.GetValue("Value", typeof(object));
+            Value = info.GetValue("Value", typeof(object));
         }
     }
 }

@@ -50,7 +50,7 @@ namespace UIMessagesLibrary.UISpecificMessages
         protected override void UnbuildSerializedSpecificData(SerializationInfo info, StreamingContext context)
         {
             InfoId = info.GetString("InfoId");
-            Value = (object)info.GetValue("Value", typeof(object));
+            Value = info.GetValue("Value", typeof(object));
         }
     }
 
