@@ -754,7 +754,7 @@ namespace TechnologicalKernel.DtmCore
         /// </summary>
         private bool CanLaunchFunction(Enum function)
         {
-            return allowedDtmFunctions[(int)currentState, (int)Convert.ToInt32(function)] != DtmState.Null;
+            return allowedDtmFunctions[(int)currentState, Convert.ToInt32(function)] != DtmState.Null;
         }
 
         public bool ApplyNewStateFromDtmFunction(Enum transitionFunction)
