@@ -361,7 +361,7 @@ namespace Communication
                     for (i = 0; i <= 23; i++)
                     {
                         sRecVal = sRecVal + sRecord[j, i].ToString("x2") + ' ';
-                        message[(j * 24) + 7 + i] = (byte)(sRecord[j, i]);
+                        message[(j * 24) + 7 + i] = sRecord[j, i];
                     }
                     Logger.Debug(sRecVal);
                 }
