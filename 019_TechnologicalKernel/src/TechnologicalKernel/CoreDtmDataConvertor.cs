@@ -50,8 +50,7 @@ namespace TechnologicalKernel
             // elements still open, so the text read afterwards is a complete document.
             writer.Flush();
             writer.Close();
-            string buffer = outputData.ToString();
-            return buffer;
+            return outputData.ToString();
         }
         #region PS3ToFDT : User informations
         private string ToPs3DeviceInfo(IList<string> inputData)
@@ -91,8 +90,7 @@ namespace TechnologicalKernel
                 // The writer must be flushed and closed before the builder is read, because text
                 // the writer still holds in its buffer would otherwise be missing from the
                 // returned string.
-                string uselessString = _GetClosedXmlBuffer(writer, outputStringBuilder);
-                return uselessString;
+                return _GetClosedXmlBuffer(writer, outputStringBuilder);
             }
             Debug.WriteLine("Buffer is not consistent with the schema " + @"'./Schemas/Interface_FDT_DTM/FdtDtmSpecification/DtmInitSchema.xsd'");
             return string.Empty;
@@ -131,8 +129,7 @@ namespace TechnologicalKernel
                 FdtDtmDataConvertor._CopyAttributes(reader, writer, mandatoryAttribute);
                 FdtDtmDataConvertor._CopyAttributesIfExist(reader, writer, optionalAttribute);
                 Writing.CloseBuffer(writer);
-                string uselessString = _GetClosedXmlBuffer(writer, outputStringBuilder);
-                return uselessString;
+                return _GetClosedXmlBuffer(writer, outputStringBuilder);
             }
             throw new Exception("Buffer is not consistent with the schema " + @"'./Schemas/Interface_FDT_DTM/FdtDtmSpecification/FDTUserInformationSchema.xsd'");
         }

@@ -229,8 +229,7 @@ namespace TechnologicalKernel
         {
             CoreDtmDataConvertor converter = (CoreDtmDataConvertor)this.fdtDtmDataConvertor;
             SetDtmDeviceType();
-          string EDSFile = converter.AppendFdtDtmParameters(outputWriter, currentDeviceInfo, currentSupportedLanguages, currentSupportedProtocols, currentHelpInfo, currentDeviceInfo, currentEDSFile);
-            return EDSFile;
+            return converter.AppendFdtDtmParameters(outputWriter, currentDeviceInfo, currentSupportedLanguages, currentSupportedProtocols, currentHelpInfo, currentDeviceInfo, currentEDSFile);
         }
         #endregion
 
@@ -635,8 +634,7 @@ namespace TechnologicalKernel
             }
 
             // Interprets the bytes in the array.
-            string dataToImport = System.Text.Encoding.UTF8.GetString(bytes);
-            return dataToImport;
+            return System.Text.Encoding.UTF8.GetString(bytes);
         }
 
         /// <summary>

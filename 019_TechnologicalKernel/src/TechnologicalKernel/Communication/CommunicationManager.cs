@@ -63,8 +63,7 @@ namespace TechnologicalKernel.Communication
             // This assert runs only in debug builds. Requests are meant to arrive only after
             // SetCommunication has chosen a protocol.
             Debug.Assert(activeProtocol !=null);
-            string res = activeProtocol.ExecuteComRequest(serviceArgs);
-            return res;
+            return activeProtocol.ExecuteComRequest(serviceArgs);
         }
 
         /// <summary>
@@ -342,8 +341,7 @@ namespace TechnologicalKernel.Communication
             args = new List<string>();
             args.Add(protocolId);
             args.Add(retBuffer);
-            string sResult = fdtDtmDataConvertor.FromPS3ToFdtDtm(args, (Enum)CommunicationFormatId.SupportedDevices);
-            return sResult;
+            return fdtDtmDataConvertor.FromPS3ToFdtDtm(args, (Enum)CommunicationFormatId.SupportedDevices);
         }
 
         public bool UploadRequest(string invokeId, string parameterPath)
@@ -620,8 +618,7 @@ namespace TechnologicalKernel.Communication
             string argsBuffer = servicesProvider.ExecuteInternalService("OnlineCompare", "");
             IList<String> parameterList = new List<String>();
             parameterList.Add(argsBuffer);
-            string replyString = fdtDtmDataConvertor.FromPS3ToFdtDtm(parameterList, (Enum)CommunicationFormatId.CompareOnline);
-            return replyString;
+            return fdtDtmDataConvertor.FromPS3ToFdtDtm(parameterList, (Enum)CommunicationFormatId.CompareOnline);
         }
     }
 }

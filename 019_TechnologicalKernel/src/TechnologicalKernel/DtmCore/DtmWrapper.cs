@@ -962,8 +962,7 @@ namespace TechnologicalKernel.DtmCore
         private bool CanThrowEvent(string technoEvent)
         {
             Debug.Assert(currentState != DtmState.Null);
-            bool foundEvent = allowedEvents.ContainsKeys(currentState, technoEvent);
-            return foundEvent;
+            return allowedEvents.ContainsKeys(currentState, technoEvent);
         }
 
         /// <summary>
@@ -2117,8 +2116,7 @@ namespace TechnologicalKernel.DtmCore
 
         private bool ImportCustom(string fileFormat, string dataToImport)
         {
-            bool importIsOk = coreManager.Import(dataToImport, fileFormat);
-            return importIsOk;
+            return coreManager.Import(dataToImport, fileFormat);
         }
 
         public bool Export(UCOMIStream stream)
@@ -2168,8 +2166,7 @@ namespace TechnologicalKernel.DtmCore
 
         private bool ExportCustom(string fileFormat, UCOMIStream stream)
         {
-             bool exportIsOk = coreManager.Export(stream, fileFormat);
-             return exportIsOk;
+             return coreManager.Export(stream, fileFormat);
 
         }
 
@@ -2392,8 +2389,7 @@ namespace TechnologicalKernel.DtmCore
         {
             // Both calls pass an empty argument. CompareData does not give dataToCompare to the
             // service.
-            string data = servicesProvider.ExecuteInternalService("GetInstanceData", "");
-            return data;
+            return servicesProvider.ExecuteInternalService("GetInstanceData", "");
         }
 
         public bool CompareData(string dataToCompare)

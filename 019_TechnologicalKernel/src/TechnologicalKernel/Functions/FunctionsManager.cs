@@ -356,16 +356,14 @@ namespace TechnologicalKernel.Functions
         {
             string functionCall = fdtDtmDataConvertor.FromPS3ToFdtDtm(FunctionsFormatId.OpenScreenInEmbbeddedWindowArgs, ps3FunctionCall);
             bool success = fdtActiveX.OpenActiveXControlRequest(systemTag, functionCall);
-            string functionRet = fdtDtmDataConvertor.FromFdtDtmToPS3(FunctionsFormatId.OpenScreenInEmbbeddedWindowRet, success.ToString());
-            return functionRet;
+            return fdtDtmDataConvertor.FromFdtDtmToPS3(FunctionsFormatId.OpenScreenInEmbbeddedWindowRet, success.ToString());
         }
         private string OpenScreenMessageDlg(string ps3FunctionCall)
         {
             string functionCall = fdtDtmDataConvertor.FromPS3ToFdtDtm(FunctionsFormatId.OpenScreenMessageInModalWindowArgs, ps3FunctionCall);
             // The frame's reply, the index of the pressed button, is passed to the driver as is.
             string indexBoutonAppuye = fdtDialog.UserDialog(systemTag, functionCall);
-            string functionRet = fdtDtmDataConvertor.FromFdtDtmToPS3(FunctionsFormatId.OpenScreenMessageInModalWindowRet, indexBoutonAppuye);
-            return functionRet;
+            return fdtDtmDataConvertor.FromFdtDtmToPS3(FunctionsFormatId.OpenScreenMessageInModalWindowRet, indexBoutonAppuye);
         }
         // Methods used by DTM techno HMI in C level of protocol
         public bool CloseHMI(string invokeId)

@@ -267,8 +267,7 @@ namespace TechnologicalKernel.Communication.Protocols
 
 			string convertorKey = ps3ComRequest.Name;
 			Debug.Assert(transactionConvertors.ContainsKey(convertorKey));
-			string result = transactionConvertors[convertorKey].Invoke(ps3ComRequest);
-			return result;
+			return transactionConvertors[convertorKey].Invoke(ps3ComRequest);
 		}
 
 		public string ToPs3TransactionResponse(XmlReader fdtComRequest)
@@ -286,8 +285,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			
 			string convertorKey = fdtComRequest.Name;
 			Debug.Assert(transactionConvertors.ContainsKey(convertorKey));
-			string result = transactionConvertors[convertorKey].Invoke(fdtComRequest);
-			return result;
+			return transactionConvertors[convertorKey].Invoke(fdtComRequest);
 		}
 
 		public string ToFdtDisconnectionRequest(XmlReader ps3DisconnectRequest)

@@ -322,8 +322,7 @@ namespace TechnologicalKernel.Communication.Protocols
             // The element name must match a key registered in the constructor exactly, including
             // any prefix, because Name is the qualified name.
             convert = transactionConvertors[requestName];
-            string result = convert.Invoke( ps3ComRequest );
-            return result;
+            return convert.Invoke( ps3ComRequest );
         }
 
         public string ToPs3TransactionResponse( XmlReader fdtComRequest )
@@ -340,8 +339,7 @@ namespace TechnologicalKernel.Communication.Protocols
             string responseName = fdtComRequest.Name;
             System.Diagnostics.Debug.Assert( transactionConvertors.ContainsKey( responseName ) );
             convert = transactionConvertors[responseName];
-            string result = convert.Invoke( fdtComRequest );
-            return result;
+            return convert.Invoke( fdtComRequest );
         }
 
         /// <summary>

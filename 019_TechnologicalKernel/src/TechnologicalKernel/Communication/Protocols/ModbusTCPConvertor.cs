@@ -508,8 +508,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			// KeyNotFoundException.
 			Debug.Assert(transactionConvertors.ContainsKey(elementName));
 
-			string responseBuff = transactionConvertors[elementName](ps3ComRequest);
-			return responseBuff;
+			return transactionConvertors[elementName](ps3ComRequest);
 		}
 
 		/// <summary>
@@ -533,8 +532,7 @@ namespace TechnologicalKernel.Communication.Protocols
 			elementName = fdtComRequest.Name;
 			Debug.Assert(transactionConvertors.ContainsKey(elementName));
 
-			string ps3Resp = transactionConvertors[elementName](fdtComRequest);
-			return ps3Resp;
+			return transactionConvertors[elementName](fdtComRequest);
 		}
 		/// <summary>
 		/// CONVERSION READ HOLDING REGISTER REQUEST
