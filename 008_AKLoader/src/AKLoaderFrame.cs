@@ -615,8 +615,7 @@ namespace AKLoader
 			string path = args.Name;
 			if (File.Exists(path))
 			{
-				Assembly assembly = Assembly.LoadFrom(path);
-				return assembly;
+				return Assembly.LoadFrom(path);
 			}
 			return Assembly.GetExecutingAssembly().FullName == args.Name ? Assembly.GetExecutingAssembly() : null;
 		}
