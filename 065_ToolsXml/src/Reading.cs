@@ -68,8 +68,7 @@ namespace Tools.Xml
 			xmlReaderSettings.IgnoreComments = ignoreComments;
 			xmlReaderSettings.IgnoreWhitespace = ignoreWhiteSpace;
 			// The schema paths are accepted but never applied, so this reader never validates.
-			XmlReader xmlReader = XmlReader.Create (absolutPath, xmlReaderSettings);
-			return xmlReader;
+			return XmlReader.Create (absolutPath, xmlReaderSettings);
         }
 		
 		/// <summary>Create an XmlReader on a buffer.</summary>
@@ -88,8 +87,7 @@ namespace Tools.Xml
 			// The reader takes ownership of the StringReader; closing the XmlReader also closes
 			// the StringReader.
 			StringReader stringReader = new StringReader(xmlBuffer);
-			XmlReader xmlReader = XmlReader.Create(stringReader, xmlReaderSettings);
-			return xmlReader;
+			return XmlReader.Create(stringReader, xmlReaderSettings);
 		}
 
 		private static void OnSchemaValidationFailled(object sender, ValidationEventArgs e)
@@ -117,8 +115,7 @@ namespace Tools.Xml
                 IgnoreProcessingInstructions = true
             };
             StringReader stringReader = new StringReader(xmlBuffer);
-			XmlReader xmlReader = XmlReader.Create(stringReader, xmlReaderSettings);
-			return xmlReader;
+			return XmlReader.Create(stringReader, xmlReaderSettings);
 		}
 
 		/// <summary>Create an XmlReader on a buffer (ignoring processing instructions)</summary>
@@ -148,8 +145,7 @@ namespace Tools.Xml
             }
 
 			StringReader stringReader = new StringReader(xmlBuffer);
-			XmlReader xmlReader = XmlReader.Create(stringReader, xmlReaderSettings);
-			return xmlReader;
+			return XmlReader.Create(stringReader, xmlReaderSettings);
 		}
 
 		/// <retval>The value of the analysed attribute.</retval>
