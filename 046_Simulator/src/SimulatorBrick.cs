@@ -238,8 +238,7 @@ namespace Simulator
             // The key is the current domain id followed by a fixed element path, so the lookup
             // only finds the brick in this domain.
             string functionManagerBrickKeyId = kernel.DomainId + "#FunctionModule#FunctionModule.DD.UserFunctions";
-            Brick fctManagerBrick = kernel.ElementsProvider.GetElement( functionManagerBrickKeyId ) as Brick;
-            return fctManagerBrick;
+            return kernel.ElementsProvider.GetElement( functionManagerBrickKeyId ) as Brick;
         }
 
         private IGUIManagerPort GetGUIManagerFunctionalPort()
