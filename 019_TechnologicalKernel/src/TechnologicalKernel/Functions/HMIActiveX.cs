@@ -236,11 +236,11 @@ namespace TechnologicalKernel.Functions
         {
             // HMI_PLUGINS
             // Non alias solution
-            string Buffer1 = Type.GetType("HMIManager.Manager.HMIManager, HMIManager").Assembly.FullName;
+            string hmiManagerAssemblyName = Type.GetType("HMIManager.Manager.HMIManager, HMIManager").Assembly.FullName;
 
-            string fullName = Buffer1;
+            string fullName = hmiManagerAssemblyName;
 
-            string[] subString = Buffer1.Split(new string[] { ", " }, StringSplitOptions.None);
+            string[] subString = hmiManagerAssemblyName.Split(new string[] { ", " }, StringSplitOptions.None);
             if (subString.Length == 4)
             {
                 fullName = "";
