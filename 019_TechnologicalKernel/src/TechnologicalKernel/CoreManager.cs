@@ -67,13 +67,13 @@ namespace TechnologicalKernel
                     }
                     else
                     {
-                        CoreManager._ThrowError(2, "Cannot parse the return value of the 'SetDeviceInfo'");
+                        CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, "Cannot parse the return value of the 'SetDeviceInfo'");
                         return false;
                     }
                 }
                 catch (Exception)
                 {
-                    CoreManager._ThrowError(2, "Cannot parse the return value of the 'SetDeviceInfo'");
+                    CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, "Cannot parse the return value of the 'SetDeviceInfo'");
                     return false;
                 }
             }
@@ -112,7 +112,7 @@ namespace TechnologicalKernel
                 }
                 catch (Exception)
                 {
-                    CoreManager._ThrowError(2, "Cannot parse the return value of the 'SetDeviceInfo'");
+                    CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, "Cannot parse the return value of the 'SetDeviceInfo'");
                     retVal = false;
                 }
             }
@@ -189,11 +189,11 @@ namespace TechnologicalKernel
             }
             catch (TechnologicalKernel.DtmCore.ServiceExecutionException exc)
             {
-                CoreManager._ThrowError(2, exc.Message);
+                CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, exc.Message);
             }
             catch (System.Xml.XmlException exc)
             {
-                CoreManager._ThrowError(2, exc.Message);
+                CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, exc.Message);
             }
             return retBuffer;
         }
@@ -216,7 +216,7 @@ namespace TechnologicalKernel
             }
             catch (Exception exc)
             {
-                CoreManager._ThrowError(2, exc.Message);
+                CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, exc.Message);
             }
             return retVal;
         }
@@ -421,11 +421,11 @@ namespace TechnologicalKernel
             }
             catch (TechnologicalKernel.DtmCore.ServiceExecutionException exc)
             {
-                CoreManager._ThrowError(2, exc.Message);
+                CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, exc.Message);
             }
             catch (System.Xml.XmlException exc)
             {
-                CoreManager._ThrowError(2, exc.Message);
+                CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, exc.Message);
             }
             return retBuffer;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CommonTools.IO;
 using System.Xml;
 using System.Xml.XPath;
+using TechnologicalKernel.DtmCore;
 using TechnologicalKernel.Shared;
 using Tools;
 using Tools.Xml;
@@ -45,13 +46,13 @@ namespace TechnologicalKernel
                 }
                 catch (Exception exc)
                 {
-                    CoreManager._ThrowError(2, @"An error occured while converting the buffer. Format id = '" + Enum.GetName(formatId.GetType(), formatId) + "'.\r\n Exception : " + exc.ToString());
+                    CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, @"An error occured while converting the buffer. Format id = '" + Enum.GetName(formatId.GetType(), formatId) + "'.\r\n Exception : " + exc.ToString());
                     data = null;
                 }
             }
             else
             {
-                CoreManager._ThrowError(1, @"Unable to find a convertor to Fdt/Dtm format for the format '" +  Enum.GetName(formatId.GetType(), formatId)+"'");
+                CoreManager._ThrowError(TechnoErrorLevel._ERROR, @"Unable to find a convertor to Fdt/Dtm format for the format '" +  Enum.GetName(formatId.GetType(), formatId)+"'");
                 data = null;
             }
             return data;
@@ -77,13 +78,13 @@ namespace TechnologicalKernel
                 }
                 catch (Exception exc)
                 {
-                    CoreManager._ThrowError(2, @"An error occured while converting the buffer. Format id = '" + Enum.GetName(formatId.GetType(), formatId) + "'.\r\n Exception : " + exc.ToString());
+                    CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, @"An error occured while converting the buffer. Format id = '" + Enum.GetName(formatId.GetType(), formatId) + "'.\r\n Exception : " + exc.ToString());
                     data = null;
                 }
             }
             else
             {
-                CoreManager._ThrowError(2, @"Unable to find a convertor to PS3 format for the format '" + Enum.GetName(formatId.GetType(), formatId) + "'");
+                CoreManager._ThrowError(TechnoErrorLevel._CRITICAL, @"Unable to find a convertor to PS3 format for the format '" + Enum.GetName(formatId.GetType(), formatId) + "'");
                 data = null;
             }
             return data;
