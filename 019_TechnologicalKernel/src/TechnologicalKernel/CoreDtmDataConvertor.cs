@@ -1137,8 +1137,7 @@ namespace TechnologicalKernel
             bool reading = reader.ReadToFollowing("EDSProviderServiceConfig");
             if (reading)
             {
-                string edsPath = reader.GetAttribute("EDSFilePath");
-                deviceType.EDSFilePath = edsPath;
+                deviceType.EDSFilePath = reader.GetAttribute("EDSFilePath");
             }
         }
 

@@ -597,8 +597,7 @@ namespace TechnologicalKernel
                 // It is there to manage FDT release bug obsolete if fixed
                 if (doc.DocumentElement.FirstChild.Name == "ZippedSavedData")
                 {
-                    string expandedData = CommonTools.IO.FilesManager.Decompress(wrappedData.ToString());
-                    wrappedData = new StringBuilder(expandedData);
+                    wrappedData = new StringBuilder(CommonTools.IO.FilesManager.Decompress(wrappedData.ToString()));
                 }
             }
 

@@ -543,8 +543,7 @@ namespace TechnologicalKernel.Communication
 
         public virtual void SetParameters(System.Xml.XmlReader fdtDtmParameter)
         {
-            string convertedParameters = protocolConvertor.ToPs3ConnectionInfo(fdtDtmParameter);
-            communicationManager.SendInternalService("SetUserConnectionInfo", convertedParameters);
+            communicationManager.SendInternalService("SetUserConnectionInfo", protocolConvertor.ToPs3ConnectionInfo(fdtDtmParameter));
         }
 
         /// <summary>
@@ -556,8 +555,7 @@ namespace TechnologicalKernel.Communication
             System.Diagnostics.Debug.WriteLine("!!! TK : OnArbort called. !!!");
             connectionAborted.Set();
 
-            string paramPs3 = convertor.FromFdtDtmToPS3(CommunicationFormatId.OnAbortedConnection, communicationReference);
-            communicationManager.servicesProvider.ExecuteInternalService("OnConnectionAborted", paramPs3);
+            communicationManager.servicesProvider.ExecuteInternalService("OnConnectionAborted", convertor.FromFdtDtmToPS3(CommunicationFormatId.OnAbortedConnection, communicationReference));
             communicationManager.OnAbortCalled();
         }
 
@@ -672,8 +670,7 @@ namespace TechnologicalKernel.Communication
                 foreach (KeyValuePair<string, string> kpVP in channels)
                 {
                     string baseChannelParameter = protocolConvertor.GetBasicChannelParameter(kpVP.Key);
-                    Channel currentChannel = new Channel(kpVP.Key, kpVP.Value, systemTag, ProtocolId, baseChannelParameter);
-                    result.Add(kpVP.Key, currentChannel);
+                    result.Add(kpVP.Key, new Channel(kpVP.Key, kpVP.Value, systemTag, ProtocolId, baseChannelParameter));
                 }
             }
             return result;

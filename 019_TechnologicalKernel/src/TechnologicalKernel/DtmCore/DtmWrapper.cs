@@ -1100,8 +1100,7 @@ namespace TechnologicalKernel.DtmCore
         private void InstanciateManagers(string systemTag, IFdtContainer container, FdtDtmVersion fdtVersion)
         {
             this.coreManager = new CoreManager(container, systemTag, fdtVersion, filesManager, this);
-            string versionString = GetSupportedFdtDtmVersion();
-            coreManager.SetSupportedFdtDtmVersion(versionString);
+            coreManager.SetSupportedFdtDtmVersion(GetSupportedFdtDtmVersion());
             coreManager.SetSoftwareVersion(softwareVersion);
             this.functionManager = new FunctionsManager(container, systemTag, fdtVersion, filesManager, this);
             this.communicationManager = new CommunicationManager(container, systemTag, fdtVersion, filesManager, this);
@@ -2443,8 +2442,7 @@ namespace TechnologicalKernel.DtmCore
             // the messenger. A ushort index limits this loop to 65535 messages.
             for (ushort iRequest = 0; iRequest < requests.Length; iRequest++)
             {
-                UiRequestMessage req = (UiRequestMessage)comRequests[iRequest].Deserialize();
-                requests[iRequest] = req;
+                requests[iRequest] = (UiRequestMessage)comRequests[iRequest].Deserialize();
             }
 
             IAsyncResult notify = uiMessenger.BeginSendMessages(requests, uiComMsgAsyncCallback, asyncState);

@@ -243,8 +243,7 @@ namespace TechnologicalKernel.Information
                 // converted to FDT format instead of a single value.
                 if (finalPropId == "PropertyList")
                 {
-                    string propertiesString = informationProvider.GetInformationList();
-                    infoBuffer.Add(propertiesString);
+                    infoBuffer.Add(informationProvider.GetInformationList());
                     valueString = fdtDtmDataConvertor.FromPS3ToFdtDtm(infoBuffer, InformationFormatId.PropertyList);
                 }
                 else
@@ -364,8 +363,7 @@ namespace TechnologicalKernel.Information
             // single value change.
             if (eventID == "PropertyList")
             {
-                string ps3String = fdtDtmDataConvertor.FromFdtDtmToPS3(fdtData, InformationFormatId.PropertyList);
-                informationProvider.NotifyRemoteInformationListChanged(sourceID, ps3String);
+                informationProvider.NotifyRemoteInformationListChanged(sourceID, fdtDtmDataConvertor.FromFdtDtmToPS3(fdtData, InformationFormatId.PropertyList));
             }
             else
             {

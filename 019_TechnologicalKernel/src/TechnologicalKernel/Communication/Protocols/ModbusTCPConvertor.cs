@@ -1108,8 +1108,7 @@ namespace TechnologicalKernel.Communication.Protocols
 						}
 					}
 
-					string channelInfoTemp = "";
-					StringBuilder strBldr = new StringBuilder(channelInfoTemp);
+					StringBuilder strBldr = new StringBuilder("");
 					XmlWriter xw = Writing.CreateXmlWriter(true, strBldr);
 					Writing.StartBuffer(xw, FDT_ROOT_ELT, "x-schema:FDTModbusChannelParameterSchema.xml",
 							new KeyValuePair<string, string>[]
@@ -1160,8 +1159,7 @@ namespace TechnologicalKernel.Communication.Protocols
 					channelInfo.Add(id, strBldr.ToString());
 					//FOR BASIC CHANNEL CREATION(MODBUS TCP)
 
-					string basicChannelInfoTemp = "";
-					StringBuilder basicStrBldr = new StringBuilder(basicChannelInfoTemp);
+					StringBuilder basicStrBldr = new StringBuilder("");
 					XmlWriter basicXmlWriter = Writing.CreateXmlWriter(true, basicStrBldr);
 					Writing.StartBuffer(basicXmlWriter, FDT_ROOT_ELT, "x-schema:FDTBasicChannelParameterSchema.xml",
 									new KeyValuePair<string, string>[]
