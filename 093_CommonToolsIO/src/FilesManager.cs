@@ -283,8 +283,7 @@ namespace CommonTools.IO
                     foreach (string d in absolutSchemaPath)
                     {
                         // Combining with an empty string returns d unchanged.
-                        string r = System.IO.Path.Combine("", d);
-                        readerSettings.Schemas.Add(null, r);
+                        readerSettings.Schemas.Add(null, System.IO.Path.Combine("", d));
                     }
                     if (validationEventHandler is not null)
                         readerSettings.ValidationEventHandler += validationEventHandler;
