@@ -251,8 +251,7 @@ namespace Simulator
                 // Il doit y avoir une seule instance de la brique GUIManager
                 if( guiManagerBricks.Count > 0 )
                 {
-                    GUIManagerBrick fm = guiManagerBricks[0];
-                    guiManagerPort = fm.guiManagerPort;
+                    guiManagerPort = guiManagerBricks[0].guiManagerPort;
                 }
             }
 
