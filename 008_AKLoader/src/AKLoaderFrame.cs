@@ -58,7 +58,7 @@ namespace AKLoader
 			Exception
 		}
 
-		protected delegate void myDelegate(string messageGroup, string s);
+		protected delegate void SetMessageDelegate(string messageGroup, string s);
 
 		/// <summary>
 		/// Constructor
@@ -83,7 +83,7 @@ namespace AKLoader
 			// by until its page is first shown
 			if (this.InvokeRequired)
 			{
-				this.BeginInvoke(new myDelegate(SetMessage), new object[] { messageGroup, s });
+				this.BeginInvoke(new SetMessageDelegate(SetMessage), new object[] { messageGroup, s });
 			}
 			else
 			{
