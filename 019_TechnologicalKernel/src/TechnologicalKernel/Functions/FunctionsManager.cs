@@ -85,9 +85,9 @@ namespace TechnologicalKernel.Functions
             string functionsDoc = string.Empty;
             if (!string.IsNullOrEmpty(ps3ServiceArgs)){
                 string ps3Functions = servicesProvider.ExecuteInternalService("GetFunctions", ps3ServiceArgs);
-                List<string> args2 = new List<string>(1);
-                args2.Add(ps3Functions);
-                functionsDoc = fdtDtmDataConvertor.FromPS3ToFdtDtm(args2, FunctionsFormatId.GetFunctionsRet);
+                List<string> retArgs = new List<string>(1);
+                retArgs.Add(ps3Functions);
+                functionsDoc = fdtDtmDataConvertor.FromPS3ToFdtDtm(retArgs, FunctionsFormatId.GetFunctionsRet);
             }
             return functionsDoc;
         }
