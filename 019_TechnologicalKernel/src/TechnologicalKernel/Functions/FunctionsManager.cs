@@ -162,9 +162,8 @@ namespace TechnologicalKernel.Functions
             {
                 if (reader.Name == "EnablePrivateDialogRet")
                 {
-                    string temp = reader.GetAttribute("successed");
                     // Throws when the attribute is absent, since bool.Parse rejects null.
-                    success = bool.Parse(temp);
+                    success = bool.Parse(reader.GetAttribute("successed"));
                     break;
                 }
             }
@@ -182,8 +181,7 @@ namespace TechnologicalKernel.Functions
             {
                 if (reader.Name == "SetSystemGuiLabelRet")
                 {
-                    string temp = reader.GetAttribute("success");
-                    success = bool.Parse(temp);
+                    success = bool.Parse(reader.GetAttribute("success"));
                 }
             }
             return success;
