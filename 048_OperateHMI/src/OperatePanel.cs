@@ -341,12 +341,11 @@ namespace Operate.HMI
         private void OnSettingControl_Enter(object sender, CancelEventArgs e)
         {
             SettingParameterControl settingControl = sender as SettingParameterControl;
-            SettingParameterControl ctrl = settingControl;
-            if (settingControl != null && !string.IsNullOrEmpty(ctrl.Code))
+            if (settingControl != null && !string.IsNullOrEmpty(settingControl.Code))
             {
                 // The safety check runs only when focus moves to a different parameter code;
                 // re-entering the same control does not re-prompt.
-                if (string.IsNullOrEmpty(this.currentParameter) || !string.Equals(this.currentParameter, ctrl.Code))
+                if (string.IsNullOrEmpty(this.currentParameter) || !string.Equals(this.currentParameter, settingControl.Code))
                 {
                     // The code being left becomes the previous one, and its confirmation is
                     // dropped so returning to it later asks again.
@@ -356,9 +355,9 @@ namespace Operate.HMI
                         this.previousSettingControlInfo.SafetyValidated = false;
                     }
 
-                    this.currentParameter = ctrl.Code;
+                    this.currentParameter = settingControl.Code;
 
-                    SettingParamControlInfo controlInfo = new SettingParamControlInfo { Code = ctrl.Code };
+                    SettingParamControlInfo controlInfo = new SettingParamControlInfo { Code = settingControl.Code };
                     object result = this.hmiPresenter.SendPerformActionRequest("GetSafetyMessage", controlInfo);
                     object[] safetyMessageArg;
                     // The safety message is only acted on when it is a four-element array; any
