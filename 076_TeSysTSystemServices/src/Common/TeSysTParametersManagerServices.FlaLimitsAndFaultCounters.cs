@@ -44,7 +44,7 @@ namespace TeSysTSystemServices.Common
                         ParametersManager.Valorizations.Attributes.IAttribute param_653_attVal = param_653.GetAttribute(VALUE_ATTRIBUTE);
                         ParametersManager.Valorizations.Attributes.IAttribute param_652_attMin = param_652.GetAttribute("MinValue");
                         ParametersManager.Valorizations.Attributes.IExtendedAttribute param_652_attMax = param_652.GetAttribute("MaxValue");
-                        ParametersManager.Valorizations.Attributes.IAttribute param_653_attFactory = param_652.GetAttribute(FACTORYVALUE_ATTRIBUTE);
+                        ParametersManager.Valorizations.Attributes.IAttribute param_652_attFactory = param_652.GetAttribute(FACTORYVALUE_ATTRIBUTE);
                         ParametersManager.Valorizations.Attributes.IAttribute param_653_attMin = param_653.GetAttribute("MinValue");
                         ParametersManager.Valorizations.Attributes.IAttribute param_653_attMax = param_653.GetAttribute("MaxValue");
                         ParametersManager.Valorizations.Attributes.IAttribute param_653_attFactoryValue = param_653.GetAttribute(FACTORYVALUE_ATTRIBUTE);
@@ -61,7 +61,7 @@ namespace TeSysTSystemServices.Common
                         float temp_param_653MaxAttValue = float.Parse(param_653_attMax.AsString(), System.Globalization.CultureInfo.InvariantCulture);
                         // The factory values are parsed with InvariantCulture, the same as the
                         // lines above, so a value like "1.5" is read the same way on any machine.
-                        float param_652_dummy_attRatioValue = float.Parse(param_653_attFactory.AsString(), System.Globalization.CultureInfo.InvariantCulture);
+                        float param_652_dummy_attRatioValue = float.Parse(param_652_attFactory.AsString(), System.Globalization.CultureInfo.InvariantCulture);
                         param_653_dummy_attRatioValue = float.Parse(param_653_attFactoryValue.AsString(), System.Globalization.CultureInfo.InvariantCulture);
 
                         //Store the temp value of min and Max Factory value
