@@ -151,11 +151,11 @@ namespace TeSysTSystemServices.Common {
                 // on the two together.
                 if (relatedParameter.Id == MONITORINGLOBAL_STATUSID || relatedParameter.Id == CONFID) {
                     IConfiguration Configuration = relatedParameter.Parent as IConfiguration;
-                    IParameter parameter05601 = Configuration.GetParameter(CONFID);
+                    IParameter parameter00601 = Configuration.GetParameter(CONFID);
                     IParameter parameter0455 = Configuration.GetParameter(MONITORINGLOBAL_STATUSID);
                     // The configuration-mode bit is read from the CONFID register, not the status
                     // register, even though it has the same index as SYSTEM_READY_BIT.
-                    var CONF = (ushort)parameter05601.GetAttribute(VALUE_ATTRIBUTE).AsObject();
+                    var CONF = (ushort)parameter00601.GetAttribute(VALUE_ATTRIBUTE).AsObject();
                     var applicative = (ushort)parameter0455.GetAttribute(VALUE_ATTRIBUTE).AsObject();
                     var result = systemDevice.extraDataParametersManager.GetAttribute(DEVICE_STATUSPATH);
                     // The checks below are a priority order and the first set bit wins:
