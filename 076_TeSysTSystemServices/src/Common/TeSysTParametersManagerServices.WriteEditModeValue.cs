@@ -378,8 +378,8 @@ namespace TeSysTSystemServices.Common
                             {
                                 // Order matters: the first matching rule wins. Bit 0 set, with bit
                                 // 15 and bit 1 clear, gives Ready even when trip bit 4 is set.
-                                if (RegisterUtilities.GetBitState(statusRegParamValue, 0) == true
-                                    && RegisterUtilities.GetBitState(statusRegParamValue, 15) == false
+                                if (RegisterUtilities.GetBitState(statusRegParamValue, SYSTEM_READY_BIT) == true
+                                    && RegisterUtilities.GetBitState(statusRegParamValue, MOTOR_STARTING_BIT) == false
                                     && RegisterUtilities.GetBitState(statusRegParamValue, 1) == false)
                                 {
                                     hmiStatusRegParamAttr.ChangeFrom(this, Resources.ResourceManager.GetString
@@ -387,16 +387,16 @@ namespace TeSysTSystemServices.Common
                                                                           System.Threading.Thread.CurrentThread.CurrentUICulture));
                                     return;
                                 }
-                                else if (RegisterUtilities.GetBitState(statusRegParamValue, 15) == true
-                                    && RegisterUtilities.GetBitState(statusRegParamValue, 0) == true)
+                                else if (RegisterUtilities.GetBitState(statusRegParamValue, MOTOR_STARTING_BIT) == true
+                                    && RegisterUtilities.GetBitState(statusRegParamValue, SYSTEM_READY_BIT) == true)
                                 {
                                     hmiStatusRegParamAttr.ChangeFrom(this, Resources.ResourceManager.GetString
                                                                           ("STATUS_START",
                                                                           System.Threading.Thread.CurrentThread.CurrentUICulture));
                                     return;
                                 }
-                                else if (RegisterUtilities.GetBitState(statusRegParamValue, 15) == false
-                                    && RegisterUtilities.GetBitState(statusRegParamValue, 0) == true
+                                else if (RegisterUtilities.GetBitState(statusRegParamValue, MOTOR_STARTING_BIT) == false
+                                    && RegisterUtilities.GetBitState(statusRegParamValue, SYSTEM_READY_BIT) == true
                                     && RegisterUtilities.GetBitState(statusRegParamValue, 1) == true)
                                 {
                                     hmiStatusRegParamAttr.ChangeFrom(this, Resources.ResourceManager.GetString
@@ -404,7 +404,7 @@ namespace TeSysTSystemServices.Common
                                                                           System.Threading.Thread.CurrentThread.CurrentUICulture));
                                     return;
                                 }
-                                else if (RegisterUtilities.GetBitState(statusRegParamValue, 4) == true)
+                                else if (RegisterUtilities.GetBitState(statusRegParamValue, SYSTEM_TRIPPED_BIT) == true)
                                 {
                                     hmiStatusRegParamAttr.ChangeFrom(this, Resources.ResourceManager.GetString
                                                                            ("STATUS_TRIP",
@@ -412,8 +412,8 @@ namespace TeSysTSystemServices.Common
                                     return;
                                 }
 
-                                else if (RegisterUtilities.GetBitState(statusRegParamValue, 0) == false
-                                    && RegisterUtilities.GetBitState(statusRegParamValue, 4) == false)
+                                else if (RegisterUtilities.GetBitState(statusRegParamValue, SYSTEM_READY_BIT) == false
+                                    && RegisterUtilities.GetBitState(statusRegParamValue, SYSTEM_TRIPPED_BIT) == false)
                                 {
                                     hmiStatusRegParamAttr.ChangeFrom(this, Resources.ResourceManager.GetString
                                                                           ("STATUS_NOTREADY",
