@@ -827,7 +827,7 @@ namespace TeSysTDevicePresenters.Operate
                     {
                         // The notification router strips the "_Analog" suffix from this linker id,
                         // so it takes the same IO path as the value linker.
-                        RegisterLinker(ioParamInfo.Id + "_Analog", registerbitAttribute as IAttribute);
+                        RegisterLinker(ioParamInfo.Id + "_Analog", registerbitAttribute);
                     }
                 }
 
