@@ -124,7 +124,7 @@ namespace TeSysTCANOpenSystemServices.Connect
          // Each step runs only after CustomLogicTransactionEvent lets the wait through, and then
          // polls every sub device once.
          currentDevice = _device;
-         object[] result = (object[])currentDevice.ExecuteSynchronousDeviceService(SUB_SERVICE_ID);
+         object[] result = currentDevice.ExecuteSynchronousDeviceService(SUB_SERVICE_ID);
           // Only a single-element false result stops the loop. A null result, another length or
           // true keeps it running. The remaining devices in this step are still polled after Stop,
           // and result[0] must be a bool or the cast throws.

@@ -253,7 +253,7 @@ namespace TeSysTCANOpenSystemServices.Upload
         if (_device.SynchronousServiceExists(msDeviceServiceId))
         {
           // Execute synchronous service UploadDevice or DownloadDevice for all Device
-          object[] result = (object[])_device.ExecuteSynchronousDeviceService(msDeviceServiceId, null);
+          object[] result = _device.ExecuteSynchronousDeviceService(msDeviceServiceId, null);
           // Each device's result replaces the previous one, so the value kept is the one from the
           // last device that has the service. result[0] must be a bool or the cast throws.
           tranferSuceeded = (bool)result[0];
