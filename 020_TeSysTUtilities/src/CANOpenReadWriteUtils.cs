@@ -245,7 +245,7 @@ namespace TeSysTUtilities
                 CRLoad[subIndex - this.ControllerCommRefStartSubIndex] = data;
             }
 
-            string CommercialRefString = StringUtilities.GetStringFromRange((UInt16[])CRLoad, 0, commercialRefArraylength).Trim();
+            string CommercialRefString = StringUtilities.GetStringFromRange(CRLoad, 0, commercialRefArraylength).Trim();
             /// erase blank character of string recovered
             CommercialRefString = CommercialRefString.Replace("\0", "").Trim();
             if (CommercialRefString == "")
@@ -307,7 +307,7 @@ namespace TeSysTUtilities
                 CRLoad[subIndex - this.NetworkCommRefStartSubIndex] = data;
             }
 
-            string CommercialRefString = StringUtilities.GetStringFromRange((UInt16[])CRLoad, 0, commercialRefArraylength).Trim();
+            string CommercialRefString = StringUtilities.GetStringFromRange(CRLoad, 0, commercialRefArraylength).Trim();
             /// erase blank character of string recovered
             CommercialRefString = CommercialRefString.Replace("\0", "").Trim();
             if (CommercialRefString == "")
@@ -369,7 +369,7 @@ namespace TeSysTUtilities
                 CRLoad[subIndex - this.ApplicationCommRefStartSubIndex] = data;
             }
 
-            string CommercialRefString = StringUtilities.GetStringFromRange((UInt16[])CRLoad, 0, commercialRefArraylength).Trim();
+            string CommercialRefString = StringUtilities.GetStringFromRange(CRLoad, 0, commercialRefArraylength).Trim();
             /// erase blank character of string recovered
             CommercialRefString = CommercialRefString.Replace("\0", "").Trim();
             if (CommercialRefString == "")
@@ -424,7 +424,7 @@ namespace TeSysTUtilities
 
             // The length 6 matches the expand range, 36 to 41; the array length is not reused, so
             // changing that range needs this count changed too.
-            string CommercialRefString = StringUtilities.GetStringFromRange((UInt16[])CRLoad, 0, 6).Trim();
+            string CommercialRefString = StringUtilities.GetStringFromRange(CRLoad, 0, 6).Trim();
             /// erase blank character of string recovered
             CommercialRefString = CommercialRefString.Replace("\0", "").Trim();
             if (CommercialRefString == "")
@@ -477,7 +477,7 @@ namespace TeSysTUtilities
             }
 
             // The fixed length 6 has to stay equal to the 36 to 41 expansion range.
-            string CommercialRefString = StringUtilities.GetStringFromRange((UInt16[])CRLoad, 0, 6).Trim();
+            string CommercialRefString = StringUtilities.GetStringFromRange(CRLoad, 0, 6).Trim();
             /// erase blank character of string recovered
             CommercialRefString = CommercialRefString.Replace("\0", "").Trim();
             if (CommercialRefString == "")

@@ -56,7 +56,7 @@ namespace TeSysTUtilities
             
             // The new nibble is shifted into place after clearing, so SetNibble(0x1234, 0xA, 1)
             // gives 0x12A4.
-            return (UInt16) ((UInt16) originalValue | (UInt16) value << (nibblePosition*4));
+            return (UInt16) (originalValue | value << (nibblePosition*4));
             
         }
 
@@ -115,7 +115,7 @@ namespace TeSysTUtilities
 
         public static UInt16 GetWord(byte MSB, byte LSB)
         {
-            return (ushort)((ushort)((ushort)MSB << 8) | LSB);
+            return (ushort)((ushort)(MSB << 8) | LSB);
         }
 
         /// <summary>

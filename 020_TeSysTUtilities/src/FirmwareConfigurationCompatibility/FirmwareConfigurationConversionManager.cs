@@ -138,7 +138,7 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                     DataContractSerializer serializer = new DataContractSerializer(typeof(List<Parameter>));
                     // All sub-devices write into one list, so identical ids from different
                     // sub-devices are stored as separate entries.
-                    foreach (IDeviceBrick controller in ((DeviceBrick)systemDevice).SubDevices.Values)
+                    foreach (IDeviceBrick controller in systemDevice.SubDevices.Values)
                     {
                         device = controller;
                         if (device == null)
@@ -216,7 +216,7 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
             {
                 using (StreamReader sr = new StreamReader(SourceConfigurationTempFileFullPath))
                 {
-                    foreach (IDeviceBrick controller in ((DeviceBrick)systemDevice).SubDevices.Values)
+                    foreach (IDeviceBrick controller in systemDevice.SubDevices.Values)
                     {
                         device = controller;
                         if (device == null)

@@ -111,7 +111,7 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                     UpdateFirmwareConfigurationConversionDialogBoxHeaderTextFromResource();
                     // Element [0] of the returned array is cast to object[]; if the return value
                     // is null or empty, the exception is caught and the dialog stays open.
-                    object[] editTopologyDialogResult = (object[])((object[])functionManager.DisplayComplexDialogBox(EDIT_TOPOLOGY_DIALOGID, new object[] { true, deviceControllerVersion, deviceExpansionVersion }))[0];
+                    object[] editTopologyDialogResult = (object[])functionManager.DisplayComplexDialogBox(EDIT_TOPOLOGY_DIALOGID, new object[] { true, deviceControllerVersion, deviceExpansionVersion })[0];
                     if (null == editTopologyDialogResult)
                     {
                         this.Result[0] = new object[] { false };
