@@ -213,11 +213,11 @@ namespace TeSysTDeviceServices.Common
             // The first sorted parameter seeds tempAddress, so this needs at least one parameter.
             // Because iCount starts at 0, the first parameter outside 900–998 opens the first
             // block.
-            ushort tempAddress = System.BitConverter.ToUInt16((paramsSortedListByAddress[0].GetAttribute("mbAddress") as IAttribute).AsBytes(), 0);
+            ushort tempAddress = System.BitConverter.ToUInt16(paramsSortedListByAddress[0].GetAttribute("mbAddress").AsBytes(), 0);
 
             foreach (IParameter param in paramsSortedListByAddress)
             {
-                ushort mbAddress = System.BitConverter.ToUInt16((param.GetAttribute("mbAddress") as IAttribute).AsBytes(), 0);
+                ushort mbAddress = System.BitConverter.ToUInt16(param.GetAttribute("mbAddress").AsBytes(), 0);
 
                 // Addresses 900–998 always go to the single-read list, since ReadOneParameter
                 // checks them against a holding parameter first.
@@ -258,13 +258,13 @@ namespace TeSysTDeviceServices.Common
 
 
             List<IParameter> continousList = new List<IParameter>();
-            ushort tempAddress = System.BitConverter.ToUInt16((paramsSortedListByAddress[0].GetAttribute("mbAddress") as IAttribute).AsBytes(), 0);
+            ushort tempAddress = System.BitConverter.ToUInt16(paramsSortedListByAddress[0].GetAttribute("mbAddress").AsBytes(), 0);
             ushort fixedAddress = 0;
             int iCount = 0;
             bool isUpdated = true;
             foreach (IParameter param in paramsSortedListByAddress)
             {
-                ushort mbAddress = System.BitConverter.ToUInt16((param.GetAttribute("mbAddress") as IAttribute).AsBytes(), 0);
+                ushort mbAddress = System.BitConverter.ToUInt16(param.GetAttribute("mbAddress").AsBytes(), 0);
 
                 if(isUpdated)
                 {
@@ -333,7 +333,7 @@ namespace TeSysTDeviceServices.Common
            
             foreach (IParameter param in paramsToSynchro)
             {
-                ushort mbAddress = System.BitConverter.ToUInt16((param.GetAttribute("mbAddress") as IAttribute).AsBytes(), 0);
+                ushort mbAddress = System.BitConverter.ToUInt16(param.GetAttribute("mbAddress").AsBytes(), 0);
                 if (!addressList.Contains(mbAddress))
                         addressList.Add(mbAddress);
             }
@@ -344,7 +344,7 @@ namespace TeSysTDeviceServices.Common
                 
                 foreach (IParameter param in paramsToSynchro)
                 {
-                    if (System.BitConverter.ToUInt16((param.GetAttribute("mbAddress") as IAttribute).AsBytes(), 0) == mbAddress)
+                    if (System.BitConverter.ToUInt16(param.GetAttribute("mbAddress").AsBytes(), 0) == mbAddress)
                     {
                         
                             paramsSortedListByAddress.Add(param);
@@ -418,11 +418,11 @@ namespace TeSysTDeviceServices.Common
                     if (param.Id == "00540")
                     {
                         IParameter test_group = (param.Parent as ParametersManager.Valorizations.Configurations.IConfiguration).GetParameter("00540");
-                        ushort test_MaxTmp = (ushort)((IAttribute)test_group.GetAttribute("Value")).AsObject();
-                        ((IAttribute)test_group.GetAttribute("Value")).ChangeFrom(this, test_MaxTmp); //forcing MaxTmp recalculation
+                        ushort test_MaxTmp = (ushort)test_group.GetAttribute("Value").AsObject();
+                        test_group.GetAttribute("Value").ChangeFrom(this, test_MaxTmp); //forcing MaxTmp recalculation
                     }
                     object[] outArgs = deviceToSynchronize.ProtocolsManager.ExecuteCommunicationService("READ_PARAMETER", connectionId,
-                        System.BitConverter.ToUInt16((param.GetAttribute("mbAddress") as IAttribute).AsBytes(), 0),
+                        System.BitConverter.ToUInt16(param.GetAttribute("mbAddress").AsBytes(), 0),
                         registers, TIME_OUT);
 
                     if (outArgs != null && outArgs.Length > 1 && (outArgs[1] is string ))
@@ -724,7 +724,7 @@ namespace TeSysTDeviceServices.Common
                 // The address attribute is parsed as decimal text here, whereas the block path
                 // decodes the same attribute from its bytes. An address of 0 counts as success
                 // with no read.
-                ushort mbAddress = ushort.Parse((param.GetAttribute("mbAddress") as IAttribute).AsString(), System.Globalization.CultureInfo.InvariantCulture);
+                ushort mbAddress = ushort.Parse(param.GetAttribute("mbAddress").AsString(), System.Globalization.CultureInfo.InvariantCulture);
                 if (mbAddress == 0)
                     return true;
 

@@ -129,7 +129,7 @@ namespace TeSysTDeviceServices.Common
                             }
                             // The device is opened here only to read its channel register, and it
                             // is closed again afterwards.
-                            IReadWriteUtils readWriteUtils = TeSysTUtilities.ReadWriteUtilsInstantiator.CreateRelInstance((SystemDeviceBrick)brickSystemDevice);
+                            IReadWriteUtils readWriteUtils = TeSysTUtilities.ReadWriteUtilsInstantiator.CreateRelInstance(brickSystemDevice);
                             if (readWriteUtils != null)
                             {
                                 // Any exception is swallowed, so a failed connection just leaves

@@ -246,7 +246,7 @@ namespace TeSysTDeviceServices.Download
 
                 messages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("ASK_CONTINUE", Thread.CurrentThread.CurrentUICulture));
 
-                var fp = ((RENLAVO.SysDev.Architecture.DeviceBrick)this.deviceToDownload.Kernel.ElementsProvider.GetElement<RENLAVO.SysDev.Architecture.SystemDeviceBrick>(SYSTEMDEVICE_PATH)).FunctionManager;
+                var fp = this.deviceToDownload.Kernel.ElementsProvider.GetElement<RENLAVO.SysDev.Architecture.SystemDeviceBrick>(SYSTEMDEVICE_PATH).FunctionManager;
 
                 MsgBt pressedButton = fp.DisplayMessageDialogBox(msgConf, messages);
 

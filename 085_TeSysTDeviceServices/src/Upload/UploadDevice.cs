@@ -72,7 +72,7 @@ namespace TeSysTDeviceServices.Upload
 
             if (TeSysTSystemServices.Common.TeSysTParametersManagerServices.s_deviceBrick != null)
             {
-                this.editingMode = ((RENLAVO.SysDev.Architecture.DeviceBrick)TeSysTSystemServices.Common.TeSysTParametersManagerServices.s_deviceBrick).extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#EditingMode");
+                this.editingMode = TeSysTSystemServices.Common.TeSysTParametersManagerServices.s_deviceBrick.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#EditingMode");
                 this.editingMode.ChangeFrom(this, false);
             }
 
