@@ -163,7 +163,7 @@ namespace CommandFunctions
                             // The command word is written and then cleared to 0, so each send acts
                             // as a single pulse rather than a latched command.
                             result = readWriteUtils.WriteCommandRegister3((ushort)DeviceCommand.RemoteLocal);
-                            readWriteUtils.WriteCommandRegister3((ushort)0);
+                            readWriteUtils.WriteCommandRegister3(0);
                         }
                         else
                         {
@@ -196,7 +196,7 @@ namespace CommandFunctions
                                     // and the log entry.
                                     if (readWriteUtils.WriteCommandRegister3((ushort)DeviceCommand.RunForward))//Aux1
                                     {
-                                        readWriteUtils.WriteCommandRegister3((ushort)0);
+                                        readWriteUtils.WriteCommandRegister3(0);
                                         result = true;
                                         Logger.Instance.LogMessage(this, "Run 1 Success", DateTime.Now);
                                     }
@@ -212,7 +212,7 @@ namespace CommandFunctions
                                     }
                                     if (readWriteUtils.WriteCommandRegister3((ushort)DeviceCommand.RunReverse))
                                     {
-                                        readWriteUtils.WriteCommandRegister3((ushort)0);
+                                        readWriteUtils.WriteCommandRegister3(0);
                                         result = true;
                                         Logger.Instance.LogMessage(this, "Run 2 Success", DateTime.Now);
                                     }
@@ -228,7 +228,7 @@ namespace CommandFunctions
                                     }
                                     if (readWriteUtils.WriteCommandRegister3((ushort)DeviceCommand.Stop))
                                     {
-                                        readWriteUtils.WriteCommandRegister3((ushort)0);
+                                        readWriteUtils.WriteCommandRegister3(0);
                                         result = true;
                                         Logger.Instance.LogMessage(this, "Stop Success", DateTime.Now);
                                     }
