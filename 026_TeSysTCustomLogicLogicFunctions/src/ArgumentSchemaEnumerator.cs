@@ -15,7 +15,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 		private IEnumerable temp;
 		public ArgumentSchemaEnumerator(ArgumentSchemaList mappings) 
 		{
-			this.temp       = (IEnumerable)(mappings);
+			this.temp       = mappings;
 			this.baseEnumerator = temp.GetEnumerator();
 		}
 		/// <summary>

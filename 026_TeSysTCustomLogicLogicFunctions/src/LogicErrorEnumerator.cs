@@ -15,7 +15,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 		private IEnumerable temp;
 		public LogicErrorEnumerator(LogicErrorList mappings) 
 		{
-			this.temp       = (IEnumerable)(mappings);
+			this.temp       = mappings;
 			this.baseEnumerator = temp.GetEnumerator();
 		}
 		public LogicError Current {get{return (LogicError)(baseEnumerator.Current);}}

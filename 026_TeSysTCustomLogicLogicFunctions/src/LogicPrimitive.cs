@@ -224,7 +224,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 		{
 			// This goes through IEnumerable so that it calls the base enumerator rather than the
 			// hiding typed GetEnumerator, which would recurse forever.
-			this.temp = (IEnumerable)( mappings );
+			this.temp = mappings;
 			this.baseEnumerator = temp.GetEnumerator();
 		}
 

@@ -274,7 +274,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 		{
 			// The IEnumerable cast reaches CollectionBase's own enumerator. Calling the hiding
 			// method here would construct enumerators without end.
-			this.temp = (IEnumerable)(mappings);
+			this.temp = mappings;
 			this.baseEnumerator = temp.GetEnumerator();
 		}
 

@@ -649,7 +649,7 @@ namespace TeSysTCustomLogic.LogicFunctions
                 //only move below the current row if it still lies within the table
                 if (IsRowBelow == true)
                 {
-                    if (NewRowIndex + 1 <= (LogicDataTable as DataTable).Rows.Count)
+                    if (NewRowIndex + 1 <= LogicDataTable.Rows.Count)
                         NewRowIndex++;
                 }
 
@@ -668,7 +668,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 
                
                 LogicDataTable.Rows.InsertAt(row, NewRowIndex);
-                (LogicDataTable as DataTable).Rows[NewRowIndex].EndEdit();
+                LogicDataTable.Rows[NewRowIndex].EndEdit();
 
                 LogicDataTable.AcceptChanges();
             }
@@ -697,7 +697,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 
                     if (row != null)
                     {
-                        (LogicDataTable as DataTable).Rows.Remove(row);
+                        LogicDataTable.Rows.Remove(row);
                         LogicDataTable.AcceptChanges();
                     }
                 }

@@ -185,7 +185,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 
         public LogicStatementEnumerator(LogicStatementList mappings)
         {
-            this.temp = (IEnumerable)mappings;
+            this.temp = mappings;
             this.baseEnumerator = temp.GetEnumerator();
         }
 

@@ -43,7 +43,7 @@ namespace TeSysTCustomLogic.LogicFunctions
             {
                 // Any failure here leaves language null, and the parser is then loaded from the
                 // "IMPR.syn" file next to the assembly.
-                language = (Puzzle.SourceCode.Language)Languages.ListLanguages()[0];
+                language = Languages.ListLanguages()[0];
             }
             catch
             {
@@ -63,7 +63,7 @@ namespace TeSysTCustomLogic.LogicFunctions
                 // Retries with a new language list; if this also fails, the exception reaches the
                 // caller.
                 Languages = new Puzzle.SourceCode.LanguageList();
-                language = (Puzzle.SourceCode.Language)Languages.ListLanguages()[0];
+                language = Languages.ListLanguages()[0];
                 doc.Parser.Init(language);
             }
 

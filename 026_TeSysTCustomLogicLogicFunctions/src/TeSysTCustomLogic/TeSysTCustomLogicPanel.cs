@@ -275,7 +275,7 @@ namespace TeSysTCustomLogic
                 case OPEN_LOGICPANEL:
                     // Graphical editor logic is opened with Logic ID 256, the lowest value the
                     // download accepts.
-                    OpenLogicFunctionfromGE(propertyValue as LogicStatementList, (ushort)256);
+                    OpenLogicFunctionfromGE(propertyValue as LogicStatementList, 256);
                     break;
                 default:
                     base.SetPropertyValue(propertyName, propertyValue);
@@ -660,7 +660,7 @@ namespace TeSysTCustomLogic
                     if (operatingMode != null)
                     {
                         ushort curValue = (ushort)operatingMode.AsObject();
-                        compiler.LogicID = (ushort)curValue;
+                        compiler.LogicID = curValue;
                     }
 
                     compiler.LogicStatements = temp.LogicStatementList;
@@ -879,7 +879,7 @@ namespace TeSysTCustomLogic
                 //set the token to read last block.
                 ushort lastBlockToken = (ushort)((tokenRegister) * 256 + 5);
                 readwriteUtils.WriteWindowTypeRegister(1);
-                readwriteUtils.WriteOffsetRegister((ushort)(0));
+                readwriteUtils.WriteOffsetRegister(0);
                 readwriteUtils.WriteTokenRegister(lastBlockToken);
                 //reset logiconly bit
                 configRegister = RegisterUtilities.SetBitValue(configRegister, 0, false);
@@ -1155,7 +1155,7 @@ namespace TeSysTCustomLogic
                 // Splits the program into blocks of the given size, rounding up; the last block is
                 // padded with zeros. Example: 35 words with size 16 gives 3 blocks, the last
                 // holding 3 words. An empty input gives an empty list.
-                double numberofPayloads = (double)(programCodes.Length) / (double)offset;
+                double numberofPayloads = programCodes.Length / (double)offset;
                 numberofPayloads = Math.Ceiling(numberofPayloads);
                 for (int i = 0; i < numberofPayloads; i++)
                 {
