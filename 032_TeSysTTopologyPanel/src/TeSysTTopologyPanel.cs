@@ -207,7 +207,7 @@ namespace TeSysTTopologyPanel
             {
                 // Casting to PanelContainer still dispatches to this override, so the call
                 // re-enters this method on the UI thread.
-                this.Invoke(new MethodInvoker(() => ((PanelContainer)this).BuildLayout(context)));
+                this.Invoke(new MethodInvoker(() => this.BuildLayout(context)));
                 return;
             }
 
@@ -317,7 +317,7 @@ namespace TeSysTTopologyPanel
             {
                 isOKClicked = true;
             }
-            ((object[])(base.Result))[0] = new object[1] { true };
+            base.Result[0] = new object[1] { true };
         }
 
         private void LinkTeSysTTopologyInterface(bool linkState)
