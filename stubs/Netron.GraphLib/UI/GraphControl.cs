@@ -158,7 +158,7 @@ namespace Netron.GraphLib.UI
             {
                 Type type = assembly.GetTypes().FirstOrDefault(t => t.Name == DefaultConnectionPath && t.IsSubclassOf(typeof(Connection)));
                 if (type != null)
-                    return (Connection)Activator.CreateInstance(type, (IGraphSite)this);
+                    return (Connection)Activator.CreateInstance(type, this);
             }
             return new Connection(this);
         }
