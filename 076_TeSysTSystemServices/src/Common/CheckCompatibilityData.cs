@@ -24,7 +24,7 @@ namespace TeSysTSystemServices.Common
 		/// </summary> 
 		/// <param name="serviceOwner"> service owner element</param> 
 		public CheckCompatibilityData(IArchitectureElement serviceOwner)
-			: base("CheckCompatibilityData", (IServiceOwner)serviceOwner)
+			: base("CheckCompatibilityData", serviceOwner)
 		{
 			// The owner must be both an IServiceOwner and a SystemDeviceBrick; any other owner
 			// makes one of the casts throw InvalidCastException.

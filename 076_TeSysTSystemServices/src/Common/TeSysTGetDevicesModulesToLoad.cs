@@ -301,15 +301,15 @@ namespace TeSysTSystemServices.Common
             {
                 // This value is only used to check that the attribute is present. Its content is
                 // never read.
-                IAttribute modemVersion = ((DeviceBrick)systemDevice).ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#SwitchMode");
+                IAttribute modemVersion = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#SwitchMode");
 
                 // The controller mode and the expansion mode are written together below, so both
                 // always carry the same value.
-                IAttribute cuIsStandardMode = ((DeviceBrick)systemDevice).ParametersManager.GetAttribute(CU_IS_STANDARD_MODE_PATH);
-                IAttribute moduleIsStandardMode = ((DeviceBrick)systemDevice).ParametersManager.GetAttribute(MODULE_IS_STANDARD_MODE_PATH);
+                IAttribute cuIsStandardMode = systemDevice.ParametersManager.GetAttribute(CU_IS_STANDARD_MODE_PATH);
+                IAttribute moduleIsStandardMode = systemDevice.ParametersManager.GetAttribute(MODULE_IS_STANDARD_MODE_PATH);
                 // The host tool name is read through extraDataParametersManager, while the
                 // SwitchMode attribute above is read through ExtraDataParametersManager.
-                IAttribute fdt3toolname = ((DeviceBrick)systemDevice).extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#FdtToolIdentification|ATB#Name");
+                IAttribute fdt3toolname = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#FdtToolIdentification|ATB#Name");
                 // This lookup runs whenever systemDevice is non-null, before the attribute
                 // presence check below. Its result is only used when the PS2 import flag is false.
                 Boolean isPS3Fdt = this.kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH).parameterManagerPort.GetAttribute(ISPS3FDT_ATTRIBUTE_PATH).AsBoolean();

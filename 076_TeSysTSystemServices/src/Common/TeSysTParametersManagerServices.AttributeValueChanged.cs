@@ -27,7 +27,7 @@ namespace TeSysTSystemServices.Common
         {
             // Only attributes owned by a parameter are handled. Attributes hanging off any other
             // element pass through untouched.
-            IElement parent = ((IElement)relatedAttribute).Parent;
+            IElement parent = relatedAttribute.Parent;
             if (parent != null && typeof(IParameter).IsAssignableFrom(parent.GetType()))
             {
                 IParameter parameter = (IParameter)parent;
@@ -142,17 +142,17 @@ namespace TeSysTSystemServices.Common
                                             // Each word supplies two dotted fields, byte 1 first
                                             // and then byte 0. Two words give the four fields
                                             // a.b.c.d.
-                                            sbcompleteValue.Append(RegisterUtilities.GetByte(structattvalue, (ushort)1));
+                                            sbcompleteValue.Append(RegisterUtilities.GetByte(structattvalue, 1));
                                             sbcompleteValue.Append(".");
-                                            sbcompleteValue.Append(RegisterUtilities.GetByte(structattvalue, (ushort)0));
+                                            sbcompleteValue.Append(RegisterUtilities.GetByte(structattvalue, 0));
                                             break;
                                         case 2:
                                             // The leading dot goes here, so word 1 produces "a.b"
                                             // and word 2 produces ".c.d".
                                             sbcompleteValue.Append(".");
-                                            sbcompleteValue.Append(RegisterUtilities.GetByte(structattvalue, (ushort)1));
+                                            sbcompleteValue.Append(RegisterUtilities.GetByte(structattvalue, 1));
                                             sbcompleteValue.Append(".");
-                                            sbcompleteValue.Append(RegisterUtilities.GetByte(structattvalue, (ushort)0));
+                                            sbcompleteValue.Append(RegisterUtilities.GetByte(structattvalue, 0));
                                             break;
                                     }
                                 }
@@ -187,31 +187,31 @@ namespace TeSysTSystemServices.Common
                                             // Date and time fields are built digit by digit from
                                             // nibbles, most significant nibble first. Word 1 holds
                                             // the seconds in nibbles 3 and 2.
-                                            sbsec.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)3));
-                                            sbsec.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)2));
+                                            sbsec.Append(RegisterUtilities.GetNibble(structattvalue, 3));
+                                            sbsec.Append(RegisterUtilities.GetNibble(structattvalue, 2));
                                             break;
                                         case 2:
                                             // Word 2 holds the minutes in nibbles 1..0 and the
                                             // hours in nibbles 3..2.
-                                            sbmin.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)1));
-                                            sbmin.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)0));
-                                            sbhour.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)3));
-                                            sbhour.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)2));
+                                            sbmin.Append(RegisterUtilities.GetNibble(structattvalue, 1));
+                                            sbmin.Append(RegisterUtilities.GetNibble(structattvalue, 0));
+                                            sbhour.Append(RegisterUtilities.GetNibble(structattvalue, 3));
+                                            sbhour.Append(RegisterUtilities.GetNibble(structattvalue, 2));
                                             break;
                                         case 3:
                                             // Word 3 holds the day in nibbles 1..0 and the month
                                             // in nibbles 3..2.
-                                            sbday.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)1));
-                                            sbday.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)0));
-                                            sbmonth.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)3));
-                                            sbmonth.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)2));
+                                            sbday.Append(RegisterUtilities.GetNibble(structattvalue, 1));
+                                            sbday.Append(RegisterUtilities.GetNibble(structattvalue, 0));
+                                            sbmonth.Append(RegisterUtilities.GetNibble(structattvalue, 3));
+                                            sbmonth.Append(RegisterUtilities.GetNibble(structattvalue, 2));
                                             break;
                                         case 4:
                                             // Word 4 holds all four year digits.
-                                            sbyear.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)3));
-                                            sbyear.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)2));
-                                            sbyear.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)1));
-                                            sbyear.Append(RegisterUtilities.GetNibble(structattvalue, (ushort)0));
+                                            sbyear.Append(RegisterUtilities.GetNibble(structattvalue, 3));
+                                            sbyear.Append(RegisterUtilities.GetNibble(structattvalue, 2));
+                                            sbyear.Append(RegisterUtilities.GetNibble(structattvalue, 1));
+                                            sbyear.Append(RegisterUtilities.GetNibble(structattvalue, 0));
                                             // The text is put together only when word 4 is read,
                                             // in the form "dd-MM-yyyy HH:mm:ss". With fewer than
                                             // four parts the shown value stays empty.
@@ -364,7 +364,7 @@ namespace TeSysTSystemServices.Common
                 {
                     // The read-only state of 03088 follows the hex value of parameter 00074. It is
                     // editable only when that hex text equals the literal checked below.
-                    string reg03066 = (((parameter.Parent as IConfiguration).GetParameter("00074")) as IParameter).GetAttribute(VALUE_ATTRIBUTE).AsHexString();
+                    string reg03066 = (parameter.Parent as IConfiguration).GetParameter("00074").GetAttribute(VALUE_ATTRIBUTE).AsHexString();
                     IParameter uiReg = (parameter.Parent as IConfiguration).GetParameter("03088");
                     if (reg03066 != "5732")
                         uiReg.GetAttribute(VALUE_ATTRIBUTE).GetProperty("ReadOnly").ChangeFrom(this, true);
@@ -752,7 +752,7 @@ namespace TeSysTSystemServices.Common
 
                 // The connection status is read on every change, including changes where no fault
                 // counter is involved.
-                String connectionStatus = ((DeviceBrick)systemDevice).ExtraDataParametersManager.GetAttribute(CONNECTION_STATUS_ATTRIBUT_PATH).AsString();
+                String connectionStatus = systemDevice.ExtraDataParametersManager.GetAttribute(CONNECTION_STATUS_ATTRIBUT_PATH).AsString();
 
                 //Enable/Disable Visible attribute for Frequency Fault Counter 
                 if (paramEnableCounterHash.ContainsKey(parameter.Id) && relatedAttribute.Id == VALUE_ATTRIBUTE)
@@ -797,7 +797,7 @@ namespace TeSysTSystemServices.Common
                             // The ratio is 1 only when the two values are equal, and then the
                             // threshold maximum is 5. A unit of 0 gives Infinity or NaN, never 1,
                             // so the maximum becomes 100.
-                            if ((float)((float)tempSclType / (float)tempUnit) == 1)
+                            if ((float)(tempSclType / (float)tempUnit) == 1)
                             {
                                 TempOvrlThreshold.GetAttribute("MaxValue").ChangeFrom(this, 5);
                             }
@@ -842,9 +842,9 @@ namespace TeSysTSystemServices.Common
                 ManageMenuItemsInSoMachine();
                 if (systemDevice != null)
                 {
-                    if ((systemDevice as DeviceBrick).ExtraDataParametersManager != null)
+                    if (systemDevice.ExtraDataParametersManager != null)
                     {
-                        IAttribute ProcessModifiedattribute = (systemDevice as DeviceBrick).ExtraDataParametersManager.GetAttribute
+                        IAttribute ProcessModifiedattribute = systemDevice.ExtraDataParametersManager.GetAttribute
                                                                  ("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#ProcessParameterModified");
                         // The flag is touched only after topology initialisation and only for
                         // value changes. This keeps loading from marking the process as modified.

@@ -351,7 +351,7 @@ namespace TeSysTSystemServices.Common
                 {
                     ParametersManager.Valorizations.Configurations.IConfiguration relatedConfiguration = relatedParameter.Parent as ParametersManager.Valorizations.Configurations.IConfiguration;
 
-                    ((SystemDeviceBrick)systemDevice).ExtraDataParametersManager.GetAttribute(CONNECTION_STATUS_ATTRIBUT_PATH).AsString();
+                    systemDevice.ExtraDataParametersManager.GetAttribute(CONNECTION_STATUS_ATTRIBUT_PATH).AsString();
                     ParametersManager.Valorizations.Parameters.IParameter param_096_dummy_FLCMin = relatedConfiguration.GetParameter(PARAM_00096_DummyFLCMin);
                     ParametersManager.Valorizations.Parameters.IParameter param_611_dummy_FLCMin = relatedConfiguration.GetParameter(PARAM_00611_DummyFLCMin);
 

@@ -210,21 +210,21 @@ namespace TeSysTSystemServices.Common
 					IParameter thirdParameter = relatedConfiguration.GetParameter(paramToChangeName);
 					if (firstParameter != null && secondParameter != null && thirdParameter != null)
 					{
-						int firstNumerator = int.Parse(((IAttribute)firstParameter.GetAttribute(VALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
-						float firstDenominator = float.Parse(((IAttribute)firstParameter.GetAttribute(RATIOVALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
-						int secondNumerator = int.Parse(((IAttribute)secondParameter.GetAttribute(VALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
-						float secondDenominator = float.Parse(((IAttribute)secondParameter.GetAttribute(RATIOVALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
+						int firstNumerator = int.Parse(firstParameter.GetAttribute(VALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
+						float firstDenominator = float.Parse(firstParameter.GetAttribute(RATIOVALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
+						int secondNumerator = int.Parse(secondParameter.GetAttribute(VALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
+						float secondDenominator = float.Parse(secondParameter.GetAttribute(RATIOVALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
 						// The cast to float comes before the multiply, so a large int product
 						// cannot overflow int.
-						float ratio2 = (((float)firstNumerator) * firstDenominator) * 100f / (secondNumerator * secondDenominator);
-						((IAttribute)thirdParameter.GetAttribute(attributeToChangeName)).ChangeFromString(this, ratio2.ToString("0.00", CultureInfo.InvariantCulture));
+						float ratio2 = (firstNumerator * firstDenominator) * 100f / (secondNumerator * secondDenominator);
+						thirdParameter.GetAttribute(attributeToChangeName).ChangeFromString(this, ratio2.ToString("0.00", CultureInfo.InvariantCulture));
 						// For these ids, the target's Value attribute is also set to the raw
 						// numerator. This runs after the ratio has been written, so if
 						// attributeToChangeName is the Value attribute itself, the numerator
 						// replaces the ratio.
 						if(firstParameterName.Equals("00476") || firstParameterName.Equals("00478") || firstParameterName.Equals("00479") || firstParameterName.Equals("00477") || firstParameterName.Equals("00482"))
 						{
-							((IAttribute)thirdParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, firstNumerator.ToString(CultureInfo.InvariantCulture));
+							thirdParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, firstNumerator.ToString(CultureInfo.InvariantCulture));
 						}
 					}
 				}
@@ -248,32 +248,32 @@ namespace TeSysTSystemServices.Common
 					IParameter toParameter = relatedConfiguration.GetParameter(paramToName);
 					if (frmParameter1 != null && frmParameter2!= null && toParameter != null)
 					{
-						int numerator = int.Parse(((IAttribute)frmParameter1.GetAttribute(VALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
-						int denominator = int.Parse(((IAttribute)frmParameter2.GetAttribute(VALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
-						float ratio = (((float)numerator) * 100f) / (denominator) * calRatio;
-						((IAttribute)toParameter.GetAttribute(valueName)).ChangeFromString(this, ratio.ToString("0.00", CultureInfo.InvariantCulture));
+						int numerator = int.Parse(frmParameter1.GetAttribute(VALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
+						int denominator = int.Parse(frmParameter2.GetAttribute(VALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
+						float ratio = (numerator * 100f) / (denominator) * calRatio;
+						toParameter.GetAttribute(valueName).ChangeFromString(this, ratio.ToString("0.00", CultureInfo.InvariantCulture));
 						// For each of these ids, the raw numerator then overwrites the target's
 						// Value attribute. If valueName is Value, that also replaces the ratio
 						// just written.
 						if(paramFromName1.Equals("00476"))
 						{
-							((IAttribute)toParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
+							toParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
 						}
 						if(paramFromName1.Equals("00478"))
 						{
-							((IAttribute)toParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
+							toParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
 						}
 						if(paramFromName1.Equals("00479"))
 						{
-							((IAttribute)toParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
+							toParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
 						}
 						if(paramFromName1.Equals("00477"))
 						{
-							((IAttribute)toParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
+							toParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
 						}												
 						if(paramFromName1.Equals("00482"))
 						{
-							((IAttribute)toParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
+							toParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, numerator.ToString(CultureInfo.InvariantCulture));
 						}						
 					}
 				}
@@ -295,8 +295,8 @@ namespace TeSysTSystemServices.Common
 					IParameter toParameter = relatedConfiguration.GetParameter(paramToName);
 					if (frmParameter1 != null && toParameter != null)
 					{
-						float ratio = int.Parse(((IAttribute)frmParameter1.GetAttribute(VALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture) * calRatio;
-						((IAttribute)toParameter.GetAttribute(valueName)).ChangeFromString(this, ratio.ToString("0.00", CultureInfo.InvariantCulture));
+						float ratio = int.Parse(frmParameter1.GetAttribute(VALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture) * calRatio;
+						toParameter.GetAttribute(valueName).ChangeFromString(this, ratio.ToString("0.00", CultureInfo.InvariantCulture));
 						
 					}
 				}
@@ -324,8 +324,8 @@ namespace TeSysTSystemServices.Common
 						IParameter numerator_parentParameter = relatedConfiguration.GetParameter(structParamName);
 						// Despite their names, these are the two register halves, not a fraction.
 						// long arithmetic keeps 65535 * 65536 + 65535 from overflowing.
-						long numerator = long.Parse(((IAttribute)toParameter1.GetAttribute(VALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
-						long denominator = long.Parse(((IAttribute)toParameter2.GetAttribute(VALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
+						long numerator = long.Parse(toParameter1.GetAttribute(VALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
+						long denominator = long.Parse(toParameter2.GetAttribute(VALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
 						
 						long required_notatedValue=0;
 						if (isBigIndian.Equals("YES")) 
@@ -356,7 +356,7 @@ namespace TeSysTSystemServices.Common
 							// cast to long drops any fraction.
 							if(calRatio == 1)
 							{
-								((IAttribute)numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, ((long)ratio).ToString(CultureInfo.InvariantCulture));
+								numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, ((long)ratio).ToString(CultureInfo.InvariantCulture));
 							}
 							else
 							{
@@ -367,7 +367,7 @@ namespace TeSysTSystemServices.Common
 								// for them.
 								if(numerator_parentParameter.Id.Equals("00124") || numerator_parentParameter.Id.Equals("00126") || numerator_parentParameter.Id.Equals("02019") || numerator_parentParameter.Id.Equals("02017") || numerator_parentParameter.Id.Equals("03096"))
 								{
-									 ((IAttribute)numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, ((long)ratio).ToString(CultureInfo.InvariantCulture));
+									 numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, ((long)ratio).ToString(CultureInfo.InvariantCulture));
 								}
 								else if(numerator_parentParameter.Id.Equals("00300") || numerator_parentParameter.Id.Equals("00302") || 
 								        numerator_parentParameter.Id.Equals("00304") || numerator_parentParameter.Id.Equals("00306") || 
@@ -383,11 +383,11 @@ namespace TeSysTSystemServices.Common
 								        numerator_parentParameter.Id.Equals("00424") || numerator_parentParameter.Id.Equals("00426") ||
 								        numerator_parentParameter.Id.Equals("00428"))
 								{
-									 ((IAttribute)numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, ((long)ratio).ToString(CultureInfo.InvariantCulture));
+									 numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, ((long)ratio).ToString(CultureInfo.InvariantCulture));
 								}
 								else
 								{
-									((IAttribute)numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, ratio.ToString("0.00", CultureInfo.InvariantCulture));
+									numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, ratio.ToString("0.00", CultureInfo.InvariantCulture));
 								}
 							}
 						}
@@ -444,7 +444,7 @@ namespace TeSysTSystemServices.Common
                     IParameter numerator_parentParameter_Dummy = relatedConfiguration.GetParameter(PARAMID_00119_Dummy);
                     // The value is parsed as a float, then truncated to whole seconds. Above about
                     // 2^24, float precision can move the last seconds.
-                    long numerator = (long)float.Parse(((IAttribute)numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE)).AsString(), CultureInfo.InvariantCulture);
+                    long numerator = (long)float.Parse(numerator_parentParameter.GetAttribute(VALUE_ATTRIBUTE).AsString(), CultureInfo.InvariantCulture);
                     int day = (int)(numerator / (24 * 60 * 60));
                     // Taking out whole days first keeps the remainder under 86400, so the int cast
                     // on the next line cannot overflow.
@@ -453,7 +453,7 @@ namespace TeSysTSystemServices.Common
                     int hour = Timespan.Hours;
                     int totalHrs = (day * 24) + hour;
                     string formattedString = string.Format("" + totalHrs + ":" + Timespan.Minutes + ":" + Timespan.Seconds, new object[0]);
-                    ((IAttribute)numerator_parentParameter_Dummy.GetAttribute(VALUE_ATTRIBUTE)).ChangeFromString(this, formattedString);
+                    numerator_parentParameter_Dummy.GetAttribute(VALUE_ATTRIBUTE).ChangeFromString(this, formattedString);
 
                 }
             }

@@ -267,7 +267,7 @@ namespace TeSysTSystemServices.Common
         private bool IsDevicePasswordProtected(ref string password)
         {
             bool isPwdEnable = false;
-            IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance((SystemDeviceBrick)systemDevice);
+            IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDevice);
             if (readWriteUtils == null)
                 return true;
             readWriteUtils.ConnectToDevice();

@@ -387,7 +387,7 @@ namespace TeSysTSystemServices.Compare
                         // parameter.
                         foreach (XmlNode parameterNode in deviceConfiguration.ChildNodes)
                         {
-                            string idParameter = (parameterNode as XmlNode).Attributes["id"].Value;
+                            string idParameter = parameterNode.Attributes["id"].Value;
                             ParametersManager.Valorizations.Parameters.IParameter parameter = configuration.GetParameter(idParameter);
 
 
@@ -525,7 +525,7 @@ namespace TeSysTSystemServices.Compare
                             if(configuration != null)
                                  foreach (XmlNode parameterNode in deviceConfiguration.ChildNodes)
                                  {
-                                        string idParameter = (parameterNode as XmlNode).Attributes["id"].Value;
+                                        string idParameter = parameterNode.Attributes["id"].Value;
                                      // The configuration mode parameter 00601 is always excluded
                                      // from the comparison.
                                      if (! idParameter.Equals(CONFIGURATION_MODE_PARAMETERID)) 
@@ -551,7 +551,7 @@ namespace TeSysTSystemServices.Compare
                                                     // The raw value from the file is compared with the
                                                     // edited value in its stored form, not its display
                                                     // form.
-                                                    string deviceValue = (parameterNode as XmlNode).Attributes[ATTRIBUTE_VALUE].Value;
+                                                    string deviceValue = parameterNode.Attributes[ATTRIBUTE_VALUE].Value;
                                                     ParametersManager.Valorizations.Attributes.IAttribute differentValueAttribute = parameter.GetAttribute(ATTRIBUTE_IS_DIFFERENT_FROM_VALUE);
 
                                                     if (differentValueAttribute != null)

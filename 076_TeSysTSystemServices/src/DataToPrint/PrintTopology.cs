@@ -107,20 +107,20 @@ namespace TeSysTSystemServices.DataToPrint
 
                     return new List<TopologyDescriptor>() {
                         new TopologyDescriptor(Resources.ResourceManager.GetString("F1_CHAR", Thread.CurrentThread.CurrentUICulture), "", _COLOR_LIGHTGRAY),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_IRANGE", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_CurrentRange")).AsString(), _COLOR_LIGHTLIGHTGRAY),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_VCTRL", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_ControlVoltage")).AsString()),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_NETWORK", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_NetworkProtocol")).AsString(), _COLOR_LIGHTLIGHTGRAY),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_VMEASURE", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_VoltageMeasurement")).AsString()),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_EXPIO", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_ExpansionI/O")).AsString(), _COLOR_LIGHTLIGHTGRAY),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_IRANGE", Thread.CurrentThread.CurrentUICulture), currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_CurrentRange").AsString(), _COLOR_LIGHTLIGHTGRAY),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_VCTRL", Thread.CurrentThread.CurrentUICulture), currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_ControlVoltage").AsString()),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_NETWORK", Thread.CurrentThread.CurrentUICulture), currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_NetworkProtocol").AsString(), _COLOR_LIGHTLIGHTGRAY),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_VMEASURE", Thread.CurrentThread.CurrentUICulture), currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_VoltageMeasurement").AsString()),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("CHARACID_EXPIO", Thread.CurrentThread.CurrentUICulture), currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_ExpansionI/O").AsString(), _COLOR_LIGHTLIGHTGRAY),
 
                         new TopologyDescriptor(Resources.ResourceManager.GetString("F1_STRUCT", Thread.CurrentThread.CurrentUICulture), "", _COLOR_LIGHTGRAY),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("SLOTID_CONTROLLER", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currControllerPara.GetAttribute("CONTROLLER_CommercialReference")).AsString(), _COLOR_LIGHTLIGHTGRAY),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("TCOL_VER", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currControllerPara.GetAttribute("CONTROLLER_FirmwareVersion")).AsString()),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("SLOTID_EXPANSION", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currExpansionPara.GetAttribute("EXPANSION_CommercialReference")).AsString(),_COLOR_LIGHTLIGHTGRAY),
-                        new TopologyDescriptor(Resources.ResourceManager.GetString("TCOL_VER", Thread.CurrentThread.CurrentUICulture), ((IAttribute)currExpansionPara.GetAttribute("EXPANSION_FirmwareVersion")).AsString()),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("SLOTID_CONTROLLER", Thread.CurrentThread.CurrentUICulture), currControllerPara.GetAttribute("CONTROLLER_CommercialReference").AsString(), _COLOR_LIGHTLIGHTGRAY),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("TCOL_VER", Thread.CurrentThread.CurrentUICulture), currControllerPara.GetAttribute("CONTROLLER_FirmwareVersion").AsString()),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("SLOTID_EXPANSION", Thread.CurrentThread.CurrentUICulture), currExpansionPara.GetAttribute("EXPANSION_CommercialReference").AsString(),_COLOR_LIGHTLIGHTGRAY),
+                        new TopologyDescriptor(Resources.ResourceManager.GetString("TCOL_VER", Thread.CurrentThread.CurrentUICulture), currExpansionPara.GetAttribute("EXPANSION_FirmwareVersion").AsString()),
             
                         new TopologyDescriptor(Resources.ResourceManager.GetString("F1_SW", Thread.CurrentThread.CurrentUICulture), "", _COLOR_LIGHTGRAY),
-                        new TopologyDescriptor(SOFTWARE_VERSION_TEXT, ((IAttribute)currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_TeSysTSoftwareVersion")).AsString(), _COLOR_LIGHTLIGHTGRAY)
+                        new TopologyDescriptor(SOFTWARE_VERSION_TEXT, currDeviceInformationPara.GetAttribute("DEVICE_INFORMATION_TeSysTSoftwareVersion").AsString(), _COLOR_LIGHTLIGHTGRAY)
                     };
                 }
                 catch

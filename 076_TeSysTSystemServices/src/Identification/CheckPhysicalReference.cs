@@ -13,7 +13,7 @@ namespace TeSysTSystemServices.Identification
         private const string SERVICE_ID = "CheckPhysicalReference";
 
         public CheckPhysicalReference(IDeviceBrick serviceOwner)
-            : base("CheckPhysicalReference", (IServiceOwner)serviceOwner)
+            : base("CheckPhysicalReference", serviceOwner)
         {
         }
 

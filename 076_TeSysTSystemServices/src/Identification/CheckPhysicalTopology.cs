@@ -54,7 +54,7 @@ namespace TeSysTSystemServices.Identification
         #region Constructor & descructor
 
         public CheckPhysicalTopology(IDeviceBrick serviceOwner)
-            : base("CheckPhysicalTopology", (IServiceOwner)serviceOwner) 
+            : base("CheckPhysicalTopology", serviceOwner) 
         {
             systemDevice = (SystemDeviceBrick)serviceOwner;
             parametersManager = systemDevice.ParametersManager;

@@ -181,7 +181,7 @@ namespace TeSysTSystemServices.Identification
             if (!systemDevice.IsPS3FDT())
             {
                 // Update the implementation picture if exits
-                IAttribute imageAttribut = ((DeviceBrick)systemDevice).ExtraDataParametersManager.GetAttribute(IDENTIFICATIONPANELIMAGE_PATH_ATTRIBUT_PATH);
+                IAttribute imageAttribut = systemDevice.ExtraDataParametersManager.GetAttribute(IDENTIFICATIONPANELIMAGE_PATH_ATTRIBUT_PATH);
                 // The picture path is kept relative so it can be stored in the attribute;
                 // existence is checked against the bin path.
                 string curBitmapPathNamePath = Path.GetDirectoryName(imageAttribut.AsString()) + "\\" + curBitmapFileName;

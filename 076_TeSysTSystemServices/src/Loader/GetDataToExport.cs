@@ -17,7 +17,7 @@ namespace TeSysTSystemServices.Loader
         private readonly SystemDeviceBrick systemDevice;
 
         public GetDataToExport(IArchitectureElement serviceOwner)
-            : base("GetDataToExport", (IServiceOwner)serviceOwner)
+            : base("GetDataToExport", serviceOwner)
         {
             systemDevice = (SystemDeviceBrick)serviceOwner;
         }

@@ -12,7 +12,7 @@ namespace TeSysTSystemServices.Loader
         private readonly SystemDeviceBrick systemDevice;
 
         public LoaderConfigureDevices(IArchitectureElement serviceOwner)
-            : base("LoaderConfigureDevices", (IServiceOwner)serviceOwner)
+            : base("LoaderConfigureDevices", serviceOwner)
         {
             systemDevice = (SystemDeviceBrick)serviceOwner;
         }

@@ -10,7 +10,7 @@ namespace TeSysTSystemServices.Loader
     public class LoaderGetProtocolID : SynchronousService
     {
         public LoaderGetProtocolID(IArchitectureElement serviceOwner)
-            : base("LoaderGetProtocolID", (IServiceOwner)serviceOwner)
+            : base("LoaderGetProtocolID", serviceOwner)
         {
         }
 

@@ -11,7 +11,7 @@ namespace TeSysTSystemServices.Loader
     public class LoaderSetTopology : SynchronousService
     {
         private readonly IDeviceBrick systemDevice;
-        public LoaderSetTopology(IArchitectureElement serviceOwner) : base("LoaderSetTopology", (IServiceOwner)serviceOwner) 
+        public LoaderSetTopology(IArchitectureElement serviceOwner) : base("LoaderSetTopology", serviceOwner) 
         {
             systemDevice = (IDeviceBrick)serviceOwner;
         }

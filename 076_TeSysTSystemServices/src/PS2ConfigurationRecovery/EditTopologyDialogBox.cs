@@ -120,7 +120,7 @@ namespace TeSysTSystemServices.PS2ConfigurationRecovery
             }
 
             // Update result
-            ((object[])Result)[0] = new object[] { STATUS_OK,
+            Result[0] = new object[] { STATUS_OK,
                                                    cbControllerReference.SelectedItem.ToString(),
                                                    cbControllerVersion.SelectedItem.ToString(),
                                                    cbExpansionReference.SelectedItem.ToString(),
@@ -135,7 +135,7 @@ namespace TeSysTSystemServices.PS2ConfigurationRecovery
         protected override void CancelOrCloseDialog()
         {
             // Update result
-            ((object[])Result)[0] = new object[] { STATUS_CANCEL };
+            Result[0] = new object[] { STATUS_CANCEL };
         }
 
         /// <summary>

@@ -136,9 +136,9 @@ namespace TeSysTSystemServices.Upload
                 // This parse uses the current culture, unlike the invariant parse of the minimum,
                 // so a comma-decimal culture can read a decimal max differently.
                 float dummyFLCMax = float.Parse(minMatches.ToString())*multiplyFactor;
-                ((IAttribute)systemDevice.SubDevices[CONTROLLER_SUBDEVICEKEY].ParametersManager.GetModel(VAR_DEVICEPARAMETERS).GetConfiguration(CONFIGURATION1).GetParameter(PARAM_00096_DummyFLCMin).GetAttribute(VAR_VALUE)).ChangeFrom(this, firstMatches.ToString());
-                ((IAttribute)systemDevice.SubDevices[CONTROLLER_SUBDEVICEKEY].ParametersManager.GetModel(VAR_DEVICEPARAMETERS).GetConfiguration(CONFIGURATION1).GetParameter(PARAM_00096_DummyFLCMax).GetAttribute(VAR_VALUE)).ChangeFrom(this, dummyFLCMax.ToString());
-                ((IAttribute)systemDevice.SubDevices[CONTROLLER_SUBDEVICEKEY].ParametersManager.GetModel(VAR_DEVICEPARAMETERS).GetConfiguration(CONFIGURATION1).GetParameter(PARAM_00611_DummyFLCMin).GetAttribute(VAR_VALUE)).ChangeFrom(this, firstMatches.ToString());
+                systemDevice.SubDevices[CONTROLLER_SUBDEVICEKEY].ParametersManager.GetModel(VAR_DEVICEPARAMETERS).GetConfiguration(CONFIGURATION1).GetParameter(PARAM_00096_DummyFLCMin).GetAttribute(VAR_VALUE).ChangeFrom(this, firstMatches.ToString());
+                systemDevice.SubDevices[CONTROLLER_SUBDEVICEKEY].ParametersManager.GetModel(VAR_DEVICEPARAMETERS).GetConfiguration(CONFIGURATION1).GetParameter(PARAM_00096_DummyFLCMax).GetAttribute(VAR_VALUE).ChangeFrom(this, dummyFLCMax.ToString());
+                systemDevice.SubDevices[CONTROLLER_SUBDEVICEKEY].ParametersManager.GetModel(VAR_DEVICEPARAMETERS).GetConfiguration(CONFIGURATION1).GetParameter(PARAM_00611_DummyFLCMin).GetAttribute(VAR_VALUE).ChangeFrom(this, firstMatches.ToString());
             }
             catch
             {
@@ -440,7 +440,7 @@ namespace TeSysTSystemServices.Upload
             {
                 if (subDevice.SynchronousServiceExists(msDeviceServiceId))
                 {
-                    object[] outputArguments = (object[]) subDevice.ExecuteSynchronousDeviceService(msDeviceServiceId, null);
+                    object[] outputArguments = subDevice.ExecuteSynchronousDeviceService(msDeviceServiceId, null);
                     // The device service must return an object[] whose first item is a bool.
                     tranferSuceeded = (bool)outputArguments[0];
                     if (!tranferSuceeded)
