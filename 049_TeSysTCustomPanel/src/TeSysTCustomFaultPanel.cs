@@ -127,7 +127,7 @@ namespace TeSysTCustomPanel
 		{
 			// Search supported
 			bool bSearchSupported = false;
-			if (base.CurrentSelectedPanel != null && ((object)base.CurrentSelectedPanel).GetType().IsSubclassOf(typeof(FunctionalPanel)))
+			if (base.CurrentSelectedPanel != null && base.CurrentSelectedPanel.GetType().IsSubclassOf(typeof(FunctionalPanel)))
 			{
 				FunctionalPanel funcPanel = (FunctionalPanel)(object)base.CurrentSelectedPanel;
 				if (funcPanel.GetPropertiesValues().ContainsKey(_SEARCH))
@@ -155,7 +155,7 @@ namespace TeSysTCustomPanel
 		{
 			ColumnDescriptorCollection columns = null;
 			// Get the displayed columns if supported
-			if (base.CurrentSelectedPanel != null && ((object)base.CurrentSelectedPanel).GetType().IsSubclassOf(typeof(FunctionalPanel)))
+			if (base.CurrentSelectedPanel != null && base.CurrentSelectedPanel.GetType().IsSubclassOf(typeof(FunctionalPanel)))
 			{
 				FunctionalPanel funcPanel = (FunctionalPanel)(object)base.CurrentSelectedPanel;
 				if (funcPanel.GetPropertiesValues().ContainsKey(_VISIBLE_COLUMNS_ORDER))
