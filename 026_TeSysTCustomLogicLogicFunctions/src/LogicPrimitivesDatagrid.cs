@@ -38,7 +38,7 @@ namespace TeSysTCustomLogic.LogicFunctions
         private DataTable LogicDataTable = new DataTable("LogicPrimitives");
         private LogicPrimitiveSchemaList list = LogicHelper.LogicPrimitiveSchemas;
 
-        private ContextMenu girdcontextMenu;
+        private ContextMenu gridcontextMenu;
         private MenuItem Insertabovemenuitem;
         private MenuItem Insertbelowmenuitem;
         private MenuItem deletemenuitem;
@@ -131,15 +131,15 @@ namespace TeSysTCustomLogic.LogicFunctions
             this.CurrentCellChanged += new EventHandler(this.LogicPrimitivesDatagrid_CurrentCellChanged);
             this.MouseDown += new MouseEventHandler(this.LogicPrimitivesDatagrid_MouseDown);
 
-            this.girdcontextMenu = new ContextMenu();
+            this.gridcontextMenu = new ContextMenu();
             this.Insertabovemenuitem = new MenuItem();
             this.Insertbelowmenuitem = new MenuItem();
             this.deletemenuitem = new MenuItem();
 
             // 
-            // girdcontextMenu
+            // gridcontextMenu
             // 
-            this.girdcontextMenu.MenuItems.AddRange(new MenuItem[] { this.Insertabovemenuitem, this.Insertbelowmenuitem, this.deletemenuitem });
+            this.gridcontextMenu.MenuItems.AddRange(new MenuItem[] { this.Insertabovemenuitem, this.Insertbelowmenuitem, this.deletemenuitem });
             // 
             // Insertabovemenuitem
             // 
@@ -191,7 +191,7 @@ namespace TeSysTCustomLogic.LogicFunctions
             this.TableStyles.Clear();
             gridTableStyle.PreferredRowHeight = 24;
             gridTableStyle.AllowSorting = false;
-            this.ContextMenu = this.girdcontextMenu;
+            this.ContextMenu = this.gridcontextMenu;
 
             //Mnemonics
             DataGridTextBox LogicIDStyle = new DataGridTextBox();
@@ -207,7 +207,7 @@ namespace TeSysTCustomLogic.LogicFunctions
             ComboBox combo = new ComboBox();
             combo.DataSource = m_Mnemonics;
             combo.Width = m_colMnemonicsWidth - 5;
-            combo.ContextMenu = this.girdcontextMenu;
+            combo.ContextMenu = this.gridcontextMenu;
             combo.DropDownStyle = ComboBoxStyle.DropDownList;
             combo.SelectedIndexChanged += new EventHandler(CmbMnemonics_SelectedIndexChanged);
             combo.Cursor = Cursors.Arrow;
@@ -497,7 +497,7 @@ namespace TeSysTCustomLogic.LogicFunctions
                 // there.
                 if ((m_currentRow > -1) && (m_currentColumn <0))
                 {
-                    this.ContextMenu = this.girdcontextMenu;
+                    this.ContextMenu = this.gridcontextMenu;
                     // On the first row, "Insert above" and "Delete" are hidden, so row 0 can never
                     // be deleted or have a row placed above it.
                     if (m_currentRow == 0)
