@@ -473,12 +473,12 @@ namespace TeSysTUtilities
             // Ports 2 and 3 (HMI and expansion channels) share the HMI/engineering tool bit 9;
             // port 1 (network) uses bit 10. Any other nonzero value leaves accessStatus true and
             // skips this check.
-            if(_portValue == 2 || _portValue == 3)
+            if(_portValue == CHANNELID_HMI || _portValue == CHANNELID_EXP)
             {
                 // A clear bit makes accessStatus false and blocks the download.
                 accessStatus = RegisterUtilities.GetBitState(_ProhibitedAccess, _HMIEngToolProtectionBit);
             }
-            else if (_portValue == 1)
+            else if (_portValue == CHANNELID_NET)
             {
                 // Bit 10 of the same config word is tested for the network port.
                 accessStatus = RegisterUtilities.GetBitState(_ProhibitedAccess, _NWPortProtectionBit);
