@@ -54,7 +54,7 @@ namespace TeSysTDeviceServices.Common
         private const string SERVICE_WRITE_MULTIPLE_PARAMETERS = "WRITE_MULTIPLE_PARAMETERS";
         private const string ATTRIBUTE_MB_ADDRESS = "mbAddress";
         /// <summary>
-        /// The block limit of 123 parameters is also written as a literal in OrganizeList.
+        /// The block limit of 123 parameters that OrganizeList puts in one contiguous list.
         /// </summary>
         private const int MAX_PARAM_COUNT_INLIST = 123;
 
@@ -224,20 +224,20 @@ namespace TeSysTDeviceServices.Common
                 if (900 <= mbAddress && mbAddress <= 998) // these addresses are outside the holding range in MODBUS ie 40001 
                     nonContinousList.Add(param);
 
-                else if (mbAddress == tempAddress && iCount < 123)
+                else if (mbAddress == tempAddress && iCount < MAX_PARAM_COUNT_INLIST)
                 {
                     continousList = new List<IParameter>();
                     collectionOfContinousList.Add(continousList);
                     continousList.Add(param);
                     iCount++;
                 }
-                else if (mbAddress == tempAddress + 1 && iCount < 123)
+                else if (mbAddress == tempAddress + 1 && iCount < MAX_PARAM_COUNT_INLIST)
                 {
                     continousList.Add(param);
                     iCount++;
                     tempAddress++;
                 }
-                else if (mbAddress > (tempAddress + 1) || iCount >= 123)
+                else if (mbAddress > (tempAddress + 1) || iCount >= MAX_PARAM_COUNT_INLIST)
                 {
                     continousList = new List<IParameter>();
                     collectionOfContinousList.Add(continousList);
@@ -278,7 +278,7 @@ namespace TeSysTDeviceServices.Common
                         nonContinousList.Add(param);
                 }
 
-                else if (mbAddress == tempAddress && iCount < 123)
+                else if (mbAddress == tempAddress && iCount < MAX_PARAM_COUNT_INLIST)
                 {
                     // A second parameter at an address already taken ends the current block; that
                     // duplicate is then read on its own.
@@ -298,7 +298,7 @@ namespace TeSysTDeviceServices.Common
                         isUpdated = true;
                     }
                 }
-                else if (mbAddress == tempAddress + 1 && iCount < 123)
+                else if (mbAddress == tempAddress + 1 && iCount < MAX_PARAM_COUNT_INLIST)
                 {
                     if (mbAddress != fixedAddress)
                     {
@@ -308,7 +308,7 @@ namespace TeSysTDeviceServices.Common
                     }
                     tempAddress++;
                 }
-                else if (mbAddress > (tempAddress + 1) || iCount >= 123 )
+                else if (mbAddress > (tempAddress + 1) || iCount >= MAX_PARAM_COUNT_INLIST )
                 {
                     collectionOfContinousList.Add(continousList);
                     continousList = new List<IParameter>();
