@@ -266,7 +266,7 @@ namespace TeSysTSystemServices.Common
             // The parameter's parent is expected to be a configuration. The cast result is not
             // checked, so any other parent throws on the next line.
             IConfiguration configuration = relatedParameter.Parent as IConfiguration;
-            IParameter parameter = configuration.GetParameter("00510");
+            IParameter parameter = configuration.GetParameter(PARAMID_00510);
             string strAttributeValue = string.Empty;
 
             if (parameter != null)
@@ -388,7 +388,7 @@ namespace TeSysTSystemServices.Common
 
             // Both the real and the proxy motor power route to the same method, which decides the
             // direction of the copy from the parameter id.
-            if (relatedParameter.Id == PARAMID_00583Dummy || relatedParameter.Id == "00583")
+            if (relatedParameter.Id == PARAMID_00583Dummy || relatedParameter.Id == PARAMID_00583)
             {
                 CalculateMotorNominalPower(relatedAttribute, relatedParameter);
             }
@@ -401,7 +401,7 @@ namespace TeSysTSystemServices.Common
             {
                 IConfiguration configuration = relatedParameter.Parent as IConfiguration;
                 float value583 = 0;
-                IParameter parameter583 = configuration.GetParameter("00583");
+                IParameter parameter583 = configuration.GetParameter(PARAMID_00583);
                 IParameter parameter583Dummy = configuration.GetParameter(PARAMID_00583Dummy);
                 if (parameter583 != null && parameter583Dummy != null)
                 {
@@ -411,7 +411,7 @@ namespace TeSysTSystemServices.Common
                     // decimal separator. A non-numeric value throws here.
                     value583 = float.Parse(attribute583.AsString(), CultureInfo.InvariantCulture);
 
-                    if (relatedParameter.Id == "00583")
+                    if (relatedParameter.Id == PARAMID_00583)
                     {
                         // reg583Changed is set only while this method itself writes 00583 from the
                         // proxy. In that case the resulting change event must not be copied back,

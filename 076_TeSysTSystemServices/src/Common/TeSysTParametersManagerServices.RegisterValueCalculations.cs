@@ -408,7 +408,7 @@ namespace TeSysTSystemServices.Common
 				IAttribute controllerAttribute =
 					s_deviceBrick.SubDevices [CONTROLLER_SUBDEVICEKEY].ParametersManager.GetAttribute (
 						"MDL#DeviceParameters|CFG#conf1|PRM#" +
-						"00601" + "|ATB#" + "Value");
+						CONFID + "|ATB#" + VALUE_ATTRIBUTE);
 				if(controllerAttribute != null)
 				{
 					string p601paramValue = controllerAttribute.AsString();
