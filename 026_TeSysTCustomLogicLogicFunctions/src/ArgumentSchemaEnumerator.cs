@@ -12,11 +12,11 @@ namespace TeSysTCustomLogic.LogicFunctions
 		/// changing the list while iterating invalidates it.
 		/// </summary>
 		private IEnumerator baseEnumerator;
-		private IEnumerable temp;
+		private IEnumerable collection;
 		public ArgumentSchemaEnumerator(ArgumentSchemaList mappings) 
 		{
-			this.temp       = mappings;
-			this.baseEnumerator = temp.GetEnumerator();
+			this.collection       = mappings;
+			this.baseEnumerator = collection.GetEnumerator();
 		}
 		/// <summary>
 		/// Casts each element, so a non-ArgumentSchema item throws InvalidCastException here.

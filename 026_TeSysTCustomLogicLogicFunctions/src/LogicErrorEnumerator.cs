@@ -12,11 +12,11 @@ namespace TeSysTCustomLogic.LogicFunctions
 		/// InvalidCastException in Current.
 		/// </summary>
 		private IEnumerator baseEnumerator;
-		private IEnumerable temp;
+		private IEnumerable collection;
 		public LogicErrorEnumerator(LogicErrorList mappings) 
 		{
-			this.temp       = mappings;
-			this.baseEnumerator = temp.GetEnumerator();
+			this.collection       = mappings;
+			this.baseEnumerator = collection.GetEnumerator();
 		}
 		public LogicError Current {get{return (LogicError)(baseEnumerator.Current);}}
 		object IEnumerator.Current {get{return baseEnumerator.Current;}}

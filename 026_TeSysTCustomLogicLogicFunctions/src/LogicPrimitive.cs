@@ -215,7 +215,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 	public class LogicEnumerator : IEnumerator
 	{
 		private IEnumerator baseEnumerator;
-		private IEnumerable temp;
+		private IEnumerable collection;
 
 		/// <summary>
 		/// Constructor.
@@ -224,8 +224,8 @@ namespace TeSysTCustomLogic.LogicFunctions
 		{
 			// This goes through IEnumerable so that it calls the base enumerator rather than the
 			// hiding typed GetEnumerator, which would recurse forever.
-			this.temp = mappings;
-			this.baseEnumerator = temp.GetEnumerator();
+			this.collection = mappings;
+			this.baseEnumerator = collection.GetEnumerator();
 		}
 
 

@@ -265,7 +265,7 @@ namespace TeSysTCustomLogic.LogicFunctions
 	public class LogicSchemaEnumerator : IEnumerator
 	{
 		private IEnumerator baseEnumerator;
-		private IEnumerable temp;
+		private IEnumerable collection;
 
 		/// <summary>
 		/// Constructor.
@@ -274,8 +274,8 @@ namespace TeSysTCustomLogic.LogicFunctions
 		{
 			// The IEnumerable cast reaches CollectionBase's own enumerator. Calling the hiding
 			// method here would construct enumerators without end.
-			this.temp = mappings;
-			this.baseEnumerator = temp.GetEnumerator();
+			this.collection = mappings;
+			this.baseEnumerator = collection.GetEnumerator();
 		}
 
 

@@ -181,12 +181,12 @@ namespace TeSysTCustomLogic.LogicFunctions
     public class LogicStatementEnumerator : IEnumerator
     {
         private IEnumerator baseEnumerator;
-        private IEnumerable temp;
+        private IEnumerable collection;
 
         public LogicStatementEnumerator(LogicStatementList mappings)
         {
-            this.temp = mappings;
-            this.baseEnumerator = temp.GetEnumerator();
+            this.collection = mappings;
+            this.baseEnumerator = collection.GetEnumerator();
         }
 
 
