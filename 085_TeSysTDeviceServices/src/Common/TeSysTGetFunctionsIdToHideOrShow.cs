@@ -152,10 +152,10 @@ namespace TeSysTDeviceServices.Common
                                             // entries are shifted by one; for example, 21 entries
                                             // become 22 with Command at index 0.
                                             int length = 1;
-                                            string[] tem = new string[arrayToHide.Length + length];
-                                            tem[0] = TeSysTFunctionIds.FUNCTION_COMMAND;
-                                            arrayToHide.CopyTo(tem, length);
-                                            arrayToHide = tem;
+                                            string[] newArrayToHide = new string[arrayToHide.Length + length];
+                                            newArrayToHide[0] = TeSysTFunctionIds.FUNCTION_COMMAND;
+                                            arrayToHide.CopyTo(newArrayToHide, length);
+                                            arrayToHide = newArrayToHide;
                                         }
                                         else
                                         {
@@ -172,11 +172,11 @@ namespace TeSysTDeviceServices.Common
                                                 string VALUE = attr.AsString();
                                                 if (VALUE.Contains("EBD") || VALUE.Contains("EFM") || VALUE.Contains("MBD") || VALUE.Contains("MFM"))
                                                 {
-                                                    string[] tem = new string[arrayToHide.Length + length];
-                                                    tem[0] = TeSysTFunctionIds.FUNCTION_DOWNLOAD;
-                                                    tem[1] = TeSysTFunctionIds.FUNCTION_UPLOAD;
-                                                    arrayToHide.CopyTo(tem, length);
-                                                    arrayToHide = tem;
+                                                    string[] newArrayToHide = new string[arrayToHide.Length + length];
+                                                    newArrayToHide[0] = TeSysTFunctionIds.FUNCTION_DOWNLOAD;
+                                                    newArrayToHide[1] = TeSysTFunctionIds.FUNCTION_UPLOAD;
+                                                    arrayToHide.CopyTo(newArrayToHide, length);
+                                                    arrayToHide = newArrayToHide;
                                                 }
                                             }
                                         }
@@ -209,11 +209,11 @@ namespace TeSysTDeviceServices.Common
                                     // The two dual-stack ids are put in front of the existing
                                     // hidden entries.
                                     int length = 2;
-                                    string[] tem = new string[arrayToHide.Length + length];
-                                    tem[0] = TeSysTFunctionIds.FUNCTION_DUAL_STACK_CIP;
-                                    tem[1] = TeSysTFunctionIds.FUNCTION_DUAL_STACK_ETHERNET;
-                                    arrayToHide.CopyTo(tem, length);
-                                    arrayToHide = tem;
+                                    string[] newArrayToHide = new string[arrayToHide.Length + length];
+                                    newArrayToHide[0] = TeSysTFunctionIds.FUNCTION_DUAL_STACK_CIP;
+                                    newArrayToHide[1] = TeSysTFunctionIds.FUNCTION_DUAL_STACK_ETHERNET;
+                                    arrayToHide.CopyTo(newArrayToHide, length);
+                                    arrayToHide = newArrayToHide;
                                 }
                             }
                         }
