@@ -246,9 +246,9 @@ namespace TeSysTDeviceServices.Download
 
                 messages.Add(TeSysTResources.Properties.Resources.ResourceManager.GetString("ASK_CONTINUE", Thread.CurrentThread.CurrentUICulture));
 
-                var fp = this.deviceToDownload.Kernel.ElementsProvider.GetElement<RENLAVO.SysDev.Architecture.SystemDeviceBrick>(SYSTEMDEVICE_PATH).FunctionManager;
+                var functionManager = this.deviceToDownload.Kernel.ElementsProvider.GetElement<RENLAVO.SysDev.Architecture.SystemDeviceBrick>(SYSTEMDEVICE_PATH).FunctionManager;
 
-                MsgBt pressedButton = fp.DisplayMessageDialogBox(msgConf, messages);
+                MsgBt pressedButton = functionManager.DisplayMessageDialogBox(msgConf, messages);
 
                 result = pressedButton.Equals(MsgBt.Yes) ? true : false;
 
