@@ -509,10 +509,10 @@ namespace TeSysTSystemServices.Common
             // A missing enable or counter parameter is skipped without error.
             if (paramEnable != null && paramCounter != null)
             {
-                ParametersManager.Valorizations.Attributes.IAttribute att1 = paramEnable.GetAttribute(VALUE_ATTRIBUTE);
-                ParametersManager.Valorizations.Attributes.IAttribute att2 = paramCounter.GetAttribute(VALUE_ATTRIBUTE);
-                ParametersManager.Valorizations.Attributes.IAttribute att3 = paramCounter.GetAttribute(MAPPEDVALUE_ATTRIBUTE);
-                if (att1 != null && att2 != null && att3 != null)
+                ParametersManager.Valorizations.Attributes.IAttribute enableValueAtt = paramEnable.GetAttribute(VALUE_ATTRIBUTE);
+                ParametersManager.Valorizations.Attributes.IAttribute counterValueAtt = paramCounter.GetAttribute(VALUE_ATTRIBUTE);
+                ParametersManager.Valorizations.Attributes.IAttribute counterMappedValueAtt = paramCounter.GetAttribute(MAPPEDVALUE_ATTRIBUTE);
+                if (enableValueAtt != null && counterValueAtt != null && counterMappedValueAtt != null)
                 {
                     // The counter is copied only while the connection is online. A null status
                     // throws NullReferenceException here.
@@ -520,11 +520,11 @@ namespace TeSysTSystemServices.Common
                     {
                         // The comparison is exact and case-sensitive. Only the literal "EN_ENABLE"
                         // copies the counter.
-                        if (att1.AsString().Equals("EN_ENABLE"))
+                        if (enableValueAtt.AsString().Equals("EN_ENABLE"))
                         {
                             // The counter's current value is copied into its mapped value, leaving
                             // the value itself unchanged.
-                            att3.ChangeFrom(this, att2.AsString());
+                            counterMappedValueAtt.ChangeFrom(this, counterValueAtt.AsString());
                         }
                     }
                 }
