@@ -120,10 +120,10 @@ namespace TeSysTSystemServices.Common
                         // The quotient is rounded to two decimals before the ceiling so float
                         // noise such as 2.0000001 does not push the value up one step. Example: 7
                         // / (2 * 1) = 3.5 stays 3.5.
-                        double d = Math.Round(Double.Parse((enteredValue / (stepValue * ratioValue)).ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture), 2, MidpointRounding.ToEven);
+                        double stepCount = Math.Round(Double.Parse((enteredValue / (stepValue * ratioValue)).ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture), 2, MidpointRounding.ToEven);
                         // Rounds up to the next whole step in displayed units. Example: entered 7,
                         // step 2, ratio 1 gives 2 * 1 * ceil(3.5) = 8.
-                        double roundedValue = stepValue * ratioValue * Math.Ceiling(d);
+                        double roundedValue = stepValue * ratioValue * Math.Ceiling(stepCount);
                         // Converts back to raw units and rounds to whole numbers, because
                         // numberOfDecimals is always 0 here whatever the decimals attribute holds.
                         // Example: 8 / 0.1 = 80.
