@@ -150,14 +150,14 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                         {
                             foreach (ParametersManager.Valorizations.Parameters.IParameter parameter in pGroup.GetParameters())
                             {
-                                ParametersManager.Valorizations.Attributes.IAttribute p1 = parameter.GetAttribute(LONG_LABEL);
-                                ParametersManager.Valorizations.Attributes.IAttribute p2 = parameter.GetAttribute(VALUE);
-                                ParametersManager.Valorizations.Attributes.IAttribute p3 = parameter.GetAttribute(MB_ADDRESS);
+                                ParametersManager.Valorizations.Attributes.IAttribute longLabelAtt = parameter.GetAttribute(LONG_LABEL);
+                                ParametersManager.Valorizations.Attributes.IAttribute valueAtt = parameter.GetAttribute(VALUE);
+                                ParametersManager.Valorizations.Attributes.IAttribute mbAddressAtt = parameter.GetAttribute(MB_ADDRESS);
                                 // Parameters without a long label or a value are left out of the
                                 // snapshot; on comparison they are reported as created.
-                                if (p1 != null && p2 != null)
+                                if (longLabelAtt != null && valueAtt != null)
                                 {
-                                    parameterList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), p2.AsString(), (p3 != null) ? p3.AsString() : string.Empty, DiffStatus.None));
+                                    parameterList.Add(new Parameter(parameter.Id.ToString(), longLabelAtt.AsString(), valueAtt.AsString(), (mbAddressAtt != null) ? mbAddressAtt.AsString() : string.Empty, DiffStatus.None));
                                 }
                             }
                         }
@@ -232,11 +232,11 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                                 // below, so they never show up as differences.
                                 if (!parameter.Id.Contains("_M"))
                                 {
-                                    ParametersManager.Valorizations.Attributes.IAttribute p1 = parameter.GetAttribute(LONG_LABEL);
-                                    ParametersManager.Valorizations.Attributes.IAttribute p2 = parameter.GetAttribute(VALUE);
-                                    ParametersManager.Valorizations.Attributes.IAttribute p3 = parameter.GetAttribute(MB_ADDRESS);
-                                    ParametersManager.Valorizations.Attributes.IAttribute p4 = parameter.GetAttribute(FACTORY_VALUE);
-                                    if (p1 != null && p2 != null)
+                                    ParametersManager.Valorizations.Attributes.IAttribute longLabelAtt = parameter.GetAttribute(LONG_LABEL);
+                                    ParametersManager.Valorizations.Attributes.IAttribute valueAtt = parameter.GetAttribute(VALUE);
+                                    ParametersManager.Valorizations.Attributes.IAttribute mbAddressAtt = parameter.GetAttribute(MB_ADDRESS);
+                                    ParametersManager.Valorizations.Attributes.IAttribute factoryValueAtt = parameter.GetAttribute(FACTORY_VALUE);
+                                    if (longLabelAtt != null && valueAtt != null)
                                     {
                                         Parameter sourceConfigParam = null;
                                         if (GetSourceConfigurationParameterInfo(parameter.Id.ToString(), sourceConfigurationParameterList, out sourceConfigParam))//source configuration is having..
@@ -245,18 +245,18 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                                             {
                                                 // Values are compared as strings, so "1" and "1.0"
                                                 // count as different.
-                                                if (!sourceConfigParam.Value.Equals(p2.AsString()))
+                                                if (!sourceConfigParam.Value.Equals(valueAtt.AsString()))
                                                 {
                                                     // If there is no factory value, the parameter keeps
                                                     // its current value but is still listed as
                                                     // ResetToDefault.
-                                                    if (p4 != null)
+                                                    if (factoryValueAtt != null)
                                                     {
-                                                        p2.ChangeFrom(typeof(FirmwareConfigurationConversionManager), p4.AsString());
+                                                        valueAtt.ChangeFrom(typeof(FirmwareConfigurationConversionManager), factoryValueAtt.AsString());
                                                     }
                                                     // The list entry carries an empty value; the dialog
                                                     // shows only the id, label and address.
-                                                    differentParamInfoList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), string.Empty, (p3 != null) ? p3.AsString() : string.Empty, DiffStatus.ResetToDefault));
+                                                    differentParamInfoList.Add(new Parameter(parameter.Id.ToString(), longLabelAtt.AsString(), string.Empty, (mbAddressAtt != null) ? mbAddressAtt.AsString() : string.Empty, DiffStatus.ResetToDefault));
                                                     //remove from source configuration to reduce the search space
                                                     sourceConfigurationParameterList.Remove(sourceConfigParam);
                                                 }
@@ -269,7 +269,7 @@ namespace TeSysTUtilities.FirmwareConfigurationCompatibility
                                         }
                                         else //source configuration is not having..
                                         {
-                                            differentParamInfoList.Add(new Parameter(parameter.Id.ToString(), p1.AsString(), string.Empty, (p3 != null) ? p3.AsString() : string.Empty, DiffStatus.CreatedWithDefault));
+                                            differentParamInfoList.Add(new Parameter(parameter.Id.ToString(), longLabelAtt.AsString(), string.Empty, (mbAddressAtt != null) ? mbAddressAtt.AsString() : string.Empty, DiffStatus.CreatedWithDefault));
                                         }
                                     }
                                 }
