@@ -459,7 +459,7 @@ namespace Syncfusion.Grouping
                 return rows;
             }
             IList list = sourceList is IListSource ? ((IListSource)sourceList).GetList() : sourceList as IList;
-            return list == null ? new object[0] : (IEnumerable)new ArrayList(list);
+            return list == null ? new object[0] : new ArrayList(list);
         }
 
         private static DataTable GetDataTable(object source)
