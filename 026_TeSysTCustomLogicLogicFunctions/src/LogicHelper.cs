@@ -263,8 +263,7 @@ namespace TeSysTCustomLogic.LogicFunctions
                         {
                             // Runs of hyphens are replaced with a space because XML comments may
                             // not contain "--" or end with "-". For example, "a--b" becomes "a b".
-                            string temp = System.Text.RegularExpressions.Regex.Replace(stmt.CommentSection, spaceCleaner, " ");
-                            XmlComment comment = doc.CreateComment(temp);
+                            XmlComment comment = doc.CreateComment(System.Text.RegularExpressions.Regex.Replace(stmt.CommentSection, spaceCleaner, " "));
                             instruction.AppendChild(comment);
                         }
                     }
@@ -278,8 +277,7 @@ namespace TeSysTCustomLogic.LogicFunctions
                     {
                         try
                         {
-                            string temp = System.Text.RegularExpressions.Regex.Replace(stmt.CommentSection, spaceCleaner, " ");
-                            XmlComment comment = doc.CreateComment(temp);
+                            XmlComment comment = doc.CreateComment(System.Text.RegularExpressions.Regex.Replace(stmt.CommentSection, spaceCleaner, " "));
                             doc.DocumentElement.AppendChild((comment));
                         }
                         catch (Exception) { }
