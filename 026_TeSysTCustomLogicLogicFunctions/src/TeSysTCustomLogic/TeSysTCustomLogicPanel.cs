@@ -80,14 +80,14 @@ namespace TeSysTCustomLogic
         {
             bool returnVal = false;
 
-            UInt32EnumAttribute temp = (UInt32EnumAttribute)systemDevice.ExtraDataParametersManager
+            UInt32EnumAttribute connectionStatusAttribute = (UInt32EnumAttribute)systemDevice.ExtraDataParametersManager
                 .GetAttribute(CONNECTION_STATUS_PATH);
 
-            if (temp != null)
+            if (connectionStatusAttribute != null)
             {
                 // Any status other than "OFFLINE" counts as connected; a missing attribute counts
                 // as not connected.
-                returnVal = temp.AsString() != "OFFLINE";
+                returnVal = connectionStatusAttribute.AsString() != "OFFLINE";
             }
             return returnVal;
         }
@@ -467,13 +467,13 @@ namespace TeSysTCustomLogic
                 return;
             }
 
-            LogicEditorTabPage temp = (LogicEditorTabPage)GetActiveView();
+            LogicEditorTabPage activeTab = (LogicEditorTabPage)GetActiveView();
 
-            if (temp != null)
+            if (activeTab != null)
             {
                 // A page never saved has no real path, so a file dialog is shown first; a
                 // cancelled dialog saves nothing.
-                if (!temp.IsSaved)
+                if (!activeTab.IsSaved)
                 {
                     if (systemDevice == null)
                     {
@@ -493,13 +493,13 @@ namespace TeSysTCustomLogic
                     {
                         FileDialogSettings fileChosen = tabResults[1] as FileDialogSettings;
                         string logicPath = fileChosen.SelectedFile;
-                        temp.FileName = logicPath;
-                        SaveFileAs(temp.FileName);
+                        activeTab.FileName = logicPath;
+                        SaveFileAs(activeTab.FileName);
                     }
                 }
                 else
                 {
-                    SaveFileAs(temp.FileName);
+                    SaveFileAs(activeTab.FileName);
                 }
             }
             else
@@ -529,9 +529,9 @@ namespace TeSysTCustomLogic
                 // what is on screen.
                 tabtoSave.UpdateChanges();
 
-                Document temp = DocumentManager.GetDocument(tabtoSave.DocumentId);
+                Document document = DocumentManager.GetDocument(tabtoSave.DocumentId);
 
-                LogicHelper.SaveLogicPrimitives(filePath, temp.LogicStatementList, true);
+                LogicHelper.SaveLogicPrimitives(filePath, document.LogicStatementList, true);
 
                 tabtoSave.IsDirty = false;
                 tabtoSave.IsSaved = true;
@@ -624,16 +624,16 @@ namespace TeSysTCustomLogic
                     return;
                 }
 
-                Document temp = GetActiveDocument();
+                Document activeDocument = GetActiveDocument();
                 LogicEditorTabPage tempLogicPage = null;
 
-                if (temp != null)
+                if (activeDocument != null)
                 {
                     GetActiveView().UpdateChanges();
 
                     // get logic primitive list for logic
 
-                    LogicStatementList logicstmlist = temp.LogicStatementList;
+                    LogicStatementList logicstmlist = activeDocument.LogicStatementList;
 
                     tempLogicPage = tcLogicEditor.SelectedTab as LogicEditorTabPage;
 
@@ -663,7 +663,7 @@ namespace TeSysTCustomLogic
                         compiler.LogicID = curValue;
                     }
 
-                    compiler.LogicStatements = temp.LogicStatementList;
+                    compiler.LogicStatements = activeDocument.LogicStatementList;
 
                     errorWindow.Display(false);
                     compiler.Compile();
@@ -913,14 +913,14 @@ namespace TeSysTCustomLogic
 
             //Converting array list to ushort array for validating CRCs
             ushort[] programArray = new ushort[downloadcodes.Count];
-            ushort temp = 0;
+            ushort code = 0;
             int tempcounter = 0;
             DialogResult userChoice = DialogResult.None;
 
             foreach (var value in downloadcodes)
             {
-                temp = (ushort)value;
-                programArray[tempcounter++] = temp;
+                code = (ushort)value;
+                programArray[tempcounter++] = code;
             }
 
             IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDevice);
