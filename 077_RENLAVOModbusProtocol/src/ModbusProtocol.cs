@@ -208,10 +208,10 @@ namespace RENLAVO.ModbusProtocol
             Debug.Assert(this.defaultSlaveAddress != 0);
             Debug.Assert(this.defaultTimeOut != 0);
             object[] arguments = new object[] { this.defaultSlaveAddress, this.defaultTimeOut };
-            object[] objArray2 = base.Connect(arguments);
-            if ((objArray2 != null) && (objArray2.Length != 0))
+            object[] results = base.Connect(arguments);
+            if ((results != null) && (results.Length != 0))
             {
-                this.defaultConnectionId = (string)objArray2[0];
+                this.defaultConnectionId = (string)results[0];
                 if (!string.IsNullOrEmpty(this.defaultConnectionId))
                 {
                     flag = true;
@@ -227,12 +227,12 @@ namespace RENLAVO.ModbusProtocol
             Debug.Assert(this.defaultTimeOut != 0);
             bool flag = false;
             object[] arguments = new object[] { this.defaultConnectionId, this.defaultTimeOut };
-            object[] objArray2 = base.Disconnect(arguments);
+            object[] results = base.Disconnect(arguments);
             // An empty or null result from Disconnect also counts as success, but in that case
             // defaultConnectionId is left set.
-            if ((objArray2 != null) && (objArray2.Length != 0))
+            if ((results != null) && (results.Length != 0))
             {
-                string connectionId = (string)objArray2[0];
+                string connectionId = (string)results[0];
                 if ((connectionId != null) && (connectionId != ""))
                 {
                     flag = true;
@@ -288,46 +288,46 @@ namespace RENLAVO.ModbusProtocol
 
         public override void SetUserConnectionInfo(XmlReader inputReader)
         {
-            bool val = false;
+            bool changed = false;
             if (inputReader.Name != "MBAddress")
             {
                 inputReader.ReadToFollowing("MBAddress");
             }
             string str = inputReader.GetAttribute("address");
-            byte num = Convert.ToByte(str, 10);
+            byte address = Convert.ToByte(str, 10);
             // Address 0xF8 (248) means "reload the stored default address" rather than use it
             // literally.
-            if (num == 0xf8)
+            if (address == 0xf8)
             {
-                string val2 = base.kernel.ReadPS3DBValue("Protocols\\Configuration\\59629a40-285f-11db-a98b-0800200c9a66\\monoPointAddress");
-                Debug.Assert(val2 != null);
-                byte num2 = Convert.ToByte(val2);
-                if (this.defaultSlaveAddress != num2)
+                string storedAddress = base.kernel.ReadPS3DBValue("Protocols\\Configuration\\59629a40-285f-11db-a98b-0800200c9a66\\monoPointAddress");
+                Debug.Assert(storedAddress != null);
+                byte storedSlaveAddress = Convert.ToByte(storedAddress);
+                if (this.defaultSlaveAddress != storedSlaveAddress)
                 {
-                    val = true;
+                    changed = true;
                 }
-                this.defaultSlaveAddress = num2;
+                this.defaultSlaveAddress = storedSlaveAddress;
             }
             else
             {
-                if (this.defaultSlaveAddress != num)
+                if (this.defaultSlaveAddress != address)
                 {
-                    val = true;
+                    changed = true;
                 }
-                this.defaultSlaveAddress = num;
+                this.defaultSlaveAddress = address;
             }
             string s = inputReader.GetAttribute("timeOut");
             if (s != null)
             {
-                int num3 = Convert.ToInt32(s, 10);
-                if (this.defaultTimeOut != num3)
+                int timeOut = Convert.ToInt32(s, 10);
+                if (this.defaultTimeOut != timeOut)
                 {
-                    val = true;
+                    changed = true;
                 }
-                this.defaultTimeOut = num3;
+                this.defaultTimeOut = timeOut;
             }
             // Observers are notified only when the address or the timeout actually changed.
-            if (val)
+            if (changed)
             {
                 base.kernel.ServicesManager.NotifyEvent("OnParameterChanged", "<OnParameterChanged/>");
             }
@@ -365,13 +365,13 @@ namespace RENLAVO.ModbusProtocol
                 Debug.Assert(encapsulatedFrame.Length < 249);
                 // The per-exchange timeout is fixed at 30000 ms, independently of defaultTimeOut.
                 string str = EncodePrivateRequest(this.defaultConnectionId, encapsulatedFrame, 0x7530);
-                string str2 = base.SendComRequestToTK(str);
+                string response = base.SendComRequestToTK(str);
                 byte[] buffer = null;
                 // Null is returned both for a framework error and for a device exception. In the
                 // exception case the error text has already been stored by IsModbusException.
-                if (!base.ResponseIsError(str2) && !this.IsModbusException(str2))
+                if (!base.ResponseIsError(response) && !this.IsModbusException(response))
                 {
-                    buffer = DecodePrivateRequest(str2);
+                    buffer = DecodePrivateRequest(response);
                 }
                 return buffer;
             }
@@ -394,11 +394,11 @@ namespace RENLAVO.ModbusProtocol
             byte ackToCheck = frameToDecapsulate[2];
             // Masking drops the peer's high bit, so the value echoed back stays in 0..0x7F.
             this.ackNumberToSend = (byte)(ackToCheck & 0x7f);
-            byte num2 = frameToDecapsulate[3];
-            Debug.Assert(num2 < 0x80);
+            byte seqToCheck = frameToDecapsulate[3];
+            Debug.Assert(seqToCheck < 0x80);
             // A response whose sequence byte does not match the one expected is dropped (null is
             // returned) and the local sequence is not advanced.
-            if (this.currentSeqToSend != num2)
+            if (this.currentSeqToSend != seqToCheck)
             {
                 flag = false;
             }
@@ -574,9 +574,9 @@ namespace RENLAVO.ModbusProtocol
 
         #region Constructors
 
-        public MBConnectionParams(byte adddress)
+        public MBConnectionParams(byte address)
         {
-            this.mbAddress = adddress;
+            this.mbAddress = address;
         }
 
         #endregion Constructors
