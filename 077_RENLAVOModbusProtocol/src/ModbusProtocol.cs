@@ -171,7 +171,6 @@ namespace RENLAVO.ModbusProtocol
 
         public static byte[] DecodePrivateRequest(string response)
         {
-            byte[] buffer2;
             // Null or empty responses give an empty array rather than null.
             if ((response == null) || (response == ""))
             {
@@ -181,8 +180,7 @@ namespace RENLAVO.ModbusProtocol
             XmlReader privateResponseReader = Reading.CreateXmlReader(response, true, true, true, new string[0]);
             privateResponseReader.ReadToFollowing("MBPrivateResponse");
             string str = privateResponseReader.GetAttribute("privateResponse");
-            buffer2 = Utilities.GetBytes(str);
-            return buffer2;
+            return Utilities.GetBytes(str);
         }
 
         /// <summary>
@@ -264,8 +262,7 @@ namespace RENLAVO.ModbusProtocol
 
         protected override ConnectionParams CreateConnectionParams(params object[] arguments)
         {
-            byte num = Utilities.ConvertIntoByte(arguments[0]);
-            return new MBConnectionParams(num);
+            return new MBConnectionParams(Utilities.ConvertIntoByte(arguments[0]));
         }
 
         protected override string GetConnectionIdFromDisconnect(params object[] arguments)
@@ -282,8 +279,7 @@ namespace RENLAVO.ModbusProtocol
         {
             string val = base.kernel.ReadPS3DBValue("Protocols\\Configuration\\59629a40-285f-11db-a98b-0800200c9a66\\monoPointAddress");
             Debug.Assert(val != null);
-            byte num = Convert.ToByte(val);
-            this.defaultSlaveAddress = num;
+            this.defaultSlaveAddress = Convert.ToByte(val);
         }
 
         public override void SetUserConnectionInfo(XmlReader inputReader)
