@@ -277,7 +277,7 @@ namespace RENLAVO.ModbusProtocol
 
         private void ReadDefaultModbusAddress()
         {
-            string val = base.kernel.ReadPS3DBValue("Protocols\\Configuration\\59629a40-285f-11db-a98b-0800200c9a66\\monoPointAddress");
+            string val = base.kernel.ReadPS3DBValue(PS3DB_MONO_POINT_ADD);
             Debug.Assert(val != null);
             this.defaultSlaveAddress = Convert.ToByte(val);
         }
@@ -295,7 +295,7 @@ namespace RENLAVO.ModbusProtocol
             // literally.
             if (address == 0xf8)
             {
-                string storedAddress = base.kernel.ReadPS3DBValue("Protocols\\Configuration\\59629a40-285f-11db-a98b-0800200c9a66\\monoPointAddress");
+                string storedAddress = base.kernel.ReadPS3DBValue(PS3DB_MONO_POINT_ADD);
                 Debug.Assert(storedAddress != null);
                 byte storedSlaveAddress = Convert.ToByte(storedAddress);
                 if (this.defaultSlaveAddress != storedSlaveAddress)
@@ -383,14 +383,14 @@ namespace RENLAVO.ModbusProtocol
             bool flag = true;
             // Anything shorter than the 5-byte header (code, sub-function, sequence, acknowledge,
             // size) is rejected.
-            if (frameToDecapsulate.Length < 5)
+            if (frameToDecapsulate.Length < MODBUS_REQUEST_HEADER_SIZE)
             {
                 return null;
             }
-            byte ackToCheck = frameToDecapsulate[2];
+            byte ackToCheck = frameToDecapsulate[MODBUS_REQUEST_INDEX_CKECK_SEQ];
             // Masking drops the peer's high bit, so the value echoed back stays in 0..0x7F.
             this.ackNumberToSend = (byte)(ackToCheck & 0x7f);
-            byte seqToCheck = frameToDecapsulate[3];
+            byte seqToCheck = frameToDecapsulate[MODBUS_REQUEST_INDEX_CKECK_ACK];
             Debug.Assert(seqToCheck < 0x80);
             // A response whose sequence byte does not match the one expected is dropped (null is
             // returned) and the local sequence is not advanced.
@@ -403,16 +403,16 @@ namespace RENLAVO.ModbusProtocol
                 // The sequence advances only after a matching response, so a lost reply leaves the
                 // next request with the same number.
                 this.currentSeqToSend = this.Increment7Bits(this.currentSeqToSend);
-                if (frameToDecapsulate.Length > 5)
+                if (frameToDecapsulate.Length > MODBUS_REQUEST_HEADER_SIZE)
                 {
-                    byte nbByte = frameToDecapsulate[4];
+                    byte nbByte = frameToDecapsulate[MODBUS_REQUEST_INDEX_SYS_FRAME_SIZE];
                     // The declared size must be non-zero and fit in the received bytes. Otherwise
                     // null is returned. Example: length 8 with size 3 yields bytes 5..7.
-                    if ((nbByte != 0) && ((5 + nbByte) <= frameToDecapsulate.Length))
+                    if ((nbByte != 0) && ((MODBUS_REQUEST_HEADER_SIZE + nbByte) <= frameToDecapsulate.Length))
                     {
                         buffer = new byte[nbByte];
                         int j = 0;
-                        int i = 5;
+                        int i = MODBUS_REQUEST_INDEX_SYS_FRAME_DATA;
                         while (j < nbByte)
                         {
                             buffer[j] = frameToDecapsulate[i];
@@ -440,22 +440,22 @@ namespace RENLAVO.ModbusProtocol
             // Convert.ToByte throws OverflowException for payloads over 255 bytes, because the
             // length must fit the single size byte at index 4.
             byte nbByte = Convert.ToByte(frameToEncapsulate.Length);
-            byte[] buffer = new byte[5 + nbByte];
-            buffer[0] = 0x42;
-            buffer[1] = 0x01;
+            byte[] buffer = new byte[MODBUS_REQUEST_HEADER_SIZE + nbByte];
+            buffer[MODBUS_REQUEST_INDEX_REQ_COD] = MODBUS_REQUEST_CODE;
+            buffer[MODBUS_REQUEST_INDEX_SUB_FUNC] = MODBUS_REQUEST_SUB_FUNC;
             // The high bit of the sequence byte is set only on the first frame after construction,
             // because resetSeqNumber starts at 0x80 and is cleared just below. Example: sequence 3
             // goes out as 0x83 on the first frame and as 0x03 afterwards.
-            buffer[2] = (byte)(this.currentSeqToSend | this.resetSeqNumber);
+            buffer[MODBUS_REQUEST_INDEX_CKECK_SEQ] = (byte)(this.currentSeqToSend | this.resetSeqNumber);
             // Same one-shot high bit for the acknowledge byte. ackNumberToSend is taken from the
             // last decoded response, so it echoes the peer's number.
-            buffer[3] = (byte)(Convert.ToByte(this.ackNumberToSend) | this.resetAck);
+            buffer[MODBUS_REQUEST_INDEX_CKECK_ACK] = (byte)(Convert.ToByte(this.ackNumberToSend) | this.resetAck);
             // Clearing both reset flags here means only the first encapsulated frame carries them.
             // Rebuilding a frame for a retry will not set them again.
             this.resetSeqNumber = 0;
             this.resetAck = 0;
-            buffer[4] = nbByte;
-            frameToEncapsulate.CopyTo(buffer, 5);
+            buffer[MODBUS_REQUEST_INDEX_SYS_FRAME_SIZE] = nbByte;
+            frameToEncapsulate.CopyTo(buffer, MODBUS_REQUEST_INDEX_SYS_FRAME_DATA);
             return buffer;
         }
 
