@@ -449,7 +449,7 @@ namespace RENLAVO.ModbusProtocol
             buffer[MODBUS_REQUEST_INDEX_CKECK_SEQ] = (byte)(this.currentSeqToSend | this.resetSeqNumber);
             // Same one-shot high bit for the acknowledge byte. ackNumberToSend is taken from the
             // last decoded response, so it echoes the peer's number.
-            buffer[MODBUS_REQUEST_INDEX_CKECK_ACK] = (byte)(Convert.ToByte(this.ackNumberToSend) | this.resetAck);
+            buffer[MODBUS_REQUEST_INDEX_CKECK_ACK] = (byte)(this.ackNumberToSend | this.resetAck);
             // Clearing both reset flags here means only the first encapsulated frame carries them.
             // Rebuilding a frame for a retry will not set them again.
             this.resetSeqNumber = 0;
