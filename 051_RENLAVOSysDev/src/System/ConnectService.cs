@@ -328,11 +328,11 @@ namespace RENLAVO.SysDev.System
                 checkForDrivePresenceFinished = false;
                 scopeSynchroFinished = false;
 
-                bool ln1 = systemDevice.ExecuteAsynchronousDeviceService(STATES_SYNCHRO_SERVICE_ID, this, new object[] { synchroFrequency });
+                bool statesSynchroStarted = systemDevice.ExecuteAsynchronousDeviceService(STATES_SYNCHRO_SERVICE_ID, this, new object[] { synchroFrequency });
 
                 // If the states service cannot start nothing else is launched and servicesStarted
                 // keeps its previous value.
-                if (!ln1)
+                if (!statesSynchroStarted)
                 {
                     synchronizedAtt.ChangeFrom(this, (uint)SynchronizedState.No);
 
@@ -343,31 +343,31 @@ namespace RENLAVO.SysDev.System
                     return servicesStarted;
                 }
 
-                global::System.Diagnostics.Debug.Assert(ln1);
+                global::System.Diagnostics.Debug.Assert(statesSynchroStarted);
 
 
 
-                bool ln2 = systemDevice.ExecuteAsynchronousDeviceService(MONITORING_SYNCHRO_SERVICE_ID, this, new object[] { synchroFrequency });
-                if (!ln2)
+                bool monitoringStarted = systemDevice.ExecuteAsynchronousDeviceService(MONITORING_SYNCHRO_SERVICE_ID, this, new object[] { synchroFrequency });
+                if (!monitoringStarted)
                 {
                     monitoringFinished = true; ;
                 }
 
-                global::System.Diagnostics.Debug.Assert(ln2);
+                global::System.Diagnostics.Debug.Assert(monitoringStarted);
                 if (launchCommand)
                 {
                     global::System.Diagnostics.Debug.Assert(systemDevice.AsynchronousServiceExists(COMMAND_SYNCHRO_SERVICE_ID));
 
                     // The command service gets a fixed period of 1000 instead of the
                     // synchronisation period.
-                    bool ln3 = systemDevice.ExecuteAsynchronousDeviceService(COMMAND_SYNCHRO_SERVICE_ID, this, new object[] { 1000 });
+                    bool commandSynchroStarted = systemDevice.ExecuteAsynchronousDeviceService(COMMAND_SYNCHRO_SERVICE_ID, this, new object[] { 1000 });
 
-                    if (!ln3)
+                    if (!commandSynchroStarted)
                     {
                         commandFinished = true;
                     }
 
-                    global::System.Diagnostics.Debug.Assert(ln3);
+                    global::System.Diagnostics.Debug.Assert(commandSynchroStarted);
                 }
                 else
                 {
@@ -375,25 +375,25 @@ namespace RENLAVO.SysDev.System
                     commandFinished = true;
                 }
 
-                bool ln4 = systemDevice.ExecuteAsynchronousDeviceService(CHECK_FOR_DRIVE_PRESENCE_SERVICE_ID, this);
-                if (!ln4)
+                bool checkForDrivePresenceStarted = systemDevice.ExecuteAsynchronousDeviceService(CHECK_FOR_DRIVE_PRESENCE_SERVICE_ID, this);
+                if (!checkForDrivePresenceStarted)
                 {
                     checkForDrivePresenceFinished = true; ;
                 }
 
-                global::System.Diagnostics.Debug.Assert(ln4);
+                global::System.Diagnostics.Debug.Assert(checkForDrivePresenceStarted);
                 bool scopeSupported = systemDevice.ScopeSupported;
                 if (scopeSupported)
                 {
                     global::System.Diagnostics.Debug.Assert(systemDevice.AsynchronousServiceExists(SCOPE_SYNCHRO_SERVICE_ID));
 
-                    bool ln5 = systemDevice.ExecuteAsynchronousDeviceService(SCOPE_SYNCHRO_SERVICE_ID, this, new object[] { synchroFrequency });
-                    if (!ln5)
+                    bool scopeSynchroStarted = systemDevice.ExecuteAsynchronousDeviceService(SCOPE_SYNCHRO_SERVICE_ID, this, new object[] { synchroFrequency });
+                    if (!scopeSynchroStarted)
                     {
                         scopeSynchroFinished = true;
                     }
 
-                    global::System.Diagnostics.Debug.Assert(ln5);
+                    global::System.Diagnostics.Debug.Assert(scopeSynchroStarted);
 
                 }
                 else
