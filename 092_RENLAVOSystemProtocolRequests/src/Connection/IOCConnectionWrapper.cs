@@ -24,7 +24,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
 		/// <summary>
 		/// Typed reference to the owner, kept for calls Request does not expose.
 		/// </summary>
-		private SystemProtocol systemProtol;
+		private SystemProtocol systemProtocol;
         #endregion
 
         #region CONSTRUCTEURS
@@ -36,7 +36,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
         public IOCConnectionWrapper(SystemProtocol owner,IKernel kernel)
             : base(CONNECT_REQ, owner,kernel)
         {
-			systemProtol = owner;
+			systemProtocol = owner;
         }
         #endregion
 
@@ -59,7 +59,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
         public override System.Object[] Execute(params System.Object[] arguments)
         {
 			//if we can connect trym ..
-			Boolean canConnect = systemProtol.CanConnect();
+			Boolean canConnect = systemProtocol.CanConnect();
 			// Holds the last attempt's result; failures carry an error text or 0 in element 1.
 			Object[] connectionResult = null;
 			
@@ -79,8 +79,8 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
 					FlushPendingResponse();
 					
                     //build th request
-                    SendGetAddress req = new SendGetAddress(systemProtol,kernel);
-					GetAddressResponse responseProtocol = new GetAddressResponse(kernel,systemProtol);
+                    SendGetAddress req = new SendGetAddress(systemProtocol,kernel);
+					GetAddressResponse responseProtocol = new GetAddressResponse(kernel,systemProtocol);
                     /*	send it */
 					do
 					{
@@ -112,7 +112,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
                                 "Error: Connection time out."
                             };
 							// Failure is reported once, on the last attempt, so a retry keeps its claim.
-							if (attempts > 3) systemProtol.OnConnectionFailed();
+							if (attempts > 3) systemProtocol.OnConnectionFailed();
                             
                         }
                         else
@@ -127,7 +127,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
                                 byte ownerAdd = (byte)connectionResult[1];
                                 // The 0 and 20000 passed here are literals, not values from the
                                 // reply.
-                                systemProtol.OnConnected(0, ownerAdd, 20000);
+                                systemProtocol.OnConnected(0, ownerAdd, 20000);
                                 sucess=true;
                             }
                             else
@@ -142,7 +142,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
                                 };
                                 // Reports a timeout message even though the failure was a bad
                                 // reply.
-                                if (attempts > 3) systemProtol.OnConnectionFailed();
+                                if (attempts > 3) systemProtocol.OnConnectionFailed();
                             }
                         }
 						}
@@ -155,7 +155,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
                                 0
                             };
 							// If the send never happened, the loop ends at once with no retry.
-							systemProtol.OnConnectionFailed();
+							systemProtocol.OnConnectionFailed();
 						}
 					}
 					while(!sucess && attempts<=3 && requestSent);
@@ -164,7 +164,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
             {
 				// Already connected or not allowed to connect: reports success with the existing
 				// address.
-				byte currentAddress = systemProtol.GetCurrentSystemAddress();
+				byte currentAddress = systemProtocol.GetCurrentSystemAddress();
                 // we cannor connect, return true but current connection address is necessary
                 connectionResult = new Object[]
                 {
@@ -194,7 +194,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
 		/// </summary>
 		private void FlushPendingResponse()
         {
-            Polling polling = new Polling(kernel, systemProtol);
+            Polling polling = new Polling(kernel, systemProtocol);
             Object[] res = null;
             int i = 0;
             // No upper bound: a peer that keeps sending keeps this loop running.
