@@ -63,20 +63,20 @@ namespace RENLAVO.ModbusProtocol.Requests {
 			byte parametersCount			= Utilities.ConvertIntoByte( arguments[4] );
 			// timeOut is processed in CustomSyncSendPrivateFrameAndGetResponse
 
-			ushort temp1					= 0x0000;
-			ushort temp2					= 0x0000;
+			ushort typeAndIdentifier					= 0x0000;
+			ushort familyOrFunctionType					= 0x0000;
 
 			switch(this.GetRequestType())
 			{
 				case FamilyFunction.Family:
 					{
-						temp2 = 0x0001;
+						familyOrFunctionType = 0x0001;
 
 						break;
 					}
 				case FamilyFunction.Function:
 					{
-						temp2 = 0x0002;
+						familyOrFunctionType = 0x0002;
 
 						break;
 					}
@@ -84,12 +84,12 @@ namespace RENLAVO.ModbusProtocol.Requests {
 
 			// The type goes in the low bits and the identifier is shifted left by 6. Example:
 			// function (2) with identifier 3 gives 0x00C2.
-			temp1	|= temp2;
+			typeAndIdentifier	|= familyOrFunctionType;
 
 			// Bits shifted past 16 are lost, so identifiers above 1023 lose their high bits.
 			identifier <<= 6;
 
-			temp1	|= identifier;
+			typeAndIdentifier	|= identifier;
 
 			// Raw frame: address, code, type/identifier word, zero byte, sender id, start
 			// parameter, count.
@@ -98,8 +98,8 @@ namespace RENLAVO.ModbusProtocol.Requests {
 			
 			toBeSent[0]			= activeAddress;
 			toBeSent[1]			= REQUEST_NUMBER;
-			toBeSent[2]			= Utilities.GetMostSignificantByte(temp1);
-			toBeSent[3]			= Utilities.GetLeastSignificantByte(temp1);
+			toBeSent[2]			= Utilities.GetMostSignificantByte(typeAndIdentifier);
+			toBeSent[3]			= Utilities.GetLeastSignificantByte(typeAndIdentifier);
 			toBeSent[4]			= 0x00;
 
 			toBeSent[5]			= Utilities.GetMostSignificantByte(senderIdentifier);
@@ -169,36 +169,36 @@ namespace RENLAVO.ModbusProtocol.Requests {
 		/// </summary>
 		private byte[] ReadFamilyFunctionEncoding(FamilyFunction type, ushort senderIdentifier, ushort identifier, ushort startParameter, byte parametersCount)
 		{
-			ushort			temp1			= 0x0000;
-			ushort			temp2			= 0x0000;
+			ushort			typeAndIdentifier			= 0x0000;
+			ushort			familyOrFunctionType			= 0x0000;
 
 			switch(type)
 			{
 				case FamilyFunction.Family:
 					{
-						temp2 = 0x0001;
+						familyOrFunctionType = 0x0001;
 
 						break;
 					}
 
 				case FamilyFunction.Function:
 					{
-						temp2 = 0x0002;
+						familyOrFunctionType = 0x0002;
 
 						break;
 					}
 			}
 
-			temp1 |= temp2;
+			typeAndIdentifier |= familyOrFunctionType;
 
 			identifier <<= 6;
-			temp1 |= identifier;
+			typeAndIdentifier |= identifier;
 
 			byte[]	writeFamilyRequest	= new byte[9];
 
 			writeFamilyRequest[0]	= REQUEST_NUMBER;
-			writeFamilyRequest[1]	= Utilities.GetMostSignificantByte( temp1 );
-			writeFamilyRequest[2]	= Utilities.GetLeastSignificantByte( temp1 );
+			writeFamilyRequest[1]	= Utilities.GetMostSignificantByte( typeAndIdentifier );
+			writeFamilyRequest[2]	= Utilities.GetLeastSignificantByte( typeAndIdentifier );
 			writeFamilyRequest[3]	= 0x00;
 
 			writeFamilyRequest[4]	= Utilities.GetMostSignificantByte( senderIdentifier );
