@@ -51,7 +51,7 @@ namespace RENLAVO.SysDev.System
         protected override object[] DoExecute(params object[] arguments)
         {
             bool modulesFound;
-            DateTime d1 = DateTime.Now;
+            DateTime startTime = DateTime.Now;
 
             // Topology data is registered lazily on the first request only; an implementation that
             // adds nothing gets called again every time.
@@ -62,8 +62,8 @@ namespace RENLAVO.SysDev.System
 
             modulesFound = AnalyseModulesToLoad();
 
-            DateTime d2 = DateTime.Now;
-            TimeSpan diff = d2 - d1;
+            DateTime endTime = DateTime.Now;
+            TimeSpan diff = endTime - startTime;
 
             Debug.WriteLine("GetDevicesModulesToLoad:DoExecute() duration + " + diff.TotalSeconds);
             return new object[] { modulesFound };
