@@ -1439,11 +1439,11 @@ namespace RENLAVO.SysDev.Architecture
             }
             else//new device set and link to brick
             {
-                IDeviceBrick temDevice = null;
+                IDeviceBrick previousDevice = null;
                 if (subDevices.ContainsKey(slotId))
-                    temDevice = subDevices[slotId];
+                    previousDevice = subDevices[slotId];
 
-                if (temDevice == null)
+                if (previousDevice == null)
                 {
                     newDevice.ParentDevice = this;
                     subDevices[slotId] = newDevice;
@@ -1452,7 +1452,7 @@ namespace RENLAVO.SysDev.Architecture
                 {
                     // When a slot is reused, the device that held it loses its parent link. It is
                     // not released here; the caller keeps ownership of it.
-                    temDevice.ParentDevice = null;
+                    previousDevice.ParentDevice = null;
                     newDevice.ParentDevice = this;
                     subDevices[slotId] = newDevice;
                 }
