@@ -2929,21 +2929,21 @@ namespace RENLAVO.SysDev.Architecture
 
             //Link module to system device module.
 
-            XmlElement linkListElement1 = moduleDoc.CreateElement("Link");
+            XmlElement linkElement = moduleDoc.CreateElement("Link");
 
             XmlElement providedPort = moduleDoc.CreateElement("ProvidedPort");
             providedPort.SetAttribute("ownerId", moduleId);
             providedPort.SetAttribute("functionalPortId", "DeviceConversionModule.ParametersManager.0");
-            linkListElement1.AppendChild(providedPort);
+            linkElement.AppendChild(providedPort);
 
             XmlElement consumedPort = moduleDoc.CreateElement("ConsumedPort");
             // The consumed port is the DeviceConversionPMPort of this brick, which is declared
             // under the same name in _DEVICE_CONVERSION_PM_PORT_NAME.
             consumedPort.SetAttribute("ownerId", "SystemDeviceModule");
             consumedPort.SetAttribute("functionalPortId", "SystemDeviceModule.DeviceConversionPMPort.0");
-            linkListElement1.AppendChild(consumedPort);
+            linkElement.AppendChild(consumedPort);
 
-            linkListElement.AppendChild(linkListElement1);
+            linkListElement.AppendChild(linkElement);
 
             #endregion
 
