@@ -363,7 +363,7 @@ namespace RENLAVO.SysDev.System
             bool ret = true;
 
             // A non-string first argument throws InvalidCastException here, before any decoding.
-            string strArg1    = (string)arguments[0];
+            string dataToImport    = (string)arguments[0];
 
             // Decode the arguments information to set the attribute values
             DecodeArguments(arguments);
@@ -399,7 +399,7 @@ namespace RENLAVO.SysDev.System
             else
             {
                 kernel.ServicesManager.NotifyError(ErrorLevel.Warning, "Invalid buffer format:" +
-                    "\tBUFFER TO IMPORT: " + strArg1);
+                    "\tBUFFER TO IMPORT: " + dataToImport);
                 ret = false;
             }
 
@@ -412,7 +412,7 @@ namespace RENLAVO.SysDev.System
         /// <param name="arguments"> The arguments given to the service</param>
         private void DecodeArguments(object[] arguments)
         {
-            string strArg1    = (string)arguments[0];
+            string dataToImport    = (string)arguments[0];
 
             //empty the variable initially.
             this.storedData = null;
@@ -425,7 +425,7 @@ namespace RENLAVO.SysDev.System
                 XmlDocument docData = new XmlDocument();
                 docData.XmlResolver = null;
 
-                docData.LoadXml(strArg1);
+                docData.LoadXml(dataToImport);
                 if (docData.DocumentElement != null)
                 {
                     XmlNode serviceParameters = docData.DocumentElement;
@@ -470,7 +470,7 @@ namespace RENLAVO.SysDev.System
             {
                 // Only XML parse errors are reported here; storedData is then left null.
                 kernel.ServicesManager.NotifyError(ErrorLevel.Warning, exc.Message + 
-                    "\tBUFFER TO IMPORT: " + strArg1);
+                    "\tBUFFER TO IMPORT: " + dataToImport);
             }
         }
     }
