@@ -54,14 +54,14 @@ namespace HMIManager.HelpManager
 			}
 
 			// get helpEntries from the wrapper service command
-			string TempParam = SetDisplayHelpParams(deviceID);
+			string helpParams = SetDisplayHelpParams(deviceID);
 
-			if (string.IsNullOrEmpty(TempParam))
+			if (string.IsNullOrEmpty(helpParams))
 			{
 				return;
 			}
 
-			HelpContext helpContext = GetHelpContext(TempParam);
+			HelpContext helpContext = GetHelpContext(helpParams);
 			if (string.IsNullOrEmpty(helpContext.Context))
 			{
 				return;
@@ -129,14 +129,14 @@ namespace HMIManager.HelpManager
 			}
 			
 			// get helpEntries from the wrapper service command
-			string TempParam = SetDisplayHelpParams(deviceID);
+			string helpParams = SetDisplayHelpParams(deviceID);
 
-			if (string.IsNullOrEmpty(TempParam))
+			if (string.IsNullOrEmpty(helpParams))
 			{
 				return false;
 			}
 
-			HelpContext helpContext = GetHelpContext(TempParam);
+			HelpContext helpContext = GetHelpContext(helpParams);
 			if (string.IsNullOrEmpty(helpContext.Context))
 			{
 				return false;
@@ -189,14 +189,14 @@ namespace HMIManager.HelpManager
 			}
 
 			// get helpEntries from the wrapper service command
-			string TempParam = SetDisplayHelpParams(deviceID);
+			string helpParams = SetDisplayHelpParams(deviceID);
 
-			if (string.IsNullOrEmpty(TempParam))
+			if (string.IsNullOrEmpty(helpParams))
 			{
 				return;
 			}
 
-			HelpContext helpContext = GetHelpContext(TempParam);
+			HelpContext helpContext = GetHelpContext(helpParams);
 
 			if (string.IsNullOrEmpty(helpContext.Context))
 			{
@@ -246,10 +246,10 @@ namespace HMIManager.HelpManager
 		private string SetDisplayHelpParams(string TagValue)
 		{
 			// Example: "Name=x;HHID=12::Topic" splits into "Name=x" and "HHID=12::Topic".
-			string[] TempCollection = TagValue.Split(CommonDomain.HelpManager.Common.Constants._HHID_DELIMITER);
+			string[] tagParts = TagValue.Split(CommonDomain.HelpManager.Common.Constants._HHID_DELIMITER);
 
 			// obtain the value of the first instance of the key HHID=
-			foreach (string param in TempCollection)
+			foreach (string param in tagParts)
 			{
 				if (param.Contains(CommonDomain.HelpManager.Common.Constants._HHID))
 				{
