@@ -54,7 +54,7 @@ namespace HMIManager.HelpManager
 			}
 
 			// get helpEntries from the wrapper service command
-			string helpParams = SetDisplayHelpParams(deviceID);
+			string helpParams = GetDisplayHelpParams(deviceID);
 
 			if (string.IsNullOrEmpty(helpParams))
 			{
@@ -129,7 +129,7 @@ namespace HMIManager.HelpManager
 			}
 			
 			// get helpEntries from the wrapper service command
-			string helpParams = SetDisplayHelpParams(deviceID);
+			string helpParams = GetDisplayHelpParams(deviceID);
 
 			if (string.IsNullOrEmpty(helpParams))
 			{
@@ -189,7 +189,7 @@ namespace HMIManager.HelpManager
 			}
 
 			// get helpEntries from the wrapper service command
-			string helpParams = SetDisplayHelpParams(deviceID);
+			string helpParams = GetDisplayHelpParams(deviceID);
 
 			if (string.IsNullOrEmpty(helpParams))
 			{
@@ -243,7 +243,7 @@ namespace HMIManager.HelpManager
 		/// </summary>
 		/// <param name="TagValue"></param>
 		/// <returns></returns>
-		private string SetDisplayHelpParams(string TagValue)
+		private string GetDisplayHelpParams(string TagValue)
 		{
 			// Example: "Name=x;HHID=12::Topic" splits into "Name=x" and "HHID=12::Topic".
 			string[] tagParts = TagValue.Split(CommonDomain.HelpManager.Common.Constants._HHID_DELIMITER);
