@@ -140,7 +140,7 @@ namespace RENLAVO.DefaultServicesModbus.Common
 			for( int i = 0; i < toTransfer.Length; i+= 4)
 			{
 				atomicBytes = toTransfer.Substring( i, 4);
-				object[] resActuate = protocolManager.ExecuteCommunicationService("WRITE_PARAMETER",new object[] {connectionId,startAddress,atomicBytes, (int)30000});
+				object[] resActuate = protocolManager.ExecuteCommunicationService("WRITE_PARAMETER",new object[] {connectionId,startAddress,atomicBytes, 30000});
 				startAddress++;
 				if( resActuate == null || resActuate.Length != 1)
 				{
@@ -178,7 +178,7 @@ namespace RENLAVO.DefaultServicesModbus.Common
 		{
 			string finalHexValue = null;
 			object[] resObjects;
-			resObjects = protocolManager.ExecuteCommunicationService( "READ_PARAMETER", new object[] { connectionId, startAdd, registersNumber, (int)30000});
+			resObjects = protocolManager.ExecuteCommunicationService( "READ_PARAMETER", new object[] { connectionId, startAdd, registersNumber, 30000});
 			if( resObjects != null && resObjects.Length == 2)
 			{
 				string hexValue = (string)resObjects[ 1];
