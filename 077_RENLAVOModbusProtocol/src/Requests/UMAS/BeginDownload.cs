@@ -70,8 +70,7 @@ namespace RENLAVO.ModbusProtocol.Requests.UMAS
 			byte[] toSend = new byte[10];
 			toSend[0]	= UMAS_REQUEST;
 
-			byte att = Utilities.GetMostSignificantByte(reservationId);
-			toSend[1] = att;
+			toSend[1] = Utilities.GetMostSignificantByte(reservationId);
 			toSend[2] = Utilities.GetLeastSignificantByte(reservationId);
 
 			toSend[3] = BEGIN_DL_SUB_CODE;
