@@ -128,8 +128,7 @@ namespace RENLAVO.SystemProtocol.Requests.Messaging
         {
             // The shift already leaves only the high byte, so the mask changes nothing.
             byte t = (byte) (code >> 8);
-            byte returnedValue = (byte) (t & 0xFF);
-            return returnedValue;
+            return (byte) (t & 0xFF);
         }
 
     }
