@@ -127,8 +127,8 @@ namespace RENLAVO.SystemProtocol.Requests.Messaging
         public static byte GetMostSignificantByte(ushort code)
         {
             // The shift already leaves only the high byte, so the mask changes nothing.
-            byte t = (byte) (code >> 8);
-            return (byte) (t & 0xFF);
+            byte highByte = (byte) (code >> 8);
+            return (byte) (highByte & 0xFF);
         }
 
     }
