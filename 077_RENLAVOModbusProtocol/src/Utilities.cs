@@ -54,8 +54,7 @@ namespace RENLAVO.ModbusProtocol
                 }
                 xmlDoc.Validate(new ValidationEventHandler(_OnSchemaValidationFailed));
             }
-            XmlNode responseFromTK = xmlDoc.DocumentElement;
-            return responseFromTK;
+            return xmlDoc.DocumentElement;
         }
 
         internal static int ConvertIntoInt(object value)
@@ -202,8 +201,7 @@ namespace RENLAVO.ModbusProtocol
 
         public static byte GetLeastSignificantByte(UInt16 code)
         {
-            byte LowOrderByte = (byte)(code & 0xFF);
-            return LowOrderByte;
+            return (byte)(code & 0xFF);
         }
 
         public static byte GetMostSignificantByte(UInt16 code)
@@ -211,8 +209,7 @@ namespace RENLAVO.ModbusProtocol
             // The shift keeps the high byte, so masking again leaves it unchanged. Example: 0x12AB
             // gives 0x12.
             ushort tempValue = (byte)(code >> 8);
-            byte HighOrderByte = (byte)(tempValue & 0xFF);
-            return HighOrderByte;
+            return (byte)(tempValue & 0xFF);
         }
 
         public static UInt16 _GetWord(byte firstByte, byte secondByte)
@@ -244,8 +241,7 @@ namespace RENLAVO.ModbusProtocol
         private static byte HexToByte(string hex)
         {
             if (hex.Length > 2 || hex.Length <= 0) throw new ArgumentException("hex must be 1 or 2 characters in length");
-            byte newByte = byte.Parse(hex, System.Globalization.NumberStyles.HexNumber);
-            return newByte;
+            return byte.Parse(hex, System.Globalization.NumberStyles.HexNumber);
         }
 
         public static byte[] GetBytes(string hexString)

@@ -56,9 +56,7 @@ namespace RENLAVO.ModbusProtocol.Requests
                                                 askLock
                                             );
 
-            string ps3Frame =  ModbusProtocol.EncodePrivateRequest(connectionId, content, timeOut);
-
-            return ps3Frame;
+            return ModbusProtocol.EncodePrivateRequest(connectionId, content, timeOut);
             
         }
         /// <summary>

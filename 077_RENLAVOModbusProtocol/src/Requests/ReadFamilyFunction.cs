@@ -38,9 +38,7 @@ namespace RENLAVO.ModbusProtocol.Requests {
 
 			byte[]			content				= this.ReadFamilyFunctionEncoding(this.GetRequestType(), senderId, identifier, parameterIndex, parametersCount);
 
-			string			ps3Frame			= ModbusProtocol.EncodePrivateRequest(connectionId, content, timeout);
-			
-			return ps3Frame;
+			return ModbusProtocol.EncodePrivateRequest(connectionId, content, timeout);
 		}
 
         public override object[] DecodeFromPS3Format(string response)

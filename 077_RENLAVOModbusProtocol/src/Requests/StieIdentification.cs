@@ -36,8 +36,7 @@ namespace RENLAVO.ModbusProtocol.Requests
 			currentConnectionId = connectionId;
 
 			byte[] arg = new byte[] { REQUEST_CODE };
-			string request = ModbusProtocol.EncodePrivateRequest(connectionId, arg, timeout);
-			return request;
+			return ModbusProtocol.EncodePrivateRequest(connectionId, arg, timeout);
 		}
 
 		public override object[] DecodeFromPS3Format(string response)

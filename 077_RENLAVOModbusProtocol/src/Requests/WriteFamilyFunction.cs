@@ -106,8 +106,7 @@ namespace RENLAVO.ModbusProtocol.Requests
 
 			byte[] toSend				= WriteFamilyFunctionEncoding(GetRequestType(),
 				senderIdentifier, identifier, startParameter, parametersCount, parameters);
-			string reservationMessage	= ModbusProtocol.EncodePrivateRequest(connectionId, toSend, timeout);
-			return reservationMessage;
+			return ModbusProtocol.EncodePrivateRequest(connectionId, toSend, timeout);
 		}
 		#endregion
 

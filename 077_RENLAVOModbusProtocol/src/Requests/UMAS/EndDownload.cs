@@ -69,8 +69,7 @@ namespace RENLAVO.ModbusProtocol.Requests.UMAS
 			toSend[5] = Utilities.GetLeastSignificantByte(sessionNumber);
 			toSend[6] = Utilities.GetMostSignificantByte(lastSentPacket);
 			toSend[7] = Utilities.GetLeastSignificantByte(lastSentPacket);
-			string toReturn = ModbusProtocol.EncodePrivateRequest(connectionId, toSend, timeout);
-			return toReturn;
+			return ModbusProtocol.EncodePrivateRequest(connectionId, toSend, timeout);
 		}
 		#endregion
 
