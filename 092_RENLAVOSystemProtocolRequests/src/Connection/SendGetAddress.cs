@@ -110,8 +110,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
         {
             // The second element is the sub code at index 8, not the assigned address;
             // GetAddressResponse reads the address.
-            Object[] toReturn = new Object[]{true,response[8] };
-            return toReturn;
+            return new Object[]{true,response[8] };
         }
 
 		   /// <summary>

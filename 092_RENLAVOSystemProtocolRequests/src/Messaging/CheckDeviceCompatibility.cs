@@ -74,8 +74,7 @@ namespace RENLAVO.SystemProtocol.Requests.Messaging
         /// </summary>
         public static UInt16 _GetWord(byte firstByte, byte secondByte)
         {
-            UInt16 word = (UInt16) ((firstByte << 8) | secondByte);
-            return word;
+            return (UInt16) ((firstByte << 8) | secondByte);
         }
 
         /// <summary>
@@ -114,8 +113,7 @@ namespace RENLAVO.SystemProtocol.Requests.Messaging
         /// <returns></returns>
         public static byte GetLeastSignificantByte(ushort code)
         {
-            byte returnedValue = (byte) (code & 0xFF);
-            return returnedValue;
+            return (byte) (code & 0xFF);
         }
 
         /// <summary>

@@ -89,8 +89,7 @@ namespace RENLAVO.SystemProtocol.Requests.Messaging
 
         public static UInt16 _GetWord(byte firstByte, byte secondByte)
         {
-            UInt16 word = (UInt16)((firstByte << 8) | secondByte);
-            return word;
+            return (UInt16)((firstByte << 8) | secondByte);
         }
 
         protected override ApplicationDatas GetApplicationDatas(object[] arguments)
@@ -167,8 +166,7 @@ namespace RENLAVO.SystemProtocol.Requests.Messaging
         /// <returns></returns>
         public static byte GetLeastSignificantByte(UInt16 code)
         {
-            byte returnedValue = (byte) (code & 0xFF);
-            return returnedValue;
+            return (byte) (code & 0xFF);
         }
 
         /// <summary>
@@ -181,8 +179,7 @@ namespace RENLAVO.SystemProtocol.Requests.Messaging
         {
             // The shift already leaves only the high byte, so the mask changes nothing.
             byte t = (byte) (code >> 8);
-            byte returnedValue = (byte) (t & 0xFF);
-            return returnedValue;
+            return (byte) (t & 0xFF);
         }
     }
 }

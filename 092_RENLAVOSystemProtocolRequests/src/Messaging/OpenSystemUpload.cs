@@ -88,8 +88,7 @@ namespace RENLAVO.SystemProtocol.Requests.Messaging
 
         public static UInt16 _GetWord(byte firstByte, byte secondByte)
         {
-            UInt16 word = (UInt16) ((firstByte << 8) | secondByte);
-            return word;
+            return (UInt16) ((firstByte << 8) | secondByte);
         }
 
         protected override ApplicationDatas GetApplicationDatas(object[] arguments)
