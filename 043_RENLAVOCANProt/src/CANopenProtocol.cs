@@ -185,20 +185,17 @@ namespace RENLAVO.CANProt
         protected override ConnectionParams CreateConnectionParams(params object[] arguments)
         {
             byte nodeID = Utilities.ConvertIntoByte(arguments[0]);
-            CANConnectionParams conParams = new CANConnectionParams(nodeID);
-            return conParams;
+            return new CANConnectionParams(nodeID);
         }
 
         protected override string GetConnectionIdFromDisconnect(params object[] arguments)
         {
-            string communicationRef = Utilities.ConvertIntoString(arguments[0]);
-            return communicationRef;
+            return Utilities.ConvertIntoString(arguments[0]);
         }
 
         protected override string GetConnectionIdFromAbort(params object[] arguments)
         {
-            string communicationRef = Utilities.ConvertIntoString(arguments[0]);
-            return communicationRef;
+            return Utilities.ConvertIntoString(arguments[0]);
         }
         /// <summary>
         /// Updates the connection info.

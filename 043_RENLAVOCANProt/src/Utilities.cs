@@ -36,14 +36,12 @@ namespace RENLAVO.CANProt
 
         internal static int ConvertIntoInt(object value)
         {
-            int returnValue = Convert.ToInt32(value, _DefaultCulture);
-            return returnValue;
+            return Convert.ToInt32(value, _DefaultCulture);
         }
 
         internal static string ConvertIntoString(object value)
         {
-            string returnValue = Convert.ToString(value, _DefaultCulture);
-            return returnValue;
+            return Convert.ToString(value, _DefaultCulture);
         }
 
         /// <summary>
@@ -102,27 +100,23 @@ namespace RENLAVO.CANProt
 
         internal static ushort ConvertIntoUShort(object value)
         {
-            ushort returnValue = Convert.ToUInt16(value, _DefaultCulture);
-            return returnValue;
+            return Convert.ToUInt16(value, _DefaultCulture);
         }
 
         internal static byte ConvertIntoByte(object value)
         {
-            byte returnValue = Convert.ToByte(value, _DefaultCulture);
-            return returnValue;
+            return Convert.ToByte(value, _DefaultCulture);
         }
 
         internal static bool ConvertIntoBoolean(object value)
         {
-            bool returnValue = Convert.ToBoolean(value, _DefaultCulture);
-            return returnValue;
+            return Convert.ToBoolean(value, _DefaultCulture);
         }
         #endregion
 
         public static byte GetLeastSignificantByte(ushort code)
         {
-            var returnByte = (byte)(code & 0x00FF);
-            return returnByte;
+            return (byte)(code & 0x00FF);
         }
 
         /// <summary>
@@ -202,8 +196,7 @@ namespace RENLAVO.CANProt
             if (hex.Length > 2 || hex.Length <= 0)
                 throw new ArgumentException("hex must be 1 or 2 characters in length");
 
-            byte newByte = byte.Parse(hex, System.Globalization.NumberStyles.HexNumber);
-            return newByte;
+            return byte.Parse(hex, System.Globalization.NumberStyles.HexNumber);
         }
 
         /// <summary>
