@@ -583,8 +583,7 @@ namespace RENLAVO.ProtMgr.Architecture
             lock (this)
             {
                 Debug.Assert(activeParentProtocol != null);
-                object[] retVal = activeParentProtocol.Disconnect( arguments);
-                return retVal;
+                return activeParentProtocol.Disconnect( arguments);
             }
         }
 
@@ -703,8 +702,7 @@ namespace RENLAVO.ProtMgr.Architecture
 
         private string LoadProtocolChainsFromDB()
         {
-            string pifStr = kernel.ReadPS3DBValue(@"Protocols\Chains");
-            return pifStr;
+            return kernel.ReadPS3DBValue(@"Protocols\Chains");
         }
 
         /// <summary>
