@@ -1643,8 +1643,7 @@ namespace RENLAVO.SysDev.Architecture
         /// <see cref="IDeviceBrick.IsServiceRunning"/>
         public bool IsServiceRunning(string serviceId)
         {
-            bool result = kernel.ServicesManager.IsRunning(serviceId);
-            return result;
+            return kernel.ServicesManager.IsRunning(serviceId);
         }
         #endregion Public Asynchronous Services methods
         #endregion

@@ -134,9 +134,7 @@ namespace RENLAVO.SysDev.Device {
 	    //!Version override this method !
 		protected virtual bool GetDataAndConfigureDevice(XmlReader reader){
 
-			bool result = true;
-
-			return result;
+			return true;
 		}
 
 	}

@@ -1504,9 +1504,7 @@ namespace RENLAVO.SysDev.System
         /// <returns> result of the connection mode set</returns>
         protected bool DoValue()
         {
-            bool success = ExecuteCommandValueService();
-
-            return success;
+            return ExecuteCommandValueService();
         }
 
         #endregion

@@ -77,8 +77,7 @@ namespace RENLAVO.SysDev.System
                 }
             }
 
-            object[] result = new object[] { success, formatId };
-            return result;
+            return new object[] { success, formatId };
         }
         /// <summary>
         /// Return import format Id from import buffer.

@@ -145,8 +145,7 @@ namespace RENLAVO.SysDev.System
 
         public DeviceStructure GetConfigDataFromLoaderFile(XmlReader reader, string version)
         {
-            DeviceStructure ds = ParseDeviceNode(reader, version);
-            return ds;
+            return ParseDeviceNode(reader, version);
         }
 
         /// <summary>

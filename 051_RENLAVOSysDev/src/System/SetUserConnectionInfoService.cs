@@ -29,9 +29,7 @@ namespace RENLAVO.SysDev.System
             string xmlUserConnectionInfo = (string)parameters[0];
             this.serviceOwner.ProtocolsManager.SetUserConnectionInfo(xmlUserConnectionInfo);
 
-            object[] result = new object[] { "" };
-
-            return result;
+            return new object[] { "" };
         }
 
         protected override object[] EncodeResult(object[] parameters)
