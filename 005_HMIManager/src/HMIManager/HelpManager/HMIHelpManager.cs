@@ -257,9 +257,7 @@ namespace HMIManager.HelpManager
 					{
 						// Removes the key plus one separator character; "HHID=12::Topic" becomes
 						// "12::Topic".
-						string helpParams = param.Remove(0, CommonDomain.HelpManager.Common.Constants._HHID.Length + 1);
-
-						return helpParams;
+						return param.Remove(0, CommonDomain.HelpManager.Common.Constants._HHID.Length + 1);
 					}
 				}
 			}

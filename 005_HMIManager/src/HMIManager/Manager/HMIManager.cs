@@ -160,8 +160,7 @@ namespace HMIManager.Manager
         public IScreen RetreiveUseOfScreenByPanelId(string panelId)
         {
             ScreenData screenData = GetViewByPanelId(panelId);
-            IScreen screen = CreateScreen(screenData);
-            return screen;
+            return CreateScreen(screenData);
         }
 
         /// <summary>
@@ -171,9 +170,7 @@ namespace HMIManager.Manager
         /// <returns></returns>
         private IScreen CreateScreen(ScreenData screenData)
         {
-            IScreen createdScreen = InstanciateNewScreen(screenData);
-
-            return createdScreen;
+            return InstanciateNewScreen(screenData);
         }
 
         /// <summary>

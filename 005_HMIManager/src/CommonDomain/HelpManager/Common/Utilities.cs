@@ -41,8 +41,7 @@ namespace CommonDomain.HelpManager.Common
         public static string GetFileExtension(string FileName)
         {
             // Example: "Guide.PDF" gives "pdf".
-            string Extension = Path.GetExtension(FileName).ToLower(CultureInfo.CurrentCulture).Trim(new Char[] { '.' });
-            return Extension;
+            return Path.GetExtension(FileName).ToLower(CultureInfo.CurrentCulture).Trim(new Char[] { '.' });
         }
 
         /// <summary>
