@@ -173,16 +173,12 @@ namespace GenericTopology
 		
 		private string GetDeviceName(IConfiguration configuration)
 		{
-			string deviceName = null;
-			
 			// Determinate the index of '_' Start temp.
 			int index = configuration.Id.Length - "_".Length - "Temp".Length;
 			// Every configuration Id is expected to end in "_Temp"; the suffix and its separator
 			// are cut off. Example: "Pump_Temp" (9 chars) gives index 9 - 1 - 4 = 4, so the name
 			// is "Pump". An Id shorter than five characters makes Substring throw.
-			deviceName = configuration.Id.Substring(0, index);
-			
-			return deviceName;
+			return configuration.Id.Substring(0, index);
 		}
 		
 		private string BuildSystemConfigurationName(string configurationType)
