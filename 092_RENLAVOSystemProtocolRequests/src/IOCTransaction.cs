@@ -95,15 +95,15 @@ namespace RENLAVO.SystemProtocol.Requests
             }
             requestToFill[0] = destinationAdd;
             requestToFill[1] = sourceAdd;
-            requestToFill[2] = systemServiceId;
+            requestToFill[SERVICE_ID_INDEX] = systemServiceId;
             requestToFill[3] = socketId;
             requestToFill[4] = transactionId;
             requestToFill[5] = headerVersion;
-            requestToFill[6] = (byte)length;
+            requestToFill[FRAME_SIZE_INDEX] = (byte)length;
             requestToFill[7] = portId;
             if (data != null)
             {
-                data.CopyTo(requestToFill, 8);
+                data.CopyTo(requestToFill, COMMON_SIZE);
             }
         }
         #endregion methods
