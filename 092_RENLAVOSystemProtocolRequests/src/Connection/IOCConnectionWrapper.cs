@@ -15,7 +15,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
         /// </summary>
         private const String CONNECT_REQ = "ConnectRequest";
 		/// <summary>
-		/// 20000 is also the literal passed to OnConnected on success.
+		/// Also the timeout passed to OnConnected on success.
 		/// </summary>
 		public const int CONNECTION_TIMEOUT = 20000;
         #endregion
@@ -127,7 +127,7 @@ namespace RENLAVO.SystemProtocol.Requests.Connection
                                 byte ownerAdd = (byte)connectionResult[1];
                                 // The 0 and 20000 passed here are literals, not values from the
                                 // reply.
-                                systemProtocol.OnConnected(0, ownerAdd, 20000);
+                                systemProtocol.OnConnected(0, ownerAdd, CONNECTION_TIMEOUT);
                                 sucess=true;
                             }
                             else
