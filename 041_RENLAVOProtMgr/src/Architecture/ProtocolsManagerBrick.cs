@@ -302,31 +302,31 @@ namespace RENLAVO.ProtMgr.Architecture
         /// <param name="xmlProtocolsChains"></param>
         public void AddProtocolChains(string xmlProtocolsChains)
         {
-            XmlReaderSettings m_xSettings = null;
+            XmlReaderSettings readerSettings = null;
 
             // kernel is used here before the null test just below, so a null kernel throws at this
             // line.
             string pathSchema = kernel.GetFullAbsoluteDataPath(null, @".\data\Schemas\DtmFmk\DeviceDomain\ProtocolsManager\ProtocolsChains.xsd");
             if (kernel != null)
             {
-                m_xSettings = kernel.FilesManager.BuildXmlReaderSettings(pathSchema,
+                readerSettings = kernel.FilesManager.BuildXmlReaderSettings(pathSchema,
                                                                           null);
             }
 
             StringReader sr = new StringReader(xmlProtocolsChains);
-            XmlReader r = XmlReader.Create(sr, m_xSettings);
+            XmlReader chainsReader = XmlReader.Create(sr, readerSettings);
             List<string> chain = null;
             // Chains are read in document order; each Protocol id inside a Chain is kept in order
             // and the model takes its physical protocol and top protocol from that list.
-            r.ReadToFollowing("Chains");
+            chainsReader.ReadToFollowing("Chains");
             string id;
             XmlReader protocolDefinitionsReader = null;
-            while (r.ReadToFollowing("Chain"))
+            while (chainsReader.ReadToFollowing("Chain"))
             {
                 chain = new List<string>();
                 // ReadSubtree limits the inner search to this Chain, so Protocol elements of the
                 // next chain are not pulled in.
-                protocolDefinitionsReader = r.ReadSubtree();
+                protocolDefinitionsReader = chainsReader.ReadSubtree();
                 while(protocolDefinitionsReader.ReadToFollowing("Protocol"))
                 {
                     id = protocolDefinitionsReader.GetAttribute("id");
@@ -357,13 +357,13 @@ namespace RENLAVO.ProtMgr.Architecture
             Debug.Assert(workingPhysicalProtocol == null);
 
             string pathSchema = kernel.GetFullAbsoluteDataPath(null, @".\data\Schemas\DtmFmk\DeviceDomain\ProtocolsManager\ChainsToRemove.xsd");
-            XmlReaderSettings m_xSettings = kernel.FilesManager.BuildXmlReaderSettings(pathSchema, null);
+            XmlReaderSettings readerSettings = kernel.FilesManager.BuildXmlReaderSettings(pathSchema, null);
             StringReader sr = new StringReader(xmlProtocolsChains);
-            XmlReader r = XmlReader.Create(sr, m_xSettings);
-            r.ReadToFollowing("ChainsToRemove");
-            while (r.ReadToFollowing("Chain"))
+            XmlReader chainsReader = XmlReader.Create(sr, readerSettings);
+            chainsReader.ReadToFollowing("ChainsToRemove");
+            while (chainsReader.ReadToFollowing("Chain"))
             {
-                string physicalProtocol = r.GetAttribute("physProtocolId");
+                string physicalProtocol = chainsReader.GetAttribute("physProtocolId");
                 RemoveOneProtocolChain(physicalProtocol);
             }
         }
