@@ -37,7 +37,7 @@ namespace RENLAVO.SysDev.Scope
 
         //Time watch utility
         private Stopwatch stopwatch = new Stopwatch();
-        private ulong i = 0;
+        private ulong stepCount = 0;
 
         //used to detect in real time that SelectedDurationAttr was changed
         private ScopeInterface.ScopeSubConfigAttributes scopeSubConfiguration = null;
@@ -169,7 +169,7 @@ namespace RENLAVO.SysDev.Scope
         /// </summary>
         protected override void DoOneStep()
         {
-            i++;
+            stepCount++;
             stopwatch.Reset();
             stopwatch.Start();
             // The state is captured before this step's updates so that after them the last-state
