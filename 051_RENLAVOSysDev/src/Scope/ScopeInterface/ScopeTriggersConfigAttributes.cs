@@ -45,10 +45,10 @@ namespace RENLAVO.SysDev.Scope.ScopeInterface
                 var scopeConfiguration = ScopeModel.GetConfiguration("ScopeConfig");
                 if (scopeConfiguration != null)
                 {
-                    var scopeConfiguration2 = scopeConfiguration.GetSubConfiguration(scopeTypeName + "Scope");
-                    if (scopeConfiguration2 != null)
+                    var scopeTypeConfig = scopeConfiguration.GetSubConfiguration(scopeTypeName + "Scope");
+                    if (scopeTypeConfig != null)
                     {
-                        var triggersConfig = scopeConfiguration2.GetSubConfiguration(scopeTypeName + "Triggers");
+                        var triggersConfig = scopeTypeConfig.GetSubConfiguration(scopeTypeName + "Triggers");
                         if (triggersConfig != null)
                         {
                             selectedDisplayAttr = triggersConfig.GetAttribute("SelectedDisplay") as StringAttribute;
