@@ -2507,8 +2507,8 @@ namespace RENLAVO.SysDev.Architecture
                 }
                 if (viewsFileToLoad == null)
                 {
-                    XmlAttribute fileAttribute2 = guiModuleFilesXmlNode.Attributes[_ContextXmlFileUserInterferfacesFileViewsAttributeName];
-                    viewsFileToLoad = base.Kernel.GetFullAbsoluteDataPath(this, fileAttribute2.Value);
+                    XmlAttribute defaultViewsFileAttribute = guiModuleFilesXmlNode.Attributes[_ContextXmlFileUserInterferfacesFileViewsAttributeName];
+                    viewsFileToLoad = base.Kernel.GetFullAbsoluteDataPath(this, defaultViewsFileAttribute.Value);
                 }
             }
             catch (Exception)
