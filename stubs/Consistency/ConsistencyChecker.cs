@@ -1,4 +1,4 @@
-// Stand-in for the outside consistency library that the system device (051) calls on the
+// Stand-in for the outside consistency library that the system device (RENLAVO.SysDev) calls on the
 // product database's "ComponentsDatas" document. Its rules are not in the tree: the check reads
 // the document and reports no error, so the system device goes on as with a consistent set.
 using System.Collections.Generic;

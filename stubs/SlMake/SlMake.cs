@@ -1,5 +1,5 @@
 // Stand-in for SlMake.exe, the command-line builder of the outside translation project tool that the localization
-// tool (069) starts for its Scan and Build steps; that program is not on this machine. It reads the project file that
+// tool (Localization.Dtm) starts for its Scan and Build steps; that program is not on this machine. It reads the project file that
 // the tool wrote, prints a line per step it takes, and prints an error line (exit code 1) when the file is missing
 // or is not such a project. It scans and builds nothing.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for TeSysProgTool.exe, the outside TeSysT firmware programmer that the "Launch firmware updater" function
-// (087) starts from bin/TeSysProgrammer; that program is not on this machine. It opens a window that says what it
+// (LaunchFirmwareUpdater) starts from bin/TeSysProgrammer; that program is not on this machine. It opens a window that says what it
 // stands in for and lists the arguments it was started with. It programs no firmware.
 using System;
 using System.Windows.Forms;

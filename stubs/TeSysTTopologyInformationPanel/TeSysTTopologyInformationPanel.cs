@@ -1,4 +1,4 @@
-// Stand-in for the TeSysT topology information panel, a screen that is not in the tree (its TeSysU twin is 025):
+// Stand-in for the TeSysT topology information panel, a screen that is not in the tree (its TeSysU twin is TeSysUTopologyInformationPanel):
 // only the values that the TeSysT system services read from it.
 namespace TeSysTTopologyInformationPanel
 {

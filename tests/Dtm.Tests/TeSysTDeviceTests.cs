@@ -212,7 +212,7 @@ namespace Dtm.Tests
         }
 
         /// <summary>
-        /// The device view open (its topology panel, 032's, left on the same topology once its OK shows the device)
+        /// The device view open (its topology panel, TeSysTTopologyPanel's, left on the same topology once its OK shows the device)
         /// and disabled while Edit topology's dialog is shown, as the frame's modal dialog disables it: the controller
         /// firmware v1.8 chosen there keeps the expansion's v1.9, Convert converts the pair ("No differences Found"),
         /// and Edit topology opened again loads its panel on the converted pair.
@@ -422,7 +422,7 @@ namespace Dtm.Tests
         }
 
         /// <summary>
-        /// Edit topology's firmware change, as 032's dialog makes it (the source configuration saved, another
+        /// Edit topology's firmware change, as TeSysTTopologyPanel's dialog makes it (the source configuration saved, another
         /// firmware chosen for the controller, the topology applied): the controller's module of that firmware
         /// loads, with the setting changed before. Edit topology then reopens the dialog on the topology in force,
         /// among the firmwares it offers, and each other firmware chosen there (the expansion following) loads.

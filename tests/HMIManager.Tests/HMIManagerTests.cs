@@ -192,7 +192,7 @@ namespace HMIManager.Tests
     }
 
     /// <summary>
-    /// Stands for the system device's "GetServiceId" (051): the functions manager's service id of a function id.
+    /// Stands for the system device's "GetServiceId" (RENLAVO.SysDev): the functions manager's service id of a function id.
     /// </summary>
     internal class GetServiceIdService : ArchitectureLayer.Services.SynchronousService
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace Operate.Tests
 {
     /// <summary>
-    /// The operate tab (048) over the TeSysT business presenter, its requests carried as the HMI manager's messenger
+    /// The operate tab (Operate.HMI) over the TeSysT business presenter, its requests carried as the HMI manager's messenger
     /// carries them: straight to the business presenter, whose events come back to the panel.
     /// </summary>
     public class OperatePanelTests

@@ -114,7 +114,7 @@ namespace ProtocolsManager.Tests
             private IProtocolConvertor convertor;
             private readonly FilesManager filesManager = new FilesManager("ProtocolsManager.Tests");
             /// <summary>
-            /// The channel answers on the requesting thread, and 092's polling thread sends too.
+            /// The channel answers on the requesting thread, and RENLAVO.SystemProtocol's polling thread sends too.
             /// </summary>
             [ThreadStatic]
             private static string response;

@@ -13,8 +13,8 @@ using ScopeGUI.tools;
 namespace Scope.Tests
 {
     /// <summary>
-    /// Stands for a device that the system device brick (051, not yet built) adds under the system in the scope's
-    /// devices tree once the scope runs, as a device added to the topology is, and for 051's scope acquisition: asked
+    /// Stands for a device that the system device brick (RENLAVO.SysDev, not yet built) adds under the system in the scope's
+    /// devices tree once the scope runs, as a device added to the topology is, and for RENLAVO.SysDev's scope acquisition: asked
     /// to start, it reads each trace's parameter from the device and adds the value to the trace.
     /// </summary>
     public class SubDeviceBrick : Brick

@@ -14,7 +14,7 @@ using Xunit;
 namespace TeSysT.Tests
 {
     /// <summary>
-    /// 094's parameter-server functions on the system device of the program's architecture (AKLoader's kernel.config),
+    /// FileTransferFunctions's parameter-server functions on the system device of the program's architecture (AKLoader's kernel.config),
     /// made from their assembly as the device brick makes them and started by the services manager. The frame answers
     /// the message boxes with the button the test gives, and hands the protocols manager's requests to the fake device.
     /// </summary>

@@ -96,7 +96,7 @@ namespace TeSysT.Tests
         }
 
         /// <summary>
-        /// 085's upload reads the controller's settings from the device into its model (the model the TeSysT DTM ships),
+        /// TeSysTDeviceServices's upload reads the controller's settings from the device into its model (the model the TeSysT DTM ships),
         /// and its download writes the model's values back, a changed one included.
         /// </summary>
         [Fact]
@@ -118,7 +118,7 @@ namespace TeSysT.Tests
         }
 
         /// <summary>
-        /// A setting that the device refuses (its register lies past the device's map) makes 085's download report
+        /// A setting that the device refuses (its register lies past the device's map) makes TeSysTDeviceServices's download report
         /// failure, not success.
         /// </summary>
         [Fact]
@@ -131,12 +131,12 @@ namespace TeSysT.Tests
             Assert.False((bool)controller.ExecuteSynchronousDeviceService("DownloadDevice", null)[0]);
         }
 
-        /// <summary>085's upload and download, made for the controller as its device services manager makes them.</summary>
+        /// <summary>TeSysTDeviceServices's upload and download, made for the controller as its device services manager makes them.</summary>
         private void RegisterTheTransferServices()
         {
             // The system device that the device services read, as the system device's services manager makes it.
             new TeSysTSystemServices.Common.TeSysTParametersManagerServices(system);
-            // 085's services, made from their assembly for the controller.
+            // TeSysTDeviceServices's services, made from their assembly for the controller.
             foreach (SynchronousService service in Utilities._GetClassTypeInstancesFromAssembly<SynchronousService>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeSysTDeviceServices.dll"), new object[] { controller }))
             {
                 if (service.Id == "UploadDevice" || service.Id == "DownloadDevice") kernel.ServicesManager.RegisterSynchronousService(service);
@@ -206,7 +206,7 @@ namespace TeSysT.Tests
         }
 
         /// <summary>
-        /// 085's functions to hide in the working context of a PS3 frame: a command channel (HMI) hides Command,
+        /// TeSysTDeviceServices's functions to hide in the working context of a PS3 frame: a command channel (HMI) hides Command,
         /// another channel does not.
         /// </summary>
         [Fact]

@@ -12,7 +12,7 @@ using Xunit;
 namespace TeSysT.Tests
 {
     /// <summary>
-    /// 076's "ParametersManagerServices", owned by a system device as the device services manager creates it, over a
+    /// TeSysTSystemServices's "ParametersManagerServices", owned by a system device as the device services manager creates it, over a
     /// TeSysT setting of the parameters manager (data\TeSysTPM).
     /// </summary>
     [Collection("Kernel")]

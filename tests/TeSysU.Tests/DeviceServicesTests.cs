@@ -10,7 +10,7 @@ using Xunit;
 namespace TeSysU.Tests
 {
     /// <summary>
-    /// 073's services of a TeSysU sub-device over Modbus SL, on the device tests' device (data\DevServTest, its
+    /// TeSysUDeviceServices's services of a TeSysU sub-device over Modbus SL, on the device tests' device (data\DevServTest, its
     /// registers 3 and 4-5 in its upload and download groups), chosen by its device services manager from the
     /// DeviceServices node a device's context hands it; the fake device stands behind the host's "ComRequest".
     /// </summary>

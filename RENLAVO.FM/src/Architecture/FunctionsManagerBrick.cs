@@ -12,7 +12,7 @@ namespace RENLAVO.FM.Architecture
 	/// <summary>
 	/// Brick of the functions manager: provides the port "FunctionsManager" and initialises it with
 	/// the parameters manager that holds the functions models. The host's "GetFunctions",
-	/// "InvokeFunctionRequest" and "GetServiceId" services are the system device's (051), over this port.
+	/// "InvokeFunctionRequest" and "GetServiceId" services are the system device's (RENLAVO.SysDev), over this port.
 	/// </summary>
 	public class FunctionsManagerBrick : Brick
 	{

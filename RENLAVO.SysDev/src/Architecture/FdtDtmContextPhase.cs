@@ -11,7 +11,7 @@ namespace RENLAVO.SysDev.Architecture
         WorkingContext,
         OnLineContext,
         ControlPanelContext,
-        // The phases 073's TeSysU service lists its functions for.
+        // The phases TeSysUDeviceServices's TeSysU service lists its functions for.
         OFFLINE,
         ONLINE,
         OFFLINEONDEMAND

@@ -7,7 +7,7 @@ namespace RENLAVO.SysDev.System
 {
     /// <summary>
     /// Business presenter of the topology dialogs ("CreateTopologyDialog", "EditTopologyDialog"): answers the
-    /// topology panel's requests (095's TopologyHMIPresenter) from the system device and the MODE that the
+    /// topology panel's requests (GUIDeviceLibrary's TopologyHMIPresenter) from the system device and the MODE that the
     /// system device gives the dialog ("Create" or "Update"), prepares the topology to edit (a Cancel's choice is not kept)
     /// and applies it.
     /// </summary>

@@ -1,4 +1,4 @@
-// The base of the command panel's warning dialogs: 061's WarningScreenBase (DeviceView.ControlPanel.Safety),
+// The base of the command panel's warning dialogs: DeviceView.ControlPanel's WarningScreenBase (DeviceView.ControlPanel.Safety),
 // copied into this library's namespace, where its three dialogs look for it.
 namespace DeviceView.CommandPanel.Panels.Safety {
     using DeviceView.CommandPanel.Properties;
