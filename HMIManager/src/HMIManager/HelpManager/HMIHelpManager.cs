@@ -239,7 +239,7 @@ namespace HMIManager.HelpManager
 
 		}
 		/// <summary>
-		/// Helps to set the display help params 
+		/// Gets the help identifier, the value of the first HHID key in the tag
 		/// </summary>
 		/// <param name="TagValue"></param>
 		/// <returns></returns>
