@@ -145,9 +145,7 @@ namespace TechnologicalKernel.Communication
             }
 
             IProtocolConvertor convertor = protocolConvertors[inputData[0]];
-            string deviceIdentification = convertor.FromPS3DeviceIdentificationToFdt(inputData[1]);
-
-            return deviceIdentification;
+            return convertor.FromPS3DeviceIdentificationToFdt(inputData[1]);
         }
 
         /// <summary>

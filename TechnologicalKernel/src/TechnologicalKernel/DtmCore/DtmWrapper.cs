@@ -2445,9 +2445,7 @@ namespace TechnologicalKernel.DtmCore
                 requests[iRequest] = (UiRequestMessage)comRequests[iRequest].Deserialize();
             }
 
-            IAsyncResult notify = uiMessenger.BeginSendMessages(requests, uiComMsgAsyncCallback, asyncState);
-
-            return notify;
+            return uiMessenger.BeginSendMessages(requests, uiComMsgAsyncCallback, asyncState);
         }
 
         public void CancelSendMessages(IAsyncResult asyncResult)

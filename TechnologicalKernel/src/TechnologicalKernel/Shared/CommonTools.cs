@@ -97,9 +97,7 @@ namespace TechnologicalKernel.Shared
             settings.IgnoreProcessingInstructions = ignoreProcessingInstruction;
 
             StringReader sr = new StringReader(xmlBuffer);
-            XmlReader reader = XmlReader.Create(sr, settings);
-
-            return reader;
+            return XmlReader.Create(sr, settings);
         }
 
         /// <summary>
@@ -141,9 +139,7 @@ namespace TechnologicalKernel.Shared
             }
 
             StringReader sr = new StringReader(xmlBuffer);
-            XmlReader reader = XmlReader.Create(sr, settings);
-
-            return reader;
+            return XmlReader.Create(sr, settings);
         }
 
         /// <summary>
@@ -173,9 +169,7 @@ namespace TechnologicalKernel.Shared
             }
 
             StringReader sr = new StringReader(xmlBuffer);
-            XmlReader reader = XmlReader.Create(sr, settings);
-
-            return reader;
+            return XmlReader.Create(sr, settings);
         }
 
         /// <summary>
@@ -212,9 +206,7 @@ namespace TechnologicalKernel.Shared
             }
 
             StringReader sr = new StringReader(xmlBuffer);
-            XmlReader reader = XmlReader.Create(sr, settings);
-
-            return reader;
+            return XmlReader.Create(sr, settings);
         }
 
         /// <summary>
