@@ -30,9 +30,7 @@ namespace Tools.Xml
             settings.Indent = indent;
             settings.OmitXmlDeclaration = omitXmlDeclaration;
 
-            XmlWriter writer = XmlWriter.Create(output, settings);
-
-            return writer;
+            return XmlWriter.Create(output, settings);
         }
 
         /// <summary>
