@@ -411,8 +411,7 @@ namespace RENLAVO.FM.FunctionsManager
 			{
 				serviceId = string.Empty;
 			}
-			string service = string.Format(CultureInfo.InvariantCulture, _GetFunctionServiceReturnFormat, serviceId);
-			return service ;
+			return string.Format(CultureInfo.InvariantCulture, _GetFunctionServiceReturnFormat, serviceId);
 		}
 
 		/// <summary>
@@ -741,8 +740,7 @@ namespace RENLAVO.FM.FunctionsManager
 			// bool.ToString gives "True" or "False", and the value is lowered to fit the XML
 			// boolean form. Example: <InvokeFunctionRequestRet started="true"/>. An unknown DTM id
 			// returns started="false".
-			string service = string.Format(_RequestFunctionExecutionReturnFormat, isStarted.ToString().ToLower());
-			return service ;
+			return string.Format(_RequestFunctionExecutionReturnFormat, isStarted.ToString().ToLower());
 		}
 
 		/// <summary>
@@ -2691,9 +2689,7 @@ namespace RENLAVO.FM.FunctionsManager
 			string success = reader.GetAttribute(SUCCESS_RESULT_ATT);
 			// bool.Parse throws when the success attribute is missing (null) or is not "true" or
 			// "false".
-			bool isSucess = bool.Parse(success);
-
-			return isSucess;
+			return bool.Parse(success);
 		}
 
 		private string EncodeMessageDialogBoxToPS3Format(MsgConf settings, List<string> textLinesList)
@@ -2820,9 +2816,7 @@ namespace RENLAVO.FM.FunctionsManager
 			reader.ReadToFollowing(OUT_EMBBEDDED_WINDOW_ROOT_NODE);
 
 			string success = reader.GetAttribute(SUCCESS_RESULT_ATT);
-			bool isSucess = bool.Parse(success);
-
-			return isSucess;
+			return bool.Parse(success);
 		}
 		#endregion
 	}
