@@ -79,9 +79,8 @@ namespace RENLAVO.SystemProtocol.Requests.FileTransfert
         {
             // The wrapper takes the transaction's own id, so each step is sent and polled under
             // its own request id.
-            IOCTransactionWrapper wrapper = new IOCTransactionWrapper(transaction, pollingLoop,
+            return new IOCTransactionWrapper(transaction, pollingLoop,
                  transaction.Id, systemProtocol, kernel);
-            return wrapper;
         }
         #endregion
         #region Abstract Method
