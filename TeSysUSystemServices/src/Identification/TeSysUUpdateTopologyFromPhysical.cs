@@ -152,9 +152,7 @@ namespace TeSysUSystemServices.Identification
 			int lower = inTwoBytePassword[1];
 
 			upper = upper << 8;
-			int result = upper + lower;
-
-			return result;
+			return upper + lower;
 		}
 
 		private void GetBaseReference(TeSysUUtilities.IReadWriteUtils readWriteUtils)
