@@ -801,9 +801,7 @@ namespace TeSysUTopologyPanel
         /// </summary>
         private string CustomizeComboItem(bool reset, PSComboBoxAdv comboBox, string item)
         {
-            string newItem = item;
-
-            return newItem;
+            return item;
         }
 
         private void OnTopologySettingsModified(object sender, EventArgs e)
