@@ -2446,9 +2446,7 @@ namespace Oscilloscope.Graph.Components
             //// the marks.
             DoubleRange expandedRange = CalculatePadding(baseRange, niceInterval);
 
-            MinMaxInfo newRange = new MinMaxInfo(expandedRange.Start, expandedRange.End, niceInterval);
-
-            return newRange;
+            return new MinMaxInfo(expandedRange.Start, expandedRange.End, niceInterval);
         }
 
         static readonly double[] c_intervalDivs = new double[] { 1.0, 2.0, 5.0, 10.0 };
