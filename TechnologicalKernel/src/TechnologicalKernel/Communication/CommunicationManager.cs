@@ -615,9 +615,9 @@ namespace TechnologicalKernel.Communication
         public string OnlineCompare()
         {
             // The kernel's compare result is converted to the host format as the only argument.
-            string argsBuffer = servicesProvider.ExecuteInternalService("OnlineCompare", "");
+            string retBuffer = servicesProvider.ExecuteInternalService("OnlineCompare", "");
             IList<String> parameterList = new List<String>();
-            parameterList.Add(argsBuffer);
+            parameterList.Add(retBuffer);
             return fdtDtmDataConvertor.FromPS3ToFdtDtm(parameterList, (Enum)CommunicationFormatId.CompareOnline);
         }
     }
