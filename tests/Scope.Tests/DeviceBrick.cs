@@ -9,7 +9,7 @@ using ScopeGUI.tools;
 namespace Scope.Tests
 {
     /// <summary>
-    /// Stands for the system device brick (RENLAVO.SysDev, not yet built): hands the scope its devices tree, the
+    /// Stands for the system device brick (RENLAVO.SysDev): hands the scope its devices tree, the
     /// system device's parameters manager at the root, before the scope starts.
     /// </summary>
     public class DeviceBrick : Brick

@@ -13,7 +13,7 @@ using ScopeGUI.tools;
 namespace Scope.Tests
 {
     /// <summary>
-    /// Stands for a device that the system device brick (RENLAVO.SysDev, not yet built) adds under the system in the scope's
+    /// Stands for a device that the system device brick (RENLAVO.SysDev) adds under the system in the scope's
     /// devices tree once the scope runs, as a device added to the topology is, and for RENLAVO.SysDev's scope acquisition: asked
     /// to start, it reads each trace's parameter from the device and adds the value to the trace.
     /// </summary>
