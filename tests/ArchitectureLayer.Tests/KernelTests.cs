@@ -93,6 +93,19 @@ namespace ArchitectureLayer.Tests
             kernel.PrepareToRelease();
         }
 
+        [Fact]
+        public void SavedDataOfAnOlderFormatIsConvertedToTheConfiguredFormat()
+        {
+            Kernel kernel = Start("data\\Test\\kernel.config", true);
+            Count(kernel);
+            string savedData = kernel.GetDataToSave().Replace("compatibilityVersion=\"2.0.0.0\"", "compatibilityVersion=\"1.0.0.0\"");
+
+            Assert.True(kernel.SetDataToLoad(savedData));
+            Assert.Equal("2.0.0.0", kernel.ElementsProvider.GetElements<CounterBrick>()[0].LoadedVersion);
+            Assert.Equal("2", Count(kernel));
+            kernel.PrepareToRelease();
+        }
+
         /// <summary>
         /// A loop whose step throws ends as interrupted: its launcher is told, it no longer runs, and a stop (a
         /// disconnect's) returns instead of waiting for ever.

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Architecture.Attributes;
+using ArchitectureLayer.Architecture.Serialization;
 using ArchitectureLayer.Services;
 using KernelInterfaces.Techno;
 
@@ -62,16 +63,27 @@ namespace ArchitectureLayer.Tests
     }
 
     /// <summary>
-    /// Provides a counter and saves its count.
+    /// Provides a counter and saves its count; keeps the version of the data it last loaded.
     /// </summary>
     public class CounterBrick : TestBrick
     {
         [ProvidedPort("Counter")]
         public CounterPort counterPort;
 
+        public string LoadedVersion;
+
         protected override void Loading(XmlDocument architectureElementConfiguration) { counterPort = new CounterPort(this); }
         protected override void Saving(XmlElement savedDataElement) { savedDataElement.SetAttribute("count", counterPort.Count.ToString()); }
-        protected override void LoadingData(XmlElement dataElement) { counterPort.Count = int.Parse(dataElement.GetAttribute("count")); }
+        protected override void LoadingData(XmlElement dataElement) { LoadedVersion = dataElement.GetAttribute("version"); counterPort.Count = int.Parse(dataElement.GetAttribute("count")); }
+    }
+
+    /// <summary>
+    /// Converts the counter's data to its configured format, which keeps the count as it is.
+    /// </summary>
+    public class CounterConverter : ISerializationConverter
+    {
+        public bool Convert(XmlElement sourceData, XmlElement targetData) { targetData.SetAttribute("count", sourceData.GetAttribute("count")); return true; }
+        public bool Convert(XmlElement sourceData, XmlElement targetData, IKernel kernel) { return Convert(sourceData, targetData); }
     }
 
     /// <summary>

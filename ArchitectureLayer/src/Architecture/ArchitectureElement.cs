@@ -192,8 +192,8 @@ namespace ArchitectureLayer.Architecture
 
         /// <summary>
         /// Sets identity, owner and kernel first because the steps that follow and OnLoad depend on
-        /// them. Converter information must be read before the element versions so that it keys on
-        /// the configured data compatibility version.
+        /// them. The element versions must be read before the converter information so that it keys
+        /// on the configured data compatibility version.
         /// </summary>
         public void Load(IArchitectureElementOwner architectureElementOwner, IKernel kernelInstance, string architectureElementId, 
                          XmlDocument architectureElementConfiguration, string dtFolderRelativePath)
@@ -203,8 +203,8 @@ namespace ArchitectureLayer.Architecture
             kernel = kernelInstance;
             dataFolderRelativePath = dtFolderRelativePath;
 
-            LoadConverterInformations(architectureElementConfiguration.DocumentElement);
             LoadElementInformations(architectureElementConfiguration.DocumentElement);
+            LoadConverterInformations(architectureElementConfiguration.DocumentElement);
 
             OnLoad(architectureElementConfiguration);
         }
