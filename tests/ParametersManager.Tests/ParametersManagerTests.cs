@@ -139,6 +139,19 @@ namespace ParametersManager.Tests
         }
 
         [Fact]
+        public void PairTextWithoutBracketsOrWithEmptyBracketsIsRefused()
+        {
+            PairDoubleAttribute pair = (PairDoubleAttribute)new PairDoubleType().InstantiateAttribute("Point", false, "(1;2)");
+
+            Assert.False(pair.ChangeFromString(null, "3;4"));
+            Assert.False(pair.ChangeFromString(null, "()"));
+            Assert.False(pair._CanParse("3;4"));
+            Assert.True(pair.ChangeFromString(null, "(3;4)"));
+            Assert.Equal("(3;4)", pair.AsString());
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void SavedDataLoadsBackZippedAndPlain()
         {
             port.GetAttribute(SPEED).ChangeFromString(null, "2500");

@@ -183,7 +183,7 @@ namespace ParametersManager.Valorizations.Attributes {
          if (compareStartFormat == 0 && isValidEndFormat) {
             // Strips one leading and one trailing character: "(1;2)" gives "1;2".
             string itemValueWithOutStartEndFormat = itemValue.Substring(startFormatIndex + 1, itemValue.Length - startFormatIndex - pairStringFormatData.PairStartFormat.Length - pairStringFormatData.PairEndFormat.Length);
-            // Text such as "()" is accepted and leaves both values unchanged.
+            // Text such as "()" is refused and leaves both values unchanged.
             if (!string.IsNullOrEmpty(itemValueWithOutStartEndFormat)) {
                // Extract the two substrings of itemValue, without format.
                string value2Convert;
@@ -206,10 +206,11 @@ namespace ParametersManager.Valorizations.Attributes {
                } else {
                   throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "error conversion from string in Point2DDoubleAttributes ", new object[] { }));
                }
+               return true;
             }
          }
-         // Returns true also when the brackets are missing and nothing was changed.
-         return true;
+         // Returns false when the brackets are missing or empty and nothing was changed.
+         return false;
       }
 
       public bool _CanParse(string value) {
