@@ -262,13 +262,7 @@ namespace ParametersManager.Valorizators
 
             public void PushModel(Valorizations.Model.Model model)
             {
-                // A push is skipped when exactly one model is on the stack. For example, with one
-                // model present a second push is ignored, and the next PopModel removes that first
-                // model.
-                if (modelsStack.Count != 1)
-                {
-                    modelsStack.Push(model);
-                }
+                modelsStack.Push(model);
             }
 
             public void PopModel()
