@@ -72,6 +72,30 @@ namespace Scope.Tests
                         .Where(c => !string.IsNullOrEmpty(c.ParameterPath)).Select(c => c.ParameterPath).ToArray();
         }
 
+        /// <summary>
+        /// Puts a module with the device's parameters under the device, as a topology with a module does, and gives both
+        /// device models.
+        /// </summary>
+        private static IDeviceModel[] DeviceAndModule(ScopeGUIBrick scope)
+        {
+            var device = (ScopeGUI.tools.TreeElement)((ScopeGUI.tools.TreeElement)scope.devicesTreeParametersManagerPort).GetChild("Device");
+            var module = new ScopeGUI.tools.TreeElement();
+            module.SetElement("Module", device.Element);
+            device.AddChild("Module", module);
+            IDeviceModel deviceModel = scope.ServicesManager.GetService<IDeviceParameterService>().RootDeviceModel.DeviceModels[0];
+            return new[] { deviceModel, deviceModel.DeviceModels[0] };
+        }
+
+        private static CaptureDataParameterInfo Captured(IDeviceModel device, string id)
+        {
+            return device.FastScopeSettings.DataCapture.CaptureDataParameters.OfType<CaptureDataParameterInfo>().First(p => p.Path.EndsWith(id));
+        }
+
+        private static string[] CaptureData(ScopeGUIBrick scope)
+        {
+            return scope.ScopeConfiguration.ActiveScope.Capture.ParametersList.Select(p => p.DeviceName + " " + p.Path).ToArray();
+        }
+
         [Fact]
         public void SavedConfigurationOpensWithTheSameChannelsAndTrigger()
         {
@@ -311,6 +335,36 @@ namespace Scope.Tests
 
                 TraceData imported = scope.ScopeConfiguration.TraceDataList.Single(t => t.Type == TraceType.Imported);
                 Assert.Equal(new[] { "0:3", "1:5" }, imported.Data.Select(p => p.Key + ":" + p.Value));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        /// <summary>
+        /// Device and module capture the same voltage; the device's voltage removed, the saved capture data keeps each
+        /// other parameter on its own device.
+        /// </summary>
+        [Fact]
+        public void RemovedCaptureDataLeavesTheOthersOnTheirDevices()
+        {
+            ScopeGUIBrick scope = StartScope();
+            IDeviceModel[] devices = DeviceAndModule(scope);
+            string file = Path.Combine(filesManager.BinFolderAbsolutePath, "Capture.ps3sconfig");
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var capture = panel.GetWidget<ICaptureView>(WidgetType.CaptureData).Presenter;
+                Assert.True(capture.AddParameter(Captured(devices[0], "Current")));
+                Assert.True(capture.AddParameter(Captured(devices[1], "Voltage")));
+                Assert.True(capture.AddParameter(Captured(devices[0], "Voltage")));
+                Assert.True(capture.RemoveParameter(Captured(devices[0], "Voltage")));
+                string[] kept = CaptureData(scope);
+
+                Assert.True(scope.Controller.SaveConfig(file, true));
+                Assert.True(scope.Controller.OpenConfig(file, true));
+                Assert.Equal(new[] { "Device " + Captured(devices[0], "Current").Path, "Module " + Captured(devices[1], "Voltage").Path }, kept);
+                Assert.Equal(kept, CaptureData(scope));
                 panel.Unload();
                 panel.Dispose();
             });

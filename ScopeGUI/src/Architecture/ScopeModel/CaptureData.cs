@@ -332,11 +332,10 @@ namespace ScopeGUI.Architecture.ScopeModel
 			bool RemoveSucceed = false;
 			foreach (CaptureDataParameterInfo pi in parametersList) {
 				if (pi.DeviceName.Equals(parameterInfo.DeviceName) & pi.Path.Equals(parameterInfo.Path)) {
-					// Remove by value drops the first matching name and path, which may sit at a
-					// different index than the matched entry when names or paths repeat; the
-					// value, however, is removed by index.
-					modelParameterDeviceNamesList.Remove(parameterInfo.DeviceName);
-					modelParametersList.Remove(parameterInfo.Path);
+					// Name, path and value are removed at the matched entry's index, so the three
+					// lists stay aligned when names or paths repeat.
+					modelParameterDeviceNamesList.RemoveAt(index);
+					modelParametersList.RemoveAt(index);
 					if( index < modelParametersValues.AsList().Count ) {
 						modelParametersValues.RemoveAt(index);
 					}
