@@ -370,5 +370,36 @@ namespace Scope.Tests
             });
             kernel.PrepareToRelease();
         }
+
+        /// <summary>
+        /// The device's voltage changed for the module's current, the saved capture data keeps the other parameters on
+        /// their devices and the new one in its place.
+        /// </summary>
+        [Fact]
+        public void ChangedCaptureDataLeavesTheOthersOnTheirDevices()
+        {
+            ScopeGUIBrick scope = StartScope();
+            IDeviceModel[] devices = DeviceAndModule(scope);
+            string file = Path.Combine(filesManager.BinFolderAbsolutePath, "Changed.ps3sconfig");
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var capture = panel.GetWidget<ICaptureView>(WidgetType.CaptureData).Presenter;
+                Assert.True(capture.AddParameter(Captured(devices[0], "Current")));
+                Assert.True(capture.AddParameter(Captured(devices[1], "Voltage")));
+                Assert.True(capture.AddParameter(Captured(devices[0], "Voltage")));
+                Assert.True(capture.ModifyParameter(Captured(devices[0], "Voltage"), Captured(devices[1], "Current")));
+                string[] kept = CaptureData(scope);
+
+                Assert.True(scope.Controller.SaveConfig(file, true));
+                Assert.True(scope.Controller.OpenConfig(file, true));
+                Assert.Equal(new[] { "Device " + Captured(devices[0], "Current").Path, "Module " + Captured(devices[1], "Voltage").Path,
+                                     "Module " + Captured(devices[1], "Current").Path }, kept);
+                Assert.Equal(kept, CaptureData(scope));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
     }
 }

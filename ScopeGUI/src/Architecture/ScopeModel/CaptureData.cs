@@ -369,10 +369,10 @@ namespace ScopeGUI.Architecture.ScopeModel
 				if (pi.DeviceName.Equals(oldParameterInfo.DeviceName) & pi.Path.Equals(oldParameterInfo.Path)) {
 					
 					// remove old parameters
-					modelParameterDeviceNamesList.Remove(oldParameterInfo.DeviceName);
-					// Removing and then inserting at the same index keeps the position unchanged
-					// only when the first matching name and path are at that index.
-					modelParametersList.Remove(oldParameterInfo.Path);
+					modelParameterDeviceNamesList.RemoveAt(index);
+					// Removing and then inserting at the matched index keeps the position unchanged
+					// when names or paths repeat.
+					modelParametersList.RemoveAt(index);
 					
 					// insert new parameters at the same position...most flexible version
 					modelParameterDeviceNamesList.Insert( index, newParameterInfo.DeviceName);
