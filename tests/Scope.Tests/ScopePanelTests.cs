@@ -401,5 +401,25 @@ namespace Scope.Tests
             });
             kernel.PrepareToRelease();
         }
+
+        [Fact]
+        public void ASettingSetByItsPathShowsTheValueGiven()
+        {
+            ScopeGUIBrick scope = StartScope();
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var settings = panel.GetWidget<ISettingsView>(WidgetType.Settings).Presenter;
+                SettingParameterInfo current = scope.ServicesManager.GetService<IDeviceParameterService>().RootDeviceModel.DeviceModels[0]
+                                                    .FastScopeSettings.ConfigurableParameters.OfType<SettingParameterInfo>().Single();
+                Assert.True(settings.AddParameter(current));
+
+                settings.SetParameter(current.Path, "Device", "7");
+                Assert.Equal("7", scope.ScopeConfiguration.ActiveScope.SettingsData.ParameterValue(current));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
     }
 }

@@ -257,6 +257,7 @@ namespace ScopeGUI.Controller
            SettingParameterInfo parameter = GetParameter(path, deviceName);
            if (parameter != null)
            {
+               parameter.UserValue = parameterValue;
                SetParameter(parameter);
            }
        }
