@@ -151,11 +151,10 @@ namespace ScopeGUI
 
     void attribute_ValueChanged(object sender, IAttribute attribute)
     {
-      // The cached unit is only refreshed while someone listens to UnitChanged; with no
-      // subscriber, Unit keeps its earlier value.
+      // The cached unit is refreshed whether or not someone listens to UnitChanged.
+      _Unit = attribute.AsString();
       if (UnitChanged != null)
       {
-        _Unit = attribute.AsString();
         // DeviceName may still be null here if it was never set.
         UnitChanged(this, new UnitChangedEventArgs(deviceName, this.Path, attribute.AsString()));
       }

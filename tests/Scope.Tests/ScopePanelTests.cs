@@ -421,5 +421,23 @@ namespace Scope.Tests
             });
             kernel.PrepareToRelease();
         }
+
+        [Fact]
+        public void AChannelAddedAfterItsUnitChangedShowsTheNewUnit()
+        {
+            ScopeGUIBrick scope = StartScope();
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                ChannelParameterInfo voltage = DeviceParameter<ChannelParameterInfo>(scope, "Voltage");
+                voltage.Parameter.GetAttribute("Unit").ChangeFromString(this, "kV");
+
+                Assert.True(panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter.AddParameter(voltage));
+                Assert.Equal("kV", scope.ScopeConfiguration.TraceDataList.Single(t => t.ParameterPath == voltage.Path).AxisLabelY);
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
     }
 }
