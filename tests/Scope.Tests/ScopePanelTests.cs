@@ -439,5 +439,38 @@ namespace Scope.Tests
             });
             kernel.PrepareToRelease();
         }
+
+        /// <summary>
+        /// The second channel's row lies below the first in the channels widget; its border colour changed, the whole row is
+        /// painted again.
+        /// </summary>
+        [Fact]
+        public void ASecondChannelRowIsRepaintedWhenItsBorderColorChanges()
+        {
+            ScopeGUIBrick scope = StartScope();
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var form = InForm(panel);
+                var channels = panel.GetWidget<IChannelView>(WidgetType.Channel).Presenter;
+                Assert.True(channels.AddParameter(DeviceParameter<ChannelParameterInfo>(scope, "Current")));
+                Assert.True(channels.AddParameter(DeviceParameter<ChannelParameterInfo>(scope, "Voltage")));
+                channels.ReloadData();
+                System.Windows.Forms.Application.DoEvents();
+                var row = panel.Controls.Find("ChannelRowControl", true).Cast<ScopePanel.Widgets.Channels.ChannelRowControl>().Last();
+                var repainted = System.Drawing.Rectangle.Empty;
+                row.Paint += (s, e) => repainted = System.Drawing.Rectangle.Union(repainted, e.ClipRectangle);
+
+                row.BorderColor = System.Drawing.Color.Red;
+                System.Windows.Forms.Application.DoEvents();
+                Assert.True(row.Top > 0);
+                Assert.True(repainted.Contains(row.ClientRectangle), repainted + " in " + row.ClientRectangle);
+                form.Close();
+                panel.Unload();
+                panel.Dispose();
+                form.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
     }
 }

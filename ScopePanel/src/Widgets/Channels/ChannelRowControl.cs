@@ -329,7 +329,7 @@ namespace ScopePanel.Widgets.Channels
             set
             {
                 color = value;
-                Invalidate(Bounds);
+                Invalidate();
             }
         }
         private void SetChannelText()
