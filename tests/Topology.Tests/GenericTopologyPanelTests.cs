@@ -40,8 +40,8 @@ namespace Topology.Tests
             return kernel.ElementsProvider.GetElement<ParametersManagerBrick>(kernel.DomainId + "#MainModule#PM").parameterManagerPort;
         }
 
-        /// <summary>Answers the topology presenter: not in the FDT frame, in the mode given, and records the actions asked.</summary>
-        internal static void Answer(TopologyHMIPresenter presenter, bool creation, List<string> actions)
+        /// <summary>Answers the topology presenter: in the FDT frame or not, in the mode given, and records the actions asked.</summary>
+        internal static void Answer(TopologyHMIPresenter presenter, bool creation, List<string> actions, bool ps3fdt = false)
         {
             UiRequestMessage[] pending = null;
             presenter.sendUIRequestHandler += (sender, requests, callback) => { pending = requests; return Task.FromResult(0); };
@@ -53,7 +53,7 @@ namespace Topology.Tests
                     return (UiResponseMessage)new PerformActionRsp(action.PanelId) { ActionId = action.ActionId, Success = true };
                 }
                 var info = (GetInfoRqst)request;
-                return new GetInfoRsp(info.PanelId) { InfoId = info.InfoId, Value = info.InfoId == "CreationModeActivated" && creation };
+                return new GetInfoRsp(info.PanelId) { InfoId = info.InfoId, Value = info.InfoId == "CreationModeActivated" ? creation : info.InfoId == "IsPS3FDT" && ps3fdt };
             }).ToArray();
         }
 
@@ -93,6 +93,47 @@ namespace Topology.Tests
 
                             panel.ApplyTopology(null);
                             Assert.Equal(new[] { "ApplyTopology" }, actions);
+                        }
+                        finally
+                        {
+                            panel.Unload();
+                        }
+                    }
+                });
+            }
+            finally
+            {
+                kernel.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// In the FDT frame's wizard, the button-pressed property holds the name of the wizard button last pressed; a
+        /// layout built again after it still takes the wizard as in use, whose buttons stand for the dialog's own.
+        /// </summary>
+        [Fact]
+        public void ALayoutBuiltAgainAfterAWizardButtonWasPressedLeavesTheActionsToTheWizard()
+        {
+            Kernel kernel = StartKernel();
+            try
+            {
+                IParametersManagerPort pm = TopologyPM(kernel);
+                UiThread.Run(() =>
+                {
+                    using (var form = new Form())
+                    using (var panel = new GenericTopologyPanel())
+                    {
+                        panel.SetKernel(kernel);
+                        panel.SetPropertyValue("TOPOLOGY_PM", pm);
+                        Answer((TopologyHMIPresenter)panel.CreateHMIPresenter("CreateTopologyDialog"), true, new List<string>(), true);
+                        form.Controls.Add(panel);
+                        form.Show();
+                        panel.SetPresenterProperty("ButtonPressed", "OK");
+                        panel.BuildLayout("");
+                        try
+                        {
+                            Assert.Equal(TopologyEditionMode.Creation, panel.EditionMode);
+                            Assert.False(panel.panelTopologyActions.Visible);
                         }
                         finally
                         {

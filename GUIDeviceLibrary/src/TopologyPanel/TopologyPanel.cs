@@ -82,13 +82,14 @@ namespace GUIDeviceLibrary.TopologyPanel
 
             this.isPS3FDT = this.topologyHMIPresenter.IsPS3FDT();
 
-            // A null value leaves useWizards at its previous value; a non-null value must be
-            // "True" or "False" (any case), or Boolean.Parse throws.
+            // A null value leaves useWizards at its previous value; "True" or "False" (any case)
+            // sets it, and a wizard button name such as "OK" means the wizard is in use.
             string sUseWizards = this.GetPresenterPropertyValue(TopologyPanel.WIZARD_BUTTON_PRESSED_EVENT);
 
             if (sUseWizards != null)
             {
-                this.useWizards = Boolean.Parse(sUseWizards);
+                bool parsedUseWizards;
+                this.useWizards = !Boolean.TryParse(sUseWizards, out parsedUseWizards) || parsedUseWizards;
             }
 
             // The three buttons are hidden only in creation mode for PS3FDT; in every other
