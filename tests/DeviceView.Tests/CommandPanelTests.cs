@@ -113,6 +113,17 @@ namespace DeviceView.Tests
             });
         }
 
+        /// <summary>A command's button pressed in code, as its command does, takes the look of a pressed button.</summary>
+        [Fact]
+        public void AButtonPressedInCodeTakesThePressedLook()
+        {
+            OnResetButton(button =>
+            {
+                button.State |= Syncfusion.Windows.Forms.ButtonAdvState.Pressed;
+                Assert.Equal(Syncfusion.Windows.Forms.ButtonAdvBorderStyle.Office2003DarkBorder, button.BorderStyleAdv);
+            });
+        }
+
         /// <summary>An active panel that is disabled is no longer active, and its active state says so.</summary>
         [Fact]
         public void AnActivePanelThatIsDisabledIsDeactivated()

@@ -80,9 +80,9 @@ namespace DeviceView.ControlPanel.Controls {
         /// Update the appearance of the button whenever one of the buttons in the group changes
         /// </summary>
         private void ButtonChangedHandler(object sender, EventArgs eventArguments) {
-            // Changes raised by this button are skipped because its mouse handlers already set its
-            // appearance.
-            if (sender != this)
+            // Only this button raises its change event, so the border follows each change of its
+            // state, also one made in code.
+            if (sender == this)
             {
                 this.UpdateAppearance();
             }

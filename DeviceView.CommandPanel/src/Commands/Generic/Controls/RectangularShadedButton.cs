@@ -100,10 +100,9 @@ Syncfusion.Windows.Forms.ButtonAdv
     /// </param>
     private void ButtonChangedHandler(object sender, EventArgs eventArguments)
     {
-        // Events raised by this same instance are ignored here because the mouse handlers already
-        // set the look themselves. Events from any other sender make this button re-sync its look
-        // from its own state.
-        if (!(sender == this))
+        // Only this button raises its change event, so the look follows each change of its state,
+        // also one made in code.
+        if (sender == this)
         {
             UpdateAppearance();
         }
