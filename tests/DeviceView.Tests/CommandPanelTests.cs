@@ -124,6 +124,16 @@ namespace DeviceView.Tests
             });
         }
 
+        /// <summary>A released panel's command no longer listens to its request attribute, which would keep it alive.</summary>
+        [Fact]
+        public void AReleasedCommandNoLongerListensToItsRequest()
+        {
+            var request = brick.parameterManagerPort.GetAttribute(Drive + "Reset|ATB#request");
+            OnResetButton(button => Set("Panel|ATB#active", "true"));
+            var handlers = (System.Delegate)typeof(ParametersManager.Valorizations.Attributes.Attribute).GetField("ValueChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(request);
+            Assert.DoesNotContain(handlers?.GetInvocationList() ?? new System.Delegate[0], h => h.Target?.GetType().Assembly == typeof(CommandPanelStie).Assembly);
+        }
+
         /// <summary>An active panel that is disabled is no longer active, and its active state says so.</summary>
         [Fact]
         public void AnActivePanelThatIsDisabledIsDeactivated()

@@ -1157,8 +1157,13 @@ namespace DeviceView.CommandPanel.Commands.Generic.Component
         public virtual void Release()
         {
             // Initialized is cleared first, so the ValueAttribute setter that follows returns
-            // without doing anything. The attribute and its subscription are therefore not
-            // detached here.
+            // without doing anything. The change handler is therefore detached from the attribute
+            // here, which then no longer holds the released component nor calls it.
+            if (HasSubscribeToAttribute)
+            {
+                valueAttribute.ValueChanged -= new IAttributeValueChangedHandler(ValueAttributeValueChanged);
+                HasSubscribeToAttribute = false;
+            }
             Initialized = false; 
             ValueAttribute = null;
             ValueIsInitialized = false;
