@@ -206,6 +206,46 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Downloaded from the frame's Device menu, then refused by the device (its fault register set, the tool's box
+        /// that says so answered): the refused download ends failed, not with the success of the one before.
+        /// </summary>
+        [Fact]
+        public void ADownloadRefusedAfterOneThatWentThroughEndsFailed()
+        {
+            FrameDouble frame = new FrameDouble();
+            SimulatedDevice device = new SimulatedDevice();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
+            try
+            {
+                Assert.Equal("OnDownloadFinished True", Download(dtm, frame));
+                device.Map.Registers[452] = 1;
+                Assert.Equal("OnDownloadFinished False", Download(dtm, frame));
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// The frame's Device > Download, waited for until the DTM tells its end (a message box it shows meanwhile closed).
+        /// </summary>
+        private static string Download(TeSysUDtmKernel dtm, FrameDouble frame)
+        {
+            frame.Events.Clear();
+            Assert.True(((Jigfdt.Fdt100.IDtmOnlineParameter)dtm).DownloadRequest(System.Guid.NewGuid().ToString(), ""));
+            for (int i = 0; i < 300 && !frame.Events.Exists(e => e.StartsWith("OnDownloadFinished")); i++)
+            {
+                foreach (System.Windows.Forms.Form box in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<System.Windows.Forms.Form>(System.Windows.Forms.Application.OpenForms)))
+                {
+                    if (box.GetType().Name == "MessageBoxForm") box.BeginInvoke(new System.Action(box.Close));
+                }
+                System.Threading.Thread.Sleep(100);
+            }
+            return System.Linq.Enumerable.FirstOrDefault(frame.Events, e => e.StartsWith("OnDownloadFinished"));
+        }
+
+        /// <summary>
         /// Closed while connected, as the frame closes it (its channel released, then the DTM), the DTM ends its
         /// connection first; a new DTM then starts.
         /// </summary>

@@ -49,8 +49,9 @@ namespace TeSysUCANOpenSystemServices.Upload
         public override bool BeforeRun(params object[] arguments)
         {
 
-            // Reset on each run so an earlier decision never carries into this one.
+            // Reset on each run so an earlier decision or result never carries into this one.
             mbLaunchTransfer = false;
+            tranferSuceeded = false;
             if (msSystemServiceId == DOWNLOAD_SYSTEM_SERVICE_ID)
             {
                 IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(systemDevice);

@@ -155,8 +155,9 @@ namespace TesysUSystemServices.Upload
         public override bool BeforeRun(params object[] arguments)
         {
             // Reset on every run so that a refused download leaves OnRun and AfterRun doing
-            // nothing.
+            // nothing, and AfterRun reports it as failed.
             this.mbLaunchTransfer = false;
+            this.tranferSuceeded = false;
             Logger.Instance.LogMessage(this, "Start : " + msserviceId.ToString(), DateTime.Now);
 
             // Only the download path asks whether a transfer may start; every other service id is
