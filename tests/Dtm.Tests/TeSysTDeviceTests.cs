@@ -264,6 +264,36 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Downloaded from the frame's Device menu, then, the device given a password since and uploaded, refused (the
+        /// password's dialog cancelled): the refused download ends failed, not with the success of the one before.
+        /// </summary>
+        [Fact]
+        public void ADownloadWhosePasswordIsCancelledAfterOneThatWentThroughEndsFailed()
+        {
+            FrameDouble frame = new FrameDouble();
+            SimulatedDevice device = new SimulatedDevice("TeSysT");
+            TeSysTDtmKernel dtm = DtmTests.StartWithTopology(new TeSysTDtmKernel(), "TeSysT", frame, device, out SystemDeviceBrick system);
+            try
+            {
+                // The stand-in's expansion, as the topology dialog gives it.
+                system.PrepareForEditTopology(false);
+                Assert.True(system.ParametersManager.GetAttribute(EXPANSION + "CommercialReference").ChangeFromString(this, "LTMEV40BD"));
+                Assert.True(system.ParametersManager.GetAttribute(EXPANSION + "FirmwareVersion").ChangeFromString(this, "v1.9"));
+                system.ApplyTopology(true);
+                Assert.Equal("OnDownloadFinished True", TeSysUDeviceTests.Transfer(dtm, frame));
+                device.Map.Registers[600] = 4321;
+                Assert.Equal("OnUploadFinished True", TeSysUDeviceTests.Transfer(dtm, frame, "Upload"));
+                frame.DialogAnswer = "Cancel";
+                Assert.Equal("OnDownloadFinished False", TeSysUDeviceTests.Transfer(dtm, frame));
+                Assert.Contains("OpenDialogActiveXControlRequest", frame.Events);
+            }
+            finally
+            {
+                DtmTests.ReleaseAsTheFrame(dtm);
+            }
+        }
+
+        /// <summary>
         /// Edit topology with controller firmware v1.7 chosen (Convert enabled) and Cancel pressed: Edit topology opened
         /// again shows the firmwares in force, v2.5 and the empty expansion's, Convert disabled.
         /// </summary>

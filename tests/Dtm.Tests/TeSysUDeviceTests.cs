@@ -217,9 +217,9 @@ namespace Dtm.Tests
             TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
             try
             {
-                Assert.Equal("OnDownloadFinished True", Download(dtm, frame));
+                Assert.Equal("OnDownloadFinished True", Transfer(dtm, frame));
                 device.Map.Registers[452] = 1;
-                Assert.Equal("OnDownloadFinished False", Download(dtm, frame));
+                Assert.Equal("OnDownloadFinished False", Transfer(dtm, frame));
             }
             finally
             {
@@ -228,13 +228,15 @@ namespace Dtm.Tests
         }
 
         /// <summary>
-        /// The frame's Device > Download, waited for until the DTM tells its end (a message box it shows meanwhile closed).
+        /// The frame's Device > Download (or Upload), waited for until the DTM tells its end (a message box it shows
+        /// meanwhile closed).
         /// </summary>
-        private static string Download(TeSysUDtmKernel dtm, FrameDouble frame)
+        internal static string Transfer(TechnologicalKernel.DtmCore.DtmWrapper dtm, FrameDouble frame, string transfer = "Download")
         {
             frame.Events.Clear();
-            Assert.True(((Jigfdt.Fdt100.IDtmOnlineParameter)dtm).DownloadRequest(System.Guid.NewGuid().ToString(), ""));
-            for (int i = 0; i < 300 && !frame.Events.Exists(e => e.StartsWith("OnDownloadFinished")); i++)
+            var online = (Jigfdt.Fdt100.IDtmOnlineParameter)dtm;
+            Assert.True(transfer == "Upload" ? online.UploadRequest(System.Guid.NewGuid().ToString(), "") : online.DownloadRequest(System.Guid.NewGuid().ToString(), ""));
+            for (int i = 0; i < 300 && !frame.Events.Exists(e => e.StartsWith("On" + transfer + "Finished")); i++)
             {
                 foreach (System.Windows.Forms.Form box in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<System.Windows.Forms.Form>(System.Windows.Forms.Application.OpenForms)))
                 {
@@ -242,7 +244,7 @@ namespace Dtm.Tests
                 }
                 System.Threading.Thread.Sleep(100);
             }
-            return System.Linq.Enumerable.FirstOrDefault(frame.Events, e => e.StartsWith("OnDownloadFinished"));
+            return System.Linq.Enumerable.FirstOrDefault(frame.Events, e => e.StartsWith("On" + transfer + "Finished"));
         }
 
         /// <summary>

@@ -73,11 +73,13 @@ namespace TeSysTSystemServices.Upload
 
         /// <summary>
         /// Always returns true. Whether OnRun transfers is decided only by mbLaunchTransfer, which
-        /// is reset here so a refusal from an earlier run is not carried over.
+        /// is reset here with the result so neither a refusal nor a success from an earlier run is
+        /// carried over.
         /// </summary>
         public override bool BeforeRun(params object[] arguments)
         {
             mbLaunchTransfer = false;
+            tranferSuceeded = false;
             Logger.Instance.LogMessage(this, "Start : " + msSystemServiceId.ToString(), DateTime.Now);
             if (msSystemServiceId == DOWNLOAD_SYSTEM_SERVICE_ID)
             {
