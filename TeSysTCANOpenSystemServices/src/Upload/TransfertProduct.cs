@@ -93,9 +93,10 @@ namespace TeSysTCANOpenSystemServices.Upload
     /// <returns>True if Ok</returns>
     public override bool BeforeRun(params object[] arguments)
     {
-      // Reset on every run so that a refusal or acceptance from an earlier run does not carry
-      // over.
+      // Reset on every run so that a refusal, acceptance or result from an earlier run does not
+      // carry over.
       mbLaunchTransfer = false;
+      tranferSuceeded = false;
       if (msSystemServiceId == DOWNLOAD_SYSTEM_SERVICE_ID)
       {
         // Only a download asks the device whether it may start. Any other system service id always
