@@ -138,8 +138,8 @@ namespace TeSysUCANOpenSystemServices.Upload
 
         private void LaunchTransfer()
         {
-            // Stays false when no sub-device offers the service. Otherwise it holds the result of
-            // the last sub-device run, and earlier results are overwritten.
+            // Stays false when no sub-device offers the service. Otherwise the first sub-device
+            // that fails ends the transfer, so a later success cannot hide it.
             tranferSuceeded = false;
 
             foreach (IDeviceBrick dev in systemDevice.SubDevices.Values)
@@ -150,6 +150,10 @@ namespace TeSysUCANOpenSystemServices.Upload
                     // index 0.
                     Object[] reslt = (Object[])dev.ExecuteSynchronousDeviceService(msDeviceServiceId, null);
                     tranferSuceeded = (bool)reslt[0];
+                    if (!tranferSuceeded)
+                    {
+                        break;
+                    }
                 }
             }
         }
