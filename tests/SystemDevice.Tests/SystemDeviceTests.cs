@@ -117,6 +117,24 @@ namespace SystemDevice.Tests
             }
         }
 
+        [Fact]
+        public void GoingOnlineWithoutATopologyReturnsWhenNoIdentificationStarts()
+        {
+            Start();
+            try
+            {
+                // No topology: going online asks for the DeepIdentify function, which no functions model holds, so
+                // nothing starts and nothing will call back.
+                System.Threading.Tasks.Task<object[]> goOnline = System.Threading.Tasks.Task.Run(() => akLoaderTL.ExecuteInternalService("GoOnlineService"));
+                Assert.True(goOnline.Wait(30000), "GoOnlineService still waits");
+                Assert.Equal(new object[] { false }, goOnline.Result);
+            }
+            finally
+            {
+                akLoaderTL.StopArchi();
+            }
+        }
+
         /// <summary>
         /// The topology edit as the topology dialog does it: the generic device in slot 1, then applied.
         /// </summary>

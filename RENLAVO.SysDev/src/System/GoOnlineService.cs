@@ -56,9 +56,11 @@ namespace RENLAVO.SysDev.System
             }
             else if (systemDevice != null && !systemDevice.IsPS3FDT())
             {
-                this.systemDevice.functionManager.ExecuteFunctionId("DeepIdentify", this);
-                // Waits without checking that DeepIdentify actually started.
-                this.connectFinishedEvent.WaitOne();
+                // Only a launched DeepIdentify calls back; one that does not start is not waited for.
+                if (this.systemDevice.functionManager.ExecuteFunctionId("DeepIdentify", this))
+                {
+                    this.connectFinishedEvent.WaitOne();
+                }
             }
             else
             {
