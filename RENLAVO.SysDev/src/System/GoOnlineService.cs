@@ -46,10 +46,10 @@ namespace RENLAVO.SysDev.System
             if (systemDevice != null && systemDevice.TopologyCreated && !systemDevice.IsPS3FDT())
             {
                 ServiceResult res;
-                this.systemDevice.functionManager.ExecuteFunctionId("Connect", this, out res);
+                bool connectLaunched = this.systemDevice.functionManager.ExecuteFunctionId("Connect", this, out res);
 
                 // Only a launched connect is waited for; any other result returns straight away.
-                if (res == ServiceResult.Accepted)
+                if (connectLaunched && res == ServiceResult.Accepted)
                 {
                     this.connectFinishedEvent.WaitOne();
                 }
@@ -87,18 +87,13 @@ namespace RENLAVO.SysDev.System
                 if (systemDevice.TopologyCreated)
                 {
                     ServiceResult res;
-                    this.systemDevice.functionManager.ExecuteFunctionId("Connect", this, out res);
-                    // A connect that completes synchronously releases the waiting thread here;
-                    // otherwise the later Connect callback does.
-                    if (res == ServiceResult.SUCCESS)
+                    bool connectLaunched = this.systemDevice.functionManager.ExecuteFunctionId("Connect", this, out res);
+                    // A connect that is not launched (refused, or completed synchronously) releases the
+                    // waiting thread here, the result staying false; otherwise the later Connect callback
+                    // does, with its result.
+                    if (!connectLaunched || res != ServiceResult.Accepted)
                     {
                         connectFinishedEvent.Set();
-                    }
-                    else
-                    {
-                        // The event is not set here, so the waiter keeps blocking until the
-                        // Connect callback arrives.
-                        serviceExResult = true;
                     }
                 }
                 else
