@@ -147,6 +147,30 @@ namespace Dtm.Tests
         }
 
         /// <summary>
+        /// Connected and disconnected, then going online (which runs the connect and answers its result) on a stand-in
+        /// whose control unit is no longer the topology's (a LUCM12BL): the reference check refuses that connect.
+        /// </summary>
+        [Fact]
+        public void AConnectRefusedAfterAnEarlierOneAnswersFalse()
+        {
+            FrameDouble frame = new FrameDouble();
+            SimulatedDevice device = new SimulatedDevice();
+            TeSysUDtmKernel dtm = StartWithTopology(frame, device, out SystemDeviceBrick system);
+            try
+            {
+                Assert.True(Invoke(dtm, frame, "Connect"));
+                Assert.True(Invoke(dtm, frame, "Disconnect"));
+                device.Map.Registers[66] = 0x3132;
+                Assert.Equal(new object[] { false }, Kernel.Instance.ServicesManager.ExecuteInternalService("GoOnlineService"));
+                Assert.Equal("OFFLINE", system.ExtraDataParametersManager.GetAttribute(STATUS).AsString());
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
         /// Disconnected, then released at once as the frame's Exit releases it, while the connection's last loop still
         /// tells the connect service of its end (held here past the disconnect's return): that end meets the released
         /// system device with no exception.

@@ -295,6 +295,7 @@ namespace RENLAVO.SysDev.System
 
             // All completion flags are cleared before each start; a service that fails to launch
             // sets its own flag so the all-finished test can still become true.
+            this.servicesStarted = false;
             if (CanLaunchUpload())
             {
 
@@ -331,7 +332,7 @@ namespace RENLAVO.SysDev.System
                 bool statesSynchroStarted = systemDevice.ExecuteAsynchronousDeviceService(STATES_SYNCHRO_SERVICE_ID, this, new object[] { synchroFrequency });
 
                 // If the states service cannot start nothing else is launched and servicesStarted
-                // keeps its previous value.
+                // stays false.
                 if (!statesSynchroStarted)
                 {
                     synchronizedAtt.ChangeFrom(this, (uint)SynchronizedState.No);
