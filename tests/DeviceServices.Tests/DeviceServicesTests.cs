@@ -140,6 +140,25 @@ namespace DeviceServices.Tests
         }
 
         [Fact]
+        public void WithoutTheProtocolConfigFileUploadDeviceReadsTheRegistersMostSignificantFirst()
+        {
+            fake.Registers[4] = 0x0001;
+            fake.Registers[5] = 0x86A0;
+            device.UpdateDeviceServices(port.GetWorkingPhysicalProtocol());
+            string config = Path.Combine(new FilesManager("DeviceServices.Tests").BinFolderAbsolutePath, "protocols", "ModbusProtocol.config");
+            File.Move(config, config + ".absent");
+            try
+            {
+                Assert.Equal(new object[] { true }, device.ExecuteSynchronousDeviceService("UploadDevice"));
+                Assert.Equal("100000", device.ParametersManager.GetAttribute(ENERGY).AsString());
+            }
+            finally
+            {
+                File.Move(config + ".absent", config);
+            }
+        }
+
+        [Fact]
         public void DownloadDeviceWritesTheParametersIntoTheDeviceRegisters()
         {
             device.UpdateDeviceServices(port.GetWorkingPhysicalProtocol());

@@ -58,8 +58,8 @@ namespace DefaultServicesModbus.Connect
 		}
 	
 		/// <summary>
-		/// Loads "ModbusTransferConfig" at most once; a missing file leaves transferConfiguration
-		/// null.
+		/// Loads "ModbusTransferConfig" at most once; a missing file gives 2-byte blocks in big-endian
+		/// order, as the Modbus writes take them, and is tried again on the next call.
 		/// </summary>
 		protected void ReadTransferConfig( IKernel kernel)
 		{
@@ -77,6 +77,12 @@ namespace DefaultServicesModbus.Connect
 					transferConfiguration.littleEndian = bool.Parse( littleEndianAsStr);
 					configFileRead = true;
 					reader.Close();
+				}
+				else
+				{
+					transferConfiguration = new RENLAVO.DefaultServicesModbus.Common.TransferConfig();
+					transferConfiguration.blockSize = 0x0002;
+					transferConfiguration.littleEndian = false;
 				}
 			}
 		}

@@ -30,8 +30,9 @@ namespace RENLAVO.DefaultServicesModbus.Common
 		}
 		/// <summary>
 		/// Loads "ModbusTransferConfig" at most once per instance. If the file is missing,
-		/// transferConfiguration stays null and is tried again on the next call. Malformed or
-		/// missing attributes make the Parse calls throw.
+		/// transferConfiguration takes 2-byte blocks in big-endian order, as WriteOneAttribute does
+		/// without it, and the file is tried again on the next call. Malformed or missing attributes
+		/// make the Parse calls throw.
 		/// </summary>
 		protected void ReadTransferConfig( IKernel kernel)
 		{
@@ -49,6 +50,12 @@ namespace RENLAVO.DefaultServicesModbus.Common
 					transferConfiguration.littleEndian = bool.Parse( littleEndianAsStr);
 					configFileRead = true;
 					reader.Close();
+				}
+				else
+				{
+					transferConfiguration = new TransferConfig();
+					transferConfiguration.blockSize = 0x0002;
+					transferConfiguration.littleEndian = false;
 				}
 			}
 		}
