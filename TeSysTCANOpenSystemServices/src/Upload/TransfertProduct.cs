@@ -202,9 +202,12 @@ namespace TeSysTCANOpenSystemServices.Upload
             //Disable marker bits
             ushort _usConfigRegValueAux = 0;
             // Only bit 0 is cleared and the other bits are kept as read, so 0x0007 becomes 0x0006.
+            // A failed read writes nothing, so the device's other bits are not wiped.
             if (_rwUtils.ReadConfigRegister(ref _usConfigRegValueAux))
+            {
               _usConfigRegValueAux = RegisterUtilities.SetBitValue(_usConfigRegValueAux, 0, false);
-             _rwUtils.WriteConfigRegister(_usConfigRegValueAux);
+              _rwUtils.WriteConfigRegister(_usConfigRegValueAux);
+            }
              _rwUtils.DisconnectFromDevice();
           }
           else

@@ -314,14 +314,13 @@ namespace TeSysTSystemServices.Upload
                 if (isOPMOD1EqualsOPMOD2)
                 {
                     UInt16 regConfigMode = 0;
+                    // Written only when the read succeeded, so a failed read does not wipe the
+                    // device's other bits with 0.
                     if (readWriteUtil.ReadConfigRegister(ref regConfigMode))
                     {
                         regConfigMode = RegisterUtilities.SetBitValue(regConfigMode, 0, false);
+                        readWriteUtil.WriteConfigRegister(regConfigMode);
                     }
-
-                    // Written even when the read failed; regConfigMode is then the unmodified
-                    // value, 0 unless the read set it.
-                    readWriteUtil.WriteConfigRegister(regConfigMode);
                     readWriteUtil.DisconnectFromDevice();
                 }
                 else
