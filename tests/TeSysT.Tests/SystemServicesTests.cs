@@ -19,6 +19,7 @@ namespace TeSysT.Tests
     public class SystemServicesTests
     {
         private const string LOAD_CT_PRIMARY = "MDL#DeviceParameters|CFG#conf1|PRM#00628|ATB#Value";
+        private const string MIXED_SETTING = "MDL#DeviceParameters|CFG#conf1|PRM#00632|ATB#Value";
 
         [Fact]
         public void ASettingIsShownWithItsRatioDecimalsAndUnit()
@@ -35,6 +36,34 @@ namespace TeSysT.Tests
                 object[] shown = kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.GetDisplayModeValueOfAttribute, loadCtPrimary);
 
                 Assert.Equal(new object[] { "12.3 A" }, shown);
+            }
+            finally
+            {
+                kernel.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// The up button on a mixed-type setting at its undefined value 0 goes to its minimum, in the units the user
+        /// edits: 25 in the register with ratio 0.1 is 2.5.
+        /// </summary>
+        [Fact]
+        public void IncrementingAnUndefinedMixedSettingGivesItsMinimumInUserUnits()
+        {
+            FakeDevice technoLayer = new FakeDevice();
+            Kernel kernel = new Kernel();
+            FilesManager filesManager = new FilesManager("TeSysT.Tests");
+            Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\TeSysTPM\\kernel.config")), string.Join("\n", technoLayer.Events));
+            try
+            {
+                kernel.ServicesManager.RegisterSynchronousService(new TeSysTParametersManagerServices(new SystemDeviceBrick()));
+                IAttribute setting = kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort.GetAttribute(MIXED_SETTING);
+                object[] edited = kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.GetEditModeValueOfAttribute, setting);
+
+                object[] incremented = kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.GetEditModeIncrementedValue, setting, edited[0]);
+
+                Assert.Equal(new object[] { "0" }, edited);
+                Assert.Equal(new object[] { "2.5" }, incremented);
             }
             finally
             {

@@ -401,11 +401,15 @@ namespace TeSysTSystemServices.Common
                     IExtendedAttribute stepValue = parameter.GetAttribute(STEPVALUE_ATTRIBUTE);
                     
                     // For mixed data types, "0" is the undefined value, so incrementing jumps
-                    // straight to MinValue. The result stays in stored units because the ratio is
-                    // not applied on this path.
+                    // straight to MinValue, scaled to user units like the other results when the
+                    // parameter has a ratio and decimals.
                     if (oldEditModeValue == "0" && relatedAttribute.DataType.Id.Contains(MIXEDDATATYPE_PREFIX))
                     {
                         newEditModeValue = Convert.ToSingle(minValue.AsDisplayedValue(), CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
+                        if (ratioValue != null && noOfDecimals != null)
+                        {
+                            newEditModeValue = Math.Round((Convert.ToSingle(newEditModeValue, CultureInfo.InvariantCulture) * Convert.ToSingle(ratioValue.AsDisplayedValue(), CultureInfo.InvariantCulture)), Convert.ToInt32(noOfDecimals.AsDisplayedValue(), CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
+                        }
                     }
                     else if (ratioValue != null && noOfDecimals != null && maxValue != null)
                     {
