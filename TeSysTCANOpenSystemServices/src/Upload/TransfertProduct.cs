@@ -258,9 +258,13 @@ namespace TeSysTCANOpenSystemServices.Upload
         {
           // Execute synchronous service UploadDevice or DownloadDevice for all Device
           object[] result = _device.ExecuteSynchronousDeviceService(msDeviceServiceId, null);
-          // Each device's result replaces the previous one, so the value kept is the one from the
-          // last device that has the service. result[0] must be a bool or the cast throws.
+          // The first device that fails ends the transfer, so a later success cannot hide it.
+          // result[0] must be a bool or the cast throws.
           tranferSuceeded = (bool)result[0];
+          if (!tranferSuceeded)
+          {
+            break;
+          }
         }
       }
     }
