@@ -81,8 +81,6 @@ namespace DefaultServicesModbus.Connect
 				else
 				{
 					transferConfiguration = new RENLAVO.DefaultServicesModbus.Common.TransferConfig();
-					transferConfiguration.blockSize = 0x0002;
-					transferConfiguration.littleEndian = false;
 				}
 			}
 		}

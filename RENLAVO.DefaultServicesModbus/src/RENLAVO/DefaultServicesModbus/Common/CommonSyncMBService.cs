@@ -54,8 +54,6 @@ namespace RENLAVO.DefaultServicesModbus.Common
 				else
 				{
 					transferConfiguration = new TransferConfig();
-					transferConfiguration.blockSize = 0x0002;
-					transferConfiguration.littleEndian = false;
 				}
 			}
 		}
@@ -214,9 +212,12 @@ namespace RENLAVO.DefaultServicesModbus.Common
 			return finalHexValue;
 		}
 	}
+	/// <summary>
+	/// A new instance holds the default used without the config file: 2-byte blocks in big-endian order.
+	/// </summary>
 	public class TransferConfig
 	{
-		public ushort blockSize;
-		public bool littleEndian;
+		public ushort blockSize = 0x0002;
+		public bool littleEndian = false;
 	}
 }
