@@ -408,7 +408,7 @@ namespace TeSysTSystemServices.Common
                         newEditModeValue = Convert.ToSingle(minValue.AsDisplayedValue(), CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                         if (ratioValue != null && noOfDecimals != null)
                         {
-                            newEditModeValue = Math.Round((Convert.ToSingle(newEditModeValue, CultureInfo.InvariantCulture) * Convert.ToSingle(ratioValue.AsDisplayedValue(), CultureInfo.InvariantCulture)), Convert.ToInt32(noOfDecimals.AsDisplayedValue(), CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
+                            newEditModeValue = Math.Round((Convert.ToSingle(minValue.AsDisplayedValue(), CultureInfo.InvariantCulture) * Convert.ToSingle(ratioValue.AsDisplayedValue(), CultureInfo.InvariantCulture)), Convert.ToInt32(noOfDecimals.AsDisplayedValue(), CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
                         }
                     }
                     else if (ratioValue != null && noOfDecimals != null && maxValue != null)
