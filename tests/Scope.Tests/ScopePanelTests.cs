@@ -96,6 +96,30 @@ namespace Scope.Tests
             return scope.ScopeConfiguration.ActiveScope.Capture.ParametersList.Select(p => p.DeviceName + " " + p.Path).ToArray();
         }
 
+        /// <summary>
+        /// Adds the device's current, the module's voltage and the device's voltage to the capture data, in that order.
+        /// </summary>
+        private static ScopeGUI.Controller.CaptureDataController CaptureCurrentAndBothVoltages(ScopePanelContainer panel, IDeviceModel[] devices)
+        {
+            var capture = panel.GetWidget<ICaptureView>(WidgetType.CaptureData).Presenter;
+            Assert.True(capture.AddParameter(Captured(devices[0], "Current")));
+            Assert.True(capture.AddParameter(Captured(devices[1], "Voltage")));
+            Assert.True(capture.AddParameter(Captured(devices[0], "Voltage")));
+            return capture;
+        }
+
+        /// <summary>
+        /// The capture data is the expected one, and comes back the same from the configuration saved and opened again.
+        /// </summary>
+        private static void AssertCaptureDataSavedAndOpened(ScopeGUIBrick scope, string file, string[] expected)
+        {
+            string[] kept = CaptureData(scope);
+            Assert.True(scope.Controller.SaveConfig(file, true));
+            Assert.True(scope.Controller.OpenConfig(file, true));
+            Assert.Equal(expected, kept);
+            Assert.Equal(kept, CaptureData(scope));
+        }
+
         [Fact]
         public void SavedConfigurationOpensWithTheSameChannelsAndTrigger()
         {
@@ -354,17 +378,10 @@ namespace Scope.Tests
             UiThread.Run(() =>
             {
                 ScopePanelContainer panel = BuildPanel(scope);
-                var capture = panel.GetWidget<ICaptureView>(WidgetType.CaptureData).Presenter;
-                Assert.True(capture.AddParameter(Captured(devices[0], "Current")));
-                Assert.True(capture.AddParameter(Captured(devices[1], "Voltage")));
-                Assert.True(capture.AddParameter(Captured(devices[0], "Voltage")));
+                var capture = CaptureCurrentAndBothVoltages(panel, devices);
                 Assert.True(capture.RemoveParameter(Captured(devices[0], "Voltage")));
-                string[] kept = CaptureData(scope);
 
-                Assert.True(scope.Controller.SaveConfig(file, true));
-                Assert.True(scope.Controller.OpenConfig(file, true));
-                Assert.Equal(new[] { "Device " + Captured(devices[0], "Current").Path, "Module " + Captured(devices[1], "Voltage").Path }, kept);
-                Assert.Equal(kept, CaptureData(scope));
+                AssertCaptureDataSavedAndOpened(scope, file, new[] { "Device " + Captured(devices[0], "Current").Path, "Module " + Captured(devices[1], "Voltage").Path });
                 panel.Unload();
                 panel.Dispose();
             });
@@ -384,18 +401,11 @@ namespace Scope.Tests
             UiThread.Run(() =>
             {
                 ScopePanelContainer panel = BuildPanel(scope);
-                var capture = panel.GetWidget<ICaptureView>(WidgetType.CaptureData).Presenter;
-                Assert.True(capture.AddParameter(Captured(devices[0], "Current")));
-                Assert.True(capture.AddParameter(Captured(devices[1], "Voltage")));
-                Assert.True(capture.AddParameter(Captured(devices[0], "Voltage")));
+                var capture = CaptureCurrentAndBothVoltages(panel, devices);
                 Assert.True(capture.ModifyParameter(Captured(devices[0], "Voltage"), Captured(devices[1], "Current")));
-                string[] kept = CaptureData(scope);
 
-                Assert.True(scope.Controller.SaveConfig(file, true));
-                Assert.True(scope.Controller.OpenConfig(file, true));
-                Assert.Equal(new[] { "Device " + Captured(devices[0], "Current").Path, "Module " + Captured(devices[1], "Voltage").Path,
-                                     "Module " + Captured(devices[1], "Current").Path }, kept);
-                Assert.Equal(kept, CaptureData(scope));
+                AssertCaptureDataSavedAndOpened(scope, file, new[] { "Device " + Captured(devices[0], "Current").Path, "Module " + Captured(devices[1], "Voltage").Path,
+                                                                     "Module " + Captured(devices[1], "Current").Path });
                 panel.Unload();
                 panel.Dispose();
             });

@@ -21,16 +21,25 @@ namespace TeSysT.Tests
         private const string LOAD_CT_PRIMARY = "MDL#DeviceParameters|CFG#conf1|PRM#00628|ATB#Value";
         private const string MIXED_SETTING = "MDL#DeviceParameters|CFG#conf1|PRM#00632|ATB#Value";
 
-        [Fact]
-        public void ASettingIsShownWithItsRatioDecimalsAndUnit()
+        /// <summary>
+        /// The kernel started on data\TeSysTPM, with the parameters manager services registered as a system device owns them.
+        /// </summary>
+        private static Kernel StartWithTheParametersManagerServices()
         {
             FakeDevice technoLayer = new FakeDevice();
             Kernel kernel = new Kernel();
             FilesManager filesManager = new FilesManager("TeSysT.Tests");
             Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\TeSysTPM\\kernel.config")), string.Join("\n", technoLayer.Events));
+            kernel.ServicesManager.RegisterSynchronousService(new TeSysTParametersManagerServices(new SystemDeviceBrick()));
+            return kernel;
+        }
+
+        [Fact]
+        public void ASettingIsShownWithItsRatioDecimalsAndUnit()
+        {
+            Kernel kernel = StartWithTheParametersManagerServices();
             try
             {
-                kernel.ServicesManager.RegisterSynchronousService(new TeSysTParametersManagerServices(new SystemDeviceBrick()));
                 IAttribute loadCtPrimary = kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort.GetAttribute(LOAD_CT_PRIMARY);
 
                 object[] shown = kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.GetDisplayModeValueOfAttribute, loadCtPrimary);
@@ -50,13 +59,9 @@ namespace TeSysT.Tests
         [Fact]
         public void IncrementingAnUndefinedMixedSettingGivesItsMinimumInUserUnits()
         {
-            FakeDevice technoLayer = new FakeDevice();
-            Kernel kernel = new Kernel();
-            FilesManager filesManager = new FilesManager("TeSysT.Tests");
-            Assert.True(kernel.Initialize(technoLayer, technoLayer, filesManager, "Tag", Path.Combine(filesManager.BinFolderAbsolutePath, "data\\TeSysTPM\\kernel.config")), string.Join("\n", technoLayer.Events));
+            Kernel kernel = StartWithTheParametersManagerServices();
             try
             {
-                kernel.ServicesManager.RegisterSynchronousService(new TeSysTParametersManagerServices(new SystemDeviceBrick()));
                 IAttribute setting = kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort.GetAttribute(MIXED_SETTING);
                 object[] edited = kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.GetEditModeValueOfAttribute, setting);
 
