@@ -24,8 +24,8 @@ namespace FBEditor
         public const int BooleanRegisterStart = 70;
         public const int BooleanRegisterEnd = 149;
         /// <summary>
-        /// Analog wires and block temporaries share this range through GetUnusedTempRegister, 149
-        /// registers in all.
+        /// Analog wires, block temporaries and instance registers share this range through
+        /// GetUnusedTempRegister, 149 registers in all.
         /// </summary>
         public const int AnalogRegisterStart = 151;
         public const int AnalogRegisterEnd = 299;
@@ -405,10 +405,9 @@ namespace FBEditor
                         ushort[] InstanceRegisters = new ushort[block.RequiredInstanceRegisters];
                         for (int i = 0; i < block.RequiredInstanceRegisters; i++)
                         {
-                            // Instance registers are numbered from AnalogRegisterStart for every
-                            // block and do not advance analogCount, so they overlap the temporary
-                            // and wire registers.
-                            InstanceRegisters[i] = (ushort)(AnalogRegisterStart + i);
+                            // Instance registers come from the same pool as the wires and
+                            // temporaries, so no two of them share a register.
+                            InstanceRegisters[i] = GetUnusedTempRegister();
                         }
                         block.AllocateInstanceRegisters(InstanceRegisters);
                     }

@@ -63,5 +63,38 @@ namespace CustomLogic.Tests
                 }
             });
         }
+
+        [Fact]
+        public void TimerWithNoTimeWiredKeepsItsPresetApartFromItsTemporaries()
+        {
+            UiThread.Run(() =>
+            {
+                var form = new Form();
+                var panel = new FBEditorPanel { Dock = DockStyle.Fill };
+                form.Controls.Add(panel);
+                form.Show();
+                try
+                {
+                    var diagram = (FunctionBlockDiagram)panel.Controls.Find("functionBlockDiagram1", true).Single();
+                    panel.SetPropertyValue("NewFile", null);
+                    var timer = (TimerSecondFB)diagram.GetShapeInstance("CE80D9FA-EAF7-42d2-B3F1-6ED6A4EC4398");
+                    timer.Location = new System.Drawing.PointF(20, 20);
+                    diagram.Shapes.Add(timer);
+                    panel.SetPropertyValue("ReNumberFBs", null);
+
+                    LogicStatementList compiled = null;
+                    panel.GECompiledevent += statements => compiled = statements;
+                    panel.SetPropertyValue("CompileToST", null);
+                    // Its two temporaries are 151 and 152; the preset loaded with 0 takes the next register.
+                    var code = compiled.Cast<LogicStatement>().Select(s => s.CodeSection).ToList();
+                    Assert.Contains("ON_SET_TMP_REG  153 0", code);
+                    Assert.Contains("TIMER_SEC  153 151 152", code);
+                }
+                finally
+                {
+                    form.Dispose();
+                }
+            });
+        }
     }
 }
