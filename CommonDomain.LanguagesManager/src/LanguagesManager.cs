@@ -188,8 +188,12 @@ namespace CommonDomain.LanguagesManager
             }
             
             // the current language has been placed in standby. It should now be pushed to the evaluator and renderer.
-            if (isPaused && !newState)
+            if (isPaused && !newState && pendingLanguageChange != 0)
+            {
+                isPaused = false;
                 SetCurrentLanguage(pendingLanguageChange);
+                pendingLanguageChange = 0;
+            }
 
             isPaused = newState;
         }

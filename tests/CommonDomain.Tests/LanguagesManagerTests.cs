@@ -1,5 +1,6 @@
 using System.IO;
 using ArchitectureLayer;
+using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Languages;
 using CommonTools.IO;
 using Xunit;
@@ -49,6 +50,24 @@ namespace CommonDomain.Tests
             languagesManager.SetCurrentLanguage(1041);
             Assert.Equal("1033", languagesManager.GetCurrentLanguageId());
             Assert.Equal(1033, kernel.ServicesManager.GetUICulture().LCID);
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
+        public void ALanguageSetWhileStoppedBecomesCurrentAtTheRestart()
+        {
+            IArchitectureElement brick = (IArchitectureElement)languagesManager;
+            brick.Stop();
+            languagesManager.SetCurrentLanguage(1036);
+            brick.Start();
+            Assert.Equal("1036", languagesManager.GetCurrentLanguageId());
+            Assert.Equal(1036, kernel.ServicesManager.GetUICulture().LCID);
+
+            // A restart with no language set meanwhile keeps the language in force.
+            languagesManager.SetCurrentLanguage(1033);
+            brick.Stop();
+            brick.Start();
+            Assert.Equal("1033", languagesManager.GetCurrentLanguageId());
             kernel.PrepareToRelease();
         }
     }
