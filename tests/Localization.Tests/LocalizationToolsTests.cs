@@ -154,6 +154,31 @@ namespace Localization.Tests
             Assert.Contains(trace, line => line.EndsWith("] - Error: project file " + project + " not found"));
         }
 
+        [Fact]
+        public void FilterOfAProjectNamedWithoutExtensionLimitsItsRows()
+        {
+            // No dot anywhere in its path: the DTM folder's own name has one.
+            string project = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            File.Copy(WriteTranslatedProject(), project);
+            try
+            {
+                using (Form1 tool = new Form1())
+                {
+                    BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                    ((System.Windows.Forms.Control)typeof(Form1).GetField("lblSlpFile", flags).GetValue(tool)).Text = project;
+                    Assert.True((bool)typeof(Form1).GetMethod("FilterProject", flags).Invoke(tool, null));
+                }
+
+                XmlDocument filtered = new XmlDocument();
+                filtered.Load(project);
+                Assert.Equal("400", filtered.SelectSingleNode("/document/source/row/@pixels").Value);
+            }
+            finally
+            {
+                File.Delete(project);
+            }
+        }
+
         /// <summary>
         /// A translated project as the translation tool saves it, and the provider list that names
         /// the model file.

@@ -643,7 +643,7 @@ namespace DtmLocalization
 
             string slpFile = lblSlpFile.Text;
             int ext = slpFile.IndexOf('.');
-            string newFilename = slpFile.Substring(0, ext) + "_filtred.slp";
+            string newFilename = slpFile.Substring(0, ext < 0 ? slpFile.Length : ext) + "_filtred.slp";
 
             try
             {
