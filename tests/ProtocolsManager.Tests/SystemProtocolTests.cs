@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using RENLAVO.SystemProtocol;
 using Xunit;
 
 namespace ProtocolsManager.Tests
@@ -122,6 +124,24 @@ namespace ProtocolsManager.Tests
                     answers.Enqueue(header.Concat(data).ToArray());
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// The system protocol's five socket slots: with all five held, a new action takes the first
+    /// slot left unused past the timeout.
+    /// </summary>
+    public class SocketIdsManagementTests
+    {
+        [Fact]
+        public void TimedOutSlotIsReclaimedBehindAnActiveFirstSlot()
+        {
+            SocketIdsManagement sockets = new SocketIdsManagement();
+            foreach (string action in new[] { "A", "B", "C", "D", "E" }) sockets.OpenSocket(action, false);
+            Thread.Sleep(5100);
+
+            Assert.Equal(0x40, sockets.OpenSocket("A", false));
+            Assert.Equal(0x41, sockets.OpenSocket("F", false));
         }
     }
 }

@@ -121,8 +121,7 @@ namespace RENLAVO.SystemProtocol
         }
 
         /// <summary>
-        /// Only the first occupied slot is examined, because the loop breaks after it whether or
-        /// not it timed out.
+        /// Frees the first occupied slot that timed out and returns it, or 255 when none did.
         /// </summary>
         private byte CleanTimeOut()
         {
@@ -143,8 +142,8 @@ namespace RENLAVO.SystemProtocol
                         openedSockets[i] = null;
                         lastSocketUsage.Remove(i);
                         freeSocket = i;
+                        break;
                     }
-                    break;
                 }
             }
             return freeSocket;
