@@ -582,6 +582,13 @@ namespace AKLoader
 
 		protected virtual void CreateArchitectureInAnotherDomain()
 		{
+			// The architecture running in the instance being left is stopped as a manual stop
+			// does, and the domain it ran in is unloaded.
+			if (this.state == StateHMI.Start)
+				stopArchi.PerformClick();
+			if (dtmAppDomain != null)
+				AppDomain.Unload(dtmAppDomain);
+
 			AppDomainSetup setup = new AppDomainSetup();
 			// Binding in the new domain starts from the process current directory;
 			// StartArchiFromData_Click changes that directory, so the domain's base depends on
@@ -599,9 +606,7 @@ namespace AKLoader
 			string fileName = Directory.GetCurrentDirectory() + "\\AKLoaderTL.dll";
 			dtmAppDomain.AssemblyResolve += new ResolveEventHandler(WorkerAppDomainAssemblyResolve);
 					
-			// The proxy replaces the in-process instance for every later call on this form; a
-			// loaded architecture in the previous instance is not stopped first, so switching
-			// while in the Start state leaves it running unreferenced.
+			// The proxy replaces the previous instance for every later call on this form.
 			akLoaderTL = (AKLoaderTechnoLayer.IAKLoaderTL) dtmAppDomain.CreateInstanceAndUnwrap(fileName, "AKLoaderTechnoLayer.AKLoaderTL");	
 		}
 		

@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -27,6 +29,24 @@ namespace AKLoader.Tests
 
                 Assert.Equal("KI_ErrorOccured\r\n", errorLog.Text);
                 Assert.False(errorLog.InvokeRequired);
+            }
+        }
+
+        [Fact]
+        public void MultiProcessClickedAgainUnloadsTheDomainItLeaves()
+        {
+            using (var frame = new AKLoaderFrame())
+            {
+                frame.Show();
+                ToolStripItem multiprocess = ((ToolStrip)frame.Controls.Find("toolStrip1", true)[0]).Items["multiprocessCheckBt"];
+                FieldInfo domainField = typeof(AKLoaderFrame).GetField("dtmAppDomain", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                multiprocess.PerformClick();
+                AppDomain firstDomain = (AppDomain)domainField.GetValue(frame);
+                multiprocess.PerformClick();
+
+                Assert.ThrowsAny<Exception>(() => firstDomain.FriendlyName);
+                AppDomain.Unload((AppDomain)domainField.GetValue(frame));
             }
         }
     }
