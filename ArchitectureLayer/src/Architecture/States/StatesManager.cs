@@ -254,9 +254,10 @@ namespace ArchitectureLayer.Architecture.States {
                 functionCanBeLaunched = currentTransition.AllowedFunctions.Contains(functionToLaunch);            
             }
             
-            // Throws if no state is active, for example after Release or between a state going off
-            // and the next coming on.
-            functionCanBeLaunched = functionCanBeLaunched && activeState.AllowedFunctions.Contains(functionToLaunch);
+            // No function is allowed while no state is active, for example after Release or between
+            // a state going off and the next coming on.
+            State currentState = activeState;
+            functionCanBeLaunched = functionCanBeLaunched && currentState != null && currentState.AllowedFunctions.Contains(functionToLaunch);
 
             return functionCanBeLaunched;
         }
@@ -288,8 +289,8 @@ namespace ArchitectureLayer.Architecture.States {
         }
 
         /// <summary>
-        /// Unsubscribes and drops everything; any later call on this instance throws, since the
-        /// collections become null.
+        /// Unsubscribes and drops everything; FunctionCanBeLaunched then refuses every function, and
+        /// any other later call on this instance throws, since the collections become null.
         /// </summary>
         public void Release() {
             foreach (KeyValuePair<string, Transition> transition in transitions) {
