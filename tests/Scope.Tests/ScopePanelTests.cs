@@ -412,6 +412,81 @@ namespace Scope.Tests
             kernel.PrepareToRelease();
         }
 
+        private static ParametersManager.Valorizations.Attributes.ListOfStringsAttribute CaptureDataList(ScopeGUIBrick scope, string id)
+        {
+            return (ParametersManager.Valorizations.Attributes.ListOfStringsAttribute)scope.scopeParametersManagerPort.GetModel("ExtraDataPM")
+                       .GetConfiguration("FastScope").GetParameter("CaptureData").GetAttribute(id);
+        }
+
+        /// <summary>
+        /// The capture data's device names and paths as the scope's model keeps them, resolved or not.
+        /// </summary>
+        private static string[] ModelCaptureData(ScopeGUIBrick scope)
+        {
+            var paths = CaptureDataList(scope, "ParametersList");
+            return CaptureDataList(scope, "ParameterDeviceNamesList").Value.Select((name, i) => name + " " + paths.GetItem(i)).ToArray();
+        }
+
+        private static void RemoveModule(ScopeGUIBrick scope)
+        {
+            ((ScopeGUI.tools.TreeElement)((ScopeGUI.tools.TreeElement)scope.devicesTreeParametersManagerPort).GetChild("Device")).RemoveChild("Module");
+        }
+
+        /// <summary>
+        /// The module gone from the devices tree, its captured voltage is no longer resolved; the values then written to
+        /// the model by the device's scope stay with the device's own parameters.
+        /// </summary>
+        [Fact]
+        public void CapturedValuesStayWithTheirParametersWhenOneIsNoLongerResolved()
+        {
+            ScopeGUIBrick scope = StartScope();
+            IDeviceModel[] devices = DeviceAndModule(scope);
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                CaptureCurrentAndBothVoltages(panel, devices);
+                RemoveModule(scope);
+                var values = CaptureDataList(scope, "ParametersValues");
+                values.SetItem(0, "1");
+                values.SetItem(1, "2");
+                values.SetItem(2, "3");
+
+                Assert.Equal(new[] { "Device " + Captured(devices[0], "Current").Path, "Device " + Captured(devices[0], "Voltage").Path }, CaptureData(scope));
+                Assert.Equal(new[] { "1", "3" }, scope.ScopeConfiguration.ActiveScope.Capture.ParametersValues);
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
+        /// <summary>
+        /// The module gone from the devices tree, the device's current changed for its voltage and then removed leaves the
+        /// module's voltage in the model.
+        /// </summary>
+        [Fact]
+        public void ChangedAndRemovedCaptureDataLeaveTheUnresolvedOneInTheModel()
+        {
+            ScopeGUIBrick scope = StartScope();
+            IDeviceModel[] devices = DeviceAndModule(scope);
+            UiThread.Run(() =>
+            {
+                ScopePanelContainer panel = BuildPanel(scope);
+                var capture = panel.GetWidget<ICaptureView>(WidgetType.CaptureData).Presenter;
+                Assert.True(capture.AddParameter(Captured(devices[1], "Voltage")));
+                Assert.True(capture.AddParameter(Captured(devices[0], "Current")));
+                RemoveModule(scope);
+                string moduleVoltage = "Module " + Captured(devices[1], "Voltage").Path;
+
+                Assert.True(capture.ModifyParameter(Captured(devices[0], "Current"), Captured(devices[0], "Voltage")));
+                Assert.Equal(new[] { moduleVoltage, "Device " + Captured(devices[0], "Voltage").Path }, ModelCaptureData(scope));
+                Assert.True(capture.RemoveParameter(Captured(devices[0], "Voltage")));
+                Assert.Equal(new[] { moduleVoltage }, ModelCaptureData(scope));
+                panel.Unload();
+                panel.Dispose();
+            });
+            kernel.PrepareToRelease();
+        }
+
         [Fact]
         public void ASettingSetByItsPathShowsTheValueGiven()
         {

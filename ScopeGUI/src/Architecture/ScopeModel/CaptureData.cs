@@ -279,16 +279,17 @@ namespace ScopeGUI.Architecture.ScopeModel
 			lock (syncLock)
 			{
 				parametersValues.Clear();
-				// The local values are replaced wholesale by the raw model list, including entries
-				// whose parameters were skipped as unresolved, so the indices then follow the
-				// model.
-				parametersValues.AddRange( (List<string>) modelParametersValues.AsList());
-				for (int index = 0; index < parametersValues.Count ; index++)
+				IDeviceParameterService deviceModelService = servicesManager.GetService<IDeviceParameterService>();
+				for (int index = 0; index < modelParametersValues.Count ; index++)
 				{
 					// An event is raised only for indices present in all three lists, which guards
 					// against one list loading later than the others.
 					if (index < modelParametersValues.Count && index < modelParameterDeviceNamesList.Count  && index < modelParametersList.Count )
 					{
+						// As in UpdateParameterList, the value of a parameter skipped as unresolved
+						// is left out, so the local values stay aligned with parametersList.
+						if (Utility.GetParameterInfoFromDeviceModel<CaptureDataParameterInfo>(deviceModelService.RootDeviceModel, scopeType, modelParameterDeviceNamesList.GetItem(index), modelParametersList.GetItem(index)) != null)
+							parametersValues.Add(modelParametersValues.GetItem(index));
 						CaptureDataValueChanged(this, new CaptureDataValueChangeEventArgs(modelParameterDeviceNamesList.GetItem(index), modelParametersList.GetItem(index), modelParametersValues.GetItem(index)));
 					}	
 				}
@@ -332,8 +333,10 @@ namespace ScopeGUI.Architecture.ScopeModel
 			bool RemoveSucceed = false;
 			foreach (CaptureDataParameterInfo pi in parametersList) {
 				if (pi.DeviceName.Equals(parameterInfo.DeviceName) & pi.Path.Equals(parameterInfo.Path)) {
-					// Name, path and value are removed at the matched entry's index, so the three
-					// lists stay aligned when names or paths repeat.
+					// Name, path and value are removed at the matched entry's model index, so the
+					// three lists stay aligned when names or paths repeat or some were skipped as
+					// unresolved.
+					index = GetModelIndex(pi.DeviceName, pi.Path);
 					modelParameterDeviceNamesList.RemoveAt(index);
 					modelParametersList.RemoveAt(index);
 					if( index < modelParametersValues.AsList().Count ) {
@@ -369,16 +372,17 @@ namespace ScopeGUI.Architecture.ScopeModel
 				if (pi.DeviceName.Equals(oldParameterInfo.DeviceName) & pi.Path.Equals(oldParameterInfo.Path)) {
 					
 					// remove old parameters
-					modelParameterDeviceNamesList.RemoveAt(index);
-					// Removing and then inserting at the matched index keeps the position unchanged
-					// when names or paths repeat.
-					modelParametersList.RemoveAt(index);
+					int modelIndex = GetModelIndex(pi.DeviceName, pi.Path);
+					modelParameterDeviceNamesList.RemoveAt(modelIndex);
+					// Removing and then inserting at the matched model index keeps the position
+					// unchanged when names or paths repeat or some were skipped as unresolved.
+					modelParametersList.RemoveAt(modelIndex);
 					
 					// insert new parameters at the same position...most flexible version
-					modelParameterDeviceNamesList.Insert( index, newParameterInfo.DeviceName);
-					modelParametersList.Insert(index, newParameterInfo.Path);
+					modelParameterDeviceNamesList.Insert( modelIndex, newParameterInfo.DeviceName);
+					modelParametersList.Insert(modelIndex, newParameterInfo.Path);
 					// The captured value is cleared, because it belonged to the old parameter.
-					modelParametersValues.SetItem(index, "");
+					modelParametersValues.SetItem(modelIndex, "");
 					parametersList[index] = newParameterInfo;
 					
 					return true;
@@ -386,6 +390,15 @@ namespace ScopeGUI.Architecture.ScopeModel
 				index++;
 			}
 			return false;
+		}
+
+		private int GetModelIndex(string deviceName, string path) {
+			for (int index = 0; index < modelParameterDeviceNamesList.Count; index++) {
+				if (modelParameterDeviceNamesList.GetItem(index) == deviceName && modelParametersList.GetItem(index) == path) {
+					return index;
+				}
+			}
+			return -1;
 		}
 
 		internal CaptureDataParameterInfo GetParameter(string path, string deviceName) {
