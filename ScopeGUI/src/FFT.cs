@@ -63,7 +63,7 @@ namespace ScopeGUI
             int errorCode = psd(dData, dSampleRateInSecond, iInSize - start, WindowType.WINDOW_CARBOX, iOutSize, dftData, frq, m_logarithm);
             nData = iOutSize / 2;
             maxX = 0;
-            maxY = 0;
+            maxY = m_logarithm ? double.NegativeInfinity : 0;
             out_data.Clear();
             var results = new Dictionary<double, double>();
             for (var ii = 0; ii < nData; ii++)
@@ -88,9 +88,9 @@ namespace ScopeGUI
                 }
             }
             out_data = results;
-            // All-zero or all-negative output, such as dB values of small powers, counts as
-            // failure and empties the result.
-            if (maxX == 0 || maxY == 0)
+            // An all-zero power (negative infinity in dB) counts as failure and empties the
+            // result; dB values of small powers lie below zero and are kept.
+            if (maxX == 0 || maxY == (m_logarithm ? double.NegativeInfinity : 0))
             {
                 out_data.Clear();
                 // The out dictionary has already been replaced by the cleared results.

@@ -95,6 +95,26 @@ namespace Scope.Tests
             kernel.PrepareToRelease();
         }
 
+        /// <summary>
+        /// A small sine's spectrum in decibels lies below 0 dB in every bin, and is shown all the same.
+        /// </summary>
+        [Fact]
+        public void TheSpectrumInDecibelsOfASmallSineShowsItsPeakAtTheSineFrequency()
+        {
+            Assert.True(Initialize("kernel.config"), string.Join("\n", technoLayer.Events));
+            ScopeGUIBrick scope = kernel.ElementsProvider.GetElements<ScopeGUIBrick>()[0];
+            scope.ScopeConfiguration.FftSetting = new FftSettings(0, 128, FftDisplayMode.Logarithmic);
+            TraceData trace = scope.ScopeConfiguration.GetFreeTrace();
+            trace.ConfigDescription = "10$500";
+            trace.RealData = Enumerable.Range(0, 128).ToDictionary(i => (double)i, i => 0.01 * Math.Sin(2 * Math.PI * 7 * i / 128));
+
+            trace.TraceDisplayType = TraceDisplayType.FFT;
+
+            Assert.Equal(64, trace.Data.Count);
+            Assert.Equal(109.375, trace.Data.OrderByDescending(p => p.Value).First().Key, 6);
+            kernel.PrepareToRelease();
+        }
+
         [Fact]
         public void ScopeWithoutDevicesFailsToStart()
         {
