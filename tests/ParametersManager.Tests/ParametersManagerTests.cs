@@ -152,6 +152,16 @@ namespace ParametersManager.Tests
         }
 
         [Fact]
+        public void CheckingPairTextLeavesThePairAsItWas()
+        {
+            PairDoubleAttribute pair = (PairDoubleAttribute)new PairDoubleType().InstantiateAttribute("Point", false, "(1;2)");
+
+            Assert.True(pair._CanParse("(3;4)"));
+            Assert.Equal("(1;2)", pair.AsString());
+            kernel.PrepareToRelease();
+        }
+
+        [Fact]
         public void SavedDataLoadsBackZippedAndPlain()
         {
             port.GetAttribute(SPEED).ChangeFromString(null, "2500");

@@ -216,9 +216,8 @@ namespace ParametersManager.Valorizations.Attributes {
       public bool _CanParse(string value) {
          bool valid = true;
          try {
-            // This parses into the current instance, so a successful test changes this pair's
-            // values and raises notifications.
-            valid = ChangeValueFromString(null, value);
+            // This parses into a fresh pair, as TryParse does, so a test leaves this pair as it is.
+            valid = new PairDoubleAttribute(new PairDoubleType(), "", false, "(0;0)").ChangeValueFromString(null, value);
          } catch (Exception) {
             return false;
          }
