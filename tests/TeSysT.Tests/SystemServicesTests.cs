@@ -20,6 +20,7 @@ namespace TeSysT.Tests
     {
         private const string LOAD_CT_PRIMARY = "MDL#DeviceParameters|CFG#conf1|PRM#00628|ATB#Value";
         private const string MIXED_SETTING = "MDL#DeviceParameters|CFG#conf1|PRM#00632|ATB#Value";
+        private const string SETTING_WITHOUT_RATIO = "MDL#DeviceParameters|CFG#conf1|PRM#00620|ATB#Value";
 
         /// <summary>
         /// The kernel started on data\TeSysTPM, with the parameters manager services registered as a system device owns them.
@@ -69,6 +70,26 @@ namespace TeSysT.Tests
 
                 Assert.Equal(new object[] { "0" }, edited);
                 Assert.Equal(new object[] { "2.5" }, incremented);
+            }
+            finally
+            {
+                kernel.PrepareToRelease();
+            }
+        }
+
+        /// <summary>
+        /// A setting with no ratio or decimals is checked on its own range: 1234 is in +[0;9999], 10000 is not.
+        /// </summary>
+        [Fact]
+        public void ASettingWithoutRatioIsCheckedOnItsRange()
+        {
+            Kernel kernel = StartWithTheParametersManagerServices();
+            try
+            {
+                IAttribute setting = kernel.ElementsProvider.GetElements<ParametersManagerBrick>()[0].parameterManagerPort.GetAttribute(SETTING_WITHOUT_RATIO);
+
+                Assert.Equal(new object[] { true }, kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.IsValueInRangeOfAttribute, setting, "1234"));
+                Assert.Equal(new object[] { false }, kernel.ServicesManager.ExecuteInternalService("ParametersManagerServices", PMServicesType.IsValueInRangeOfAttribute, setting, "10000"));
             }
             finally
             {

@@ -559,7 +559,7 @@ namespace TeSysTSystemServices.Common
                 IParameter parameter = (IParameter)parent;
                 IExtendedAttribute ratioValue = parameter.GetAttribute(RATIOVALUE_ATTRIBUTE);
                 IExtendedAttribute noOfDecimals = parameter.GetAttribute(NOOFDECIMALS_ATTRIBUTE);
-                // A parameter without RatioValue or NoOfDecimals is always reported out of range.
+                // A parameter without RatioValue or NoOfDecimals is checked on the value as given.
                 if (ratioValue != null && noOfDecimals != null)
                 {
                     // A non-numeric string throws here; it is not reported as out of range.
@@ -570,9 +570,9 @@ namespace TeSysTSystemServices.Common
                     // values. So the value is divided by the ratio before checking. Example: 12.5
                     // with ratio 0.5 is checked as 25.
                     editModeValueToCheck = Math.Round((value / ratio), decimals).ToString(CultureInfo.InvariantCulture);
-                    isValueInRange = base.IsValueInRangeOfAttribute(relatedAttribute, editModeValueToCheck);
                 }
             }
+            isValueInRange = base.IsValueInRangeOfAttribute(relatedAttribute, editModeValueToCheck);
 
             return isValueInRange;
         }
