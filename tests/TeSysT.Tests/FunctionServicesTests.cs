@@ -131,15 +131,42 @@ namespace TeSysT.Tests
             Assert.False((bool)controller.ExecuteSynchronousDeviceService("DownloadDevice", null)[0]);
         }
 
+        /// <summary>
+        /// A calibration choice with no register of its own (03100, 03096) goes to the device as its pair of registers: the
+        /// choice 1 as 30 and 33920 (2000000), the pair that the system services take for 1.
+        /// </summary>
+        [Fact]
+        public void WritingACalibrationChoiceWritesThePairItSelects()
+        {
+            controller.ParametersManager.LoadModelFromResource(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "TeSysT", "Calibration.PM.xml")), null);
+            RegisterTheDeviceServices("WriteSynchronizedParameter");
+
+            foreach (string id in new[] { "03100", "03096" })
+            {
+                Assert.True(controller.ParametersManager.GetAttribute("MDL#Calibration|CFG#conf1|PRM#" + id + "|ATB#Value").ChangeFromString(this, "1"));
+                controller.ExecuteSynchronousDeviceService("WriteSynchronizedParameter", controller.ParametersManager.GetElement("MDL#Calibration|CFG#conf1|PRM#" + id));
+            }
+
+            Assert.Equal(new[] { "001E" }, Writes(3100));
+            Assert.Equal(new[] { "8480" }, Writes(3101));
+            Assert.Equal(new[] { "001E" }, Writes(3096));
+            Assert.Equal(new[] { "8480" }, Writes(3097));
+        }
+
         /// <summary>TeSysTDeviceServices's upload and download, made for the controller as its device services manager makes them.</summary>
         private void RegisterTheTransferServices()
         {
             // The system device that the device services read, as the system device's services manager makes it.
             new TeSysTSystemServices.Common.TeSysTParametersManagerServices(system);
-            // TeSysTDeviceServices's services, made from their assembly for the controller.
+            RegisterTheDeviceServices("UploadDevice", "DownloadDevice");
+        }
+
+        /// <summary>TeSysTDeviceServices's services, made from their assembly for the controller; those named are registered.</summary>
+        private void RegisterTheDeviceServices(params string[] serviceIds)
+        {
             foreach (SynchronousService service in Utilities._GetClassTypeInstancesFromAssembly<SynchronousService>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeSysTDeviceServices.dll"), new object[] { controller }))
             {
-                if (service.Id == "UploadDevice" || service.Id == "DownloadDevice") kernel.ServicesManager.RegisterSynchronousService(service);
+                if (Array.IndexOf(serviceIds, service.Id) >= 0) kernel.ServicesManager.RegisterSynchronousService(service);
             }
         }
 

@@ -221,8 +221,9 @@ namespace TeSysTDeviceServices.WriteSynchronizedParameter
                 var label = param.GetAttribute("Mnemo").AsString();
 
                 // Parameters with address 0 and mnemonic "03100" or "03096" have no register of
-                // their own. Instead they set the "_R" pair of registers to fixed values and write
-                // those to the fixed addresses below.
+                // their own. Instead they set the "_R" pair of registers to the values their value
+                // selects (1: 30 and 33920, else 3 and 3392) and write those to the fixed
+                // addresses below.
                 if (regAddr == 0 && label == "03100")
                 {
                     var parent = param.Parent as IConfiguration;
@@ -230,10 +231,10 @@ namespace TeSysTDeviceServices.WriteSynchronizedParameter
 
 
                     var bitrateIntegerPart = parent.GetParameter("03100_R");
-                    bitrateIntegerPart.GetAttribute("Value").ChangeFrom(this, 3);
+                    bitrateIntegerPart.GetAttribute("Value").ChangeFrom(this, baudRate == "1" ? 30 : 3);
 
                     var bitrateFractionPart = parent.GetParameter("03101_R");
-                    bitrateFractionPart.GetAttribute("Value").ChangeFrom(this, 3392);
+                    bitrateFractionPart.GetAttribute("Value").ChangeFrom(this, baudRate == "1" ? 33920 : 3392);
 
 
                     //Standard write
@@ -266,10 +267,10 @@ namespace TeSysTDeviceServices.WriteSynchronizedParameter
                     var timeOut = param.GetAttribute("Value").AsString();
 
                     var timeIntegerPart = parent.GetParameter("03096_R");
-                    timeIntegerPart.GetAttribute("Value").ChangeFrom(this, 3);
+                    timeIntegerPart.GetAttribute("Value").ChangeFrom(this, timeOut == "1" ? 30 : 3);
 
                     var bitrateFractionPart = parent.GetParameter("03097_R");
-                    bitrateFractionPart.GetAttribute("Value").ChangeFrom(this, 3392);
+                    bitrateFractionPart.GetAttribute("Value").ChangeFrom(this, timeOut == "1" ? 33920 : 3392);
 
 
                     //Standard write
