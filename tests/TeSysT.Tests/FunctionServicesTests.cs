@@ -132,6 +132,19 @@ namespace TeSysT.Tests
         }
 
         /// <summary>
+        /// A setting that the device cannot read (its register lies past the device's map) makes TeSysTDeviceServices's upload
+        /// report failure, not success.
+        /// </summary>
+        [Fact]
+        public void UploadReportsASettingTheDeviceCouldNotRead()
+        {
+            RegisterTheTransferServices();
+            Assert.True(controller.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#00621|ATB#mbAddress").ChangeFromString(this, "1400"));
+
+            Assert.False((bool)controller.ExecuteSynchronousDeviceService("UploadDevice", null)[0]);
+        }
+
+        /// <summary>
         /// A calibration choice with no register of its own (03100, 03096) goes to the device as its pair of registers: the
         /// choice 1 as 30 and 33920 (2000000), the pair that the system services take for 1.
         /// </summary>

@@ -105,7 +105,8 @@ namespace TeSysTDeviceServices.Upload
                 this.Disconnect();
             }
 
-            // Editing is turned back on here, and also on the early return after a timeout.
+            // Editing is turned back on here, and also on the early return after a timeout or a
+            // failed read.
             if (this.editingMode != null)
             {
                 this.editingMode.ChangeFrom(this, true);
@@ -158,8 +159,8 @@ namespace TeSysTDeviceServices.Upload
         /// <summary>
         /// Reads parameters depth-first and stops at the first protocol timeout with false. The
         /// counter i runs over the whole upload while the total is the current group's count, so
-        /// the percentage is clamped at 100. This method returns true even when individual reads
-        /// failed.
+        /// the percentage is clamped at 100. A failed read makes the result false, but the group's
+        /// other parameters are still read.
         /// </summary>
         private bool LaunchUpload(IGroup rootGroup)
         {
@@ -183,7 +184,7 @@ namespace TeSysTDeviceServices.Upload
                 result &= this.LaunchUpload(subgroup);
             }
 
-            return true;
+            return result;
         }
         private bool UploadOneParameter(IParameter param)
         {
