@@ -166,6 +166,23 @@ namespace TeSysT.Tests
             Assert.Equal(new[] { "8480" }, Writes(3097));
         }
 
+        /// <summary>
+        /// A state that the device cannot read makes a step of TeSysTDeviceServices's states synchronization report failure
+        /// (the system's loop then stops), not success.
+        /// </summary>
+        [Fact]
+        public void AStatesSynchronizationStepReportsAStateTheDeviceCouldNotRead()
+        {
+            controller.ParametersManager.LoadModelFromResource(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "TeSysT", "States.PM.xml")), null);
+            RegisterTheDeviceServices("StatesSynchro");
+
+            Assert.True(controller.InitSynchronousDeviceService("StatesSynchro"));
+            object[] step = controller.ExecuteSynchronousDeviceService("StatesSynchro");
+            controller.EndSynchronousDeviceService("StatesSynchro");
+
+            Assert.Equal(new object[] { false }, step);
+        }
+
         /// <summary>TeSysTDeviceServices's upload and download, made for the controller as its device services manager makes them.</summary>
         private void RegisterTheTransferServices()
         {

@@ -107,5 +107,26 @@ namespace TeSysU.Tests
 
             Assert.Equal(0, fake.Registers[4]);
         }
+
+        /// <summary>
+        /// A state that the device cannot read (its register lies past the device's map) makes a step of the states
+        /// synchronization report failure (the system's loop then stops), not success.
+        /// </summary>
+        [Fact]
+        public void AStatesSynchronizationStepReportsAStateTheDeviceCouldNotRead()
+        {
+            device.ParametersManager.LoadModelFromResource("<Model id=\"States\"><Attributes><Attribute id=\"Value\" dataTypeId=\"UInt16\" defaultValue=\"0\" />"
+                + "<Attribute id=\"mbAddress\" dataTypeId=\"String\" defaultValue=\"0\" /></Attributes>"
+                + "<Parameters><Parameter id=\"State\"><Attribute attributeId=\"Value\" /><Attribute attributeId=\"mbAddress\" defaultValue=\"20\" /></Parameter></Parameters>"
+                + "<Configurations><Configuration id=\"Main\"><Parameter parameterId=\"State\" /></Configuration></Configurations>"
+                + "<Groups><Group id=\"CustomStatesSynchro\"><Parameter localId=\"State\" fullPath=\"CFG#Main|PRM#State\" /></Group></Groups></Model>", null);
+            kernel.ServicesManager.RegisterSynchronousService(new TeSysUDeviceServices.Connect.SynchronizeStatesDevice(device));
+
+            Assert.True(device.InitSynchronousDeviceService("StatesSynchro"));
+            object[] step = device.ExecuteSynchronousDeviceService("StatesSynchro");
+            device.EndSynchronousDeviceService("StatesSynchro");
+
+            Assert.Equal(new object[] { false }, step);
+        }
     }
 }

@@ -604,7 +604,7 @@ namespace TeSysTDeviceServices.Common
                 }
                 
                 return new object[]{
-					true};
+					bresult};
             }
 			catch(Exception broadCastMsg)
 			{
@@ -718,7 +718,7 @@ namespace TeSysTDeviceServices.Common
         {
             bool bresult = false;
             if (param.Id.Contains("VAL_DT"))
-                return false;
+                return true;
             try
             {
                 // The address attribute is parsed as decimal text here, whereas the block path
@@ -730,7 +730,7 @@ namespace TeSysTDeviceServices.Common
 
                 // Addresses 900–998 are read only when a holding parameter is non-zero. That
                 // parameter's id is "00" plus the address minus 100, so 905 looks up "00805". If
-                // its value is 0, the method returns false without a read.
+                // its value is 0, the method returns true without a read.
                 if (mbAddress >= 900 && mbAddress <= 998)
                 {
                     // The params which has memory address between 900 - 998 means that 
@@ -746,7 +746,7 @@ namespace TeSysTDeviceServices.Common
                     {
                         // if the value = 0 then we don't need to sysnc the param. so that
                         // we need to return true; So that it won't send the param
-                        return bresult;
+                        return true;
                     }
                 }
 

@@ -188,7 +188,7 @@ namespace TeSysUCANOpenDeviceServices.Common
                 }
             }
 
-            return new object[1] { true };
+            return new object[1] { bRes };
         }
 
         /// <summary>

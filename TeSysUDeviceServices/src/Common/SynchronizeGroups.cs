@@ -701,7 +701,7 @@ namespace TeSysUDeviceServices.Common
                 }
             }
 
-            return new object[] { true };
+            return new object[] { success };
         }
 
         /// <summary>
@@ -794,11 +794,11 @@ namespace TeSysUDeviceServices.Common
         private bool ReadOneParameter(IParameter param)
         {
             bool success = false;
-            // Parameters whose Id contains VAL_DT are never read here and are reported as not
-            // read.
+            // Parameters whose Id contains VAL_DT are never read here and are reported as
+            // synchronized.
             if (param.Id.Contains(STR_VAL_DT))
             {
-                return false;
+                return true;
             }
             /// Adress Modbus
             IAttribute attMB = param.GetAttribute(MODBUS_ADRESS);
