@@ -145,6 +145,22 @@ namespace TeSysT.Tests
         }
 
         /// <summary>
+        /// An upload while the channel is being released (the protocol lock refused) reads nothing: the controller keeps its
+        /// settings and the upload reports failure.
+        /// </summary>
+        [Fact]
+        public void AnUploadThatCannotTakeTheProtocolKeepsTheSettings()
+        {
+            host.Device.Registers[620] = 123;
+            RegisterTheTransferServices();
+            Assert.True(controller.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#00620|ATB#Value").ChangeFromString(this, "77"));
+            Assert.True(controller.ProtocolsManager.RequestToReleaseProtocol());
+
+            Assert.False((bool)controller.ExecuteSynchronousDeviceService("UploadDevice", null)[0]);
+            Assert.Equal("77", controller.ParametersManager.GetAttribute("MDL#DeviceParameters|CFG#conf1|PRM#00620|ATB#Value").AsString());
+        }
+
+        /// <summary>
         /// A calibration choice with no register of its own (03100, 03096) goes to the device as its pair of registers: the
         /// choice 1 as 30 and 33920 (2000000), the pair that the system services take for 1.
         /// </summary>
@@ -181,6 +197,28 @@ namespace TeSysT.Tests
             controller.EndSynchronousDeviceService("StatesSynchro");
 
             Assert.Equal(new object[] { false }, step);
+        }
+
+        /// <summary>
+        /// A states synchronization step while the channel is being released (the protocol lock refused) reads nothing: the
+        /// state keeps its value and the step reports failure.
+        /// </summary>
+        [Fact]
+        public void AStatesSynchronizationStepThatCannotTakeTheProtocolKeepsTheState()
+        {
+            host.Device.Registers[620] = 123;
+            controller.ParametersManager.LoadModelFromResource(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "TeSysT", "States.PM.xml")), null);
+            Assert.True(controller.ParametersManager.GetAttribute("MDL#States|CFG#conf1|PRM#01400|ATB#mbAddress").ChangeFromString(this, "620"));
+            Assert.True(controller.ParametersManager.GetAttribute("MDL#States|CFG#conf1|PRM#01400|ATB#Value").ChangeFromString(this, "77"));
+            RegisterTheDeviceServices("StatesSynchro");
+
+            Assert.True(controller.InitSynchronousDeviceService("StatesSynchro"));
+            Assert.True(controller.ProtocolsManager.RequestToReleaseProtocol());
+            object[] step = controller.ExecuteSynchronousDeviceService("StatesSynchro");
+            controller.EndSynchronousDeviceService("StatesSynchro");
+
+            Assert.Equal(new object[] { false }, step);
+            Assert.Equal("77", controller.ParametersManager.GetAttribute("MDL#States|CFG#conf1|PRM#01400|ATB#Value").AsString());
         }
 
         /// <summary>TeSysTDeviceServices's upload and download, made for the controller as its device services manager makes them.</summary>

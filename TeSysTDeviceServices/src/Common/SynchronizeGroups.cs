@@ -760,10 +760,9 @@ namespace TeSysTDeviceServices.Common
                 {
                     blockSize = 2;
                 }
-                string val = string.Empty;
+                string val = null;
                 // The read happens only while the protocol lock is held. If the lock is refused,
-                // val stays empty rather than null, so the steps below still run on that empty
-                // value.
+                // val stays null, so the parameter keeps its value and the read counts as failed.
                 if (protocolsManager.LockProtocol())
                 {
                     try

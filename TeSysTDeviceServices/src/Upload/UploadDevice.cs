@@ -244,7 +244,7 @@ namespace TeSysTDeviceServices.Upload
                 size = 2;
             }
 
-            string resultReadingValue = string.Empty;
+            string resultReadingValue = null;
             if (this.protocolsManager.LockProtocol())
             {
                 resultReadingValue = ReadAsHexString(this.protocolsManager, this.connectionId, regAddr, (ushort)size, this.transferConfiguration.littleEndian, this.transferConfiguration.blockSize);
