@@ -286,13 +286,14 @@ namespace TeSysTCustomLogic.LogicFunctions
             }
             try
             {
-                // A failed save only shows a message box. The caller receives no exception and no
-                // return value.
+                // A failed save shows a message box, then throws on to the caller, which keeps the
+                // page unsaved.
                 doc.Save(sFileName);
             }
             catch
             {
                 MessageBox.Show("File write denied. Please use \"Save As\" option to save the file.");
+                throw;
             }
         }
 

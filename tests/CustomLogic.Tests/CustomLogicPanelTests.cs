@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ExtGUILibrary.Tests;
 using TeSysTCustomLogic;
@@ -83,6 +85,48 @@ namespace CustomLogic.Tests
                 panel.SetPropertyValue("CloseFile", 1);
                 Assert.Equal(2, tabs.TabPages.Count);
             });
+        }
+
+        /// <summary>
+        /// An opened file changed, then its folder gone: Save fails (its box says so) and leaves the tab changed, and
+        /// Close, told to save the changes, keeps the tab open once that save fails.
+        /// </summary>
+        [Fact]
+        public void ASaveThatCannotWriteLeavesTheTabChangedAndOpen()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, "Pump.lf");
+            File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Instructions xmlns=\"http://tempuri.org/Instructions.xsd\">"
+                + "<Instruction><Command>LOGIC_ID</Command><ARG1>300</ARG1></Instruction></Instructions>");
+            var boxes = new List<string>();
+
+            WithPanel((panel, tabs) =>
+            {
+                panel.SetPropertyValue("OpenFile", path);
+                var page = (LogicEditorTabPage)tabs.SelectedTab;
+                page.TextualEditor.AppendText("\nLOAD_K_REG 5");
+                Directory.Delete(folder, true);
+                // The message boxes, answered as a user would: Yes to saving the changes.
+                using (var answer = new Timer { Interval = 100 })
+                {
+                    answer.Tick += delegate
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                        {
+                            boxes.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                            box.DialogResult = boxes.Last().Contains("save the changes") ? DialogResult.Yes : DialogResult.OK;
+                        }
+                    };
+                    answer.Start();
+
+                    panel.SetPropertyValue("SaveFile", 1);
+                    Assert.True(page.IsDirty);
+                    panel.SetPropertyValue("CloseFile", 1);
+                    Assert.Same(page, tabs.SelectedTab);
+                }
+            });
+            Assert.Equal(3, boxes.Count);
         }
     }
 }

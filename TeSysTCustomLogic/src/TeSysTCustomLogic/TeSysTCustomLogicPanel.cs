@@ -574,11 +574,21 @@ namespace TeSysTCustomLogic
                                 string logicPath = fileChosen.SelectedFile;
 
                                 SaveFileAs(logicPath);
+                                // A save that failed leaves the page dirty, and it stays open with its
+                                // changes.
+                                if (tabtoClose.IsDirty)
+                                {
+                                    return;
+                                }
                             }
                         }
                         else
                         {
                             SaveFile();
+                            if (tabtoClose.IsDirty)
+                            {
+                                return;
+                            }
                         }
                     }
                 }
