@@ -54,8 +54,10 @@ namespace TeSysT.Tests
                 .Select(s => Regex.Replace(s.CodeSection.Trim(), @"[.,]|\s+", " ")).Where(s => s.Length != 0).ToArray();
         }
 
-        [Fact]
-        public void DownloadWritesThePCodeToTheDeviceAndUploadReadsItBackIntoANewTab()
+        /// <summary>
+        /// A program of 17 lines, more than one 16-word block of p-code, in a new file.
+        /// </summary>
+        private static string ProgramFile()
         {
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".lf");
             File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Instructions xmlns=\"http://tempuri.org/Instructions.xsd\">"
@@ -63,44 +65,36 @@ namespace TeSysT.Tests
                 + string.Concat(Enumerable.Range(0, 8).Select(i => "<Instruction><Command>LOAD_BIT</Command><ARG1>457</ARG1><ARG2>" + i + "</ARG2></Instruction>"
                     + "<Instruction><Command>SET_BIT</Command><ARG1>704</ARG1><ARG2>" + i + "</ARG2></Instruction>"))
                 + "</Instructions>");
-            List<string> messages = new List<string>();
+            return path;
+        }
+
+        /// <summary>
+        /// Runs the test on the panel given the kernel. Its message boxes are answered as a user would and what they say
+        /// kept in messages; a device gone silent answers again once a box is up.
+        /// </summary>
+        private void WithPanel(List<string> messages, Action<TeSysTCustomLogicPanel, Crownwood.Magic.Controls.TabControl> test)
+        {
             UiThread.Run(() =>
             {
                 Form form = new Form();
                 TeSysTCustomLogicPanel panel = new TeSysTCustomLogicPanel { Dock = DockStyle.Fill };
                 form.Controls.Add(panel);
                 form.Show();
-                // The panel's message boxes, answered as a user would.
                 Timer answer = new Timer { Interval = 100 };
                 answer.Tick += delegate
                 {
                     foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
                     {
                         messages.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(box));
+                        host.Device.Silent = false;
                         box.Close();
                     }
                 };
                 answer.Start();
                 try
                 {
-                    var tabs = (Crownwood.Magic.Controls.TabControl)panel.Controls.Find("tcLogicEditor", true).Single();
                     panel.SetKernel(kernel);
-                    panel.SetPropertyValue("OpenFile", path);
-                    string[] program = Code(tabs.SelectedTab);
-                    panel.SetPropertyValue("CompileToPCode", 1);
-
-                    panel.SetPropertyValue("DownloadPCodeToDevice", system);
-                    // The p-code words: their count, then LOGIC_ID's opcode and argument, then the 16 other lines.
-                    ushort[] stored = logic.Program;
-                    Assert.True(stored.Length > 16 * 2, string.Join("\n", messages));
-                    Assert.Equal(stored.Length, stored[0]);
-                    Assert.Equal(300, stored[2]);
-                    Assert.Equal(300, host.Device.Registers[540]);
-
-                    panel.SetPropertyValue("UploadPCodeFromDevice", system);
-                    Assert.Equal(2, tabs.TabPages.Count);
-                    Assert.NotEqual(path, ((LogicEditorTabPage)tabs.SelectedTab).FileName);
-                    Assert.Equal(program, Code(tabs.SelectedTab));
+                    test(panel, (Crownwood.Magic.Controls.TabControl)panel.Controls.Find("tcLogicEditor", true).Single());
                 }
                 finally
                 {
@@ -108,6 +102,56 @@ namespace TeSysT.Tests
                     form.Dispose();
                     GC.SuppressFinalize(panel);
                 }
+            });
+        }
+
+        [Fact]
+        public void DownloadWritesThePCodeToTheDeviceAndUploadReadsItBackIntoANewTab()
+        {
+            string path = ProgramFile();
+            List<string> messages = new List<string>();
+            WithPanel(messages, (panel, tabs) =>
+            {
+                panel.SetPropertyValue("OpenFile", path);
+                string[] program = Code(tabs.SelectedTab);
+                panel.SetPropertyValue("CompileToPCode", 1);
+
+                panel.SetPropertyValue("DownloadPCodeToDevice", system);
+                // The p-code words: their count, then LOGIC_ID's opcode and argument, then the 16 other lines.
+                ushort[] stored = logic.Program;
+                Assert.True(stored.Length > 16 * 2, string.Join("\n", messages));
+                Assert.Equal(stored.Length, stored[0]);
+                Assert.Equal(300, stored[2]);
+                Assert.Equal(300, host.Device.Registers[540]);
+
+                panel.SetPropertyValue("UploadPCodeFromDevice", system);
+                Assert.Equal(2, tabs.TabPages.Count);
+                Assert.NotEqual(path, ((LogicEditorTabPage)tabs.SelectedTab).FileName);
+                Assert.Equal(program, Code(tabs.SelectedTab));
+            });
+        }
+
+        /// <summary>
+        /// The device does not answer a block read of an upload: once it answers again the logic-only bit is cleared and
+        /// the device disconnected, and no tab is opened on the words not read.
+        /// </summary>
+        [Fact]
+        public void AnUploadThatFailsAtABlockEndsClearedAndDisconnectedWithNoTab()
+        {
+            host.Device.Written = (start, quantity) =>
+            {
+                bool blockRead = start <= LogicMemory.TOKEN && start + quantity > LogicMemory.TOKEN && (host.Device.Registers[LogicMemory.TOKEN] & 0xFF) == 1;
+                logic.Written(start, quantity);
+                host.Device.Silent |= blockRead;
+            };
+            List<string> messages = new List<string>();
+            WithPanel(messages, (panel, tabs) =>
+            {
+                panel.SetPropertyValue("UploadPCodeFromDevice", system);
+                Assert.Single(messages);
+                Assert.Equal(0, tabs.TabPages.Count);
+                Assert.Equal(0, host.Device.Registers[601] & 1);
+                Assert.StartsWith("<MBDisconnectRequest", host.Device.Requests.Last());
             });
         }
     }

@@ -777,6 +777,7 @@ namespace TeSysTCustomLogic
             Application.DoEvents();
             ThreadingUtilities utils = null;
             ushort[] finalArray = null;
+            IReadWriteUtils readwriteUtils = null;
 
             try
             {
@@ -785,7 +786,7 @@ namespace TeSysTCustomLogic
                     BeginInvoke(new UploadPCodeFromDeviceDelegate(UploadPCodeFromDevice), new object[] { sysDevice });
                     return;
                 }
-                IReadWriteUtils readwriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(sysDevice);
+                readwriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(sysDevice);
 
                 if (readwriteUtils == null || !readwriteUtils.ConnectToDevice())
                 {
@@ -900,6 +901,19 @@ namespace TeSysTCustomLogic
             catch (Exception exp)
             {
                 MessageBox.Show(exp.Message + exp.StackTrace);
+                // A read that failed part way clears the logic-only bit and disconnects as its end
+                // does, and opens no tab on the words not read.
+                if (readwriteUtils != null)
+                {
+                    ushort configRegister = 0;
+                    if (readwriteUtils.ReadConfigRegister(ref configRegister))
+                    {
+                        configRegister = RegisterUtilities.SetBitValue(configRegister, 0, false);
+                        readwriteUtils.WriteConfigRegister(configRegister);
+                    }
+                    readwriteUtils.DisconnectFromDevice();
+                }
+                return;
             }
             finally
             {
@@ -912,8 +926,8 @@ namespace TeSysTCustomLogic
                 currentOperationLabelAttribute.ChangeFromString(this, string.Empty);
                 progressBarValueAttribute.ChangeFromString(this, "0");
             }
-            // Reached even after an early return is not possible here, but after a caught
-            // exception finalArray may still be null when passed on.
+            // Reached only after a read that ran to its end: early returns and a caught exception
+            // leave before it.
             OpenLogicFunctionfromDevice(finalArray);
         }
 
