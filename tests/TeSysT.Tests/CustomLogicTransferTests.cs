@@ -24,6 +24,7 @@ namespace TeSysT.Tests
     public class CustomLogicTransferTests : IDisposable
     {
         private const string SYSTEMDEVICE_PATH = "TeSysT#SystemDeviceModule#SystemDeviceModule.DD.SystemDevice";
+        private const string CURRENTOPERATION_LABEL = "MDL#Environment|CFG#DTMStatusBar|PRM#CurrentOperation_Area|ATB#label.Text";
         private readonly TestHost host = new TestHost();
         private readonly Kernel kernel = new Kernel();
         private readonly SystemDeviceBrick system;
@@ -128,6 +129,33 @@ namespace TeSysT.Tests
                 Assert.Equal(2, tabs.TabPages.Count);
                 Assert.NotEqual(path, ((LogicEditorTabPage)tabs.SelectedTab).FileName);
                 Assert.Equal(program, Code(tabs.SelectedTab));
+            });
+        }
+
+        /// <summary>
+        /// The device stops answering after the first block of a download: the download says it failed, not that it
+        /// completed, and once the device answers again the logic-only bit is cleared, the device disconnected and the
+        /// status bar idle.
+        /// </summary>
+        [Fact]
+        public void ADownloadThatFailsAtABlockEndsClearedAndDisconnected()
+        {
+            string path = ProgramFile();
+            host.Device.Written = (start, quantity) =>
+            {
+                logic.Written(start, quantity);
+                host.Device.Silent |= quantity == 19;
+            };
+            List<string> messages = new List<string>();
+            WithPanel(messages, (panel, tabs) =>
+            {
+                panel.SetPropertyValue("OpenFile", path);
+                panel.SetPropertyValue("CompileToPCode", 1);
+                panel.SetPropertyValue("DownloadPCodeToDevice", system);
+                Assert.Equal("Error", messages.Single().Split(':')[0]);
+                Assert.Equal(0, host.Device.Registers[601] & 1);
+                Assert.StartsWith("<MBDisconnectRequest", host.Device.Requests.Last());
+                Assert.Equal(string.Empty, system.ExtraDataParametersManager.GetAttribute(CURRENTOPERATION_LABEL).AsString());
             });
         }
 

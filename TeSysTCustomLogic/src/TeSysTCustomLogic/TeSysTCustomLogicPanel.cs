@@ -1113,7 +1113,12 @@ namespace TeSysTCustomLogic
 
                         }
 
-                        readWriteUtils.WriteProgramBlock(insertByteArray);
+                        // A write that the device does not take ends the download with this error
+                        // instead of its report of completion.
+                        if (!readWriteUtils.WriteProgramBlock(insertByteArray))
+                        {
+                            throw new InvalidOperationException("Download to Device Failed!");
+                        }
                         tkRegister++;
                         // The sequence number wraps back to 0 after 255 so it stays within one
                         // byte of the token word.
@@ -1132,7 +1137,10 @@ namespace TeSysTCustomLogic
 
                     // The pre-download frame carries the program length minus one, matching the
                     // count that the read path adds one back to.
-                    readWriteUtils.TransferToFrame(new ushort[] { 1, 0, tokenPreDownload, (ushort)(programArray.Length - 1) });
+                    if (!readWriteUtils.TransferToFrame(new ushort[] { 1, 0, tokenPreDownload, (ushort)(programArray.Length - 1) }))
+                    {
+                        throw new InvalidOperationException("Download to Device Failed!");
+                    }
 
                     tkRegister++;
                     tokenPostDownload = (ushort)(tkRegister * 256 + 5);
@@ -1158,6 +1166,16 @@ namespace TeSysTCustomLogic
                 catch (Exception ex)
                 {
                     System.Windows.Forms.MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                    // A transfer that failed part way clears the logic-only bit, disconnects and
+                    // leaves the status bar idle, as its end does.
+                    if (readWriteUtils.ReadConfigRegister(ref cfgRegister))
+                    {
+                        cfgRegister = RegisterUtilities.SetBitValue(cfgRegister, 0, false);
+                        readWriteUtils.WriteConfigRegister(cfgRegister);
+                    }
+                    readWriteUtils.DisconnectFromDevice();
+                    currentOperationLabelAttribute.ChangeFromString(this, string.Empty);
+                    progressBarValueAttribute.ChangeFromString(this, "0");
                 }
                 finally
                 {
