@@ -336,7 +336,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 					// Name, path and value are removed at the matched entry's model index, so the
 					// three lists stay aligned when names or paths repeat or some were skipped as
 					// unresolved.
-					index = GetModelIndex(pi.DeviceName, pi.Path);
+					index = ScopeParameterSettingsData.GetModelIndex(modelParameterDeviceNamesList, modelParametersList, pi.DeviceName, pi.Path);
 					modelParameterDeviceNamesList.RemoveAt(index);
 					modelParametersList.RemoveAt(index);
 					if( index < modelParametersValues.AsList().Count ) {
@@ -372,7 +372,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 				if (pi.DeviceName.Equals(oldParameterInfo.DeviceName) & pi.Path.Equals(oldParameterInfo.Path)) {
 					
 					// remove old parameters
-					int modelIndex = GetModelIndex(pi.DeviceName, pi.Path);
+					int modelIndex = ScopeParameterSettingsData.GetModelIndex(modelParameterDeviceNamesList, modelParametersList, pi.DeviceName, pi.Path);
 					modelParameterDeviceNamesList.RemoveAt(modelIndex);
 					// Removing and then inserting at the matched model index keeps the position
 					// unchanged when names or paths repeat or some were skipped as unresolved.
@@ -390,15 +390,6 @@ namespace ScopeGUI.Architecture.ScopeModel
 				index++;
 			}
 			return false;
-		}
-
-		private int GetModelIndex(string deviceName, string path) {
-			for (int index = 0; index < modelParameterDeviceNamesList.Count; index++) {
-				if (modelParameterDeviceNamesList.GetItem(index) == deviceName && modelParametersList.GetItem(index) == path) {
-					return index;
-				}
-			}
-			return -1;
 		}
 
 		internal CaptureDataParameterInfo GetParameter(string path, string deviceName) {

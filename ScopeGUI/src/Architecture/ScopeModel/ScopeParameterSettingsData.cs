@@ -268,11 +268,14 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
         }
 
-        private int GetModelIndex(string deviceName, string path)
+        /// <summary>
+        /// The index of a device name and path in a model's two parallel lists, or -1.
+        /// </summary>
+        internal static int GetModelIndex(ListOfStringsAttribute modelParameterDeviceNamesList, ListOfStringsAttribute modelParamList, string deviceName, string path)
         {
-            for (int j = 0; j < this.modelParameterDeviceNamesList.Count; j++)
+            for (int j = 0; j < modelParameterDeviceNamesList.Count; j++)
             {
-                if (this.modelParameterDeviceNamesList.GetItem(j) == deviceName && this.modelParamList.GetItem(j) == path)
+                if (modelParameterDeviceNamesList.GetItem(j) == deviceName && modelParamList.GetItem(j) == path)
                 {
                     return j;
                 }
@@ -342,7 +345,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 if (tmp.DeviceName.Equals(parameterInfo.DeviceName) & tmp.Path.Equals(parameterInfo.Path))
                 {
                     // The model entry is located by device name and path together.
-                    int modelIndex = GetModelIndex(tmp.DeviceName, tmp.Path);
+                    int modelIndex = GetModelIndex(this.modelParameterDeviceNamesList, this.modelParamList, tmp.DeviceName, tmp.Path);
                     this.modelParameterDeviceNamesList.RemoveAt(modelIndex);
                     this.modelParamList.RemoveAt(modelIndex);
                     this.modelParametersValues.RemoveAt(modelIndex);
@@ -367,7 +370,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 if (tmp.DeviceName.Equals(oldParameterInfo.DeviceName) & tmp.Path.Equals(oldParameterInfo.Path))
                 {
                     // found, replace it.
-                    int modelIndex = GetModelIndex(tmp.DeviceName, tmp.Path);
+                    int modelIndex = GetModelIndex(this.modelParameterDeviceNamesList, this.modelParamList, tmp.DeviceName, tmp.Path);
                     if (oldParameterInfo.DeviceName == newParameterInfo.DeviceName && oldParameterInfo.Path == newParameterInfo.Path)
                     {
                         this.modelParametersValues.SetItem(modelIndex, newParameterInfo.DisplayValue);
@@ -427,7 +430,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                     // The local copy keeps UserValue but the model stores DisplayValue.
                     parameterValue[index] = parameterInfo.UserValue.ToString();
                     //We update the model in order to represent changed
-                    int modelIndex = GetModelIndex(parameter.DeviceName, parameter.Path);
+                    int modelIndex = GetModelIndex(this.modelParameterDeviceNamesList, this.modelParamList, parameter.DeviceName, parameter.Path);
                     this.modelParametersValues.RemoveAt(modelIndex);
                     this.modelParametersValues.Insert(modelIndex, parameterInfo.DisplayValue);
                     return;
